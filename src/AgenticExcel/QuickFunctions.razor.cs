@@ -1,0 +1,230 @@
+using Microsoft.AspNetCore.Components;
+using Syncfusion.Blazor.DropDowns;
+
+namespace PririTia
+{
+    public partial class QuickFunctions
+    {
+        async Task valueChange(ChangeEventArgs args)
+        {
+            if (this.IsBusy || args == null)
+            {
+                return;
+            }
+
+            AeY3vW = description;
+            IsBusy = true;
+            await this.InvokeAsync(StateHasChanged);
+            // Draw the busy indicator for smooth UI
+            await Task.Delay(50);
+
+            try
+            {
+                AegQk = (string)args.Value;
+
+                using var aegz0 = new AeQX2xW(this.AeqYBz.AeJzkX);
+
+                //Select Columns UI
+                if (this.Ae5vbz != null)
+                {
+                    var values = this.Ae5vbz.GetDataList();
+                    if (values != null)
+                    {
+
+                        var valuesList = values.ToList();
+                        await this.Ae5vbz.RemoveItemAsync(valuesList);
+                        this.Ae5vbz.GetDataList();
+                    }
+
+                    var items = new List<string>();
+
+                    if (AegQk == aeCore.g[1321])
+                    {
+                        AeqBXV.Clear();
+                    }
+                    else
+                    if (AegQk == aeCore.g[1324]) //All Column Names
+                    {
+                        for (int i = 0; i < AeXk4w.Count; i++)
+                        {
+                            items.Add(AeXk4w[i]);
+                        }
+                    }
+                    else
+                    if (AegQk == aeCore.g[1322]) //Column Names with Letters
+                    {
+                        for (int i = 0; i < AeXk4w.Count; i++)
+                        {
+                            items.Add(aeCore.IndexToLetters(i) + " (" + AeXk4w[i] + ")");
+                        }
+                    }
+                    else
+                    if (AegQk == aeCore.g[1327]) //Column Names with Letters Add ZZZ (LastColumn)
+                    {
+                        for (int i = 0; i < AeXk4w.Count; i++)
+                        {
+                            items.Add(aeCore.IndexToLetters(i) + " (" + AeXk4w[i] + ")");
+                        }
+                        items.Add("ZZZ (LastColumn)");
+                    }
+                    else
+                    if (AegQk == aeCore.g[1336]) //Nothing
+                    {
+                    }
+
+                    await this.Ae5vbz.AddItemsAsync(items);
+
+                    //Update list
+                    var scList = await Ae0jKZ();
+                    if (scList != null)
+                    {
+                        AeB7b5j.Clear();
+
+                        foreach (var val in scList)
+                        {
+                            AeB7b5j.Add(val);
+                        }
+                    }
+                }
+
+                await Ae6jJ0g();
+                await AeJKX(aegz0.AeJzkX);
+
+                await this.AeqYBz.Ae7gWG.Aex6q4q(aegz0.AeJzkX);
+            }
+            catch (Exception ex)
+            {
+                if (AeY3vW != null)
+                {
+                    AeY3vW = "!Exception " + ex?.Message;
+                }
+            }
+            finally
+            {
+                if (aeCore.Ae4q3z0kZ == false)
+                {
+                    await aeCore.AeQ8jz7v;
+                }
+
+                this.IsBusy = false;
+                this.StateHasChanged();
+            }
+
+        }
+        async Task valueChangeQuickTable(SelectEventArgs<string> args)
+        {
+            if (this.IsBusy || args == null)
+            {
+                return;
+            }
+
+            AeY3vW = description;
+            IsBusy = true;
+            await this.InvokeAsync(StateHasChanged);
+            // Draw the busy indicator for smooth UI
+            await Task.Delay(50);
+
+            try
+            {
+                Ae7q7x = args.ItemData;
+
+                using var aegz0 = new AeQX2xW(this.AeqYBz.AeJzkX);
+                await Ae6jJ0g();
+                await AeJKX(aegz0.AeJzkX);
+                await this.AeqYBz.Ae7gWG.Aex6q4q(aegz0.AeJzkX);
+            }
+            catch (Exception ex)
+            {
+                if (AeY3vW != null)
+                {
+                    AeY3vW = "!Exception " + ex?.Message;
+                }
+            }
+            finally
+            {
+                if (aeCore.Ae4q3z0kZ == false)
+                {
+                    await aeCore.AeQ8jz7v;
+                }
+
+                this.IsBusy = false;
+                this.StateHasChanged();
+            }
+
+        }
+
+        public async Task AtR(List<aeQueryRecord>? queryRecords)
+        {
+            if (AeQg8z != null)
+            {
+                if (aeCore.Ae4q3z0kZ == false)
+                {
+                    await aeCore.AeQ8jz7v;
+                }
+
+                var valuesList = AeQg8z.ToList();
+                await Ae3k3kk.RemoveItemAsync(valuesList);
+
+                var items = await Ae9qWW();
+
+                if (items != null)
+                {
+                    this.Ae4vXx.Clear();
+
+                    foreach (var val in items)
+                    {
+                        Ae4vXx.Add(val);
+                    }
+                }
+
+                using var aegz0 = new AeQX2xW(this.AeqYBz.AeJzkX);
+
+                await Aex8bZ();
+                await AeJKX(aegz0.AeJzkX);
+
+                await this.AeqYBz.Ae7gWG.Aex6q4q(aegz0.AeJzkX);
+
+            }
+        }
+
+        async Task valueChangeSelection(ChangeEventArgs args)
+        {
+            if (this.IsBusy || args == null)
+            {
+                return;
+            }
+
+            AeY3vW = description;
+            IsBusy = true;
+            await this.InvokeAsync(StateHasChanged);
+            // Draw the busy indicator for smooth UI
+            await Task.Delay(50);
+
+            try
+            {
+                AegG5j = (string)args.Value;
+
+                using var aegz0 = new AeQX2xW(this.AeqYBz.AeJzkX);
+                await AeJB2x();
+            }
+            catch (Exception ex)
+            {
+                if (AeY3vW != null)
+                {
+                    AeY3vW = "!Exception " + ex?.Message;
+                }
+            }
+            finally
+            {
+                if (aeCore.Ae4q3z0kZ == false)
+                {
+                    await aeCore.AeQ8jz7v;
+                }
+
+                this.IsBusy = false;
+                this.StateHasChanged();
+            }
+
+        }
+    }
+}

@@ -1,0 +1,479 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+namespace PririTia.alleLix
+{
+    internal partial class Connector
+    {
+        void Ae3w3ky(ref string startDate, ref string endDate, string dateFormat)
+        {
+            try
+            {
+                if ((dateFormat.Contains(aeCore.g[121]) == true) && (dateFormat.Contains(aeCore.g[122]) == true) && (dateFormat.Contains(aeCore.g[123]) == true) && ((String.IsNullOrEmpty(startDate) == true) || (dateFormat.Length == startDate.Length)) && ((String.IsNullOrEmpty(endDate) == true) || (dateFormat.Length == endDate.Length)))
+                {
+                    string periodCountText = AeQZGx.Ae8qqx0b(aeCore.g[124]);
+                    string periodUnit = AeQZGx.Ae8qqx0b(aeCore.g[125]);
+                    int periodCount = 0, year = 0, month = 0, day = 0;
+                    int yearIndex = dateFormat.IndexOf(aeCore.g[409]), monthIndex = dateFormat.IndexOf(aeCore.g[410]), dayIndex = dateFormat.IndexOf(aeCore.g[411]);
+                    bool parsed = Int32.TryParse(periodCountText, out periodCount);
+                    if (parsed == false) return;
+                    if (!String.IsNullOrEmpty(startDate))
+                    {
+                        parsed = Int32.TryParse(startDate.Substring(yearIndex, 4), out year);
+                        parsed = Int32.TryParse(startDate.Substring(monthIndex, 2), out month);
+                        parsed = Int32.TryParse(startDate.Substring(dayIndex, 2), out day);
+                        DateTime start = new DateTime(year, month, day);
+                        if (periodUnit == aeCore.g[126])
+                        {
+                            endDate = start.AddDays(periodCount - 1).ToString(dateFormat);
+                        }
+                        else if (periodUnit == aeCore.g[127])
+                        {
+                            endDate = start.AddDays((periodCount * 7) - 1).ToString(dateFormat);
+                        }
+                        else if (periodUnit == aeCore.g[128])
+                        {
+                            endDate = start.AddMonths(periodCount).AddDays(-1).ToString(dateFormat);
+                        }
+                        else if (periodUnit == aeCore.g[129])
+                        {
+                            int quarterYear = start.Year, startMonth = start.Month, quarter = 0;
+                            if (startMonth < 4) quarter = 1; else if (startMonth < 7) quarter = 2; else if (startMonth < 10) quarter = 3; else quarter = 4;
+                            for (int i = 2; i <= periodCount; i++)
+                            {
+                                quarter = quarter + 1;
+                                if (quarter > 4)
+                                {
+                                    quarter = 1;
+                                    quarterYear = quarterYear + 1;
+                                }
+                            }
+                            if (quarter == 1)
+                            {
+                                endDate = new DateTime(quarterYear, 3, 31).ToString(dateFormat);
+                            }
+                            else if (quarter == 2)
+                            {
+                                endDate = new DateTime(quarterYear, 6, 30).ToString(dateFormat);
+                            }
+                            else if (quarter == 3)
+                            {
+                                endDate = new DateTime(quarterYear, 9, 30).ToString(dateFormat);
+                            }
+                            else
+                            {
+                                endDate = new DateTime(quarterYear, 12, 31).ToString(dateFormat);
+                            }
+                        }
+                        else if (periodUnit == aeCore.g[130])
+                        {
+                            endDate = start.AddYears(periodCount).AddDays(-1).ToString(dateFormat);
+                        }
+                    }
+                    else if (!String.IsNullOrEmpty(endDate))
+                    {
+                        parsed = Int32.TryParse(endDate.Substring(yearIndex, 4), out year);
+                        parsed = Int32.TryParse(endDate.Substring(monthIndex, 2), out month);
+                        parsed = Int32.TryParse(endDate.Substring(dayIndex, 2), out day);
+                        DateTime end = new DateTime(year, month, day);
+                        if (periodUnit == aeCore.g[126])
+                        {
+                            startDate = end.AddDays(-(periodCount - 1)).ToString(dateFormat);
+                        }
+                        else if (periodUnit == aeCore.g[127])
+                        {
+                            startDate = end.AddDays(-((periodCount * 7) - 1)).ToString(dateFormat);
+                        }
+                        else if (periodUnit == aeCore.g[128])
+                        {
+                            startDate = end.AddDays(1).AddMonths(-periodCount).ToString(dateFormat);
+                        }
+                        else if (periodUnit == aeCore.g[129])
+                        {
+                            int quarterYear = end.Year, endMonth = end.Month, quarter = 0;
+                            if (endMonth < 4) quarter = 1; else if (endMonth < 7) quarter = 2; else if (endMonth < 10) quarter = 3; else quarter = 4;
+                            for (int i = 2; i <= periodCount; i++)
+                            {
+                                quarter = quarter - 1;
+                                if (quarter < 1)
+                                {
+                                    quarter = 4;
+                                    quarterYear = quarterYear - 1;
+                                }
+                            }
+                            if (quarter == 1)
+                            {
+                                startDate = new DateTime(quarterYear, 1, 1).ToString(dateFormat);
+                            }
+                            else if (quarter == 2)
+                            {
+                                startDate = new DateTime(quarterYear, 4, 1).ToString(dateFormat);
+                            }
+                            else if (quarter == 3)
+                            {
+                                startDate = new DateTime(quarterYear, 7, 1).ToString(dateFormat);
+                            }
+                            else
+                            {
+                                startDate = new DateTime(quarterYear, 10, 1).ToString(dateFormat);
+                            }
+                        }
+                        else if (periodUnit == aeCore.g[130])
+                        {
+                            startDate = end.AddDays(1).AddYears(-periodCount).ToString(dateFormat);
+                        }
+                    }
+                }
+            }
+            catch
+            {
+            }
+        }
+        internal static async Task<AeQQz0k> Ae5k3g(string url, string accessToken, string requestBody, bool includeTotals, CancellationTokenSource cts)
+        {
+            AeQQz0k result = new AeQQz0k();
+            if (cts.IsCancellationRequested == true) return result;
+            try
+            {
+                if (String.IsNullOrEmpty(accessToken))
+                {
+                    return result;
+                }
+                await Ae8qK2jB();
+                string response = await aeCore.Aeq7kZK("POST", url, accessToken, null, "application/json", requestBody, false, 100, aeCore.g[1158], cts).ConfigureAwait(false);
+                if (String.IsNullOrEmpty(response))
+                {
+                    response = aeCore.g[1159];
+                }
+                if (response[0] == '!')
+                {
+                    result = aeCore.AeVj3q(response);
+                    result.Ae1q7b3j1b = response;
+                    return result;
+                }
+                AeYyY parser = new AeYyY();
+                result = parser.Aev0z(response, aeCore.g[474]);
+                result.Ae1q7b3j1b = "OK";
+                if (includeTotals == true)
+                {
+                    AeQQz0k totals = new AeQQz0k();
+                    totals = parser.Aev0z(response, aeCore.g[1160]);
+                    if (totals.AeQJzk.ContainsKey(0))
+                    {
+                        result.addColumn(totals.AeQJzk[0], totals.AeyB4k[0]);
+                        result.Aeqgj();
+                    }
+                }
+            }
+            catch (OperationCanceledException)
+            {
+                result.Ae1q7b3j1b = aeCore.g[0];
+            }
+            catch (Exception)
+            {
+            }
+            return result;
+        }
+        public static Dictionary<string, string> Aeqq4gv { get; set; } = new Dictionary<string, string>();
+        internal ConcurrentDictionary<int, AeQQz0k> AeQqZz = new ConcurrentDictionary<int, AeQQz0k>();
+        public static Dictionary<string, string> AeVBX { get; set; } = new Dictionary<string, string>();
+        AeQY1y4q AeqbJ9z = new AeQY1y4q();
+        private static DateTime AeQ7qGY { get; set; } = DateTime.Now;
+        internal List<PririTia.alleLix.Item> Ae7wBK { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.g[274], aeCore.g[529]), new Item(aeCore.g[519], aeCore.g[582]), new Item(aeCore.g[465], aeCore.g[537]), new Item(aeCore.g[494], aeCore.g[547]), new Item(aeCore.g[490], aeCore.g[549]), new Item(aeCore.g[466], aeCore.g[550]), new Item(aeCore.g[501], aeCore.g[544]) };
+        internal List<PririTia.alleLix.Item> AeQq9k0y { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.g[560], aeCore.g[583]), new Item(aeCore.g[565], aeCore.g[584]), new Item(aeCore.g[566], aeCore.g[585]), new Item(aeCore.g[567], aeCore.g[586]) };
+        internal static List<PririTia.alleLix.Item> Ae9qk9b0x { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.g[467], aeCore.g[587]), new Item(aeCore.g[468], aeCore.g[588]), new Item(aeCore.g[469], aeCore.g[589]), new Item(aeCore.g[470], aeCore.g[590]), new Item(aeCore.g[471], aeCore.g[591]), new Item(aeCore.g[472], aeCore.g[592]) };
+        internal static List<PririTia.alleLix.Item> Ae0q8qjk { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.g[505], aeCore.g[593]), new Item(aeCore.g[506], aeCore.g[594]), new Item(aeCore.g[507], aeCore.g[595]) };
+        public static Aeqkwz AeQZGx { get; set; } = null;
+        string Ae8k2vx = String.Empty;
+        internal static List<string> AeV2vY { get; set; } = new List<string>();
+        bool Aeg0gx { get; set; } = false;
+        internal string AexbJ { get; set; }
+        public Connector()
+        {
+        }
+        public Connector(Aeqkwz Aeqgqk)
+        {
+            AeQ5gQZ = this;
+            AeQZGx = Aeqgqk;
+            Aeqq4gv = Ae6xx9v();
+            AeVBX = Aejk9y();
+        }
+        public static string Ae6wXg
+        {
+            get
+            {
+                Type type = typeof(PririTia.alleLix.Connector);
+                return type.Namespace.Replace(aeCore.g[35], String.Empty);
+            }
+        }
+        public static string AeXgg { get; } = "Google Search";
+        internal static CancellationTokenSource cts { get; set; }
+        public string AeGX8v()
+        {
+            return Ae6wXg;
+        }
+        public string AeKBb()
+        {
+            return AeXgg;
+        }
+        public NameValueCollection AeVyG()
+        {
+            return AeK2gY;
+        }
+        public async Task<object> AejVz(string Ae8qWkK, string Aeq8bK7y, CancellationTokenSource cts)
+        {
+            if (cts.IsCancellationRequested == true) return null;
+            Aeg0gx = true;
+            object result = null;
+            if (Ae8qWkK == aeCore.g[1165]) result = await Ae7jGx(Aeq8bK7y, cts);
+            else if (Ae8qWkK == aeCore.g[1166]) result = await Ae1qzZ(Aeq8bK7y, cts);
+            return result;
+        }
+        internal static string Ae0vyz = "https://www.googleapis.com/webmasters/v3/";
+        public static NameValueCollection AeK2gY
+        {
+            get
+            {
+                NameValueCollection headers = new NameValueCollection();
+                headers.Add(aeCore.g[1167], aeCore.g[1168]);
+                return headers;
+            }
+        }
+        internal async Task<AeQQz0k> AeX5yJ(string listType, StringBuilder url, string account, CancellationTokenSource cts)
+        {
+            AeQQz0k result = new AeQQz0k();
+            if (cts.IsCancellationRequested == true) return result;
+            NameValueCollection headers = new NameValueCollection();
+            string body = String.Empty;
+            try
+            {
+                AeQY1y4q json = new AeQY1y4q();
+                aeTable table = new aeTable();
+                string accessToken = await AeqJzB.Ae7qbJ(account, false, cts);
+                if (String.IsNullOrEmpty(accessToken)) return aeCore.AeVj3q(aeCore.g[417] + aeCore.Ae5qkX3k + account);
+                await Ae8qK2jB();
+                string response = await aeCore.Aeq7kZK("GET", url.ToString(), accessToken, null, "application/json", null, false, 100, aeCore.g[1169] + listType, cts).ConfigureAwait(false);
+                if (String.IsNullOrEmpty(response))
+                {
+                    response = "!Error " + aeCore.g[1170];
+                }
+                if (response[0] == '!')
+                {
+                    return aeCore.AeVj3q(response);
+                }
+                Hashtable hashtable;
+                object parsed = AeqWX8j.AeqzK6x(response);
+                if (parsed.GetType() == typeof(Hashtable))
+                {
+                    try
+                    {
+                        if (listType == aeCore.g[554])
+                        {
+                            hashtable = (Hashtable)parsed;
+                            object[,] rows = json.JsonDecode(response, aeCore.g[1171], String.Empty);
+                            result = new AeQQz0k(rows, true);
+                        }
+                        else if (listType == aeCore.g[1172])
+                        {
+                            hashtable = (Hashtable)parsed;
+                            object[,] rows = json.JsonDecode(response, aeCore.g[1173], String.Empty);
+                            result = new AeQQz0k(rows, true);
+                        }
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                if (cts.IsCancellationRequested) { return aeCore.AeVj3q(aeCore.g[0]); }
+                return aeCore.AeVj3q("!Error " + aeCore.Ae5qkX3k + e?.Message);
+            }
+            return result;
+        }
+        async Task<DateTime> AeJW6j(string accessToken, string siteUrl, bool freshData, CancellationTokenSource cts)
+        {
+            DateTime lastDate = DateTime.Today.AddDays(-1);
+            if (cts.IsCancellationRequested == true) return lastDate;
+            if (String.IsNullOrEmpty(accessToken)) return lastDate;
+            try
+            {
+                NameValueCollection headers = new NameValueCollection();
+                StringBuilder body = new StringBuilder();
+                StringBuilder url = new StringBuilder();
+                string text = String.Empty;
+                string method = "POST";
+                url.Append(Ae0vyz).Append(aeCore.g[520]);
+                url.Append(Uri.EscapeDataString(siteUrl));
+                url.Append(aeCore.g[521]);
+                url.Append(aeCore.g[522]);
+                body.Append("{\"startDate\":\"");
+                body.Append(DateTime.Today.AddDays(-10).ToString("yyyy-MM-dd"));
+                body.Append("\",\"endDate\":\"");
+                body.Append(DateTime.Today.ToString("yyyy-MM-dd"));
+                body.Append("\",\"dimensions\":[\"date\"]");
+                if (freshData) body.Append(",\"dataState\":\"all\"");
+                body.Append(aeCore.g[558]);
+                AeQY1y4q json = new AeQY1y4q();
+                await Ae8qK2jB();
+                string response = await aeCore.Aeq7kZK(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.g[1174], cts).ConfigureAwait(false);
+                if (String.IsNullOrEmpty(response) || response[0] == '!')
+                {
+                    return lastDate;
+                }
+                Hashtable hashtable;
+                object parsed = AeqWX8j.AeqzK6x(response);
+                if (parsed.GetType() == typeof(Hashtable))
+                {
+                    try
+                    {
+                        hashtable = (Hashtable)parsed;
+                        object[,] rows = json.JsonDecode(response, aeCore.g[474], String.Empty);
+                        if (rows.GetLength(0) > 1)
+                        {
+                            if (rows[0, 0].ToString() == aeCore.g[559])
+                            {
+                                string lastDateText = rows[rows.GetLength(0) - 1, 0].ToString();
+                                lastDate = DateTime.ParseExact(lastDateText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                                return lastDate;
+                            }
+                        }
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
+            catch
+            {
+            }
+            return lastDate;
+        }
+        async Task<List<string>> AeKYb(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
+        {
+            List<string> countries = new List<string>();
+            if (cts.IsCancellationRequested == true) return countries;
+            string method = "POST";
+            StringBuilder url = new StringBuilder();
+            url.Append(Ae0vyz).Append(aeCore.g[520]);
+            url.Append(Uri.EscapeDataString(siteUrl));
+            url.Append(aeCore.g[521]);
+            url.Append(aeCore.g[522]);
+            StringBuilder body = new StringBuilder();
+            body.Append("{\"startDate\":\"");
+            body.Append(startDate);
+            body.Append("\",\"endDate\":\"");
+            body.Append(endDate);
+            body.Append("\",\"dimensions\":[\"country\"]");
+            body.Append(",\"rowLimit\":" + rowLimit.ToString());
+            body.Append(aeCore.g[558]);
+            List<string> dimensions = new List<string>();
+            dimensions.Add(aeCore.g[494]);
+            AeQQz0k template = new AeQQz0k();
+            AeQqZz.Clear();
+            await Ae3v2qj(accessToken, method, url, body, -1, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
+            if (AeQqZz.Count != 1) return countries;
+            AeQQz0k table = AeQqZz[-1];
+            return table.AeQJzk[0];
+        }
+        async Task<List<string>> Aej5kq(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
+        {
+            List<string> appearances = new List<string>();
+            if (cts.IsCancellationRequested == true) return appearances;
+            string method = "POST";
+            StringBuilder url = new StringBuilder();
+            url.Append(Ae0vyz).Append(aeCore.g[520]);
+            url.Append(Uri.EscapeDataString(siteUrl));
+            url.Append(aeCore.g[521]);
+            url.Append(aeCore.g[522]);
+            StringBuilder body = new StringBuilder();
+            body.Append("{\"startDate\":\"");
+            body.Append(startDate);
+            body.Append("\",\"endDate\":\"");
+            body.Append(endDate);
+            body.Append("\",\"dimensions\":[\"searchAppearance\"]");
+            body.Append(aeCore.g[558]);
+            List<string> dimensions = new List<string>();
+            dimensions.Add(aeCore.g[501]);
+            AeQQz0k template = new AeQQz0k();
+            AeQqZz.Clear();
+            await Ae3v2qj(accessToken, method, url, body, -2, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
+            if (AeQqZz.Count != 1) return appearances;
+            AeQQz0k table = AeQqZz[-2];
+            return table.AeQJzk[0];
+        }
+        async Task<List<string>> AeyJ6k(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
+        {
+            List<string> pages = new List<string>();
+            if (cts.IsCancellationRequested == true) return pages;
+            string method = "POST";
+            StringBuilder url = new StringBuilder();
+            url.Append(Ae0vyz).Append(aeCore.g[520]);
+            url.Append(Uri.EscapeDataString(siteUrl));
+            url.Append(aeCore.g[521]);
+            url.Append(aeCore.g[522]);
+            StringBuilder body = new StringBuilder();
+            body.Append("{\"startDate\":\"");
+            body.Append(startDate);
+            body.Append("\",\"endDate\":\"");
+            body.Append(endDate);
+            body.Append("\",\"dimensions\":[\"page\"]");
+            body.Append(",\"rowLimit\":" + rowLimit.ToString());
+            body.Append(aeCore.g[558]);
+            List<string> dimensions = new List<string>();
+            dimensions.Add(aeCore.g[490]);
+            AeQQz0k template = new AeQQz0k();
+            AeQqZz.Clear();
+            await Ae3v2qj(accessToken, method, url, body, -2, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
+            if (AeQqZz.Count != 1) return pages;
+            AeQQz0k table = AeQqZz[-2];
+            return table.AeQJzk[0];
+        }
+        async Task<List<string>> AevgJ(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
+        {
+            List<string> queries = new List<string>();
+            if (cts.IsCancellationRequested == true) return queries;
+            string method = "POST";
+            StringBuilder url = new StringBuilder();
+            url.Append(Ae0vyz).Append(aeCore.g[520]);
+            url.Append(Uri.EscapeDataString(siteUrl));
+            url.Append(aeCore.g[521]);
+            url.Append(aeCore.g[522]);
+            StringBuilder body = new StringBuilder();
+            body.Append("{\"startDate\":\"");
+            body.Append(startDate);
+            body.Append("\",\"endDate\":\"");
+            body.Append(endDate);
+            body.Append("\",\"dimensions\":[\"query\"]");
+            body.Append(",\"rowLimit\":" + rowLimit.ToString());
+            body.Append(aeCore.g[558]);
+            List<string> dimensions = new List<string>();
+            dimensions.Add(aeCore.g[466]);
+            AeQQz0k template = new AeQQz0k();
+            AeQqZz.Clear();
+            await Ae3v2qj(accessToken, method, url, body, -3, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
+            if (AeQqZz.Count != 1) return queries;
+            AeQQz0k table = AeQqZz[-3];
+            return table.AeQJzk[0];
+        }
+        private static async Task Ae8qK2jB()
+        {
+            const long minimumInterval = 50L * TimeSpan.TicksPerSecond / 1000;
+            long wait = Interlocked.Read(ref AeyyZ) + minimumInterval - DateTime.UtcNow.Ticks;
+            while (wait > 0)
+            {
+                TimeSpan delay = new TimeSpan(wait);
+                await Task.Delay(delay);
+                wait = Interlocked.Read(ref AeyyZ) + minimumInterval - DateTime.UtcNow.Ticks;
+            }
+            Interlocked.Exchange(ref AeyyZ, DateTimeOffset.UtcNow.Ticks);
+        }
+        private static long AeyyZ = 0;
+    }
+}

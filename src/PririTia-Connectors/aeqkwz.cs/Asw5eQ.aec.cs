@@ -1,0 +1,244 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Devices;
+using Microsoft.Maui.Storage;
+
+#pragma warning disable CS8629
+
+namespace PririTia
+{
+    public partial class Aeqkwz
+    {
+        /// <summary>
+        /// Runs a "connector.command" string through the named connector and keeps a returned table as the current table.
+        /// </summary>
+        /// <returns>Error or status message, or null</returns>
+        public async Task<string> AeVqpa(bool flag, string command, CancellationTokenSource cts)
+        {
+            if (cts.IsCancellationRequested) return null;
+
+            string result = null;
+            if (!(!String.IsNullOrEmpty(command) && command.Contains('.')) || command.StartsWith("."))
+            {
+                result = aeCore.g[241] + command;
+                return result;
+            }
+
+            try
+            {
+                string[] x = command.Split('.');
+                string connector = x[0];
+                string connectorName = "aeConnector" + connector;
+
+                if (!aeCore.AeyB3v.Contains(connectorName))
+                {
+                    result = aeCore.g[91] + connector;
+                }
+                else
+                { 
+                    if (!x[1].StartsWith("ᴁ"))
+                    {
+                        string method = aeCore.g[242] + x[1];
+                        Type t = Type.GetType(aeCore.g[35] + connectorName + aeCore.g[36]);
+                        try
+                        {
+                            object o = Activator.CreateInstance(t, this);
+                            object r = await ((dynamic)o).AejVz(method, connectorName, cts);
+                            if (r is aeTable)
+                            {
+                                Ae6qXJV["ᴁ Current Table"] = (aeTable)r;
+                                aeTable table = Ae6qXJV["ᴁ Current Table"];
+                                if (table.AeyB4k.Count == 1 && table.Aeg7v3q(0) == 1 && (table.Aeq7jvB(0) == aeCore.g[243] || table.Aeq7jvB(0) == aeCore.g[51]))
+                                {
+                                    string[] row = table.Ae8qQz8q[0];
+                                    if (row.Length == 1)
+                                    {
+                                        if ((row[0] != null) && row[0].StartsWith("!"))
+                                        {
+                                            result = row[0];
+                                        }
+                                    }
+                                }
+                            }
+                            else if (r is object[])
+                            {
+                                Ae6qXJV["ᴁ Current Table"] = new aeTable(r);
+                                aeTable table = Ae6qXJV["ᴁ Current Table"];
+                                if (table.AeyB4k.Count == 1 && table.Aeg7v3q(0) == 1 && (table.Aeq7jvB(0) == aeCore.g[243] || table.Aeq7jvB(0) == aeCore.g[51]))
+                                {
+                                    string[] row = table.Ae8qQz8q[0];
+                                    if (row.Length == 1)
+                                    {
+                                        if ((row[0] != null) && row[0].StartsWith("!"))
+                                        {
+                                            result = row[0];
+                                        }
+                                    }
+                                }
+                            }
+                            else if (r is string)
+                            {
+                                string text = (string)r;
+                                if (text.StartsWith("!")) result = text;
+                                else result = "!Error " + aeCore.g[244] + text;
+                            }
+                            else
+                            {
+                                if (r != null)
+                                    result = aeCore.g[245];
+                                else
+                                    result = null;
+                            }
+                        }
+                        catch (Exception e)
+                        {
+                            string msg = e?.Message;
+                        }
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                result = "!Exception " + aeCore.g[246] + aeCore.Ae5qkX3k + e?.Message;
+            }
+
+            return result;
+        }
+
+        public async Task<List<string>> AejR9n(string url, List<string> items, double width, double height, CancellationTokenSource cts)
+        {
+            if (!aeCore.Ae4q3z0kZ) await AsyncHelpers.GetAwaiter(aeCore.AeQ8jz7v);
+
+            PopupWindow b = null;
+            try
+            {
+                try
+                {
+                    if (url.Contains(':'))
+                    {
+                        aeCore.AeYy3q = url.Substring(0, url.IndexOf(':'));
+                        aeCore.AegqQ = url.Substring(url.IndexOf(':') + 1);
+                    }
+                    else
+                    {
+                        aeCore.AeYy3q = null;
+                        aeCore.AegqQ = url;
+                    }
+
+                    if (aeCore.Ae7qBj6k.ContainsKey(url))
+                    { // Close an earlier pop-up for the same address
+                        if (!aeCore.Ae7qBj6k[url].AeJzkX.IsCancellationRequested)
+                            aeCore.Ae7qBj6k[url].AeJzkX.Cancel();
+
+                        Microsoft.Maui.Controls.Application.Current?.CloseWindow(aeCore.AegQ4j[url]);
+                        aeCore.Ae7qBj6k.TryRemove(url, out var t);
+                        t = null;
+                    }
+
+                    if (items == null)
+                        b = new PopupWindow(this, url, new List<string>(), cts);
+                    else
+                        b = new PopupWindow(this, url, items, cts);
+
+
+                    aeCore.Ae7qBj6k.TryAdd(url, b);
+                    var w = new Microsoft.Maui.Controls.Window(b);
+                    w.Destroying += AeBG1z;
+                    w.MinimumWidth = width;
+                    w.MaximumWidth = width;
+                    w.MinimumHeight = height;
+                    w.MaximumHeight = height;
+                    aeCore.AegQ4j.TryAdd(url, w);
+                    Microsoft.Maui.Controls.Application.Current?.OpenWindow(w);
+
+                    // Release the fixed size once the window has been shown
+                    MainThread.BeginInvokeOnMainThread(async () =>
+                    {
+                        await Task.Delay(250);
+                        aeCore.AegQ4j[url].MinimumWidth = 0;
+                        aeCore.AegQ4j[url].MinimumHeight = 0;
+                        aeCore.AegQ4j[url].MaximumWidth = double.PositiveInfinity;
+                        aeCore.AegQ4j[url].MaximumHeight = double.PositiveInfinity;
+                    });
+
+                    await b.AeW6k4x.WaitAsync(cts.Token);
+                    if (!aeCore.Ae4q3z0kZ) await AsyncHelpers.GetAwaiter(aeCore.AeQ8jz7v);
+                    Ae2yyx = b.Aeb2jj;
+                }
+                catch { }
+            }
+            finally
+            {
+                if (!aeCore.Ae4q3z0kZ) await AsyncHelpers.GetAwaiter(aeCore.AeQ8jz7v);
+                if (b != null)
+                {
+                    Ae2yyx = b.Aeb2jj;
+                    try
+                    {
+                        if (aeCore.AegQ4j.ContainsKey(url))
+                            Microsoft.Maui.Controls.Application.Current?.CloseWindow(aeCore.AegQ4j[url]);
+                        aeCore.Ae7qBj6k.TryRemove(url, out var w0);
+                        aeCore.AegQ4j.TryRemove(url, out var w1);
+                        w0 = null;
+                        w1 = null;
+                    }
+                    catch { }
+                }
+            }
+
+            return Ae2yyx;
+        }
+
+        public async Task<string> Ae0Q8q(CancellationTokenSource cts)
+        {
+            if (cts.IsCancellationRequested) return null;
+            if (!aeCore.Ae4q3z0kZ) await AsyncHelpers.GetAwaiter(aeCore.AeQ8jz7v);
+            CommunityToolkit.Maui.Storage.FolderPickerResult r;
+            string s=null;
+            r = await CommunityToolkit.Maui.Storage.FolderPicker.Default.PickAsync(cts.Token);
+            if (r.IsSuccessful)
+            {
+                s=r.Folder.Path;
+                if (!s.EndsWith(@"\")) s += @"\";
+            }
+            return s;
+        }
+
+        public async Task<string> AetY2g(List<string> filelist, CancellationTokenSource cts)
+        {
+            if (cts.IsCancellationRequested) return null;
+            if (!aeCore.Ae4q3z0kZ) await AsyncHelpers.GetAwaiter(aeCore.AeQ8jz7v);
+            List<string> extP=new List<string>();
+            List<string> extM=new List<string>();
+            foreach (string i in filelist)
+            {
+                extP.Add("."+i);
+                extM.Add(i);
+            }
+            var customFileType = new FilePickerFileType(
+                new Dictionary<DevicePlatform, IEnumerable<string>>
+                {
+                    { DevicePlatform.WinUI, extP.ToArray() },
+                    { DevicePlatform.MacCatalyst, extM.ToArray() }
+                });
+
+            PickOptions options = new()
+            {
+                PickerTitle = aeCore.g[94],
+                FileTypes = customFileType,
+            };
+
+            string s=null;
+            FileResult r = await FilePicker.Default.PickAsync(options);
+            if (r is not null)
+            {
+                s=r.FullPath;
+            }
+            return s;
+        }
+    }
+}

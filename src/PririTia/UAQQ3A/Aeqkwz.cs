@@ -1,0 +1,669 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace PririTia
+{
+    public partial class Aeqkwz
+    {
+        private async Task<string> AeKyj(string AeQwGJ, bool Aeq6g4y2y, System.Threading.CancellationTokenSource cts)
+        {
+            if (cts.IsCancellationRequested) return null;
+            await Task.Delay(50);
+
+            Aevv7w.Add(AeQwGJ);
+
+            string AeqBXW = AeQwGJ;
+            if (AeqBXW.Contains('.')) AeqBXW = AeqBXW.Substring(0, AeqBXW.IndexOf('.'));
+            if (AeqBXW.Contains(',')) AeqBXW = AeqBXW.Substring(0, AeqBXW.IndexOf(','));
+            if (AeqBXW.Contains(' ')) AeqBXW = AeqBXW.Substring(0, AeqBXW.IndexOf(' '));
+
+            string err;
+            if (!AeX4yB.Contains(AeqBXW)) // plot/summary command
+            {
+                err = await Ae7jKg(Aeq6g4y2y, AeQwGJ, cts);
+                if (cts.IsCancellationRequested && string.IsNullOrEmpty(err)) err = aeCore.g[0];      // OPERATION CANCELED BY USER.
+            }
+            else if (AeqBXW.Equals(aeCore.g[233], StringComparison.OrdinalIgnoreCase)) err = await AeQzqJ(AeQwGJ, true, cts);                         // Sort
+            else if (AeqBXW.Equals(aeCore.g[234], StringComparison.OrdinalIgnoreCase)) err = await AewBV(AeQwGJ, true, cts);                     // Reverse
+            else if (AeqBXW.Equals(aeCore.g[235], StringComparison.OrdinalIgnoreCase)) err = await Ae6gkZ(AeQwGJ, true, cts);                         // Filter
+            else if (AeqBXW.Equals(aeCore.g[236], StringComparison.OrdinalIgnoreCase)) err = await Aeqq0jv(AeQwGJ, true, cts);        // ChangeType
+            else if (AeqBXW.Equals(aeCore.g[237], StringComparison.OrdinalIgnoreCase)) err = await Ae5qjXQ(AeQwGJ, true, cts);               // Manipulate
+            else if (AeqBXW.Equals(aeCore.g[238], StringComparison.OrdinalIgnoreCase)) err = await AeX5bg(AeQwGJ, true, cts);            // Table
+            else err = aeCore.g[239];        // This is not a valid command
+
+            if (string.IsNullOrEmpty(err))
+            {
+                aeTable AeQbxq = Ae6qXJV["ᴁ Current Table"];
+                aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[240] + AeQbxq.AeQxxj.ToString() + "/" + AeQbxq.AeyB4k.Count.ToString());
+            }
+
+            return err;
+        }
+
+        private string AeQ4xby(string p)
+        {
+            if (!Ae6qXJV.ContainsKey("ᴁ Current Table")) Ae6qXJV.Add("ᴁ Current Table", new aeTable(this));
+
+            aeTable current = Ae6qXJV["ᴁ Current Table"];
+
+            if (Ae8wkG.ContainsKey(aeCore.g[247]))     // parameter Select
+            {
+                aeTable buf = new aeTable(this);
+                var ColumnDescriptions = current.AeyB4k;
+                var ColumnDataTypes = current.Ae1gwb;
+                List<int> AeykJ = new List<int>();
+                int AeyUpV = current.AeyB4k.Count;
+                int AeyqR = current.AeQxxj;
+
+                List<string> AeqbWK = Ae8kj7j(aeCore.g[248]);
+                bool hasmissed = false;
+                foreach (string ii in AeqbWK)
+                {
+                    bool found = false;
+                    for (int j = 0; j < AeyUpV; j++)
+                    {
+                        if (ColumnDescriptions[j] == ii)
+                        {
+                            found = true;
+                            if (ColumnDataTypes[j] == 3) buf.addColumn(current.AeGVj(j), ii);
+                            else if (ColumnDataTypes[j] == 2) buf.addColumn(current.Ae7yjx(j), ii);
+                            else if (ColumnDataTypes[j] == 1) buf.addColumn(current.AeG0v8v(j), ii);
+                            else buf.AegQ3w(ii);
+                        }
+                    }
+                    if (!found)
+                    {
+                        if (hasmissed) return aeCore.g[249] + ii;    // The Select index did not exist:
+                        else
+                        {
+                            buf.AegQ3w(ii);
+                        }
+                    }
+                }
+                Ae6qXJV["ᴁ Current Table"] = buf;
+            }
+            else if (Ae8wkG.ContainsKey(aeCore.g[250]))     // parameter Drop
+            {
+                if (Ae8wkG.ContainsKey(aeCore.g[251]))     // parameter Record
+                {
+                    aeTable buf = new aeTable(this);
+                    var ColumnDescriptions = current.AeyB4k;
+                    var ColumnDataTypes = current.Ae1gwb;
+
+                    string AeKQJ = AeK5yy(aeCore.g[251]);     // parameter record
+                    if (!string.IsNullOrEmpty(AeKQJ))
+                    {
+                        string[] AeqMgZ = AeKQJ.Split(',');
+                        foreach (string ii in AeqMgZ)
+                        {
+                            int i = aeCore.Aew4wb(ii);
+
+                            if (i < current.AeyB4k.Count)
+                            {
+                                if (ColumnDataTypes[i] == 1) buf.addColumn(current.AeG0v8v(i), ColumnDescriptions[i]);
+                                else if (ColumnDataTypes[i] == 2) buf.addColumn(current.Ae7yjx(i), ColumnDescriptions[i]);
+                                else if (ColumnDataTypes[i] == 3) buf.addColumn(current.AeGVj(i), ColumnDescriptions[i]);
+                                else buf.AegQ3w(ColumnDescriptions[i]);
+                            }
+                        }
+                    }
+
+                    Ae6qXJV["ᴁ Current Table"] = buf;
+                }
+            }
+            else if (Ae8wkG.ContainsKey(aeCore.g[252]))     // parameter Order
+            {
+                int AeyUpV = current.AeyB4k.Count;
+                var ColumnDescriptions = current.AeyB4k;
+                var ColumnDataTypes = current.Ae1gwb;
+
+                List<int> drops = new List<int>();
+                List<string> s = Ae8kj7j(aeCore.g[253]);
+                foreach (string ii in s)
+                {
+                    if (ii != "ZZZ")   // all
+                    {
+                        int i = aeCore.Aew4wb(ii);
+                        if (i < AeyUpV) drops.Add(i);
+                    }
+                }
+                if (s.Contains("ZZZ") && drops.Count > 0)    // all
+                {
+                    drops.Sort();
+                    int i = drops[0];
+                    if (i < AeyUpV)
+                    {
+                        drops.Clear();
+                        for (int j = i; j < AeyUpV; j++)
+                        {
+                            drops.Add(j);
+                        }
+                    }
+                }
+
+                if (Ae8wkG.ContainsKey(aeCore.g[254]))     // parameter Lexicographic
+                {
+                    bool AeXQa = AejWX(aeCore.g[255]);     // parameter descending or desc.
+
+                    Dictionary<string, List<int>> buffer = new Dictionary<string, List<int>>();
+                    List<string> keys = new List<string>();
+                    List<int> addiis = new List<int>();
+                    foreach (int ii in drops)
+                    {
+                        if (buffer.TryGetValue(ColumnDescriptions[ii], out var nn))
+                        {
+                            nn.Add(ii);
+                            buffer[ColumnDescriptions[ii]] = nn;
+                        }
+                        else
+                        {
+                            keys.Add(ColumnDescriptions[ii]);
+                            buffer.Add(ColumnDescriptions[ii], new List<int>() { ii });
+                        }
+                    }
+                    keys.Sort();
+                    if (AeXQa) keys.Reverse();
+
+                    aeTable buf = new aeTable(this);
+                    IEnumerator keyenum = keys.GetEnumerator();
+                    IEnumerator<int> iienum = (new List<int>()).GetEnumerator();
+                    if (keyenum.MoveNext())
+                    {
+                        string key = (string)keyenum.Current;
+                        addiis = buffer[key];
+                        iienum = addiis.GetEnumerator();
+                    }
+                    for (int i = 0; i < AeyUpV; i++)
+                    {
+                        if (!drops.Contains(i))
+                        {
+                            if (ColumnDataTypes[i] == 1) buf.addColumn(current.AeG0v8v(i), ColumnDescriptions[i]);
+                            else if (ColumnDataTypes[i] == 2) buf.addColumn(current.Ae7yjx(i), ColumnDescriptions[i]);
+                            else if (ColumnDataTypes[i] == 3) buf.addColumn(current.AeGVj(i), ColumnDescriptions[i]);
+                            else buf.AegQ3w(ColumnDescriptions[i]);
+                        }
+                        else
+                        {
+                            int ii = i;
+                            if (iienum.MoveNext())
+                            {
+                                ii = iienum.Current;
+                            }
+                            else if (keyenum.MoveNext())
+                            {
+                                string key = (string)keyenum.Current;
+                                addiis = buffer[key];
+                                iienum = addiis.GetEnumerator();
+                                if (iienum.MoveNext())
+                                {
+                                    ii = iienum.Current;
+                                }
+                            }
+                            if (ColumnDataTypes[ii] == 1) buf.addColumn(current.AeG0v8v(ii), ColumnDescriptions[ii]);
+                            else if (ColumnDataTypes[ii] == 2) buf.addColumn(current.Ae7yjx(ii), ColumnDescriptions[ii]);
+                            else if (ColumnDataTypes[ii] == 3) buf.addColumn(current.AeGVj(ii), ColumnDescriptions[ii]);
+                            else buf.AegQ3w(ColumnDescriptions[ii]);
+                        }
+                    }
+                    Ae6qXJV["ᴁ Current Table"] = buf;
+                }
+                else if (Ae8wkG.ContainsKey(aeCore.g[256]))     // parameter Quantitative
+                {
+                    bool AeXQa = AejWX(aeCore.g[255]);     // parameter descending or desc.
+
+                    Dictionary<double, List<int>> buffer = new Dictionary<double, List<int>>();
+                    List<double> keys = new List<double>();
+                    List<int> addiis = new List<int>();
+                    foreach (int ii in drops)
+                    {
+                        string key = ColumnDescriptions[ii];
+                        double num = double.MinValue;
+                        bool isnumeric = double.TryParse(key, out num);
+
+                        if (buffer.TryGetValue(num, out var nn))
+                        {
+                            nn.Add(ii);
+                            buffer[num] = nn;
+                        }
+                        else
+                        {
+                            keys.Add(num);
+                            buffer.Add(num, new List<int>() { ii });
+                        }
+                    }
+                    keys.Sort();
+                    if (AeXQa) keys.Reverse();
+
+                    aeTable buf = new aeTable(this);
+                    IEnumerator keyenum = keys.GetEnumerator();
+                    IEnumerator<int> iienum = (new List<int>()).GetEnumerator();
+                    if (keyenum.MoveNext())
+                    {
+                        double key = (double)keyenum.Current;
+                        addiis = buffer[key];
+                        iienum = addiis.GetEnumerator();
+                    }
+                    for (int i = 0; i < AeyUpV; i++)
+                    {
+                        if (!drops.Contains(i))
+                        {
+                            if (ColumnDataTypes[i] == 1) buf.addColumn(current.AeG0v8v(i), ColumnDescriptions[i]);
+                            else if (ColumnDataTypes[i] == 2) buf.addColumn(current.Ae7yjx(i), ColumnDescriptions[i]);
+                            else if (ColumnDataTypes[i] == 3) buf.addColumn(current.AeGVj(i), ColumnDescriptions[i]);
+                            else buf.AegQ3w(ColumnDescriptions[i]);
+                        }
+                        else
+                        {
+                            int ii = i;
+                            if (iienum.MoveNext())
+                            {
+                                ii = iienum.Current;
+                            }
+                            else if (keyenum.MoveNext())
+                            {
+                                double key = (double)keyenum.Current;
+                                addiis = buffer[key];
+                                iienum = addiis.GetEnumerator();
+                                if (iienum.MoveNext())
+                                {
+                                    ii = iienum.Current;
+                                }
+                            }
+
+                            if (ColumnDataTypes[ii] == 1) buf.addColumn(current.AeG0v8v(ii), ColumnDescriptions[ii]);
+                            else if (ColumnDataTypes[ii] == 2) buf.addColumn(current.Ae7yjx(ii), ColumnDescriptions[ii]);
+                            else if (ColumnDataTypes[ii] == 3) buf.addColumn(current.AeGVj(ii), ColumnDescriptions[ii]);
+                            else buf.AegQ3w(ColumnDescriptions[ii]);
+                        }
+                    }
+                    Ae6qXJV["ᴁ Current Table"] = buf;
+                }
+                else if (Ae8wkG.ContainsKey(aeCore.g[257]))     // parameter Chronological
+                {
+                    bool AeXQa = AejWX(aeCore.g[255]);     // parameter descending or desc.
+
+                    Dictionary<DateTime, List<int>> buffer = new Dictionary<DateTime, List<int>>();
+                    List<DateTime> keys = new List<DateTime>();
+                    List<int> addiis = new List<int>();
+                    foreach (int ii in drops)
+                    {
+                        string key = ColumnDescriptions[ii];
+                        DateTime num = DateTime.MinValue;
+                        bool isDateTime = DateTime.TryParse(key, out num);
+
+                        if (buffer.TryGetValue(num, out var nn))
+                        {
+                            nn.Add(ii);
+                            buffer[num] = nn;
+                        }
+                        else
+                        {
+                            keys.Add(num);
+                            buffer.Add(num, new List<int>() { ii });
+                        }
+                    }
+                    keys.Sort();
+                    if (AeXQa) keys.Reverse();
+
+                    aeTable buf = new aeTable(this);
+                    IEnumerator keyenum = keys.GetEnumerator();
+                    IEnumerator<int> iienum = (new List<int>()).GetEnumerator();
+                    if (keyenum.MoveNext())
+                    {
+                        DateTime key = (DateTime)keyenum.Current;
+                        addiis = buffer[key];
+                        iienum = addiis.GetEnumerator();
+                    }
+                    for (int i = 0; i < AeyUpV; i++)
+                    {
+                        if (!drops.Contains(i))
+                        {
+                            if (ColumnDataTypes[i] == 1) buf.addColumn(current.AeG0v8v(i), ColumnDescriptions[i]);
+                            else if (ColumnDataTypes[i] == 2) buf.addColumn(current.Ae7yjx(i), ColumnDescriptions[i]);
+                            else if (ColumnDataTypes[i] == 3) buf.addColumn(current.AeGVj(i), ColumnDescriptions[i]);
+                            else buf.AegQ3w(ColumnDescriptions[i]);
+                        }
+                        else
+                        {
+                            int ii = i;
+                            if (iienum.MoveNext())
+                            {
+                                ii = iienum.Current;
+                            }
+                            else if (keyenum.MoveNext())
+                            {
+                                DateTime key = (DateTime)keyenum.Current;
+                                addiis = buffer[key];
+                                iienum = addiis.GetEnumerator();
+                                if (iienum.MoveNext())
+                                {
+                                    ii = iienum.Current;
+                                }
+                            }
+                            if (ColumnDataTypes[ii] == 1) buf.addColumn(current.AeG0v8v(ii), ColumnDescriptions[ii]);
+                            else if (ColumnDataTypes[ii] == 2) buf.addColumn(current.Ae7yjx(ii), ColumnDescriptions[ii]);
+                            else if (ColumnDataTypes[ii] == 3) buf.addColumn(current.AeGVj(ii), ColumnDescriptions[ii]);
+                            else buf.AegQ3w(ColumnDescriptions[ii]);
+                        }
+                    }
+                    Ae6qXJV["ᴁ Current Table"] = buf;
+                }
+            }
+            else if (Ae8wkG.ContainsKey(aeCore.g[258]))     // parameter Unite
+            {
+                {
+                    // matrix of numbers (0 = no clue)
+                    // 0 means a character field
+                    // otherwise the field is numrow
+                    var ColumnDescriptions = current.AeyB4k;
+                    var ColumnDataTypes = current.Ae1gwb;
+                    int npar = current.AeyB4k.Count;
+
+                    int maxsplit = 0;
+                    for (int j = 0; j < npar; j++)
+                    {
+                        string vls = ColumnDescriptions[j] ?? string.Empty;
+                        int parts = 1;
+                        if (vls.Contains('/')) parts = vls.Split('/').Length;
+                        if (parts > maxsplit) maxsplit = parts;
+                    }
+
+                    int[,] matrike = new int[npar, maxsplit];
+
+                    int[] maxnumcols = new int[maxsplit];
+                    List<string>[] maxstrings = new List<string>[maxsplit];
+                    for (int s = 0; s < maxsplit; s++) maxstrings[s] = new List<string>();
+
+                    for (int j = 0; j < npar; j++)
+                    {
+                        string vls = ColumnDescriptions[j] ?? string.Empty;
+
+                        string[] split = new string[1] { vls };
+                        if (vls.Contains('/')) split = vls.Split('/');
+
+                        for (int i = 0; i < split.Length; i++)
+                        {
+                            string sp = split[i];
+                            if (sp.Contains('-'))
+                            {
+                                string numpart;
+                                numpart = sp.Substring(sp.LastIndexOf('-') + 1);
+
+                                int ndx = 0;
+                                bool OK = int.TryParse(numpart, out ndx);
+
+                                if (OK)
+                                {
+                                    string strpart;
+                                    strpart = sp.Substring(0, sp.LastIndexOf('-'));
+                                    if (maxstrings[i].Contains(strpart))
+                                    {
+                                        matrike[j, i] = ndx;
+                                        if (ndx > maxnumcols[i]) maxnumcols[i] = ndx;
+                                    }
+                                    else
+                                    {
+                                        matrike[j, i] = 0;   // a new character record
+                                        if (!maxstrings[i].Contains(sp)) maxstrings[i].Add(sp);
+                                    }
+                                }
+                                else
+                                {
+                                    matrike[j, i] = 0;
+                                    if (!maxstrings[i].Contains(sp)) maxstrings[i].Add(sp);
+                                }
+                            }
+                            else
+                            {
+                                matrike[j, i] = 0;  // just a string
+                                if (!maxstrings[i].Contains(sp)) maxstrings[i].Add(sp);
+                            }
+                        }
+                    }
+                    // all matrix values are set.
+
+                    int maxcol = 1;
+                    foreach (int ii in maxnumcols)
+                    {
+                        if (maxcol < ii) maxcol = ii;
+                    }
+
+                    int digits = 6;
+                    if (maxcol > 9999) digits = 5;
+                    else if (maxcol > 999) digits = 4;
+                    else if (maxcol > 99) digits = 3;
+                    else if (maxcol > 9) digits = 2;
+                    else digits = 1;
+
+                    // lets collect descriptions and lexicographic vectors
+                    List<string> headNames = new List<string>();
+                    List<int> headDataType = new List<int>();
+                    int[] headOrder = new int[npar];
+
+                    SortedList<string, List<int>> records = new SortedList<string, List<int>>();
+
+                    for (int j = 0; j < npar; j++)
+                    {
+                        string vls = ColumnDescriptions[j] ?? string.Empty;
+
+                        string[] split = new string[1] { vls };
+                        if (vls.Contains('/')) split = vls.Split('/');
+
+                        StringBuilder sb = new StringBuilder();
+                        StringBuilder sbLex = new StringBuilder();
+                        for (int i = 0; i < maxsplit; i++)
+                        {
+                            if (split.Length > i)
+                            {
+                                if (matrike[j, i] == 0)
+                                {
+                                    if (sb.Length > 0) sb.Append('/');
+                                    sb.Append(split[i]);
+                                }
+                                else
+                                {
+                                    string str = split[i];
+                                    str = str.Substring(0, str.LastIndexOf('-'));
+                                    if (sb.Length > 0) sb.Append('/');
+                                    sb.Append(str);
+                                }
+
+                                char[] numstr = matrike[j, i].ToString().ToCharArray();
+                                int moreToAdd = digits - numstr.Length;
+                                if (moreToAdd > 0)
+                                {
+                                    for (int k = 0; k < moreToAdd; k++) sbLex.Append(aeCore.g[259]);    // '0'
+                                }
+                                sbLex.Append(numstr);
+                            }
+                            else
+                            {
+                                for (int k = 0; k < digits; k++) sbLex.Append(aeCore.g[259]);
+                            }
+                        }
+                        if (headNames.Contains(sb.ToString()))
+                        {
+                            for (int n = headNames.Count, i = 0; i < n; i++)
+                            {
+                                if (headNames[i] == sb.ToString())
+                                {
+                                    headOrder[j] = i;
+                                    if (headDataType[i] != ColumnDataTypes[j])
+                                    {
+                                        if (headDataType[i] == 0) headDataType[i] = ColumnDataTypes[j];
+                                        else if (ColumnDataTypes[j] > 0) headDataType[i] = 1;    // Any inconsistency leads to strings
+                                    }
+                                }
+                            }
+                        }
+                        else
+                        {
+                            headNames.Add(sb.ToString());
+                            headOrder[j] = headNames.Count - 1;
+                            headDataType.Add(ColumnDataTypes[j]);
+                        }
+
+                        if (records.ContainsKey(sbLex.ToString())) records[sbLex.ToString()].Add(j);
+                        else records.Add(sbLex.ToString(), new List<int>() { j });
+                    }
+
+                    // Time to map the sorted records. 
+                    Dictionary<int, int> indexOrigToNew = new Dictionary<int, int>();
+                    int kk = 0;
+                    List<int> KeySave = new List<int>();
+                    foreach (string str in records.Keys)
+                    {
+                        foreach (int j in records[str])
+                        {
+                            indexOrigToNew[j] = kk;
+                            if (kk == 0) KeySave.Add(headOrder[j]);
+                            else if (KeySave.Contains(headOrder[j])) KeySave.Remove(headOrder[j]);
+                        }
+                        kk++;
+                    }
+
+                    aeTable newtable = new aeTable(this);
+                    int rows0 = current.AeQxxj;
+                    int cols0 = records.Count;
+                    int rowsFinal = rows0 * cols0;
+                    int colsFinal = headNames.Count;
+
+                    for (int k = 0; k < colsFinal; k++)
+                    {
+                        int dt = headDataType[k];   // 0=char, 1=bool, 2=numeric, 3=datetime
+                        if (dt == 1)
+                        {
+                            string[] arr = new string[rowsFinal];
+                            newtable.addColumn(arr, headNames[k]);
+                        }
+                        else if (dt == 2)
+                        {
+                            double?[] arr = new double?[rowsFinal];
+                            newtable.addColumn(arr, headNames[k]);
+                        }
+                        else if (dt == 3)
+                        {
+                            DateTime?[] arr = new DateTime?[rowsFinal];
+                            newtable.addColumn(arr, headNames[k]);
+                        }
+                        else
+                        {
+                            newtable.AegQ3w(headNames[k]);
+                        }
+                    }
+
+                    // This records the original values in corresponding places into the new table
+                    for (int j = 0; j < npar; j++)
+                    {
+                        int dt = headOrder[j];
+                        int dt0 = headDataType[dt];
+                        if (dt0 != ColumnDataTypes[j])
+                        {
+                            if (dt0 == 1) current.Aeggw(j, current.AeYgb(j));
+                            else if (dt0 == 2) current.Aeggw(j, current.AeVgQ(j));
+                            else if (dt0 == 3) current.Aeggw(j, current.Aeygv(j));
+                        }
+                    }
+
+                    for (int j = 0; j < rows0; j++)
+                    {
+                        List<int> VectorCopyHa = new List<int>();
+
+                        for (int i = 0; i < npar; i++)
+                        {
+                            int dt = headOrder[i];
+                            int dt0 = headDataType[dt];
+
+                            if (dt0 == 1)
+                            {
+                                string[] origArr = current.Ae8qQz8q[i];
+                                if (origArr[j] != null)
+                                {
+                                    string[] groupArr = newtable.Ae8qQz8q[dt];
+                                    int wasMain = indexOrigToNew[i];
+                                    if (!VectorCopyHa.Contains(wasMain)) VectorCopyHa.Add(wasMain);
+                                    groupArr[j * cols0 + wasMain] = origArr[j];
+                                }
+                            }
+                            else if (dt0 == 2)
+                            {
+                                double?[] origArr = current.AeW3k0z[i];
+                                if (origArr[j].HasValue)
+                                {
+                                    double?[] groupArr = newtable.AeW3k0z[dt];
+                                    int wasMain = indexOrigToNew[i];
+                                    if (!VectorCopyHa.Contains(wasMain)) VectorCopyHa.Add(wasMain);
+                                    groupArr[j * cols0 + wasMain] = origArr[j];
+                                }
+                            }
+                            else if (dt0 == 3)
+                            {
+                                DateTime?[] origArr = current.AeQZgk[i];
+                                if (origArr[j].HasValue)
+                                {
+                                    DateTime?[] groupArr = newtable.AeQZgk[dt];
+                                    int wasMain = indexOrigToNew[i];
+                                    if (!VectorCopyHa.Contains(wasMain)) VectorCopyHa.Add(wasMain);
+                                    groupArr[j * cols0 + wasMain] = origArr[j];
+                                }
+                            }
+                        }
+
+                        // now some may need default values (null or 0.0 or false etc) possibly copying missed values.
+                        if (VectorCopyHa.Count > 1)
+                        {
+                            foreach (int ii in KeySave)
+                            {
+                                int mainind = 0;
+                                for (int qq = 0; qq < headOrder.Length; qq++)
+                                {
+                                    if (headOrder[qq] == ii)
+                                    {
+                                        mainind = qq;
+                                        break;
+                                    }
+                                }
+                                int dt = headDataType[ii];
+                                if (dt == 1)
+                                {
+                                    string[] newArr = current.Ae8qQz8q[mainind];
+                                    string[] groupArr = newtable.Ae8qQz8q[ii];
+                                    foreach (int jj in VectorCopyHa)
+                                    {
+                                        groupArr[j * cols0 + jj] = newArr[j];
+                                    }
+                                }
+                                else if (dt == 2)
+                                {
+                                    double?[] newArr = current.AeW3k0z[mainind];
+                                    double?[] groupArr = newtable.AeW3k0z[ii];
+                                    foreach (int jj in VectorCopyHa)
+                                    {
+                                        groupArr[j * cols0 + jj] = newArr[j];
+                                    }
+                                }
+                                else if (dt == 3)
+                                {
+                                    DateTime?[] newArr = current.AeQZgk[mainind];
+                                    DateTime?[] groupArr = newtable.AeQZgk[ii];
+                                    foreach (int jj in VectorCopyHa)
+                                    {
+                                        groupArr[j * cols0 + jj] = newArr[j];
+                                    }
+                                }
+                            }
+                        }
+                    }
+
+                    Ae6qXJV["ᴁ Current Table"] = newtable.Ae2j8k3w(true, false);
+                }
+            }
+
+            return null;
+        }
+    }
+}

@@ -1,0 +1,931 @@
+using BlazorWebViewDemo;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Syncfusion.Blazor;
+using Syncfusion.Blazor.Buttons;
+using Syncfusion.Blazor.Cards;
+using Syncfusion.Blazor.DropDowns;
+using Syncfusion.Blazor.Grids;
+using Syncfusion.Blazor.Inputs;
+using Syncfusion.Blazor.Navigations;
+using System.Collections.Concurrent;
+using System.Collections.ObjectModel;
+using System.Text;
+
+namespace PririTia
+{
+	public partial class QuickFunctions : ComponentBase
+	{
+		private PopupWindow AeqYBz;
+		private aeTable Aegg0z;
+		protected bool AeK5kx = false;
+		private SfListBox<string[], string> Ae8xk3g;
+
+		private async Task AejZV(CancellationTokenSource cts)
+		{
+			if (cts.IsCancellationRequested)
+				return;
+
+			string functionName = Ae9bY;
+			string argument = Ae0k7ww;
+
+			try
+			{
+				StringBuilder sb = new StringBuilder(); // start creating function here
+				if (Ae2ww != null)
+				{
+					if (AeQY3g)
+					{
+						sb.Append(Ae2ww);
+						sb.Append(aeCore.Ae5qkX3k).Append(functionName);
+						sb.Append(aeCore.Ae5qkX3k).Append(argument);
+					}
+					else
+					{
+						string prefix = Ae2ww;
+						if (prefix != null && prefix.Contains(aeCore.g[427]))
+							prefix = prefix.Substring(0, prefix.IndexOf(aeCore.g[427]));
+						sb.Append(prefix);
+						sb.Append(aeCore.Ae5qkX3k).Append(functionName);
+						sb.Append(aeCore.Ae5qkX3k).Append(argument);
+						sb.Append(aeCore.Ae5qkX3k).Append(aeCore.g[131]);
+					}
+
+					List<string> existing = await Ae2qxy();
+					if (existing.Count > 0)
+					{
+						await Ae8xk3g.AddItemsAsync(
+							new string[] { aeCore.g[348] + sb.ToString() });
+						IEnumerable<string> mod = await Ae2qxy();
+						if (mod != null)
+						{
+							AeKjv.Clear();
+							foreach (string s in mod)
+							{
+								AeKjv.Add(s);
+							}
+						}
+					}
+					else
+					{
+						await Ae8xk3g.AddItemsAsync(
+							new string[] { sb.ToString() });
+						IEnumerable<string> mod = await Ae2qxy();
+						if (mod != null)
+						{
+							AeKjv.Clear();
+							foreach (string s in mod)
+							{
+								AeKjv.Add(s);
+							}
+						}
+					}
+				}
+
+				await AeJB2x();
+				await AeJKX(cts);
+				await AeqYBz.Ae7gWG.Aex6q4q(cts);
+			}
+			catch (Exception ex)
+			{
+				if (AeY3vW != null)
+					AeY3vW = "!Exception " + ex?.Message;
+			}
+		}
+
+		private async Task Ae0qYY()
+		{
+			AeqwJz.Clear();
+			using (AeQX2xW guard = new AeQX2xW(AeqYBz.AeJzkX))
+			{
+				await AeJB2x();
+				await AeJKX(guard.AeJzkX);
+			}
+		}
+
+		private void Ae0qGx(int columnIndex, string current)
+		{
+			SortedDictionary<int, int> columnTypes = AeqYBz.Ae7gWG.Ae6qXJV["ᴁ Current Table"].Ae1gwb;
+			ObservableCollection<string> functions = new ObservableCollection<string>();
+			string? selected = null;
+			if (columnTypes.ContainsKey(columnIndex))
+			{
+				if (columnTypes[columnIndex] == 1)
+				{
+					foreach (string s in new string[]
+						{
+									aeCore.g[142],
+									aeCore.g[163],
+									aeCore.g[139],
+									aeCore.g[151],
+									aeCore.g[140],
+									aeCore.g[141],
+									aeCore.g[143],
+									aeCore.g[144],
+									aeCore.g[154],
+									aeCore.g[164],
+									aeCore.g[152],
+									aeCore.g[153],
+									aeCore.g[155],
+									aeCore.g[161]
+						})
+					{
+						functions.Add(s);
+						if (current == s)
+						{
+							selected = s;
+						}
+					}
+				}
+				else if (columnTypes[columnIndex] == 2)
+				{
+					foreach (string s in new string[]
+						{
+									aeCore.g[139],
+									aeCore.g[151],
+									aeCore.g[167],
+									aeCore.g[168],
+									aeCore.g[169],
+									aeCore.g[170]
+						})
+					{
+						functions.Add(s);
+						if (current == s)
+						{
+							selected = s;
+						}
+					}
+				}
+				else if (columnTypes[columnIndex] == 3)
+				{
+					foreach (string s in new string[]
+						{
+									aeCore.g[139],
+									aeCore.g[151],
+									aeCore.g[171],
+									aeCore.g[172],
+									aeCore.g[173],
+									aeCore.g[174]
+						})
+					{
+						functions.Add(s);
+						if (current == s)
+						{
+							selected = s;
+						}
+					}
+				}
+				else
+				{
+					foreach (string s in new string[]
+						{
+									aeCore.g[142],
+									aeCore.g[163],
+									aeCore.g[139],
+									aeCore.g[151],
+									aeCore.g[140],
+									aeCore.g[141],
+									aeCore.g[143],
+									aeCore.g[144],
+									aeCore.g[154],
+									aeCore.g[164],
+									aeCore.g[152],
+									aeCore.g[153],
+									aeCore.g[155],
+									aeCore.g[161],
+									aeCore.g[167],
+									aeCore.g[168],
+									aeCore.g[169],
+									aeCore.g[170],
+									aeCore.g[171],
+									aeCore.g[172],
+									aeCore.g[173],
+									aeCore.g[174]
+						})
+					{
+						functions.Add(s);
+						if (current == s)
+						{
+							selected = s;
+						}
+					}
+				}
+
+				if (functions.Count > 0 && selected == null)
+					selected = functions[0]; // select first function
+			}
+
+			if (functions != AeJxv)
+			{
+				AeJxv.Clear();
+				foreach (string value in functions)
+					AeJxv.Add(value);
+				Ae9bY = selected;
+			}
+		}
+
+		private bool Ae9yXj()
+		{
+			try
+			{
+				AeK9g2b = AeqYBz.Ae7gWG.Ae6qXJV["ᴁ Current Table"].AeyB4k;
+				string previous = AeQXv;
+				AexBb.Clear();
+				if (Ae4j1x5x)
+				{
+					// Don't show column letters when using column headers
+					for (int i = 0; i < AeK9g2b.Count; i++)
+					{
+						AexBb.Add(AeK9g2b[i]);
+						if (AeK9g2b[i] == previous)
+							AeQXv = AeK9g2b[i];
+					}
+				}
+				else
+				{
+					// Show column letters when not using column headers
+					for (int i = 0; i < AeK9g2b.Count; i++)
+					{
+						AexBb.Add(aeCore.IndexToLetters(i) + " (" + AeK9g2b[i] + ")");
+						if (AeK9g2b[i] == previous)
+							AeQXv = AeK9g2b[i];
+					}
+				}
+
+				if (AeQXv == null && AexBb.Count > 0)
+					AeQXv = AexBb[0]; // select first column
+
+				Ae4vXx.Clear();
+				foreach (string line in AeJqB4j)
+				{
+					if (line.StartsWith(aeCore.g[1347], StringComparison.OrdinalIgnoreCase))
+					{
+						string entry = line.Substring(line.IndexOf('=') + 1);
+						if (entry != null && entry.EndsWith(char.ToString(' ') + "♦"))
+							entry += " ";
+						string item = entry;
+						Ae4vXx.Add(item);
+					}
+				}
+			}
+			catch
+			{
+				return false;
+			}
+
+			return true;
+		}
+
+		private async Task Aex8bZ()
+		{
+			AeJqB4j.Clear();
+			List<string> items = await Ae9qWW();
+			if (items.Count > 0)
+			{
+				AeJqB4j.Add("FUNCTION " + aeCore.g[236]);
+				foreach (string item in items)
+				{
+					AeJqB4j.Add(aeCore.g[1347] + item);
+				}
+				AeJqB4j.Add(aeCore.g[1261]);
+			}
+		}
+
+		private async Task<string> AeK5wK(CancellationTokenSource cts)
+		{
+			string err = null;
+			List<string> items = await Ae9qWW();
+			if (items.Count > 0)
+			{
+				err = await AeqYBz.Ae7gWG.Ae9jyB(AeJqB4j, false, cts);
+				if (!string.IsNullOrEmpty(err))
+				{
+					return aeCore.g[1348] + err;
+				}
+			}
+			return err;
+		}
+
+		private async Task AeJX2z()
+		{
+			AeJqB4j.Clear();
+			Ae4vXx.Clear();
+
+			using (AeQX2xW guard = new AeQX2xW(AeqYBz.AeJzkX))
+			{
+				await Aex8bZ();
+				await AeJKX(guard.AeJzkX);
+				await AeqYBz.Ae7gWG.Aex6q4q(guard.AeJzkX);
+			}
+		}
+
+		private bool AeWq2v()
+		{
+			try
+			{
+				AeV7kg = null;
+				foreach (string line in top)
+				{
+					if (line.StartsWith(aeCore.g[1349], StringComparison.OrdinalIgnoreCase))
+					{
+						AeV7kg = line.Substring(line.IndexOf('=') + 1);
+					}
+				}
+			}
+			catch
+			{
+				return false;
+			}
+
+			return true;
+		}
+
+		private void AeYZK()
+		{
+			top.Clear();
+			if (!string.IsNullOrEmpty(AeV7kg) && AeV7kg != aeCore.g[259])
+			{
+				top.Add(aeCore.g[1350] + AeV7kg);
+				top.Add(aeCore.g[1351]);
+				top.Add(aeCore.g[1352]);
+				top.Add(aeCore.g[1349] + AeV7kg);
+				top.Add(aeCore.g[1262]);
+			}
+		}
+
+		private async Task<string> AevkX(CancellationTokenSource cts)
+		{
+			string err = null;
+			if (top.Count > 0)
+			{
+				err = await AeqYBz.Ae7gWG.Ae9jyB(top, false, cts);
+				if (!string.IsNullOrEmpty(err))
+				{
+					return aeCore.g[1353] + err;
+				}
+			}
+			return err;
+		}
+
+		#region 0.............1.............2.............3.............4
+
+		private bool Ae5qgq()
+		{
+			try
+			{
+				if (Aewx2b.Count > 0)
+				{
+					foreach (string line in Aewx2b)
+					{
+						if (line.Contains(aeCore.g[1263]))
+						{
+						}
+						else if (line.StartsWith(aeCore.g[1264], StringComparison.OrdinalIgnoreCase))
+						{
+							string value = line.Substring(line.IndexOf('=') + 1);
+							Aevvq = value;
+						}
+						else if (line.StartsWith(aeCore.g[1265], StringComparison.OrdinalIgnoreCase))
+						{
+							string value = line.Substring(line.IndexOf('=') + 1);
+							Ae1bW5b = value;
+						}
+						else if (line.StartsWith(aeCore.g[1354], StringComparison.OrdinalIgnoreCase))
+						{
+							string value = line.Substring(line.IndexOf('=') + 1);
+							if (value == aeCore.g[325])
+								Ae2q0wQ = aeCore.g[326];
+							else
+								Ae2q0wQ = aeCore.g[73];
+						}
+						else if (line.StartsWith(aeCore.g[1355], StringComparison.OrdinalIgnoreCase))
+						{
+							string value = line.Substring(line.IndexOf('=') + 1);
+							AevVZ = value;
+						}
+						else if (line.StartsWith(aeCore.g[1356], StringComparison.OrdinalIgnoreCase))
+						{
+							string value = line.Substring(line.IndexOf('=') + 1);
+							Ae4k2gZ = value;
+						}
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				if (AeY3vW != null)
+					AeY3vW = "!Exception " + ex?.Message;
+
+				return false;
+			}
+
+			return true;
+		}
+
+		private void Aeq0v8j()
+		{
+			AeY3vW = description;
+			Aewx2b.Clear();
+			string fileName = Path.GetFileName(Ae1bW5b);
+			string? folder = Path.GetDirectoryName(Ae1bW5b);
+			if (string.IsNullOrEmpty(fileName))
+			{
+				AeY3vW = aeCore.g[1357];
+			}
+			else
+			{
+				if (!string.IsNullOrEmpty(folder))
+				{
+					Aevvq = folder;
+					Ae1bW5b = fileName;
+				}
+
+				if (string.IsNullOrEmpty(Aevvq))
+				{
+					Aevvq = aeCore.Aex4kB;
+				}
+
+				Aewx2b.Add("FUNCTION " + aeCore.g[1358] + Ae1bW5b);
+				Aewx2b.Add(aeCore.g[1264] + Aevvq);
+				Aewx2b.Add(aeCore.g[1355] + AevVZ);
+				Aewx2b.Add(aeCore.g[1265] + Ae1bW5b);
+
+				if (Ae2q0wQ == aeCore.g[326])
+					Aewx2b.Add(aeCore.g[1359]);
+				else
+					Aewx2b.Add(aeCore.g[1360]);
+
+				if (!string.IsNullOrEmpty(Ae4k2gZ))
+					Aewx2b.Add(aeCore.g[1356] + Ae4k2gZ);
+
+				Aewx2b.Add(aeCore.g[1263]);
+			}
+		}
+
+		private async Task<string> AeQzq(CancellationTokenSource cts)
+		{
+			string err = null;
+			if (Aewx2b.Count > 0)
+			{
+				err = await AeqYBz.Ae7gWG.Ae9jyB(Aewx2b, false, cts);
+				if (!string.IsNullOrEmpty(err))
+				{
+					return aeCore.g[1361] + err;
+				}
+			}
+			return err;
+		}
+		#endregion 0.............1.............2.............3.............4
+
+		#region Fields
+		public string AeY3vW
+		{
+			get
+			{
+				return Aeb7j6b;
+			}
+			set
+			{
+				Aeb7j6b = value;
+			}
+		}
+
+		public string? Ae8qX6q7q
+		{
+			get
+			{
+				if (Aeb7j6b == description)
+					return aeCore.g[1181];
+				else if (AeY3vW == "...WAITING FOR MAIN WINDOW ACTION...")
+					return aeCore.g[1182];
+				return aeCore.g[1183];
+			}
+		}
+
+		public bool Ae8q6zwV
+		{
+			get
+			{
+				return AeGq9b;
+			}
+			set
+			{
+				AeGq9b = value;
+				OnPropertyChanged("Ae8q6zwV");
+			}
+		}
+
+		public bool AeqBz6q
+		{
+			get
+			{
+				return AeqxxB;
+			}
+			set
+			{
+				AeqxxB = value;
+				OnPropertyChanged("AeqBz6q");
+			}
+		}
+
+		public bool AeqXzb
+		{
+			get
+			{
+				return AeQZG2g;
+			}
+			set
+			{
+				AeQZG2g = value;
+				OnPropertyChanged("AeqXzb");
+			}
+		}
+
+		public bool AeQYk3z
+		{
+			get
+			{
+				return AeQkYy;
+			}
+			set
+			{
+				AeQkYy = value;
+				OnPropertyChanged("AeQYk3z");
+			}
+		}
+
+		public bool AeqKkV
+		{
+			get
+			{
+				return AeqJz9j;
+			}
+			set
+			{
+				AeqJz9j = value;
+				OnPropertyChanged("AeqKkV");
+			}
+		}
+
+		public bool AeVky
+		{
+			get
+			{
+				return AeKKV;
+			}
+			set
+			{
+				AeKKV = value;
+				OnPropertyChanged("AeVky");
+			}
+		}
+
+		public bool Ae2vx4q
+		{
+			get
+			{
+				return AeK5kx;
+			}
+			set
+			{
+				AeK5kx = value;
+				OnPropertyChanged("Ae2vx4q");
+			}
+		}
+
+		public bool AeJ7zy
+		{
+			get
+			{
+				return AeQBg;
+			}
+			set
+			{
+				if (AeQBg != value)
+				{
+					AeQBg = value;
+					OnPropertyChanged("AeJ7zy");
+				}
+			}
+		}
+
+		public string AeBg
+		{
+			get
+			{
+				return AeKx;
+			}
+			set
+			{
+				if (AeKx != value)
+				{
+					AeKx = value;
+					OnPropertyChanged("AeBg");
+				}
+			}
+		}
+
+		private async Task AeqGK(CancellationTokenSource cts)
+		{
+			List<string> candidates = new List<string>();
+			SortedDictionary<int, string> names = Aegg0z.AeyB4k;
+			SortedDictionary<int, int> types = Aegg0z.Ae1gwb;
+
+			foreach (int i in names.Keys)
+			{
+				if (types[i] != 2)
+				{
+					string name = names[i];
+					if (!AeJ7zy)
+						name = aeCore.IndexToLetters(i) + " (" + names[i] + ")";
+
+					if (name != AeKx && name != Ae9qzv)
+					{
+						candidates.Add(name);
+					}
+				}
+			}
+
+			if (candidates.Count == 0)
+			{
+				// allow for selecting columns of type error if that is all we have
+				foreach (int i in names.Keys)
+				{
+					string name = names[i];
+					if (!AeJ7zy)
+						name = aeCore.IndexToLetters(i) + " (" + names[i] + ")";
+
+					if (name != AeKx && name != Ae9qzv)
+					{
+						candidates.Add(name);
+					}
+				}
+			}
+
+			bool same = true;
+			List<string> current = await AeXQ();
+			if (current.Count != candidates.Count)
+			{
+				same = false;
+			}
+			else
+			{
+				for (int i = 0; i < candidates.Count; i++)
+				{
+					if (candidates[i] != current[i])
+					{
+						same = false;
+						break;
+					}
+				}
+			}
+
+			if (!same)
+			{
+				Ae8jQ0w.Clear();
+				foreach (string item in candidates)
+					Ae8jQ0w.Add(item);
+			}
+
+			if (AeKx == Aeq9qw1j)
+			{
+				Ae2vx4q = false;
+			}
+			else
+			{
+				Ae2vx4q = true;
+			}
+		}
+
+		public string[] AeXx
+		{
+			get
+			{
+				return Aeqw;
+			}
+			set
+			{
+				Aeqw = value;
+				OnPropertyChanged("AeXx");
+			}
+		}
+
+		public string Ae3qXK
+		{
+			get
+			{
+				return Ae9qzv;
+			}
+			set
+			{
+				if (Ae9qzv != value)
+				{
+					Ae9qzv = value;
+					OnPropertyChanged("Ae3qXK");
+				}
+			}
+		}
+
+		public string AeJw
+		{
+			get
+			{
+				return Ae5q6b;
+			}
+			set
+			{
+				if (Ae5q6b != value)
+				{
+					Ae5q6b = value;
+					OnPropertyChanged("AeJw");
+				}
+			}
+		}
+
+		public string[]? AeJKJ
+		{
+			get
+			{
+				return Ae9j7z3z;
+			}
+			set
+			{
+				if (Ae9j7z3z != value)
+				{
+					Ae9j7z3z = value;
+					OnPropertyChanged("AeJKJ");
+				}
+			}
+		}
+
+		public string? AeQzBX
+		{
+			get
+			{
+				return AegQk;
+			}
+			set
+			{
+				AegQk = value;
+				OnPropertyChanged("AeQzBX");
+			}
+		}
+
+		public string Ae5w5v
+		{
+			get
+			{
+				return Aevk;
+			}
+			set
+			{
+				Aevk = value;
+				OnPropertyChanged("Ae5w5v");
+			}
+		}
+
+		public string AeJ5v
+		{
+			get
+			{
+				return Ae7q7x;
+			}
+			set
+			{
+				Ae7q7x = value;
+				OnPropertyChanged("AeJ5v");
+			}
+		}
+
+		public string Ae2ww
+		{
+			get
+			{
+				return Ae8vB;
+			}
+			set
+			{
+				Ae8vB = value;
+				OnPropertyChanged("Ae2ww");
+			}
+		}
+
+		public string[] AeQxW
+		{
+			get
+			{
+				return Ae0qzY;
+			}
+			set
+			{
+				Ae0qzY = value;
+				OnPropertyChanged("AeQxW");
+			}
+		}
+
+		public string Ae9bY
+		{
+			get
+			{
+				return AeKq;
+			}
+			set
+			{
+				AeKq = value;
+				OnPropertyChanged("Ae9bY");
+			}
+		}
+
+		public string Ae0k7ww
+		{
+			get
+			{
+				return Ae9kzz;
+			}
+			set
+			{
+				Ae9kzz = value;
+				OnPropertyChanged("Ae0k7ww");
+			}
+		}
+
+		public bool AeQY3g
+		{
+			get
+			{
+				return AeQ5k9b;
+			}
+			set
+			{
+				AeQ5k9b = value;
+				OnPropertyChanged("AeQY3g");
+			}
+		}
+
+		public string Ae9qq3b1v
+		{
+			get
+			{
+				return AegG5j;
+			}
+			set
+			{
+				AegG5j = value;
+				OnPropertyChanged("Ae9qq3b1v");
+			}
+		}
+
+		public bool Ae4j1x5x
+		{
+			get
+			{
+				return Aeqgg;
+			}
+			set
+			{
+				Aeqgg = value;
+				OnPropertyChanged("Ae4j1x5x");
+			}
+		}
+
+		public string[] AeQg8z
+		{
+			get
+			{
+				return Aeq7kg;
+			}
+			set
+			{
+				Aeq7kg = value;
+				OnPropertyChanged("AeQg8z");
+			}
+		}
+
+		public string AeQXv
+		{
+			get
+			{
+				return AeqZ1b;
+			}
+			set
+			{
+				AeqZ1b = value;
+				OnPropertyChanged("AeQXv");
+			}
+		}
+
+		public string AeV7kg
+		{
+			get
+			{
+				return AekkY;
+			}
+			set
+			{
+				AekkY = value;
+				OnPropertyChanged("AeV7kg");
+			}
+		}
+		#endregion Fields
+	}
+}

@@ -1,0 +1,885 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Web;
+using System.ComponentModel;
+using Microsoft.AspNetCore.Components;
+using Microsoft.JSInterop;
+using CommunityToolkit.Maui.Alerts;
+using CommunityToolkit.Maui.Core;
+using Syncfusion.Blazor.Popups;
+using static PririTia.aeCore;
+
+namespace PririTia;
+public partial class QueryPage
+{
+    private const string HelpBaseUrl = "https://help.vendor.example/function/";
+
+    private static string description = "Open a file to work with";
+    private string PageHeading { get; set; }
+
+    private bool IsBusy { get; set; } = false;
+    [Inject] private IJSRuntime JSRuntime { get; set; } = null;
+
+    [Inject] private NavigationManager nm { get; set; } = null;
+
+    [Inject] private Syncfusion.Blazor.Popups.SfDialogService DialogService { get; set; } = null;
+
+    [Inject] private aeDatabaseService DatabaseService { get; set; } = null;
+
+    private string pagePath = null;
+    private List<string> pageItems = new();
+    private List<string> otherItems = new();
+    private AeQ7kJz pageState;
+
+    private List<aeQueryRecord> Queries { get; set; } = new();
+    public string Aej8xY { get; set; } = null;
+    public string Ae3bKw { get; set; } = null;
+    public bool AeqkV { get; set; } = false;
+    public string AeY3vW { get; set; } = description;
+    public bool AeXwY { get; set; } = false;
+    public string Ae5g1zB { get; set; } = null;
+
+    public int Width { get; set; }
+    public double Ae5j4zz4g { get; set; }
+
+    public bool AebW2q { get; set; } = false;
+    private string[,] SelectedSheetClasses { get; set; } = new string[,] { { aeCore.g[1266], aeCore.g[1266], aeCore.g[1266] }, { aeCore.g[1266], aeCore.g[1266], aeCore.g[1266] }, { aeCore.g[1266], aeCore.g[1266], aeCore.g[1266] } };
+    private string[,] SelectedSheetValues { get; set; } = new string[3, 3];
+    private int SelectedSheetMore { get; set; } = 0;
+
+    protected override void OnInitialized()
+    {
+        pagePath = nm.Uri.Replace(nm.BaseUri, "" + '/');
+        if (aeCore.Aeq5xx6q.ContainsKey(pagePath))
+        {
+            pageState = aeCore.Aeq5xx6q[pagePath];
+            pageItems = pageState.Ae5qXj1g;
+        }
+        aeCore.Ae2qQG7g = this;
+        if (aeCore.Ae5q1bQ1g.AevY7w.Count > 0) { Aej8xY = aeCore.Ae5q1bQ1g.AevY7w[0].Text; }
+    }
+
+    protected override async Task OnAfterRenderAsync(bool firstRender)
+    {
+        if (firstRender == true)
+        {
+            IsBusy = true;
+            await InvokeAsync(StateHasChanged);
+            try
+            {
+                try
+                {
+                    if (string.IsNullOrEmpty(aeCore.Ae5q1bQ1g.Ae0y4bg) == false)
+                    {
+                        string message = await aeCore.Ae5q1bQ1g.Ae5xjJ(aeCore.Ae4q3yvg, aeCore.Ae7qxx7y, pageState.AeJzkX);
+                        if (string.IsNullOrEmpty(message)) message = aeCore.g[1228];
+                        aeCore.Ae5q1bQ1g.Ae2yY6b(message);
+                        AeY3vW = message;
+                    }
+                    await Initialize(pageState.AeJzkX);
+                }
+                catch (Exception ex)
+                {
+                    aeCore.Ae5q1bQ1g.Ae2yY6b("!Exception " + ex?.Message);
+                }
+            }
+            finally
+            {
+                if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+                IsBusy = false;
+                StateHasChanged();
+            }
+        }
+    }
+
+    private async Task Initialize(CancellationTokenSource cts)
+    {
+        using (new AeQX2xW(pageState.AeJzkX))
+        {
+            Queries = await DatabaseService.AewZ2x();
+        }
+
+        aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.Ae9xyv);
+        aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.AevKQ);
+        aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.AejYj);
+        aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.AebjZ);
+        aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1230]);
+        await aeCore.Ae5q1bQ1g.Ae4q4q2y(false, cts);
+
+        if (aeCore.AeW9zb(aeCore.Ae5q1bQ1g.Aeb7jY, aeCore.AeyZ7q) == true)
+        { AeqkV = true; }
+        else { AeqkV = false; }
+    }
+
+    private async Task RunNewQuery()
+    {
+        if (IsBusy == true) return;
+        string queryName = aeCore.Ae5q1bQ1g.AevY7w[0].Id;
+        Ae5g1zB = null;
+        Ae3bKw = null;
+        if (string.IsNullOrEmpty(queryName) || queryName.StartsWith("ᴁ")) return;
+        if (aeCore.Ae5q1bQ1g.AeqQ8gk.IsCancellationRequested == true) return;
+        if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+        IsBusy = true;
+        StateHasChanged();
+        try
+        {
+            try
+            {
+                using (AeQX2xW guard = new AeQX2xW(aeCore.Ae5q1bQ1g.AeqQ8gk))
+                {
+                    if (string.IsNullOrEmpty(aeCore.Ae5q1bQ1g.Ae0y4bg) == false)
+                    {
+                        List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1234], null, 700, 800, guard.AeJzkX);
+                        return;
+                    }
+                    aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1240] + queryName);
+                    aeQueryRecord record = await aeCore.Ae5q1bQ1g.AeQX8jK.AeYx(queryName, guard.AeJzkX);
+                    record.Category = aeCore.g[1241];
+                    record.LastRun = DateTime.Now;
+                    Ae5g1zB = record.Status;
+                    if (record.Status == "ok")
+                    {
+                        Queries = await DatabaseService.AewZ2x();
+                        foreach (var existing in Queries)
+                        {
+                            if (record.FilePath == existing.FilePath)
+                            {
+                                await DatabaseService.AeYqj(existing);
+                                break;
+                            }
+                        }
+                        await DatabaseService.Ae4yj4y(record);
+                        Queries = await DatabaseService.AewZ2x();
+                    }
+                }
+            }
+            catch { }
+        }
+        finally
+        {
+            if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+            AeyK5b();
+            IsBusy = false;
+            StateHasChanged();
+        }
+    }
+
+    public string Ae8qX6q7q
+    {
+        get
+        {
+            if (AeY3vW == description) return aeCore.g[1181];
+            if (AeY3vW == "...WAITING FOR MAIN WINDOW ACTION...") return aeCore.g[1182];
+            else return aeCore.g[1183];
+        }
+    }
+
+    public event PropertyChangedEventHandler PropertyChanged;
+    protected void OnPropertyChanged([CallerMemberName] string name = null)
+    {
+        if (name != null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
+    }
+
+
+    #region Grid
+    private Syncfusion.Blazor.Grids.SfGrid<aeQueryRecord> Grid;
+
+    public void Ae9jGJ(Syncfusion.Blazor.Grids.RowSelectEventArgs<aeQueryRecord> args)
+    {
+        AeXwY = true;
+        Ae3bKw = null;
+
+        if (args != null)
+        {
+            StringBuilder preview = new StringBuilder();
+            aeQueryRecord record = args.Data;
+
+            if (record.Aeq6vV4q != null)
+            {
+                try
+                {
+                    if (System.IO.File.Exists(record.Aeq6vV4q) == true)
+                    {
+                        preview.AppendLine(aeCore.g[1242]);
+                        var fileInfo = new System.IO.FileInfo(record.Aeq6vV4q);
+                        using (var reader = fileInfo.OpenText())
+
+                        {
+                            int lineCount = 0;
+                            while ((!reader.EndOfStream) && lineCount < 50)
+                            {
+                                string line = reader.ReadLine();
+                                preview.AppendLine(line ?? string.Empty);
+                                lineCount++;
+                            }
+                            if (!reader.EndOfStream) preview.AppendLine(aeCore.g[65]);
+                        }
+                    }
+                }
+                catch (Exception ex) { var message = ex?.Message; }
+            }
+            Ae3bKw = preview.ToString();
+        }
+        StateHasChanged();
+    }
+
+    public void Aej2jQ(Syncfusion.Blazor.Grids.RowDeselectEventArgs<aeQueryRecord> args)
+    {
+        Ae3bKw = null;
+        AeXwY = false;
+        StateHasChanged();
+    }
+
+    private async Task OnQueryAction(string value)
+    {
+        if (IsBusy == true) return;
+        if (string.IsNullOrEmpty(value) || value.StartsWith("ᴁ")) return;
+        if (aeCore.Ae5q1bQ1g.AeqQ8gk.IsCancellationRequested == true) return;
+        if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+        IsBusy = true;
+        StateHasChanged();
+        Ae5g1zB = null;
+        Ae3bKw = null;
+        try
+        {
+            try
+            {
+                using (AeQX2xW guard = new AeQX2xW(aeCore.Ae5q1bQ1g.AeqQ8gk))
+                {
+                    if (string.IsNullOrEmpty(aeCore.Ae5q1bQ1g.Ae0y4bg) == false)
+                    {
+                        List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1234], null, 700, 800, guard.AeJzkX);
+                        return;
+                    }
+                    if (value == aeCore.g[1243])
+                    {
+                        List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
+                        if (selectedRows != null && selectedRows.Count > 0)
+                        {
+                            foreach (var selected in Grid.SelectedRecords)
+                            {
+                                aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1244] + selected.Name);
+                                aeQueryRecord record = await aeCore.Ae5q1bQ1g.AeQX8jK.AevXY(selected, guard.AeJzkX);
+
+                                await DatabaseService.Ae5ybz(record);
+                                if (record.Status != "ok") { Ae5g1zB = record.Name + " " + record.Status; break; }
+                            }
+                            Queries = await DatabaseService.AewZ2x();
+                        }
+                    }
+                    else if (value == aeCore.g[1245])
+                    {
+                        List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
+                        if (selectedRows != null && selectedRows.Count > 0)
+                        {
+                            List<aeQueryRecord> selectedRecords = Grid.SelectedRecords;
+                            if (selectedRecords.Count > 0)
+                            {
+                                string originalPath = selectedRecords[0].FilePath;
+                                aeQueryRecord record = await aeCore.Ae5q1bQ1g.AeQX8jK.Aeq7k5k(selectedRecords[0], guard.AeJzkX);
+                                aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1246] + record.Name);
+                                if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+                                if (record.Status != "ok") { Ae5g1zB = record.Status; }
+                                else
+                                {
+                                    if (record.FilePath == originalPath)
+                                    {
+                                        await DatabaseService.Ae5ybz(record);
+                                    }
+                                    else
+                                    {
+                                        Queries = await DatabaseService.AewZ2x();
+                                        foreach (var existing in Queries)
+                                        {
+                                            if (record.FilePath == existing.FilePath)
+                                            {
+                                                await DatabaseService.AeYqj(record);
+                                                break;
+                                            }
+                                        }
+                                        await DatabaseService.Ae4yj4y(record);
+                                    }
+                                    Queries = await DatabaseService.AewZ2x();
+                                }
+                            }
+                        }
+                    }
+                    else if (value == aeCore.g[1247])
+                    {
+                        List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
+                        if (selectedRows != null && selectedRows.Count > 0)
+                        {
+                            foreach (var selected in Grid.SelectedRecords)
+                            {
+                                aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1248] + selected.Name);
+                                await DatabaseService.AeYqj(selected);
+                            }
+                            Queries = await DatabaseService.AewZ2x();
+                        }
+                    }
+                    else if (value.Equals(aeCore.g[1249]))
+                    {
+                        List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
+                        if (selectedRows != null && selectedRows.Count > 0)
+                        {
+                            List<aeQueryRecord> selectedRecords = Grid.SelectedRecords;
+                            if (selectedRecords.Count > 0)
+                            {
+                                aeCore.Ae5q1bQ1g.AeQX8jK.AegG9q = selectedRecords[0];
+                                List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1250], null, 700, 800, guard.AeJzkX);
+                                await DatabaseService.Ae5ybz(aeCore.Ae5q1bQ1g.AeQX8jK.AegG9q);
+                                Queries = await DatabaseService.AewZ2x();
+                            }
+                        }
+                    }
+                    else
+                    if (value.Equals(aeCore.g[1251]))
+                    {
+                        List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
+                        if (selectedRows != null && selectedRows.Count > 0)
+                        {
+                            List<aeQueryRecord> selectedRecords = Grid.SelectedRecords;
+                            if (selectedRecords.Count > 0)
+                            {
+                                aeQueryRecord record = selectedRecords[0];
+                                string exportPath = record.FilePath;
+                                if (string.IsNullOrEmpty(exportPath) == false)
+                                {
+                                    exportPath = exportPath + aeCore.g[1252];
+                                    if (System.IO.File.Exists(exportPath)) System.IO.File.Delete(exportPath);
+
+                                    StringBuilder content = new StringBuilder();
+                                    content.Append(aeCore.g[1253]).Append(System.Environment.NewLine);
+                                    content.Append(record.Function).Append(System.Environment.NewLine);
+                                    if (!string.IsNullOrEmpty(record.Pivot)) content.Append(record.Pivot).Append(System.Environment.NewLine);
+                                    if (!string.IsNullOrEmpty(record.Arrange)) content.Append(record.Arrange).Append(System.Environment.NewLine);
+                                    if (!string.IsNullOrEmpty(record.Filter)) content.Append(record.Filter).Append(System.Environment.NewLine);
+                                    if (!string.IsNullOrEmpty(record.Sort)) content.Append(record.Sort).Append(System.Environment.NewLine);
+                                    if (!string.IsNullOrEmpty(record.Top)) content.Append(record.Top).Append(System.Environment.NewLine);
+                                    if (!string.IsNullOrEmpty(record.WriteToTextFile)) content.Append(record.WriteToTextFile).Append(System.Environment.NewLine);
+                                    System.IO.File.WriteAllText(exportPath, content.ToString());
+
+                                    IsBusy = false; StateHasChanged();
+                                    await DialogService.AlertAsync(aeCore.g[1254] + exportPath);
+                                    IsBusy = true; StateHasChanged();
+                                }
+                            }
+                        }
+                    }
+                    else
+                    if (value.Equals(aeCore.g[1255]))
+                    {
+                        if (string.IsNullOrEmpty(aeCore.Ae5q1bQ1g.Ae0y4bg) == false)
+                        {
+                            List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1234], null, 700, 800, guard.AeJzkX);
+                            return;
+                        }
+                        string importPath = await Aeqkwz.Ae1w1g6q(new List<string>() { aeCore.g[1256] }, guard.AeJzkX);
+                        if (string.IsNullOrEmpty(importPath) == false)
+                        {
+                            aeQueryRecord record = new aeQueryRecord();
+                            record.FilePath = importPath.Replace(aeCore.g[1252], aeCore.g[116]);
+                            record.Category = aeCore.g[1241];
+                            string[] lines = System.IO.File.ReadAllLines(importPath);
+                            if (lines.Length > 1 && lines[0] == aeCore.g[1253])
+                            {
+                                StringBuilder section = new StringBuilder();
+                                for (int lineIndex = 1; lineIndex < lines.Length; lineIndex++)
+                                {
+                                    string line = lines[lineIndex] ?? String.Empty;
+                                    if (!string.IsNullOrEmpty(line))
+                                    {
+                                        if (line.StartsWith("FUNCTION ", StringComparison.OrdinalIgnoreCase))
+                                        {
+                                            section = new StringBuilder();
+                                            section.Append(line);
+                                        }
+                                        else
+                                        if (line.StartsWith(aeCore.g[1257], StringComparison.OrdinalIgnoreCase))
+                                        {
+                                            section.Append(System.Environment.NewLine).Append(line);
+                                            if (line.StartsWith(aeCore.g[1258])) record.Pivot = section.ToString();
+                                            else
+                                            if (line.StartsWith(aeCore.g[1259])) record.Arrange = section.ToString();
+                                            else
+                                            if (line.StartsWith(aeCore.g[1260])) record.Filter = section.ToString();
+                                            else
+                                            if (line.StartsWith(aeCore.g[1261])) record.Sort = section.ToString();
+                                            else
+                                            if (line.StartsWith(aeCore.g[1262])) record.Top = section.ToString();
+                                            else
+                                            if (line.StartsWith(aeCore.g[1263])) record.WriteToTextFile = section.ToString();
+                                            else { record.Function = section.ToString(); }
+                                            section = new StringBuilder();
+                                        }
+                                        else
+                                        {
+                                            if (!line.StartsWith(aeCore.g[1264]) && !line.StartsWith(aeCore.g[1265]))
+                                            {
+                                                section.Append(System.Environment.NewLine).Append(line);
+                                            }
+                                        }
+                                    }
+                                }
+                                aeQueryRecord imported = await aeCore.Ae5q1bQ1g.AeQX8jK.Aeq7k5k(record, guard.AeJzkX);
+                                if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+                                if (imported.Status != "ok") { Ae5g1zB = imported.Status; }
+                                else
+                                {
+                                    if (imported.FilePath == importPath)
+                                    {
+                                        await DatabaseService.Ae5ybz(imported);
+                                    }
+                                    else
+                                    {
+                                        Queries = await DatabaseService.AewZ2x();
+                                        foreach (var existing in Queries)
+                                        {
+                                            if (imported.FilePath == existing.FilePath)
+                                            {
+                                                await DatabaseService.AeYqj(existing);
+                                                break;
+                                            }
+                                        }
+                                        await DatabaseService.Ae4yj4y(imported);
+                                    }
+                                    Queries = await DatabaseService.AewZ2x();
+                                }
+                            }
+                        }
+                    }
+                    AeXwY = false;
+                    await Grid.ClearSelectionAsync();
+                }
+            }
+            catch (Exception ex) { Ae5g1zB = ex.Message; }
+        }
+        finally
+        {
+            if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+            AeyK5b();
+            IsBusy = false;
+            StateHasChanged();
+        }
+    }
+    #endregion
+
+
+    #region Sheet
+
+    internal bool AevBw()
+    {
+        try
+        {
+            AebW2q = true;
+            BuildSheet();
+            StateHasChanged();
+            return true;
+        }
+        catch { }
+        return false;
+    }
+
+    internal bool AeyK5b()
+    {
+        try
+        {
+            AebW2q = false;
+            aeCore.Ae5q1bQ1g.AeQX8jK.Ae8wkG.Clear();
+            aeCore.Ae5q1bQ1g.AeQX8jK.AeWVQ();
+            StateHasChanged();
+            return true;
+        }
+        catch { }
+        return false;
+    }
+
+    private bool BuildSheet()
+    {
+        aeTable table = aeCore.Ae5q1bQ1g.AeQX8jK.Ae6qXJV["ᴁ Current Table"];
+        try
+        {
+            int maxCells = 20000;
+            int dataRows = table.AeQxxj; if (dataRows < 1) dataRows = 1;
+            int dataColumns = table.AeyB4k.Count; if (dataColumns < 1) dataColumns = 1;
+            int rowCount = dataRows + 2; if (rowCount < 50) rowCount = 50;
+            int columnCount = dataColumns + 2; if (columnCount < 20) columnCount = 20;
+            if (rowCount * columnCount > maxCells)
+            {
+                if (columnCount > maxCells / 20)
+                {
+                    columnCount = maxCells / 20;
+                }
+                if (rowCount > maxCells / columnCount)
+                {
+                    rowCount = maxCells / columnCount;
+                }
+            }
+            string header = null;
+            if (dataRows > rowCount)
+            {
+                SelectedSheetMore = dataRows;
+            }
+            else { SelectedSheetMore = 0; }
+            SelectedSheetClasses = new string[rowCount, columnCount];
+            SelectedSheetValues = new string[rowCount, columnCount];
+            for (int row = 0; row < rowCount; row++)
+            {
+                for (int column = 0; column < columnCount; column++)
+                {
+                    string cellClass = aeCore.g[1266];
+                    if (row > table.AeQxxj || column + 1 > table.AeyB4k.Count)
+                    {
+                        SelectedSheetClasses[row, column] = cellClass;
+                        continue;
+                    }
+                    if (row == 0)
+                    {
+                        header = table.AeyB4k[column]; if (header != null && header.StartsWith('\'')) header = header.Substring(1);
+                        SelectedSheetValues[row, column] = HttpUtility.HtmlEncode(header);
+                        SelectedSheetClasses[row, column] = cellClass;
+                        continue;
+                    }
+                    if (table.Ae1gwb[column] == 3)
+                    {
+                        DateTime? dateValue = table.AeQZgk[column][row - 1];
+                        SelectedSheetValues[row, column] = dateValue.HasValue ? dateValue.Value.ToString("yyyy-MM-dd") : null;
+                        SelectedSheetClasses[row, column] = cellClass + aeCore.g[1267];
+                        continue;
+                    }
+                    if (table.Ae1gwb[column] == 2)
+                    {
+                        double? numberValue = table.AeW3k0z[column][row - 1];
+                        if(numberValue == null)
+                        {
+                            SelectedSheetClasses[row, column] = cellClass;
+                        }
+                        else if(numberValue >= 100000)
+                        {
+                            SelectedSheetValues[row, column] = ((int)numberValue).ToString();
+                            SelectedSheetClasses[row, column] = cellClass + aeCore.g[1268];
+                        }
+                        else
+                        {
+                            string numberText = numberValue.ToString();
+                            SelectedSheetValues[ row, column] = numberText.Substring(0, Math.Min(numberText.Length, 7));
+                            SelectedSheetClasses[row, column] = cellClass + aeCore.g[1268];
+                        }
+                        continue;
+                    }
+                    if (table.Ae1gwb[column] == 1)
+                    {
+                        string textValue = table.Ae8qQz8q[column][row - 1];
+                        if (string.IsNullOrWhiteSpace(textValue))
+                        {
+                            SelectedSheetClasses[row, column] = cellClass;
+                        }
+                        else
+                        {
+                            string encoded = HttpUtility.HtmlEncode(textValue);
+                            if (encoded != null && encoded.StartsWith('\'')) encoded = encoded.Substring(1);
+                            SelectedSheetValues[row, column] = encoded;
+                            SelectedSheetClasses[row, column] = cellClass;
+                        }
+                        continue;
+                    }
+                    if (table.Ae1gwb[column] == 10)
+                    {
+                        SelectedSheetValues[row, column] = table.Ae0y6bb[column];
+                        SelectedSheetClasses[row, column] = cellClass + aeCore.g[1269];
+                        continue;
+                    }
+                    SelectedSheetClasses[row, column] = cellClass;
+                }
+            }
+        }
+        catch (Exception ex) { string message = ex.Message; }
+        return true;
+    }
+
+    private string WorksheetHtml
+    {
+        get
+        {
+            StringBuilder html = new StringBuilder();
+            int rowCount = SelectedSheetValues.GetLength(0);
+            int columnCount = SelectedSheetValues.GetLength(1);
+            html.Append(aeCore.g[1270]);
+            html.Append(aeCore.g[1271]);
+            html.Append(aeCore.g[1272]);
+            for (int column = 0; column < columnCount; column++)
+            {
+                html.Append(aeCore.g[1273]).Append(aeCore.IndexToLetters(column)).Append(aeCore.g[1274]);
+            }
+            html.Append(aeCore.g[1275]);
+
+            string cellClass = aeCore.g[1266];
+            for (int row = 0; row < rowCount; row++)
+            {
+                html.Append(aeCore.g[1271]);
+                html.Append(aeCore.g[1276]).Append((row + 1).ToString()).Append(aeCore.g[1274]);
+                for (int column = 0; column < columnCount; column++)
+                {
+                    string cellName = aeCore.IndexToLetters(column) + (row + 1).ToString();
+                    cellClass = SelectedSheetClasses[row, column];
+                    if (SelectedSheetValues[row, column] == null)
+                    {
+                        html.Append(aeCore.g[1277]);
+                        html.Append(aeCore.g[1278]).Append(cellName).Append(aeCore.g[1279]).Append(cellClass).Append(aeCore.g[1280]);
+                        html.Append(aeCore.g[1274]);
+                    }
+                    else
+                    {
+                        html.Append(aeCore.g[1277]);
+                        html.Append(aeCore.g[1278]).Append(cellName).Append(aeCore.g[1279]).Append(cellClass).Append(aeCore.g[1281]);
+                        html.Append(SelectedSheetValues[row, column]);
+                        html.Append(aeCore.g[1282]);
+                        html.Append(aeCore.g[1274]);
+                    }
+                }
+                html.Append(aeCore.g[1275]);
+            }
+            if (SelectedSheetMore > 0)
+            {
+                html.Append(aeCore.g[1283]).Append(SelectedSheetMore).Append(aeCore.g[1284]);
+            }
+            return html.ToString();
+        }
+    }
+
+    #endregion
+
+    #region Checkpoint
+    public ObservableCollection<string> AebYQ { get; set; } = new() { aeCore.g[1230] };
+    #endregion
+
+    #region ReadLine AbleModify
+
+    public async Task Ae5vkb()
+    {
+        try
+        {
+            bool added = false;
+            while (AeXX1y.TryDequeue(out var value))
+            {
+                AebYQ.Add(value);
+                added = true;
+            }
+            if (added == true)
+            {
+                await InvokeAsync(StateHasChanged);
+            }
+        }
+        catch (Exception ex) { var message = ex.Message; }
+    }
+
+    public void AeB8wx(bool value)
+    {
+        try
+        {
+            if (value == true)
+            {
+                AebYQ.Clear();
+                AeXX1y.Clear();
+                AeXX1y.Enqueue(aeCore.g[1285]);
+                Aev7xW = value;
+            }
+            else
+            if (Aev7xW == true)
+            {
+                string lastLine = null;
+                if (AebYQ.Count > 0) lastLine = AebYQ[AebYQ.Count - 1];
+                if (AeXX1y.Count > 0) lastLine = AeYk;
+                if (lastLine != null && lastLine.StartsWith(aeCore.g[66]) == false) AeXX1y.Enqueue(aeCore.g[1286] + DateTime.Now.ToString(aeCore.g[1287]));
+                Aev7xW = value; Ae5vkb();
+            }
+        }
+        catch (Exception ex) { String message = ex.Message; }
+    }
+
+    private string StatusBackground
+    {
+        get
+        {
+            if (aeCore.Ae5q1bQ1g?.Ae5qqG5x != null && aeCore.Ae5q1bQ1g.Ae5qqG5x.IsCancellationRequested == true)
+            {
+                return aeCore.g[1288];
+            }
+            else
+            if (pageState?.AeJzkX != null && pageState.AeJzkX.IsCancellationRequested == true)
+            {
+                return aeCore.g[1288];
+            }
+            else
+            if (IsBusy == true)
+            {
+                return aeCore.g[1289];
+            }
+            else
+            {
+                try
+                {
+                    if (aeCore.Ae5q1bQ1g.AebYQ.Count == 0)
+                    {
+                        return aeCore.g[1290];
+                    }
+                    string lastLine = aeCore.Ae5q1bQ1g.AebYQ[aeCore.Ae5q1bQ1g.AebYQ.Count - 1];
+                    if (lastLine != null && lastLine.StartsWith(aeCore.g[66]) == true)
+                    {
+                        return aeCore.g[1291];
+                    }
+                }
+                catch (Exception ex) { String message = ex.Message; }
+                return aeCore.g[1290];
+            }
+        }
+    }
+
+    public ConcurrentQueue<string> AeXX1y { get; set; } = new ConcurrentQueue<string>();
+    public string AeYk { get; set; } = null;
+    public bool Aev7xW { get; set; } = false;
+    #endregion ReadLine AbleModify
+
+
+    #region License/Help
+    public async Task Ae7x9x4b(ChangeEventArgs args)
+    {
+        if (pageState?.AeJzkX != null && pageState.AeJzkX.IsCancellationRequested == false)
+        {
+            using (var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(pageState.AeJzkX.Token))
+            {
+                string consoleText = null;
+                foreach (string line in aeCore.Ae5q1bQ1g.AebYQ)
+                {
+                    consoleText = consoleText + line + System.Environment.NewLine;
+                }
+                await aeCore.AeXB6x(consoleText, linkedSource);
+                if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+            }
+        }
+    }
+
+    public string AeVyQ
+    {
+        get
+        {
+            return aeCore.AeWVK;
+        }
+    }
+
+    public async Task Aew1bb(object tag)
+    {
+        if (tag.Equals("Cancel"))
+        {
+            aeCore.Ae5q1bQ1g.AeY8wJ(); IsBusy = false; AeyK5b();
+            StateHasChanged();
+            return;
+        }
+        if (IsBusy == true) return;
+        await InvokeAsync(StateHasChanged);
+        await Task.Delay(50);
+
+        try
+        {
+            try
+            {
+                if (tag.Equals("Help"))
+                {
+                    IsBusy = true;
+                    string key = aeCore.g[1231];
+                    aeCore.AeqQ5vK(HelpBaseUrl + key + aeCore.AeQBQb);
+                    IsBusy = false;
+                }
+            }
+            catch (Exception ex)
+            {
+                aeCore.Ae5q1bQ1g.Ae2yY6b("!Exception " + ex?.Message);
+            }
+        }
+        finally
+        {
+            if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+            StateHasChanged();
+        }
+    }
+
+    public async Task AewB5y(object tag)
+    {
+        string action = tag?.ToString();
+        if (action == aeCore.g[1232])
+        {
+            try
+            {
+                try
+                {
+                    aeCore.Ae5q1bQ1g.AeY8wJ();
+                }
+                catch { }
+            }
+            finally
+            {
+                if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+                AeyK5b();
+                IsBusy = false;
+                StateHasChanged();
+            }
+            return;
+        }
+        if (IsBusy == true) return;
+        if (pageState.AeJzkX.IsCancellationRequested == true) return;
+        if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+        IsBusy = true;
+        StateHasChanged();
+        try
+        {
+            try
+            {
+                using (AeQX2xW guard = new AeQX2xW(pageState.AeJzkX))
+                {
+                    if (action == aeCore.g[1233])
+                    {
+                        List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1234], null, 700, 800, guard.AeJzkX);
+                        return;
+                    }
+                    if (action == aeCore.g[1235])
+                    {
+                        string key = aeCore.g[1231];
+                        aeCore.AeqQ5vK(HelpBaseUrl + key + aeCore.AeQBQb);
+                        return;
+                    }
+                    if (action == aeCore.g[1236])
+                    {
+                        List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1237], null, 700, 800, guard.AeJzkX);
+                        return;
+                    }
+                    if (action == aeCore.g[1238])
+                    {
+                        string link = string.Concat(aeCore.g[42], aeCore.Aeg2jk, "-", aeCore.Ae5q1bQ1g.Aeb7jY, aeCore.g[1239]);
+                        aeCore.AeqQ5vK(link);
+                    }
+                }
+            }
+            catch { }
+        }
+        finally
+        {
+            if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+            AeyK5b();
+            IsBusy = false;
+            StateHasChanged();
+        }
+    }
+    #endregion
+
+}

@@ -1,0 +1,57 @@
+using PririTia;
+
+namespace PririTia.alleLix
+{
+    /// <summary>
+    /// Connector for webmastertools.google.com
+    /// </summary>
+    internal partial class Connector
+    {
+        #region *** Methods ***
+        /// <summary>
+        /// Returns the given list once execution is back on the UI context
+        /// </summary>
+        /// <returns>The list passed in</returns>
+        async Task<List<string>> ReturnListAsync(List<string> items, System.Threading.CancellationTokenSource cts)
+        {
+            if (cts.IsCancellationRequested) return items;
+            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            return items;
+        }        //ReturnListAsync
+        /// <summary>
+        /// Stores the list and, for a known selection, lets the user pick from it
+        /// </summary>
+        /// <returns>The picked list, or the list passed in</returns>
+        async Task<List<string>> SelectListAsync(string selection, List<string> items, System.Threading.CancellationTokenSource cts)
+        {
+            if (cts.IsCancellationRequested) return items;
+            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            Connector.AeV2vY = items;
+            Aeg0gx = false;
+            if (selection == aeCore.g[1161])
+            {
+                string title = aeCore.g[1162];
+                return await Connector.AeQZGx.Ae4kV7v(title, items, 700d, 800d, cts);
+            }
+            if (selection == aeCore.g[1163])
+            {
+                string title = aeCore.g[1164];
+                return await Connector.AeQZGx.Ae4kV7v(title, items, 700d, 800d, cts);
+            }
+            return items;
+        }        //SelectListAsync
+        /// <summary>
+        /// Get crawl rate entered by user
+        /// </summary>
+        async Task<object> ApplyCrawlRateAsync(string crawlRate, System.Threading.CancellationTokenSource cts)
+        {
+            if (cts.IsCancellationRequested) return null;
+            string rate = Connector.AeQZGx.Ae8qqx0b(aeCore.g[413]);
+            if (string.IsNullOrEmpty(rate) || rate.StartsWith('*')) rate = await AeqJzB.Ae6qBX();
+            await AeqJzB.AeQB9v(rate);
+            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            return aeCore.AeYGG(aeCore.g[414] + aeCore.Ae5qkX3k + rate);
+        }        //ApplyCrawlRateAsync
+        #endregion
+    }        //Connector
+}        ///root

@@ -1,0 +1,55 @@
+using PririTia;
+
+namespace PririTia.alleLix
+{
+    /// <summary>
+    /// Data structure for a Webmastertools data source.
+    /// </summary>
+    public class AeQKbG : System.ComponentModel.INotifyPropertyChanged
+    {
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = null) { if (name != null) PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(name)); }
+
+        public string AeGwJ
+        {
+            get { return text; }
+            set
+            {
+                if (text != value)
+                {
+                    text = value;
+                    OnPropertyChanged("AeGwJ");
+                }
+            }
+        }
+        string text = null;
+    }
+
+}        ///root
+
+namespace PririTia.aeConnector
+{
+
+    public class Aex7k<T> : System.Collections.ObjectModel.ObservableCollection<T> where T : System.ComponentModel.INotifyPropertyChanged
+    {
+        public Aex7k() : base() { base.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(OnItemsChanged); }
+        public Aex7k(IEnumerable<T> items) : base(items)
+        {
+            base.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(OnItemsChanged);
+            foreach (T i in items) { System.ComponentModel.INotifyPropertyChanged item = (System.ComponentModel.INotifyPropertyChanged)i; item.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(OnItemPropertyChanged); }
+        }
+        void OnItemsChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            if (e != null)
+            {
+                if (e.OldItems != null) { foreach (System.ComponentModel.INotifyPropertyChanged npc in e.OldItems) npc.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(OnItemPropertyChanged); }
+                if (e.NewItems != null) { foreach (System.ComponentModel.INotifyPropertyChanged nnpc in e.NewItems) nnpc.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(OnItemPropertyChanged); }
+            }
+        }
+        void OnItemPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            System.Collections.Specialized.NotifyCollectionChangedEventArgs a = new(System.Collections.Specialized.NotifyCollectionChangedAction.Reset);
+            OnCollectionChanged(a);
+        }
+    }
+}        ///root

@@ -1,0 +1,23 @@
+namespace PririTia
+{
+    /// <summary>
+    /// Awaiter that resumes a continuation on the given synchronization context.
+    /// </summary>
+    public struct SynchronizationContextAwaiter : System.Runtime.CompilerServices.INotifyCompletion
+    {
+        private readonly System.Threading.SynchronizationContext context;
+        public SynchronizationContextAwaiter(System.Threading.SynchronizationContext context)
+        {
+            this.context = context;
+        }
+        public bool IsCompleted
+        {
+            get { return (object)context == (object)System.Threading.SynchronizationContext.Current; }
+        }
+        public void OnCompleted(System.Action continuation) => context.Post(postCallback, continuation);
+        public void GetResult()
+        {
+        }
+        private static readonly System.Threading.SendOrPostCallback postCallback = new System.Threading.SendOrPostCallback(state => ((System.Action)state).Invoke());
+    }
+}        ///root

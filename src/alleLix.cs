@@ -1,0 +1,650 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Net.Http;
+using System.Threading.Tasks;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Net.Sockets;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.AspNetCore.Components.Routing;
+using Microsoft.AspNetCore.Components.WebView;
+using Microsoft.Maui.Devices;
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
+using System.Threading;
+using System.Collections.Concurrent;
+using System.Collections;
+using System.Net.NetworkInformation;
+using System.Security.Cryptography;
+using System.IO.Compression;
+
+namespace PririTia.alleLix
+{
+    internal partial class Connector
+    {
+
+        private static async Task<AeQQz0k> Aeqgv(Connector connector, int q, int n, string url, string token, string requestBody, bool compareMode,
+            AeQQz0k constantColumns, List<string> dimensions, List<string> metrics, bool translate, List<string> sortColumns, int rowLimit, CancellationTokenSource cts)
+        {
+            AeQQz0k result = new AeQQz0k();
+            try
+            {
+                while (!string.IsNullOrEmpty(url))
+                {
+                    AeQQz0k page = await Ae5k3g(url, token, requestBody, compareMode, cts).ConfigureAwait(false);
+
+                    if (result.AeQxxj == 0)
+                        result = page;
+                    else
+                        result.Aevz9x(page);
+
+                    if (page.Ae1q7b3j1b != "OK")
+                    {
+                        result.Ae1q7b3j1b = page.Ae1q7b3j1b;
+                        return result;
+                    }
+                    if (page.AeQxxj < 24500) url = null;
+                    else
+                    {
+                        string body = requestBody;
+                        body = body.Substring(0, body.IndexOf("\"rowLimit\""));
+                        body += "\"rowLimit\":25000,\"startRow\":" + result.AeQxxj.ToString() + aeCore.g[558];
+                        requestBody = body;
+                        aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[65] + result.AeQxxj.ToString());
+                        await Task.Delay(50);
+                        if (cts.IsCancellationRequested)
+                        {
+                            result.Ae1q7b3j1b = aeCore.g[0];
+                            return result;
+                        }
+                    }
+                }
+
+                SortedDictionary<int, string> columnNames = result.AeyB4k;
+
+                if (columnNames.Count > dimensions.Count)
+                {
+                    for (int i = 0; i < dimensions.Count; i++)
+                    {
+                        if (columnNames[i].Contains(aeCore.g[559]))
+                        {
+                            columnNames[i] = dimensions[i];
+
+                            if (dimensions[i] == aeCore.g[494] & translate)
+                            {
+                                List<string> values = result.AeQJzk[i];
+                                for (int row = 0; row < result.AeQxxj; row++)
+                                {
+                                    if (Aeqq4gv.ContainsKey(values[row]))
+                                        values[row] = Aeqq4gv[values[row]];
+                                }
+                            }
+
+                            if (dimensions[i] == aeCore.g[501] & translate)
+                            {
+                                List<string> values = result.AeQJzk[i];
+                                for (int row = 0; row < result.AeQxxj; row++)
+                                {
+                                    if (AeVBX.ContainsKey(values[row]))
+                                        values[row] = AeVBX[values[row]];
+                                }
+                            }
+
+                            if (dimensions[i] == aeCore.g[465] & translate)
+                            {
+                                List<string> values = result.AeQJzk[i];
+                                for (int row = 0; row < result.AeQxxj; row++)
+                                {
+#pragma warning disable CS0618 // Type or member is obsolete
+                                    foreach (Item item in Ae0q8qjk)
+                                    {
+                                        if (item.Key == values[row])
+                                        {
+                                            values[row] = item.Value;
+                                            break;
+                                        }
+                                    }
+#pragma warning restore CS0618 // Type or member is obsolete
+                                }
+                            }
+
+                            if (dimensions[i] == aeCore.g[539] & translate)
+                            {
+                                List<string> values = result.AeQJzk[i];
+                                for (int row = 0; row < result.AeQxxj; row++)
+                                {
+#pragma warning disable CS0618 // Type or member is obsolete
+                                    foreach (Item item in Ae9qk9b0x)
+                                    {
+                                        if (item.Key == values[row])
+                                        {
+                                            values[row] = item.Value;
+                                            break;
+                                        }
+                                    }
+#pragma warning restore CS0618 // Type or member is obsolete
+                                }
+                            }
+
+                        }
+                    }
+                    AeQQz0k table = new AeQQz0k();
+                    int rowCount = result.AeQxxj;
+                    int columnCount = constantColumns.AeyB4k.Count;
+                    for (int col = 0; col < columnCount; col++)
+                    {
+                        if (constantColumns.Ae1gwb[col] == 1)
+                        {
+                            string name = constantColumns.AeyB4k[col];
+                            string value = constantColumns.AeQJzk[col][0];
+                            List<string> column = new List<string>();
+                            for (int r = 0; r < rowCount; r++) column.Add(value);
+                            table.addColumn(column, name);
+                        }
+                        else if (constantColumns.Ae1gwb[col] == 2)
+                        {
+                            string name = constantColumns.AeyB4k[col];
+                            double? value = constantColumns.Aeg7q8z[col][0];
+                            List<double?> column = new List<double?>();
+                            for (int r = 0; r < rowCount; r++) column.Add(value);
+                            table.addColumn(column, name);
+                        }
+                        else if (constantColumns.Ae1gwb[col] == 3)
+                        {
+                            string name = constantColumns.AeyB4k[col];
+                            DateTime? value = constantColumns.Ae4q3q1gb[col][0];
+                            List<DateTime?> column = new List<DateTime?>();
+                            for (int r = 0; r < rowCount; r++) column.Add(value);
+                            table.addColumn(column, name);
+                        }
+                    }
+                    SortedDictionary<int, int> columnTypes = result.Ae1gwb;
+                    List<int> positions = new List<int>();
+                    int columnTotal = result.AeyB4k.Count;
+                    List<string> columnOrder = new List<string>();
+                    columnOrder.AddRange(dimensions);
+                    columnOrder.AddRange(metrics);
+                    if (compareMode)
+                    {
+                        if (dimensions.Contains(aeCore.g[519]))
+                        {
+                            int firstColumn = 0;
+                            if (result.AeyB4k[columnTotal - 1] == aeCore.g[562])
+                            {
+                                string threshold = result.AeQJzk[columnTotal - 1][0];
+                                List<double?> flags = new List<double?>();
+                                for (int row = 0; row < result.AeQxxj; row++)
+                                {
+                                    if (string.IsNullOrEmpty(result.AeQJzk[firstColumn][row]))
+                                        flags.Add(null);
+                                    else
+                                    {
+                                        if (string.Compare(result.AeQJzk[firstColumn][row], threshold) < 0)
+                                            flags.Add((double?)0);
+                                        else
+                                            flags.Add((double?)1);
+                                    }
+                                }
+                                result.addColumn(flags, aeCore.g[563]);
+                                columnOrder.Add(aeCore.g[563]);
+                            }
+                        }
+                        else
+                        {
+                            if (result.AeyB4k[columnTotal - 1] == aeCore.g[564])
+                            {
+                                int firstColumn = 0;
+                                string threshold = result.AeQJzk[columnTotal - 1][0];
+                                List<double?> flags = new List<double?>();
+                                for (int row = 0; row < result.AeQxxj; row++)
+                                {
+                                    if (string.IsNullOrEmpty(result.AeQJzk[firstColumn][row]))
+                                        flags.Add(null);
+                                    else
+                                    {
+                                        if (string.Compare(result.AeQJzk[firstColumn][row], threshold) < 0)
+                                            flags.Add((double?)0);
+                                        else
+                                            flags.Add((double?)1);
+                                    }
+                                }
+                                result.addColumn(flags, aeCore.g[563]);
+                                columnOrder.Add(aeCore.g[563]);
+                            }
+                        }
+                    }
+                    foreach (string key in columnOrder)
+                    {
+                        bool found = false;
+                        for (int index = 0; index < columnNames.Count; index++)
+                        {
+                            if (columnNames[index] == key)
+                            {
+                                found = true;
+                                if (columnTypes[index] == 3) table.addColumn(result.AeGVj(index), key);
+                                else if (columnTypes[index] == 2) table.addColumn(result.Ae7yjx(index), key);
+                                else if (columnTypes[index] == 1) table.addColumn(result.AeG0v8v(index), key);
+                                else table.AegQ3w(key);
+                            }
+                        }
+                        if (!found)
+                        {
+                            table.AegQ3w(key);
+                        }
+                    }
+                    table.Aeqgj();
+                    table.Ae1q7b3j1b = result.Ae1q7b3j1b;
+                    result = table;
+                }
+
+
+
+                List<int> sortIndexes = new List<int>();
+                Dictionary<int, bool> descending = new Dictionary<int, bool>();
+                if (sortColumns.Count == 0 && rowLimit > 0)
+                {
+                    string columnName = aeCore.g[560];
+                    for (int index = 0; index < result.AeyB4k.Count(); index++)
+                    {
+                        if (result.AeyB4k[index] == columnName)
+                        {
+                            sortIndexes.Add(index);
+                            descending.Add(index, false);
+                            break;
+                        }
+                    }
+                }
+                else
+                {
+                    foreach (string spec in sortColumns)
+                    {
+                        string columnName = spec.Substring(spec.IndexOf(aeCore.g[427]) + 1);
+                        for (int index = 0; index < result.AeyB4k.Count(); index++)
+                        {
+                            if (result.AeyB4k[index] == columnName)
+                            {
+                                sortIndexes.Add(index);
+                                descending.Add(index, spec.StartsWith(aeCore.g[561]));
+                                break;
+                            }
+                        }
+                    }
+                }
+                if (sortIndexes.Count > 0)
+                {
+                    List<int> order = new List<int>();
+                    string error = AeYvK(null, result, ref order, 0, sortIndexes, descending);
+
+                    if (string.IsNullOrEmpty(error))
+                    {
+                        AeQQz0k sorted = new AeQQz0k();
+                        int totalRows = result.AeQxxj;
+                        for (int columnCount = result.AeyB4k.Count(), col = 0; col < columnCount; col++)
+                        {
+                            int type = result.Aeg7v3q(col);
+                            int max = rowLimit;
+                            if (rowLimit == 0 || totalRows < rowLimit) max = totalRows;
+                            if (type == 1)
+                            {
+                                List<string> source = result.AeG0v8v(col);
+                                List<string> selected = new List<string>();
+                                int taken = 0;
+                                foreach (int r in order)
+                                {
+                                    if (taken >= max) break;
+                                    selected.Add(source[r]);
+                                    taken++;
+                                }
+                                sorted.addColumn(selected, result.Aeq7jvB(col));
+                            }
+                            else if (type == 2)
+                            {
+                                List<double?> source = result.Ae7yjx(col);
+                                List<double?> selected = new List<double?>();
+                                int taken = 0;
+                                foreach (int r in order)
+                                {
+                                    if (taken >= max) break;
+                                    selected.Add(source[r]);
+                                    taken++;
+                                }
+                                sorted.addColumn(selected, result.Aeq7jvB(col));
+                            }
+                            else if (type == 3)
+                            {
+                                List<DateTime?> source = result.AeGVj(col);
+                                List<DateTime?> selected = new List<DateTime?>();
+                                int taken = 0;
+                                foreach (int r in order)
+                                {
+                                    if (taken >= max) break;
+                                    selected.Add(source[r]);
+                                    taken++;
+                                }
+                                sorted.addColumn(selected, result.Aeq7jvB(col));
+                            }
+                            else
+                            {
+                                if (result.AeyB4k[col] == aeCore.g[560] || result.AeyB4k[col] == aeCore.g[565] || result.AeyB4k[col] == aeCore.g[566] || result.AeyB4k[col] == aeCore.g[567])
+                                {
+                                    List<double?> selected = new List<double?>(new double?[max]);
+                                    sorted.addColumn(selected, result.Aeq7jvB(col));
+                                }
+                                else
+                                    sorted.AegQ3w(result.Aeq7jvB(col));
+                            }
+                        }
+                        sorted.Aeqgj();
+                        sorted.Ae1q7b3j1b = result.Ae1q7b3j1b;
+                        result = sorted;
+                    }
+                }
+
+                if (translate)
+                {
+                    List<int> keys = new List<int>();
+                    foreach (int index in result.AeyB4k.Keys) keys.Add(index);
+                    foreach (int index in keys)
+                    {
+                        try
+                        {
+                            bool renamed = false;
+#pragma warning disable CS0618 // Type or member is obsolete
+                            foreach (Item item in connector.Ae7wBK)
+                            {
+                                if (result.AeyB4k[index] == item.Key)
+                                {
+                                    result.AeyB4k[index] = item.Value;
+                                    renamed = true;
+                                    break;
+                                }
+                            }
+                            if (!renamed)
+                            {
+                                foreach (Item item in connector.AeQq9k0y)
+                                {
+                                    string current = result.AeyB4k[index] ?? string.Empty;
+                                    if (current.EndsWith(item.Key))
+                                    {
+                                        result.AeyB4k[index] = current.Replace(item.Key, item.Value);
+                                        break;
+                                    }
+                                }
+                            }
+#pragma warning restore CS0618 // Type or member is obsolete
+                        }
+                        catch (Exception ex)
+                        {
+                            string message = ex.Message;
+                        }
+                    }
+                }
+
+                if (string.IsNullOrEmpty(result.Ae1q7b3j1b)) result.Ae1q7b3j1b = "OK";
+            }
+            catch (OperationCanceledException)
+            {
+                result.Ae1q7b3j1b = aeCore.g[0];
+            }
+            catch (Exception)
+            {
+
+            }
+            return result;
+        }
+
+        private static string AeYvK(List<int> subset, AeQQz0k table, ref List<int> order, int level, List<int> sortIndexes, Dictionary<int, bool> descending)
+        {
+            if (level > sortIndexes.Count - 1) return null;
+            int column = sortIndexes[level];
+            bool desc = false;
+            if (descending.ContainsKey(column)) desc = descending[column];
+            if (column >= table.AeyB4k.Count) return null;
+            int type = table.Aeg7v3q(column);
+            List<int> positions = new List<int>();
+            string[] texts = new string[0];
+            int[] ints = new int[0];
+            double?[] numbers = new double?[0];
+            int kind = 0;
+            // 1. string
+            // 2. double
+            // 3. datetime
+            if (type == 1)
+            {
+                kind = 1;
+                if (table.Aeq7jvB(column) == aeCore.g[568])
+                {
+                    Dictionary<string, string> messages = new Dictionary<string, string>();
+                    messages.Add(aeCore.g[569], aeCore.g[259]);
+                    messages.Add(aeCore.g[570], aeCore.g[571]);
+                    messages.Add(aeCore.g[572], aeCore.g[573]);
+                    messages.Add(aeCore.g[574], aeCore.g[575]);
+                    messages.Add(aeCore.g[576], aeCore.g[577]);
+                    messages.Add(aeCore.g[578], aeCore.g[579]);
+                    messages.Add(aeCore.g[580], aeCore.g[581]);
+                    if (subset == null)
+                    {
+                        texts = new string[table.AeQxxj];
+                        for (int r = 0; r < table.AeQxxj; r++)
+                        {
+                            string text = table.AeQJzk[column][r];
+                            if (messages.ContainsKey(text)) texts[r] = messages[text];
+                            else texts[r] = text;
+                        }
+                    }
+                    else
+                    {
+                        texts = table.AekJq(column, subset);
+                        for (int k = 0; k < texts.Count(); k++)
+                        {
+                            string text = texts[k];
+                            if (messages.ContainsKey(text)) texts[k] = messages[text];
+                        }
+                    }
+                }
+                else
+                {
+                    if (subset == null) texts = (string[])table.AeG0v8v(column).ToArray().Clone();
+                    else texts = table.AekJq(column, subset);
+                }
+
+                int count = texts.Count();
+                positions = Ae9qVK0v<string>(ref texts, desc);
+            }
+            else if (type == 2)
+            {
+                kind = 2;
+                if (subset == null) numbers = (double?[])table.Ae7yjx(column).ToArray().Clone();
+                else numbers = table.Ae8jwQ(column, subset);
+                positions = Ae9qVK0v<double?>(ref numbers, desc);
+            }
+            else if (type == 3)
+            {
+                kind = 2;
+                if (subset == null) numbers = (double?[])table.AeVgQ(column).ToArray().Clone();
+                else numbers = table.Aejq2x(column, subset);
+                positions = Ae9qVK0v<double?>(ref numbers, desc);
+            }
+            else
+            {
+                kind = 1;
+                if (subset == null) texts = (string[])table.AeG0v8v(column).ToArray().Clone();
+                else texts = table.AekJq(column, subset);
+                positions = Ae9qVK0v<string>(ref texts, desc);
+            }
+
+
+            List<int> group = new List<int>();
+            for (int i = 0; i < positions.Count; i++)
+            {
+                bool same = false;
+                if (i < positions.Count - 1)
+                {
+                    if (kind == 1)
+                    {
+                        if (texts[i] == texts[i + 1]) same = true;
+                    }
+                    else if (kind == 2)
+                    {
+                        if (numbers[i] == numbers[i + 1]) same = true;
+                    }
+                    else if (kind == 4)
+                    {
+                        if (ints[i] == ints[i + 1]) same = true;
+                    }
+                }
+                if (same)
+                {
+                    if (subset == null)
+                        group.Add(positions[i]);
+                    else group.Add(subset[positions[i]]);
+                    continue;
+                }
+                else if (group.Count > 0)
+                {
+                    if (subset == null)
+                        group.Add(positions[i]);
+                    else group.Add(subset[positions[i]]);
+                    if (level < sortIndexes.Count - 1)
+                    {
+                        string result = AeYvK(group, table, ref order, level + 1, sortIndexes, descending);
+                        if (!string.IsNullOrEmpty(result))
+                        {
+                            return result;
+                        }
+                    }
+                    else
+                    {
+                        foreach (int index in group)
+                        {
+                            order.Add(index);
+                        }
+                    }
+                    group = new List<int>();
+                    continue;
+                }
+                else
+                {
+                    if (subset == null)
+                        order.Add(positions[i]);
+                    else order.Add(subset[positions[i]]);
+                    continue;
+                }
+            }
+            return null;
+        }
+
+        private static List<int> Ae9qVK0v<T>(ref T[] values, bool descending)
+        {
+            int length = values.GetLength(0);
+            int[] indexes = new int[length];
+            for (int i = 0; i < length; i++) indexes[i] = i;
+            for (int start = length / 2 - 1; start >= 0; start--)
+            {
+                Ae1yj1b(start, length, ref values, ref indexes, descending);
+            }
+            for (int end = length - 1; end >= 1; end--)
+            {
+                Aeq7z1x1j<T>(0, end, ref values, ref indexes);
+                Ae1yj1b(0, end, ref values, ref indexes, descending);
+            }
+            return indexes.ToList();
+        }
+
+        private static void Ae1yj1b<T>(int root, int end, ref T[] values, ref int[] indexes, bool descending)
+        {
+            while (true)
+            {
+                try
+                {
+                    int left, right, child;
+                    left = root * 2 + 1;
+                    if (left >= end) return;
+                    right = left + 1;
+                    if (right >= end) child = left;
+                    else if (Ae9qzXQ<T>(values[right], values[left], descending)) child = right;
+                    else child = left;
+                    if (Ae9qzXQ<T>(values[child], values[root], descending))
+                    {
+                        // swap
+                        Aeq7z1x1j<T>(root, child, ref values, ref indexes);
+                        root = child;
+                    }
+                    else return;
+                }
+                catch
+                {
+
+                }
+            }
+        }
+
+        private static bool Ae9qzXQ<T>(T first, T second, bool descending)
+        {
+            if (first is null) return true;
+            if (second is null) return false;
+            int comparison = Comparer<T>.Default.Compare(first, second);
+            if (descending)
+            {
+                if (comparison > 0) return true;
+                else return false;
+            }
+            else
+            {
+                if (comparison < 0) return true;
+                else return false;
+            }
+        }
+
+        private static void Aeq7z1x1j<T>(int x, int y, ref T[] values, ref int[] indexes)
+        {
+            var other = values[y];
+            var temp = values[x];
+            values[x] = values[y];
+            values[y] = temp;
+            var tempIndex = indexes[x];
+            indexes[x] = indexes[y];
+            indexes[y] = tempIndex;
+        }
+
+        internal Dictionary<string, string> Aejk9y()
+        {
+            Dictionary<string, string> names = new Dictionary<string, string>();
+            names.Add(aeCore.g[596], aeCore.g[597]);
+            names.Add(aeCore.g[598], aeCore.g[599]);
+            names.Add(aeCore.g[600], aeCore.g[601]);
+            names.Add(aeCore.g[602], aeCore.g[603]);
+            names.Add(aeCore.g[604], aeCore.g[605]);
+            names.Add(aeCore.g[606], aeCore.g[607]);
+            names.Add(aeCore.g[608], aeCore.g[609]);
+            names.Add(aeCore.g[610], aeCore.g[611]);
+            names.Add(aeCore.g[612], aeCore.g[613]);
+            names.Add(aeCore.g[614], aeCore.g[615]);
+            names.Add(aeCore.g[616], aeCore.g[617]);
+            names.Add(aeCore.g[618], aeCore.g[619]);
+            names.Add(aeCore.g[620], aeCore.g[621]);
+            names.Add(aeCore.g[622], aeCore.g[623]);
+            names.Add(aeCore.g[624], aeCore.g[625]);
+            names.Add(aeCore.g[626], aeCore.g[627]);
+            names.Add(aeCore.g[628], aeCore.g[629]);
+            names.Add(aeCore.g[630], aeCore.g[631]);
+            names.Add(aeCore.g[632], aeCore.g[633]);
+            names.Add(aeCore.g[634], aeCore.g[635]);
+            names.Add(aeCore.g[636], aeCore.g[637]);
+            names.Add(aeCore.g[638], aeCore.g[639]);
+            names.Add(aeCore.g[640], aeCore.g[641]);
+            names.Add(aeCore.g[642], aeCore.g[643]);
+            names.Add(aeCore.g[644], aeCore.g[645]);
+            names.Add(aeCore.g[646], aeCore.g[647]);
+            names.Add(aeCore.g[648], aeCore.g[649]);
+            names.Add(aeCore.g[650], aeCore.g[651]);
+            names.Add(aeCore.g[652], aeCore.g[653]);
+
+            return names;
+        }
+
+    }
+}

@@ -1,0 +1,604 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
+using System.IO.Compression;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Web;
+
+namespace PririTia.alleLix
+{
+    partial class Connector
+    {
+        internal static void SetValue(Dictionary<string, object> values, string name, string value)
+        {
+            if (values.ContainsKey(name)) values[name] = value; else values.Add(name, value);
+        }//SetValue
+        internal static void SetValue(Dictionary<string, object> values, string name, List<string> value)
+        {
+            if (values.ContainsKey(name)) values[name] = value; else values.Add(name, value);
+        }//SetValue
+        internal static string GetString(Dictionary<string, object> values, string name)
+        {
+            if (values.ContainsKey(name) && values[name] != null)
+            {
+                object v = values[name];
+                if (v.GetType() == typeof(string)) return (string)v;
+                if (v.GetType() == typeof(List<string>)) { if (((List<string>)v).Count > 0) return ((List<string>)v)[0]; else return string.Empty; }
+                return v.ToString();
+            }
+            return string.Empty;
+        }//GetString
+        internal static string GetString(Dictionary<string, object> values, string name, string dateFormat)
+        {
+            if (values.ContainsKey(name) && values[name] != null)
+            {
+                object v = values[name];
+                if (v.GetType() == typeof(string)) return (string)v;
+                if (v.GetType() == typeof(List<string>)) { if (((List<string>)v).Count > 0) return ((List<string>)v)[0]; else return string.Empty; }
+                if (v.GetType() == typeof(DateTime)) return ((DateTime)v).ToString(dateFormat);
+                return v.ToString();
+            }
+            return string.Empty;
+        }//GetString
+        internal static List<string> GetList(Dictionary<string, object> values, string name)
+        {
+            if (values.ContainsKey(name) && values[name] != null)
+            {
+                object v = values[name];
+                if (v.GetType() == typeof(string)) return new List<string>() { (string)v };
+                if (v.GetType() == typeof(List<string>)) return (List<string>)v;
+                return new List<string>() { v.ToString() };
+            }
+            return new List<string>();
+        }//GetList
+
+        internal static bool HasValue(Dictionary<string, object> values, string name)
+        {
+            if (values.ContainsKey(name) && values[name] != null)
+            {
+                return true;
+            }
+            return false;
+        }//HasValue
+
+        internal static bool IsFlagSet(Dictionary<string, object> values, string name)
+        {
+            if (values.ContainsKey(name) && values[name] != null)
+            {
+                if ((values[name] as string).Equals(aeCore.g[98], StringComparison.InvariantCultureIgnoreCase))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }//IsFlagSet
+        internal static int GetInt(Dictionary<string, object> values, string name)
+        {
+            if (values.ContainsKey(name) && values[name] != null)
+            {
+                object v = values[name];
+                if (v.GetType() == typeof(string)) { int number = 0; bool parsed = Int32.TryParse((string)v, out number); if (parsed) return number; return 0; }
+                if (v.GetType() == typeof(List<string>)) { foreach (string s in (List<string>)v) { int number = 0; bool parsed = Int32.TryParse(s, out number); if (parsed) return number; } return 0; }
+                if (v.GetType() == typeof(int)) { return (int)v; }
+            }
+            return 0;
+        }//GetInt
+        internal static bool IsExpired(string expiryText)
+        {
+            if (!string.IsNullOrEmpty(expiryText))
+            {
+                try
+                {
+                    DateTime expiry = DateTime.MinValue;
+                    expiry = DateTime.ParseExact(expiryText, aeCore.g[81], CultureInfo.InvariantCulture);
+                    if (expiry >= DateTime.Now)
+                    {
+                        return false;
+                    }
+                }
+                catch { }
+
+            }
+            return true;
+        }
+        internal static string MatchJsonValue(string key, string json)
+        {
+            Match match = Regex.Match(json, string.Format(aeCore.g[82], key));
+            return match.Success ? match.Groups[aeCore.g[83]].Value : string.Empty;
+        }
+        internal static string DecodeJsonValue(string key, string json)
+        {
+
+            AeQY1y4q decoder = new AeQY1y4q();
+            object[,] res = decoder.JsonDecode(json, string.Empty, key);
+            if (res != null && res.GetLength(0) == 2)
+            {
+                for (int i = 0; i < res.GetLength(1); i++)
+                {
+                    if (res[0, i].ToString() == key) return res[1, i].ToString();
+                }
+            }
+            return null;
+        }
+        internal static List<string> DecodeJsonList(string key, string json)
+        {
+
+            AeQY1y4q decoder = new AeQY1y4q();
+            object[,] res = decoder.JsonDecode(json, key);
+            List<string> r = new List<string>();
+            if (res != null && res.GetLength(0) > 1)
+            {
+                for (int i = 0; i < res.GetLength(0); i++)
+                {
+                    r.Add(res[i, 0]?.ToString());
+                }
+                return r;
+            }
+            return null;
+        }
+        internal static string Base64UrlEncode(String text)
+        {
+            byte[] plainTextBytes = Encoding.UTF8.GetBytes(text);
+            return Convert.ToBase64String(plainTextBytes)
+               .Replace('+', '-')
+               .Replace('/', '_')
+               .TrimEnd('=');
+        }
+
+        /// <summary>
+        /// Performs a URL encode
+        /// </summary>
+        /// <param name="value">Value to encode</param>        /// <returns>A url encoded value</returns>
+        internal static string UrlEncode(string value)
+        {
+            return UrlEncode(value, false);
+        }
+        /// <summary>
+        /// Performs a URL encode
+        /// </summary>
+        /// <param name="value">Value to encode</param>
+        /// <param name="replaceEscapes">Indicates whether to apply the additional replacement</param>
+        /// <returns>A url encoded value</returns>
+        internal static string UrlEncode(string value, bool replaceEscapes)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return String.Empty;
+            }
+
+            value = Uri.EscapeDataString(value);
+
+            if (replaceEscapes)
+            {
+                value = value.Replace(aeCore.g[84], aeCore.g[58]);
+            }
+
+            return value;
+        }
+        internal static void AppendChar(IList buf, char ch, Encoding e)
+        {
+            if (ch > 255)
+            {
+                foreach (byte b in e.GetBytes(new char[] { ch }))
+                    buf.Add(b);
+            }
+            else
+                buf.Add((byte)ch);
+        }
+        internal static int ParseHex(string str, int offset, int length)
+        {
+            int result = 0;
+            int end = length + offset;
+            for (int i = offset; i < end; i++)
+            {
+                char c = str[i];
+                if (c > 127) return -1;
+                int digit = HexDigitValue((byte)c);
+                if (digit == -1)
+                    return -1;
+                result = (result << 4) + digit;
+            }
+            return result;
+        }
+        internal static int HexDigitValue(byte b)
+        {
+            char c = (char)b;
+            if (c >= '0' && c <= '9')
+                return (c - '0');
+            if (c >= 'a' && c <= 'f')
+                return (c - 'a' + 10);
+            if (c >= 'A' && c <= 'F')
+                return (c - 'A' + 10);
+            return -1;
+        }
+
+        internal static string UrlDecode(string str)
+        {
+            return UrlDecode(str, Encoding.UTF8);
+        }
+        internal static string UrlDecode(string s, Encoding e)
+        {
+            if (s == null)
+                return null;
+            if (s.IndexOf('%') == -1 && s.IndexOf('+') == -1)
+                return s;
+
+            if (e == null)
+                e = Encoding.UTF8;
+            long length = s.Length;
+            ArrayList bytes = new ArrayList();
+            int code;
+            char ch;
+            byte[] decoded;
+            int pos = 0;
+            while (pos < length)
+            {
+                ch = s[pos];
+                if (ch == '%' && pos + 2 < length && (s[pos + 1] != '%'))
+                {
+                    if (s[pos + 1] == 'u' && pos + 5 < length)
+                    {
+                        code = ParseHex(s, pos + 2, 4);
+                        if ((code != -1))
+                        {
+                            AppendChar(bytes, (char)code, e);
+                            pos += 5;
+                        }
+                        else
+                            AppendChar(bytes, '%', e);
+                    }
+                    else if ((code = ParseHex(s, pos + 1, 2)) != -1)
+                    {
+                        AppendChar(bytes, (char)code, e);
+                        pos += 2;
+                    }
+                    else
+                    {
+                        AppendChar(bytes, '%', e);
+                    }
+                }
+                else if (ch == '+')
+                    AppendChar(bytes, ' ', e);
+                else
+                    AppendChar(bytes, ch, e);
+                pos++;
+            }
+            decoded = (byte[])bytes.ToArray(typeof(byte));
+            bytes = null;
+            return e.GetString(decoded);
+        }
+
+        internal static void Prepare()
+        {
+        }
+
+        internal async Task<List<string>> GetSitesAsync(string credential, bool resolve, CancellationTokenSource cts)
+        {
+            if (cts.IsCancellationRequested) return new List<string>();
+            if (resolve)
+            {
+                if (credential.Contains(aeCore.g[66]))
+                    credential = await AeQZGx.Ae2xVW(credential, cts);
+            }
+
+            if (string.IsNullOrEmpty(credential) || credential.StartsWith('*')) credential = await AeqJzB.Ae6qBX();
+
+            StringBuilder url = new StringBuilder();
+            url.Append(Ae0vyz).Append(aeCore.g[554]);
+            url.Append(aeCore.g[522]);
+
+            if (!string.IsNullOrEmpty(AeQZGx.Aebgy)) url.Append(aeCore.g[555]).Append(Uri.EscapeDataString(AeQZGx.Aebgy));
+
+            AeQQz0k sites = await AeX5yJ(aeCore.g[554], url, credential, cts);
+
+            if (sites.AeyB4k.Count > 0)
+            {
+                if (sites.AeyB4k[0] == aeCore.g[556])
+                {
+                    return sites.AeQJzk[0];
+                }
+                if (sites.AeyB4k[0] == aeCore.g[51])
+                {
+                    return sites.AeQJzk[0];
+                }
+            }
+            return new List<string>();
+        }//GetSitesAsync
+
+        private async Task FetchReportAsync(string accessToken, string method, StringBuilder url, StringBuilder body, int requestIndex, AeQQz0k template, List<string> dimensions, List<string> metrics, bool friendlyNames, List<string> sortColumns, int maxRows, CancellationTokenSource cts)
+        {
+            if (cts.IsCancellationRequested) return;
+
+            AeQQz0k result = new AeQQz0k();
+            int page = 0;
+            AeQY1y4q decoder = new AeQY1y4q();
+
+            while (url.Length > 0)
+            {
+                AeQQz0k pageTable = new AeQQz0k();
+
+                if (String.IsNullOrEmpty(accessToken))
+                {
+                    return;
+                }
+
+                await Ae8qK2jB();
+                string response = await aeCore.Aeq7kZK(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.g[557] + requestIndex.ToString() + "-" + page++.ToString(), cts).ConfigureAwait(false);
+
+                if (String.IsNullOrEmpty(response))
+                    return;
+
+                if (response.StartsWith('!') && result.AeQxxj == 0)
+                {
+                    return;
+                }
+                if (!response.StartsWith('!'))
+                {
+                    object parsed = AeqWX8j.AeqzK6x(response);
+                    if (parsed.GetType() == typeof(Hashtable))
+                    {
+                        try
+                        {
+                            object[,] rows = decoder.JsonDecode(response, aeCore.g[474], string.Empty);
+                            pageTable = new AeQQz0k(rows, true);
+                        }
+                        catch { }
+                    }
+                }
+
+                if (result.AeQxxj == 0)
+                    result = pageTable;
+                else
+                    result.Aevz9x(pageTable);
+
+                if (pageTable.AeQxxj < 24500)
+                    url.Clear();
+                else
+                {
+                    string newBody = body.ToString();
+                    newBody = newBody.Substring(0, newBody.IndexOf("\"rowLimit\""));
+                    newBody += "\"rowLimit\":25000,\"startRow\":" + result.AeQxxj.ToString() + aeCore.g[558];
+                    body = new StringBuilder(newBody);
+                }
+            }
+
+            SortedDictionary<int, string> names = result.AeyB4k;
+            if (names.Count > dimensions.Count)
+            {
+                for (int i = 0; i < dimensions.Count; i++)
+                {
+                    if (names[i].Contains(aeCore.g[559]))
+                    {
+                        if (dimensions[i] == aeCore.g[494] & friendlyNames)
+                        {
+                            List<string> values = result.AeQJzk[i];
+                            for (int j = 0; j < result.AeQxxj; j++)
+                            {
+                                if (Aeqq4gv.ContainsKey(values[j])) values[j] = Aeqq4gv[values[j]];
+                            }
+                        }
+                        if (dimensions[i] == aeCore.g[501] & friendlyNames)
+                        {
+                            List<string> values = result.AeQJzk[i];
+                            for (int j = 0; j < result.AeQxxj; j++)
+                            {
+                                if (AeVBX.ContainsKey(values[j])) values[j] = AeVBX[values[j]];
+                            }
+                        }
+                        if (dimensions[i] == aeCore.g[465] & friendlyNames)
+                        {
+                            List<string> values = result.AeQJzk[i];
+                            for (int j = 0; j < result.AeQxxj; j++)
+                            {
+                                foreach (Item item in Ae0q8qjk)
+                                {
+                                    if (item.Key == values[j])
+                                    {
+                                        values[j] = item.Value;
+                                        break;
+                                    }
+                                }
+                            }
+                        }
+                        if (dimensions[i] == aeCore.g[539] & friendlyNames)
+                        {
+                            List<string> values = result.AeQJzk[i];
+                            for (int j = 0; j < result.AeQxxj; j++)
+                            {
+                                foreach (Item item in Ae9qk9b0x)
+                                {
+                                    if (item.Key == values[j])
+                                    {
+                                        values[j] = item.Value;
+                                        break;
+                                    }
+                                }
+                            }
+                        }
+                        names[i] = dimensions[i];
+                    }
+                }
+                AeQQz0k table = new AeQQz0k();
+
+                // Determine the total number of rows for the column length of the new table
+                int rowCount = result.AeQxxj;
+
+                // Repeat the first value of each template column for every row.
+                for (int columnCount = template.AeyB4k.Count, i=0; i < columnCount; i++)
+                {
+                    if (template.Ae1gwb[i] == 1)
+                    {
+                        string name = template.AeyB4k[i];
+                        string temp = template.AeQJzk[i][0];
+                        List<string> column = new List<string>();
+                        for (int j = 0; j < rowCount; j++)
+                        {
+                            column.Add(temp);
+                        }
+                        table.addColumn(column, name);
+                    }
+                    else if (template.Ae1gwb[i] == 2)
+                    {
+                        string name = template.AeyB4k[i];
+                        double? temp = template.Aeg7q8z[i][0];
+                        List<double?> column = new List<double?>();
+                        for (int j = 0; j < rowCount; j++)
+                        {
+                            column.Add(temp);
+                        }
+                        table.addColumn(column, name);
+                    }
+                    else if (template.Ae1gwb[i] == 3)
+                    {
+                        string name = template.AeyB4k[i];
+                        DateTime? temp = template.Ae4q3q1gb[i][0];
+                        List<DateTime?> column = new List<DateTime?>();
+                        for (int j = 0; j < rowCount; j++)
+                        {
+                            column.Add(temp);
+                        }
+                        table.addColumn(column, name);
+                    }
+                }
+
+                SortedDictionary<int, int> types = result.Ae1gwb;
+                int resultColumnCount = result.AeyB4k.Count;
+                List<string> wanted = new List<string>();
+                wanted.AddRange(dimensions);
+                wanted.AddRange(metrics);
+                foreach (string name in wanted)
+                {
+                    bool found = false;
+                    for (int c = 0; c < resultColumnCount; c++)
+                    {
+                        if (names[c] == name)
+                        {
+                            found = true;
+                            if (types[c] == 3)
+                                table.addColumn(result.AeGVj(c), name);
+                            else if (types[c] == 2)
+                                table.addColumn(result.Ae7yjx(c), name);
+                            else if (types[c] == 1)
+                                table.addColumn(result.AeG0v8v(c), name);
+                            else
+                                table.AegQ3w(name);
+                        }
+                    }
+                    if (!found)
+                    {
+                        // The column was not returned, so add it empty.
+                        table.AegQ3w(name);
+                    }
+                }
+                table.Aeqgj();
+                result = table;
+            }
+
+            List<int> sortIndexes = new List<int>();
+            Dictionary<int, bool> descending = new Dictionary<int, bool>();
+            if (sortColumns.Count == 0 && maxRows > 0)
+            {
+                string columnName = aeCore.g[560];
+                for (int f = 0; f < result.AeyB4k.Count; f++)
+                {
+                    if (result.AeyB4k[f] == columnName)
+                    {
+                        sortIndexes.Add(f);
+                        descending.Add(f, false);
+                        break;
+                    }
+                }
+            }
+            else
+            {
+                foreach (string sort in sortColumns)
+                {
+                    string columnName = sort.Substring(sort.IndexOf(aeCore.g[427]) + 1);
+                    for (int f = 0; f < result.AeyB4k.Count; f++)
+                    {
+                        if (result.AeyB4k[f] == columnName)
+                        {
+                            sortIndexes.Add(f);
+                            descending.Add(f, sort.StartsWith(aeCore.g[561]));
+                            break;
+                        }
+                    }
+                }
+            }
+
+            if (sortIndexes.Count > 0)
+            {
+                List<int> order = new List<int>();
+                string error = AeYvK(null, result, ref order, 0, sortIndexes, descending);
+                if (string.IsNullOrEmpty(error))
+                {
+                    // Rebuild the table in sorted row order
+                    AeQQz0k sorted = new AeQQz0k();
+                    int totalRows = result.AeQxxj;
+                    for (int columnCount = result.AeyB4k.Count, col = 0; col < columnCount; col++)
+                    {
+                        int t = result.Aeg7v3q(col);
+                        int r = maxRows;
+                        if (maxRows == 0) r = totalRows;
+                        if (t == 1)
+                        {
+                            List<string> values = result.AeG0v8v(col);
+                            List<string> picked = new List<string>();
+                            int j = 0;
+                            foreach (int i in order)
+                            {
+                                if (j >= r) break;
+                                picked.Add(values[i]);
+                                j++;
+                            }
+                            sorted.addColumn(picked, result.Aeq7jvB(col));
+                        }
+                        else if (t == 2)
+                        {
+                            List<double?> values = result.Ae7yjx(col);
+                            List<double?> picked = new List<double?>();
+                            int j = 0;
+                            foreach (int i in order)
+                            {
+                                if (j >= r) break;
+                                picked.Add(values[i]);
+                                j++;
+                            }
+                            sorted.addColumn(picked, result.Aeq7jvB(col));
+                        }
+                        else if (t == 3)
+                        {
+                            List<DateTime?> values = result.AeGVj(col);
+                            List<DateTime?> picked = new List<DateTime?>();
+                            int j = 0;
+                            foreach (int i in order)
+                            {
+                                if (j >= r) break;
+                                picked.Add(values[i]);
+                                j++;
+                            }
+                            sorted.addColumn(picked, result.Aeq7jvB(col));
+                        }
+                        else sorted.AegQ3w(result.Aeq7jvB(col));
+                    }
+                    sorted.Aeqgj();
+                    result = sorted;
+                }
+            }
+            AeQqZz.TryAdd(requestIndex, result);
+
+        }
+
+    }
+}

@@ -1,0 +1,423 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Components;
+using System.Threading;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using PririTia;
+using static PririTia.aeCore;
+
+namespace PririTia.alleLix
+{
+    [Route("/webmastertools/accounts")]
+
+    public partial class Accounts : ComponentBase
+    {
+        private static string description = "Accounts available in this connector";
+        public string AeY3vW { get; set; } = description; // Initialize the status property
+        private string helpTopic = "APIs-Webmaster-Tools/webmaster-tools-connector#webmaster-tools-connector-usage";
+        private PopupWindow popupWindow;
+        private bool isBusy = true;
+        internal bool IsBusy
+        {
+            get { return isBusy; }
+            set { isBusy = value; OnPropertyChanged("IsBusy"); }
+        }
+
+        protected void OnPropertyChanged([CallerMemberName] string name = null)
+        {
+            if (name != null) PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
+        public event PropertyChangedEventHandler PropertyChanged;
+        private string pagePath = null;
+        private List<string> windowArguments = new List<string>();
+        private string notes = null;
+        private string AeGwJ
+        {
+            get { return notes; }
+            set { if (value != notes) { notes = value; OnPropertyChanged("AeGwJ"); } }
+        }
+
+        private ObservableCollection<string> listItems { get; set; } = new ObservableCollection<string>();
+        private string[] profile = null;
+        private string[] AejqV
+        {
+            get { return profile; }
+            set { if (value != profile) { profile = value; OnPropertyChanged("AejqV"); } }
+        }
+
+        protected override void OnInitialized()
+        {
+            pagePath = nm.Uri.Replace(nm.BaseUri, "/");
+            if (aeCore.Ae7qBj6k.ContainsKey(pagePath))
+            {
+                popupWindow = aeCore.Ae7qBj6k[pagePath];
+                windowArguments = popupWindow.Ae5qXj1g;
+            }
+        }
+        protected override async Task OnAfterRenderAsync(bool firstRender)
+        {
+            if (firstRender)
+            {
+                IsBusy = true;
+                try
+                {
+                    await LoadAccountsAsync();
+                }
+                finally
+                {
+                    if (!Ae4q3z0kZ) await AeQ8jz7v;
+                    IsBusy = false; StateHasChanged();
+                }
+            }
+        }
+        private CancellationTokenSource loginCancellation;
+        [Inject]
+        private NavigationManager nm { get; set; } = null;
+        public async Task Aew1bb(object tag)
+        {
+            if (tag.Equals("Cancel"))
+            {
+                if (Ae8xv1v)
+                {
+                    if (loginValues.ContainsKey("Status")) loginValues["Status"] = "Ok"; else loginValues.Add("Status", "Ok");
+                    if (loginCancellation != null && !loginCancellation.IsCancellationRequested) loginCancellation.Cancel();
+                }
+                else
+                {
+                    if (popupWindow.AeJzkX != null && !popupWindow.AeJzkX.IsCancellationRequested) popupWindow.AeJzkX.Cancel();
+                    await popupWindow.AeBZg();
+                }
+            }
+            else if (!IsBusy)
+            {
+                AeY3vW = description;
+                if (tag.Equals("Help"))
+                {
+                    AeqQ5vK(string.Concat("https://help.priritia.com/function/", helpTopic, AeQBQb));
+                }
+                else if (tag.Equals("OK"))
+                {
+                    await popupWindow.AeBZg();
+                }
+                if (!Ae4q3z0kZ) await AeQ8jz7v;
+            }
+        }
+
+        public async Task AeXbw(object tag)
+        {
+            if (IsBusy) return;
+            AeY3vW = description;
+            IsBusy = true; await InvokeAsync(StateHasChanged);
+            await Task.Delay(50);
+            try
+            {
+                using (var cancellation = new AeQX2xW(popupWindow.AeJzkX))
+                {
+                    loginCancellation = cancellation.AeJzkX;
+                    if (tag.Equals("AccountLogin_RequiredField"))
+                    {
+                        Ae5q1bQ1g.Ae2yY6b("Login required.");
+                        string accountId = null;
+                        Dictionary<string, string> result = await RequestLoginAsync(accountId, null, cancellation.AeJzkX);
+                        if (result.ContainsKey("ID")) accountId = result["ID"];
+                        if (result.ContainsKey("Status")) AeY3vW = result["Status"];
+                        else if (string.IsNullOrEmpty(accountId)) AeY3vW = "...No ID to add to the register...";
+                        else
+                        {
+                            await AeqJzB.AeXgV(accountId, result);
+                            await LoadAccountsAsync();
+                        }
+                        accountId = null;
+                        result = null;
+                    }
+                    else if (tag.Equals("AccountAdd"))
+                    {
+                        Ae5q1bQ1g.Ae2yY6b("Add an account.");
+                        if (string.IsNullOrEmpty(Ae1kZV))
+                        {
+                            AeY3vW = "...No ID to add to the register...";
+                        }
+                        else
+                        {
+                            string accountId = Ae1kZV;
+                            string loginState = aeCore.Ae7qZJB(await AeqJzB.Aeqb3k(accountId + "Ae3kXw1"));
+                            Dictionary<string, string> result = await RequestLoginAsync(accountId, loginState, cancellation.AeJzkX);
+                            if (result.ContainsKey("Status")) AeY3vW = result["Status"];
+                            else if (string.IsNullOrEmpty(accountId)) AeY3vW = "...No ID to add to the register...";
+                            else
+                            {
+                                await AeqJzB.AeXgV(accountId, result);
+                                await LoadAccountsAsync();
+                            }
+                            accountId = null; loginState = null; result = null;
+                        }
+                    }
+                    else if (tag.Equals("AccountDefault"))
+                    {
+                        Ae5q1bQ1g.Ae2yY6b("Set as default.");
+                        if (string.IsNullOrEmpty(Ae1kZV))
+                        {
+                            AeY3vW = "...No ID to add to the register...";
+                        }
+                        else
+                        {
+                            await AeqJzB.Aejgy(Ae1kZV);
+                            await LoadAccountsAsync();
+                            Ae1kZV = null;
+                        }
+                    }
+                    else if (tag.Equals("AccountRefresh"))
+                    {
+                        Ae5q1bQ1g.Ae2yY6b("Refresh the connection.");
+                        if (string.IsNullOrEmpty(Ae1kZV))
+                        {
+                            AeY3vW = "...No ID to add to the register...";
+                        }
+                        else
+                        {
+                            await AeqJzB.AeQB9v(Ae1kZV);
+                            await LoadAccountsAsync();
+                        }
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                if (AeY3vW != null) AeY3vW = "!Exception " + e?.Message;
+            }
+            finally
+            {
+                loginCancellation = null;
+                if (!Ae4q3z0kZ) await AeQ8jz7v;
+                IsBusy = false; StateHasChanged();
+            }
+        }
+
+        public string Ae8qX6q7q
+        {
+            get
+            {
+                if (AeY3vW == description) return "color:grey; font-weight:100;"; //Gray
+                else if (AeY3vW == "...WAITING FOR MAIN WINDOW ACTION...") return "color:black; background-color:#FFFF80; font-weight:400;"; // Yellow
+                else return "color:white; background-color:#DE1B1B; font-weight:800;"; //Red
+            }
+        }
+
+        private string selectedAccount = null;
+        private string Ae1kZV
+        {
+            get { return selectedAccount; }
+            set { if (value != selectedAccount) { selectedAccount = value; OnPropertyChanged("Ae1kZV"); } }
+        }
+
+        private ObservableCollection<string> savedAccounts { get; set; } = new ObservableCollection<string>();
+        private async Task<string> LoadAccountsAsync()
+        {
+            savedAccounts.Clear();
+            var accounts = await AeqJzB.AeXGk();
+            foreach (string account in accounts)
+            {
+                savedAccounts.Add(account);
+            }
+            if (accounts.Count > 0)
+            {
+                if (accounts[0].StartsWith('*'))
+                {
+                    return accounts[0].Substring(1); // Remove the first character
+                }
+                else
+                {
+                    return accounts[0];
+                }
+            }
+            else return null;
+        }
+
+        private bool isLoggingIn = false;
+        private bool Ae8xv1v
+        {
+            get { return isLoggingIn; }
+            set { if (value != isLoggingIn) { isLoggingIn = value; OnPropertyChanged("Ae8xv1v"); } }
+        }
+        private string browserStepStyle = "background-color:yellow;";
+        private string Aeb
+        {
+            get { return browserStepStyle; }
+            set { if (value != browserStepStyle) { browserStepStyle = value; OnPropertyChanged("Aeb"); } }
+        }
+
+        private string loginUrl = null;
+        private string Ae3b1jW
+        {
+            get { return loginUrl; }
+            set { if (value != loginUrl) { loginUrl = value; OnPropertyChanged("Ae3b1jW"); } }
+        }
+
+        private bool loginUrlEnabled = true;
+        private bool AeBX
+        {
+            get { return loginUrlEnabled; }
+            set { if (value != loginUrlEnabled) { loginUrlEnabled = value; OnPropertyChanged("AeBX"); } }
+        }
+        private string referenceName = null;
+        private string Aew6k
+        {
+            get { return referenceName; }
+            set { if (value != referenceName) { referenceName = value; OnPropertyChanged("Aew6k"); } }
+        }
+        private string referenceStepStyle = "background-color:white;";
+
+        private string AeY
+        {
+            get { return referenceStepStyle; }
+            set { if (value != referenceStepStyle) { referenceStepStyle = value; OnPropertyChanged("AeY"); } }
+        }
+        private bool referenceNameEnabled = false;
+        private bool Aeb2k
+        {
+            get { return referenceNameEnabled; }
+            set { if (value != referenceNameEnabled) { referenceNameEnabled = value; OnPropertyChanged("Aeb2k"); } }
+        }
+
+        internal Dictionary<string, string> loginValues = new Dictionary<string, string>();
+        private SemaphoreSlim loginSignal = new SemaphoreSlim(0, 1);
+        private async Task<Dictionary<string, string>> RequestLoginAsync(string accountId, string loginState, CancellationTokenSource cts)
+        {
+            loginValues.Clear();
+            if (cts == null || cts.IsCancellationRequested) return loginValues;
+            Dictionary<string, string> options = AeqJzB.AeQV5w();
+            if (!options.ContainsKey("Action") || !options.ContainsKey("SecretKey"))
+            {
+                loginValues.Add("Status", "Invalid script options.");
+                Ae8xv1v = false;
+                return loginValues;
+            }
+            if (accountId != null && accountId.StartsWith('*')) accountId = accountId.Substring(1); // Remove the first character
+            // Add additional state to prevent reusage.
+            // https://developers.google.com/identity/protocols/oauth2/native-app#step-5:-process-the-in-app-browser's-response
+            if (!string.IsNullOrEmpty(loginState))
+            {
+                options["Action"] = options["Action"] + "&state=" + aeCore.UrlEncode(loginState, AeqJzB.AeJwy);
+            }
+            try
+            {
+                Ae8xv1v = true;
+                await WaitForLoginAsync(options, accountId, loginState, cts);
+            }
+            catch (Exception e)
+            {
+                loginValues.Clear();
+                loginValues.Add("Status", "!Exception while getting Google authentication." + Ae5qkX3k + e?.Message);
+            }
+            if (loginValues.Count == 0)
+            {
+                loginValues.Add("Status", "Ok");
+            }
+            Ae8xv1v = false;
+            return loginValues;
+        }
+
+        private async Task WaitForLoginAsync(Dictionary<string, string> options, string accountId, string loginState, CancellationTokenSource cts)
+        {
+            if (cts == null || cts.IsCancellationRequested) return;
+            string actionUrl = options["Action"];
+            Aeb = "background-color:yellow;";
+            AeBX = true;
+            Ae3b1jW = actionUrl.ToString();
+            AeY = "background-color:white;";
+            Aeb2k = false;
+            if (!string.IsNullOrEmpty(accountId))
+            {
+                Aew6k = accountId;
+            }
+            else
+            {
+                Aew6k = null;
+            }
+            AeqQ5vK(actionUrl.ToString());
+            await InvokeAsync(StateHasChanged);
+            loginValues = await AeqJzB.Ae7v2q(options, cts);
+            if (loginValues.ContainsKey("Status")) return;
+            Aeb = "background-color:white;";
+            AeBX = false;
+            Ae3b1jW = "https://localhost/?code=...&state=... ('https://localhost' component is case sensitive)\r\nExample: https://localhost/?state=20240422234955657ZItL51Cz4Qizc2POH3D&code=4/0AdLIrYdFYqCal52-u3na9fbb56yjLJ8MZskvWcASa0ROez2i14x4Ag_ZXuZXnYeUKzOdMw&scope=https://www.googleapis.com/auth/webmasters.readonly";
+            AeY = "background-color:yellow;";
+            Aeb2k = true;
+            if (!string.IsNullOrEmpty(accountId))
+            {
+                if (loginValues.ContainsKey("ID")) loginValues["ID"] = accountId; else loginValues.Add("ID", accountId);
+                if (!string.IsNullOrEmpty(loginState))
+                {
+                    if (loginValues.ContainsKey("LoginState")) loginValues["LoginState"] = loginState; else loginValues.Add("LoginState", loginState);
+                }
+                return;
+            }
+            if (!string.IsNullOrEmpty(loginState))
+            {
+                if (loginValues.ContainsKey("LoginState")) loginValues["LoginState"] = loginState; else loginValues.Add("LoginState", loginState);
+                Aew6k = loginState;
+            }
+            else
+            {
+                loginState = await AeqJzB.Aej1k2v(loginValues, cts);
+                if (!string.IsNullOrEmpty(loginState))
+                {
+                    if (loginValues.ContainsKey("LoginState")) loginValues["LoginState"] = loginState; else loginValues.Add("LoginState", loginState);
+                    Aew6k = loginState;
+                }
+            }
+            if (string.IsNullOrEmpty(Aew6k))
+            {
+                Aew6k = "default";
+            }
+            try
+            {
+                if (loginSignal != null && loginSignal.CurrentCount == 1) loginSignal = new SemaphoreSlim(0, 1);
+                if (!Ae4q3z0kZ) await AeQ8jz7v;
+                IsBusy = false; StateHasChanged();
+                if (loginSignal != null) await loginSignal.WaitAsync(cts.Token);
+            }
+            catch { }
+            finally
+            {
+                IsBusy = true; await InvokeAsync(StateHasChanged);
+            }
+            if (cts == null || cts.IsCancellationRequested)
+            {
+                if (loginValues.ContainsKey("Status")) loginValues["Status"] = "Ok"; else loginValues.Add("Status", "Ok");
+            }
+            else if (!loginValues.ContainsKey("Status"))
+            {
+                accountId = Aew6k?.Trim();
+                if (string.IsNullOrWhiteSpace(accountId)) accountId = "default";
+                if (loginValues.ContainsKey("ID")) loginValues["ID"] = accountId; else loginValues.Add("ID", accountId);
+            }
+        }
+
+        private async Task OnLoginButton(object tag)
+        {
+            AeY3vW = description;
+            if (tag.Equals("AccountLogin_LoginCancel"))
+            {
+                if (loginValues.ContainsKey("Status")) loginValues["Status"] = "Ok"; else loginValues.Add("Status", "Ok");
+                if (loginCancellation != null && !loginCancellation.IsCancellationRequested) loginCancellation.Cancel();
+            }
+            else if (!IsBusy)
+            {
+                if (tag.Equals("AccountLogin_LoginOK"))
+                {
+                    if (!string.IsNullOrEmpty(Aew6k))
+                    {
+                        if (loginValues.ContainsKey("ID")) loginValues["ID"] = Aew6k; else loginValues.Add("ID", Aew6k);
+                        if (loginSignal != null && loginSignal.CurrentCount == 0) loginSignal.Release();
+                        return;
+                    }
+                }
+                if (!Ae4q3z0kZ) await AeQ8jz7v;
+            }
+        }
+    }
+}

@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Dynamic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text.Json;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Threading.Tasks.Sources;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Storage;
+using PririTia.Models.WebPage.ModalDialog;
+using Syncfusion.Blazor.Navigations;
+using Syncfusion.Blazor.DropDowns;
+using Syncfusion.Blazor.Queries;
+using static System.Net.WebRequestMethods;
+using Microsoft.JSInterop;
+using Microsoft.VisualBasic;
+using ComponentBase = Microsoft.AspNetCore.Components.ComponentBase;
+
+namespace PririTia.alleLix;
+
+public partial class SearchAnalytics : ComponentBase
+{
+    public async Task PromptForValueAsync(Dictionary<string, string> job, string value, string suggestion, CancellationTokenSource cts)
+    {
+        if (cts is null || cts.IsCancellationRequested) return;
+        string title = job[aeCore.g[390]];
+        Aeb = aeCore.g[1502];
+        AeBX = true;
+        Ae3b1jW = title.ToString();
+        AeY = aeCore.g[1288];
+        Aeb2k = false;
+        if (!string.IsNullOrEmpty(value)) Aew6k = value; else Aew6k = null;
+        aeCore.AeqQ5vK(title.ToString());
+        await InvokeAsync(StateHasChanged);
+        AeJbq = await AeqJzB.Ae7v2q(job, cts);
+        if (AeJbq.ContainsKey(aeCore.g[391])) return;
+        Aeb = aeCore.g[1288];
+        AeBX = false;
+        Ae3b1jW = aeCore.g[1506];
+        AeY = aeCore.g[1502];
+        Aeb2k = true;
+        if (!string.IsNullOrEmpty(value))
+        {
+            if (AeJbq.ContainsKey(aeCore.g[413])) AeJbq[aeCore.g[413]] = value; else AeJbq.Add(aeCore.g[413], value);
+            if (!string.IsNullOrEmpty(suggestion))
+            {
+                if (AeJbq.ContainsKey(aeCore.g[8])) AeJbq[aeCore.g[8]] = suggestion; else AeJbq.Add(aeCore.g[8], suggestion);
+            }
+            return;
+        }
+        if (string.IsNullOrEmpty(suggestion)) suggestion = await AeqJzB.Aej1k2v(AeJbq, cts);
+        if (!string.IsNullOrEmpty(suggestion))
+        {
+            if (AeJbq.ContainsKey(aeCore.g[8])) AeJbq[aeCore.g[8]] = suggestion; else AeJbq.Add(aeCore.g[8], suggestion);
+            Aew6k = suggestion;
+        }
+        if (string.IsNullOrEmpty(Aew6k)) Aew6k = aeCore.g[53];
+        try
+        {
+            if (AeJzK is not null && AeJzK.CurrentCount == 1) AeJzK = new SemaphoreSlim(0, 1);
+            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            IsBusy = false;
+            StateHasChanged();
+            if (AeJzK is not null) await AeJzK.WaitAsync(cts.Token);
+        }
+        catch { }
+        finally
+        {
+            IsBusy = true;
+            await InvokeAsync(StateHasChanged);
+        }
+        if (cts is null || cts.IsCancellationRequested)
+        {
+            if (AeJbq.ContainsKey(aeCore.g[391])) AeJbq[aeCore.g[391]] = aeCore.g[0]; else AeJbq.Add(aeCore.g[391], aeCore.g[0]);
+        }
+        else if (!AeJbq.ContainsKey(aeCore.g[391]))
+        {
+            value = Aew6k?.Trim();
+            if (string.IsNullOrWhiteSpace(value)) value = aeCore.g[53];
+            if (AeJbq.ContainsKey(aeCore.g[413])) AeJbq[aeCore.g[413]] = value; else AeJbq.Add(aeCore.g[413], value);
+        }
+    }
+
+    public async Task<List<Item>> GetDataSourceItemsAsync()
+    {
+        if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+        List<Item> items = AeXjW.ToList();
+        if (Ae7j6vv is not null)
+        {
+            var dataList = Ae7j6vv.GetDataList();
+            if (dataList is null) items = [];
+            else items = dataList.ToList();
+        }
+        return items;
+    }
+
+    public async Task<List<string>> GetValueItemsAsync()
+    {
+        if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+        List<string> items = Ae4vXx.ToList();
+        if (Ae3k3kk is not null)
+        {
+            var dataList = Ae3k3kk.GetDataList();
+            if (dataList is null) items = [];
+            else items = dataList.ToList();
+        }
+        return items;
+    }
+
+    public async Task OnDialogButtonClick(object tag)
+    {
+        AeY3vW = description;
+        if (tag.Equals(aeCore.g[1507]))
+        {
+            if (AeJbq.ContainsKey(aeCore.g[391])) AeJbq[aeCore.g[391]] = aeCore.g[0]; else AeJbq.Add(aeCore.g[391], aeCore.g[0]);
+            if (AeQ8qGJ is not null && !AeQ8qGJ.IsCancellationRequested) AeQ8qGJ.Cancel();
+        }
+        if (IsBusy) return;
+        if (tag.Equals(aeCore.g[1508])) if (!string.IsNullOrEmpty(Aew6k))
+            {
+                if (AeJbq.ContainsKey(aeCore.g[413])) AeJbq[aeCore.g[413]] = Aew6k; else AeJbq.Add(aeCore.g[413], Aew6k);
+                if (AeJzK is not null && AeJzK.CurrentCount == 0) AeJzK.Release();
+                Ae8xv1v = false;
+            }
+        if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+        IsBusy = false;
+        StateHasChanged();
+    }
+
+    public async Task OnDataSourceClosed(Syncfusion.Blazor.DropDowns.ClosedEventArgs? args)
+    {
+        IsBusy = true;
+        await InvokeAsync(StateHasChanged);
+        await Task.Delay(50);
+        if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+        try
+        {
+            var dataSourceItem = Ae9q5q;
+            if (dataSourceItem is not null)
+            {
+                var items = await GetDataSourceItemsAsync();
+                var run = false;
+                foreach (var item in items)
+                {
+                    if (item.Key == dataSourceItem.Key)
+                    {
+                        run = true;
+                        break;
+                    }
+                }
+                if (!run)
+                {
+                    await Ae7j6vv.AddItemsAsync(new[] { dataSourceItem });
+                    var array = await GetDataSourceItemsAsync();
+                    if (array is not null)
+                    {
+                        AeXjW.Clear();
+                        foreach (var item in array)
+                        {
+                            AeXjW.Add(item);
+                        }
+                    }
+                }
+                await AeXW0k();
+                if (Ae0qkW is not null) await Ae0qkW.ClearAsync();
+            }
+        }
+        catch (Exception e)
+        {
+            if (AeY3vW is not null) AeY3vW = $"!Exception {e?.Message}";
+        }
+        finally
+        {
+            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            IsBusy = false;
+            StateHasChanged();
+        }
+    }
+}

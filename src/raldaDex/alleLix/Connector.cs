@@ -1,0 +1,2013 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using static PririTia.raldaDex;
+
+
+namespace PririTia.alleLix {
+	internal partial class Connector {
+		internal async Task<string> objects(CancellationTokenSource cts) {
+			if (cts.IsCancellationRequested) return null;
+			string URL = AeQZGx.Ae8qqx0b(g[413]);
+			if (string.IsNullOrEmpty(URL)) { return AeYGG(g[415]); }
+			if (AeQZGx.AejWX(g[416])) {
+				if (URL.Contains(g[66])) { URL = await AeQZGx.Ae2xVW(URL, cts); }
+			}
+			if (string.IsNullOrEmpty(URL) || URL.StartsWith('*')) {
+				URL = await AeqJzB.Ae6qBX();
+			}
+			if (string.IsNullOrEmpty(URL)) return AeYGG(g[415]);
+			string ATP = await AeqJzB.Ae7qbJ(URL, false, cts);
+			if (string.IsNullOrEmpty(ATP)) return AeYGG(g[417] + raldaDex.Ae5qkX3k + URL);
+			string URI = AeQZGx.Ae8qqx0b(g[418]);
+			if (URI.Contains(g[66])) {
+				URI = await AeQZGx.Ae2xVW(URI, cts);
+			}
+			List<string> dimensions = AeQZGx.Ae8kj7j(g[419]);
+			string dimensionList = string.Empty;
+			foreach (string dimension in dimensions) {
+				if (!string.IsNullOrEmpty(dimensionList)) dimensionList += g[420];
+				dimensionList += "\"" + dimension.ToLower() + "\"";
+			}
+			List<string> sortFields = AeQZGx.Ae8kj7j(g[421]);
+			bool freshData = AeQZGx.AejWX(g[422]);
+			bool aggregationOption = AeQZGx.AejWX(g[423]);
+			List<string> listFilters = AeQZGx.Ae8kj7j(g[424]);
+			List<DateTime> startDates = new List<DateTime>();
+			List<DateTime> endDates = new List<DateTime>();
+			string datePreset = AeQZGx.Ae8qqx0b(g[425]);
+			DateTime lastDate;
+			if (freshData) lastDate = DateTime.Today;
+			else lastDate = await AeJW6j(ATP, URI, freshData, cts);
+			DateTime start_date = lastDate;
+			DateTime end_date = lastDate;
+			if (string.IsNullOrEmpty(datePreset)) {
+				string startValue = await Ae6bvB("yyyy-MM-dd", lastDate, cts);
+				string endValue = await Aeyg0y("yyyy-MM-dd", lastDate, cts);
+				Ae3w3ky(ref startValue, ref endValue, "yyyy-MM-dd");
+				bool startParsed = DateTime.TryParseExact(startValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out start_date);
+				bool endParsed = DateTime.TryParseExact(endValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out end_date);
+				if (!startParsed && !endParsed) {
+					return AeYGG(g[426] + startValue + g[427] + endValue);
+				} else if (!startParsed) {
+					return AeYGG(g[428] + startValue);
+				} else if (!endParsed) {
+					return AeYGG(g[429] + endValue);
+				}
+			} else {
+				if (datePreset == g[103]) {
+					start_date = lastDate;
+					end_date = start_date;
+				} else if (datePreset == g[104]) {
+					start_date = lastDate.AddDays(-1);
+					end_date = start_date;
+				} else if (datePreset == g[430]) {
+					start_date = lastDate.AddDays(-6);
+					end_date = lastDate;
+				} else if (datePreset == g[431]) {
+					start_date = lastDate.AddDays(-9);
+					end_date = lastDate;
+				} else if (datePreset == g[432]) {
+					start_date = lastDate.AddDays(-27);
+					end_date = lastDate;
+				} else if (datePreset == g[433]) {
+					start_date = lastDate.AddDays(-89);
+					end_date = lastDate;
+				} else if (datePreset == g[434]) {
+					DateTime monthStart = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+					start_date = monthStart.AddMonths(-1);
+					end_date = monthStart.AddDays(-1);
+					if (end_date > lastDate) end_date = lastDate;
+				} else if (datePreset == g[435]) {
+					start_date = lastDate.AddMonths(-3).AddDays(1);
+					end_date = lastDate;
+				} else if (datePreset == g[436]) {
+					start_date = lastDate.AddMonths(-6).AddDays(1);
+					end_date = lastDate;
+				} else if (datePreset == g[437]) {
+					start_date = lastDate.AddMonths(-12).AddDays(1);
+					end_date = lastDate;
+				} else if (datePreset == g[438]) {
+					start_date = lastDate.AddMonths(-16).AddDays(1);
+					end_date = lastDate;
+				}
+			}
+			string layout = g[439];
+			if (AeQZGx.AejWX(g[440])) {
+				layout = g[440];
+			}
+			if (AeQZGx.AejWX(g[441])) {
+				layout = g[441];
+			}
+			bool reverseOrder = false;
+			string splitMode = null;
+			bool comparePrevious = AeQZGx.AejWX(g[442]);
+			bool compareWeekAgo = AeQZGx.AejWX(g[443]);
+			bool compareYearAgo = AeQZGx.AejWX(g[444]);
+			bool compareCustom = AeQZGx.AejWX(g[445]);
+			bool showDifference = AeQZGx.AejWX(g[446]);
+			bool showPercentChange = AeQZGx.AejWX(g[447]);
+			if (comparePrevious) {
+				layout = g[448];
+				if (end_date > lastDate) end_date = lastDate;
+				DateTime compareStart = start_date;
+				DateTime compareEnd = end_date;
+				if (!string.IsNullOrEmpty(datePreset)) {
+					compareEnd = start_date.AddDays(-1);
+					if (datePreset == g[103]) {
+						compareStart = compareEnd;
+					} else if (datePreset == g[104]) {
+						compareStart = compareEnd;
+					} else if (datePreset == g[430]) {
+						compareStart = compareStart.AddDays(-7);
+					} else if (datePreset == g[431]) {
+						compareStart = compareStart.AddDays(-10);
+					} else if (datePreset == g[432]) {
+						compareStart = compareStart.AddDays(-28);
+					} else if (datePreset == g[433]) {
+						compareStart = compareStart.AddDays(-90);
+					} else if (datePreset == g[434]) {
+						compareStart = compareStart.AddMonths(-1);
+					} else if (datePreset == g[435]) {
+						compareStart = compareStart.AddMonths(-3);
+					} else if (datePreset == g[436]) {
+						compareStart = compareStart.AddMonths(-6);
+					}
+					startDates.Add(compareStart);
+					endDates.Add(compareEnd);
+				} else if (!string.IsNullOrEmpty(AeQZGx.Ae8qqx0b(g[125]))) {
+					string compareStartValue = g[116];
+					string compareEndValue = compareStart.AddDays(-1).ToString("yyyy-MM-dd");
+					Ae3w3ky(ref compareStartValue, ref compareEndValue, "yyyy-MM-dd");
+					bool compareStartParsed = DateTime.TryParseExact(compareStartValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
+					bool compareEndParsed = DateTime.TryParseExact(compareEndValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
+					if (!compareStartParsed || !compareEndParsed) {
+						return AeYGG(g[449] + compareStartValue + g[450] + compareEndValue);
+					}
+					startDates.Add(compareStart);
+					endDates.Add(compareEnd);
+				} else {
+					var span = (compareEnd - compareStart);
+					compareEnd = start_date.AddDays(-1);
+					compareStart = compareEnd.AddDays(-span.TotalDays);
+					startDates.Add(compareStart);
+					endDates.Add(compareEnd);
+				}
+				startDates.Add(start_date);
+				endDates.Add(end_date);
+			} else if (compareWeekAgo) {
+				layout = g[448];
+				if (end_date > lastDate) end_date = lastDate;
+				DateTime compareStart = start_date;
+				DateTime compareEnd = end_date;
+				compareStart = compareStart.AddDays(-7);
+				compareEnd = compareEnd.AddDays(-7);
+				startDates.Add(compareStart);
+				endDates.Add(compareEnd);
+				startDates.Add(start_date);
+				endDates.Add(end_date);
+			} else if (compareYearAgo) {
+				layout = g[448];
+				if (end_date > lastDate) end_date = lastDate;
+				DateTime compareStart = start_date;
+				DateTime compareEnd = end_date;
+				compareStart = compareStart.AddYears(-1);
+				compareEnd = compareEnd.AddYears(-1);
+				startDates.Add(compareStart);
+				endDates.Add(compareEnd);
+				startDates.Add(start_date);
+				endDates.Add(end_date);
+			} else if (compareCustom) {
+				layout = g[448];
+				if (end_date > lastDate) end_date = lastDate;
+				DateTime compareStart = start_date;
+				DateTime compareEnd = end_date;
+				string compareStartText = AeQZGx.Ae8qqx0b(g[451], "yyyy-MM-dd");
+				string compareStartResolved = await AeQZGx.Ae2xVW(AeQZGx.Ae8qqx0b(g[452]), "yyyy-MM-dd", cts);
+				if (!string.IsNullOrEmpty(compareStartText)) {
+					DateTime.TryParseExact(compareStartText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
+				} else if (!string.IsNullOrEmpty(compareStartResolved)) {
+					DateTime.TryParseExact(compareStartResolved, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
+				}
+				string compareEndText = AeQZGx.Ae8qqx0b(g[453], "yyyy-MM-dd");
+				string compareEndResolved = await AeQZGx.Ae2xVW(AeQZGx.Ae8qqx0b(g[454]), "yyyy-MM-dd", cts);
+				if (!string.IsNullOrEmpty(compareEndText)) {
+					DateTime.TryParseExact(compareEndText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
+				} else if (!string.IsNullOrEmpty(compareEndResolved)) {
+					DateTime.TryParseExact(compareEndResolved, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
+				}
+				startDates.Add(compareStart);
+				endDates.Add(compareEnd);
+				startDates.Add(start_date);
+				endDates.Add(end_date);
+			} else if (AeQZGx.AejWX(g[455])) {
+				splitMode = g[455];
+				reverseOrder = AeQZGx.AejWX(g[456]);
+				while (end_date.DayOfWeek != DayOfWeek.Saturday) end_date = end_date.AddDays(-1);
+				DateTime firstStart = end_date.AddDays(-6);
+				while ((firstStart.AddDays(-7) >= start_date)) firstStart = firstStart.AddDays(-7);
+				DateTime period = firstStart;
+				while (period.Date < end_date.Date) {
+					startDates.Add(period);
+					if (period.AddDays(6) > lastDate) endDates.Add(lastDate);
+					else endDates.Add(period.AddDays(6));
+					period = period.AddDays(7);
+				}
+			} else if (AeQZGx.AejWX(g[457])) {
+				splitMode = g[457];
+				reverseOrder = AeQZGx.AejWX(g[456]);
+				while (end_date.DayOfWeek != DayOfWeek.Sunday) end_date = end_date.AddDays(-1);
+				DateTime firstStart = end_date.AddDays(-6);
+				while ((firstStart.AddDays(-7) >= start_date)) firstStart = firstStart.AddDays(-7);
+				DateTime period = firstStart;
+				while (period.Date < end_date.Date) {
+					startDates.Add(period);
+					if (period.AddDays(6) > lastDate) endDates.Add(lastDate);
+					else endDates.Add(period.AddDays(6));
+					period = period.AddDays(7);
+				}
+			} else if (AeQZGx.AejWX(g[458])) {
+				splitMode = g[458];
+				reverseOrder = AeQZGx.AejWX(g[456]);
+				DateTime firstStart = start_date;
+				DateTime period = firstStart;
+				while (period.Date <= end_date.Date) {
+					startDates.Add(period);
+					endDates.Add(period);
+					period = period.AddDays(1);
+				}
+			} else if (AeQZGx.AejWX(g[459])) {
+				splitMode = g[459];
+				reverseOrder = AeQZGx.AejWX(g[456]);
+				DateTime firstStart = end_date.AddDays(-6);
+				while ((firstStart.AddDays(-7) >= start_date)) firstStart = firstStart.AddDays(-7);
+				DateTime period = firstStart;
+				while (period.Date < end_date.Date) {
+					startDates.Add(period);
+					if (period.AddDays(6) > lastDate) endDates.Add(lastDate);
+					else endDates.Add(period.AddDays(6));
+					period = period.AddDays(7);
+				}
+			} else if (AeQZGx.AejWX(g[460])) {
+				splitMode = g[460];
+				reverseOrder = AeQZGx.AejWX(g[456]);
+				DateTime firstStart = end_date.AddDays(-13);
+				while ((firstStart.AddDays(-14) >= start_date)) firstStart = firstStart.AddDays(-14);
+				DateTime period = firstStart;
+				while (period.Date < end_date.Date) {
+					startDates.Add(period);
+					if (period.AddDays(13) > lastDate) endDates.Add(lastDate);
+					else endDates.Add(period.AddDays(13));
+					period = period.AddDays(14);
+				}
+			} else if (AeQZGx.AejWX(g[461])) {
+				splitMode = g[461];
+				reverseOrder = AeQZGx.AejWX(g[456]);
+				DateTime firstStart = end_date.AddDays(-27);
+				while ((firstStart.AddDays(-28) >= start_date)) firstStart = firstStart.AddDays(-28);
+				DateTime period = firstStart;
+				while (period.Date < end_date.Date) {
+					startDates.Add(period);
+					if (period.AddDays(27) > lastDate) endDates.Add(lastDate);
+					else endDates.Add(period.AddDays(27));
+					period = period.AddDays(28);
+				}
+			} else if (AeQZGx.AejWX(g[462])) {
+				splitMode = g[462];
+				reverseOrder = AeQZGx.AejWX(g[456]);
+				DateTime firstStart = end_date.AddDays(1).AddMonths(-1);
+				while (firstStart.AddDays(1).AddMonths(-1).AddDays(-1) >= start_date) {
+					firstStart = firstStart.AddDays(1).AddMonths(-1).AddDays(-1);
+				}
+				DateTime period = firstStart;
+				while (period.Date < end_date.Date) {
+					startDates.Add(period);
+					if (period.AddMonths(1).AddDays(-1) > lastDate) endDates.Add(lastDate);
+					else endDates.Add(period.AddMonths(1).AddDays(-1));
+					period = period.AddMonths(1);
+				}
+			} else {
+				if (end_date > lastDate) end_date = lastDate;
+				startDates.Add(start_date);
+				endDates.Add(end_date);
+			}
+			if (reverseOrder) {
+				startDates.Reverse();
+				endDates.Reverse();
+			}
+			List<string> searchTypes = new List<string>();
+			string searchType = AeQZGx.Ae8qqx0b(g[463]);
+			if (searchType.Contains(g[66])) {
+				searchType = await AeQZGx.Ae2xVW(searchType, cts);
+			}
+			if (AeQZGx.AejWX(g[464])) {
+				splitMode = g[464];
+				if (!(dimensions.Contains(g[465]) || dimensions.Contains(g[466]))) searchTypes.Add(g[467]);
+				if (!dimensions.Contains(g[466])) searchTypes.Add(g[468]);
+				searchTypes.Add(g[469]);
+				searchTypes.Add(g[470]);
+				searchTypes.Add(g[471]);
+				searchTypes.Add(g[472]);
+			} else if (!string.IsNullOrEmpty(searchType)) {
+				if (searchType == g[467] || searchType == g[468] || searchType == g[469] || searchType == g[470] || searchType == g[471] || searchType == g[472]) searchTypes.Add(searchType);
+			}
+			if (searchTypes.Count==0) searchTypes.Add(g[472]);
+			string compareSearchType = AeQZGx.Ae8qqx0b(g[473]);
+			if (compareSearchType.Contains(g[66])) {
+				compareSearchType = await AeQZGx.Ae2xVW(compareSearchType, cts);
+			}
+			if (!string.IsNullOrEmpty(compareSearchType)) {
+				if (compareSearchType == g[467] || compareSearchType == g[468] || compareSearchType == g[469] || compareSearchType == g[470] || compareSearchType == g[471] || compareSearchType == g[472]) searchTypes.Add(compareSearchType);
+				if (searchTypes.Count == 1) searchTypes.Add(g[472]);
+			}
+			bool valueOption = AeQZGx.Aew8w3z(g[474]);
+			bool nativeDates = AeQZGx.AejWX(g[475]);
+			string dateFormat = AeQZGx.Ae8qqx0b(g[330]);
+			string hourFormat = AeQZGx.Ae8qqx0b(g[476]);
+			bool keepHour = AeQZGx.AejWX(g[477]);
+			if (layout == g[448]) keepHour = true;
+			string hourSourceFormat = AeQZGx.Ae8qqx0b(g[478]);
+			if (layout == g[448] && string.IsNullOrEmpty(hourSourceFormat)) hourSourceFormat = g[479];
+			if (string.IsNullOrEmpty(dateFormat) && !nativeDates) {
+				if (dimensions.Contains(g[274])) {
+					dateFormat = "yyyy-MM-dd";
+				} else {
+					nativeDates = true;
+				}
+			}
+			if (string.IsNullOrEmpty(dateFormat)) {
+				dateFormat = "yyyy-MM-dd";
+			}
+			if (string.IsNullOrEmpty(hourFormat)) {
+				hourFormat = "yyyy-MM-dd";
+			}
+			bool singleDate = AeQZGx.AejWX(g[480]);
+			bool inlineLabels = AeQZGx.AejWX(g[481]);
+			bool friendlyNames = AeQZGx.AejWX(g[482]);
+			List<StringBuilder> filterGroups = new List<StringBuilder>();
+			List<string> filterLabels = new List<string>();
+			string filterLabel = AeQZGx.Ae8qqx0b(g[483]);
+			bool filterDifference = AeQZGx.AejWX(g[484]);
+			bool filterPercentChange = AeQZGx.AejWX(g[485]);
+			List<string> filters = new List<string>();
+			string rangeStart = start_date.ToString("yyyy-MM-dd");
+			string rangeEnd = end_date.ToString("yyyy-MM-dd");
+			List<string> queries = new List<string>();
+			string queryOperator = AeQZGx.Ae8qqx0b(g[466]);
+			string queryExpression = AeQZGx.Ae8qqx0b(g[486]);
+			if (queryExpression.Contains(g[66])) {
+				queryExpression = await AeQZGx.Ae2xVW(queryExpression, cts);
+			}
+			if (AeQZGx.Ae0bV8w(g[487])) {
+				splitMode = g[487];
+			} else if (queryOperator != g[488] && !string.IsNullOrEmpty(queryExpression)) {
+				filters.Add("{\"dimension\":\"query\",\"operator\":\"" + queryOperator + "\",\"expression\":\"" + queryExpression + "\"}");
+				queries.Add(queryExpression);
+				if (string.IsNullOrEmpty(filterLabel)) {
+					filterLabel = g[489] + queryOperator + " " + queryExpression;
+				}
+			}
+			List<string> pages = new List<string>();
+			string pageOperator = AeQZGx.Ae8qqx0b(g[490]);
+			string pageExpression = AeQZGx.Ae8qqx0b(g[491]);
+			if (pageExpression.Contains(g[66])) {
+				pageExpression = await AeQZGx.Ae2xVW(pageExpression, cts);
+			}
+			if (AeQZGx.Ae0bV8w(g[492])) {
+				splitMode = g[492];
+			} else if (pageOperator != g[488] && !string.IsNullOrEmpty(pageExpression)) {
+				filters.Add("{\"dimension\":\"page\",\"operator\":\"" + pageOperator + "\",\"expression\":\"" + pageExpression + "\"}");
+				pages.Add(pageExpression);
+				if (string.IsNullOrEmpty(filterLabel)) {
+					filterLabel = g[493] + pageOperator + " " + pageExpression;
+				}
+			}
+			List<string> countries = new List<string>();
+			string country = AeQZGx.Ae8qqx0b(g[494]);
+			if (country == g[495] || country == g[488]) {
+				country = string.Empty;
+			}
+			if (AeQZGx.AejWX(g[496])) {
+				if (country.Contains(g[66])) {
+					country = await AeQZGx.Ae2xVW(country, cts);
+				}
+			}
+			if (!string.IsNullOrEmpty(country)) {
+				foreach (string key in Aeqq4gv.Keys) {
+					if (country.Equals(Aeqq4gv[key], StringComparison.OrdinalIgnoreCase) ||
+						country.Equals(key, StringComparison.OrdinalIgnoreCase)) {
+						country = key;
+						break;
+					}
+				}
+			}
+			if (AeQZGx.Ae0bV8w(g[497])) {
+				splitMode = g[497];
+			} else if (!string.IsNullOrEmpty(country)) {
+				filters.Add("{\"dimension\":\"country\",\"expression\":\"" + country + "\"}");
+				countries.Add(country);
+				if (string.IsNullOrEmpty(filterLabel)) {
+					filterLabel = g[498] + country;
+				}
+			}
+			List<string> devices = new List<string>();
+			string device = AeQZGx.Ae8qqx0b(g[465]);
+			if (device.Contains(g[66])) {
+				device = await AeQZGx.Ae2xVW(device, cts);
+			}
+			if (AeQZGx.AejWX(g[499])) {
+				splitMode = g[499];
+			} else if (!string.IsNullOrEmpty(device) && device != g[488]) {
+				filters.Add("{\"dimension\":\"device\",\"expression\":\"" + device + "\"}");
+				devices.Add(device);
+				if (string.IsNullOrEmpty(filterLabel)) {
+					filterLabel = g[500] + device;
+				}
+			}
+			List<string> appearances = new List<string>();
+			string appearance = AeQZGx.Ae8qqx0b(g[501]);
+			if (appearance == g[488]) appearance = string.Empty;
+			if (appearance.Contains(g[66])) {
+				appearance = await AeQZGx.Ae2xVW(appearance, cts);
+			}
+			foreach (string key in AeVBX.Keys) {
+				if (appearance.Equals(AeVBX[key], StringComparison.OrdinalIgnoreCase) ||
+						appearance.Equals(key, StringComparison.OrdinalIgnoreCase)) {
+					appearance = key;
+					break;
+				}
+			}
+			if (AeQZGx.AejWX(g[502])) {
+				splitMode = g[502];
+			} else if (!string.IsNullOrEmpty(appearance)) {
+				filters.Add("{\"dimension\":\"searchAppearance\",\"expression\":\"" + appearance + "\"}");
+				appearances.Add(appearance);
+				if (string.IsNullOrEmpty(filterLabel)) {
+					filterLabel = g[503] + appearance;
+				}
+			}
+			if (splitMode == g[487]) {
+				bool topQueryOption = AeQZGx.Aew8w3z(g[487]);
+				List<string> topQueries = await AevgJ(ATP, URI, rangeStart, rangeEnd, sortFields, false, listFilters, topQueryOption, cts);
+				foreach (string value in topQueries) {
+					StringBuilder group = new StringBuilder();
+					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
+					bool first = true;
+					foreach (string filter in filters) {
+						if (first) first = false;
+						else group.Append(g[420]);
+						group.Append(filter);
+					}
+					if (filters.Count > 0) {
+						group.Append(g[420]);
+					}
+					group.Append("{\"dimension\":\"query\",\"operator\":\"equals\",\"expression\":\"" + value + "\"}");
+					group.Append(g[504]);
+					filterGroups.Add(group);
+					queries.Add(value);
+				}
+			}
+			else if (splitMode == g[492]) {
+				bool topPageOption = AeQZGx.Aew8w3z(g[492]);
+				List<string> topPages = await AeyJ6k(ATP, URI, rangeStart, rangeEnd, sortFields, false, listFilters, topPageOption, cts);
+				foreach (string value in topPages) {
+					StringBuilder group = new StringBuilder();
+					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
+					bool first = true;
+					foreach (string filter in filters) {
+						if (first) first = false;
+						else group.Append(g[420]);
+						group.Append(filter);
+					}
+					if (filters.Count > 0) {
+						group.Append(g[420]);
+					}
+					group.Append("{\"dimension\":\"page\",\"operator\":\"equals\",\"expression\":\"" + value + "\"}");
+					group.Append(g[504]);
+					filterGroups.Add(group);
+					pages.Add(value);
+				}
+			}
+			else if (splitMode == g[497]) {
+				bool topCountryOption = AeQZGx.Aew8w3z(g[497]);
+				List<string> topCountries = await AeKYb(ATP, URI, rangeStart, rangeEnd, sortFields, false, listFilters, topCountryOption, cts);
+				foreach (string value in topCountries) {
+					StringBuilder group = new StringBuilder();
+					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
+					bool first = true;
+					foreach (string filter in filters) {
+						if (first) first = false;
+						else group.Append(g[420]);
+						group.Append(filter);
+					}
+					if (filters.Count > 0) {
+						group.Append(g[420]);
+					}
+					group.Append("{\"dimension\":\"country\",\"operator\":\"equals\",\"expression\":\"" + value + "\"}");
+					group.Append(g[504]);
+					filterGroups.Add(group);
+					countries.Add(value);
+				}
+			}
+			else if (splitMode == g[499]) {
+				List<string> deviceTypes = new List<string>();
+				deviceTypes.Add(g[505]);
+				deviceTypes.Add(g[506]);
+				deviceTypes.Add(g[507]);
+				foreach (string value in deviceTypes) {
+					StringBuilder group = new StringBuilder();
+					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
+					bool first = true;
+					foreach (string filter in filters) {
+						if (first) first = false;
+						else group.Append(g[420]);
+						group.Append(filter);
+					}
+					if (filters.Count > 0) {
+						group.Append(g[420]);
+					}
+					group.Append("{\"dimension\":\"device\",\"operator\":\"equals\",\"expression\":\"" + value + "\"}");
+					group.Append(g[504]);
+					filterGroups.Add(group);
+					devices.Add(value);
+				}
+			}
+			else if (splitMode == g[502]) {
+				List<string> topAppearances = await Aej5kq(ATP, URI, rangeStart, rangeEnd, sortFields, false, listFilters, 0, cts);
+				foreach (string value in topAppearances) {
+					StringBuilder group = new StringBuilder();
+					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
+					bool first = true;
+					foreach (string filter in filters) {
+						if (first) first = false;
+						else group.Append(g[420]);
+						group.Append(filter);
+					}
+					if (filters.Count > 0) {
+						group.Append(g[420]);
+					}
+					group.Append("{\"dimension\":\"searchAppearance\",\"operator\":\"equals\",\"expression\":\"" + value + "\"}");
+					group.Append(g[504]);
+					filterGroups.Add(group);
+					appearances.Add(value);
+				}
+			}
+			else {
+				if (filters.Count > 0) {
+					StringBuilder group = new StringBuilder();
+					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
+					bool first = true;
+					foreach (string filter in filters) {
+						if (first) first = false;
+						else group.Append(g[420]);
+						group.Append(filter);
+					}
+					group.Append(g[504]);
+					filterGroups.Add(group);
+				}
+			}
+			bool compareFilters = AeQZGx.AejWX(g[508]);
+			string secondLabel = AeQZGx.Ae8qqx0b(g[509]);
+			if (compareFilters) {
+				if (string.IsNullOrEmpty(filterLabel)) {
+					filterLabel = g[510];
+				}
+				filterLabels.Add(filterLabel);
+				if (filterGroups.Count==0) filterGroups.Add(new StringBuilder());
+				layout = g[448];
+				List<string> secondFilters = new List<string>();
+				string secondQueryOperator = AeQZGx.Ae8qqx0b(g[511]);
+				string secondQueryExpression = AeQZGx.Ae8qqx0b(g[512]);
+				if (secondQueryExpression.Contains(g[66])) {
+					secondQueryExpression = await AeQZGx.Ae2xVW(secondQueryExpression, cts);
+				}
+				if (secondQueryOperator != g[488] && !string.IsNullOrEmpty(secondQueryExpression)) {
+					secondFilters.Add("{\"dimension\":\"query\",\"operator\":\"" + secondQueryOperator + "\",\"expression\":\"" + secondQueryExpression + "\"}");
+					if (string.IsNullOrEmpty(secondLabel)) {
+						secondLabel = g[489] + secondQueryOperator + " " + secondQueryExpression;
+					}
+				}
+				string secondPageOperator = AeQZGx.Ae8qqx0b(g[513]);
+				string secondPageExpression = AeQZGx.Ae8qqx0b(g[514]);
+				if (secondPageExpression.Contains(g[66])) {
+					secondPageExpression = await AeQZGx.Ae2xVW(secondPageExpression, cts);
+				}
+				if (secondPageOperator != g[488] && !string.IsNullOrEmpty(secondPageExpression)) {
+					secondFilters.Add("{\"dimension\":\"page\",\"operator\":\"" + secondPageOperator + "\",\"expression\":\"" + secondPageExpression + "\"}");
+					if (string.IsNullOrEmpty(secondLabel)) {
+						secondLabel = g[493] + secondPageOperator + " " + secondPageExpression;
+					}
+				}
+				string secondCountry = AeQZGx.Ae8qqx0b(g[515]);
+				if (secondCountry == g[495] || secondCountry == g[488]) {
+					secondCountry = string.Empty;
+				}
+				if (AeQZGx.AejWX(g[516])) {
+					if (secondCountry.Contains(g[66])) {
+						secondCountry = await AeQZGx.Ae2xVW(secondCountry, cts);
+					}
+				}
+				if (!string.IsNullOrEmpty(secondCountry)) {
+					foreach (string key in Aeqq4gv.Keys) {
+						if (secondCountry.Equals(Aeqq4gv[key], StringComparison.OrdinalIgnoreCase) ||
+							secondCountry.Equals(key, StringComparison.OrdinalIgnoreCase)) {
+							secondCountry = key;
+							break;
+						}
+					}
+					secondFilters.Add("{\"dimension\":\"country\",\"expression\":\"" + secondCountry + "\"}");
+					if (string.IsNullOrEmpty(secondLabel)) {
+						secondLabel = g[498] + secondCountry;
+					}
+				}
+				string secondDevice = AeQZGx.Ae8qqx0b(g[517]);
+				if (secondDevice.Contains(g[66])) {
+					secondDevice = await AeQZGx.Ae2xVW(secondDevice, cts);
+				}
+				if (!string.IsNullOrEmpty(secondDevice) && secondDevice != g[488]) {
+					secondFilters.Add("{\"dimension\":\"device\",\"expression\":\"" + secondDevice + "\"}");
+					if (string.IsNullOrEmpty(secondLabel)) {
+						secondLabel = g[500] + secondDevice;
+					}
+				}
+				string secondAppearance = AeQZGx.Ae8qqx0b(g[518]);
+				if (secondAppearance == g[488]) secondAppearance = string.Empty;
+				if (secondAppearance.Contains(g[66])) {
+					secondAppearance = await AeQZGx.Ae2xVW(secondAppearance, cts);
+				}
+				if (!string.IsNullOrEmpty(secondAppearance)) {
+					foreach (string key in AeVBX.Keys) {
+						if (secondAppearance.Equals(AeVBX[key], StringComparison.OrdinalIgnoreCase) ||
+								secondAppearance.Equals(key, StringComparison.OrdinalIgnoreCase)) {
+							secondAppearance = key;
+							break;
+						}
+					}
+					secondFilters.Add("{\"dimension\":\"searchAppearance\",\"expression\":\"" + secondAppearance + "\"}");
+					if (string.IsNullOrEmpty(secondLabel)) {
+						secondLabel = g[503] + secondAppearance;
+					}
+				}
+				if (string.IsNullOrEmpty(secondLabel)) {
+					secondLabel = g[510];
+				}
+				filterLabels.Add(secondLabel);
+				if (secondFilters.Count > 0) {
+					StringBuilder group = new StringBuilder();
+					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
+					bool first = true;
+					foreach (string filter in secondFilters) {
+						if (first) first = false;
+						else group.Append(g[420]);
+						group.Append(filter);
+					}
+					group.Append(g[504]);
+					filterGroups.Add(group);
+				}
+				else {
+					filterGroups.Add(new StringBuilder());
+				}
+			}
+			List<string> requests = new List<string>();
+			if (startDates.Count > 1) {
+				for (int i = 0; i < startDates.Count; i++) {
+					StringBuilder request = new StringBuilder();
+					request.Append("{\"startDate\":\"").Append(startDates[i].ToString("yyyy-MM-dd")).Append("\",\"endDate\":\"").Append(endDates[i].ToString("yyyy-MM-dd")).Append("\"");
+					if (searchTypes.Count > 0) {
+						request.Append(",\"searchType\":\"").Append(searchTypes[0]).Append("\"");
+					}
+					if (!string.IsNullOrEmpty(dimensionList)) {
+						request.Append(",\"dimensions\":[");
+						request.Append(dimensionList);
+						request.Append(g[50]);
+					}
+					if (filterGroups.Count > 0) {
+						request.Append(filterGroups[0]);
+					}
+					if (dimensions.Contains(g[519])) {
+						request.Append(",\"dataState\":\"hourly_all\"");
+					} else if (freshData) {
+						request.Append(",\"dataState\":\"all\"");
+					} else {
+						request.Append(",\"dataState\":\"final\"");
+					}
+					request.Append(",\"rowLimit\":25000}");
+					requests.Add(request.ToString());
+				}
+			} else if (searchTypes.Count > 1) {
+				for (int i = 0; i < searchTypes.Count; i++) {
+					StringBuilder request = new StringBuilder();
+					request.Append("{\"startDate\":\"").Append(startDates[0].ToString("yyyy-MM-dd")).Append("\",\"endDate\":\"").Append(endDates[0].ToString("yyyy-MM-dd")).Append("\"");
+					request.Append(",\"searchType\":\"").Append(searchTypes[i]).Append("\"");
+					if (!string.IsNullOrEmpty(dimensionList)) {
+						request.Append(",\"dimensions\":[");
+						request.Append(dimensionList);
+						request.Append(g[50]);
+					}
+					if (filterGroups.Count > 1) {
+						request.Append(filterGroups[i]);
+					} else if (filterGroups.Count > 0) {
+						request.Append(filterGroups[0]);
+					}
+					if (dimensions.Contains(g[519])) {
+						request.Append(",\"dataState\":\"hourly_all\"");
+					} else if (freshData) {
+						request.Append(",\"dataState\":\"all\"");
+					} else {
+						request.Append(",\"dataState\":\"final\"");
+					}
+					request.Append(",\"rowLimit\":25000}");
+					requests.Add(request.ToString());
+				}
+			} else if (filterGroups.Count > 1) {
+				for (int i = 0; i < filterGroups.Count; i++) {
+					StringBuilder request = new StringBuilder();
+					request.Append("{\"startDate\":\"").Append(startDates[0].ToString("yyyy-MM-dd")).Append("\",\"endDate\":\"").Append(endDates[0].ToString("yyyy-MM-dd")).Append("\"");
+					if (searchTypes.Count > 1) {
+						request.Append(",\"searchType\":\"").Append(searchTypes[i]).Append("\"");
+					} else if (searchTypes.Count > 0) {
+						request.Append(",\"searchType\":\"").Append(searchTypes[0]).Append("\"");
+					}
+					if (!string.IsNullOrEmpty(dimensionList)) {
+						request.Append(",\"dimensions\":[");
+						request.Append(dimensionList);
+						request.Append(g[50]);
+					}
+					request.Append(filterGroups[i]);
+					if (dimensions.Contains(g[519])) {
+						request.Append(",\"dataState\":\"hourly_all\"");
+					} else if (freshData) {
+						request.Append(",\"dataState\":\"all\"");
+					} else {
+						request.Append(",\"dataState\":\"final\"");
+					}
+					request.Append(",\"rowLimit\":25000}");
+					requests.Add(request.ToString());
+				}
+			} else {
+				StringBuilder request = new StringBuilder();
+				request.Append("{\"startDate\":\"").Append(startDates[0].ToString("yyyy-MM-dd")).Append("\",\"endDate\":\"").Append(endDates[0].ToString("yyyy-MM-dd")).Append("\"");
+				if (searchTypes.Count > 0) {
+					request.Append(",\"searchType\":\"").Append(searchTypes[0]).Append("\"");
+				}
+				if (!string.IsNullOrEmpty(dimensionList)) {
+					request.Append(",\"dimensions\":[");
+					request.Append(dimensionList);
+					request.Append(g[50]);
+				}
+				if (filterGroups.Count > 0) {
+					request.Append(filterGroups[0]);
+				}
+				if (dimensions.Contains(g[519])) {
+					request.Append(",\"dataState\":\"hourly_all\"");
+				} else if (freshData) {
+					request.Append(",\"dataState\":\"all\"");
+				} else {
+					request.Append(",\"dataState\":\"final\"");
+				}
+				request.Append(",\"rowLimit\":25000}");
+				requests.Add(request.ToString());
+			}
+			SemaphoreSlim throttle = new SemaphoreSlim(16);
+			AeQqZz.Clear();
+			List<string> labels = new List<string>();
+			List<string> columns = new List<string>();
+			AeQQz0k table = new AeQQz0k();
+			StringBuilder query_string = new StringBuilder();
+			query_string.Append(Ae0vyz + g[520]);
+			query_string.Append(Uri.EscapeDataString(URI));//site_url
+			query_string.Append(g[521]);
+			query_string.Append(g[522]);
+			try {
+				if (layout == g[448] && startDates.Count == requests.Count) {
+					if (friendlyNames) {
+						foreach (string dimension in dimensions) {
+							foreach (var item in Ae7wBK) {
+								if (dimension == item.Key) {
+									columns.Add(item.Value);
+									break;
+								}
+							}
+						}
+					} else {
+						columns.AddRange(dimensions);
+					}
+					int loopTo = startDates.Count;
+					for (int i = 0; i < loopTo; i++) {
+						string label = string.Empty;
+						DateTime rangeStartDate = startDates[i];//start_date
+						DateTime rangeEndDate = endDates[i];//end_date
+						if (inlineLabels) {
+							label = rangeStartDate.ToString(dateFormat);
+							if (!singleDate) label += g[523] + rangeEndDate.ToString(dateFormat);
+							label += " ";
+						} else {
+							label = rangeStartDate.ToString(g[49] + dateFormat);
+							if (!singleDate) label += g[523] + rangeEndDate.ToString(dateFormat);
+							label += g[50] + Environment.NewLine;
+						}
+						labels.Add(label);
+						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						string payload = requests[i];
+						int index = i;
+						AeQQz0k rows = new AeQQz0k();
+						await Task.Run(() => AeJiYr(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+					}
+					int j = 0;
+					while (j < loopTo) {
+						if (cts.IsCancellationRequested) break;
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						do {
+							Aegvz();
+							await Task.Delay(85, cts.Token);
+						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						if (!cts.IsCancellationRequested) {
+							if (AeQqZz.ContainsKey(j)) {
+								AeQQz0k result = AeQqZz[j];
+								string status = result.Ae1q7b3j1b;
+								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								for (int p = 0; p < result.AeyB4k.Count; p++) {
+									try {
+										if (result.AeyB4k[p].Equals(g[274], StringComparison.OrdinalIgnoreCase)) {
+											try {
+												List<string> dateValues = result.AeKqV(p, dateFormat);
+												Dictionary<string, int> distinctDates = new Dictionary<string, int>();
+												List<string> dateIndexes = new List<string>();
+												int next = 0;
+												foreach (string dateValue in dateValues) {
+													if (!distinctDates.ContainsKey(dateValue)) {
+														distinctDates.Add(dateValue, next);
+														next++;
+													}
+													dateIndexes.Add(distinctDates[dateValue].ToString());
+												}
+												if (friendlyNames) {
+													result.AeyB4k[p] = g[528];
+													result.AeQJzk[p] = dateIndexes;
+													for (int c = 0; c < columns.Count; c++) {
+														if (columns[c] == g[529]) {
+															columns[c] = g[528];
+															break;
+														}
+													}
+												} else {
+													result.AeyB4k[p] = g[530];
+													result.AeQJzk[p] = dateIndexes;
+													for (int c = 0; c < columns.Count; c++) {
+														if (columns[c] == g[274]) {
+															columns[c] = g[530];
+															break;
+														}
+													}
+												}
+											}
+											catch {
+											}
+											break;
+										}
+										else if (result.AeyB4k[p].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+											try {
+												List<string> hourValues = result.AeKqV(p, hourFormat);
+												Dictionary<string, int> distinctHours = new Dictionary<string, int>();
+												List<string> hourIndexes = new List<string>();
+												int next = 0;
+												foreach (string hourValue in hourValues) {
+													if (!distinctHours.ContainsKey(hourValue)) {
+														distinctHours.Add(hourValue, next);
+														next++;
+													}
+													hourIndexes.Add(distinctHours[hourValue].ToString());
+												}
+												List<string> hourSource = result.AeKqV(p, hourSourceFormat);
+												result.AeQJzk[p] = hourSource;
+												if (friendlyNames) {
+													result.Aeqz3xw(p, hourIndexes, g[528]);
+													if (!columns.Contains(g[528])) columns.Insert(p, g[528]);
+												} else {
+													result.Aeqz3xw(p, hourIndexes, g[530]);
+													if (!columns.Contains(g[530])) columns.Insert(p, g[530]);
+												}
+											}
+											catch {
+											}
+											break;
+										}
+									}
+									catch {
+									}
+								}
+								if (layout == g[439]) {
+									table.Aevz9x(AeQqZz[j]);
+								} else {
+									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+								}
+								AeQqZz[j] = null;
+							}
+						}
+						j++;
+					}
+				} else if (startDates.Count > 1 && startDates.Count == requests.Count) {
+					if (layout == g[439]) {
+						if (splitMode == g[531] | singleDate) {
+							if (friendlyNames) columns.Add(g[532]);
+							else columns.Add(g[533]);
+						} else {
+							if (friendlyNames) {
+								columns.Add(g[532]);
+								columns.Add(g[534]);
+							} else {
+								columns.Add(g[533]);
+								columns.Add(g[535]);
+							}
+						}
+					}
+					if (friendlyNames) {
+						foreach (string dimension in dimensions) {
+							foreach (var item in Ae7wBK) {
+								if (dimension == item.Key) {
+									columns.Add(item.Value);
+									break;
+								}
+							}
+						}
+					} else {
+						columns.AddRange(dimensions);
+					}
+					int loopTo = startDates.Count;
+					for (int i = 0; i < loopTo; i++) {
+						string label = string.Empty;
+						string startLabel = startDates[i].ToString(dateFormat);
+						string endLabel = endDates[i].ToString(dateFormat);
+						if (inlineLabels) {
+							label = startLabel;
+							if (splitMode != g[531] && !singleDate) label += g[523] + endLabel;
+							label += " ";
+						} else {
+							label = g[49] + startLabel;
+							if (splitMode != g[531] && !singleDate) label += g[523] + endLabel;
+							label += g[50] + Environment.NewLine;
+						}
+						labels.Add(label);
+						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						string payload = requests[i];
+						int index = i;
+						AeQQz0k rows = new AeQQz0k();
+						if (layout == g[439])
+						{
+							DateTime? periodStart = new DateTime?(startDates[i]);
+							DateTime? periodEnd = new DateTime?(endDates[i]);
+							if (splitMode == g[531] | singleDate)
+							{
+								if (friendlyNames)
+								{
+									rows.addColumn(new List<DateTime?>() { periodStart }, g[532]);
+								}
+								else
+								{
+									rows.addColumn(new List<DateTime?>() { periodStart }, g[533]);
+								}
+							}
+							else
+							{
+								if (friendlyNames)
+								{
+									rows.addColumn(new List<DateTime?>() { periodStart }, g[532]);
+									rows.addColumn(new List<DateTime?>() { periodEnd }, g[534]);
+								}
+								else
+								{
+									rows.addColumn(new List<DateTime?>() { periodStart }, g[533]);
+									rows.addColumn(new List<DateTime?>() { periodEnd }, g[535]);
+								}
+							}
+						}
+						Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+						await Task.Delay(50);
+					}
+					int j = 0;
+					while (j < loopTo) {
+						if (cts.IsCancellationRequested) break;
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						do {
+							Aegvz();
+							await Task.Delay(85, cts.Token);
+						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						if (!cts.IsCancellationRequested) {
+							if (AeQqZz.ContainsKey(j)) {
+								string status = AeQqZz[j].Ae1q7b3j1b;
+								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								if (layout==g[439]) {
+									table.Aevz9x(AeQqZz[j]);
+								} else {
+									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+								}
+								AeQqZz[j] = null;
+							}
+						}
+						j++;
+					}
+					if (keepHour) {
+						int hourColumn = -1;
+						for (int c = 0; c < table.AeyB4k.Count; c++) {
+							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.Ae1gwb[c] == 1) {
+									hourColumn = c;
+									break;
+								}
+							}
+						}
+						if (hourColumn > -1) {
+							try {
+								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
+								table.AeQJzk[hourColumn] = hourSource;
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+							} catch {
+							}
+						}
+					}
+				} else if (layout == g[448] && filterGroups.Count == requests.Count) {
+					if (friendlyNames) {
+						foreach (string dimension in dimensions) {
+							foreach (var item in Ae7wBK) {
+								if (dimension == item.Key) {
+									columns.Add(item.Value);
+									break;
+								}
+							}
+						}
+					} else {
+						columns.AddRange(dimensions);
+					}
+					int loopTo = filterGroups.Count;
+					for (int i = 0; i < loopTo; i++) {
+						string label = string.Empty;
+						if (inlineLabels) {
+							label = filterLabels[i] + " ";
+						} else {
+							label = filterLabels[i] + Environment.NewLine;
+						}
+						labels.Add(label);
+						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						string payload = requests[i];
+						int index = i;
+						AeQQz0k rows = new AeQQz0k();
+						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+					}
+					int j = 0;
+					while (j < loopTo) {
+						if (cts.IsCancellationRequested) break;
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						do {
+							Aegvz();
+							await Task.Delay(85, cts.Token);
+						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						if (!cts.IsCancellationRequested) {
+							if (AeQqZz.ContainsKey(j)) {
+								string status = AeQqZz[j].Ae1q7b3j1b;
+								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								if (layout==g[439]) {
+									table.Aevz9x(AeQqZz[j]);
+								} else {
+									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+								}
+								AeQqZz[j] = null;
+							}
+						}
+						j++;
+					}
+					if (keepHour) {
+						int hourColumn = -1;
+						for (int c = 0; c < table.AeyB4k.Count; c++) {
+							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.Ae1gwb[c] == 1) {
+									hourColumn = c;
+									break;
+								}
+							}
+						}
+						if (hourColumn > -1) {
+							try {
+								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
+								table.AeQJzk[hourColumn] = hourSource;
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+							} catch {
+							}
+						}
+					}
+				} else if (splitMode == g[499] && devices.Count == requests.Count) {
+					string deviceColumn = g[465];
+					if (layout == g[439]) {
+						if (friendlyNames) {
+							if (dimensions.Contains(g[465])) deviceColumn = g[536];
+							else deviceColumn = g[537];
+						} else {
+							if (dimensions.Contains(g[465])) deviceColumn = g[538];
+							else deviceColumn = g[465];
+						}
+						columns.Add(deviceColumn);
+					}
+					if (friendlyNames) {
+						foreach (string dimension in dimensions) {
+							foreach (var item in Ae7wBK) {
+								if (dimension == item.Key) {
+									columns.Add(item.Value);
+									break;
+								}
+							}
+						}
+					} else {
+						columns.AddRange(dimensions);
+					}
+					int loopTo = devices.Count;
+					for (int i = 0; i < loopTo; i++) {
+						string label = string.Empty;
+						string deviceName = devices[i];
+						if (friendlyNames) {
+							foreach (var item in Ae0q8qjk) {
+								if (item.Key == deviceName) {
+									deviceName = item.Value;
+									break;
+								}
+							}
+						}
+						if (inlineLabels) {
+							label = deviceName + " ";
+						} else {
+							label = g[49] + deviceName + g[50] + Environment.NewLine;
+						}
+						labels.Add(label);
+						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						string payload = requests[i];
+						int index = i;
+						AeQQz0k rows = new AeQQz0k();
+						if (layout == g[439]) {
+							string deviceValue = devices[i];
+							if (friendlyNames) {
+								bool found = false;
+								foreach (var item in Ae0q8qjk) {
+									if (item.Key == deviceValue) {
+										found = true;
+										rows.addColumn(new List<string>() { item.Value }, deviceColumn);
+										break;
+									}
+								}
+								if (!found) {
+									rows.addColumn(new List<string>() { deviceValue }, deviceColumn);
+								}
+							} else {
+								rows.addColumn(new List<string>() { deviceValue }, deviceColumn);
+							}
+						}
+						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+					}
+					int j = 0;
+					while (j < loopTo) {
+						if (cts.IsCancellationRequested) break;
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						do {
+							Aegvz();
+							await Task.Delay(85, cts.Token);
+						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						if (!cts.IsCancellationRequested) {
+							if (AeQqZz.ContainsKey(j)) {
+								string status = AeQqZz[j].Ae1q7b3j1b;
+								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								if (layout==g[439]) {
+									table.Aevz9x(AeQqZz[j]);
+								} else {
+									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+								}
+								AeQqZz[j] = null;
+							}
+						}
+						j++;
+					}
+					if (keepHour) {
+						int hourColumn = -1;
+						for (int c = 0; c < table.AeyB4k.Count; c++) {
+							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.Ae1gwb[c] == 1) {
+									hourColumn = c;
+									break;
+								}
+							}
+						}
+						if (hourColumn > -1) {
+							try {
+								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
+								table.AeQJzk[hourColumn] = hourSource;
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+							} catch {
+							}
+						}
+					}
+				} else if (splitMode == g[464] && searchTypes.Count == requests.Count) {
+					string searchTypeColumn = g[539];
+					if (layout == g[439]) {
+						if (friendlyNames) {
+							if (dimensions.Contains(g[539])) searchTypeColumn = g[540];
+							else searchTypeColumn = g[541];
+						} else {
+							if (dimensions.Contains(g[539])) searchTypeColumn = g[542];
+							else searchTypeColumn = g[539];
+						}
+						columns.Add(searchTypeColumn);
+					}
+					if (friendlyNames) {
+						foreach (string dimension in dimensions) {
+							foreach (var item in Ae7wBK) {
+								if (dimension == item.Key) {
+									columns.Add(item.Value);
+									break;
+								}
+							}
+						}
+					} else {
+						columns.AddRange(dimensions);
+					}
+					int loopTo = searchTypes.Count;
+					for (int i = 0; i < loopTo; i++) {
+						string label = string.Empty;
+						string searchTypeName = searchTypes[i];
+						if (friendlyNames) {
+							foreach (var item in Ae9qk9b0x) {
+								if (item.Key == searchTypeName) {
+									searchTypeName = item.Value;
+									break;
+								}
+							}
+						}
+						if (inlineLabels) {
+							label = searchTypeName + " ";
+						} else {
+							label = g[49] + searchTypeName + g[50] + Environment.NewLine;
+						}
+						labels.Add(label);
+						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						string payload = requests[i];
+						int index = i;
+						AeQQz0k rows = new AeQQz0k();
+						if (layout == g[439]) {
+							string searchTypeValue = searchTypes[i];
+							if (friendlyNames) {
+								bool found = false;
+								foreach (var item in Ae9qk9b0x) {
+									if (item.Key == searchTypeValue) {
+										found = true;
+										rows.addColumn(new List<string>() { item.Value }, searchTypeColumn);
+										break;
+									}
+								}
+								if (!found) {
+									rows.addColumn(new List<string>() { searchTypeValue }, searchTypeColumn);
+								}
+							} else {
+								rows.addColumn(new List<string>() { searchTypeValue }, searchTypeColumn);
+							}
+						}
+						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+					}
+					int j = 0;
+					while (j < loopTo) {
+						if (cts.IsCancellationRequested) break;
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						do {
+							Aegvz();
+							await Task.Delay(85, cts.Token);
+						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						if (!cts.IsCancellationRequested) {
+							if (AeQqZz.ContainsKey(j)) {
+								string status = AeQqZz[j].Ae1q7b3j1b;
+								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								if (layout==g[439]) {
+									table.Aevz9x(AeQqZz[j]);
+								} else {
+									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+								}
+								AeQqZz[j] = null;
+							}
+						}
+						j++;
+					}
+					if (keepHour) {
+						int hourColumn = -1;
+						for (int c = 0; c < table.AeyB4k.Count; c++) {
+							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.Ae1gwb[c] == 1) {
+									hourColumn = c;
+									break;
+								}
+							}
+						}
+						if (hourColumn > -1) {
+							try {
+								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
+								table.AeQJzk[hourColumn] = hourSource;
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+							} catch {
+							}
+						}
+					}
+				} else if (splitMode == g[502] && appearances.Count == requests.Count) {
+					string appearanceColumn = g[501];
+					if (layout == g[439]) {
+						if (friendlyNames) {
+							if (dimensions.Contains(g[501])) appearanceColumn = g[543];
+							else appearanceColumn = g[544];
+						} else {
+							if (dimensions.Contains(g[501])) appearanceColumn = g[545];
+							else appearanceColumn = g[501];
+						}
+						columns.Add(appearanceColumn);
+					}
+					if (friendlyNames) {
+						foreach (string dimension in dimensions) {
+							foreach (var item in Ae7wBK) {
+								if (dimension == item.Key) {
+									columns.Add(item.Value);
+									break;
+								}
+							}
+						}
+					} else {
+						columns.AddRange(dimensions);
+					}
+					int loopTo = requests.Count;
+					for (int i = 0; i < loopTo; i++) {
+						string appearanceKey = appearances[i];
+						foreach (string key in AeVBX.Keys) {
+							if (appearanceKey.Equals(AeVBX[key], StringComparison.OrdinalIgnoreCase) ||
+									appearanceKey.Equals(key, StringComparison.OrdinalIgnoreCase)) {
+								appearanceKey = key;
+								break;
+							}
+						}
+						string label = string.Empty;
+						string appearanceName = appearanceKey;
+						if (friendlyNames) {
+							if (AeVBX.ContainsKey(appearanceName)) appearanceName = AeVBX[appearanceName];
+						}
+						if (inlineLabels) {
+							label = appearanceName + " ";
+						} else {
+							label = g[49] + appearanceName + g[50] + Environment.NewLine;
+						}
+						labels.Add(label);
+						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						string payload = requests[i];
+						int index = i;
+						AeQQz0k rows = new AeQQz0k();
+						if (layout == g[439]) {
+							if (friendlyNames) {
+								rows.addColumn(new List<string>() { appearanceName }, appearanceColumn);
+							} else {
+								rows.addColumn(new List<string>() { appearanceKey }, appearanceColumn);
+							}
+						}
+						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+					}
+					int j = 0;
+					while (j < loopTo) {
+						if (cts.IsCancellationRequested) break;
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						do {
+							Aegvz();
+							await Task.Delay(85, cts.Token);
+						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						if (!cts.IsCancellationRequested) {
+							if (AeQqZz.ContainsKey(j)) {
+								string status = AeQqZz[j].Ae1q7b3j1b;
+								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								if (layout==g[439]) {
+									table.Aevz9x(AeQqZz[j]);
+								} else {
+									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+								}
+								AeQqZz[j] = null;
+							}
+						}
+						j++;
+					}
+					if (keepHour) {
+						int hourColumn = -1;
+						for (int c = 0; c < table.AeyB4k.Count; c++) {
+							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.Ae1gwb[c] == 1) {
+									hourColumn = c;
+									break;
+								}
+							}
+						}
+						if (hourColumn > -1) {
+							try {
+								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
+								table.AeQJzk[hourColumn] = hourSource;
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+							} catch {
+							}
+						}
+					}
+				} else if (splitMode == g[497] && countries.Count == requests.Count) {
+					string countryColumn = g[494];
+					if (layout == g[439]) {
+						if (friendlyNames) {
+							if (dimensions.Contains(g[494])) countryColumn = g[546];
+							else countryColumn = g[547];
+						} else {
+							if (dimensions.Contains(g[494])) countryColumn = g[548];
+							else countryColumn = g[494];
+						}
+						columns.Add(countryColumn);
+					}
+					if (friendlyNames) {
+						foreach (string dimension in dimensions) {
+							foreach (var item in Ae7wBK) {
+								if (dimension == item.Key) {
+									columns.Add(item.Value);
+									break;
+								}
+							}
+						}
+					} else {
+						columns.AddRange(dimensions);
+					}
+					int loopTo = countries.Count;
+					for (int i = 0; i < loopTo; i++) {
+						string countryCode = countries[i];
+						foreach (string key in Aeqq4gv.Keys) {
+							if (countryCode.Equals(Aeqq4gv[key], StringComparison.OrdinalIgnoreCase) ||
+									countryCode.Equals(key, StringComparison.OrdinalIgnoreCase)) {
+								countryCode = key;
+								break;
+							}
+						}
+						string label = string.Empty;
+						string countryName = countryCode;
+						if (friendlyNames) {
+							if (Aeqq4gv.ContainsKey(countryName)) countryName = Aeqq4gv[countryName];
+						}
+						if (inlineLabels) {
+							label = countryName + " ";
+						} else {
+							label = g[49] + countryName + g[50] + Environment.NewLine;
+						}
+						labels.Add(label);
+						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						string payload = requests[i];
+						int index = i;
+						AeQQz0k rows = new AeQQz0k();
+						if (layout == g[439]) {
+							if (friendlyNames) {
+								rows.addColumn(new List<string>() { countryName }, countryColumn);
+							} else {
+								rows.addColumn(new List<string>() { countryCode }, countryColumn);
+							}
+						}
+						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+					}
+					int j = 0;
+					while (j < loopTo) {
+						if (cts.IsCancellationRequested) break;
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						do {
+							Aegvz();
+							await Task.Delay(85, cts.Token);
+						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						if (!cts.IsCancellationRequested) {
+							if (AeQqZz.ContainsKey(j)) {
+								string status = AeQqZz[j].Ae1q7b3j1b;
+								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								if (layout==g[439]) {
+									table.Aevz9x(AeQqZz[j]);
+								} else {
+									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+								}
+								AeQqZz[j] = null;
+							}
+						}
+						j++;
+					}
+					if (keepHour) {
+						int hourColumn = -1;
+						for (int c = 0; c < table.AeyB4k.Count; c++) {
+							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.Ae1gwb[c] == 1) {
+									hourColumn = c;
+									break;
+								}
+							}
+						}
+						if (hourColumn > -1) {
+							try {
+								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
+								table.AeQJzk[hourColumn] = hourSource;
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+							} catch {
+							}
+						}
+					}
+				} else if (splitMode == g[492] && pages.Count == requests.Count) {
+					if (layout == g[439]) {
+						if (friendlyNames) {
+							columns.Add(g[549]);
+						} else {
+							columns.Add(g[490]);
+						}
+					}
+					if (friendlyNames) {
+						foreach (string dimension in dimensions) {
+							foreach (var item in Ae7wBK) {
+								if (dimension == item.Key) {
+									columns.Add(item.Value);
+									break;
+								}
+							}
+						}
+					} else {
+						columns.AddRange(dimensions);
+					}
+					int loopTo = pages.Count;
+					for (int i = 0; i < loopTo; i++) {
+						string label = string.Empty;
+						if (inlineLabels) {
+							label = pages[i] + " ";
+						} else {
+							label = g[49] + pages[i] + g[50] + Environment.NewLine;
+						}
+						labels.Add(label);
+						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						string payload = requests[i];
+						int index = i;
+						AeQQz0k rows = new AeQQz0k();
+						if (layout == g[439]) {
+							if (friendlyNames) {
+								rows.addColumn(new List<string>() { pages[i] }, g[549]);
+							} else {
+								rows.addColumn(new List<string>() { pages[i] }, g[490]);
+							}
+						}
+						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+					}
+					int j = 0;
+					while (j < loopTo) {
+						if (cts.IsCancellationRequested) break;
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						do {
+							Aegvz();
+							await Task.Delay(85, cts.Token);
+						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						if (!cts.IsCancellationRequested) {
+							if (AeQqZz.ContainsKey(j)) {
+								string status = AeQqZz[j].Ae1q7b3j1b;
+								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								if (layout==g[439]) {
+									table.Aevz9x(AeQqZz[j]);
+								} else {
+									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+								}
+								AeQqZz[j] = null;
+							}
+						}
+						j++;
+					}
+					if (keepHour) {
+						int hourColumn = -1;
+						for (int c = 0; c < table.AeyB4k.Count; c++) {
+							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.Ae1gwb[c] == 1) {
+									hourColumn = c;
+									break;
+								}
+							}
+						}
+						if (hourColumn > -1) {
+							try {
+								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
+								table.AeQJzk[hourColumn] = hourSource;
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+							} catch {
+							}
+						}
+					}
+				} else if (splitMode == g[487] && queries.Count == requests.Count) {
+					if (layout == g[439]) {
+						if (friendlyNames) {
+							columns.Add(g[550]);
+						} else {
+							columns.Add(g[466]);
+						}
+					}
+					if (friendlyNames) {
+						foreach (string dimension in dimensions) {
+							foreach (var item in Ae7wBK) {
+								if (dimension == item.Key) {
+									columns.Add(item.Value);
+									break;
+								}
+							}
+						}
+					} else {
+						columns.AddRange(dimensions);
+					}
+					int loopTo = queries.Count;
+					for (int i = 0; i < loopTo; i++) {
+						string label = string.Empty;
+						if (inlineLabels) {
+							label = queries[i] + " ";
+						} else {
+							label = g[49] + queries[i] + g[50] + Environment.NewLine;
+						}
+						labels.Add(label);
+						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						string payload = requests[i];
+						int index = i;
+						AeQQz0k rows = new AeQQz0k();
+						if (layout == g[439]) {
+							if (friendlyNames) {
+								rows.addColumn(new List<string>() { queries[i] }, g[550]);
+							} else {
+								rows.addColumn(new List<string>() { queries[i] }, g[466]);
+							}
+						}
+						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+					}
+					int j = 0;
+					while (j < loopTo) {
+						if (cts.IsCancellationRequested) break;
+						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						do {
+							Aegvz();
+							await Task.Delay(85, cts.Token);
+						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						if (!cts.IsCancellationRequested) {
+							if (AeQqZz.ContainsKey(j)) {
+								string status = AeQqZz[j].Ae1q7b3j1b;
+								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								if (layout==g[439]) {
+									table.Aevz9x(AeQqZz[j]);
+								} else {
+									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+								}
+								AeQqZz[j] = null;
+							}
+						}
+						j++;
+					}
+					if (keepHour) {
+						int hourColumn = -1;
+						for (int c = 0; c < table.AeyB4k.Count; c++) {
+							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.Ae1gwb[c] == 1) {
+									hourColumn = c;
+									break;
+								}
+							}
+						}
+						if (hourColumn > -1) {
+							try {
+								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
+								table.AeQJzk[hourColumn] = hourSource;
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+							} catch {
+							}
+						}
+					}
+				} else {
+					int loopTo = 1;
+					labels.Add(string.Empty);
+					StringBuilder query_payload = new StringBuilder(query_string.ToString());
+					string payload = requests[0];
+					int index = 0;
+					AeQQz0k rows = new AeQQz0k();
+					await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+					do {
+						Aegvz();
+						await Task.Delay(85, cts.Token);
+					} while (!AeQqZz.ContainsKey(0) && !cts.IsCancellationRequested);
+					if (!cts.IsCancellationRequested) table = AeQqZz[0];
+					if (keepHour) {
+						int hourColumn = -1;
+						for (int c = 0; c < table.AeyB4k.Count; c++) {
+							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.Ae1gwb[c] == 1) {
+									hourColumn = c;
+									break;
+								}
+							}
+						}
+						if (hourColumn > -1) {
+							try {
+								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
+								table.AeQJzk[hourColumn] = hourSource;
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+							} catch {
+							}
+						}
+					}
+				}
+			} catch (Exception ex) {
+				table.Ae1q7b3j1b = "!Exception " + ex.Message;
+			}
+			if (table.Ae1q7b3j1b == "OK" && !cts.IsCancellationRequested) {
+				bool anyCompare = comparePrevious | compareWeekAgo | compareYearAgo | compareCustom;
+				if ((anyCompare && (showDifference | showPercentChange)) || (compareFilters && (filterDifference | filterPercentChange))) {
+					AeQQz0k regrouped = new AeQQz0k();
+					regrouped.Ae1q7b3j1b = table.Ae1q7b3j1b;
+					List<int> metricColumns = new List<int>();
+					for (int i = 0; i < table.AeyB4k.Count; i++) {
+						if (table.Ae1gwb[i] == 1) {
+							regrouped.addColumn(table.AeQJzk[i], table.AeyB4k[i]);
+						} else if (table.Ae1gwb[i] == 2) {
+							metricColumns.Add(i);
+						} else if (table.Ae1gwb[i] == 3) {
+							regrouped.addColumn(table.Ae4q3q1gb[i], table.AeyB4k[i]);
+						} else if (table.Ae1gwb[i] == 0) {
+							regrouped.AegQ3w(table.AeyB4k[i]);
+						}
+					}
+					List<string> handled = new List<string>();
+					for (int i = 0; i < (metricColumns.Count); i++) {
+						int column = metricColumns[i];
+						string name = table.AeyB4k[column];
+						if (inlineLabels && name.Contains(' ')) {
+							string metric = name.Substring(name.LastIndexOf(' ') + 1);
+							if (!handled.Contains(metric)) {
+								regrouped.addColumn(table.Aeg7q8z[column], table.AeyB4k[column]);
+								for (int k = i + 1; k < metricColumns.Count; k++) {
+									int otherColumn = metricColumns[k];
+									string otherName = table.AeyB4k[otherColumn];
+									if (otherName.Contains(' ')) {
+										string otherMetric = otherName.Substring(otherName.LastIndexOf(' ') + 1);
+										if (otherMetric == metric) {
+											regrouped.addColumn(table.Aeg7q8z[otherColumn], table.AeyB4k[otherColumn]);
+											if ((anyCompare & showDifference) || (compareFilters & filterDifference)) {
+												List<double?> differences = new List<double?>();
+												for (int r = 0; r < table.Aeg7q8z[column].Count; r++) {
+													differences.Add(table.Aeg7q8z[otherColumn][r].GetValueOrDefault() - table.Aeg7q8z[column][r].GetValueOrDefault());
+												}
+												regrouped.addColumn(differences, g[551] + " " + metric);
+											}
+											if ((anyCompare & showPercentChange) || (compareFilters & filterPercentChange)) {
+												List<double?> changes = new List<double?>();
+												for (int r = 0; r < table.AeQxxj; r++) {
+													double? previous = table.Aeg7q8z[column][r];
+													double? current = table.Aeg7q8z[otherColumn][r];
+													if ((previous == 0d) || (previous == null)) {
+														changes.Add(null);
+													} else {
+														changes.Add((current.GetValueOrDefault() - previous) / previous);
+													}
+												}
+												regrouped.addColumn(changes, g[552] + " " + metric);
+											}
+										}
+									}
+								}
+								handled.Add(metric);
+							}
+						} else if (name.Contains(Environment.NewLine)) {
+							string metric = name.Substring(name.IndexOf(Environment.NewLine) + Environment.NewLine.Length);
+							if (!handled.Contains(metric)) {
+								regrouped.addColumn(table.Aeg7q8z[column], table.AeyB4k[column]);
+								for (int k = i + 1; k < metricColumns.Count; k++) {
+									int otherColumn = metricColumns[k];
+									string otherName = table.AeyB4k[otherColumn];
+									if (otherName.Contains(Environment.NewLine)) {
+										string otherMetric = otherName.Substring(otherName.IndexOf(Environment.NewLine) + Environment.NewLine.Length);
+										if (otherMetric == metric) {
+											regrouped.addColumn(table.Aeg7q8z[otherColumn], table.AeyB4k[otherColumn]);
+											if ((anyCompare & showDifference) || (compareFilters & filterDifference)) {
+												List<double?> differences = new List<double?>();
+												for (int r = 0; r < table.Aeg7q8z[column].Count; r++) {
+													differences.Add(table.Aeg7q8z[otherColumn][r].GetValueOrDefault() - table.Aeg7q8z[column][r].GetValueOrDefault());
+												}
+												regrouped.addColumn(differences, g[551] + Environment.NewLine + metric);
+											}
+											if ((anyCompare & showPercentChange) || (compareFilters & filterPercentChange)) {
+												List<double?> changes = new List<double?>();
+												for (int r = 0; r < table.AeQxxj; r++) {
+													double? previous = table.Aeg7q8z[column][r];
+													double? current = table.Aeg7q8z[otherColumn][r];
+													if ((previous == 0d) || (previous == null)) {
+														changes.Add(null);
+													} else {
+														changes.Add((current.GetValueOrDefault() - previous) / previous);
+													}
+												}
+												regrouped.addColumn(changes, g[552] + Environment.NewLine + metric);
+											}
+										}
+									}
+								}
+								handled.Add(metric);
+							}
+						}
+					}
+					regrouped.Aeqgj();
+					table = regrouped;
+				} else if (layout == g[441] || layout == g[448]) {
+					AeQQz0k regrouped = new AeQQz0k();
+					regrouped.Ae1q7b3j1b = table.Ae1q7b3j1b;
+					List<int> metricColumns = new List<int>();
+					for (int i = 0; i < table.AeyB4k.Count; i++) {
+						if (table.Ae1gwb[i] == 1) {
+							regrouped.addColumn(table.AeQJzk[i], table.AeyB4k[i]);
+						} else if (table.Ae1gwb[i] == 2) {
+							metricColumns.Add(i);
+						} else if (table.Ae1gwb[i] == 3) {
+							regrouped.addColumn(table.Ae4q3q1gb[i], table.AeyB4k[i]);
+						} else if (table.Ae1gwb[i] == 0) {
+							regrouped.AegQ3w(table.AeyB4k[i]);
+						}
+					}
+					List<string> handled = new List<string>();
+					for (int i = 0; i < (metricColumns.Count); i++) {
+						int column = metricColumns[i];
+						string name = table.AeyB4k[column];
+						if (inlineLabels && name.Contains(' ')) {
+							string metric = name.Substring(name.LastIndexOf(' ') + 1);
+							if (!handled.Contains(metric)) {
+								regrouped.addColumn(table.Aeg7q8z[column], table.AeyB4k[column]);
+								for (int k = i + 1; k < metricColumns.Count; k++) {
+									int otherColumn = metricColumns[k];
+									string otherName = table.AeyB4k[otherColumn];
+									if (otherName.Contains(' ')) {
+										string otherMetric = otherName.Substring(otherName.LastIndexOf(' ') + 1);
+										if (otherMetric == metric) {
+											regrouped.addColumn(table.Aeg7q8z[otherColumn], otherName);
+										}
+									}
+								}
+								handled.Add(metric);
+							}
+						} else if (name.Contains(Environment.NewLine)) {
+							string metric = name.Substring(name.LastIndexOf(Environment.NewLine) + Environment.NewLine.Length);
+							if (!handled.Contains(metric)) {
+								regrouped.addColumn(table.Aeg7q8z[column], table.AeyB4k[column]);
+								for (int k = i + 1; k < metricColumns.Count; k++) {
+									int otherColumn = metricColumns[k];
+									string otherName = table.AeyB4k[otherColumn];
+									if (otherName.Contains(Environment.NewLine)) {
+										string otherMetric = otherName.Substring(otherName.LastIndexOf(Environment.NewLine) + Environment.NewLine.Length);
+										if (otherMetric == metric) {
+											regrouped.addColumn(table.Aeg7q8z[otherColumn], otherName);
+										}
+									}
+								}
+								handled.Add(metric);
+							}
+						}
+					}
+					regrouped.Aeqgj();
+					table = regrouped;
+				}
+			}
+			if (nativeDates) {
+				for (int i = 0; i < table.AeyB4k.Count; i++) {
+					if (table.AeyB4k[i].Equals(g[274], StringComparison.OrdinalIgnoreCase) ||
+						table.AeyB4k[i].Equals(g[533], StringComparison.OrdinalIgnoreCase)) {
+						if (table.Ae1gwb[i] == 1) {
+							try {
+								table.Ae4q3q1gb.Add(i, table.Aeygv(i));
+								table.Ae1gwb[i] = 3;
+								table.AeQJzk.Remove(i);
+							} catch {
+							}
+						}
+						break;
+					}
+				}
+			} else {
+				if (singleDate) {
+					for (int i = 0; i < table.AeyB4k.Count; i++) {
+						if (table.AeyB4k[i].Equals(g[533], StringComparison.OrdinalIgnoreCase)) {
+							if (table.Ae1gwb[i] == 3) {
+								try {
+									table.AeQJzk.Add(i, table.AeYgb(i, dateFormat));
+									table.Ae1gwb[i] = 1;
+									table.Ae4q3q1gb.Remove(i);
+								} catch {
+								}
+							}
+							break;
+						}
+					}
+				}
+				if (dateFormat != "yyyy-MM-dd") {
+					for (int i = 0; i < table.AeyB4k.Count; i++) {
+						if (table.AeyB4k[i].Equals(g[274], StringComparison.OrdinalIgnoreCase)) {
+							if (table.Ae1gwb[i] == 1) {
+								List<string> dateValues = table.AeQJzk[i];
+								int valueCount = dateValues.Count;
+								for (int k = 0; k < valueCount; k++) {
+									try {
+										bool parsed = false;
+										string dateText = dateValues[k];
+										DateTime parsedDate = DateTime.Today;
+										if (dateText!=null) {
+											parsed = DateTime.TryParseExact(dateText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out parsedDate);
+											if (parsed) {
+												dateValues[k] = parsedDate.ToString(dateFormat);
+											}
+										}
+									} catch {
+									}
+								}
+							}
+						}
+					}
+				}
+			}
+			if (!keepHour) {
+				for (int i = 0; i < table.AeyB4k.Count; i++) {
+					if (layout != g[448] && table.AeyB4k[i].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+						if (table.Ae1gwb[i] == 1) {
+							try {
+								table.Ae4q3q1gb.Add(i, table.Aeygv(i));
+								table.Ae1gwb[i] = 3;
+								table.AeQJzk.Remove(i);
+							} catch {
+							}
+						}
+						break;
+					}
+				}
+			} else if (layout != g[439]) {
+				if (singleDate) {
+					for (int i = 0; i < table.AeyB4k.Count; i++) {
+						if (table.AeyB4k[i].Equals(g[533], StringComparison.OrdinalIgnoreCase)) {
+							if (table.Ae1gwb[i] == 3) {
+								try {
+									table.AeQJzk.Add(i, table.AeYgb(i, dateFormat));
+									table.Ae1gwb[i] = 1;
+									table.Ae4q3q1gb.Remove(i);
+								} catch {
+								}
+							}
+							break;
+						}
+					}
+				}
+				if (hourFormat != "yyyy-MM-dd") {
+					for (int i = 0; i < table.AeyB4k.Count; i++) {
+						if (table.AeyB4k[i].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+							if (table.Ae1gwb[i] == 1) {
+								List<string> hourValues = table.AeQJzk[i];
+								int valueCount = hourValues.Count;
+								for (int k = 0; k < valueCount; k++) {
+									try {
+										bool parsed = false;
+										string hourText = hourValues[k];
+										DateTime parsedHour = DateTime.Today;
+										if (hourText!=null) {
+											parsed = DateTime.TryParseExact(hourText, g[553], System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out parsedHour);
+											if (parsed) {
+												hourValues[k] = parsedHour.ToString(hourFormat);
+											}
+										}
+									} catch {
+									}
+								}
+							}
+							break;
+						}
+					}
+				}
+			}
+			GC.WaitForPendingFinalizers();
+			GC.Collect();
+			string output = table.objects();
+			return output;
+		}
+	}
+}
