@@ -20,6 +20,7 @@ namespace PririTia {
         //        1 = string[], 2 = double?[], 3 = DateTime?[]
         public int AeQxxj;
         public string Ae9qg8kG = null;        // for off loading events
+        public string AeErrorText { get => Ae9qg8kG; set => Ae9qg8kG = value; }
         public aeTable() {
             Clear();
         }

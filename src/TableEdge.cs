@@ -19,6 +19,7 @@ class ColumnTable
     internal int RowCount = 0;
     internal string Caption = null;
     internal string SourceName = null;
+    internal string AeErrorText = null;
 
     internal ColumnTable()
     {

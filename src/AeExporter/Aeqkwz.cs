@@ -508,6 +508,8 @@ namespace PririTia
             else if (value.Equals(aeCore.g[229], StringComparison.Ordinal)) return Aej2k7b.Ae6qwQy;
             else return Aej2k7b.AeqG5ky;
         }
+        // The number of scripts run without error.
+        internal int Ae5q9y9v;
         /// <summary>
         /// Executes a list of script commands in order.
         /// </summary>

@@ -1,10 +1,11 @@
 using PririTia;
 using Microsoft.AspNetCore.Components;
-using Syncfusion.Blazor.Notifications;
 using Syncfusion.Blazor.Popups;
 
 namespace PririTia
 {
+    internal class AeQX2xW(CancellationTokenSource cts) : OperationScope(cts);
+
     internal class OperationScope : IDisposable
     {
         private CancellationTokenSource _parentSource;
@@ -28,6 +29,8 @@ namespace PririTia
 
             if (_parentSource.IsCancellationRequested) LinkedSource.Cancel();
         }
+
+        internal CancellationTokenSource AeJzkX => LinkedSource;
 
         public void Dispose()
         {

@@ -19,6 +19,7 @@ namespace PririTia
         public enum Aej2k7b
         {
             AeqG5ky, AeqV6jV, AeQwZB, AeQgKQ, Ae2qWQ4j, Ae5qXYX, Aeqby1k, Aeq0xWZ, Ae6qwQy,
+            AeQwGB = AeqG5ky,
         }
 
         public enum AebQV
@@ -56,6 +57,7 @@ namespace PririTia
             AeqG5ky, Ae0qbyZ, AeQQ7jW, Ae1g1k9x, Aexq5w, Ae6qJXw, AeKYz,
         }
 
+        public Task<List<string>> Ae8y7j(string query, List<string> results, CancellationTokenSource cts) => RunConnectorCommandAsync(query, results, cts);
         public async Task<List<string>> RunConnectorCommandAsync(string query, List<string> results, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested)

@@ -11,8 +11,6 @@ using System.Web;
 using System.ComponentModel;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using CommunityToolkit.Maui.Alerts;
-using CommunityToolkit.Maui.Core;
 using Syncfusion.Blazor.Popups;
 using static PririTia.aeCore;
 
@@ -666,6 +664,7 @@ public partial class QueryPage
 
     #region ReadLine AbleModify
 
+    public Task AeRefreshAsync() => Ae5vkb();
     public async Task Ae5vkb()
     {
         try
@@ -684,6 +683,7 @@ public partial class QueryPage
         catch (Exception ex) { var message = ex.Message; }
     }
 
+    public void AeSetState(bool value) => AeB8wx(value);
     public void AeB8wx(bool value)
     {
         try
@@ -747,7 +747,9 @@ public partial class QueryPage
     }
 
     public ConcurrentQueue<string> AeXX1y { get; set; } = new ConcurrentQueue<string>();
+    public ConcurrentQueue<string> AeStatusQueue => AeXX1y;
     public string AeYk { get; set; } = null;
+    public string AeStatusMessage { get => AeYk; set => AeYk = value; }
     public bool Aev7xW { get; set; } = false;
     #endregion ReadLine AbleModify
 

@@ -17,6 +17,7 @@ namespace PririTia
         /// Runs a "connector.command" string through the named connector and keeps a returned table as the current table.
         /// </summary>
         /// <returns>Error or status message, or null</returns>
+        private Task<string> Ae7jKg(bool flag, string command, CancellationTokenSource cts) => AeVqpa(flag, command, cts);
         public async Task<string> AeVqpa(bool flag, string command, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
@@ -109,6 +110,9 @@ namespace PririTia
             return result;
         }
 
+        // The answers of the last popup window.
+        private List<string> Ae2yyx;
+        public Task<List<string>> Ae4kV7v(string url, List<string> items, double width, double height, CancellationTokenSource cts) => AejR9n(url, items, width, height, cts);
         public async Task<List<string>> AejR9n(string url, List<string> items, double width, double height, CancellationTokenSource cts)
         {
             if (!aeCore.Ae4q3z0kZ) await AsyncHelpers.GetAwaiter(aeCore.AeQ8jz7v);
@@ -208,6 +212,7 @@ namespace PririTia
             return s;
         }
 
+        public static Task<string> Ae1w1g6q(List<string> filelist, CancellationTokenSource cts) => aeCore.AeStaticRef.AeHelper.AetY2g(filelist, cts);
         public async Task<string> AetY2g(List<string> filelist, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;

@@ -10,11 +10,13 @@ namespace PririTia
     /// <summary>
     /// Provides methods for running queries, applying their pivot and output steps, and managing query parameters.
     /// </summary>
-    public partial class aeQuery
+    public partial class Aeqkwz
     {
 
         #region Entry Point
         internal aeQueryRecord QueryRecord;
+        internal aeQueryRecord AegG9q { get => CurrentRecord; set => CurrentRecord = value; }
+        internal aeQueryRecord Ae7yBw { get => CurrentRecord; set => CurrentRecord = value; }
         internal aeQueryRecord CurrentRecord { get; set; }
         internal string QueryText { get; set; }
 
@@ -27,11 +29,13 @@ namespace PririTia
         /// <summary>
         /// Gets the core engine instance used by this query.
         /// </summary>
+        internal aeCore Ae5q1bQ1g => Core;
         internal aeCore Core = null;
 
         /// <summary>
         /// Gets or sets the dictionary of named tables used for query execution.
         /// </summary>
+        internal Dictionary<string, aeTable> Ae6qXJV => Tables;
         internal Dictionary<string, aeTable> Tables { get; set; } = new Dictionary<string, aeTable>();
 
         internal int TableIndex = -1;
@@ -39,6 +43,7 @@ namespace PririTia
         /// Gets or sets a list of all non fatal warnings.
         /// </summary>
         internal List<string> Warnings = new List<string>();
+        private ICollection<string> AeX4yB => SectionNames;
         private List<string> SectionNames = new List<string>() { "Arrange", "Pivot", "Filter", "Sort", "Top", "WriteToTextFile" };
 
         /// <summary>
@@ -54,15 +59,18 @@ namespace PririTia
         /// <summary>
         /// Gets or sets the parameter values by name.
         /// </summary>
+        public Dictionary<string, object> Ae8wkG => ParameterData;
         public Dictionary<string, object> ParameterData { get; set; } = new Dictionary<string, object>();
 
         internal bool RunRequested = false;
+        internal string Ae3qXx0z { get => RunMessage; set => RunMessage = value; }
         internal string RunMessage = null;
 
-        internal aeQuery(aeCore ae)
+        internal Aeqkwz(aeCore ae)
         {
             Core = ae;
         }
+        internal Task<aeQueryRecord> AeYx(string ImportCmd, CancellationTokenSource cts) => RunAsync(ImportCmd, cts);
         internal async Task<aeQueryRecord> RunAsync(string ImportCmd, CancellationTokenSource cts)
         {
             var target = new aeQueryRecord();
@@ -136,6 +144,7 @@ namespace PririTia
         /// will be terminated early.</param>
         /// <returns>A <see cref="aeQueryRecord"/> containing the results of the query. If the query is canceled, the
         /// returned record will have its <see cref="aeQueryRecord.Status"/> property set to a cancellation status.</returns>
+        internal Task<aeQueryRecord> Aeq7k5k(aeQueryRecord target, CancellationTokenSource cts) => RunAsync(target, cts);
         internal async Task<aeQueryRecord> RunAsync(aeQueryRecord target, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested)
@@ -224,6 +233,7 @@ namespace PririTia
             return CurrentRecord;
         }
 
+        internal Task<aeQueryRecord> AevXY(aeQueryRecord target, CancellationTokenSource cts) => RunPivotAndWriteAsync(target, cts);
         internal async Task<aeQueryRecord> RunPivotAndWriteAsync(aeQueryRecord target, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
@@ -290,6 +300,7 @@ namespace PririTia
             return false;
         }
 
+        internal void AeWVQ() => ResetTables();
         internal void ResetTables()
         {
             Tables.Clear();
@@ -330,6 +341,7 @@ namespace PririTia
             return true;
         }
 
+        private void AeBG1z(object sender, EventArgs e) => OnPopupWindowDestroying(sender, e);
         private async void OnPopupWindowDestroying(object sender, EventArgs e)
         {
             try
@@ -347,6 +359,7 @@ namespace PririTia
             get { return aeCore.Ae7qxx7y; }
         }
 
+        private void Aekw7x() => KeepSystemParameters();
         private void KeepSystemParameters()
         {
             if (ParameterData != null)
@@ -367,6 +380,7 @@ namespace PririTia
         /// </summary>
         /// <param name="s">The declaration.</param>
         /// <returns>Always null.</returns>
+        private string Ae7qGxW(string s) => ParseParameterDeclaration(s);
         private string ParseParameterDeclaration(string s)
         {
             int i = s.IndexOf('=');
@@ -475,6 +489,7 @@ namespace PririTia
         /// </summary>
         /// <param name="name"></param>
         /// <returns></returns>
+        internal string Ae8qqx0b(string name) => GetString(name);
         internal string GetString(string name)
         {
             if (ParameterData.TryGetValue(name, out object vA))
@@ -498,6 +513,7 @@ namespace PririTia
                 return string.Empty;
             }
         }
+        internal string Ae8qqx0b(string name, string format) => GetString(name, format);
         internal string GetString(string name, string format)
         {
             if (ParameterData.TryGetValue(name, out object vA))
@@ -524,6 +540,7 @@ namespace PririTia
             }
         }
 
+        internal bool AejWX(string name) => IsFlagSet(name);
         internal bool IsFlagSet(string name)
         {
             if (ParameterData.TryGetValue(name, out object vA))
@@ -536,11 +553,13 @@ namespace PririTia
             return false;
         }
 
+        internal bool Ae0bV8w(string name) => HasParameter(name);
         internal bool HasParameter(string name)   // Exist
         {
             return ParameterData.ContainsKey(name);
         }
 
+        internal int Aew8w3z(string name) => GetInt(name);
         internal int GetInt(string name)
         {
             if (ParameterData.TryGetValue(name, out object vA))
@@ -611,6 +630,7 @@ namespace PririTia
             }
         }
 
+        internal List<string> Ae8kj7j(string name) => GetStringList(name);
         internal List<string> GetStringList(string name)
         {
             if (ParameterData.TryGetValue(name, out object vA))
@@ -634,6 +654,7 @@ namespace PririTia
             }
         }
 
+        internal string AeK5yy(string name) => GetCsv(name);
         internal string GetCsv(string name)
         {
             if (ParameterData.TryGetValue(name, out object vA))

@@ -9,6 +9,9 @@ namespace PririTia
 {
     public partial class Aeqkwz
     {
+        // The commands run, in order.
+        internal List<string> Aevv7w = new List<string>();
+
         private async Task<string> AeKyj(string AeQwGJ, bool Aeq6g4y2y, System.Threading.CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;

@@ -12,12 +12,21 @@ namespace PririTia
         }
         public bool IsCompleted
         {
-            get { return (object)context == (object)System.Threading.SynchronizationContext.Current; }
+            get { return context == null || (object)context == (object)System.Threading.SynchronizationContext.Current; }
         }
         public void OnCompleted(System.Action continuation) => context.Post(postCallback, continuation);
+        public SynchronizationContextAwaiter GetAwaiter() => this;
         public void GetResult()
         {
         }
         private static readonly System.Threading.SendOrPostCallback postCallback = new System.Threading.SendOrPostCallback(state => ((System.Action)state).Invoke());
+    }
+
+    /// <summary>
+    /// Lets code await a synchronization context: it goes on there (at once when there is none).
+    /// </summary>
+    public static class AsyncHelpers
+    {
+        public static SynchronizationContextAwaiter GetAwaiter(this System.Threading.SynchronizationContext context) => new SynchronizationContextAwaiter(context);
     }
 }        ///root

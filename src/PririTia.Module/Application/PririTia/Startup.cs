@@ -1,13 +1,9 @@
-using AeApi;
-using PririTia.Core;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web;
-using Microsoft.AspNetCore.Components.WebView.Maui;
 using Microsoft.Extensions.Logging;
 using Syncfusion.Licensing;
 using Syncfusion.Blazor.Popups;
-using AeGlobals;
 
 namespace PririTia
 {

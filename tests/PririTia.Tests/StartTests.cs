@@ -1,0 +1,31 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace PririTia.Tests;
+
+public class StartTests
+{
+	[Fact]
+	public void FreshInstallShowsSetupWhichStoresTheAcceptanceAndStaysUnlicensed()
+	{
+		using var ctx = TestHost.Context();
+		var page = ctx.Render<MainRouter>();
+		page.WaitForAssertion(() => Assert.Contains("I accept", page.Markup));
+
+		page.Find("input").Input("x");
+		page.Find("button.btn-primary").Click();
+		Assert.Contains("valid e-mail", page.Find(".ae-text-red").TextContent);
+
+		page.Find("input").Input("someone@example.com");
+		page.Find("button.btn-primary").Click();
+		page.WaitForAssertion(() => Assert.StartsWith("!", page.Find(".ae-text-red").TextContent), TimeSpan.FromSeconds(30));
+		string config = File.ReadAllText(Path.Combine(TestHost.UserFolder, "LansaRel.config"));
+		Assert.Contains("Terms=", config);
+		Assert.Contains("Email=someone@example.com", config);
+		Assert.Null(aeCore.AeLicenseTrialKey);
+		Assert.NotEmpty(ctx.Services.GetRequiredService<aeCore>().AeExtensionUnlicenseReason);
+
+		ctx.Services.GetRequiredService<NavigationManager>().NavigateTo("/running");
+		page.WaitForAssertion(() => Assert.Contains("running...", page.Markup));
+	}
+}
