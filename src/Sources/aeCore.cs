@@ -1836,6 +1836,9 @@ namespace PririTia
 		/// <param name="contentBody"></param>
 		/// <param name="decompress"></param>
 		/// <returns></returns>
+		internal static Task<string> Aeq7kZK(string httpMethod, string url, string authorizationHeader = null, NameValueCollection headers = null,
+			string contentType = null, string contentBody = null, bool decompress = false, int timeout = 100, CancellationTokenSource cts = null)
+			=> AeHttpRequest(httpMethod, url, authorizationHeader, headers, contentType, contentBody, decompress, timeout, cts);
 		internal static async Task<string> AeHttpRequest(
 			string httpMethod, string url,
 			string authorizationHeader, NameValueCollection headers,
@@ -1974,6 +1977,9 @@ namespace PririTia
 		/// <param name="contentBody"></param>
 		/// <param name="decompress"></param>
 		/// <returns></returns>
+		internal static Task<string> Aeq7kZK(string httpMethod, string url, string authorizationHeader, NameValueCollection headers,
+			string contentType, string contentBody, bool decompress, int timeoutSecs, string debugFile, CancellationTokenSource cts)
+			=> AeHttpRequest(httpMethod, url, authorizationHeader, headers, contentType, contentBody, decompress, timeoutSecs, debugFile, cts);
 		internal static async Task<string> AeHttpRequest(string httpMethod, string url,
 			string authorizationHeader, NameValueCollection headers,
 			string contentType, string contentBody,
