@@ -31,6 +31,7 @@ namespace PririTia
         }
 
         internal CancellationTokenSource AeJzkX => LinkedSource;
+        internal CancellationTokenSource _aeCancel => LinkedSource;
 
         public void Dispose()
         {

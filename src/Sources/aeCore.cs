@@ -43,6 +43,7 @@ namespace PririTia
 		internal static string Aeg2jk => AeExtensionName;
 		internal static string AeExtensionName = "LansaRel";
 		internal static string AeWVK => AeExtensionNameFriendly;
+		internal static string aeVersionMessage => AeExtensionNameFriendly;
 		internal static string AeExtensionNameFriendly = "PririTia Exporter GSC";
 		internal static string AeExtensionNameEncr = "_7qp71ttepwn7e";
 		internal static List<string> AeyB3v => AeExtensionList;
@@ -252,6 +253,7 @@ namespace PririTia
 		internal string AeLatestVersion = AeCoreVersion;
 		internal string Ae0y4bg => AeExtensionUnlicenseReason;
 		internal string XLhaeErrorMessage => AeExtensionUnlicenseReason;
+		internal static string XXaeLicenseWarning => AeStaticRef?.AeExtensionUnlicenseReason;
 		internal string AeExtensionUnlicenseReason = "!Unlicensed";
 		internal int Aeq9x0jW { get => AeExtensionExitStatus; set => AeExtensionExitStatus = value; }
 		internal int AeExtensionExitStatus = 0;

@@ -207,7 +207,7 @@ namespace PririTia
             if (r.IsSuccessful)
             {
                 s=r.Folder.Path;
-                if (!s.EndsWith(@"\")) s += @"\";
+                if (!s.EndsWith(Path.DirectorySeparatorChar)) s += Path.DirectorySeparatorChar;
             }
             return s;
         }

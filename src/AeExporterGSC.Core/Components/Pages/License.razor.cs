@@ -2,17 +2,13 @@ using PririTia;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using Syncfusion.Blazor.TreeView;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web.Virtualization;
-using Microsoft.AspNetCore.Components.WebView;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
-using Microsoft.Maui.Controls.Xaml;
-using Microsoft.Maui.Graphics;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
@@ -388,6 +384,7 @@ namespace PririTia
                                 StateHasChanged();
                                 UserConfigurationFolder = previousFolder;
                                 aeSaveSetting("UserConfig", previousFolder);
+                                aeUserConfigurationFolder = previousFolder;
                             }
                             else
                             {
@@ -506,7 +503,7 @@ namespace PririTia
                 aeLicense.aeClearLog(KeyError);
                 return;
             }
-            string err = await aeLicense.aeInstallPackages(aeRoamingUserAppPath, licenseKey_, cts);
+            string err = await aeLicense.aeInstallPackages(Ae4q3yvg, licenseKey_, cts);
             if (string.IsNullOrEmpty(err)) err = aeString[1228];
             aeLicense.aeClearLog(err);
             description_ = err;

@@ -84,6 +84,8 @@ public partial class About
 
     public async Task OnButtonClick(object tag)
     {
+        if (IsBusy && "Cancel".Equals(tag))
+            aeCore.Ae5q1bQ1g.AeY8wJ();
         if (IsBusy)
             return;
         IsBusy = true;

@@ -1,0 +1,178 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace PririTia.Tests;
+
+public class LicenseAboutTests
+{
+	private static string ConfigFile => Path.Combine(TestHost.UserFolder, "LansaRel.config");
+
+	// A fresh folder under the test home.
+	private static string NewFolder(string name)
+	{
+		string folder = Path.Combine(TestHost.Home, name + "-" + Guid.NewGuid().ToString("N")[..6]);
+		Directory.CreateDirectory(folder);
+		return folder;
+	}
+
+	// The program as it starts with these folders in LansaRel.config; the UI context is the page's, as on a live circuit.
+	private static BunitContext Start(string databaseFolder, string exportFolder)
+	{
+		Directory.CreateDirectory(TestHost.UserFolder);
+		File.WriteAllLines(ConfigFile, ["UserConfig=" + databaseFolder, "UserDocuments=" + exportFolder]);
+		var ctx = TestHost.Context();
+		ctx.Services.GetRequiredService<aeCore>();
+		ctx.Renderer.Dispatcher.InvokeAsync(() => aeCore.AeSyncContext = SynchronizationContext.Current).GetAwaiter().GetResult();
+		Microsoft.Maui.Controls.Application.Current.Navigator = ctx.Services.GetRequiredService<NavigationManager>();
+		return ctx;
+	}
+
+	// Opens the window through the engine's window call and renders the page it navigates to; the task ends when the window closes.
+	private static (IRenderedComponent<MainRouter> Page, Task<List<string>> Answers) Open(BunitContext ctx, string url)
+	{
+		var answers = aeCore.AeStaticRef.AeHelper.Ae4kV7v(url, null, 700, 800, new CancellationTokenSource());
+		Assert.True(SpinWait.SpinUntil(() => aeCore.Ae7qBj6k.ContainsKey(url), 5000));
+		var page = ctx.Render<MainRouter>(p => p.Add(r => r.Url, url));
+		page.WaitForAssertion(() => Assert.DoesNotContain("spinner-border", page.Markup), TimeSpan.FromSeconds(30));
+		return (page, answers);
+	}
+
+	private static void Click(IRenderedComponent<MainRouter> page, string text) => page.FindAll("button").First(b => b.TextContent.Trim() == text).Click();
+
+	// Presses a button that closes the window; the engine's call ends with the window's answers.
+	private static Task<List<string>> Close(IRenderedComponent<MainRouter> page, Task<List<string>> answers, string button)
+	{
+		Click(page, button);
+		return answers.WaitAsync(TimeSpan.FromSeconds(10));
+	}
+
+	private static void Browse(IRenderedComponent<MainRouter> page, int row, string folder)
+	{
+		page.FindAll("button").Where(b => b.TextContent == "Browse...").ElementAt(row).Click();
+		page.WaitForElement(".ae-picker");
+		Microsoft.Maui.Storage.PickerDialog.Answer(folder);
+	}
+
+	private static void CloseAlert(IRenderedComponent<MainRouter> page, string expected)
+	{
+		page.WaitForAssertion(() => Assert.Contains(expected, page.Find(".e-dlg-content").TextContent), TimeSpan.FromSeconds(10));
+		page.Find(".e-dialog button").Click();
+	}
+
+	[Fact]
+	public async Task LicenseShowsItsSectionsWithTheConfiguredFoldersAndOkStoresANewExportFolder()
+	{
+		string database = NewFolder("db"), export = NewFolder("export"), newExport = NewFolder("export2");
+		using var ctx = Start(database, export);
+		var (page, answers) = Open(ctx, "/license");
+
+		Assert.Contains("Setup / License Agreement", page.Markup);
+		Assert.Contains("License Key", page.Markup);
+		Assert.DoesNotContain("Update Available", page.Markup);
+		var inputs = page.FindAll("input.e-input");
+		Assert.Equal(database, inputs[0].GetAttribute("value"));
+		Assert.Equal(export, inputs[1].GetAttribute("value"));
+
+		Browse(page, 1, newExport);
+		page.WaitForAssertion(() => Assert.Equal(newExport + "/", page.FindAll("input.e-input")[1].GetAttribute("value")));
+		Assert.NotNull(await Close(page, answers, "OK"));
+		Assert.Contains("UserDocuments=" + newExport + "/", File.ReadAllLines(ConfigFile));
+		Assert.Equal(newExport + "/", aeCore.AeDocumentsFolder);
+		Assert.Contains("UserConfig=" + database, File.ReadAllLines(ConfigFile));
+	}
+
+	[Fact]
+	public async Task ANewDatabaseFolderMovesTheDatabaseWithItsQueriesAndAFailedMoveKeepsTheOldFolder()
+	{
+		string database = NewFolder("db"), taken = NewFolder("taken"), target = NewFolder("moved");
+		using var ctx = Start(database, NewFolder("export"));
+		var db = ctx.Services.GetRequiredService<aeDatabaseService>();
+		await db.Ae4yj4y(new aeQueryRecord { Name = "one", FilePath = "/x/one.csv" });
+		await db.Ae4yj4y(new aeQueryRecord { Name = "two", FilePath = "/x/two.csv" });
+		File.WriteAllText(Path.Combine(taken, "LansaRel.db3"), "");
+
+		// The copy fails where a database already is: the message, and the old folder stays in use.
+		var (page, answers) = Open(ctx, "/license");
+		Browse(page, 0, taken);
+		page.WaitForAssertion(() => Assert.Equal(taken + "/", page.FindAll("input.e-input")[0].GetAttribute("value")));
+		Click(page, "OK");
+		CloseAlert(page, "!The database could not be moved; the previous folder is kept. New folder: " + taken + "/");
+		await answers.WaitAsync(TimeSpan.FromSeconds(10));
+		Assert.Equal(database, aeCore.AeTemplatesFolder);
+		Assert.Contains("UserConfig=" + database, File.ReadAllLines(ConfigFile));
+		Assert.Equal(2, (await db.AewZ2x()).Count);
+
+		(page, answers) = Open(ctx, "/license");
+		Browse(page, 0, target);
+		page.WaitForAssertion(() => Assert.Equal(target + "/", page.FindAll("input.e-input")[0].GetAttribute("value")));
+		Click(page, "OK");
+		CloseAlert(page, "The database has been moved to the new folder.");
+		await answers.WaitAsync(TimeSpan.FromSeconds(10));
+		Assert.Equal(target + "/", aeCore.AeTemplatesFolder);
+		Assert.Contains("UserConfig=" + target + "/", File.ReadAllLines(ConfigFile));
+		Assert.True(File.Exists(Path.Combine(target, "LansaRel.db3")));
+		Assert.Equal(["one", "two"], (await db.AewZ2x()).Select(r => r.Name).OrderBy(n => n));
+	}
+
+	[Fact]
+	public async Task AKeyOfThirteenCharactersIsRefusedAndActivationIsRefusedByTheUnreachableLicenceServer()
+	{
+		using var ctx = Start(NewFolder("db"), NewFolder("export"));
+		var core = ctx.Services.GetRequiredService<aeCore>();
+		var (page, answers) = Open(ctx, "/license");
+
+		page.FindAll("input.e-input")[2].Change(" abcd-efgh-ijk ");
+		Click(page, "activate");
+		page.WaitForAssertion(() => Assert.Contains("!The licence key must have 14 characters.", page.Markup));
+		Assert.Equal("ABCD-EFGH-IJK", page.FindAll("input.e-input")[2].GetAttribute("value"));
+
+		page.FindAll("input.e-input")[2].Change(" abcd-efgh-ijkl ");
+		Click(page, "activate");
+		page.WaitForAssertion(() => Assert.StartsWith("!", page.Find(".aewiz-header div:nth-child(2)").TextContent), TimeSpan.FromSeconds(30));
+		Assert.Equal("ABCD-EFGH-IJKL", page.FindAll("input.e-input")[2].GetAttribute("value"));
+		Assert.False(core.AeIsLicensed(aeCore.AeExtensionName));
+		Assert.NotEmpty(core.AeExtensionUnlicenseReason);
+		Assert.DoesNotContain(File.ReadAllLines(ConfigFile), l => l.StartsWith("License="));
+
+		Assert.Null(await Close(page, answers, "Cancel"));
+	}
+
+	[Fact]
+	public async Task AboutShowsItsDetailsDebugModeSetsTheCoreFlagAndOkReturns()
+	{
+		using var ctx = Start(NewFolder("db"), NewFolder("export"));
+		var (page, answers) = Open(ctx, "/about");
+
+		Assert.Contains("PririTia Exporter GSC " + aeCore.AeCoreVersion, page.Markup);
+		Assert.Contains("Extension: LansaRel", page.Markup);
+		Assert.Contains("Database folder: " + aeCore.AeTemplatesFolder, page.Markup);
+		Assert.Contains("Framework: .NET", page.Markup);
+		Assert.Contains("Encryption round trip: passed", page.Markup);
+		Assert.Contains("Machine id: " + aeCore.AeUniqueId.Substring(5, 30), page.Markup);
+
+		aeCore.AeDebugMode = false;
+		page.Find("input[type=checkbox]").Change(true);
+		Assert.True(aeCore.AeDebugMode);
+		page.Find("input[type=checkbox]").Change(false);
+		Assert.False(aeCore.AeDebugMode);
+
+		Assert.Empty(await Close(page, answers, "OK"));
+	}
+
+	[Fact]
+	public async Task TheSelfTestReportsTheUnreachableTestAddressAndEndsOnCancel()
+	{
+		using var ctx = Start(NewFolder("db"), NewFolder("export"));
+		var (page, answers) = Open(ctx, "/about");
+
+		Click(page, "Self Test");
+		Assert.True(SpinWait.SpinUntil(() => aeCore.AeHttpListener?.IsListening == true, 30000));
+		Click(page, "Cancel");
+		page.WaitForAssertion(() => Assert.Contains("Self test finished.", page.Markup), TimeSpan.FromSeconds(10));
+		Assert.Matches("Test address answer: ![^\r\n]+", page.Markup);
+		Assert.Contains("No browser callback came.", page.Markup);
+		Assert.False(answers.IsCompleted);
+
+		Assert.Null(await Close(page, answers, "Cancel"));
+	}
+}
