@@ -258,14 +258,14 @@ namespace PririTia
                         }
                         else if (endMode == Aeqkwz.AebQV.AeqxY2k)
                         {
-                            int offset = (int)today.DayOfWeek - 0;
+                            int offset = -1 - (int)today.DayOfWeek;
                             if (offset > 0) offset -= 7;
                             endDate = today.AddDays(offset);
                         }
                         else if (endMode == Aeqkwz.AebQV.AeQ6zQy)
                         {
                             int offset = 0 - (int)today.DayOfWeek;
-                            if (offset > 0) offset -= 7;
+                            if (offset >= 0) offset -= 7;
                             endDate = today.AddDays(offset);
                         }
                         else if (endMode == Aeqkwz.AebQV.Ae3q9jxy)
@@ -315,23 +315,23 @@ namespace PririTia
                         }
                         else if (unit == Aeqkwz.Ae1qJ6wZ.Ae5qG7vj)
                         {
-                            startDate = endDate.AddDays(-7 * periodCount);
+                            startDate = endDate.AddDays(-7 * periodCount + 1);
                         }
                         else if (unit == Aeqkwz.Ae1qJ6wZ.AeQ7v9jz)
                         {
-                            startDate = endDate.AddDays(-7 * periodCount);
+                            startDate = endDate.AddDays(-7 * periodCount + 1);
                         }
                         else if (unit == Aeqkwz.Ae1qJ6wZ.AeQwzY)
                         {
-                            startDate = endDate.AddMonths(-1 * periodCount);
+                            startDate = endDate.AddDays(1).AddMonths(-1 * periodCount);
                         }
                         else if (unit == Aeqkwz.Ae1qJ6wZ.Ae1q7v0jW)
                         {
-                            startDate = endDate.AddMonths(-3 * periodCount);
+                            startDate = endDate.AddDays(1).AddMonths(-3 * periodCount);
                         }
                         else if (unit == Aeqkwz.Ae1qJ6wZ.AeQGvx)
                         {
-                            startDate = endDate.AddYears(-1 * periodCount);
+                            startDate = endDate.AddDays(1).AddYears(-1 * periodCount);
                         }
                     }
                     else if (wholePeriods)

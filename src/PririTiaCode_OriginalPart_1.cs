@@ -792,6 +792,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 									}
 								}
 							}
+							else result.AegQ3w(newName);
 						}
 					}
 				}
@@ -854,6 +855,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 									}
 								}
 							}
+							else result.AegQ3w(newName);
 						}
 					}
 					if (types[index] == 3) result.addColumn(current.AeGVj(index), headers[index]);
@@ -912,6 +914,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 									}
 								}
 							}
+							else result.AegQ3w(newName);
 						}
 					}
 				}

@@ -12,6 +12,7 @@ namespace PririTia
         {
             if (level >= sortSpecs.Count)
             {
+                rows ??= Enumerable.Range(0, table.AeQxxj).ToList();
                 if (rows is not null && rows.Count > 0)
                 {
                     rows.Sort();
@@ -23,7 +24,7 @@ namespace PririTia
             {
                 string spec = sortSpecs[level] ?? string.Empty;
                 string text = spec;
-                if (string.IsNullOrEmpty(text)) return null;
+                if (string.IsNullOrEmpty(text)) return Ae1qxz6z(sortSpecs, level + 1, rows, table, ref result);
 
                 // Pad a trailing " ♦" marker with one more space
                 if (text.EndsWith(Convert.ToChar(32).ToString() + Convert.ToChar(9830).ToString()))
@@ -164,6 +165,7 @@ namespace PririTia
                     order = Ae9qVK0v(ref data, reverseOrder);
                 }
 
+                if (defType == 0) return Ae1qxz6z(sortSpecs, level + 1, rows, table, ref result);
                 var tied = new List<int>();
                 for (int x = 0; x < order.Count; x++)
                 {
@@ -574,6 +576,7 @@ namespace PririTia
                             }
 
                             Aekw7x();
+                            if (!string.IsNullOrEmpty(err)) break;
                         }
                         else if (cmd.StartsWith("FUNCTION ", StringComparison.OrdinalIgnoreCase))
                         {

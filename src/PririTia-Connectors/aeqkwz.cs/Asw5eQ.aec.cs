@@ -97,7 +97,7 @@ namespace PririTia
                         }
                         catch (Exception e)
                         {
-                            string msg = e?.Message;
+                            result = "!Exception " + aeCore.g[246] + aeCore.Ae5qkX3k + e?.Message;
                         }
                     }
                 }
@@ -207,7 +207,7 @@ namespace PririTia
             if (r.IsSuccessful)
             {
                 s=r.Folder.Path;
-                if (!s.EndsWith(@"\")) s += @"\";
+                if (!s.EndsWith(System.IO.Path.DirectorySeparatorChar)) s += System.IO.Path.DirectorySeparatorChar;
             }
             return s;
         }

@@ -236,7 +236,7 @@ namespace PririTia
         internal Task<aeQueryRecord> AevXY(aeQueryRecord target, CancellationTokenSource cts) => RunPivotAndWriteAsync(target, cts);
         internal async Task<aeQueryRecord> RunPivotAndWriteAsync(aeQueryRecord target, CancellationTokenSource cts)
         {
-            if (cts.IsCancellationRequested) return null;
+            if (cts.IsCancellationRequested) { target.Status = g[0]; return target; }
             RunRequested = false;
             RunMessage = null;
 
@@ -266,6 +266,7 @@ namespace PririTia
             catch (Exception ex)
             {
                 aeCore.AeK9jg(g[89], ex);
+                err = aeCore.AeExceptionPrefix + ex.Message;
             }
             finally
             {
@@ -273,7 +274,7 @@ namespace PririTia
                 ResetTables();
                 target.Aeq6vV4q = RunMessage;
                 target.LastRun = DateTime.Now;
-                target.Status = err;
+                target.Status = string.IsNullOrEmpty(err) ? aeCore.AeOk : err;
             }
             return target;
         }

@@ -1,0 +1,220 @@
+using System.Globalization;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace PririTia.Tests;
+
+// The query engine: scripts of the quick functions run by Ae9jyB on the current table, and a saved query run whole.
+public class EngineTests : IDisposable
+{
+	private readonly BunitContext ctx = TestHost.Context();
+	private readonly Aeqkwz q;
+
+	public EngineTests()
+	{
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		q = ctx.Services.GetRequiredService<aeCore>().AeHelper;
+		q.ResetTables();
+		q.Tables["ᴁ Current Table"] = Sample();
+	}
+
+	// Five rows of text, numbers (one blank) and dates.
+	private static aeTable Sample()
+	{
+		var t = new aeTable();
+		t.addColumn(new[] { "DE", "FR", "DE", "us", "FR" }, "Country");
+		t.addColumn(new double?[] { 10, 5, 3, 7, null }, "Clicks");
+		t.addColumn(new DateTime?[] { new(2024, 1, 1), new(2024, 1, 1), new(2024, 1, 2), new(2024, 1, 2), new(2024, 1, 3) }, "Date");
+		return t;
+	}
+
+	public void Dispose() => ctx.Dispose();
+
+	private Task<string> Run(params string[] lines) => q.Ae9jyB(lines.Where(l => l != "").ToList(), false, new CancellationTokenSource());
+
+	private aeTable Current => q.Tables["ᴁ Current Table"];
+
+	private static string Headers(aeTable t) => string.Join("|", t.AeyB4k.Values);
+
+	private static string Row(aeTable t, int row) => string.Join("|", t.AeyB4k.Keys.Select(c => t.AeYgb(c)[row]));
+
+	private static string Column(aeTable t, int c) => string.Join(",", t.AeYgb(c));
+
+	[Fact]
+	public async Task PivotTurnsTheDatesIntoColumnsOfSummedClicksPerCountry()
+	{
+		Assert.Null(await Run("FUNCTION Pivot Date", "SET ByName=TRUE", "SET KeepColumn=Country", "SET PivotColumn=Date",
+			"SET ValueColumn=Clicks", "SET Aggregation=Sum", "RUN Pivot"));
+
+		Assert.Equal("Country|2024-01-01|2024-01-02|2024-01-03", Headers(Current));
+		Assert.Equal("DE|10|3|", Row(Current, 0));
+		Assert.Equal("FR|5||0", Row(Current, 1));
+		Assert.Equal("us||7|", Row(Current, 2));
+	}
+
+	[Fact]
+	public async Task ArrangeSelectsAndOrdersTheColumnsByName()
+	{
+		Assert.Null(await Run("FUNCTION Arrange", "SET ByName=TRUE", "SET Column=Date", "SET Column=Country", "RUN Arrange"));
+
+		Assert.Equal("Date|Country", Headers(Current));
+		Assert.Equal("2024-01-02|DE", Row(Current, 2));
+	}
+
+	[Fact]
+	public async Task FilterKeepsTheRowsMatchingEitherGroupOfRules()
+	{
+		Assert.Null(await Run("FUNCTION Filter", "SET Matches=Keep", "SET Rule=Country ♦ equals ♦ de", "SET Rule=OR Clicks ♦ is greater than ♦ 6", "RUN Filter"));
+
+		Assert.Equal("DE,DE,us", Column(Current, 0));
+		Assert.Equal("10,3,7", Column(Current, 1));
+	}
+
+	[Fact]
+	public async Task SortOrdersTheRowsByClicksWithTheBlankLast()
+	{
+		Assert.Null(await Run("FUNCTION Sort", "SET Rule=Clicks ♦ Normal ♦ Ascending", "RUN Sort"));
+
+		Assert.Equal("DE,FR,us,DE,FR", Column(Current, 0));
+		Assert.Equal("3,5,7,10,", Column(Current, 1));
+	}
+
+	[Fact]
+	public async Task TopKeepsTheFirstRows()
+	{
+		Assert.Null(await Run("FUNCTION Top 2", "SET KeepRows=TRUE", "SET FromTop=TRUE", "SET Rows=2", "RUN Top"));
+
+		Assert.Equal(2, Current.AeQxxj);
+		Assert.Equal("DE|10|2024-01-01", Row(Current, 0));
+		Assert.Equal("FR|5|2024-01-01", Row(Current, 1));
+	}
+
+	[Fact]
+	public async Task ASavedQueryRunsItsBlocksInOrderAndWritesTheTextFile()
+	{
+		string folder = Path.Combine(TestHost.Home, "out");
+		Directory.CreateDirectory(folder);
+		string nl = Environment.NewLine;
+		var record = new aeQueryRecord
+		{
+			Name = "clicks",
+			Pivot = string.Join(nl, "FUNCTION Pivot Date", "SET ByName=TRUE", "SET KeepColumn=Country", "SET PivotColumn=Date", "SET ValueColumn=Clicks", "SET Aggregation=Sum", "RUN Pivot"),
+			Filter = string.Join(nl, "FUNCTION Filter", "SET Matches=Remove", "SET Rule=Country ♦ equals ♦ fr", "RUN Filter"),
+			Sort = string.Join(nl, "FUNCTION Sort", "SET Rule=2024-01-02 ♦ Normal ♦ Descending", "RUN Sort"),
+			WriteToTextFile = string.Join(nl, "FUNCTION WriteToTextFile clicks", "SET Folder=" + folder, "SET DateFormat=yyyy-MM-dd", "SET File=clicks", "SET Delimiter=Comma", "RUN WriteToTextFile"),
+		};
+
+		var result = await q.AevXY(record, new CancellationTokenSource());
+
+		string file = Path.Combine(folder, "clicks.csv");
+		Assert.Equal(aeCore.AeOk, result.Status);
+		Assert.Equal(file, result.Aeq6vV4q);
+		Assert.True(result.LastRun > DateTime.Now.AddMinutes(-1));
+		Assert.Equal(new[] { "Country,2024-01-01,2024-01-02,2024-01-03", "us,,7,", "DE,10,3," }, File.ReadAllLines(file));
+		Assert.Equal(0, Current.AeQxxj);
+
+		record.Filter = record.Filter.Replace("Country ♦", "Land ♦");
+		File.Delete(file);
+		q.Tables["ᴁ Current Table"] = Sample();
+		result = await q.AevXY(record, new CancellationTokenSource());
+		Assert.Equal(aeCore.g[350] + "Land", result.Status);
+		Assert.Null(result.Aeq6vV4q);
+		Assert.False(File.Exists(file));
+	}
+
+	[Theory]
+	[InlineData("Country ♦ equals ♦ de", "DE,DE")]
+	[InlineData("Country ♦ equals ♦ de ♦ CaseSensitive", "")]
+	[InlineData("Country ♦ does not contain ♦ E", "FR,us,FR")]
+	[InlineData("Country ♦ starts with ♦ U|AND Clicks ♦ is less than ♦ 8", "us")]
+	[InlineData("Country ♦ matches ♦ ^[A-Z]+$|AND Clicks ♦ is less than or equal to ♦ 5", "FR,DE")]
+	[InlineData("B ♦ is greater than or equal to ♦ 7 ♦ ByLetter|OR Date ♦ is after ♦ 2024-01-02", "DE,us,FR")]
+	[InlineData("Date ♦ is on or before ♦ 2024-01-01|OR Clicks ♦ does not equal ♦ 3|AND Country ♦ is not empty", "DE,FR,us")]
+	public async Task FilterComparatorsSelectTheRightRows(string rules, string countries)
+	{
+		Assert.Null(await Run(new[] { "SET Matches=Keep" }.Concat(rules.Split('|').Select(r => "SET Rule=" + r)).Append("RUN Filter").ToArray()));
+
+		Assert.Equal(countries, Column(Current, 0));
+	}
+
+	[Theory]
+	[InlineData("Clicks", "Country", "Sum", "13|5|7")]
+	[InlineData("Clicks", "Country", "Average", "6.5|5|7")]
+	[InlineData("Clicks", "Country", "Median", "6.5|5|7")]
+	[InlineData("Clicks", "Country", "Minimum", "3|5|7")]
+	[InlineData("Clicks", "Country", "Maximum", "10|5|7")]
+	[InlineData("Clicks", "Country", "First", "10|5|7")]
+	[InlineData("Clicks", "Country", "Last", "3|5|7")]
+	[InlineData("Clicks", "Country", "Count", "2|1|1")]
+	[InlineData("Country", "Date", "Join", "DE,FR|DE,us|FR")]
+	[InlineData("Country", "Date", "Last non-blank", "FR|us|FR")]
+	[InlineData("Country", "Date", "Count unique", "2|2|1")]
+	[InlineData("Date", "Country", "Latest", "2024-01-02|2024-01-03|2024-01-02")]
+	public async Task PivotAggregationsCombineTheValuesOfEachCell(string value, string pivot, string aggregation, string cells)
+	{
+		Assert.Null(await Run("SET ByName=TRUE", "SET PivotColumn=" + pivot, "SET ValueColumn=" + value, "SET Aggregation=" + aggregation, "RUN Pivot"));
+
+		Assert.Equal(1, Current.AeQxxj);
+		Assert.Equal(cells, Row(Current, 0));
+	}
+
+	[Theory]
+	[InlineData("Last week (Sun-Sat)", "Week (Sun-Sat)", "Day", 1)]
+	[InlineData("Last week (Mon-Sun)", "Week (Mon-Sun)", "Day", 1)]
+	[InlineData("Last month", "Month", "Month", 2)]
+	public async Task PivotDateRangeCoversTheLastWholePeriodsBackFromItsEnd(string end, string unit, string period, int count)
+	{
+		Assert.Null(await Run("SET ByName=TRUE", "SET KeepColumn=Country", "SET PivotColumn=Date", "SET ValueColumn=Clicks", "SET Aggregation=Sum",
+			"SET DateRange=TRUE", "SET Period=" + period, "SET RangeEndPeriod=" + end, "SET StartFromEnd=TRUE", "SET Duration=" + count, "SET RangeUnit=" + unit, "RUN Pivot"));
+
+		DateTime today = DateTime.Today, first = new(today.Year, today.Month, 1);
+		int dow = (int)today.DayOfWeek;
+		DateTime last = end.Contains("Sun-Sat") ? today.AddDays(-dow - 1) : today.AddDays(dow == 0 ? -7 : -dow);
+		var expected = period == "Month" ? Enumerable.Range(-count, count).Select(m => first.AddMonths(m))
+			: Enumerable.Range(-6, 7).Select(d => last.AddDays(d));
+		Assert.Equal(expected.Select(d => d.ToString("yyyy-MM-dd")), Current.AeyB4k.Values.Skip(1).Take(expected.Count()));
+	}
+
+	[Theory]
+	[InlineData("", "DE10,FR5,DE3,us7,FR")]
+	[InlineData("SET Rule=", "DE10,FR5,DE3,us7,FR")]
+	[InlineData("SET Rule=Clicks ♦ Normal ♦ Descending", "DE10,us7,FR5,DE3,FR")]
+	[InlineData("SET Rule=Country ♦ Normal ♦ Ascending|SET Rule=Clicks ♦ Normal ♦ Descending", "DE10,DE3,FR5,FR,us7")]
+	[InlineData("SET Rule=C ♦ Normal ♦ Descending ♦ ByLetter|SET Rule=A ♦ Length ♦ Ascending ♦ ByLetter|SET Rule=B ♦ Normal ♦ Ascending ♦ ByLetter", "FR,DE3,us7,FR5,DE10")]
+	[InlineData("SET Rule=Country ♦ Reversed ♦ Ascending|SET Rule=Clicks ♦ Normal ♦ Ascending", "DE3,FR5,us7,DE10,FR")]
+	[InlineData("SET SortMode=NumberColumns|SET Descending=TRUE", "DE10,us7,FR5,DE3,FR")]
+	public async Task SortRulesOrderTheRowsLevelByLevelAndKeepEveryRow(string lines, string order)
+	{
+		Assert.Null(await Run(lines.Split('|').Prepend("FUNCTION Sort").Append("RUN Sort").ToArray()));
+
+		Assert.Equal(order, string.Join(",", Enumerable.Range(0, Current.AeQxxj).Select(r => Current.AeYgb(0)[r] + Current.AeYgb(1)[r])));
+	}
+
+	[Theory]
+	[InlineData("InsertColumn=Clicks", false, "Country|Note|Clicks|Date")]
+	[InlineData("InsertColumn=Clicks", true, "Country|Clicks|Note|Date")]
+	[InlineData("InsertLetter=B", false, "Country|Note|Clicks|Date")]
+	[InlineData("InsertLetter=B", true, "Country|Clicks|Note|Date")]
+	public async Task ArrangeInsertsAnEmptyColumnBeforeOrAfterItsTarget(string target, bool after, string headers)
+	{
+		Assert.Null(await Run("SET Insert=TRUE", "SET " + target, after ? "SET InsertAfter=TRUE" : "", "SET InsertName=Note", "RUN Arrange"));
+
+		Assert.Equal(headers, Headers(Current));
+		Assert.Equal(5, Current.AeQxxj);
+	}
+
+	[Theory]
+	[InlineData("FUNCTION Filter|SET Rule=Nope ♦ equals ♦ x|RUN Filter", 350, "Nope")]
+	[InlineData("FUNCTION Sort|SET Rule=Nope ♦ Normal ♦ Ascending|RUN Sort", 134, " ♦ Nope")]
+	[InlineData("FUNCTION Pivot|SET ByName=TRUE|SET PivotColumn=Nope|SET ValueColumn=Clicks|RUN Pivot", 296, "")]
+	[InlineData("FUNCTION Arrange|SET ByName=TRUE|SET ErrorIfMissing=TRUE|SET Column=Country|SET Column=Nope|RUN Arrange", 249, "Nope")]
+	[InlineData("RUN Nobody.Export", 91, "Nobody")]
+	[InlineData("FUNCTION Top|Keep the first row", 232, "")]
+	public async Task AnUnknownColumnOrLineStopsTheScriptWithTheCodesOwnError(string script, int entry, string detail)
+	{
+		string err = await Run(script.Split('|').Concat(new[] { "FUNCTION Top 1", "SET KeepRows=TRUE", "SET FromTop=TRUE", "SET Rows=1", "RUN Top" }).ToArray());
+
+		Assert.Equal(aeCore.g[entry] + detail, err);
+		Assert.Equal("Country|Clicks|Date", Headers(Current));
+		Assert.Equal(5, Current.AeQxxj);
+	}
+}
