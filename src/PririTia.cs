@@ -15,7 +15,9 @@ namespace PririTia {
         public Dictionary<int, DateTime?[]> AeQZgk;
         public Dictionary<int, string> Ae0y6bb;
         public SortedDictionary<int, string> AeyB4k;     // display headers
+        public SortedDictionary<int, string> ColumnNames => AeyB4k;
         public SortedDictionary<int, int> Ae1gwb;       // for each column index, what dictionary type 
+        public SortedDictionary<int, int> ColumnTypes => Ae1gwb;
         // types: 0 = intentional gap in the display 
         //        1 = string[], 2 = double?[], 3 = DateTime?[]
         public int AeQxxj;

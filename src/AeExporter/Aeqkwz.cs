@@ -512,6 +512,7 @@ namespace PririTia
         }
         // The number of scripts run without error.
         internal int Ae5q9y9v;
+        internal Task<string> ParseMSCode(List<string> commands, bool stopOnError, CancellationTokenSource cts) => Ae9jyB(commands, stopOnError, cts);
         /// <summary>
         /// Executes a list of script commands in order.
         /// </summary>

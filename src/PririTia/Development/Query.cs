@@ -279,6 +279,7 @@ namespace PririTia
             return target;
         }
 
+        internal Task<bool> Aex6q4q(CancellationTokenSource cts) => PrepareViewAsync(cts);
         internal async Task<bool> PrepareViewAsync(CancellationTokenSource cts)
         {
             if (aeCore.Ae2qQG7g != null)
@@ -310,6 +311,7 @@ namespace PririTia
         #endregion Entry Point
         #region Support
 
+        internal void Clone(aeTable source, aeTable target) => CopyTable(source, target);
         internal void CopyTable(aeTable source, aeTable target)
         {
             target.Clear();
