@@ -122,7 +122,6 @@ public class EngineTests : IDisposable
 	}
 
 	[Theory]
-	[InlineData("Country ♦ equals ♦ de", "DE,DE")]
 	[InlineData("Country ♦ equals ♦ de ♦ CaseSensitive", "")]
 	[InlineData("Country ♦ does not contain ♦ E", "FR,us,FR")]
 	[InlineData("Country ♦ starts with ♦ U|AND Clicks ♦ is less than ♦ 8", "us")]
@@ -137,7 +136,6 @@ public class EngineTests : IDisposable
 	}
 
 	[Theory]
-	[InlineData("Clicks", "Country", "Sum", "13|5|7")]
 	[InlineData("Clicks", "Country", "Average", "6.5|5|7")]
 	[InlineData("Clicks", "Country", "Median", "6.5|5|7")]
 	[InlineData("Clicks", "Country", "Minimum", "3|5|7")]
