@@ -97,7 +97,7 @@ namespace PririTia
                         }
                         catch (Exception e)
                         {
-                            string msg = e?.Message;
+                            result = "!Exception " + aeCore.g[246] + aeCore.Ae5qkX3k + e?.Message;
                         }
                     }
                 }

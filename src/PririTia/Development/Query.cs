@@ -236,7 +236,7 @@ namespace PririTia
         internal Task<aeQueryRecord> AevXY(aeQueryRecord target, CancellationTokenSource cts) => RunPivotAndWriteAsync(target, cts);
         internal async Task<aeQueryRecord> RunPivotAndWriteAsync(aeQueryRecord target, CancellationTokenSource cts)
         {
-            if (cts.IsCancellationRequested) return null;
+            if (cts.IsCancellationRequested) { target.Status = g[0]; return target; }
             RunRequested = false;
             RunMessage = null;
 
@@ -266,6 +266,7 @@ namespace PririTia
             catch (Exception ex)
             {
                 aeCore.AeK9jg(g[89], ex);
+                err = aeCore.AeExceptionPrefix + ex.Message;
             }
             finally
             {
@@ -273,11 +274,12 @@ namespace PririTia
                 ResetTables();
                 target.Aeq6vV4q = RunMessage;
                 target.LastRun = DateTime.Now;
-                target.Status = err;
+                target.Status = string.IsNullOrEmpty(err) ? aeCore.AeOk : err;
             }
             return target;
         }
 
+        internal Task<bool> Aex6q4q(CancellationTokenSource cts) => PrepareViewAsync(cts);
         internal async Task<bool> PrepareViewAsync(CancellationTokenSource cts)
         {
             if (aeCore.Ae2qQG7g != null)
@@ -309,6 +311,7 @@ namespace PririTia
         #endregion Entry Point
         #region Support
 
+        internal void Clone(aeTable source, aeTable target) => CopyTable(source, target);
         internal void CopyTable(aeTable source, aeTable target)
         {
             target.Clear();
