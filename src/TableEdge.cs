@@ -8,7 +8,7 @@ using System.Text;
 
 namespace PririTia;
 
-class ColumnTable
+partial class ColumnTable
 {
     private const int MaxTypeScanRows = 2000; //Any column for which we cannot guess the type based on the top MaxTypeScanRows rows will default to a string type.
     internal Dictionary<int, List<string>> StringColumns;

@@ -10,9 +10,7 @@ using System.Net.Sockets;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.Routing;
-using Microsoft.AspNetCore.Components.WebView;
 using Microsoft.Maui.Devices;
-using Microsoft.Maui.Graphics;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using System.Threading;
 using System.Collections.Concurrent;
@@ -25,6 +23,37 @@ namespace PririTia.alleLix
 {
     internal partial class Connector
     {
+        // Runs request 'index' of 'count' through Aeqgv within the throttle and always leaves its table in AeQqZz[index].
+        private async Task AeDZ3P(System.Text.StringBuilder url, string requestBody, int index, AeQQz0k constantColumns, string token, List<string> dimensions, List<string> metrics,
+            bool compareMode, List<string> sortColumns, int rowLimit, bool translate, SemaphoreSlim throttle, int count, CancellationTokenSource cts)
+        {
+            AeQQz0k result = new AeQQz0k();
+            try
+            {
+                await throttle.WaitAsync(cts.Token).ConfigureAwait(false);
+                try
+                {
+                    result = await Aeqgv(this, index, count, url.ToString(), token, requestBody, compareMode, constantColumns, dimensions, metrics, translate, sortColumns, rowLimit, cts).ConfigureAwait(false);
+                }
+                finally
+                {
+                    throttle.Release();
+                }
+            }
+            catch (OperationCanceledException)
+            {
+                result.Ae1q7b3j1b = aeCore.g[0];
+            }
+            AeQqZz[index] = result;
+        }
+        // The same for one period of a date comparison.
+        private Task AeJiYr(System.Text.StringBuilder url, string requestBody, int index, AeQQz0k constantColumns, string token, List<string> dimensions, List<string> metrics,
+            bool compareMode, List<string> sortColumns, int rowLimit, bool translate, SemaphoreSlim throttle, int count, CancellationTokenSource cts)
+            => AeDZ3P(url, requestBody, index, constantColumns, token, dimensions, metrics, compareMode, sortColumns, rowLimit, translate, throttle, count, cts);
+        // Called while waiting for the requests; nothing to pump here.
+        private void Aegvz()
+        {
+        }
 
         private static async Task<AeQQz0k> Aeqgv(Connector connector, int q, int n, string url, string token, string requestBody, bool compareMode,
             AeQQz0k constantColumns, List<string> dimensions, List<string> metrics, bool translate, List<string> sortColumns, int rowLimit, CancellationTokenSource cts)

@@ -6,6 +6,7 @@ namespace PririTia.alleLix
     internal partial class Connector
     {
         internal static Connector Instance;
+        internal static Connector AeQ5gQZ { get => Instance; set => Instance = value; }
 
         internal static string ToString(object o)
         {
@@ -323,7 +324,7 @@ namespace PririTia.alleLix
                 // Last Week (from Monday)
                 if (endPeriod.Equals(aeCore.g[111], StringComparison.Ordinal))
                 {
-                    int k = (int)today.DayOfWeek - 0;
+                    int k = ((int)today.DayOfWeek + 6) % 7 + 1;
                     return today.AddDays(-k).ToString(dateFormat);
                 }
 

@@ -156,7 +156,7 @@ namespace PririTia
 			}
 		}
 
-		private static object Scalar(JsonElement e) => e.ValueKind switch
+		internal static object Scalar(JsonElement e) => e.ValueKind switch
 		{
 			JsonValueKind.Number => e.GetDouble(),
 			JsonValueKind.True => true,
@@ -164,5 +164,50 @@ namespace PririTia
 			JsonValueKind.Null => null,
 			_ => e.GetString(),
 		};
+	}
+
+	/// <summary>
+	/// Reads the objects under a key of a JSON text into a list table: a row each, a column per value (AeYyY.Aev0z).
+	/// </summary>
+	internal class AeYyY
+	{
+		internal ColumnTable Aev0z(string json, string context)
+		{
+			object[,] cells = new AeJsonDecoder().JsonDecode(json, context);
+			return cells == null ? new ColumnTable() : new ColumnTable(cells, true);
+		}
+	}
+
+	/// <summary>
+	/// Parses JSON into a Hashtable (object), an ArrayList (array) or a value; text that is not JSON comes back as it is.
+	/// </summary>
+	internal static class AeqWX8j
+	{
+		internal static object AeqzK6x(string json)
+		{
+			try
+			{
+				using JsonDocument doc = JsonDocument.Parse(json);
+				return Value(doc.RootElement);
+			}
+			catch (JsonException) { return json; }
+		}
+
+		private static object Value(JsonElement e)
+		{
+			if (e.ValueKind == JsonValueKind.Object)
+			{
+				var table = new Hashtable();
+				foreach (JsonProperty p in e.EnumerateObject()) table[p.Name] = Value(p.Value);
+				return table;
+			}
+			if (e.ValueKind == JsonValueKind.Array)
+			{
+				var list = new ArrayList();
+				foreach (JsonElement i in e.EnumerateArray()) list.Add(Value(i));
+				return list;
+			}
+			return AeJsonDecoder.Scalar(e);
+		}
 	}
 }

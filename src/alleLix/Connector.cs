@@ -28,6 +28,7 @@ namespace PririTia.alleLix
         {
             if (values.ContainsKey(name)) values[name] = value; else values.Add(name, value);
         }//SetValue
+        internal static string Ae8qqx0b(Dictionary<string, object> values, string name) => GetString(values, name);
         internal static string GetString(Dictionary<string, object> values, string name)
         {
             if (values.ContainsKey(name) && values[name] != null)
@@ -39,6 +40,7 @@ namespace PririTia.alleLix
             }
             return string.Empty;
         }//GetString
+        internal static string Ae8qqx0b(Dictionary<string, object> values, string name, string dateFormat) => GetString(values, name, dateFormat);
         internal static string GetString(Dictionary<string, object> values, string name, string dateFormat)
         {
             if (values.ContainsKey(name) && values[name] != null)
@@ -94,6 +96,7 @@ namespace PririTia.alleLix
             }
             return 0;
         }//GetInt
+        internal static bool AeB3vG(string expiryText) => IsExpired(expiryText);
         internal static bool IsExpired(string expiryText)
         {
             if (!string.IsNullOrEmpty(expiryText))
@@ -146,6 +149,10 @@ namespace PririTia.alleLix
                 return r;
             }
             return null;
+        }
+        internal static string EncodeJsonValue(string value)
+        {
+            return System.Text.Json.JsonEncodedText.Encode(value ?? string.Empty, System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping).ToString();
         }
         internal static string Base64UrlEncode(String text)
         {
@@ -316,6 +323,8 @@ namespace PririTia.alleLix
             return new List<string>();
         }//GetSitesAsync
 
+        private Task Ae3v2qj(string accessToken, string method, StringBuilder url, StringBuilder body, int requestIndex, AeQQz0k template, List<string> dimensions, List<string> metrics, bool friendlyNames, List<string> sortColumns, int maxRows, CancellationTokenSource cts)
+            => FetchReportAsync(accessToken, method, url, body, requestIndex, template, dimensions, metrics, friendlyNames, sortColumns, maxRows, cts);
         private async Task FetchReportAsync(string accessToken, string method, StringBuilder url, StringBuilder body, int requestIndex, AeQQz0k template, List<string> dimensions, List<string> metrics, bool friendlyNames, List<string> sortColumns, int maxRows, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return;

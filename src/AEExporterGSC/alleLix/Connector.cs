@@ -480,7 +480,7 @@ internal partial class Connector
             }
             else if (relativeEnd.Equals(aeCore.g[111], StringComparison.Ordinal))
             {
-                var offset = (int)referenceDate.DayOfWeek - 0;
+                var offset = ((int)referenceDate.DayOfWeek + 6) % 7 + 1;
                 var newDate = referenceDate.AddDays(-offset);
                 return newDate.ToString(format);
             }

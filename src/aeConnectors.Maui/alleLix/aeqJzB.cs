@@ -145,7 +145,7 @@ namespace PririTia.alleLix
                     parameters.Add(aeCore.g[373], aeCore.Ae7qZJB(storedRefreshToken));
                     parameters.Add(aeCore.g[374], aeCore.Ae7qZJB(ClientId));
                     if (!string.IsNullOrEmpty(ClientSecret)) parameters.Add(aeCore.g[375], aeCore.Ae7qZJB(ClientSecret));
-                    Dictionary<string, string> response = await AeQ7vG(TokenUrl, parameters, cts).ConfigureAwait(false);
+                    Dictionary<string, string> response = await AeQ7vG(Connector.AeGoogle(TokenUrl), parameters, cts).ConfigureAwait(false);
                     if (response.ContainsKey(aeCore.g[376]))
                     {
                         token = aeCore.AeQZj2y(response[aeCore.g[376]]);
@@ -333,7 +333,7 @@ namespace PririTia.alleLix
             else
             {
                 result.Add(aeCore.g[383], redirectUrl);
-                StringBuilder url = new StringBuilder(AuthorizationUrl);
+                StringBuilder url = new StringBuilder(Connector.AeGoogle(AuthorizationUrl));
                 url.Append(aeCore.g[384]);
                 url.Append(aeCore.g[385]).Append(aeCore.UrlEncode(redirectUrl, AeJwy));
                 foreach (string key in query.Keys)
@@ -407,7 +407,7 @@ namespace PririTia.alleLix
                 }
                 else
                 {
-                    result = await AejWW(code, redirectUrl, codeVerifier, TokenUrl, clientParameters, AeJwy, cts).ConfigureAwait(false);
+                    result = await AejWW(code, redirectUrl, codeVerifier, Connector.AeGoogle(TokenUrl), clientParameters, AeJwy, cts).ConfigureAwait(false);
                     if (cts.IsCancellationRequested) err = aeCore.g[0];
                 }
                 aeCore.AeVGK();
@@ -437,7 +437,7 @@ namespace PririTia.alleLix
             Dictionary<string, string> tokenInfo = new Dictionary<string, string>();
             try
             {
-                string url = aeCore.g[399] + accessToken;
+                string url = Connector.AeGoogle(aeCore.g[399]) + accessToken;
                 string token = aeCore.AeQZj2y(result[aeCore.g[376]]);
                 string response = await aeCore.Aeq7kZK("GET", url, token, null, null, null, false, 100, cts);
                 if (!cts.IsCancellationRequested)
@@ -491,7 +491,7 @@ namespace PririTia.alleLix
 
                 try
                 {
-                    string response = await aeCore.Aeq7kZK("GET", UserInfoUrl, token, null, null, null, false, 100, cts).ConfigureAwait(false);
+                    string response = await aeCore.Aeq7kZK("GET", Connector.AeGoogle(UserInfoUrl), token, null, null, null, false, 100, cts).ConfigureAwait(false);
                     if (!cts.IsCancellationRequested)
                     {
                         if (!string.IsNullOrEmpty(response) && !response.StartsWith('!'))

@@ -18,6 +18,7 @@ namespace PririTia.alleLix
             if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
             return items;
         }        //ReturnListAsync
+        public Task<List<string>> Ae6xx6g(string selection, List<string> items, System.Threading.CancellationTokenSource cts) => SelectListAsync(selection, items, cts);
         /// <summary>
         /// Stores the list and, for a known selection, lets the user pick from it
         /// </summary>
@@ -40,6 +41,7 @@ namespace PririTia.alleLix
             }
             return items;
         }        //SelectListAsync
+        Task<object> Ae1qzZ(string crawlRate, System.Threading.CancellationTokenSource cts) => ApplyCrawlRateAsync(crawlRate, cts);
         /// <summary>
         /// Get crawl rate entered by user
         /// </summary>

@@ -25,6 +25,16 @@ namespace PririTia.alleLix
         string text = null;
     }
 
+    /// <summary>
+    /// A key and its display name (dimension, metric, search type, device).
+    /// </summary>
+    public class Item
+    {
+        public Item(string key, string value) { Key = key; Value = value; }
+        public string Key { get; set; }
+        public string Value { get; set; }
+    }
+
 }        ///root
 
 namespace PririTia.aeConnector

@@ -4,12 +4,13 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using static PririTia.raldaDex;
+using static PririTia.aeCore;
 
 
 namespace PririTia.alleLix {
 	internal partial class Connector {
-		internal async Task<string> objects(CancellationTokenSource cts) {
+		private Task<object> Ae7jGx(string connectorName, CancellationTokenSource cts) => objects(cts);
+		internal async Task<object> objects(CancellationTokenSource cts) {
 			if (cts.IsCancellationRequested) return null;
 			string URL = AeQZGx.Ae8qqx0b(g[413]);
 			if (string.IsNullOrEmpty(URL)) { return AeYGG(g[415]); }
@@ -30,7 +31,7 @@ namespace PririTia.alleLix {
 			string dimensionList = string.Empty;
 			foreach (string dimension in dimensions) {
 				if (!string.IsNullOrEmpty(dimensionList)) dimensionList += g[420];
-				dimensionList += "\"" + dimension.ToLower() + "\"";
+				dimensionList += "\"" + dimension + "\"";
 			}
 			List<string> sortFields = AeQZGx.Ae8kj7j(g[421]);
 			bool freshData = AeQZGx.AejWX(g[422]);
@@ -135,6 +136,10 @@ namespace PririTia.alleLix {
 						compareStart = compareStart.AddMonths(-3);
 					} else if (datePreset == g[436]) {
 						compareStart = compareStart.AddMonths(-6);
+					} else if (datePreset == g[437]) {
+						compareStart = compareStart.AddMonths(-12);
+					} else if (datePreset == g[438]) {
+						compareStart = compareStart.AddMonths(-16);
 					}
 					startDates.Add(compareStart);
 					endDates.Add(compareEnd);
@@ -322,8 +327,9 @@ namespace PririTia.alleLix {
 			if (!string.IsNullOrEmpty(compareSearchType)) {
 				if (compareSearchType == g[467] || compareSearchType == g[468] || compareSearchType == g[469] || compareSearchType == g[470] || compareSearchType == g[471] || compareSearchType == g[472]) searchTypes.Add(compareSearchType);
 				if (searchTypes.Count == 1) searchTypes.Add(g[472]);
+				if (splitMode == null) { splitMode = g[464]; layout = g[448]; }
 			}
-			bool valueOption = AeQZGx.Aew8w3z(g[474]);
+			int valueOption = AeQZGx.Aew8w3z(g[474]);
 			bool nativeDates = AeQZGx.AejWX(g[475]);
 			string dateFormat = AeQZGx.Ae8qqx0b(g[330]);
 			string hourFormat = AeQZGx.Ae8qqx0b(g[476]);
@@ -364,7 +370,7 @@ namespace PririTia.alleLix {
 			if (AeQZGx.Ae0bV8w(g[487])) {
 				splitMode = g[487];
 			} else if (queryOperator != g[488] && !string.IsNullOrEmpty(queryExpression)) {
-				filters.Add("{\"dimension\":\"query\",\"operator\":\"" + queryOperator + "\",\"expression\":\"" + queryExpression + "\"}");
+				filters.Add("{\"dimension\":\"query\",\"operator\":\"" + queryOperator + "\",\"expression\":\"" + EncodeJsonValue(queryExpression) + "\"}");
 				queries.Add(queryExpression);
 				if (string.IsNullOrEmpty(filterLabel)) {
 					filterLabel = g[489] + queryOperator + " " + queryExpression;
@@ -379,7 +385,7 @@ namespace PririTia.alleLix {
 			if (AeQZGx.Ae0bV8w(g[492])) {
 				splitMode = g[492];
 			} else if (pageOperator != g[488] && !string.IsNullOrEmpty(pageExpression)) {
-				filters.Add("{\"dimension\":\"page\",\"operator\":\"" + pageOperator + "\",\"expression\":\"" + pageExpression + "\"}");
+				filters.Add("{\"dimension\":\"page\",\"operator\":\"" + pageOperator + "\",\"expression\":\"" + EncodeJsonValue(pageExpression) + "\"}");
 				pages.Add(pageExpression);
 				if (string.IsNullOrEmpty(filterLabel)) {
 					filterLabel = g[493] + pageOperator + " " + pageExpression;
@@ -407,7 +413,7 @@ namespace PririTia.alleLix {
 			if (AeQZGx.Ae0bV8w(g[497])) {
 				splitMode = g[497];
 			} else if (!string.IsNullOrEmpty(country)) {
-				filters.Add("{\"dimension\":\"country\",\"expression\":\"" + country + "\"}");
+				filters.Add("{\"dimension\":\"country\",\"expression\":\"" + EncodeJsonValue(country) + "\"}");
 				countries.Add(country);
 				if (string.IsNullOrEmpty(filterLabel)) {
 					filterLabel = g[498] + country;
@@ -421,7 +427,7 @@ namespace PririTia.alleLix {
 			if (AeQZGx.AejWX(g[499])) {
 				splitMode = g[499];
 			} else if (!string.IsNullOrEmpty(device) && device != g[488]) {
-				filters.Add("{\"dimension\":\"device\",\"expression\":\"" + device + "\"}");
+				filters.Add("{\"dimension\":\"device\",\"expression\":\"" + EncodeJsonValue(device) + "\"}");
 				devices.Add(device);
 				if (string.IsNullOrEmpty(filterLabel)) {
 					filterLabel = g[500] + device;
@@ -443,15 +449,15 @@ namespace PririTia.alleLix {
 			if (AeQZGx.AejWX(g[502])) {
 				splitMode = g[502];
 			} else if (!string.IsNullOrEmpty(appearance)) {
-				filters.Add("{\"dimension\":\"searchAppearance\",\"expression\":\"" + appearance + "\"}");
+				filters.Add("{\"dimension\":\"searchAppearance\",\"expression\":\"" + EncodeJsonValue(appearance) + "\"}");
 				appearances.Add(appearance);
 				if (string.IsNullOrEmpty(filterLabel)) {
 					filterLabel = g[503] + appearance;
 				}
 			}
 			if (splitMode == g[487]) {
-				bool topQueryOption = AeQZGx.Aew8w3z(g[487]);
-				List<string> topQueries = await AevgJ(ATP, URI, rangeStart, rangeEnd, sortFields, false, listFilters, topQueryOption, cts);
+				int topQueryOption = AeQZGx.Aew8w3z(g[487]);
+				List<string> topQueries = await AevgJ(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, topQueryOption, cts);
 				foreach (string value in topQueries) {
 					StringBuilder group = new StringBuilder();
 					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
@@ -464,15 +470,15 @@ namespace PririTia.alleLix {
 					if (filters.Count > 0) {
 						group.Append(g[420]);
 					}
-					group.Append("{\"dimension\":\"query\",\"operator\":\"equals\",\"expression\":\"" + value + "\"}");
+					group.Append("{\"dimension\":\"query\",\"operator\":\"equals\",\"expression\":\"" + EncodeJsonValue(value) + "\"}");
 					group.Append(g[504]);
 					filterGroups.Add(group);
 					queries.Add(value);
 				}
 			}
 			else if (splitMode == g[492]) {
-				bool topPageOption = AeQZGx.Aew8w3z(g[492]);
-				List<string> topPages = await AeyJ6k(ATP, URI, rangeStart, rangeEnd, sortFields, false, listFilters, topPageOption, cts);
+				int topPageOption = AeQZGx.Aew8w3z(g[492]);
+				List<string> topPages = await AeyJ6k(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, topPageOption, cts);
 				foreach (string value in topPages) {
 					StringBuilder group = new StringBuilder();
 					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
@@ -485,15 +491,15 @@ namespace PririTia.alleLix {
 					if (filters.Count > 0) {
 						group.Append(g[420]);
 					}
-					group.Append("{\"dimension\":\"page\",\"operator\":\"equals\",\"expression\":\"" + value + "\"}");
+					group.Append("{\"dimension\":\"page\",\"operator\":\"equals\",\"expression\":\"" + EncodeJsonValue(value) + "\"}");
 					group.Append(g[504]);
 					filterGroups.Add(group);
 					pages.Add(value);
 				}
 			}
 			else if (splitMode == g[497]) {
-				bool topCountryOption = AeQZGx.Aew8w3z(g[497]);
-				List<string> topCountries = await AeKYb(ATP, URI, rangeStart, rangeEnd, sortFields, false, listFilters, topCountryOption, cts);
+				int topCountryOption = AeQZGx.Aew8w3z(g[497]);
+				List<string> topCountries = await AeKYb(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, topCountryOption, cts);
 				foreach (string value in topCountries) {
 					StringBuilder group = new StringBuilder();
 					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
@@ -506,7 +512,7 @@ namespace PririTia.alleLix {
 					if (filters.Count > 0) {
 						group.Append(g[420]);
 					}
-					group.Append("{\"dimension\":\"country\",\"operator\":\"equals\",\"expression\":\"" + value + "\"}");
+					group.Append("{\"dimension\":\"country\",\"operator\":\"equals\",\"expression\":\"" + EncodeJsonValue(value) + "\"}");
 					group.Append(g[504]);
 					filterGroups.Add(group);
 					countries.Add(value);
@@ -529,14 +535,14 @@ namespace PririTia.alleLix {
 					if (filters.Count > 0) {
 						group.Append(g[420]);
 					}
-					group.Append("{\"dimension\":\"device\",\"operator\":\"equals\",\"expression\":\"" + value + "\"}");
+					group.Append("{\"dimension\":\"device\",\"operator\":\"equals\",\"expression\":\"" + EncodeJsonValue(value) + "\"}");
 					group.Append(g[504]);
 					filterGroups.Add(group);
 					devices.Add(value);
 				}
 			}
 			else if (splitMode == g[502]) {
-				List<string> topAppearances = await Aej5kq(ATP, URI, rangeStart, rangeEnd, sortFields, false, listFilters, 0, cts);
+				List<string> topAppearances = await Aej5kq(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, 0, cts);
 				foreach (string value in topAppearances) {
 					StringBuilder group = new StringBuilder();
 					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
@@ -549,7 +555,7 @@ namespace PririTia.alleLix {
 					if (filters.Count > 0) {
 						group.Append(g[420]);
 					}
-					group.Append("{\"dimension\":\"searchAppearance\",\"operator\":\"equals\",\"expression\":\"" + value + "\"}");
+					group.Append("{\"dimension\":\"searchAppearance\",\"operator\":\"equals\",\"expression\":\"" + EncodeJsonValue(value) + "\"}");
 					group.Append(g[504]);
 					filterGroups.Add(group);
 					appearances.Add(value);
@@ -585,7 +591,7 @@ namespace PririTia.alleLix {
 					secondQueryExpression = await AeQZGx.Ae2xVW(secondQueryExpression, cts);
 				}
 				if (secondQueryOperator != g[488] && !string.IsNullOrEmpty(secondQueryExpression)) {
-					secondFilters.Add("{\"dimension\":\"query\",\"operator\":\"" + secondQueryOperator + "\",\"expression\":\"" + secondQueryExpression + "\"}");
+					secondFilters.Add("{\"dimension\":\"query\",\"operator\":\"" + secondQueryOperator + "\",\"expression\":\"" + EncodeJsonValue(secondQueryExpression) + "\"}");
 					if (string.IsNullOrEmpty(secondLabel)) {
 						secondLabel = g[489] + secondQueryOperator + " " + secondQueryExpression;
 					}
@@ -596,7 +602,7 @@ namespace PririTia.alleLix {
 					secondPageExpression = await AeQZGx.Ae2xVW(secondPageExpression, cts);
 				}
 				if (secondPageOperator != g[488] && !string.IsNullOrEmpty(secondPageExpression)) {
-					secondFilters.Add("{\"dimension\":\"page\",\"operator\":\"" + secondPageOperator + "\",\"expression\":\"" + secondPageExpression + "\"}");
+					secondFilters.Add("{\"dimension\":\"page\",\"operator\":\"" + secondPageOperator + "\",\"expression\":\"" + EncodeJsonValue(secondPageExpression) + "\"}");
 					if (string.IsNullOrEmpty(secondLabel)) {
 						secondLabel = g[493] + secondPageOperator + " " + secondPageExpression;
 					}
@@ -618,7 +624,7 @@ namespace PririTia.alleLix {
 							break;
 						}
 					}
-					secondFilters.Add("{\"dimension\":\"country\",\"expression\":\"" + secondCountry + "\"}");
+					secondFilters.Add("{\"dimension\":\"country\",\"expression\":\"" + EncodeJsonValue(secondCountry) + "\"}");
 					if (string.IsNullOrEmpty(secondLabel)) {
 						secondLabel = g[498] + secondCountry;
 					}
@@ -628,7 +634,7 @@ namespace PririTia.alleLix {
 					secondDevice = await AeQZGx.Ae2xVW(secondDevice, cts);
 				}
 				if (!string.IsNullOrEmpty(secondDevice) && secondDevice != g[488]) {
-					secondFilters.Add("{\"dimension\":\"device\",\"expression\":\"" + secondDevice + "\"}");
+					secondFilters.Add("{\"dimension\":\"device\",\"expression\":\"" + EncodeJsonValue(secondDevice) + "\"}");
 					if (string.IsNullOrEmpty(secondLabel)) {
 						secondLabel = g[500] + secondDevice;
 					}
@@ -646,7 +652,7 @@ namespace PririTia.alleLix {
 							break;
 						}
 					}
-					secondFilters.Add("{\"dimension\":\"searchAppearance\",\"expression\":\"" + secondAppearance + "\"}");
+					secondFilters.Add("{\"dimension\":\"searchAppearance\",\"expression\":\"" + EncodeJsonValue(secondAppearance) + "\"}");
 					if (string.IsNullOrEmpty(secondLabel)) {
 						secondLabel = g[503] + secondAppearance;
 					}
@@ -2006,7 +2012,7 @@ namespace PririTia.alleLix {
 			}
 			GC.WaitForPendingFinalizers();
 			GC.Collect();
-			string output = table.objects();
+			object output = table.objects();
 			return output;
 		}
 	}

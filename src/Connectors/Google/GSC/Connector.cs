@@ -207,7 +207,7 @@ namespace PririTia.alleLix
         {
             get
             {
-                Type type = typeof(PririTia.alleLix.Connector);
+                Type type = typeof(PririTia.aeConnectorWebmasterTools.Connector);
                 return type.Namespace.Replace(aeCore.g[35], String.Empty);
             }
         }
@@ -234,7 +234,14 @@ namespace PririTia.alleLix
             else if (Ae8qWkK == aeCore.g[1166]) result = await Ae1qzZ(Aeq8bK7y, cts);
             return result;
         }
-        internal static string Ae0vyz = "https://www.googleapis.com/webmasters/v3/";
+        internal static string Ae0vyz => AeGoogle("https://www.googleapis.com/webmasters/v3/");
+        // A Google address, or the same path on the stand-in that PRIRITIA_GOOGLE_BASE_URL names (runs and tests here).
+        internal static string AeGoogle(string url)
+        {
+            string standIn = Environment.GetEnvironmentVariable("PRIRITIA_GOOGLE_BASE_URL");
+            if (String.IsNullOrEmpty(standIn) || String.IsNullOrEmpty(url)) return url;
+            return standIn.TrimEnd('/') + new Uri(url).PathAndQuery;
+        }
         public static NameValueCollection AeK2gY
         {
             get
@@ -371,6 +378,7 @@ namespace PririTia.alleLix
             body.Append("\",\"endDate\":\"");
             body.Append(endDate);
             body.Append("\",\"dimensions\":[\"country\"]");
+            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.g[420], filters)).Append(aeCore.g[504]);
             body.Append(",\"rowLimit\":" + rowLimit.ToString());
             body.Append(aeCore.g[558]);
             List<string> dimensions = new List<string>();
@@ -398,6 +406,7 @@ namespace PririTia.alleLix
             body.Append("\",\"endDate\":\"");
             body.Append(endDate);
             body.Append("\",\"dimensions\":[\"searchAppearance\"]");
+            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.g[420], filters)).Append(aeCore.g[504]);
             body.Append(aeCore.g[558]);
             List<string> dimensions = new List<string>();
             dimensions.Add(aeCore.g[501]);
@@ -424,6 +433,7 @@ namespace PririTia.alleLix
             body.Append("\",\"endDate\":\"");
             body.Append(endDate);
             body.Append("\",\"dimensions\":[\"page\"]");
+            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.g[420], filters)).Append(aeCore.g[504]);
             body.Append(",\"rowLimit\":" + rowLimit.ToString());
             body.Append(aeCore.g[558]);
             List<string> dimensions = new List<string>();
@@ -451,6 +461,7 @@ namespace PririTia.alleLix
             body.Append("\",\"endDate\":\"");
             body.Append(endDate);
             body.Append("\",\"dimensions\":[\"query\"]");
+            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.g[420], filters)).Append(aeCore.g[504]);
             body.Append(",\"rowLimit\":" + rowLimit.ToString());
             body.Append(aeCore.g[558]);
             List<string> dimensions = new List<string>();
