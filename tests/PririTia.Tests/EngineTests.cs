@@ -156,9 +156,9 @@ public class EngineTests : IDisposable
 	}
 
 	[Theory]
-	[InlineData("Last week (Sun-Sat)", "Week (Sun-Sat)", "Day", 1)]
-	[InlineData("Last week (Mon-Sun)", "Week (Mon-Sun)", "Day", 1)]
-	[InlineData("Last month", "Month", "Month", 2)]
+	[InlineData("last week (Sun)", "Week (Sun-Sat)", "Day", 1)]
+	[InlineData("last week (Mon)", "Week (Mon-Sun)", "Day", 1)]
+	[InlineData("last month", "Month", "Month", 2)]
 	public async Task PivotDateRangeCoversTheLastWholePeriodsBackFromItsEnd(string end, string unit, string period, int count)
 	{
 		Assert.Null(await Run("SET ByName=TRUE", "SET KeepColumn=Country", "SET PivotColumn=Date", "SET ValueColumn=Clicks", "SET Aggregation=Sum",
