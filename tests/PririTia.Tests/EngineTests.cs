@@ -162,11 +162,11 @@ public class EngineTests : IDisposable
 	public async Task PivotDateRangeCoversTheLastWholePeriodsBackFromItsEnd(string end, string unit, string period, int count)
 	{
 		Assert.Null(await Run("SET ByName=TRUE", "SET KeepColumn=Country", "SET PivotColumn=Date", "SET ValueColumn=Clicks", "SET Aggregation=Sum",
-			"SET DateRange=TRUE", "SET Period=" + period, "SET RangeEndPeriod=" + end, "SET StartFromEnd=TRUE", "SET Duration=" + count, "SET RangeUnit=" + unit, "RUN Pivot"));
+			"SET DateRange=TRUE", "SET Period=" + period, "SET RangeEndPeriod=" + end, "SET StartFromEnd=TRUE", "SET duration=" + count, "SET RangeUnit=" + unit, "RUN Pivot"));
 
 		DateTime today = DateTime.Today, first = new(today.Year, today.Month, 1);
 		int dow = (int)today.DayOfWeek;
-		DateTime last = end.Contains("Sun-Sat") ? today.AddDays(-dow - 1) : today.AddDays(dow == 0 ? -7 : -dow);
+		DateTime last = end.Contains("(Sun)") ? today.AddDays(-dow - 1) : today.AddDays(dow == 0 ? -7 : -dow);
 		var expected = period == "Month" ? Enumerable.Range(-count, count).Select(m => first.AddMonths(m))
 			: Enumerable.Range(-6, 7).Select(d => last.AddDays(d));
 		Assert.Equal(expected.Select(d => d.ToString("yyyy-MM-dd")), Current.AeyB4k.Values.Skip(1).Take(expected.Count()));
