@@ -1,9 +1,7 @@
-using BlazorWebViewDemo;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Syncfusion.Blazor;
 using Syncfusion.Blazor.Buttons;
-using Syncfusion.Blazor.Cards;
 using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Inputs;
@@ -20,6 +18,11 @@ namespace PririTia
 		private aeTable Aegg0z;
 		protected bool AeK5kx = false;
 		private SfListBox<string[], string> Ae8xk3g;
+		private SfListBox<string[], string> AeQY8x, Ae5vbz, Ae3k3kk;
+		private SfListBox<string[], string> ListFilter { get => Ae8xk3g; set => Ae8xk3g = value; }
+		private SfListBox<string[], string> ListPivotKeepColumns { get => AeQY8x; set => AeQY8x = value; }
+		private SfListBox<string[], string> ListArrange { get => Ae5vbz; set => Ae5vbz = value; }
+		private SfListBox<string[], string> ListSort { get => Ae3k3kk; set => Ae3k3kk = value; }
 
 		private async Task AejZV(CancellationTokenSource cts)
 		{
@@ -103,6 +106,7 @@ namespace PririTia
 			}
 		}
 
+		private void Load_Selected2Column_Only(int columnIndex, string current) => Ae0qGx(columnIndex, current);
 		private void Ae0qGx(int columnIndex, string current)
 		{
 			SortedDictionary<int, int> columnTypes = AeqYBz.Ae7gWG.Ae6qXJV["ᴁ Current Table"].Ae1gwb;
@@ -224,6 +228,7 @@ namespace PririTia
 			}
 		}
 
+		private bool ProcessGUI2() => Ae9yXj();
 		private bool Ae9yXj()
 		{
 			try
@@ -276,6 +281,7 @@ namespace PririTia
 			return true;
 		}
 
+		private Task Load_Selected4Column() => Aex8bZ();
 		private async Task Aex8bZ()
 		{
 			AeJqB4j.Clear();
@@ -291,6 +297,7 @@ namespace PririTia
 			}
 		}
 
+		private Task<string> Recompile2_Function(CancellationTokenSource cts) => AeK5wK(cts);
 		private async Task<string> AeK5wK(CancellationTokenSource cts)
 		{
 			string err = null;
@@ -319,6 +326,7 @@ namespace PririTia
 			}
 		}
 
+		private bool ProcessGUI3() => AeWq2v();
 		private bool AeWq2v()
 		{
 			try
@@ -340,6 +348,7 @@ namespace PririTia
 			return true;
 		}
 
+		private void Load_Selected1Joiner() => AeYZK();
 		private void AeYZK()
 		{
 			top.Clear();
@@ -353,6 +362,7 @@ namespace PririTia
 			}
 		}
 
+		private Task<string> Recompile3_Function(CancellationTokenSource cts) => AevkX(cts);
 		private async Task<string> AevkX(CancellationTokenSource cts)
 		{
 			string err = null;
@@ -369,6 +379,7 @@ namespace PririTia
 
 		#region 0.............1.............2.............3.............4
 
+		private bool ProcessGUI4() => Ae5qgq();
 		private bool Ae5qgq()
 		{
 			try
@@ -422,6 +433,7 @@ namespace PririTia
 			return true;
 		}
 
+		private void Load_Selected2Joiner() => Aeq0v8j();
 		private void Aeq0v8j()
 		{
 			AeY3vW = description;
@@ -478,6 +490,7 @@ namespace PririTia
 		#endregion 0.............1.............2.............3.............4
 
 		#region Fields
+		private string StatusMessage => AeY3vW;
 		public string AeY3vW
 		{
 			get
@@ -490,6 +503,7 @@ namespace PririTia
 			}
 		}
 
+		private string helpButtonStyle => Ae8qX6q7q;
 		public string? Ae8qX6q7q
 		{
 			get
@@ -580,6 +594,7 @@ namespace PririTia
 			}
 		}
 
+		private bool ShowPivotOptions => Ae2vx4q;
 		public bool Ae2vx4q
 		{
 			get
@@ -593,6 +608,7 @@ namespace PririTia
 			}
 		}
 
+		private bool PivotByName { get => AeJ7zy; set => AeJ7zy = value; }
 		public bool AeJ7zy
 		{
 			get
@@ -609,6 +625,7 @@ namespace PririTia
 			}
 		}
 
+		private string PivotColumn => AeBg;
 		public string AeBg
 		{
 			get
@@ -697,6 +714,7 @@ namespace PririTia
 			}
 		}
 
+		private string[] PivotKeepColumnsSelected { get => AeXx; set => AeXx = value; }
 		public string[] AeXx
 		{
 			get
@@ -710,6 +728,7 @@ namespace PririTia
 			}
 		}
 
+		private string PivotValueColumn => Ae3qXK;
 		public string Ae3qXK
 		{
 			get
@@ -726,6 +745,7 @@ namespace PririTia
 			}
 		}
 
+		private string PivotAggregation => AeJw;
 		public string AeJw
 		{
 			get
@@ -742,6 +762,7 @@ namespace PririTia
 			}
 		}
 
+		private string[] ArrangeColumnsSelected { get => AeJKJ; set => AeJKJ = value; }
 		public string[]? AeJKJ
 		{
 			get
@@ -758,6 +779,7 @@ namespace PririTia
 			}
 		}
 
+		private string ArrangeMode { get => AeQzBX; set => AeQzBX = value; }
 		public string? AeQzBX
 		{
 			get
@@ -771,6 +793,7 @@ namespace PririTia
 			}
 		}
 
+		private string ArrangeSortFirst { get => Ae5w5v; set => Ae5w5v = value; }
 		public string Ae5w5v
 		{
 			get
@@ -784,6 +807,7 @@ namespace PririTia
 			}
 		}
 
+		private string ArrangeSortSecond { get => AeJ5v; set => AeJ5v = value; }
 		public string AeJ5v
 		{
 			get
@@ -797,6 +821,7 @@ namespace PririTia
 			}
 		}
 
+		private string FilterColumn { get => Ae2ww; set => Ae2ww = value; }
 		public string Ae2ww
 		{
 			get
@@ -810,6 +835,7 @@ namespace PririTia
 			}
 		}
 
+		private string[] FilterRulesSelected { get => AeQxW; set => AeQxW = value; }
 		public string[] AeQxW
 		{
 			get
@@ -823,6 +849,7 @@ namespace PririTia
 			}
 		}
 
+		private string FilterCriteria { get => Ae9bY; set => Ae9bY = value; }
 		public string Ae9bY
 		{
 			get
@@ -836,6 +863,7 @@ namespace PririTia
 			}
 		}
 
+		private string FilterValue { get => Ae0k7ww; set => Ae0k7ww = value; }
 		public string Ae0k7ww
 		{
 			get
@@ -849,6 +877,7 @@ namespace PririTia
 			}
 		}
 
+		private bool FilterByName { get => AeQY3g; set => AeQY3g = value; }
 		public bool AeQY3g
 		{
 			get
@@ -862,6 +891,7 @@ namespace PririTia
 			}
 		}
 
+		private string FilterMode { get => Ae9qq3b1v; set => Ae9qq3b1v = value; }
 		public string Ae9qq3b1v
 		{
 			get
@@ -875,6 +905,7 @@ namespace PririTia
 			}
 		}
 
+		private bool SortByName { get => Ae4j1x5x; set => Ae4j1x5x = value; }
 		public bool Ae4j1x5x
 		{
 			get
@@ -888,6 +919,7 @@ namespace PririTia
 			}
 		}
 
+		private string[] SortRulesSelected { get => AeQg8z; set => AeQg8z = value; }
 		public string[] AeQg8z
 		{
 			get
@@ -901,6 +933,7 @@ namespace PririTia
 			}
 		}
 
+		private string SortColumn { get => AeQXv; set => AeQXv = value; }
 		public string AeQXv
 		{
 			get
@@ -914,6 +947,7 @@ namespace PririTia
 			}
 		}
 
+		private string MaxRows { get => AeV7kg; set => AeV7kg = value; }
 		public string AeV7kg
 		{
 			get

@@ -5,6 +5,7 @@ namespace PririTia
 {
     public partial class QuickFunctions
     {
+        Task OnArrangeChanged(ChangeEventArgs args) => valueChange(args);
         async Task valueChange(ChangeEventArgs args)
         {
             if (this.IsBusy || args == null)
@@ -111,6 +112,7 @@ namespace PririTia
             }
 
         }
+        Task OnArrangeSortSecondSelected(SelectEventArgs<string> args) => valueChangeQuickTable(args);
         async Task valueChangeQuickTable(SelectEventArgs<string> args)
         {
             if (this.IsBusy || args == null)
@@ -153,6 +155,7 @@ namespace PririTia
 
         }
 
+        Task AeqYW() => AtR(null);
         public async Task AtR(List<aeQueryRecord>? queryRecords)
         {
             if (AeQg8z != null)
@@ -187,6 +190,7 @@ namespace PririTia
             }
         }
 
+        Task OnFilterModeChanged(ChangeEventArgs args) => valueChangeSelection(args);
         async Task valueChangeSelection(ChangeEventArgs args)
         {
             if (this.IsBusy || args == null)

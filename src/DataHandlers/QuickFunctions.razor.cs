@@ -7,14 +7,13 @@ using Microsoft.AspNetCore.Components.Forms;
 using Syncfusion.Blazor.Buttons;
 using static System.Environment;
 using System.Xml.XPath;
-using Microsoft.Maui.Controls.PlatformConfiguration;
-using Syncfusion.Blazor.Data;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace PririTia;
 
 public partial class QuickFunctions: ComponentBase
 {
+    private Task OnPivotColumnSelected(SelectEventArgs<string> args) => DropDownList_ValueChange(args);
     private async Task DropDownList_ValueChange(SelectEventArgs<string> args)
     {
         if (IsBusy || args == null)
@@ -53,6 +52,7 @@ public partial class QuickFunctions: ComponentBase
             StateHasChanged();
         }
     }
+    private Task OnPivotValueColumnSelected(SelectEventArgs<string> args) => InvestigationDropDownList_ValueChange(args);
     private async Task InvestigationDropDownList_ValueChange(SelectEventArgs<string> args)
     {
         if (IsBusy || args == null)
@@ -102,6 +102,7 @@ public partial class QuickFunctions: ComponentBase
             StateHasChanged();
         }
     }
+    private Task OnPivotByNameChanged(ChangeEventArgs args) => InterventionRadioButton_ValueChange(args);
     private async Task InterventionRadioButton_ValueChange(ChangeEventArgs args)
     {
         if (IsBusy || args == null)
@@ -339,7 +340,8 @@ public partial class QuickFunctions: ComponentBase
         }
     }
 
-    async Task<List<string>> AeXQ()
+    Task<List<string>> AeXQ() => GetFunctionNameListAsync();
+    async Task<List<string>> Ae9qWW()
     {
         if (aeCore.Ae4q3z0kZ is  false)
         {

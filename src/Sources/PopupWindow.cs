@@ -15,8 +15,12 @@ namespace PririTia
 		}
 
 		internal Aeqkwz Ae7gWG;
+		internal Aeqkwz Workbook => Ae7gWG;
+		internal Aeqkwz Store => Ae7gWG;
 		internal List<string> Ae5qXj1g;
+		internal List<string> MSC => Ae5qXj1g;
 		internal CancellationTokenSource AeJzkX;
+		internal CancellationTokenSource Settings => AeJzkX;
 		internal List<string> Aeb2jj;
 		internal SemaphoreSlim AeW6k4x = new SemaphoreSlim(0, 1);
 		private int closed;

@@ -968,6 +968,7 @@ namespace PririTia
 		}
 
 		internal static List<string> AeGZV(string s) => AeSplitLines(s);
+		internal static List<string> ToText(string s) => AeSplitLines(s);
 		internal static List<string> AeSplitLines(string s)
 		{
 			if (string.IsNullOrEmpty(s)) return new List<string>();

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Navigations;
-using Syncfusion.Blazor.SplitButtons;
 using Syncfusion.Blazor.Popups;
 using System;
 using System.Collections.Generic;
@@ -14,6 +13,7 @@ namespace PririTia;
 
 public partial class QuickFunctions : ComponentBase
 {
+    private Task OnButtonClick(string tag) => OnCommandClick(tag);
     private async Task OnCommandClick(object tag)
     {
         if (tag.Equals("Cancel"))
@@ -70,7 +70,7 @@ public partial class QuickFunctions : ComponentBase
                             }
                         }
 
-                        await AeQzq(scope.AeJzkX).ConfigureAwait(true);
+                        Ae9qg8kG = await AeQzq(scope.AeJzkX).ConfigureAwait(true);
                         AeqYBz.Ae7gWG.Ae7yBw.FilePath = filePath;
                         AeqYBz.Ae7gWG.Ae7yBw.Pivot = aeCore.Ae8w1zY(Ae6qg3gx);
                         AeqYBz.Ae7gWG.Ae7yBw.Arrange = aeCore.Ae8w1zY(AeqBXV);
@@ -162,6 +162,7 @@ public partial class QuickFunctions : ComponentBase
         }
     }
 
+    private Task OnFilterRulesChanged(ListBoxChangeEventArgs<string[], string> args) => OnFunctionChange(args);
     private async Task OnFunctionChange(ListBoxChangeEventArgs<string[], string> args)
     {
         if (IsBusy || args is null) return;

@@ -14,6 +14,22 @@ namespace PririTia
 {
     public partial class QuickFunctions
     {
+        private PopupWindow AppState => AeqYBz;
+        private string QueryName;
+        private bool IsLoaded;
+        private aeTable CurrentTable { get => Aegg0z; set => Aegg0z = OutputTable = value; }
+        private string FilePath { get => AeQx0gZ; set => AeQx0gZ = value; }
+        private List<string> Pivot { get => Ae6qg3gx; set => Ae6qg3gx = value; }
+        private List<string> Arrange { get => AeqBXV; set => AeqBXV = value; }
+        private List<string> Filter { get => AeqwJz; set => AeqwJz = value; }
+        private List<string> Sort { get => AeJqB4j; set => AeJqB4j = value; }
+        private List<string> WriteToTextFile { get => Aewx2b; set => Aewx2b = value; }
+        private string Status { get => Ae9qg8kG; set => Ae9qg8kG = value; }
+        private string Message { get => AeY3vW; set => AeY3vW = value; }
+        private Task LoadFieldsAsync(System.Threading.CancellationTokenSource cts) => LoadPageAsync(cts);
+
+        protected override Task OnAfterRenderAsync(bool firstRender) => LoadCurrentQueryAsync(firstRender);
+
         private async Task LoadCurrentQueryAsync(bool load)
         {
             if (!load)

@@ -37,41 +37,61 @@ public partial class QuickFunctions : ComponentBase
     protected bool AeQBg = true;
 
     public ObservableCollection<string> Aejx8b { get; set; } = new ObservableCollection<string>();
+    private ObservableCollection<string> PivotColumnList => Aejx8b;
+    private ObservableCollection<string> Columns => Aejx8b;
     private string AeKx = null;
     public ObservableCollection<string> Ae8jQ0w { get; set; } = new ObservableCollection<string>();
+    private ObservableCollection<string> PivotKeepColumnList => Ae8jQ0w;
+    private ObservableCollection<string> ArgumentColumnNames => Ae8jQ0w;
     private string[] Aeqw = null;
     public ObservableCollection<string> Ae9x8b3v { get; set; } = new ObservableCollection<string>();
+    private ObservableCollection<string> PivotValueColumnList => Ae9x8b3v;
+    private ObservableCollection<string> ColumnNames => Ae9x8b3v;
     private string Ae9qzv = null;
     public ObservableCollection<string> Ae2qWk { get; set; } = new ObservableCollection<string>();
+    private ObservableCollection<string> PivotAggregationList => Ae2qWk;
+    private ObservableCollection<string> Selected3ColumnNamesS => Ae2qWk;
     protected string Ae5q6b = null;
     public ObservableCollection<string> AeB7b5j { get; set; } = new ObservableCollection<string>();
+    private ObservableCollection<string> ArrangeColumnList => AeB7b5j;
+    private ObservableCollection<string> RangeColumnNames => AeB7b5j;
     private string[] Ae9j7z3z = null;
     private string AegQk = aeCore.g[1321];
 
     public ObservableCollection<string> Ae3jB0w { get; set; } = new ObservableCollection<string>() { aeCore.g[1329], aeCore.g[1331], aeCore.g[529] };
+    private ObservableCollection<string> ArrangeSortFirstList => Ae3jB0w;
     protected string Aevk = aeCore.g[1329];
 
     public ObservableCollection<string> AeQ4wz { get; set; } = new ObservableCollection<string>() { aeCore.g[312], aeCore.g[313] };
+    private ObservableCollection<string> ArrangeSortSecondList => AeQ4wz;
     protected string Ae7q7x = aeCore.g[312];
     public ObservableCollection<string> Aej1y5z { get; set; } = new ObservableCollection<string>();
+    private ObservableCollection<string> FilterColumnList => Aej1y5z;
+    private ObservableCollection<string> Selected2ColumnNamesS => Aej1y5z;
     protected string Ae8vB = null;
     public ObservableCollection<string> AeKjv { get; set; } = new ObservableCollection<string>();
+    private ObservableCollection<string> FilterRuleList => AeKjv;
+    private ObservableCollection<string> JoinList => AeKjv;
     protected string[] Ae0qzY = null;
     public ObservableCollection<string> AeJxv { get; set; } = new ObservableCollection<string>();
+    private ObservableCollection<string> FilterCriteriaList => AeJxv;
     protected string AeKq = null;
     protected string Ae9kzz = null;
     protected bool AeQ5k9b = true;
     private string AegG5j = aeCore.g[1344];
     protected bool Aeqgg = true;
     public ObservableCollection<string> Ae4vXx { get; set; } = new ObservableCollection<string>();
+    private ObservableCollection<string> SortRuleList => Ae4vXx;
     protected string[] Aeq7kg = null;
     public ObservableCollection<string> AexBb { get; set; } = new ObservableCollection<string>();
+    private ObservableCollection<string> SortColumnList => AexBb;
     protected string AeqZ1b = null;
     protected string AekkY = null;
     private string AeK6kW = "yyyy-MM-dd";
     private string AeKkG = aeCore.Aex4kB;
     private string Ae2vBk = null;
     public ObservableCollection<string> AeKBj { get; set; } = new ObservableCollection<string>() { aeCore.g[73], aeCore.g[326] };
+    private ObservableCollection<string> FileTypeList => AeKBj;
     private string AeQky = aeCore.g[73];
     private string Ae8kz6j = null;
 
@@ -82,6 +102,7 @@ public partial class QuickFunctions : ComponentBase
     [Inject]
     private aeDatabaseService DatabaseService { get; set; } = null;
 
+    private string DateFormat { get => AevVZ; set => AevVZ = value; }
     public string AevVZ
     {
         get => AeK6kW;
@@ -95,6 +116,7 @@ public partial class QuickFunctions : ComponentBase
         }
     }
 
+    private string OutputFolder { get => Aevvq; set => Aevvq = value; }
     public string Aevvq
     {
         get => AeKkG;
@@ -108,6 +130,7 @@ public partial class QuickFunctions : ComponentBase
         }
     }
 
+    private string BaseFileName { get => Ae1bW5b; set => Ae1bW5b = value; }
     public string Ae1bW5b
     {
         get => Ae2vBk;
@@ -121,6 +144,7 @@ public partial class QuickFunctions : ComponentBase
         }
     }
 
+    private string FileType { get => Ae2q0wQ; set => Ae2q0wQ = value; }
     public string Ae2q0wQ
     {
         get => AeQky;
@@ -134,6 +158,7 @@ public partial class QuickFunctions : ComponentBase
         }
     }
 
+    private string TimestampFormat { get => Ae4k2gZ; set => Ae4k2gZ = value; }
     public string Ae4k2gZ
     {
         get => Ae8kz6j;
@@ -147,6 +172,7 @@ public partial class QuickFunctions : ComponentBase
         }
     }
 
+    private string ExampleFileName => Ae5kYQ;
     public string Ae5kYQ
     {
         get
@@ -156,12 +182,13 @@ public partial class QuickFunctions : ComponentBase
             if (string.IsNullOrEmpty(extension))
                 extension = Ae2q0wQ;
             if (string.IsNullOrEmpty(Ae4k2gZ))
-                return Ae1bW5b + extension;
-            return Ae1bW5b + DateTime.Now.ToString(Ae4k2gZ) + extension;
+                return file + extension;
+            return file + DateTime.Now.ToString(Ae4k2gZ) + extension;
         }
     }
 
-    private async Task<List<string>> Ae9qWW()
+    private Task<List<string>> Get_Range_Columns() => Ae0jKZ();
+    private async Task<List<string>> Ae0jKZ()
     {
         if (!aeCore.Ae4q3z0kZ)
             await aeCore.AeQ8jz7v;
@@ -176,6 +203,8 @@ public partial class QuickFunctions : ComponentBase
         return list;
     }
 
+    private Task<List<string>> Ae2qxy() => Ae9qZB();
+    private Task<List<string>> Get_Join() => Ae9qZB();
     private async Task<List<string>> Ae9qZB()
     {
         if (!aeCore.Ae4q3z0kZ)
@@ -191,6 +220,7 @@ public partial class QuickFunctions : ComponentBase
         return list;
     }
 
+    private Task Ae1jb8v(bool isFirstOption, CancellationTokenSource cts) => Ae6vqx4x(isFirstOption, cts);
     private async Task Ae6vqx4x(bool isFirstOption, CancellationTokenSource cts)
     {
         if (cts.IsCancellationRequested)
@@ -246,6 +276,7 @@ public partial class QuickFunctions : ComponentBase
         }
     }
 
+    private Task Ae3qg(CancellationTokenSource cts) => Ae5wG0t(cts);
     private async Task Ae5wG0t(CancellationTokenSource cts)
     {
         if (Aeqw == null)
@@ -266,6 +297,7 @@ public partial class QuickFunctions : ComponentBase
         await AeqYBz.Ae7gWG.Aex6q4q(cts);
     }
 
+    private Task OnFilterByNameChanged(ChangeEventArgs args) => Ae7x1j0v(args);
     private async Task Ae7x1j0v(ChangeEventArgs args)
     {
         if (IsBusy == true || args == null) return;

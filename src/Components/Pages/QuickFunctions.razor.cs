@@ -2,17 +2,12 @@ namespace PririTia
 {
     #region usings
     using Microsoft.AspNetCore.Components;
-    using static PririTia.DbFunctions;
-    using PririTiaSharedCode;
-    using static PririTia.CommonControls;
     using Syncfusion.Blazor.DropDowns;
-    using static PririTia.FormDirective;
     #endregion
 
     /// <summary>
     /// Quick Functions Page Code Behind.
     /// </summary>
-    [Route("/quickfunctions")]
     public partial class QuickFunctions : ComponentBase
     {
         #region Private functionGui Parameters

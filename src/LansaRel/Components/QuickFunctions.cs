@@ -9,6 +9,7 @@ namespace PririTia
 {
     public partial class QuickFunctions : ComponentBase
     {
+        private Task OnFilterColumnSelected(SelectEventArgs<string>? args) => ListFilterChanged(args);
         private async Task ListFilterChanged(SelectEventArgs<string>? args)
         {
             if (IsBusy || args == null) return;
@@ -59,6 +60,7 @@ namespace PririTia
             }
         }
 
+        private Task AeQ9qq() => ListFilterDeleteChanged(null);
         private async Task ListFilterDeleteChanged(SelectEventArgs<string>? args)
         {
             if (AeJKJ != null)
@@ -84,6 +86,7 @@ namespace PririTia
         /// <summary>
         /// Delete all quick function table items in list.
         /// </summary>
+        private Task AeQJy() => ListFilterAeQxWDeleteChanged(null);
         private async Task ListFilterAeQxWDeleteChanged(SelectEventArgs<string>? args)
         {
             if (AeQxW == null) return;
@@ -110,6 +113,7 @@ namespace PririTia
             await AeqYBz.Ae7gWG.Aex6q4q(dataScope.AeJzkX);
         }
 
+        private Task OnPivotAggregationSelected(SelectEventArgs<string>? args) => ListFilterFunctionChanged(args);
         private async Task ListFilterFunctionChanged(SelectEventArgs<string>? args)
         {
             if (IsBusy || args == null) return;
@@ -143,6 +147,7 @@ namespace PririTia
         /// <summary>
         /// Returns the function names, taken from the combo box data when the combo box is available.
         /// </summary>
+        private Task<List<string>?> Get_Arguments() => GetFunctionNameListAsync();
         private async Task<List<string>?> GetFunctionNameListAsync()
         {
             if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;

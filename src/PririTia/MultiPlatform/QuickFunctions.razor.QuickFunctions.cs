@@ -321,6 +321,10 @@ namespace PririTia
                                 __builder5.CloseComponent();
                             }
                             ));
+                            __builder4.AddComponentReferenceCapture(226, (__value) => {
+                                ListArrange = (SfListBox<string[], string>)__value;
+                            }
+                            );
                             __builder4.CloseComponent();
                             __builder4.CloseElement();
                         }

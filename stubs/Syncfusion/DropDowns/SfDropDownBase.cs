@@ -44,7 +44,7 @@ public abstract class SfDropDownBase<TItem> : ComponentBase, IParent
     internal List<TItem> Items = new();
     internal readonly List<SfChild> Parts = new();
     private IEnumerable<TItem> source;
-    private int sourceCount;
+    private List<TItem> sourceItems;
 
     void IParent.Register(object part, bool add)
     {
@@ -56,11 +56,11 @@ public abstract class SfDropDownBase<TItem> : ComponentBase, IParent
 
     protected override void OnParametersSet()
     {
-        int count = DataSource?.Count() ?? 0;
-        if (ReferenceEquals(DataSource, source) && count == sourceCount) return;
+        var items = DataSource?.ToList() ?? new();
+        if (ReferenceEquals(DataSource, source) && sourceItems != null && items.SequenceEqual(sourceItems)) return;
         source = DataSource;
-        sourceCount = count;
-        Items = DataSource?.ToList() ?? new();
+        sourceItems = items;
+        Items = items.ToList();
     }
 
     internal object ValueOf(TItem item) => Reflect.Get(item, Part<FieldSettings>()?.Value);

@@ -7,10 +7,9 @@ using Microsoft.AspNetCore.Components;
 using Syncfusion.Blazor.DropDowns;
 namespace PririTia
 {
-    [Route("/quickfunctions")]
     public partial class QuickFunctions : ComponentBase
     {
-        protected override async Task OnInitializedAsync()
+        private async Task AeXq9x()
         {
             if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
             if (Ae5vbz != null)
@@ -43,6 +42,7 @@ namespace PririTia
             }
         }
 
+        private Task OnSortByNameChanged(ChangeEventArgs args) => AeqakH(args);
         public async Task AeqakH(ChangeEventArgs args)
         {
             if(!IsBusy && args != null)
@@ -98,6 +98,7 @@ namespace PririTia
                 }
             }
         }
+        private Task OnArrangeSortFirstSelected(SelectEventArgs<string> args) => AeOk9D(args);
         public async Task AeOk9D(SelectEventArgs<string> args)
         {
             if(!IsBusy && args != null)
@@ -131,6 +132,7 @@ namespace PririTia
                 }
             }
         }
+        private Task OnSortRulesChanged(ListBoxChangeEventArgs<string[], string> args) => AeqdkG(args);
         public async Task AeqdkG(ListBoxChangeEventArgs<string[], string> args)
         {
             if(!IsBusy && args != null)
@@ -145,7 +147,7 @@ namespace PririTia
                     {
                         IEnumerable<string> menu = args.Value;
                         Aeq7kg = menu.ToArray();
-                        using (AeQX2xW scope = new(AeqYBz.AeJzkX))
+                        if (Aeq7kg.Length != 0) using (AeQX2xW scope = new(AeqYBz.AeJzkX))
                         {
                             if(AeQg8z[0].EndsWith(aeCore.g[131])) Ae4j1x5x = false; else Ae4j1x5x = true;
 

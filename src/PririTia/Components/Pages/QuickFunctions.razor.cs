@@ -39,10 +39,12 @@ namespace PririTia
             if ( aeCore.PageStatus.ContainsKey(Ae7jz9kB) )
             {
                 PW = aeCore.PageStatus[Ae7jz9kB];
+                AeqYBz = PW;
                 Ae5qXj1g = PW.MSC;
             }
         }
 
+        private Task AeJKX(System.Threading.CancellationTokenSource cts) => LoadPageAsync(cts);
         private async Task LoadPageAsync(System.Threading.CancellationTokenSource cts)
         {
             AeY3vW = description;
@@ -102,6 +104,7 @@ namespace PririTia
             Ae9qg8kG = Error;
         }
 
+        private Task AeVYj() => Update_GUI();
         private async Task Update_GUI()
         {
             await Clean_GUI();
@@ -410,7 +413,7 @@ namespace PririTia
             else
             {
                 for ( int i = 0; i < argumentList.Count; i++ ){
-                    if ( ArgumentColumnNames[i] != arguments[i] )
+                    if ( argumentList[i] != arguments[i] )
                     {
                         ok = false;
                         break;
@@ -426,6 +429,7 @@ namespace PririTia
             return true;
         }
 
+        private Task Ae1x5qJ() => Clean_GUI();
         private async Task Clean_GUI()
         {
             try
@@ -493,6 +497,7 @@ namespace PririTia
             return Error;
         }
 
+        private void AeQk6j(int columnIndex) => Suggest_Type(columnIndex);
         private void Suggest_Type(int columnIndex)
         {
             // Make a suggestion as to what function we should create
@@ -704,6 +709,7 @@ namespace PririTia
             return true;
         }
 
+        private Task Ae6jJ0g() => Make_Range_Section();
         private async Task Make_Range_Section()
         {
             AeqBXV.Clear();
@@ -865,6 +871,7 @@ namespace PririTia
             }
             return true;
         }
+        private Task AeJB2x() => ProcessList();
         private async Task ProcessList(){
             AeqwJz.Clear();
             List<string> joins = await Get_Join();
