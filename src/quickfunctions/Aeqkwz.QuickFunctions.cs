@@ -7,8 +7,9 @@ namespace PririTia
     // The engine's members under the names the Quick Functions window calls them.
     public partial class Aeqkwz
     {
-        internal Task<bool> Aex6q4q(CancellationTokenSource cts) => RefreshViewAsync(cts);
-        internal Task<bool> RefreshAsync(CancellationTokenSource cts) => RefreshViewAsync(cts);
+        // The preview: the main window shows the current table as its (green) sheet.
+        internal Task<bool> Aex6q4q(CancellationTokenSource cts) => PrepareViewAsync(cts);
+        internal Task<bool> RefreshAsync(CancellationTokenSource cts) => PrepareViewAsync(cts);
         internal Task<string> ParseMSCode(List<string> commands, bool stopOnError, CancellationTokenSource cts) => Ae9jyB(commands, stopOnError, cts);
         internal void Clone(aeTable source, aeTable target) => CopyTable(source, target);
         internal void LoadTable(aeTable source, aeTable target) => CopyTable(source, target);
