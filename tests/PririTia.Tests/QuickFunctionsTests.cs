@@ -38,7 +38,12 @@ public class QuickFunctionsTests
 			Idle();
 		}
 
-		public void Idle() => Page.WaitForAssertion(() => Assert.DoesNotContain("spinner-border", Page.Markup), TimeSpan.FromSeconds(10));
+		// Waits until the handler is done, and the renders queued behind it too.
+		public void Idle()
+		{
+			Page.WaitForAssertion(() => Assert.DoesNotContain("spinner-border", Page.Markup), TimeSpan.FromSeconds(10));
+			for (int i = 0; i < 2; i++) Ctx.Renderer.Dispatcher.InvokeAsync(() => { }).Wait();
+		}
 		public void Click(IElement button, bool wait = true) { button.Click(); if (wait) Idle(); }
 		public IElement Button(string text) => Page.FindAll("button").First(b => b.TextContent.Trim() == text);
 		public IElement Fieldset(int i) => Page.FindAll("fieldset")[i];
