@@ -70,7 +70,7 @@ public partial class QuickFunctions : ComponentBase
                             }
                         }
 
-                        Ae9qg8kG = await AeQzq(scope.AeJzkX).ConfigureAwait(true);
+                        Ae9qg8kG = await AeQzq(scope.AeJzkX).ConfigureAwait(true) ?? aeCore.AeOk;
                         AeqYBz.Ae7gWG.Ae7yBw.FilePath = filePath;
                         AeqYBz.Ae7gWG.Ae7yBw.Pivot = aeCore.Ae8w1zY(Ae6qg3gx);
                         AeqYBz.Ae7gWG.Ae7yBw.Arrange = aeCore.Ae8w1zY(AeqBXV);

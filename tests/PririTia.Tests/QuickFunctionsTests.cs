@@ -137,7 +137,7 @@ public class QuickFunctionsTests
 		var r = w.Record;
 		Assert.Equal(Path.Combine(w.Folder, "out"), r.FilePath);
 		Assert.Equal(file, r.Aeq6vV4q);
-		Assert.Null(r.Status);
+		Assert.Equal(aeCore.AeOk, r.Status);
 		Assert.True(DateTime.Now - r.LastRun < TimeSpan.FromMinutes(1));
 		Assert.Contains(g[1315] + "Country", r.Pivot);
 		Assert.Null(r.Arrange);
