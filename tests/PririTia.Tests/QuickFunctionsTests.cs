@@ -77,6 +77,7 @@ public class QuickFunctionsTests
 		{
 			aeCore.Ae7qBj6k.TryRemove("/quickfunctions", out _);
 			Ctx.Dispose();
+			Directory.Delete(Folder, true);
 		}
 	}
 
@@ -189,7 +190,7 @@ public class QuickFunctionsTests
 
 		// the query's own file: no question
 		using var own = new Window(new aeQueryRecord { Name = "other", FilePath = path });
-		own.WriteInput(0).Change(own.Folder = w.Folder);
+		own.WriteInput(0).Change(w.Folder);
 		own.WriteInput(2).Change("out");
 		own.Click(own.Button("OK"));
 		Assert.True(own.Closed);
