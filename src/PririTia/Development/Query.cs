@@ -17,6 +17,7 @@ namespace PririTia
         internal aeQueryRecord QueryRecord;
         internal aeQueryRecord AegG9q { get => CurrentRecord; set => CurrentRecord = value; }
         internal aeQueryRecord Ae7yBw { get => CurrentRecord; set => CurrentRecord = value; }
+        internal aeQueryRecord CurrentQuery => CurrentRecord;
         internal aeQueryRecord CurrentRecord { get; set; }
         internal string QueryText { get; set; }
 
@@ -280,6 +281,7 @@ namespace PririTia
         }
 
         internal Task<bool> Aex6q4q(CancellationTokenSource cts) => PrepareViewAsync(cts);
+        internal Task<bool> RefreshAsync(CancellationTokenSource cts) => PrepareViewAsync(cts);
         internal async Task<bool> PrepareViewAsync(CancellationTokenSource cts)
         {
             if (aeCore.Ae2qQG7g != null)
@@ -312,6 +314,7 @@ namespace PririTia
         #region Support
 
         internal void Clone(aeTable source, aeTable target) => CopyTable(source, target);
+        internal void LoadTable(aeTable source, aeTable target) => CopyTable(source, target);
         internal void CopyTable(aeTable source, aeTable target)
         {
             target.Clear();
