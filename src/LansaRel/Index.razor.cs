@@ -198,11 +198,11 @@ public class Index : ComponentBase
             aeCore.Ae5q1bQ1g.Aeq9x0jW = 3;
         }
 
-        bool found4 = false;
+        bool found4 = cts.IsCancellationRequested; //a cancelled run runs nothing and keeps status 3
         List<aeQueryRecord> qs = await aeCore.Ae5q1bQ1g.DatabaseService.AewZ2x();
         foreach (var iq in qs)
         {
-            if (iq.FilePath == filePath)
+            if (!found4 && iq.FilePath == filePath)
             {
                 found4 = true;
                 //load and run the query
@@ -225,8 +225,9 @@ public class Index : ComponentBase
                 else //failed license check, exporting not possible...go to license page
                 {
                     await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v("/license", null, 700, 800, cts);
+                    err = aeCore.Ae5q1bQ1g.Ae0y4bg; //nothing was exported
                 }
-                if (!string.IsNullOrEmpty(err))
+                if (!string.IsNullOrEmpty(err) && err != aeCore.AeOk)
                 {
                     aeCore.Ae5q1bQ1g.Aeq9x0jW = 1;
                     break;

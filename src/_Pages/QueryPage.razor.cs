@@ -119,7 +119,7 @@ public partial class QueryPage
     private async Task RunNewQuery()
     {
         if (IsBusy == true) return;
-        string queryName = aeCore.Ae5q1bQ1g.AevY7w[0].Id;
+        string queryName = aeCore.Ae5q1bQ1g.AevY7w.FirstOrDefault()?.Id;
         Ae5g1zB = null;
         Ae3bKw = null;
         if (string.IsNullOrEmpty(queryName) || queryName.StartsWith("ᴁ")) return;
@@ -260,205 +260,7 @@ public partial class QueryPage
                         List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1234], null, 700, 800, guard.AeJzkX);
                         return;
                     }
-                    if (value == aeCore.g[1243])
-                    {
-                        List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
-                        if (selectedRows != null && selectedRows.Count > 0)
-                        {
-                            foreach (var selected in Grid.SelectedRecords)
-                            {
-                                aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1244] + selected.Name);
-                                aeQueryRecord record = await aeCore.Ae5q1bQ1g.AeQX8jK.AevXY(selected, guard.AeJzkX);
-
-                                await DatabaseService.Ae5ybz(record);
-                                if (record.Status != "ok") { Ae5g1zB = record.Name + " " + record.Status; break; }
-                            }
-                            Queries = await DatabaseService.AewZ2x();
-                        }
-                    }
-                    else if (value == aeCore.g[1245])
-                    {
-                        List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
-                        if (selectedRows != null && selectedRows.Count > 0)
-                        {
-                            List<aeQueryRecord> selectedRecords = Grid.SelectedRecords;
-                            if (selectedRecords.Count > 0)
-                            {
-                                string originalPath = selectedRecords[0].FilePath;
-                                aeQueryRecord record = await aeCore.Ae5q1bQ1g.AeQX8jK.Aeq7k5k(selectedRecords[0], guard.AeJzkX);
-                                aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1246] + record.Name);
-                                if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
-                                if (record.Status != "ok") { Ae5g1zB = record.Status; }
-                                else
-                                {
-                                    if (record.FilePath == originalPath)
-                                    {
-                                        await DatabaseService.Ae5ybz(record);
-                                    }
-                                    else
-                                    {
-                                        Queries = await DatabaseService.AewZ2x();
-                                        foreach (var existing in Queries)
-                                        {
-                                            if (record.FilePath == existing.FilePath)
-                                            {
-                                                await DatabaseService.AeYqj(record);
-                                                break;
-                                            }
-                                        }
-                                        await DatabaseService.Ae4yj4y(record);
-                                    }
-                                    Queries = await DatabaseService.AewZ2x();
-                                }
-                            }
-                        }
-                    }
-                    else if (value == aeCore.g[1247])
-                    {
-                        List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
-                        if (selectedRows != null && selectedRows.Count > 0)
-                        {
-                            foreach (var selected in Grid.SelectedRecords)
-                            {
-                                aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1248] + selected.Name);
-                                await DatabaseService.AeYqj(selected);
-                            }
-                            Queries = await DatabaseService.AewZ2x();
-                        }
-                    }
-                    else if (value.Equals(aeCore.g[1249]))
-                    {
-                        List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
-                        if (selectedRows != null && selectedRows.Count > 0)
-                        {
-                            List<aeQueryRecord> selectedRecords = Grid.SelectedRecords;
-                            if (selectedRecords.Count > 0)
-                            {
-                                aeCore.Ae5q1bQ1g.AeQX8jK.AegG9q = selectedRecords[0];
-                                List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1250], null, 700, 800, guard.AeJzkX);
-                                await DatabaseService.Ae5ybz(aeCore.Ae5q1bQ1g.AeQX8jK.AegG9q);
-                                Queries = await DatabaseService.AewZ2x();
-                            }
-                        }
-                    }
-                    else
-                    if (value.Equals(aeCore.g[1251]))
-                    {
-                        List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
-                        if (selectedRows != null && selectedRows.Count > 0)
-                        {
-                            List<aeQueryRecord> selectedRecords = Grid.SelectedRecords;
-                            if (selectedRecords.Count > 0)
-                            {
-                                aeQueryRecord record = selectedRecords[0];
-                                string exportPath = record.FilePath;
-                                if (string.IsNullOrEmpty(exportPath) == false)
-                                {
-                                    exportPath = exportPath + aeCore.g[1252];
-                                    if (System.IO.File.Exists(exportPath)) System.IO.File.Delete(exportPath);
-
-                                    StringBuilder content = new StringBuilder();
-                                    content.Append(aeCore.g[1253]).Append(System.Environment.NewLine);
-                                    content.Append(record.Function).Append(System.Environment.NewLine);
-                                    if (!string.IsNullOrEmpty(record.Pivot)) content.Append(record.Pivot).Append(System.Environment.NewLine);
-                                    if (!string.IsNullOrEmpty(record.Arrange)) content.Append(record.Arrange).Append(System.Environment.NewLine);
-                                    if (!string.IsNullOrEmpty(record.Filter)) content.Append(record.Filter).Append(System.Environment.NewLine);
-                                    if (!string.IsNullOrEmpty(record.Sort)) content.Append(record.Sort).Append(System.Environment.NewLine);
-                                    if (!string.IsNullOrEmpty(record.Top)) content.Append(record.Top).Append(System.Environment.NewLine);
-                                    if (!string.IsNullOrEmpty(record.WriteToTextFile)) content.Append(record.WriteToTextFile).Append(System.Environment.NewLine);
-                                    System.IO.File.WriteAllText(exportPath, content.ToString());
-
-                                    IsBusy = false; StateHasChanged();
-                                    await DialogService.AlertAsync(aeCore.g[1254] + exportPath);
-                                    IsBusy = true; StateHasChanged();
-                                }
-                            }
-                        }
-                    }
-                    else
-                    if (value.Equals(aeCore.g[1255]))
-                    {
-                        if (string.IsNullOrEmpty(aeCore.Ae5q1bQ1g.Ae0y4bg) == false)
-                        {
-                            List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1234], null, 700, 800, guard.AeJzkX);
-                            return;
-                        }
-                        string importPath = await Aeqkwz.Ae1w1g6q(new List<string>() { aeCore.g[1256] }, guard.AeJzkX);
-                        if (string.IsNullOrEmpty(importPath) == false)
-                        {
-                            aeQueryRecord record = new aeQueryRecord();
-                            record.FilePath = importPath.Replace(aeCore.g[1252], aeCore.g[116]);
-                            record.Category = aeCore.g[1241];
-                            string[] lines = System.IO.File.ReadAllLines(importPath);
-                            if (lines.Length > 1 && lines[0] == aeCore.g[1253])
-                            {
-                                StringBuilder section = new StringBuilder();
-                                for (int lineIndex = 1; lineIndex < lines.Length; lineIndex++)
-                                {
-                                    string line = lines[lineIndex] ?? String.Empty;
-                                    if (!string.IsNullOrEmpty(line))
-                                    {
-                                        if (line.StartsWith("FUNCTION ", StringComparison.OrdinalIgnoreCase))
-                                        {
-                                            section = new StringBuilder();
-                                            section.Append(line);
-                                        }
-                                        else
-                                        if (line.StartsWith(aeCore.g[1257], StringComparison.OrdinalIgnoreCase))
-                                        {
-                                            section.Append(System.Environment.NewLine).Append(line);
-                                            if (line.StartsWith(aeCore.g[1258])) record.Pivot = section.ToString();
-                                            else
-                                            if (line.StartsWith(aeCore.g[1259])) record.Arrange = section.ToString();
-                                            else
-                                            if (line.StartsWith(aeCore.g[1260])) record.Filter = section.ToString();
-                                            else
-                                            if (line.StartsWith(aeCore.g[1261])) record.Sort = section.ToString();
-                                            else
-                                            if (line.StartsWith(aeCore.g[1262])) record.Top = section.ToString();
-                                            else
-                                            if (line.StartsWith(aeCore.g[1263])) record.WriteToTextFile = section.ToString();
-                                            else { record.Function = section.ToString(); }
-                                            section = new StringBuilder();
-                                        }
-                                        else
-                                        {
-                                            if (!line.StartsWith(aeCore.g[1264]) && !line.StartsWith(aeCore.g[1265]))
-                                            {
-                                                section.Append(System.Environment.NewLine).Append(line);
-                                            }
-                                        }
-                                    }
-                                }
-                                aeQueryRecord imported = await aeCore.Ae5q1bQ1g.AeQX8jK.Aeq7k5k(record, guard.AeJzkX);
-                                if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
-                                if (imported.Status != "ok") { Ae5g1zB = imported.Status; }
-                                else
-                                {
-                                    if (imported.FilePath == importPath)
-                                    {
-                                        await DatabaseService.Ae5ybz(imported);
-                                    }
-                                    else
-                                    {
-                                        Queries = await DatabaseService.AewZ2x();
-                                        foreach (var existing in Queries)
-                                        {
-                                            if (imported.FilePath == existing.FilePath)
-                                            {
-                                                await DatabaseService.AeYqj(existing);
-                                                break;
-                                            }
-                                        }
-                                        await DatabaseService.Ae4yj4y(imported);
-                                    }
-                                    Queries = await DatabaseService.AewZ2x();
-                                }
-                            }
-                        }
-                    }
-                    AeXwY = false;
-                    await Grid.ClearSelectionAsync();
+                    await RunQueryAction(value, guard);
                 }
             }
             catch (Exception ex) { Ae5g1zB = ex.Message; }
@@ -470,6 +272,205 @@ public partial class QueryPage
             IsBusy = false;
             StateHasChanged();
         }
+    }
+
+    // The work of the row buttons and Save/Load Query, once OnQueryAction has checked the licence.
+    internal async Task RunQueryAction(string value, AeQX2xW guard)
+    {
+        if (value == aeCore.g[1243])
+        {
+            List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
+            if (selectedRows != null && selectedRows.Count > 0)
+            {
+                foreach (var selected in Grid.SelectedRecords)
+                {
+                    aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1244] + selected.Name);
+                    aeQueryRecord record = await aeCore.Ae5q1bQ1g.AeQX8jK.AevXY(selected, guard.AeJzkX);
+
+                    await DatabaseService.Ae5ybz(record);
+                    if (record.Status != "ok") { Ae5g1zB = record.Name + " " + record.Status; break; }
+                }
+                Queries = await DatabaseService.AewZ2x();
+            }
+        }
+        else if (value == aeCore.g[1245])
+        {
+            List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
+            if (selectedRows != null && selectedRows.Count > 0)
+            {
+                List<aeQueryRecord> selectedRecords = Grid.SelectedRecords;
+                if (selectedRecords.Count > 0)
+                {
+                    string originalPath = selectedRecords[0].FilePath;
+                    aeQueryRecord record = await aeCore.Ae5q1bQ1g.AeQX8jK.Aeq7k5k(selectedRecords[0], guard.AeJzkX);
+                    aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1246] + record.Name);
+                    if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+                    if (record.Status != "ok") { Ae5g1zB = record.Status; }
+                    else
+                    {
+                        if (record.FilePath == originalPath)
+                        {
+                            await DatabaseService.Ae5ybz(record);
+                        }
+                        else
+                        {
+                            Queries = await DatabaseService.AewZ2x();
+                            foreach (var existing in Queries)
+                            {
+                                if (record.FilePath == existing.FilePath)
+                                {
+                                    await DatabaseService.AeYqj(existing);
+                                    break;
+                                }
+                            }
+                            await DatabaseService.Ae4yj4y(record);
+                        }
+                        Queries = await DatabaseService.AewZ2x();
+                    }
+                }
+            }
+        }
+        else if (value == aeCore.g[1247])
+        {
+            List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
+            if (selectedRows != null && selectedRows.Count > 0)
+            {
+                foreach (var selected in Grid.SelectedRecords)
+                {
+                    aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1248] + selected.Name);
+                    await DatabaseService.AeYqj(selected);
+                }
+                Queries = await DatabaseService.AewZ2x();
+            }
+        }
+        else if (value.Equals(aeCore.g[1249]))
+        {
+            List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
+            if (selectedRows != null && selectedRows.Count > 0)
+            {
+                List<aeQueryRecord> selectedRecords = Grid.SelectedRecords;
+                if (selectedRecords.Count > 0)
+                {
+                    aeCore.Ae5q1bQ1g.AeQX8jK.AegG9q = selectedRecords[0];
+                    List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1250], null, 700, 800, guard.AeJzkX);
+                    await DatabaseService.Ae5ybz(aeCore.Ae5q1bQ1g.AeQX8jK.AegG9q);
+                    Queries = await DatabaseService.AewZ2x();
+                }
+            }
+        }
+        else
+        if (value.Equals(aeCore.g[1251]))
+        {
+            List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
+            if (selectedRows != null && selectedRows.Count > 0)
+            {
+                List<aeQueryRecord> selectedRecords = Grid.SelectedRecords;
+                if (selectedRecords.Count > 0)
+                {
+                    aeQueryRecord record = selectedRecords[0];
+                    string exportPath = record.FilePath;
+                    if (string.IsNullOrEmpty(exportPath) == false)
+                    {
+                        exportPath = exportPath + aeCore.g[1252];
+                        if (System.IO.File.Exists(exportPath)) System.IO.File.Delete(exportPath);
+
+                        StringBuilder content = new StringBuilder();
+                        content.Append(aeCore.g[1253]).Append(System.Environment.NewLine);
+                        content.Append(record.Function).Append(System.Environment.NewLine);
+                        if (!string.IsNullOrEmpty(record.Pivot)) content.Append(record.Pivot).Append(System.Environment.NewLine);
+                        if (!string.IsNullOrEmpty(record.Arrange)) content.Append(record.Arrange).Append(System.Environment.NewLine);
+                        if (!string.IsNullOrEmpty(record.Filter)) content.Append(record.Filter).Append(System.Environment.NewLine);
+                        if (!string.IsNullOrEmpty(record.Sort)) content.Append(record.Sort).Append(System.Environment.NewLine);
+                        if (!string.IsNullOrEmpty(record.Top)) content.Append(record.Top).Append(System.Environment.NewLine);
+                        if (!string.IsNullOrEmpty(record.WriteToTextFile)) content.Append(record.WriteToTextFile).Append(System.Environment.NewLine);
+                        System.IO.File.WriteAllText(exportPath, content.ToString());
+
+                        IsBusy = false; StateHasChanged();
+                        await DialogService.AlertAsync(aeCore.g[1254] + exportPath);
+                        IsBusy = true; StateHasChanged();
+                    }
+                }
+            }
+        }
+        else
+        if (value.Equals(aeCore.g[1255]))
+        {
+            string importPath = await Aeqkwz.Ae1w1g6q(new List<string>() { aeCore.g[1256] }, guard.AeJzkX);
+            if (string.IsNullOrEmpty(importPath) == false)
+            {
+                aeQueryRecord record = new aeQueryRecord();
+                record.FilePath = importPath.Replace(aeCore.g[1252], aeCore.g[116]);
+                record.Category = aeCore.g[1241];
+                string[] lines = System.IO.File.ReadAllLines(importPath);
+                if (lines.Length > 1 && lines[0] == aeCore.g[1253])
+                {
+                    StringBuilder section = new StringBuilder();
+                    for (int lineIndex = 1; lineIndex < lines.Length; lineIndex++)
+                    {
+                        string line = lines[lineIndex] ?? String.Empty;
+                        if (!string.IsNullOrEmpty(line))
+                        {
+                            if (line.StartsWith("FUNCTION ", StringComparison.OrdinalIgnoreCase))
+                            {
+                                section = new StringBuilder();
+                                section.Append(line);
+                            }
+                            else
+                            if (line.StartsWith(aeCore.g[1257], StringComparison.OrdinalIgnoreCase))
+                            {
+                                section.Append(System.Environment.NewLine).Append(line);
+                                if (line.StartsWith(aeCore.g[1258])) record.Pivot = section.ToString();
+                                else
+                                if (line.StartsWith(aeCore.g[1259])) record.Arrange = section.ToString();
+                                else
+                                if (line.StartsWith(aeCore.g[1260])) record.Filter = section.ToString();
+                                else
+                                if (line.StartsWith(aeCore.g[1261])) record.Sort = section.ToString();
+                                else
+                                if (line.StartsWith(aeCore.g[1262])) record.Top = section.ToString();
+                                else
+                                if (line.StartsWith(aeCore.g[1263])) record.WriteToTextFile = section.ToString();
+                                else { record.Function = section.ToString(); }
+                                section = new StringBuilder();
+                            }
+                            else
+                            {
+                                if (!line.StartsWith(aeCore.g[1264]) && !line.StartsWith(aeCore.g[1265]))
+                                {
+                                    section.Append(System.Environment.NewLine).Append(line);
+                                }
+                            }
+                        }
+                    }
+                    aeQueryRecord imported = await aeCore.Ae5q1bQ1g.AeQX8jK.Aeq7k5k(record, guard.AeJzkX);
+                    if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+                    if (imported.Status != "ok") { Ae5g1zB = imported.Status; }
+                    else
+                    {
+                        if (imported.FilePath == importPath)
+                        {
+                            await DatabaseService.Ae5ybz(imported);
+                        }
+                        else
+                        {
+                            Queries = await DatabaseService.AewZ2x();
+                            foreach (var existing in Queries)
+                            {
+                                if (imported.FilePath == existing.FilePath)
+                                {
+                                    await DatabaseService.AeYqj(existing);
+                                    break;
+                                }
+                            }
+                            await DatabaseService.Ae4yj4y(imported);
+                        }
+                        Queries = await DatabaseService.AewZ2x();
+                    }
+                }
+            }
+        }
+        AeXwY = false;
+        await Grid.ClearSelectionAsync();
     }
     #endregion
 
@@ -563,15 +564,15 @@ public partial class QueryPage
                         {
                             SelectedSheetClasses[row, column] = cellClass;
                         }
-                        else if(numberValue >= 100000)
+                        else if(Math.Abs(numberValue.Value) >= 100000)
                         {
-                            SelectedSheetValues[row, column] = ((int)numberValue).ToString();
+                            SelectedSheetValues[row, column] = Math.Truncate(numberValue.Value).ToString();
                             SelectedSheetClasses[row, column] = cellClass + aeCore.g[1268];
                         }
                         else
                         {
-                            string numberText = numberValue.ToString();
-                            SelectedSheetValues[ row, column] = numberText.Substring(0, Math.Min(numberText.Length, 7));
+                            string numberText = numberValue.Value.ToString("G6");
+                            SelectedSheetValues[ row, column] = numberText;
                             SelectedSheetClasses[row, column] = cellClass + aeCore.g[1268];
                         }
                         continue;
@@ -730,11 +731,11 @@ public partial class QueryPage
             {
                 try
                 {
-                    if (aeCore.Ae5q1bQ1g.AebYQ.Count == 0)
+                    if (AebYQ.Count == 0)
                     {
                         return aeCore.g[1290];
                     }
-                    string lastLine = aeCore.Ae5q1bQ1g.AebYQ[aeCore.Ae5q1bQ1g.AebYQ.Count - 1];
+                    string lastLine = AebYQ[AebYQ.Count - 1];
                     if (lastLine != null && lastLine.StartsWith(aeCore.g[66]) == true)
                     {
                         return aeCore.g[1291];
@@ -762,7 +763,7 @@ public partial class QueryPage
             using (var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(pageState.AeJzkX.Token))
             {
                 string consoleText = null;
-                foreach (string line in aeCore.Ae5q1bQ1g.AebYQ)
+                foreach (string line in AebYQ)
                 {
                     consoleText = consoleText + line + System.Environment.NewLine;
                 }

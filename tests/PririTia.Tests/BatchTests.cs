@@ -1,0 +1,110 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace PririTia.Tests;
+
+// Batch export as Index calls it after its trial check: RunExportAsync with the command line <program> <anything> <export path> <timeout>.
+public class BatchTests
+{
+	static string Queue => Path.Combine(TestHost.UserFolder, "LansaRelQueue.csv");
+
+	static async Task<(BunitContext, aeCore, IRenderedComponent<Index>)> Start(params string[] queue)
+	{
+		var ctx = TestHost.Context();
+		var core = await QueryPageTests.EmptyDatabase(ctx);
+		File.WriteAllLines(Queue, queue);
+		var index = ctx.Render<Index>();
+		await QueryPageTests.Live(ctx, index);
+		return (ctx, core, index);
+	}
+
+	// Index reads the export path and timeout from the command line as the run starts.
+	static Task Run(IRenderedComponent<Index> index, aeCore core, string path, CancellationTokenSource cts)
+	{
+		core.AeCommandLineArgs = ["program", "batch", path, "1"];
+		return index.InvokeAsync(() => index.Instance.RunExportAsync(cts));
+	}
+
+	// The queue and the windows change between renders: look again until the condition holds.
+	static async Task Until(Func<bool> condition, int seconds = 10)
+	{
+		for (var end = DateTime.Now.AddSeconds(seconds); !condition(); await Task.Delay(50))
+			Assert.True(DateTime.Now < end, "timed out");
+	}
+
+	static string Entry(DateTime time, string path, int minutes) => time.ToString("s") + ",\"" + path + "\"," + minutes;
+
+	[Fact]
+	public async Task AnUnknownPathEndsWithFourAndLeavesTheQueue()
+	{
+		var (ctx, core, index) = await Start();
+		using (ctx) await Run(index, core, "/nowhere.csv", new());
+		Assert.Equal(4, core.AeExtensionExitStatus);
+		Assert.Empty(File.ReadAllLines(Queue));
+	}
+
+	[Fact]
+	public async Task WhileUnlicensedAKnownPathOpensTheLicenceWindowExportsNothingAndDoesNotEndWithZero()
+	{
+		var (ctx, core, index) = await Start();
+		using var _ = ctx;
+		string path = Path.Combine(TestHost.Home, "batch.csv");
+		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { Name = "batch.csv", FilePath = path, Function = "FUNCTION x" });
+		var run = Run(index, core, path, new());
+		await Until(() => ctx.Services.GetRequiredService<NavigationManager>().Uri.EndsWith("/license"));
+		await aeCore.Ae7qBj6k["/license"].AeBZg();
+		await run;
+		Assert.Equal(1, core.AeExtensionExitStatus);
+		Assert.False(File.Exists(path));
+		Assert.Null((await core.DatabaseService.AewZ2x())[0].Status);
+		Assert.Empty(File.ReadAllLines(Queue));
+	}
+
+	[Fact]
+	public async Task TwoRunsStartedTogetherTakeTurnsThroughTheQueue()
+	{
+		var (ctx, core, index) = await Start();
+		using var _ = ctx;
+		string path = Path.Combine(TestHost.Home, "first.csv");
+		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { Name = "first.csv", FilePath = path });
+		var first = Run(index, core, path, new());
+		await Until(() => aeCore.Ae7qBj6k.ContainsKey("/license"));
+
+		var second = ctx.Render<Index>();
+		var next = Run(second, core, "/second.csv", new());
+		await Until(() => second.Markup.Contains("waiting in the queue #1"));
+		Assert.Equal(2, File.ReadAllLines(Queue).Length);
+		Assert.False(next.IsCompleted);
+
+		await aeCore.Ae7qBj6k["/license"].AeBZg();
+		await first;
+		Assert.Equal(1, core.AeExtensionExitStatus);
+		Assert.Contains("second.csv", Assert.Single(File.ReadAllLines(Queue)));
+		await next.WaitAsync(TimeSpan.FromSeconds(15));
+		Assert.Equal(4, core.AeExtensionExitStatus);
+		Assert.Empty(File.ReadAllLines(Queue));
+	}
+
+	[Fact]
+	public async Task ACancelledRunEndsWithThreeAndClearsTheQueue()
+	{
+		var (ctx, core, index) = await Start(Entry(DateTime.Now, "/other.csv", 5));
+		using var _ = ctx;
+		using var cts = new CancellationTokenSource();
+		var run = Run(index, core, "/nowhere.csv", cts);
+		await Until(() => File.ReadAllLines(Queue).Length == 2);
+		cts.Cancel();
+		await run.WaitAsync(TimeSpan.FromSeconds(15));
+		Assert.Equal(3, core.AeExtensionExitStatus);
+		Assert.Empty(File.ReadAllText(Queue));
+	}
+
+	[Fact]
+	public async Task AHeadOlderThanItsTimeoutIsDroppedAndTheRunGoesOn()
+	{
+		var (ctx, core, index) = await Start(Entry(DateTime.Now.AddHours(-1), "/stale.csv", 1));
+		using (ctx) await Run(index, core, "/nowhere.csv", new()).WaitAsync(TimeSpan.FromMinutes(2));
+		Assert.Equal(4, core.AeExtensionExitStatus);
+		Assert.Empty(File.ReadAllLines(Queue));
+	}
+}
