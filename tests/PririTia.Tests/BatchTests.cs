@@ -44,15 +44,25 @@ public class BatchTests
 		Assert.Empty(File.ReadAllLines(Queue));
 	}
 
+	// A kept query that would write its export path; run while unlicensed, it waits in the licence window until the test closes it.
+	static async Task<Task> RunKept(BunitContext ctx, aeCore core, IRenderedComponent<Index> index, string path)
+	{
+		var g = aeCore.g;
+		string write = string.Join(Environment.NewLine, "FUNCTION " + g[238], g[230] + g[318] + "=" + TestHost.Home, g[230] + g[319] + "=" + Path.GetFileName(path), g[230] + g[320] + "=" + g[324], g[87] + g[238]);
+		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { Name = Path.GetFileName(path), FilePath = path, WriteToTextFile = write });
+		var run = Run(index, core, path, new());
+		await Until(() => aeCore.Ae7qBj6k.ContainsKey("/license"));
+		return run;
+	}
+
 	[Fact]
 	public async Task WhileUnlicensedAKnownPathOpensTheLicenceWindowExportsNothingAndDoesNotEndWithZero()
 	{
 		var (ctx, core, index) = await Start();
 		using var _ = ctx;
 		string path = Path.Combine(TestHost.Home, "batch.csv");
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { Name = "batch.csv", FilePath = path, Function = "FUNCTION x" });
-		var run = Run(index, core, path, new());
-		await Until(() => ctx.Services.GetRequiredService<NavigationManager>().Uri.EndsWith("/license"));
+		var run = await RunKept(ctx, core, index, path);
+		Assert.EndsWith("/license", ctx.Services.GetRequiredService<NavigationManager>().Uri);
 		await aeCore.Ae7qBj6k["/license"].AeBZg();
 		await run;
 		Assert.Equal(1, core.AeExtensionExitStatus);
@@ -66,10 +76,7 @@ public class BatchTests
 	{
 		var (ctx, core, index) = await Start();
 		using var _ = ctx;
-		string path = Path.Combine(TestHost.Home, "first.csv");
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { Name = "first.csv", FilePath = path });
-		var first = Run(index, core, path, new());
-		await Until(() => aeCore.Ae7qBj6k.ContainsKey("/license"));
+		var first = await RunKept(ctx, core, index, Path.Combine(TestHost.Home, "first.csv"));
 
 		var second = ctx.Render<Index>();
 		var next = Run(second, core, "/second.csv", new());
