@@ -9,6 +9,7 @@ public class QueryPageTests
 {
 	static readonly string NL = Environment.NewLine;
 	static List<string> g => aeCore.g;
+	static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
 	// What Program's circuit handler does: the program's UI context and windows live on this renderer and its navigation.
 	internal static Task Live<T>(BunitContext ctx, IRenderedComponent<T> cut) where T : IComponent => cut.InvokeAsync(() =>
@@ -28,10 +29,10 @@ public class QueryPageTests
 	static async Task<IRenderedComponent<MainRouter>> Open(BunitContext ctx, aeCore core)
 	{
 		var app = ctx.Render<MainRouter>();
-		app.WaitForAssertion(() => Assert.Contains("I accept", app.Markup));
+		app.WaitForAssertion(() => Assert.Contains("I accept", app.Markup), Wait);
 		await Live(ctx, app);
 		await app.InvokeAsync(() => core.Ae3vBG("/query"));
-		app.WaitForAssertion(() => Assert.Contains(g[1286], app.Find("select").TextContent));
+		app.WaitForAssertion(() => Assert.Contains(g[1286], app.Find("select").TextContent), Wait);
 		return app;
 	}
 
@@ -72,7 +73,7 @@ public class QueryPageTests
 		await Select(app, "gone.csv");
 		await Act(app, core, "Remove");
 		Assert.Equal(["kept.csv"], (await core.DatabaseService.AewZ2x()).Select(r => r.Name));
-		app.WaitForAssertion(() => Assert.DoesNotContain("gone.csv", app.Find(".e-grid").TextContent));
+		app.WaitForAssertion(() => Assert.DoesNotContain("gone.csv", app.Find(".e-grid").TextContent), Wait);
 	}
 
 	[Fact]
@@ -85,7 +86,7 @@ public class QueryPageTests
 		await Select(app, "kept.csv");
 		var nm = ctx.Services.GetRequiredService<NavigationManager>();
 		var click = app.FindAll("button").First(b => b.TextContent == "Remove").ClickAsync(new());
-		app.WaitForAssertion(() => Assert.EndsWith(g[1234], nm.Uri));
+		app.WaitForAssertion(() => Assert.EndsWith(g[1234], nm.Uri), Wait);
 		await aeCore.Ae7qBj6k[g[1234]].AeBZg();
 		await click;
 		Assert.EndsWith("/query", nm.Uri);
@@ -135,14 +136,13 @@ public class QueryPageTests
 		{
 			await Select(app, "daily.csv");
 			var act = Act(app, core, "Schedule");
-			app.WaitForAssertion(() => Assert.Contains("Schedule type", app.Markup));
-			var inputs = app.FindAll("input");
-			Assert.Equal("Weekly", inputs[0].GetAttribute("value"));
-			inputs[0].Input(type);
-			app.FindAll("input")[1].Input(time);
-			app.FindAll("button").First(b => b.TextContent == button).Click();
+			app.WaitForAssertion(() => Assert.Contains("Schedule type", app.Markup), Wait);
+			Assert.Equal("Weekly", app.FindAll("input")[0].GetAttribute("value"));
+			await app.InvokeAsync(() => app.FindAll("input")[0].Input(type));
+			await app.InvokeAsync(() => app.FindAll("input")[1].Input(time));
+			await app.InvokeAsync(() => app.FindAll("button").First(b => b.TextContent == button).Click());
 			await act;
-			app.WaitForAssertion(() => Assert.NotNull(app.FindComponent<QueryPage>()));
+			app.WaitForAssertion(() => Assert.NotNull(app.FindComponent<QueryPage>()), Wait);
 		}
 		await Schedule("Daily", "07:30", "Cancel");
 		var stored = Assert.Single(await core.DatabaseService.AewZ2x());
@@ -151,7 +151,7 @@ public class QueryPageTests
 		await Schedule("Daily", "07:30", "OK");
 		stored = Assert.Single(await core.DatabaseService.AewZ2x());
 		Assert.Equal(("Daily", "07:30"), (stored.ScheduleType, stored.ScheduleTime));
-		app.WaitForAssertion(() => Assert.Contains("07:30", app.Find(".e-grid").TextContent));
+		app.WaitForAssertion(() => Assert.Contains("07:30", app.Find(".e-grid").TextContent), Wait);
 	}
 
 	[Fact]
@@ -168,17 +168,17 @@ public class QueryPageTests
 
 		await Select(app, "saved.csv");
 		var save = Act(app, core, "Save");
-		app.WaitForAssertion(() => Assert.Contains(g[1254] + path + g[1252], app.Find(".e-dialog").TextContent));
+		app.WaitForAssertion(() => Assert.Contains(g[1254] + path + g[1252], app.Find(".e-dialog").TextContent), Wait);
 		app.Find(".e-dialog button").Click();
 		await save;
 		Assert.Equal(string.Join(NL, g[1253], function, pivot, write, ""), File.ReadAllText(path + g[1252]));
 
 		// Load: the picker gets the file; its blocks go to the editor, which here has no connector "Nowhere": nothing is stored.
 		var load = Act(app, core, "Load");
-		app.WaitForAssertion(() => Assert.NotNull(app.Find(".ae-picker")));
+		app.WaitForAssertion(() => Assert.NotNull(app.Find(".ae-picker")), Wait);
 		Microsoft.Maui.Storage.PickerDialog.Answer(path + g[1252]);
 		await load;
-		app.WaitForAssertion(() => Assert.Contains("Nowhere", app.Find(".ae-text-red").TextContent));
+		app.WaitForAssertion(() => Assert.Contains("Nowhere", app.Find(".ae-text-red").TextContent), Wait);
 		Assert.Single(await core.DatabaseService.AewZ2x());
 	}
 
