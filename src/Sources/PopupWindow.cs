@@ -16,8 +16,11 @@ namespace PririTia
 
 		internal Aeqkwz Ae7gWG;
 		internal List<string> Ae5qXj1g;
+		internal List<string> popup_cs => Ae5qXj1g;
 		internal CancellationTokenSource AeJzkX;
+		internal CancellationTokenSource cts_popup => AeJzkX;
 		internal List<string> Aeb2jj;
+		internal List<string> prompt_after { get => Aeb2jj; set => Aeb2jj = value; }
 		internal SemaphoreSlim AeW6k4x = new SemaphoreSlim(0, 1);
 		private int closed;
 
@@ -27,6 +30,7 @@ namespace PririTia
 			if (Interlocked.Exchange(ref closed, 1) == 0) AeW6k4x.Release();
 			return Task.CompletedTask;
 		}
+		internal Task results_showUp() => AeBZg();
 
 		internal List<string> _aeLicenses => Ae5qXj1g;
 		internal CancellationTokenSource _aeCancel => AeJzkX;

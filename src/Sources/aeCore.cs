@@ -203,6 +203,7 @@ namespace PririTia
 		internal const string AeTypeDate = "Date";
 		internal const string AeTypeSkip = "Skip";
 		internal const string AeHelp = "Help";
+		internal static string HelpTopic => AeHelp;
 		internal const string AeStatusWaiting = "...WAITING FOR MAIN WINDOW ACTION...";
 		public const string OK = "OK";
 		public const string CANCEL = "Cancel";

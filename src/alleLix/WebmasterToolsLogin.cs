@@ -244,6 +244,7 @@ namespace PririTia.alleLix
             else
             {
                 await module_GoogleSearchCons.ProcessToken(code, resultsSetIndex);
+                popup_window.prompt_after = new() { code };
 
                 if (popup_window.cts_popup != null && !popup_window.cts_popup.IsCancellationRequested)
                     popup_window.cts_popup.Cancel();

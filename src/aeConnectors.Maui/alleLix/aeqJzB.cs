@@ -24,6 +24,7 @@ namespace PririTia.alleLix
         private static bool UseState = true;
         private static bool UsePkce = true;
         internal static bool AeJwy = false;
+        internal static bool url_encoding => AeJwy;
 
         private static void Initialize()
         {
@@ -186,6 +187,7 @@ namespace PririTia.alleLix
             Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
             return true;
         }
+        internal static Task<string> ProcessToken(string account, Dictionary<string, string> tokens) => AeXgV(account, tokens);
         internal async static Task<string> AeXgV(string account, Dictionary<string, string> tokens)
         {
             if (AccountExtensions == null) Initialize();
@@ -240,10 +242,12 @@ namespace PririTia.alleLix
                 }
                 else if (key == "*" + acc)
                 {
+                    await aeCore.Ae5q1bQ1g.DatabaseService.Ae1vWj(key);
                     found = true;
                 }
                 else if (key == acc)
                 {
+                    await aeCore.Ae5q1bQ1g.DatabaseService.Ae1vWj(key);
                     found = true;
                 }
                 else
@@ -320,6 +324,7 @@ namespace PririTia.alleLix
             Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
             return found;
         }
+        internal static Dictionary<string, string> authDictionaryIndex() => AeQV5w();
         internal static Dictionary<string, string> AeQV5w()
         {
             if (string.IsNullOrEmpty(ClientId)) Initialize();
@@ -355,6 +360,7 @@ namespace PririTia.alleLix
                 return result;
             }
         }
+        internal static Task<Dictionary<string, string>> Authorize(Dictionary<string, string> request, System.Threading.CancellationTokenSource cts) => Ae7v2q(request, cts);
         internal async static Task<Dictionary<string, string>> Ae7v2q(Dictionary<string, string> request, System.Threading.CancellationTokenSource cts)
         {
             Dictionary<string, string> result = new Dictionary<string, string>();
@@ -480,6 +486,7 @@ namespace PririTia.alleLix
             return result;
         }
 
+        internal static Task<string> GetAccountName(Dictionary<string, string> tokens, System.Threading.CancellationTokenSource cts) => Aej1k2v(tokens, cts);
         internal async static Task<string> Aej1k2v(Dictionary<string, string> tokens, System.Threading.CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;

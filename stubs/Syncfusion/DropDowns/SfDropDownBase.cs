@@ -45,6 +45,7 @@ public abstract class SfDropDownBase<TItem> : ComponentBase, IParent
     internal readonly List<SfChild> Parts = new();
     private IEnumerable<TItem> source;
     private int sourceCount;
+    private List<TItem> sourceItems;
 
     void IParent.Register(object part, bool add)
     {
@@ -57,9 +58,10 @@ public abstract class SfDropDownBase<TItem> : ComponentBase, IParent
     protected override void OnParametersSet()
     {
         int count = DataSource?.Count() ?? 0;
-        if (ReferenceEquals(DataSource, source) && count == sourceCount) return;
+        if (ReferenceEquals(DataSource, source) && count == sourceCount && (DataSource == null || DataSource.SequenceEqual(sourceItems))) return;
         source = DataSource;
         sourceCount = count;
+        sourceItems = DataSource?.ToList();
         Items = DataSource?.ToList() ?? new();
     }
 

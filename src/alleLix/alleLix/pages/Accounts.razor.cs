@@ -100,6 +100,7 @@ namespace PririTia.alleLix
                 }
                 else if (tag.Equals("OK"))
                 {
+                    if (!string.IsNullOrEmpty(Ae1kZV)) popupWindow.Aeb2jj = windowArguments.Where(a => !a.StartsWith(g[230] + g[413] + g[412])).Prepend(g[230] + g[413] + g[412] + Ae1kZV.TrimStart('*')).ToList();
                     await popupWindow.AeBZg();
                 }
                 if (!Ae4q3z0kZ) await AeQ8jz7v;
@@ -117,9 +118,9 @@ namespace PririTia.alleLix
                 using (var cancellation = new AeQX2xW(popupWindow.AeJzkX))
                 {
                     loginCancellation = cancellation.AeJzkX;
-                    if (tag.Equals("AccountLogin_RequiredField"))
+                    if (tag.Equals("AccountAdd"))
                     {
-                        Ae5q1bQ1g.Ae2yY6b("Login required.");
+                        Ae5q1bQ1g.Ae2yY6b("Add an account.");
                         string accountId = null;
                         Dictionary<string, string> result = await RequestLoginAsync(accountId, null, cancellation.AeJzkX);
                         if (result.ContainsKey("ID")) accountId = result["ID"];
@@ -133,9 +134,9 @@ namespace PririTia.alleLix
                         accountId = null;
                         result = null;
                     }
-                    else if (tag.Equals("AccountAdd"))
+                    else if (tag.Equals("AccountRefresh"))
                     {
-                        Ae5q1bQ1g.Ae2yY6b("Add an account.");
+                        Ae5q1bQ1g.Ae2yY6b("Refresh the connection.");
                         if (string.IsNullOrEmpty(Ae1kZV))
                         {
                             AeY3vW = "...No ID to add to the register...";
@@ -143,7 +144,7 @@ namespace PririTia.alleLix
                         else
                         {
                             string accountId = Ae1kZV;
-                            string loginState = aeCore.Ae7qZJB(await AeqJzB.Aeqb3k(accountId + "Ae3kXw1"));
+                            string loginState = aeCore.Ae7qZJB(await AeqJzB.Aeqb3k(accountId.TrimStart('*') + aeCore.g[357]));
                             Dictionary<string, string> result = await RequestLoginAsync(accountId, loginState, cancellation.AeJzkX);
                             if (result.ContainsKey("Status")) AeY3vW = result["Status"];
                             else if (string.IsNullOrEmpty(accountId)) AeY3vW = "...No ID to add to the register...";
@@ -155,9 +156,9 @@ namespace PririTia.alleLix
                             accountId = null; loginState = null; result = null;
                         }
                     }
-                    else if (tag.Equals("AccountDefault"))
+                    else if (tag.Equals("AccountDelete"))
                     {
-                        Ae5q1bQ1g.Ae2yY6b("Set as default.");
+                        Ae5q1bQ1g.Ae2yY6b("Delete the account.");
                         if (string.IsNullOrEmpty(Ae1kZV))
                         {
                             AeY3vW = "...No ID to add to the register...";
@@ -169,9 +170,9 @@ namespace PririTia.alleLix
                             Ae1kZV = null;
                         }
                     }
-                    else if (tag.Equals("AccountRefresh"))
+                    else if (tag.Equals("AccountDefault"))
                     {
-                        Ae5q1bQ1g.Ae2yY6b("Refresh the connection.");
+                        Ae5q1bQ1g.Ae2yY6b("Set as default.");
                         if (string.IsNullOrEmpty(Ae1kZV))
                         {
                             AeY3vW = "...No ID to add to the register...";
@@ -300,7 +301,7 @@ namespace PririTia.alleLix
             // https://developers.google.com/identity/protocols/oauth2/native-app#step-5:-process-the-in-app-browser's-response
             if (!string.IsNullOrEmpty(loginState))
             {
-                options["Action"] = options["Action"] + "&state=" + aeCore.UrlEncode(loginState, AeqJzB.AeJwy);
+                options["Action"] = options["Action"] + aeCore.g[1504] + aeCore.UrlEncode(loginState, AeqJzB.AeJwy);
             }
             try
             {
@@ -351,13 +352,13 @@ namespace PririTia.alleLix
                 if (loginValues.ContainsKey("ID")) loginValues["ID"] = accountId; else loginValues.Add("ID", accountId);
                 if (!string.IsNullOrEmpty(loginState))
                 {
-                    if (loginValues.ContainsKey("LoginState")) loginValues["LoginState"] = loginState; else loginValues.Add("LoginState", loginState);
+                    if (loginValues.ContainsKey(aeCore.g[8])) loginValues[aeCore.g[8]] = loginState; else loginValues.Add(aeCore.g[8], loginState);
                 }
                 return;
             }
             if (!string.IsNullOrEmpty(loginState))
             {
-                if (loginValues.ContainsKey("LoginState")) loginValues["LoginState"] = loginState; else loginValues.Add("LoginState", loginState);
+                if (loginValues.ContainsKey(aeCore.g[8])) loginValues[aeCore.g[8]] = loginState; else loginValues.Add(aeCore.g[8], loginState);
                 Aew6k = loginState;
             }
             else
@@ -365,7 +366,7 @@ namespace PririTia.alleLix
                 loginState = await AeqJzB.Aej1k2v(loginValues, cts);
                 if (!string.IsNullOrEmpty(loginState))
                 {
-                    if (loginValues.ContainsKey("LoginState")) loginValues["LoginState"] = loginState; else loginValues.Add("LoginState", loginState);
+                    if (loginValues.ContainsKey(aeCore.g[8])) loginValues[aeCore.g[8]] = loginState; else loginValues.Add(aeCore.g[8], loginState);
                     Aew6k = loginState;
                 }
             }
