@@ -16,11 +16,8 @@ namespace PririTia
 
 		internal Aeqkwz Ae7gWG;
 		internal List<string> Ae5qXj1g;
-		internal List<string> popup_cs => Ae5qXj1g;
 		internal CancellationTokenSource AeJzkX;
-		internal CancellationTokenSource cts_popup => AeJzkX;
 		internal List<string> Aeb2jj;
-		internal List<string> prompt_after { get => Aeb2jj; set => Aeb2jj = value; }
 		internal SemaphoreSlim AeW6k4x = new SemaphoreSlim(0, 1);
 		private int closed;
 
@@ -30,12 +27,15 @@ namespace PririTia
 			if (Interlocked.Exchange(ref closed, 1) == 0) AeW6k4x.Release();
 			return Task.CompletedTask;
 		}
-		internal Task results_showUp() => AeBZg();
 
 		internal List<string> _aeLicenses => Ae5qXj1g;
 		internal CancellationTokenSource _aeCancel => AeJzkX;
 		internal List<string> _aeResultLicenses { get => Aeb2jj; set => Aeb2jj = value; }
 		internal Task aeClose() => AeBZg();
+		internal List<string> popup_cs => Ae5qXj1g;
+		internal CancellationTokenSource cts_popup => AeJzkX;
+		internal List<string> prompt_after { get => Aeb2jj; set => Aeb2jj = value; }
+		internal Task results_showUp() => AeBZg();
 		internal Task<string> aeBrowseFolder(CancellationTokenSource cts) => Ae7gWG.Ae0Q8q(cts);
 		internal Task<string> Ae1yXB(CancellationTokenSource cts) => Ae7gWG.Ae0Q8q(cts);
 	}

@@ -1,4 +1,5 @@
 // Stand-in for Syncfusion's drop-down base, child settings, event args and enums: plain C#, written from their callers in src/
+using System.Collections.Specialized;
 using Microsoft.AspNetCore.Components;
 
 namespace Syncfusion.Blazor.DropDowns;
@@ -35,7 +36,7 @@ public class ListBoxEvents<TValue, TItem> : SfChild
     [Parameter] public EventCallback<ListBoxChangeEventArgs<TValue, TItem>> ValueChange { get; set; }
 }
 
-public abstract class SfDropDownBase<TItem> : ComponentBase, IParent
+public abstract class SfDropDownBase<TItem> : ComponentBase, IParent, IDisposable
 {
     [Parameter] public IEnumerable<TItem> DataSource { get; set; }
     [Parameter] public RenderFragment ChildContent { get; set; }
@@ -44,7 +45,6 @@ public abstract class SfDropDownBase<TItem> : ComponentBase, IParent
     internal List<TItem> Items = new();
     internal readonly List<SfChild> Parts = new();
     private IEnumerable<TItem> source;
-    private int sourceCount;
     private List<TItem> sourceItems;
 
     void IParent.Register(object part, bool add)
@@ -57,12 +57,28 @@ public abstract class SfDropDownBase<TItem> : ComponentBase, IParent
 
     protected override void OnParametersSet()
     {
-        int count = DataSource?.Count() ?? 0;
-        if (ReferenceEquals(DataSource, source) && count == sourceCount && (DataSource == null || DataSource.SequenceEqual(sourceItems))) return;
+        var items = DataSource?.ToList() ?? new();
+        if (ReferenceEquals(DataSource, source) && sourceItems != null && items.SequenceEqual(sourceItems)) return;
+        if (!ReferenceEquals(DataSource, source))
+        {
+            if (source is INotifyCollectionChanged old) old.CollectionChanged -= SourceChanged;
+            if (DataSource is INotifyCollectionChanged now) now.CollectionChanged += SourceChanged;
+        }
         source = DataSource;
-        sourceCount = count;
-        sourceItems = DataSource?.ToList();
-        Items = DataSource?.ToList() ?? new();
+        sourceItems = items;
+        Items = items.ToList();
+    }
+
+    // A bound observable collection is followed as it changes, as Syncfusion's data binding does.
+    private void SourceChanged(object sender, NotifyCollectionChangedEventArgs e)
+    {
+        sourceItems = source.ToList();
+        Items = sourceItems.ToList();
+    }
+
+    public void Dispose()
+    {
+        if (source is INotifyCollectionChanged old) old.CollectionChanged -= SourceChanged;
     }
 
     internal object ValueOf(TItem item) => Reflect.Get(item, Part<FieldSettings>()?.Value);
