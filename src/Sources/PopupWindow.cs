@@ -36,6 +36,10 @@ namespace PririTia
 		internal CancellationTokenSource _aeCancel => AeJzkX;
 		internal List<string> _aeResultLicenses { get => Aeb2jj; set => Aeb2jj = value; }
 		internal Task aeClose() => AeBZg();
+		internal List<string> popup_cs => Ae5qXj1g;
+		internal CancellationTokenSource cts_popup => AeJzkX;
+		internal List<string> prompt_after { get => Aeb2jj; set => Aeb2jj = value; }
+		internal Task results_showUp() => AeBZg();
 		internal Task<string> aeBrowseFolder(CancellationTokenSource cts) => Ae7gWG.Ae0Q8q(cts);
 		internal Task<string> Ae1yXB(CancellationTokenSource cts) => Ae7gWG.Ae0Q8q(cts);
 	}
