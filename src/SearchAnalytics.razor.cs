@@ -1,4 +1,3 @@
-using PririTia.alleLix.Models;
 using Microsoft.AspNetCore.Components;
 using Syncfusion.Blazor.DropDowns;
 using System.Runtime.ExceptionServices;
@@ -7,6 +6,7 @@ namespace PririTia.alleLix;
 
 public partial class SearchAnalytics : ComponentBase
 {
+   private Task OnAccountSelect(SelectEventArgs<string> args) => OnFilterSelected(args);
    private async Task OnFilterSelected(SelectEventArgs<string> args)
    {
       if (args == null) return;
@@ -42,6 +42,7 @@ public partial class SearchAnalytics : ComponentBase
       }
    }
 
+   private Task FieldsClick(object tag) => RemoveUnselectedItems(tag);
    private async Task RemoveUnselectedItems(object tag)
    {
       if (this.IsBusy) return;

@@ -7,6 +7,7 @@ namespace PririTia.alleLix
     {
         internal static Connector Instance;
         internal static Connector AeQ5gQZ { get => Instance; set => Instance = value; }
+        internal static Connector SearchConsoleApi => Instance;
 
         internal static string ToString(object o)
         {

@@ -32,6 +32,7 @@ namespace PririTia
 
         internal CancellationTokenSource AeJzkX => LinkedSource;
         internal CancellationTokenSource _aeCancel => LinkedSource;
+        internal CancellationTokenSource Connection => LinkedSource;
 
         public void Dispose()
         {

@@ -19,8 +19,10 @@ namespace PririTia
 		internal Aeqkwz Store => Ae7gWG;
 		internal List<string> Ae5qXj1g;
 		internal List<string> MSC => Ae5qXj1g;
+		internal List<string> connectionsParameters => Ae5qXj1g;
 		internal CancellationTokenSource AeJzkX;
 		internal CancellationTokenSource Settings => AeJzkX;
+		internal CancellationTokenSource Connection => AeJzkX;
 		internal List<string> Aeb2jj;
 		internal SemaphoreSlim AeW6k4x = new SemaphoreSlim(0, 1);
 		private int closed;

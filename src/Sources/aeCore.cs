@@ -67,6 +67,7 @@ namespace PririTia
 		internal static List<string> g => AeStrings;
 		internal static List<string> aeString => AeStrings;
 		internal static List<string> Strings => AeStrings;
+		internal static List<string> StringTable => AeStrings;
 		internal static List<string> AeStrings = new List<string>();
 
 		// Used to read and cache Core Functions.

@@ -290,6 +290,7 @@ namespace PririTia.alleLix
         {
         }
 
+        internal Task<List<string>> GetSites(string credential, bool resolve, CancellationTokenSource cts) => GetSitesAsync(credential, resolve, cts);
         internal async Task<List<string>> GetSitesAsync(string credential, bool resolve, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return new List<string>();

@@ -1,13 +1,8 @@
 using Microsoft.AspNetCore.Components;
-using Microsoft.Maui.ApplicationModel.Communication;
-using aeConnectorWebmasterTools.Helpers;
 using System.Runtime.Versioning;
 using System.Reflection.Metadata;
 using System.Text.Json;
 using Syncfusion.Blazor.DropDowns;
-using Syncfusion.Blazor.Notifications;
-using static PririTia.aeStatics;
-using Syncfusion.Blazor.Data;
 using Syncfusion.Blazor;
 using Microsoft.Maui.Controls;
 
@@ -15,6 +10,7 @@ namespace PririTia.alleLix;
 
 public partial class SearchAnalytics : ComponentBase
 {
+    private Task ButtonClick(object tag) => HandleAction(tag);
     private async Task HandleAction(object tag)
     {
         if (tag.Equals("Cancel"))
@@ -140,6 +136,7 @@ public partial class SearchAnalytics : ComponentBase
         }
     }
 
+    private Task OnDimensionClosed(Syncfusion.Blazor.DropDowns.ClosedEventArgs args) => OnSelectionClosed(args);
     private async Task OnSelectionClosed(Syncfusion.Blazor.DropDowns.ClosedEventArgs args)
     {
         IsBusy = true;

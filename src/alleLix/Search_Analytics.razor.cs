@@ -1,26 +1,17 @@
-using AeSingletons;
 using Microsoft.AspNetCore.Components;
-using Syncfusion.Blazor.RichTextEditor;
 using System;
 using System.Threading.Tasks;
-using static PririTia.Enumerations;
-using PririTia.Connector;
 using PririTia;
-using Microsoft.Maui.Graphics;
 using System.Net.Http;
-using Microsoft.Maui.Graphics.Text;
-using Microsoft.Maui.ApplicationModel.Communication;
 using Syncfusion.Blazor.Navigations;
-using PririTia.alleLix.Models;
 using System.Windows.Input;
-using Syncfusion.Blazor.Data;
-using PririTia.Connector.Models;
 
 namespace PririTia.alleLix
 {
     #nullable disable
     public partial class SearchAnalytics : ComponentBase
     {
+        protected override Task OnAfterRenderAsync(bool firstRender) => AeVGgStartBusy(firstRender);
         private async Task AeVGgStartBusy(bool load)
         {
             if (!load) return;
@@ -99,6 +90,28 @@ namespace PririTia.alleLix
             }
         }
 
+        // The country filters' choices: no filter, a value, or one of the connector's countries.
+        private void Ae6xWj()
+        {
+            foreach (System.Collections.ObjectModel.ObservableCollection<Item> list in new[] { AeJq8z, Ae6qWx })
+            {
+                list.Clear();
+                list.Add(new Item(AeQVBb, AeQVBb));
+                list.Add(new Item(Ae0q2xJZ, Ae0q2xJZ));
+                foreach (KeyValuePair<string, string> country in Connector.Aeqq4gv) list.Add(new Item(country.Key, country.Value));
+            }
+        }
 
+        // The search appearance filters' choices: no filter, a value, or one of the connector's appearances.
+        private void AexXk()
+        {
+            foreach (System.Collections.ObjectModel.ObservableCollection<Item> list in new[] { AeQXj, Aeq2qb })
+            {
+                list.Clear();
+                list.Add(new Item(AeQVBb, AeQVBb));
+                list.Add(new Item(Ae0q2xJZ, Ae0q2xJZ));
+                foreach (KeyValuePair<string, string> appearance in Connector.AeVBX) list.Add(new Item(appearance.Key, appearance.Value));
+            }
+        }
     }
 }

@@ -3,13 +3,18 @@ using Microsoft.JSInterop;
 using Syncfusion.Blazor.Calendars;
 using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Inputs;
-using Syncfusion.Blazor.TreeGrid;
-using static PririTia.aeECommerce;
 namespace PririTia.alleLix
 { 
     [Route("/webmastertools/searchanalytics")]
     public partial class SearchAnalytics
     {
+        // Opens the address asked for in the browser.
+        private Task Aev6by(string url, CancellationTokenSource cts)
+        {
+            if (!cts.IsCancellationRequested) aeCore.AeqQ5vK(url);
+            return Task.CompletedTask;
+        }
+
         private async Task RunIt(string args)
         {
             try
@@ -39,6 +44,7 @@ namespace PririTia.alleLix
             }
         }
 
+        private Task<bool> AeVYj() => BuildCommandArguments();
         private async Task<bool> BuildCommandArguments()
         {
             while (!aeCore.Ae4q3z0kZ)

@@ -12,10 +12,8 @@ using System.Threading.Tasks.Sources;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Storage;
-using PririTia.Models.WebPage.ModalDialog;
 using Syncfusion.Blazor.Navigations;
 using Syncfusion.Blazor.DropDowns;
-using Syncfusion.Blazor.Queries;
 using static System.Net.WebRequestMethods;
 using Microsoft.JSInterop;
 using Microsoft.VisualBasic;
@@ -25,6 +23,27 @@ namespace PririTia.alleLix;
 
 public partial class SearchAnalytics : ComponentBase
 {
+    // Signs in at Google in the browser (for the account given, or a new one) and waits for the reference name: the tokens, or the error under g[391].
+    private async Task<Dictionary<string, string>> Ae5x9v7b(string account, string hint, CancellationTokenSource cts)
+    {
+        AeJbq = new Dictionary<string, string>();
+        if (cts is null || cts.IsCancellationRequested) return AeJbq;
+        Dictionary<string, string> job = AeqJzB.AeQV5w();
+        if (account is not null && account.StartsWith('*')) account = account.Substring(1);
+        if (!string.IsNullOrEmpty(hint)) job[aeCore.g[390]] = job[aeCore.g[390]] + aeCore.g[1504] + aeCore.UrlEncode(hint, AeqJzB.AeJwy);
+        try
+        {
+            Ae8xv1v = true;
+            await PromptForValueAsync(job, account, hint, cts);
+        }
+        catch (Exception e)
+        {
+            AeJbq[aeCore.g[391]] = "!Exception " + e?.Message;
+        }
+        Ae8xv1v = false;
+        return AeJbq;
+    }
+
     public async Task PromptForValueAsync(Dictionary<string, string> job, string value, string suggestion, CancellationTokenSource cts)
     {
         if (cts is null || cts.IsCancellationRequested) return;
@@ -86,6 +105,9 @@ public partial class SearchAnalytics : ComponentBase
         }
     }
 
+    private Task<List<Item>> Ae6gJ() => GetDataSourceItemsAsync();
+    private Task<List<Item>> GetSourceItems() => GetDataSourceItemsAsync();
+    private Task<List<Item>> getDbContextSaved() => GetDataSourceItemsAsync();
     public async Task<List<Item>> GetDataSourceItemsAsync()
     {
         if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
@@ -99,6 +121,7 @@ public partial class SearchAnalytics : ComponentBase
         return items;
     }
 
+    private Task<List<string>> Ae9qWW() => GetValueItemsAsync();
     public async Task<List<string>> GetValueItemsAsync()
     {
         if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
@@ -112,6 +135,7 @@ public partial class SearchAnalytics : ComponentBase
         return items;
     }
 
+    private Task AccountLoginClick(object tag) => OnDialogButtonClick(tag);
     public async Task OnDialogButtonClick(object tag)
     {
         AeY3vW = description;
@@ -132,6 +156,7 @@ public partial class SearchAnalytics : ComponentBase
         StateHasChanged();
     }
 
+    private Task OnMetricClosed(Syncfusion.Blazor.DropDowns.ClosedEventArgs args) => OnDataSourceClosed(args);
     public async Task OnDataSourceClosed(Syncfusion.Blazor.DropDowns.ClosedEventArgs? args)
     {
         IsBusy = true;

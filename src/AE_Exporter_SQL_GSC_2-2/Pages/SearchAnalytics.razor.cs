@@ -3,9 +3,7 @@ using Syncfusion.Blazor.DropDowns;
 using System.Net.Http.Headers;
 using Syncfusion.Blazor.Buttons;
 using System.Text.Json;
-using Connector;
-using static aeCore.aeCore;
-using aeCore;
+using static PririTia.aeCore;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
@@ -22,6 +20,7 @@ namespace PririTia.alleLix
                 OnPropertyChanged("IsBusy");
             }
         }
+        private bool _isBusy;
 
         public event PropertyChangedEventHandler? PropertyChanged;
 
@@ -41,6 +40,7 @@ namespace PririTia.alleLix
             }
         }
 
+        private Task AeKwZ(List<string> data, CancellationTokenSource cts) => ApplyParameters(data, cts);
         internal async Task ApplyParameters(List<string> data, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return;
@@ -593,6 +593,35 @@ namespace PririTia.alleLix
             }
         }
 
+        // The value of the kept query's line "SET name=value", or null.
+        private string GetDefaultString(string name)
+        {
+            List<string> values = GetDefaultStringList(name);
+            return values.Count > 0 ? values[0] : null;
+        }
+
+        // The values of all the kept query's lines "SET name=value".
+        private List<string> GetDefaultStringList(string name)
+        {
+            List<string> values = new List<string>();
+            string head = StringTable[230] + name + StringTable[412];
+            foreach (string line in connectionsParameters)
+            {
+                if (line != null && line.StartsWith(head, StringComparison.OrdinalIgnoreCase)) values.Add(line.Substring(head.Length));
+            }
+            return values;
+        }
+
+        private bool ContainsParameter(string name) => GetDefaultString(name) != null;
+        private bool ContainsGalleryItem(string name) => ContainsParameter(name);
+
+        // The kept query's date value "yyyy-MM-dd", or today.
+        private DateTime ConvertToDateTime(string name)
+        {
+            if (DateTime.TryParseExact(GetDefaultString(name), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime date)) return date;
+            return DateTime.Today;
+        }
+
         public string AutoTestStatus
         {
             get
@@ -602,7 +631,9 @@ namespace PririTia.alleLix
                 else return StringTable[1183];
             }
         }
+        private string StatusStyle => AutoTestStatus;
 
+        private Task<string> AejG7z() => LoadAccounts();
         private async Task<string> LoadAccounts()
         {
             GSC_URLS.Clear();
@@ -648,6 +679,11 @@ namespace PririTia.alleLix
             }
         }
 
+        private async Task OnAccountValueChanged(string value)
+        {
+            WebmasterSiteNameOrUrlPrefix = value;
+            await SelectAccount(value, AeqYBz.AeJzkX);
+        }
         private async Task SelectAccount(string value, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return;
@@ -665,6 +701,7 @@ namespace PririTia.alleLix
                     else
                     {
                         GSC_URL = value;
+                        SelectedAccount = value;
                     }
                     if (!String.IsNullOrEmpty(SelectedAccount))
                     {
@@ -687,6 +724,9 @@ namespace PririTia.alleLix
                 OnPropertyChanged("SelectedProperty");
             }
         }
+        private string _selectedProperty;
+        private string Ae1qqG { get => SelectedProperty; set => SelectedProperty = value; }
+        public string SelectedSite { get => SelectedProperty; set => SelectedProperty = value; }
 
         public string? Embedded_Site_URL
         {
@@ -700,7 +740,12 @@ namespace PririTia.alleLix
                 }
             }
         }
+        private string _embedded_Site_URL;
+        private string Aev1b9b { get => Embedded_Site_URL; set => Embedded_Site_URL = value; }
+        public string SiteValue { get => Embedded_Site_URL; set => Embedded_Site_URL = value; }
 
+        private Task Ae3xWx(CancellationTokenSource cts) => LoadWebmasterProperties(cts);
+        private Task doDatabaseFilter(CancellationTokenSource cts) => LoadWebmasterProperties(cts);
         internal async Task LoadWebmasterProperties(CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return;
@@ -723,6 +768,7 @@ namespace PririTia.alleLix
             {
                 if (!item.StartsWith(StringTable[1640])) WebmasterPropertiesValues.Add(item);
             }
+            SelectProperty(SelectedProperty);
 
         }
 
@@ -776,6 +822,8 @@ namespace PririTia.alleLix
                 }
             }
         }
+        private string Ae6gb { get => TableName; set => TableName = value; }
+        public string MultiQueryType { get => TableName; set => TableName = value; }
 
         public bool OutputModeSettings
         {
@@ -789,6 +837,7 @@ namespace PririTia.alleLix
                 }
             }
         }
+        private bool _outputModeSettings;
 
         public bool ConflictResolutionSettings
         {
@@ -802,6 +851,8 @@ namespace PririTia.alleLix
                 }
             }
         }
+        private bool _conflictResolutionSettings;
+        private bool ShowMultiQueryPeriod => ConflictResolutionSettings;
 
         public bool UrlDataSourcesSettings
         {
@@ -815,6 +866,8 @@ namespace PririTia.alleLix
                 }
             }
         }
+        private bool _urlDataSourcesSettings;
+        private bool ShowMultiQueryCount => UrlDataSourcesSettings;
 
         public string? DampingFactor
         {
@@ -828,6 +881,9 @@ namespace PririTia.alleLix
                 }
             }
         }
+        private string _dampingFactor;
+        private string Ae3bw6y { get => DampingFactor; set => DampingFactor = value; }
+        public string MultiQueryCount { get => DampingFactor; set => DampingFactor = value; }
 
         public string OutputModeResult
         {
@@ -838,6 +894,8 @@ namespace PririTia.alleLix
                 OnPropertyChanged("OutputModeResult");
             }
         }
+        private string AeJ6qy { get => OutputModeResult; set => OutputModeResult = value; }
+        public string MultiQueryPeriod { get => OutputModeResult; set => OutputModeResult = value; }
 
         public string? ConflictResolution
         {
@@ -848,7 +906,10 @@ namespace PririTia.alleLix
                 OnPropertyChanged("ConflictResolution");
             }
         }
+        private string AexyW { get => ConflictResolution; set => ConflictResolution = value; }
+        public string MultiQueryField { get => ConflictResolution; set => ConflictResolution = value; }
 
+        private void OnDimensionSelect(SelectEventArgs<Item> args) => onSelectedMetric(args);
         private void onSelectedMetric(SelectEventArgs<Item> args)
         {
             if (args == null) return;
@@ -857,6 +918,7 @@ namespace PririTia.alleLix
 
         public string[] MetricsArray { get; set; } = null!;
 
+        private void OnMetricSelect(SelectEventArgs<Item> args) => TableListSelectedOnDrop(args);
         private void TableListSelectedOnDrop(SelectEventArgs<Item> args)
         {
             if (args == null) return;
@@ -865,6 +927,8 @@ namespace PririTia.alleLix
 
         public string[] Resources { get; set; } = null!;
 
+        private Task AeXW0k() => RebuildListBoxDataList();
+        private Task RefreshResults() => RebuildListBoxDataList();
         private async Task RebuildListBoxDataList()
         {
             List<Item> MetricsArray = await GetMetricItems();
@@ -891,6 +955,9 @@ namespace PririTia.alleLix
                 OnPropertyChanged("AutomaticTablesCreation");
             }
         }
+        private bool _automaticTablesCreation;
+        private bool AekBq { get => AutomaticTablesCreation; set => AutomaticTablesCreation = value; }
+        public bool IncludeFreshData { get => AutomaticTablesCreation; set => AutomaticTablesCreation = value; }
 
         public bool DeleteOldRows
         {
@@ -901,6 +968,9 @@ namespace PririTia.alleLix
                 OnPropertyChanged("DeleteOldRows");
             }
         }
+        private bool _deleteOldRows;
+        private bool AeJ6xq { get => DeleteOldRows; set => DeleteOldRows = value; }
+        public bool AddIncompleteColumn { get => DeleteOldRows; set => DeleteOldRows = value; }
 
         public bool ChangeDateSelector
         {
@@ -915,5 +985,17 @@ namespace PririTia.alleLix
                 }
             }
         }
+        private bool _changeDateSelector;
+        private bool Aejz4b { get => ChangeDateSelector; set => ChangeDateSelector = value; }
+        public bool UseStartDate { get => ChangeDateSelector; set => ChangeDateSelector = value; }
+    }
+
+    /// <summary>
+    /// The Google accounts kept by AeqJzB, under the names the window's readable layer calls them by.
+    /// </summary>
+    internal static class AccountStore
+    {
+        internal static Task<List<string>> GetAccounts() => AeqJzB.AeXGk();
+        internal static Task<string> GetDefaultAccount() => AeqJzB.Ae6qBX();
     }
 }
