@@ -90,27 +90,19 @@ namespace PririTia.alleLix
             }
         }
 
-        // The country filters' choices: no filter, a value, or one of the connector's countries.
-        private void Ae6xWj()
-        {
-            foreach (System.Collections.ObjectModel.ObservableCollection<Item> list in new[] { AeJq8z, Ae6qWx })
-            {
-                list.Clear();
-                list.Add(new Item(AeQVBb, AeQVBb));
-                list.Add(new Item(Ae0q2xJZ, Ae0q2xJZ));
-                foreach (KeyValuePair<string, string> country in Connector.Aeqq4gv) list.Add(new Item(country.Key, country.Value));
-            }
-        }
+        // The country filters' choices, and the search appearance filters' choices, from the connector.
+        private void Ae6xWj() => FillFilterChoices(Connector.Aeqq4gv, AeJq8z, Ae6qWx);
+        private void AexXk() => FillFilterChoices(Connector.AeVBX, AeQXj, Aeq2qb);
 
-        // The search appearance filters' choices: no filter, a value, or one of the connector's appearances.
-        private void AexXk()
+        // A filter's choices: no filter, a value, or one of the keys (shown by their names).
+        private static void FillFilterChoices(Dictionary<string, string> choices, params System.Collections.ObjectModel.ObservableCollection<Item>[] lists)
         {
-            foreach (System.Collections.ObjectModel.ObservableCollection<Item> list in new[] { AeQXj, Aeq2qb })
+            foreach (System.Collections.ObjectModel.ObservableCollection<Item> list in lists)
             {
                 list.Clear();
                 list.Add(new Item(AeQVBb, AeQVBb));
                 list.Add(new Item(Ae0q2xJZ, Ae0q2xJZ));
-                foreach (KeyValuePair<string, string> appearance in Connector.AeVBX) list.Add(new Item(appearance.Key, appearance.Value));
+                foreach (KeyValuePair<string, string> choice in choices) list.Add(new Item(choice.Key, choice.Value));
             }
         }
     }
