@@ -33,6 +33,7 @@ namespace PririTia
         internal CancellationTokenSource AeJzkX => LinkedSource;
         internal CancellationTokenSource _aeCancel => LinkedSource;
         internal CancellationTokenSource cts => LinkedSource;
+        internal CancellationTokenSource Connection => LinkedSource;
 
         public void Dispose()
         {

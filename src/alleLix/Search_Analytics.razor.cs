@@ -1,26 +1,17 @@
-using AeSingletons;
 using Microsoft.AspNetCore.Components;
-using Syncfusion.Blazor.RichTextEditor;
 using System;
 using System.Threading.Tasks;
-using static PririTia.Enumerations;
-using PririTia.Connector;
 using PririTia;
-using Microsoft.Maui.Graphics;
 using System.Net.Http;
-using Microsoft.Maui.Graphics.Text;
-using Microsoft.Maui.ApplicationModel.Communication;
 using Syncfusion.Blazor.Navigations;
-using PririTia.alleLix.Models;
 using System.Windows.Input;
-using Syncfusion.Blazor.Data;
-using PririTia.Connector.Models;
 
 namespace PririTia.alleLix
 {
     #nullable disable
     public partial class SearchAnalytics : ComponentBase
     {
+        protected override Task OnAfterRenderAsync(bool firstRender) => AeVGgStartBusy(firstRender);
         private async Task AeVGgStartBusy(bool load)
         {
             if (!load) return;
@@ -99,6 +90,20 @@ namespace PririTia.alleLix
             }
         }
 
+        // The country filters' choices, and the search appearance filters' choices, from the connector.
+        private void Ae6xWj() => FillFilterChoices(Connector.Aeqq4gv, AeJq8z, Ae6qWx);
+        private void AexXk() => FillFilterChoices(Connector.AeVBX, AeQXj, Aeq2qb);
 
+        // A filter's choices: no filter, a value, or one of the keys (shown by their names).
+        private static void FillFilterChoices(Dictionary<string, string> choices, params System.Collections.ObjectModel.ObservableCollection<Item>[] lists)
+        {
+            foreach (System.Collections.ObjectModel.ObservableCollection<Item> list in lists)
+            {
+                list.Clear();
+                list.Add(new Item(AeQVBb, AeQVBb));
+                list.Add(new Item(Ae0q2xJZ, Ae0q2xJZ));
+                foreach (KeyValuePair<string, string> choice in choices) list.Add(new Item(choice.Key, choice.Value));
+            }
+        }
     }
 }

@@ -15,6 +15,8 @@ public class BatchTests
 		File.WriteAllLines(Queue, queue);
 		var index = ctx.Render<Index>();
 		await QueryPageTests.Live(ctx, index);
+		// Unlicensed, Index's first render goes on to /setup: let it, before the run opens its windows.
+		await Until(() => ctx.Services.GetRequiredService<NavigationManager>().Uri.EndsWith("/setup"));
 		return (ctx, core, index);
 	}
 

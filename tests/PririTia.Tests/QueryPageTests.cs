@@ -33,6 +33,8 @@ public class QueryPageTests
 		await Live(ctx, app);
 		await app.InvokeAsync(() => core.Ae3vBG("/query"));
 		app.WaitForAssertion(() => Assert.Contains(g[1286], app.Find("select").TextContent), Wait);
+		// The page is busy until its first render's licence and version requests have failed.
+		app.WaitForAssertion(() => Assert.Empty(app.FindAll(".spinner-border")), Wait);
 		return app;
 	}
 
