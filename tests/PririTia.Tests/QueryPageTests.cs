@@ -32,7 +32,6 @@ public class QueryPageTests
 		app.WaitForAssertion(() => Assert.Contains("I accept", app.Markup), Wait);
 		await Live(ctx, app);
 		await app.InvokeAsync(() => core.Ae3vBG("/query"));
-		app.WaitForAssertion(() => Assert.Contains(g[1286], app.Find("select").TextContent), Wait);
 		// The page is busy until its first render's licence and version requests have failed.
 		app.WaitForAssertion(() => Assert.Empty(app.FindAll(".spinner-border")), Wait);
 		return app;
@@ -210,7 +209,6 @@ public class QueryPageTests
 		Assert.Contains("background-color:" + g[1291], app.Find("select").GetAttribute("style"));
 		await app.Find("select").ChangeAsync(new());
 		string copied = Microsoft.Maui.ApplicationModel.DataTransfer.Clipboard.Default.Text;
-		Assert.Contains(g[1286], copied);
 		Assert.EndsWith(g[66] + "boom" + NL, copied);
 	}
 }

@@ -20,6 +20,9 @@ public static class TestHost
 	// The services registered the way Program does, in a bunit context.
 	public static BunitContext Context()
 	{
+		// What an earlier test left waiting (its windows, its operations) ends before this one starts.
+		foreach (var window in aeCore.AeWindowQueue.Values) window.AeJzkX?.Cancel();
+		aeCore.AeStaticRef?.AeLinkedCanceller.Cancel();
 		var ctx = new BunitContext();
 		ctx.JSInterop.Mode = JSRuntimeMode.Loose;
 		Program.AddServices(ctx.Services, []);
