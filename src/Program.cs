@@ -1,6 +1,4 @@
 // The start: stands for the missing MauiProgram/App. The program's Razor components run in a Blazor Server page on 127.0.0.1.
-using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Server.Circuits;
 using Microsoft.AspNetCore.Components.Web;
 using Syncfusion.Blazor;
 
@@ -36,7 +34,6 @@ public static class Program
 		Microsoft.Maui.Controls.Application.Current ??= new Microsoft.Maui.Controls.Application();
 		services.AddSingleton(sp => new aeCore { AeCommandLineArgs = CommandLine(args) });
 		services.AddSingleton(sp => sp.GetRequiredService<aeCore>().DatabaseService);
-		services.AddScoped<CircuitHandler, LiveCircuit>();
 		services.AddSyncfusionBlazor();
 	}
 
@@ -50,17 +47,5 @@ public static class Program
 			else own.Add(args[i]);
 		}
 		return own.ToArray();
-	}
-
-	// A reloaded page starts a new circuit: the program's UI context and windows move to it.
-	private sealed class LiveCircuit(NavigationManager nm) : CircuitHandler
-	{
-		public override Task OnCircuitOpenedAsync(Circuit circuit, CancellationToken cancellationToken)
-		{
-			aeCore.AeSyncContext = SynchronizationContext.Current;
-			Microsoft.Maui.Controls.Application.Current.Context = SynchronizationContext.Current;
-			Microsoft.Maui.Controls.Application.Current.Navigator = nm;
-			return Task.CompletedTask;
-		}
 	}
 }

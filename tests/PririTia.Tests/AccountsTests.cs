@@ -10,6 +10,7 @@ public class AccountsTests : IAsyncLifetime
 {
 	private GoogleApi.Server google;
 	private BunitContext ctx;
+	private IRenderedComponent<MainRouter> app;
 	private aeDatabaseService db;
 	private const string Owner = "owner@example.com", Analyst = "analyst@example.com";
 
@@ -18,9 +19,7 @@ public class AccountsTests : IAsyncLifetime
 		google = await GoogleApi.Server.StartAsync();
 		Environment.SetEnvironmentVariable("PRIRITIA_GOOGLE_BASE_URL", google.BaseUrl);
 		ctx = TestHost.Context();
-		ctx.Services.GetRequiredService<aeCore>();
-		await ctx.Renderer.Dispatcher.InvokeAsync(() => aeCore.AeSyncContext = SynchronizationContext.Current);
-		Microsoft.Maui.Controls.Application.Current.Navigator = ctx.Services.GetRequiredService<NavigationManager>();
+		app = TestHost.Page(ctx);
 		db = ctx.Services.GetRequiredService<aeDatabaseService>();
 		foreach (string key in (await db.AeYjQ()).Keys) await db.Ae1vWj(key);
 		AeqJzB.Ae3bGq.Clear();
@@ -40,9 +39,8 @@ public class AccountsTests : IAsyncLifetime
 	{
 		var answers = aeCore.AeStaticRef.AeHelper.Ae4kV7v(url, items, 700, 800, new CancellationTokenSource());
 		Assert.True(SpinWait.SpinUntil(() => aeCore.Ae7qBj6k.ContainsKey(url), 5000));
-		var page = ctx.Render<MainRouter>(p => p.Add(r => r.Url, url));
-		page.WaitForAssertion(() => Assert.DoesNotContain("spinner-border", page.Markup), TimeSpan.FromSeconds(10));
-		return (page, answers);
+		TestHost.Shown(ctx, app, url);
+		return (app, answers);
 	}
 
 	// A button's click; the task ends when the window has done what the button does.

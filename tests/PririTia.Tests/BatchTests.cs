@@ -13,8 +13,8 @@ public class BatchTests
 		var ctx = TestHost.Context();
 		var core = await QueryPageTests.EmptyDatabase(ctx);
 		File.WriteAllLines(Queue, queue);
+		TestHost.Page(ctx);
 		var index = ctx.Render<Index>();
-		await QueryPageTests.Live(ctx, index);
 		// Unlicensed, Index's first render goes on to /setup: let it, before the run opens its windows.
 		await Until(() => ctx.Services.GetRequiredService<NavigationManager>().Uri.EndsWith("/setup"));
 		return (ctx, core, index);

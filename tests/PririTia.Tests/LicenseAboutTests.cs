@@ -15,26 +15,22 @@ public class LicenseAboutTests
 		return folder;
 	}
 
-	// The program as it starts with these folders in LansaRel.config; the UI context is the page's, as on a live circuit.
-	private static BunitContext Start(string databaseFolder, string exportFolder)
+	// The program as it starts with these folders in LansaRel.config, its page open.
+	private static (BunitContext, IRenderedComponent<MainRouter>) Start(string databaseFolder, string exportFolder)
 	{
 		Directory.CreateDirectory(TestHost.UserFolder);
 		File.WriteAllLines(ConfigFile, ["UserConfig=" + databaseFolder, "UserDocuments=" + exportFolder]);
 		var ctx = TestHost.Context();
-		ctx.Services.GetRequiredService<aeCore>();
-		ctx.Renderer.Dispatcher.InvokeAsync(() => aeCore.AeSyncContext = SynchronizationContext.Current).GetAwaiter().GetResult();
-		Microsoft.Maui.Controls.Application.Current.Navigator = ctx.Services.GetRequiredService<NavigationManager>();
-		return ctx;
+		return (ctx, TestHost.Page(ctx));
 	}
 
-	// Opens the window through the engine's window call and renders the page it navigates to; the task ends when the window closes.
-	private static (IRenderedComponent<MainRouter> Page, Task<List<string>> Answers) Open(BunitContext ctx, string url)
+	// Opens the window through the engine's window call, which the page shows; the task ends when the window closes.
+	private static Task<List<string>> Open(BunitContext ctx, IRenderedComponent<MainRouter> page, string url)
 	{
 		var answers = aeCore.AeStaticRef.AeHelper.Ae4kV7v(url, null, 700, 800, new CancellationTokenSource());
 		Assert.True(SpinWait.SpinUntil(() => aeCore.Ae7qBj6k.ContainsKey(url), 5000));
-		var page = ctx.Render<MainRouter>(p => p.Add(r => r.Url, url));
-		page.WaitForAssertion(() => Assert.DoesNotContain("spinner-border", page.Markup), TimeSpan.FromSeconds(30));
-		return (page, answers);
+		TestHost.Shown(ctx, page, url);
+		return answers;
 	}
 
 	private static void Click(IRenderedComponent<MainRouter> page, string text) => page.FindAll("button").First(b => b.TextContent.Trim() == text).Click();
@@ -63,8 +59,9 @@ public class LicenseAboutTests
 	public async Task LicenseShowsItsSectionsWithTheConfiguredFoldersAndOkStoresANewExportFolder()
 	{
 		string database = NewFolder("db"), export = NewFolder("export"), newExport = NewFolder("export2");
-		using var ctx = Start(database, export);
-		var (page, answers) = Open(ctx, "/license");
+		var (ctx, page) = Start(database, export);
+		using var _ = ctx;
+		var answers = Open(ctx, page, "/license");
 
 		Assert.Contains("Setup / License Agreement", page.Markup);
 		Assert.Contains("License Key", page.Markup);
@@ -85,14 +82,15 @@ public class LicenseAboutTests
 	public async Task ANewDatabaseFolderMovesTheDatabaseWithItsQueriesAndAFailedMoveKeepsTheOldFolder()
 	{
 		string database = NewFolder("db"), taken = NewFolder("taken"), target = NewFolder("moved");
-		using var ctx = Start(database, NewFolder("export"));
+		var (ctx, page) = Start(database, NewFolder("export"));
+		using var _ = ctx;
 		var db = ctx.Services.GetRequiredService<aeDatabaseService>();
 		await db.Ae4yj4y(new aeQueryRecord { Name = "one", FilePath = "/x/one.csv" });
 		await db.Ae4yj4y(new aeQueryRecord { Name = "two", FilePath = "/x/two.csv" });
 		File.WriteAllText(Path.Combine(taken, "LansaRel.db3"), "");
 
 		// The copy fails where a database already is: the message, and the old folder stays in use.
-		var (page, answers) = Open(ctx, "/license");
+		var answers = Open(ctx, page, "/license");
 		Browse(page, 0, taken);
 		page.WaitForAssertion(() => Assert.Equal(taken + "/", page.FindAll("input.e-input")[0].GetAttribute("value")));
 		Click(page, "OK");
@@ -102,7 +100,7 @@ public class LicenseAboutTests
 		Assert.Contains("UserConfig=" + database, File.ReadAllLines(ConfigFile));
 		Assert.Equal(2, (await db.AewZ2x()).Count);
 
-		(page, answers) = Open(ctx, "/license");
+		answers = Open(ctx, page, "/license");
 		Browse(page, 0, target);
 		page.WaitForAssertion(() => Assert.Equal(target + "/", page.FindAll("input.e-input")[0].GetAttribute("value")));
 		Click(page, "OK");
@@ -117,9 +115,10 @@ public class LicenseAboutTests
 	[Fact]
 	public async Task AKeyOfThirteenCharactersIsRefusedAndActivationIsRefusedByTheUnreachableLicenceServer()
 	{
-		using var ctx = Start(NewFolder("db"), NewFolder("export"));
+		var (ctx, page) = Start(NewFolder("db"), NewFolder("export"));
+		using var _ = ctx;
 		var core = ctx.Services.GetRequiredService<aeCore>();
-		var (page, answers) = Open(ctx, "/license");
+		var answers = Open(ctx, page, "/license");
 
 		page.FindAll("input.e-input")[2].Change(" abcd-efgh-ijk ");
 		Click(page, "activate");
@@ -140,8 +139,9 @@ public class LicenseAboutTests
 	[Fact]
 	public async Task AboutShowsItsDetailsDebugModeSetsTheCoreFlagAndOkReturns()
 	{
-		using var ctx = Start(NewFolder("db"), NewFolder("export"));
-		var (page, answers) = Open(ctx, "/about");
+		var (ctx, page) = Start(NewFolder("db"), NewFolder("export"));
+		using var _ = ctx;
+		var answers = Open(ctx, page, "/about");
 
 		Assert.Contains("PririTia Exporter GSC " + aeCore.AeCoreVersion, page.Markup);
 		Assert.Contains("Extension: LansaRel", page.Markup);
@@ -162,8 +162,9 @@ public class LicenseAboutTests
 	[Fact]
 	public async Task TheSelfTestReportsTheUnreachableTestAddressAndEndsOnCancel()
 	{
-		using var ctx = Start(NewFolder("db"), NewFolder("export"));
-		var (page, answers) = Open(ctx, "/about");
+		var (ctx, page) = Start(NewFolder("db"), NewFolder("export"));
+		using var _ = ctx;
+		var answers = Open(ctx, page, "/about");
 
 		Click(page, "Self Test");
 		Assert.True(SpinWait.SpinUntil(() => aeCore.AeHttpListener?.IsListening == true, 30000));

@@ -11,14 +11,6 @@ public class QueryPageTests
 	static List<string> g => aeCore.g;
 	static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
-	// What Program's circuit handler does: the program's UI context and windows live on this renderer and its navigation.
-	internal static Task Live<T>(BunitContext ctx, IRenderedComponent<T> cut) where T : IComponent => cut.InvokeAsync(() =>
-	{
-		aeCore.AeSyncContext = SynchronizationContext.Current;
-		Application.Current.Context = SynchronizationContext.Current;
-		Application.Current.Navigator = ctx.Services.GetRequiredService<NavigationManager>();
-	});
-
 	internal static async Task<aeCore> EmptyDatabase(BunitContext ctx)
 	{
 		var core = ctx.Services.GetRequiredService<aeCore>();
@@ -28,9 +20,7 @@ public class QueryPageTests
 
 	static async Task<IRenderedComponent<MainRouter>> Open(BunitContext ctx, aeCore core)
 	{
-		var app = ctx.Render<MainRouter>();
-		app.WaitForAssertion(() => Assert.Contains("I accept", app.Markup), Wait);
-		await Live(ctx, app);
+		var app = TestHost.Page(ctx);
 		await app.InvokeAsync(() => core.Ae3vBG("/query"));
 		// The page is busy until its first render's licence and version requests have failed.
 		app.WaitForAssertion(() => Assert.Empty(app.FindAll(".spinner-border")), Wait);

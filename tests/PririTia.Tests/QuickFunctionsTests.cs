@@ -18,12 +18,13 @@ public class QuickFunctionsTests
 		public Aeqkwz Engine;
 		public PopupWindow Popup;
 		public aeQueryRecord Record;
+		public IRenderedComponent<MainRouter> App;
 		public IRenderedComponent<QuickFunctions> Page;
 		public string Folder = Directory.CreateTempSubdirectory("qf").FullName;
 
 		public Window(aeQueryRecord record = null)
 		{
-			Ctx.Renderer.Dispatcher.InvokeAsync(() => aeCore.AeSyncContext = SynchronizationContext.Current).Wait();
+			App = TestHost.Page(Ctx);
 			Engine = Ctx.Services.GetRequiredService<aeCore>().AeHelper;
 			var t = new aeTable();
 			t.addColumn(new[] { "a", "a", "b", "b", "c", "d" }, "Query");
@@ -34,7 +35,7 @@ public class QuickFunctionsTests
 			Popup = new PopupWindow(Engine, "/quickfunctions", new List<string>(), new CancellationTokenSource());
 			aeCore.Ae7qBj6k["/quickfunctions"] = Popup;
 			Ctx.Services.GetRequiredService<NavigationManager>().NavigateTo("/quickfunctions");
-			Page = Ctx.Render<QuickFunctions>();
+			App.WaitForAssertion(() => Page = App.FindComponent<QuickFunctions>());
 			Idle();
 		}
 
@@ -177,13 +178,13 @@ public class QuickFunctionsTests
 		string path = Path.Combine(w.Folder, "out");
 		var db = w.Ctx.Services.GetRequiredService<aeDatabaseService>();
 		await db.Ae4yj4y(new aeQueryRecord { Name = "other", FilePath = path });
-		var dialog = w.Ctx.Render<Syncfusion.Blazor.Popups.SfDialogProvider>();
+		var dialog = w.App;
 		w.WriteInput(0).Change(w.Folder);
 		w.WriteInput(2).Change("out");
 
 		w.Click(w.Button("OK"), false);
 		dialog.WaitForAssertion(() => Assert.Contains(g[1294], dialog.Markup));
-		dialog.FindAll("button").Last().Click();
+		dialog.FindAll(".e-dialog button").Last().Click();
 		w.Idle();
 		Assert.False(w.Closed);
 		Assert.False(File.Exists(path + ".csv"));
@@ -269,9 +270,9 @@ public class QuickFunctionsTests
 	public void BrowseChoosesTheFolderTheFileIsWrittenTo()
 	{
 		using var w = new Window();
-		var picker = w.Ctx.Render<Microsoft.Maui.Storage.PickerDialog>();
+		var picker = w.App;
 		w.Click(w.Button("Browse..."), false);
-		picker.WaitForAssertion(() => Assert.Contains("folder", picker.Markup));
+		picker.WaitForElement(".ae-picker");
 		Microsoft.Maui.Storage.PickerDialog.Answer(w.Folder);
 		w.Idle();
 		w.WriteInput(2).Change("out");

@@ -23,12 +23,11 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		Environment.SetEnvironmentVariable("PRIRITIA_GOOGLE_BASE_URL", google.BaseUrl);
 		ctx = TestHost.Context();
 		core = ctx.Services.GetRequiredService<aeCore>();
-		await ctx.Renderer.Dispatcher.InvokeAsync(() => aeCore.AeSyncContext = SynchronizationContext.Current);
-		Microsoft.Maui.Controls.Application.Current.Navigator = ctx.Services.GetRequiredService<NavigationManager>();
 		aeCore.Ae7qBj6k.Clear();
 		aeCore.AegQ4j.Clear();
 		foreach (string key in (await core.DatabaseService.AeYjQ()).Keys) await core.DatabaseService.Ae1vWj(key);
 		account = await StoreAccountAsync("owner@example.com");
+		page = TestHost.Page(ctx);
 	}
 
 	public async Task DisposeAsync()
@@ -61,7 +60,6 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	void Opened(string url)
 	{
 		Assert.True(SpinWait.SpinUntil(() => aeCore.Ae7qBj6k.ContainsKey(url), 10000), url);
-		if (page == null) page = ctx.Render<MainRouter>(p => p.Add(r => r.Url, url));
 		page.WaitForAssertion(() => Assert.Contains(url == g[88] ? "Quick Functions" : "Google Search Analytics", page.Markup), TimeSpan.FromSeconds(10));
 		page.WaitForAssertion(() => Assert.DoesNotContain("spinner-border", page.Markup), TimeSpan.FromSeconds(30));
 	}

@@ -28,4 +28,21 @@ public class StartTests
 		ctx.Services.GetRequiredService<NavigationManager>().NavigateTo("/running");
 		page.WaitForAssertion(() => Assert.Contains("running...", page.Markup));
 	}
+
+	[Fact]
+	public async Task AReloadedPageTakesOverTheUiContextAndTheWindows()
+	{
+		using var first = TestHost.Context();
+		var old = TestHost.Page(first);
+		using var ctx = TestHost.Context();
+		var page = TestHost.Page(ctx);
+		Assert.True(await ctx.Renderer.Dispatcher.InvokeAsync(() => aeCore.AirEnabled));
+
+		await page.InvokeAsync(() => ctx.Services.GetRequiredService<aeCore>().Ae3vBG("/query"));
+		TestHost.Shown(ctx, page, "/query");
+		page.FindAll("button").First(b => b.TextContent == "About").Click();
+		TestHost.Shown(ctx, page, "/about");
+		Assert.Contains("Extension: LansaRel", page.Markup);
+		Assert.Contains("I accept", old.Markup);
+	}
 }

@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -27,6 +28,22 @@ public static class TestHost
 		ctx.JSInterop.Mode = JSRuntimeMode.Loose;
 		Program.AddServices(ctx.Services, []);
 		return ctx;
+	}
+
+	// The program's page as a browser opens it: MainRouter takes the UI context and the windows; unlicensed, Index goes on to /setup.
+	public static IRenderedComponent<MainRouter> Page(BunitContext ctx)
+	{
+		var page = ctx.Render<MainRouter>();
+		page.WaitForAssertion(() => Assert.Contains("I accept", page.Markup), TimeSpan.FromSeconds(10));
+		return page;
+	}
+
+	// Waits until the page shows the window at the address, its first render's requests done.
+	public static void Shown(BunitContext ctx, IRenderedComponent<MainRouter> page, string url)
+	{
+		var nm = ctx.Services.GetRequiredService<NavigationManager>();
+		page.WaitForAssertion(() => Assert.Equal(url, "/" + nm.ToBaseRelativePath(nm.Uri)), TimeSpan.FromSeconds(10));
+		page.WaitForAssertion(() => Assert.DoesNotContain("spinner-border", page.Markup), TimeSpan.FromSeconds(30));
 	}
 
 	public static string UserFolder => Path.Combine(Home, "Documents", "LansaRel");

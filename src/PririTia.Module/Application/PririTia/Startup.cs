@@ -44,6 +44,14 @@ namespace PririTia
             __builder.CloseComponent();
         }
 
+        // The live page (again for a reloaded one): the program's UI context and its windows follow it.
+        protected override void OnInitialized()
+        {
+            aeCore.AeSyncContext = SynchronizationContext.Current;
+            Microsoft.Maui.Controls.Application.Current.Context = SynchronizationContext.Current;
+            Microsoft.Maui.Controls.Application.Current.Navigator = nm;
+        }
+
         protected override void OnAfterRender(bool firstRender)
         {
             if (!firstRender)
