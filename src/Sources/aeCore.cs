@@ -430,6 +430,9 @@ namespace PririTia
 					}
 				}
 
+				// Without a folder in the config, the database is in the user folder.
+				if (string.IsNullOrEmpty(AeTemplatesFolder)) AeTemplatesFolder = AeUserFolder;
+
 				// Infer a temp folder from user config folder.
 				if (string.IsNullOrEmpty(AeTempFolder))
 				{

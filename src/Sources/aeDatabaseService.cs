@@ -9,8 +9,9 @@ namespace PririTia
 	{
 		[PrimaryKey, AutoIncrement]
 		public int Id { get; set; }
-		public string Name { get; set; }
-		public string Folder { get; set; }
+		// The file name and the folder of the query's file: they follow FilePath.
+		public string Name => Path.GetFileName(FilePath);
+		public string Folder => Path.GetDirectoryName(FilePath);
 		public string ScheduleType { get; set; }
 		public string ScheduleTime { get; set; }
 		public DateTime LastRun { get; set; }

@@ -36,7 +36,9 @@ public partial class QueryPage
     private List<string> otherItems = new();
     private AeQ7kJz pageState;
 
-    private List<aeQueryRecord> Queries { get; set; } = new();
+    // A window's return shows a new page: the list that this page reads after storing goes to the page that is shown.
+    private List<aeQueryRecord> Queries { get => queries; set { queries = value; if (aeCore.Ae2qQG7g is QueryPage shown && shown != this) { shown.queries = value; _ = shown.InvokeAsync(shown.StateHasChanged); } } }
+    private List<aeQueryRecord> queries = new();
     public string Aej8xY { get; set; } = null;
     public string Ae3bKw { get; set; } = null;
     public bool AeqkV { get; set; } = false;

@@ -25,8 +25,9 @@ namespace Microsoft.Maui.Controls
 	{
 		public static Application Current { get; set; }
 
-		// Set by the host: the live page's navigation, its UI context, and what quitting does.
-		public NavigationManager Navigator { get; set; }
+		// Set by the host: the live page's navigation (a reloaded page's forgets the windows of the page before), its UI context, and what quitting does.
+		public NavigationManager Navigator { get => navigator; set { navigator = value; lock (open) open.Clear(); } }
+		private NavigationManager navigator;
 		public SynchronizationContext Context { get; set; }
 		public Action Quitting { get; set; }
 

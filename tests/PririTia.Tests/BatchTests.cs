@@ -51,7 +51,7 @@ public class BatchTests
 	{
 		var g = aeCore.g;
 		string write = string.Join(Environment.NewLine, "FUNCTION " + g[238], g[230] + g[318] + "=" + TestHost.Home, g[230] + g[319] + "=" + Path.GetFileName(path), g[230] + g[320] + "=" + g[324], g[87] + g[238]);
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { Name = Path.GetFileName(path), FilePath = path, WriteToTextFile = write });
+		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { FilePath = path, WriteToTextFile = write });
 		var run = Run(index, core, path, new());
 		await Until(() => aeCore.Ae7qBj6k.ContainsKey("/license") && ctx.Services.GetRequiredService<NavigationManager>().Uri.EndsWith("/license"));
 		return run;

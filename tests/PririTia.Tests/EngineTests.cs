@@ -96,7 +96,6 @@ public class EngineTests : IDisposable
 		string nl = Environment.NewLine;
 		var record = new aeQueryRecord
 		{
-			Name = "clicks",
 			Pivot = string.Join(nl, "FUNCTION Pivot Date", "SET ByName=TRUE", "SET KeepColumn=Country", "SET PivotColumn=Date", "SET ValueColumn=Clicks", "SET Aggregation=Sum", "RUN Pivot"),
 			Filter = string.Join(nl, "FUNCTION Filter", "SET Matches=Remove", "SET Rule=Country ♦ equals ♦ fr", "RUN Filter"),
 			Sort = string.Join(nl, "FUNCTION Sort", "SET Rule=2024-01-02 ♦ Normal ♦ Descending", "RUN Sort"),

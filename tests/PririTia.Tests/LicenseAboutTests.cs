@@ -1,4 +1,3 @@
-using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace PririTia.Tests;
@@ -15,11 +14,11 @@ public class LicenseAboutTests
 		return folder;
 	}
 
-	// The program as it starts with these folders in LansaRel.config, its page open.
+	// The program as it starts with these folders in LansaRel.config (none: a fresh install), its page open.
 	private static (BunitContext, IRenderedComponent<MainRouter>) Start(string databaseFolder, string exportFolder)
 	{
 		Directory.CreateDirectory(TestHost.UserFolder);
-		File.WriteAllLines(ConfigFile, ["UserConfig=" + databaseFolder, "UserDocuments=" + exportFolder]);
+		File.WriteAllLines(ConfigFile, new[] { "UserConfig=" + databaseFolder, "UserDocuments=" + exportFolder }.Where(line => !line.EndsWith('=')));
 		var ctx = TestHost.Context();
 		return (ctx, TestHost.Page(ctx));
 	}
@@ -45,8 +44,8 @@ public class LicenseAboutTests
 	private static void Browse(IRenderedComponent<MainRouter> page, int row, string folder)
 	{
 		page.FindAll("button").Where(b => b.TextContent == "Browse...").ElementAt(row).Click();
-		page.WaitForElement(".ae-picker");
-		Microsoft.Maui.Storage.PickerDialog.Answer(folder);
+		page.WaitForElement(".ae-picker input").Input(folder);
+		page.Find(".ae-picker button.btn-primary").Click();
 	}
 
 	private static void CloseAlert(IRenderedComponent<MainRouter> page, string expected)
@@ -79,18 +78,19 @@ public class LicenseAboutTests
 	}
 
 	[Fact]
-	public async Task ANewDatabaseFolderMovesTheDatabaseWithItsQueriesAndAFailedMoveKeepsTheOldFolder()
+	public async Task OnAFreshInstallANewDatabaseFolderMovesTheDatabaseWithItsQueriesAndAFailedMoveKeepsTheOldFolder()
 	{
-		string database = NewFolder("db"), taken = NewFolder("taken"), target = NewFolder("moved");
-		var (ctx, page) = Start(database, NewFolder("export"));
+		string database = TestHost.UserFolder, taken = NewFolder("taken"), target = NewFolder("moved");
+		var (ctx, page) = Start(null, null);
 		using var _ = ctx;
-		var db = ctx.Services.GetRequiredService<aeDatabaseService>();
-		await db.Ae4yj4y(new aeQueryRecord { Name = "one", FilePath = "/x/one.csv" });
-		await db.Ae4yj4y(new aeQueryRecord { Name = "two", FilePath = "/x/two.csv" });
+		var db = (await QueryPageTests.EmptyDatabase(ctx)).DatabaseService;
+		await db.Ae4yj4y(new aeQueryRecord { FilePath = "/x/one.csv" });
+		await db.Ae4yj4y(new aeQueryRecord { FilePath = "/x/two.csv" });
 		File.WriteAllText(Path.Combine(taken, "LansaRel.db3"), "");
 
 		// The copy fails where a database already is: the message, and the old folder stays in use.
 		var answers = Open(ctx, page, "/license");
+		Assert.Equal(database, page.FindAll("input.e-input")[0].GetAttribute("value"));
 		Browse(page, 0, taken);
 		page.WaitForAssertion(() => Assert.Equal(taken + "/", page.FindAll("input.e-input")[0].GetAttribute("value")));
 		Click(page, "OK");
@@ -109,7 +109,7 @@ public class LicenseAboutTests
 		Assert.Equal(target + "/", aeCore.AeTemplatesFolder);
 		Assert.Contains("UserConfig=" + target + "/", File.ReadAllLines(ConfigFile));
 		Assert.True(File.Exists(Path.Combine(target, "LansaRel.db3")));
-		Assert.Equal(["one", "two"], (await db.AewZ2x()).Select(r => r.Name).OrderBy(n => n));
+		Assert.Equal(["one.csv", "two.csv"], (await db.AewZ2x()).Select(r => r.Name).OrderBy(n => n));
 	}
 
 	[Fact]

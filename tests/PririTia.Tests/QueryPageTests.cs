@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Maui.Controls;
 
 namespace PririTia.Tests;
 
@@ -47,8 +46,8 @@ public class QueryPageTests
 		var core = await EmptyDatabase(ctx);
 		string output = Path.Combine(TestHost.Home, "out.csv");
 		File.WriteAllLines(output, Enumerable.Range(1, 60).Select(i => "line " + i));
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { Name = "kept.csv", FilePath = "/k/kept.csv", Aeq6vV4q = output });
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { Name = "gone.csv", FilePath = "/k/gone.csv" });
+		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { FilePath = "/k/kept.csv", Aeq6vV4q = output });
+		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { FilePath = "/k/gone.csv" });
 		var app = await Open(ctx, core);
 		Assert.Equal(2, app.FindAll(".e-grid tbody tr").Count);
 
@@ -72,7 +71,7 @@ public class QueryPageTests
 	{
 		using var ctx = TestHost.Context();
 		var core = await EmptyDatabase(ctx);
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { Name = "kept.csv", FilePath = "/k/kept.csv" });
+		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { FilePath = "/k/kept.csv" });
 		var app = await Open(ctx, core);
 		await Select(app, "kept.csv");
 		var nm = ctx.Services.GetRequiredService<NavigationManager>();
@@ -93,7 +92,7 @@ public class QueryPageTests
 		string Param(int name, string value) => g[230] + g[name] + "=" + value;
 		await core.DatabaseService.Ae4yj4y(new aeQueryRecord
 		{
-			Name = "top.csv", FilePath = Path.Combine(folder, "top.csv"),
+			FilePath = Path.Combine(folder, "top.csv"),
 			Function = string.Join(NL, "FUNCTION " + g[237], Param(315, g[98]), Param(316, g[98]), Param(317, "2"), g[87] + g[237]),
 			WriteToTextFile = string.Join(NL, "FUNCTION " + g[238], Param(318, folder), Param(319, "top"), Param(320, g[324]), g[87] + g[238]),
 		});
@@ -120,7 +119,7 @@ public class QueryPageTests
 	{
 		using var ctx = TestHost.Context();
 		var core = await EmptyDatabase(ctx);
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { Name = "daily.csv", FilePath = "/k/daily.csv", ScheduleType = "Weekly", ScheduleTime = "Mon 06:00" });
+		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { FilePath = "/k/daily.csv", ScheduleType = "Weekly", ScheduleTime = "Mon 06:00" });
 		var app = await Open(ctx, core);
 
 		async Task Schedule(string type, string time, string button)
@@ -154,7 +153,7 @@ public class QueryPageTests
 		string function = string.Join(NL, "FUNCTION Import", g[230] + "site=example", g[87] + "Nowhere.Rows");
 		string pivot = string.Join(NL, "FUNCTION " + g[233], g[230] + "x=1", g[1258]);
 		string write = string.Join(NL, "FUNCTION " + g[238], g[1264] + "out", g[1263]);
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { Name = "saved.csv", FilePath = path, Function = function, Pivot = pivot, WriteToTextFile = write });
+		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { FilePath = path, Function = function, Pivot = pivot, WriteToTextFile = write });
 		var app = await Open(ctx, core);
 
 		await Select(app, "saved.csv");

@@ -31,7 +31,7 @@ public class QuickFunctionsTests
 			t.addColumn(new[] { "us", "uk", "us", "uk", "us", "us" }, "Country");
 			t.addColumn(new double?[] { 1, 2, 3, 4, 5, 6 }, "Clicks");
 			Engine.Tables["ᴁ Current Table"] = t;
-			Engine.CurrentRecord = Record = record ?? new aeQueryRecord { Name = "q" };
+			Engine.CurrentRecord = Record = record ?? new aeQueryRecord();
 			Popup = new PopupWindow(Engine, "/quickfunctions", new List<string>(), new CancellationTokenSource());
 			aeCore.Ae7qBj6k["/quickfunctions"] = Popup;
 			Ctx.Services.GetRequiredService<NavigationManager>().NavigateTo("/quickfunctions");
@@ -87,7 +87,6 @@ public class QuickFunctionsTests
 	{
 		var record = new aeQueryRecord
 		{
-			Name = "q",
 			Sort = "FUNCTION " + g[236] + NL + g[1347] + "Clicks" + S + g[135] + S + g[313] + NL + g[1261],
 			Top = g[1350] + "3" + NL + g[1351] + NL + g[1352] + NL + g[1349] + "3" + NL + g[1262],
 			WriteToTextFile = "FUNCTION " + g[1358] + "data.csv" + NL + g[1264] + "/x" + NL + g[1355] + "dd.MM.yyyy" + NL + g[1265] + "data.csv" + NL + g[1359] + NL + g[1263]
@@ -177,7 +176,7 @@ public class QuickFunctionsTests
 		using var w = new Window();
 		string path = Path.Combine(w.Folder, "out");
 		var db = w.Ctx.Services.GetRequiredService<aeDatabaseService>();
-		await db.Ae4yj4y(new aeQueryRecord { Name = "other", FilePath = path });
+		await db.Ae4yj4y(new aeQueryRecord { FilePath = path });
 		var dialog = w.App;
 		w.WriteInput(0).Change(w.Folder);
 		w.WriteInput(2).Change("out");
@@ -190,7 +189,7 @@ public class QuickFunctionsTests
 		Assert.False(File.Exists(path + ".csv"));
 
 		// the query's own file: no question
-		using var own = new Window(new aeQueryRecord { Name = "other", FilePath = path });
+		using var own = new Window(new aeQueryRecord { FilePath = path });
 		own.WriteInput(0).Change(w.Folder);
 		own.WriteInput(2).Change("out");
 		own.Click(own.Button("OK"));

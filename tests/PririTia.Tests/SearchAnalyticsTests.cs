@@ -1,5 +1,4 @@
 using AngleSharp.Dom;
-using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using PririTia.alleLix;
 
@@ -156,6 +155,36 @@ public class SearchAnalyticsTests : IAsyncLifetime
 
 		await core.DatabaseService.Ae4yj4y(record);
 		Assert.Contains(await core.DatabaseService.AewZ2x(), q => q.FilePath == record.FilePath && q.Function == record.Function);
+	}
+
+	// Load Query on the query page, behind its licence check: the windows run the saved blocks, and the page shown after them lists the kept query.
+	[Fact]
+	public async Task LoadQueryKeepsTheQueryWhichTheListShownAfterTheWindowsHasWithItsFileAndFolder()
+	{
+		DateTime end = DateTime.Today.AddDays(-3), start = end.AddDays(-6);
+		var saved = await ShapeAsync(ChosenQuery(start, end));
+		string file = Path.Combine(folder, "saved" + g[1252]);
+		File.WriteAllLines(file, [g[1253], saved.Function, saved.Sort, saved.WriteToTextFile]);
+		await page.InvokeAsync(() => core.Ae3vBG("/query"));
+		TestHost.Shown(ctx, page, "/query");
+
+		var load = page.InvokeAsync(async () =>
+		{
+			using var guard = new AeQX2xW(core.AeqQ8gk);
+			await page.FindComponent<QueryPage>().Instance.RunQueryAction(g[1255], guard);
+		});
+		page.WaitForElement(".ae-picker");
+		Microsoft.Maui.Storage.PickerDialog.Answer(file);
+		Opened(g[1162]);
+		Click("OK");
+		Opened(g[88]);
+		// Load leaves the output's folder and file to be chosen again.
+		page.FindAll(".e-acrdn-panel").Last().QuerySelectorAll("input.e-input")[0].Change(folder);
+		page.FindAll(".e-acrdn-panel").Last().QuerySelectorAll("input.e-input")[2].Change("loaded");
+		Click("OK");
+		await load.WaitAsync(TimeSpan.FromSeconds(20));
+		Assert.Contains(await core.DatabaseService.AewZ2x(), q => q.FilePath == Path.Combine(folder, "loaded"));
+		page.WaitForAssertion(() => Assert.Contains(page.FindAll(".e-grid tbody tr"), r => r.QuerySelectorAll("td").Take(2).Select(td => td.TextContent.Trim()).SequenceEqual(["loaded", folder])), TimeSpan.FromSeconds(5));
 	}
 
 	[Fact]

@@ -29,12 +29,15 @@ public class StartTests
 		page.WaitForAssertion(() => Assert.Contains("running...", page.Markup));
 	}
 
+	// The old page has a window open; the reloaded page opens the same window from its query page, and OK brings it back there.
 	[Fact]
 	public async Task AReloadedPageTakesOverTheUiContextAndTheWindows()
 	{
 		using var first = TestHost.Context();
 		var old = TestHost.Page(first);
-		using var ctx = TestHost.Context();
+		_ = aeCore.AeStaticRef.AeHelper.Ae4kV7v("/about", null, 700, 800, new CancellationTokenSource());
+		TestHost.Shown(first, old, "/about");
+		using var ctx = TestHost.Context(endEarlier: false);
 		var page = TestHost.Page(ctx);
 		Assert.True(await ctx.Renderer.Dispatcher.InvokeAsync(() => aeCore.AirEnabled));
 
@@ -43,6 +46,8 @@ public class StartTests
 		page.FindAll("button").First(b => b.TextContent == "About").Click();
 		TestHost.Shown(ctx, page, "/about");
 		Assert.Contains("Extension: LansaRel", page.Markup);
-		Assert.Contains("I accept", old.Markup);
+		await Task.Delay(500); // the old page's window has ended by now
+		page.FindAll("button").First(b => b.TextContent.Trim() == "OK").Click();
+		TestHost.Shown(ctx, page, "/query");
 	}
 }

@@ -19,11 +19,15 @@ public static class TestHost
 	}
 
 	// The services registered the way Program does, in a bunit context.
-	public static BunitContext Context()
+	// A second one without ending the first's windows is a reloaded page.
+	public static BunitContext Context(bool endEarlier = true)
 	{
 		// What an earlier test left waiting (its windows, its operations) ends before this one starts.
-		foreach (var window in aeCore.AeWindowQueue.Values) window.AeJzkX?.Cancel();
-		aeCore.AeStaticRef?.AeLinkedCanceller.Cancel();
+		if (endEarlier)
+		{
+			foreach (var window in aeCore.AeWindowQueue.Values) window.AeJzkX?.Cancel();
+			aeCore.AeStaticRef?.AeLinkedCanceller.Cancel();
+		}
 		var ctx = new BunitContext();
 		ctx.JSInterop.Mode = JSRuntimeMode.Loose;
 		Program.AddServices(ctx.Services, []);

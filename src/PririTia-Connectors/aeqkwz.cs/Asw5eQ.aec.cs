@@ -140,6 +140,7 @@ namespace PririTia
 
                         Microsoft.Maui.Controls.Application.Current?.CloseWindow(aeCore.AegQ4j[url]);
                         aeCore.Ae7qBj6k.TryRemove(url, out var t);
+                        aeCore.AegQ4j.TryRemove(url, out _);
                         t = null;
                     }
 
@@ -178,7 +179,8 @@ namespace PririTia
             finally
             {
                 if (!aeCore.Ae4q3z0kZ) await AsyncHelpers.GetAwaiter(aeCore.AeQ8jz7v);
-                if (b != null)
+                // A later window of the same address (a reloaded page's) has taken this one's place: its entries stay.
+                if (b != null && (!aeCore.Ae7qBj6k.TryGetValue(url, out var own) || own == b))
                 {
                     Ae2yyx = b.Aeb2jj;
                     try
