@@ -29,7 +29,7 @@ public class QueryPageTests
 	static QueryPage Page(IRenderedComponent<MainRouter> app) => app.FindComponent<QueryPage>().Instance;
 
 	// What OnQueryAction does once the licence check has passed: the button's work, then (its finally) the sheet closed and the page drawn.
-	static Task Act(IRenderedComponent<MainRouter> app, aeCore core, string button) => app.InvokeAsync(async () =>
+	internal static Task Act(IRenderedComponent<MainRouter> app, aeCore core, string button) => app.InvokeAsync(async () =>
 	{
 		using var guard = new AeQX2xW(core.AeqQ8gk);
 		await Page(app).RunQueryAction(button, guard);

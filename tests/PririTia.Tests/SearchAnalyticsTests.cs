@@ -117,10 +117,16 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		sort.Change(sort.QuerySelectorAll("option").First(o => o.TextContent == "Clicks").GetAttribute("value"));
 		Idle();
 		Click("Descending");
-		page.FindAll(".e-acrdn-panel").Last().QuerySelectorAll("input.e-input")[0].Change(folder);
-		page.FindAll(".e-acrdn-panel").Last().QuerySelectorAll("input.e-input")[2].Change("out");
+		Output("out");
 		Click("OK");
 		return await run.WaitAsync(TimeSpan.FromSeconds(20));
+	}
+
+	// The Quick Functions window's output: the test's folder and the file.
+	void Output(string file)
+	{
+		page.FindAll(".e-acrdn-panel").Last().QuerySelectorAll("input.e-input")[0].Change(folder);
+		page.FindAll(".e-acrdn-panel").Last().QuerySelectorAll("input.e-input")[2].Change(file);
 	}
 
 	static string Csv(string s) => s.Contains('"') ? "\"" + s.Replace("\"", "\"\"") + "\"" : s;
@@ -168,19 +174,14 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		await page.InvokeAsync(() => core.Ae3vBG("/query"));
 		TestHost.Shown(ctx, page, "/query");
 
-		var load = page.InvokeAsync(async () =>
-		{
-			using var guard = new AeQX2xW(core.AeqQ8gk);
-			await page.FindComponent<QueryPage>().Instance.RunQueryAction(g[1255], guard);
-		});
+		var load = QueryPageTests.Act(page, core, g[1255]);
 		page.WaitForElement(".ae-picker");
 		Microsoft.Maui.Storage.PickerDialog.Answer(file);
 		Opened(g[1162]);
 		Click("OK");
 		Opened(g[88]);
 		// Load leaves the output's folder and file to be chosen again.
-		page.FindAll(".e-acrdn-panel").Last().QuerySelectorAll("input.e-input")[0].Change(folder);
-		page.FindAll(".e-acrdn-panel").Last().QuerySelectorAll("input.e-input")[2].Change("loaded");
+		Output("loaded");
 		Click("OK");
 		await load.WaitAsync(TimeSpan.FromSeconds(20));
 		Assert.Contains(await core.DatabaseService.AewZ2x(), q => q.FilePath == Path.Combine(folder, "loaded"));

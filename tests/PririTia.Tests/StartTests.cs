@@ -35,7 +35,7 @@ public class StartTests
 	{
 		using var first = TestHost.Context();
 		var old = TestHost.Page(first);
-		_ = aeCore.AeStaticRef.AeHelper.Ae4kV7v("/about", null, 700, 800, new CancellationTokenSource());
+		var oldWindow = aeCore.AeStaticRef.AeHelper.Ae4kV7v("/about", null, 700, 800, new CancellationTokenSource());
 		TestHost.Shown(first, old, "/about");
 		using var ctx = TestHost.Context(endEarlier: false);
 		var page = TestHost.Page(ctx);
@@ -46,7 +46,7 @@ public class StartTests
 		page.FindAll("button").First(b => b.TextContent == "About").Click();
 		TestHost.Shown(ctx, page, "/about");
 		Assert.Contains("Extension: LansaRel", page.Markup);
-		await Task.Delay(500); // the old page's window has ended by now
+		await oldWindow.WaitAsync(TimeSpan.FromSeconds(10));
 		page.FindAll("button").First(b => b.TextContent.Trim() == "OK").Click();
 		TestHost.Shown(ctx, page, "/query");
 	}
