@@ -272,8 +272,9 @@ namespace PririTia {
                         else {      // try removing all letters and converting
                             int len = vs.Length;
                             StringBuilder digits = new StringBuilder(len);
+                            char point = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator[0];
                             for (int k = 0; k < len; k++)
-                                if (Char.IsDigit(vs, k)) digits.Append(vs[k]);
+                                if (Char.IsDigit(vs, k) || (vs[k] == '-' && digits.Length == 0) || (vs[k] == point && !digits.ToString().Contains(point))) digits.Append(vs[k]);
                             vs = digits.ToString();
                             if (Double.TryParse(vs, out parsedValue)) result[i] = parsedValue;
                         }
@@ -555,7 +556,7 @@ namespace PririTia {
                     if (values[rows[i]] != null) lengths[i] = values[rows[i]].Length;
                     else lengths[i] = 0;
                 }
-            } else lengths = new int[AeQxxj];
+            } else lengths = new int[rows.Count];
             return lengths;
         }
         public double?[] Ae8jwQ(int column, List<int> rows) {
@@ -567,7 +568,7 @@ namespace PririTia {
                     if (row < AeQxxj) list.Add(values[row]);
                 }
                 return list.ToArray();
-            } else return new double?[AeQxxj];
+            } else return new double?[rows.Count];
         }
         public double?[] Aejq2x(int column, List<int> rows) {
             double?[] values;
@@ -583,8 +584,9 @@ namespace PririTia {
                         else {      // try removing all letters and converting
                             int len = vs.Length;
                             StringBuilder digits = new StringBuilder(len);
+                            char point = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator[0];
                             for (int k = 0; k < len; k++)
-                                if (Char.IsDigit(vs, k)) digits.Append(vs[k]);
+                                if (Char.IsDigit(vs, k) || (vs[k] == '-' && digits.Length == 0) || (vs[k] == point && !digits.ToString().Contains(point))) digits.Append(vs[k]);
                             vs = digits.ToString();
                             if (Double.TryParse(vs, out parsedValue)) values[i] = parsedValue;
                         }
@@ -600,7 +602,7 @@ namespace PririTia {
                     DateTime? date = dates[i];
                     if (date != null) values[i] = ((DateTime)date).ToOADate();
                 }
-            } else values = new double?[AeQxxj];
+            } else values = new double?[rows.Count];
             return values;
         }
         public DateTime?[] Aek6jZ(int column, List<int> rows) {
@@ -612,7 +614,7 @@ namespace PririTia {
                     if (row < AeQxxj) list.Add(values[row]);
                 }
                 return list.ToArray();
-            } else return new DateTime?[AeQxxj];
+            } else return new DateTime?[rows.Count];
         }
         public void Ae8qJgv(int column, string header) {        // change displayed header 
             if (column < AeyB4k.Count && !String.IsNullOrEmpty(header))
@@ -625,7 +627,7 @@ namespace PririTia {
 
             int firstSplitColumn = groupColumns.Count;                   // first split column of new table is on this index
             int nextRow = 0;                                    // index for next row in new table
-            Dictionary<int, int> rowByHash = new Dictionary<int, int>();           // key-value pairs for group_by columns
+            Dictionary<string, int> rowByHash = new Dictionary<string, int>();           // key-value pairs for group_by columns
             Dictionary<string, int> columnBySplit = new Dictionary<string, int>();     // key-value pairs for split variable.  
             Dictionary<int, int> sourceRowByNewRow = new Dictionary<int, int>();            // key-value pairs for New table rows mapped to group_by columns
             Dictionary<int, string> splitHeaders = new Dictionary<int, string>();
@@ -640,7 +642,7 @@ namespace PririTia {
                 List<string> labels = DateLabelsInRange(dateFormat, dateTruncation, (DateTime)rangeStart, (DateTime)rangeEnd);
                 int i = 0;
                 foreach (string label in labels) {
-                    columnBySplit.Add(label, firstSplitColumn + i);
+                    columnBySplit.Add(ignoreCase ? label.ToLower() : label, firstSplitColumn + i);
                     splitHeaders.Add(firstSplitColumn + i, label);
                     i++;
                 }
@@ -662,24 +664,24 @@ namespace PririTia {
 
             for (int row = 0; row < AeQxxj; row++) {             // for each row
                 int newRow = 0;        // row index for returned rows
-                HashCode hash;      // build a HashCode for the intersecting columns
-                hash = new HashCode();
+                StringBuilder hash;      // build a key of the values of the intersecting columns
+                hash = new StringBuilder();
                 foreach (int column in groupColumns) {  // groupColumns is just a list of column indices, either from split list or column one item list
                     if (Ae1gwb[column] == 1) {
-                        if (ignoreCase) hash.Add(Ae8qQz8q[column][row]?.ToLower()?.GetHashCode() ?? 0);
-                        else hash.Add(Ae8qQz8q[column][row]?.GetHashCode() ?? 0);
+                        string text = ignoreCase ? Ae8qQz8q[column][row]?.ToLower() : Ae8qQz8q[column][row];
+                        hash.Append(text == null ? "~" : text.Length + ":" + text);
                     } else if (Ae1gwb[column] == 2) 
-                        hash.Add((AeW3k0z[column][row]?.GetHashCode()) ?? 0);
+                        hash.Append(AeW3k0z[column][row]?.ToString("R") + ";");
                     else if (Ae1gwb[column] == 3) 
-                        hash.Add((AeQZgk[column][row]?.GetHashCode()) ?? 0);
-                    else hash.Add(0);
+                        hash.Append(AeQZgk[column][row]?.Ticks + ";");
+                    else hash.Append(";");
                 }
-                int hashCode = hash.ToHashCode();
+                string hashCode = hash.ToString();
                 if (rowByHash.TryGetValue(hashCode, out newRow) == false) {
                     if (limitReached) continue;              // no more new rows allowed
                     // create new row
                     newRow = nextRow;                      // index for new table's row
-                    rowByHash.Add(hashCode, newRow);           // links hashcode to the new table row
+                    rowByHash.Add(hashCode, newRow);           // links the group key to the new table row
                     sourceRowByNewRow.Add(newRow, row);             // links the new table row to the old table row
                     nextRow++;
                 }
@@ -935,7 +937,7 @@ namespace PririTia {
                                     count++;
                                 }
                             }
-                            result.AeW3k0z[newColumn][newRow] = sum / count;
+                            if (count > 0) result.AeW3k0z[newColumn][newRow] = sum / count;
                             if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Aeq8b0y4x) {      // median
@@ -1062,13 +1064,7 @@ namespace PririTia {
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
-                            double count = 0;
-                            foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
-                                if (number != null) {
-                                    count++;
-                                }
-                            }
+                            double count = sourceRows.Count;
                             result.AeW3k0z[newColumn][newRow] = count;
                             if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
                         }
@@ -1109,13 +1105,7 @@ namespace PririTia {
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
-                            double count = 0;
-                            foreach (int r in sourceRows) {
-                                string vs = Ae8qQz8q[valueColumn][r];
-                                if (!String.IsNullOrEmpty(vs)) {
-                                    count++;
-                                }
-                            }
+                            double count = sourceRows.Count;
                             result.AeW3k0z[newColumn][newRow] = count;
                             if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
                         }
@@ -1156,13 +1146,7 @@ namespace PririTia {
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
-                            double count = 0;
-                            foreach (int r in sourceRows) {
-                                DateTime? dt = AeQZgk[valueColumn][r];
-                                if (dt != null) {
-                                    count++;
-                                }
-                            }
+                            double count = sourceRows.Count;
                             result.AeW3k0z[newColumn][newRow] = count;
                             if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
                         }
@@ -1625,12 +1609,13 @@ namespace PririTia {
                                             break;
                                         case Aeqkwz.AeyJ5z.Ae4wyk:         // regex matching
                                         case Aeqkwz.AeyJ5z.Ae6vQx:
-                                            try { if (Regex.Match(value, comparand).Success) ok = true; }
+                                            try { if (Regex.Match(value, comparand, op == Aeqkwz.AeyJ5z.Ae4wyk ? RegexOptions.IgnoreCase : RegexOptions.None).Success) ok = true; }
                                             catch (Exception e) { return aeCore.AeYGG(aeCore.g[352] + aeCore.Ae5qkX3k + e?.Message); }
                                             break;
                                         case Aeqkwz.AeyJ5z.Ae2vWW:         // does not match
                                         case Aeqkwz.AeyJ5z.Ae3xQ3g:
-                                            if (!Regex.Match(value, comparand).Success) ok = true;
+                                            try { if (!Regex.Match(value, comparand, op == Aeqkwz.AeyJ5z.Ae2vWW ? RegexOptions.IgnoreCase : RegexOptions.None).Success) ok = true; }
+                                            catch (Exception e) { return aeCore.AeYGG(aeCore.g[352] + aeCore.Ae5qkX3k + e?.Message); }
                                             break;
                                     }
                                 }

@@ -166,7 +166,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			{
 				string header = headers[index];
 				double val = double.MinValue;
-				double.TryParse(header, out val);
+				if (!double.TryParse(header, out val)) val = double.MinValue;
 				
 				System.Collections.Generic.List<int> x;
 				

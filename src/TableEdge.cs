@@ -214,6 +214,7 @@ class ColumnTable
         {
             if (!StringColumns.TryGetValue(columnIndex, out var result))
             {
+                result = new List<string>();
                 for (int n = 0; n < RowCount; n++)
                 {
                     result.Add(null);
@@ -271,6 +272,7 @@ class ColumnTable
                     result.Add(((DateTime)dates[i]).ToString(format));
             }
         }
+        else result = GetColumnAsStrings(columnIndex);
         return result;
     }
     internal List<string> AeKqV(int columnIndex, string format) => GetColumnAsDateStrings(columnIndex, format);
@@ -383,7 +385,7 @@ class ColumnTable
                         int len = o.Length;
                         var sb = new System.Text.StringBuilder(len);
                         for (int ih = 0; ih < len; ih++)
-                            if (char.IsDigit(o[ih])) sb.Append(o[ih]);
+                            if (char.IsDigit(o[ih]) || (o[ih] == '-' && sb.Length == 0) || (o[ih] == '.' && !sb.ToString().Contains('.'))) sb.Append(o[ih]);
                         o = sb.ToString();
 
                         if (double.TryParse(o, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out d))
@@ -436,7 +438,7 @@ class ColumnTable
             }
             return result.ToArray();
         }
-        return new double?[RowCount];
+        return new double?[rows.Count];
     }
     internal double?[] Aejq2x(int columnIndex, List<int> rows) => GetValuesAsNumbers(columnIndex, rows);
     internal double?[] GetValuesAsNumbers(int columnIndex, List<int> rows)
@@ -460,7 +462,7 @@ class ColumnTable
                         int len = o.Length;
                         var sb = new System.Text.StringBuilder(len);
                         for (int ih = 0; ih < len; ih++)
-                            if (char.IsDigit(o[ih])) sb.Append(o[ih]);
+                            if (char.IsDigit(o[ih]) || (o[ih] == '-' && sb.Length == 0) || (o[ih] == '.' && !sb.ToString().Contains('.'))) sb.Append(o[ih]);
                         o = sb.ToString();
 
                         if (double.TryParse(o, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out parsed))
@@ -484,7 +486,7 @@ class ColumnTable
                 if (d != null) result[i] = dates[i].Value.ToOADate();
             }
         }
-        else result = new double?[RowCount];
+        else result = new double?[rows.Count];
         return result;
     }
     internal List<DateTime?> AeGVj(int columnIndex) => GetDateColumn(columnIndex);
@@ -551,7 +553,7 @@ class ColumnTable
             return result.ToArray();
         }
         else
-            return new DateTime?[RowCount];
+            return new DateTime?[rows.Count];
     }
 
 
@@ -645,6 +647,11 @@ class ColumnTable
                         DateColumns.Add(n - 1, DateColumns[n]);
                         DateColumns.Remove(n);
                         ColumnTypes[n - 1] = 3;
+                        ColumnNames[n - 1] = ColumnNames[n];
+                    }
+                    else
+                    {
+                        ColumnTypes[n - 1] = 0;
                         ColumnNames[n - 1] = ColumnNames[n];
                     }
                 }
@@ -901,6 +908,7 @@ class ColumnTable
                     break;
             }
             if (trimPartial && columnType == 0) return; //revert to simple listing if empty column detected.
+            if (columnType == 0 && scanEnd < lastRow) columnType = 1;
 
             ColumnTypes.Add(column, columnType);
             int dataStart = firstRow;
@@ -1206,7 +1214,7 @@ class ColumnTable
                     }
                 }
                 var key = keyBuilder.ToString();
-                rowsByKey.Add(key, row);
+                rowsByKey.TryAdd(key, row);
             }
             var addedColumns = new Dictionary<string, int>();
             var otherColumns = new Dictionary<string, int>();

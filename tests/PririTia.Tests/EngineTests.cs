@@ -127,6 +127,7 @@ public class EngineTests : IDisposable
 	[InlineData("Country ♦ matches ♦ ^[A-Z]+$|AND Clicks ♦ is less than or equal to ♦ 5", "FR,DE")]
 	[InlineData("B ♦ is greater than or equal to ♦ 7 ♦ ByLetter|OR Date ♦ is after ♦ 2024-01-02", "DE,us,FR")]
 	[InlineData("Date ♦ is on or before ♦ 2024-01-01|OR Clicks ♦ does not equal ♦ 3|AND Country ♦ is not empty", "DE,FR,us")]
+	[InlineData("Country ♦ matches ♦ ^US$|OR Country ♦ does not match ♦ ^[du][es]$", "FR,us,FR")]
 	public async Task FilterComparatorsSelectTheRightRows(string rules, string countries)
 	{
 		Assert.Null(await Run(new[] { "SET Matches=Keep" }.Concat(rules.Split('|').Select(r => "SET Rule=" + r)).Append("RUN Filter").ToArray()));
@@ -141,7 +142,8 @@ public class EngineTests : IDisposable
 	[InlineData("Clicks", "Country", "Maximum", "10|5|7")]
 	[InlineData("Clicks", "Country", "First", "10|5|7")]
 	[InlineData("Clicks", "Country", "Last", "3|5|7")]
-	[InlineData("Clicks", "Country", "Count", "2|1|1")]
+	[InlineData("Clicks", "Country", "Count values", "2|1|1")]
+	[InlineData("Clicks", "Country", "Count", "2|2|1")]
 	[InlineData("Country", "Date", "Join", "DE,FR|DE,us|FR")]
 	[InlineData("Country", "Date", "Last non-blank", "FR|us|FR")]
 	[InlineData("Country", "Date", "Count unique", "2|2|1")]
@@ -213,5 +215,131 @@ public class EngineTests : IDisposable
 		Assert.Equal(aeCore.g[entry] + detail, err);
 		Assert.Equal("Country|Clicks|Date", Headers(Current));
 		Assert.Equal(5, Current.AeQxxj);
+	}
+
+	[Fact]
+	public async Task FilterDoesNotMatchWithABadPatternGivesTheRegularExpressionError()
+	{
+		string err = await Run("SET Matches=Keep", "SET Rule=Country ♦ does not match ♦ [", "RUN Filter");
+
+		Assert.StartsWith(aeCore.g[352], err);
+		Assert.Equal(5, Current.AeQxxj);
+	}
+
+	[Theory]
+	[InlineData("Clicks")]
+	[InlineData("Note")]
+	[InlineData("Day")]
+	public async Task PivotCountCountsEveryRowBlankOrNot(string value)
+	{
+		var t = new aeTable();
+		t.addColumn(new[] { "DE", "DE", "FR" }, "Country");
+		t.addColumn(new[] { "x", "x", "x" }, "Device");
+		t.addColumn(new double?[] { 1, null, null }, "Clicks");
+		t.addColumn(new[] { "a", "", null }, "Note");
+		t.addColumn(new DateTime?[] { new(2024, 1, 1), null, null }, "Day");
+		q.Tables["ᴁ Current Table"] = t;
+
+		Assert.Null(await Run("SET ByName=TRUE", "SET KeepColumn=Country", "SET PivotColumn=Device", "SET ValueColumn=" + value, "SET Aggregation=Count", "RUN Pivot"));
+
+		Assert.Equal("DE|2", Row(Current, 0));
+		Assert.Equal("FR|1", Row(Current, 1));
+	}
+
+	[Fact]
+	public async Task PivotIgnoringCaseFillsTheColumnsOfItsDateRange()
+	{
+		Assert.Null(await Run("SET ByName=TRUE", "SET ignorecase=TRUE", "SET KeepColumn=Country", "SET PivotColumn=Date", "SET ValueColumn=Clicks", "SET Aggregation=Sum",
+			"SET DateRange=TRUE", "SET Period=Month", "SET DateFormat=MMM yyyy", "SET RangeStart=2024-01-01", "SET RangeEnd=2024-02-29", "RUN Pivot"));
+
+		Assert.Equal("Country|Jan 2024|Feb 2024", Headers(Current));
+		Assert.Equal("DE|13|", Row(Current, 0));
+	}
+
+	[Fact]
+	public async Task PivotKeepsGroupsApartWhoseValuesShareAHash()
+	{
+		// Two texts with the same 32-bit hash in this run, found as the pivot would hash them, and a blank beside a zero.
+		var seen = new Dictionary<int, string>();
+		string first = null, second = null;
+		for (int i = 0; second == null; i++)
+		{
+			var hash = new HashCode();
+			hash.Add(("q" + i).GetHashCode());
+			if (seen.TryGetValue(hash.ToHashCode(), out first)) second = "q" + i;
+			else seen.Add(hash.ToHashCode(), "q" + i);
+		}
+		var t = new aeTable();
+		t.addColumn(new[] { first, second, "DE", "FR" }, "Query");
+		t.addColumn(new double?[] { 1, 1, 0, null }, "Position");
+		t.addColumn(new[] { "x", "x", "x", "x" }, "Device");
+		t.addColumn(new double?[] { 1, 2, 3, 4 }, "Clicks");
+		q.Tables["ᴁ Current Table"] = t;
+
+		Assert.Null(await Run("SET ByName=TRUE", "SET KeepColumn=Query", "SET PivotColumn=Device", "SET ValueColumn=Clicks", "SET Aggregation=Sum", "RUN Pivot"));
+		Assert.Equal(first + "," + second + ",DE,FR", Column(Current, 0));
+		Assert.Equal("1,2,3,4", Column(Current, 1));
+
+		q.Tables["ᴁ Current Table"] = t;
+		Assert.Null(await Run("SET ByName=TRUE", "SET KeepColumn=Position", "SET PivotColumn=Device", "SET ValueColumn=Clicks", "SET Aggregation=Sum", "RUN Pivot"));
+		Assert.Equal("1,0,", Column(Current, 0));
+		Assert.Equal("3,3,4", Column(Current, 1));
+	}
+
+	[Fact]
+	public async Task ARecordWhoseImportFailsKeepsItsQueryText()
+	{
+		var record = new aeQueryRecord { Function = "RUN Nobody.Export" };
+
+		var result = await q.Aeq7k5k(record, new CancellationTokenSource());
+
+		Assert.Equal(aeCore.g[91] + "Nobody", result.Status);
+		Assert.Equal("RUN Nobody.Export", result.Function);
+	}
+
+	[Fact]
+	public void TheListTableRemovesAColumnBeforeAHeaderAndLoadsValuesBelowTheScannedRows()
+	{
+		var t = new ColumnTable();
+		t.addColumn(new List<string> { "a", "b" }, "Query");
+		t.addColumn(new List<double?> { 1, 2 }, "Clicks");
+		t.addHeaderColumn("Gap");
+		t.RemoveColumn(1);
+		Assert.Equal("Query|Gap", string.Join("|", t.ColumnNames.Values));
+		Assert.Equal(new[] { 1, 0 }, t.ColumnTypes.Values);
+
+		var cells = new object[2501, 2];
+		cells[0, 0] = "Query";
+		cells[0, 1] = "Page";
+		for (int r = 1; r <= 2500; r++) cells[r, 0] = "q" + r;
+		cells[2400, 1] = "https://example.com/";
+		t = new ColumnTable(cells, true);
+		Assert.Equal(1, t.GetColumnType(1));
+		Assert.Equal(2500, t.GetStringColumn(1).Count);
+		Assert.Equal("https://example.com/", t.GetStringColumn(1)[2399]);
+	}
+
+	[Fact]
+	public void TheTablesMergeRowsSharingAKeyAndReadNumbersWrittenWithSignAndPoint()
+	{
+		var t = new ColumnTable();
+		t.addColumn(new List<string> { "a", "a", "b" }, "Query");
+		t.addColumn(new List<double?> { 1, 2, 3 }, "Clicks");
+		var other = new ColumnTable();
+		other.addColumn(new List<string> { "a", "c" }, "Query");
+		other.addColumn(new List<double?> { 5, 6 }, "Clicks");
+		Assert.Null(t.MergeByKeys(other, new List<string> { "Query" }, "Before "));
+		Assert.Equal("Query|Clicks|Before Clicks", string.Join("|", t.ColumnNames.Values));
+		Assert.Equal(new double?[] { 5, null, null, 6 }, t.GetNumberColumn(2));
+
+		var prices = new[] { "$-1.50", "12.5%", "3 kg" };
+		var list = new ColumnTable();
+		list.addColumn(prices.ToList(), "Price");
+		Assert.Equal(new double?[] { -1.5, 12.5, 3 }, list.GetColumnAsNumbers(0));
+		Assert.Equal(new double?[] { 12.5 }, list.GetValuesAsNumbers(0, new List<int> { 1 }));
+		var table = new aeTable();
+		table.addColumn(prices, "Price");
+		Assert.Equal(new double?[] { -1.5, 12.5, 3 }, table.AeVgQ(0));
+		Assert.Equal(new double?[] { 12.5 }, table.Aejq2x(0, new List<int> { 1 }));
 	}
 }

@@ -200,7 +200,7 @@ namespace PririTia
                 }
             }
 
-            target.Function = aeCore.Ae8w1zY(lines);
+            target.Function = aeCore.Ae8w1zY(lines) ?? target.Function;
             if (!string.IsNullOrEmpty(err) || !Tables.ContainsKey("ᴁ Current Table"))
             {
                 ResetTables();
@@ -672,14 +672,14 @@ namespace PririTia
                 else if (vA.GetType() == typeof(List<string>))
                 {
                     List<string> vAa = (List<string>)vA;
-                    string vAb = string.Empty;
+                    string vAb = null;
                     foreach (var v in vAa)
                     {
-                        if (!string.IsNullOrEmpty(vAb))
+                        if (vAb != null)
                             vAb += ",";
                         vAb += QuoteCsv(v);
                     }
-                    return vAb;
+                    return vAb ?? string.Empty;
                 }
                 else
                     return string.Empty;

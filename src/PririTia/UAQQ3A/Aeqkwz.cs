@@ -63,7 +63,7 @@ namespace PririTia
                 int AeyqR = current.AeQxxj;
 
                 List<string> AeqbWK = Ae8kj7j(aeCore.g[248]);
-                bool hasmissed = false;
+                bool hasmissed = AejWX(aeCore.g[260]);
                 foreach (string ii in AeqbWK)
                 {
                     bool found = false;
@@ -226,6 +226,7 @@ namespace PririTia
                         string key = ColumnDescriptions[ii];
                         double num = double.MinValue;
                         bool isnumeric = double.TryParse(key, out num);
+                        if (!isnumeric) num = double.MinValue;
 
                         if (buffer.TryGetValue(num, out var nn))
                         {
