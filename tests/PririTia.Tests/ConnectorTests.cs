@@ -162,6 +162,23 @@ public class ConnectorTests : IAsyncLifetime
 		Assert.All(table.Ae8qQz8q[1], a => Assert.NotEmpty(a));
 	}
 
+	[Fact]
+	public async Task SplitBySearchTypeWithAFilterComparisonFetchesEachTypeUnderTheFirstFilter()
+	{
+		string account = await SignInAsync("owner@example.com", DateTime.Now.AddHours(1));
+		DateTime end = DateTime.Today.AddDays(-2), start = end.AddDays(-13);
+		(string err, aeTable table) = await RunAsync([Set(413, account), Set(418, Site), Set(419, "query"), Set(421, "clicks"),
+			Set(99, start.ToString("yyyy-MM-dd")), Set(117, end.ToString("yyyy-MM-dd")), Set(466, "contains"), Set(486, "pizza"),
+			Set(464, aeCore.g[98]), Set(508, aeCore.g[98]), Set(511, "contains"), Set(512, "oven"), Command]);
+
+		Assert.Null(err);
+		string[] types = ["image", "video", "news", "web"];
+		Assert.Equal(["query", .. types.Select(t => aeCore.g[49] + t + aeCore.g[50] + Environment.NewLine + "clicks")], table.AeyB4k.Values);
+		for (int i = 0; i < types.Length; i++)
+			Assert.Equal(google.Data.Rows.Where(r => r.Site == Site && r.SearchType == types[i] && r.Date >= start && r.Date <= end && r.Query.Contains("pizza")).Sum(r => r.Clicks),
+				table.AeW3k0z[i + 1].Sum() ?? 0);
+	}
+
 	// The label the connector puts before a period's metric headers.
 	private static string Label(DateTime from, DateTime to) => aeCore.g[49] + from.ToString("yyyy-MM-dd") + aeCore.g[523] + to.ToString("yyyy-MM-dd") + aeCore.g[50] + Environment.NewLine;
 	private static string Set(int name, string value) => aeCore.g[230] + aeCore.g[name] + aeCore.g[412] + value;

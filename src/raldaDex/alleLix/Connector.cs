@@ -713,7 +713,7 @@ namespace PririTia.alleLix {
 						request.Append(dimensionList);
 						request.Append(g[50]);
 					}
-					if (filterGroups.Count > 1) {
+					if (filterGroups.Count == searchTypes.Count) {
 						request.Append(filterGroups[i]);
 					} else if (filterGroups.Count > 0) {
 						request.Append(filterGroups[0]);
