@@ -418,9 +418,9 @@ namespace PririTia.alleLix
             {
                 result.Ae1q7b3j1b = aeCore.g[0];
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                result.Ae1q7b3j1b = "!Exception " + ex.Message;
             }
             return result;
         }
