@@ -361,10 +361,11 @@ namespace PririTia.alleLix
                         try
                         {
                             object[,] rows = decoder.JsonDecode(response, aeCore.g[474], string.Empty);
-                            pageTable = new AeQQz0k(rows, true);
+                            if (rows != null) pageTable = new AeQQz0k(rows, true);
                         }
-                        catch { }
+                        catch { throw; }
                     }
+                    else throw new FormatException(response);
                 }
 
                 if (result.AeQxxj == 0)
