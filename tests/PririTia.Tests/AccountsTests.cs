@@ -174,6 +174,23 @@ public class AccountsTests : IAsyncLifetime
 	}
 
 	[Fact]
+	public async Task SigningInAgainUnderTheStarredNameOfAStoredAccountMakesItTheDefaultWithTheNewToken()
+	{
+		await db.Aey2kw(Owner, aeCore.AeEncrypt("ya29.old"));
+		var (page, answers) = Open("/webmastertools/login");
+		await Callback(await Authorize(Address(page) + "&login_hint=" + Owner));
+		page.WaitForAssertion(() => Assert.Equal(Owner, page.FindAll("input.e-input")[1].GetAttribute("value")), TimeSpan.FromSeconds(10));
+		page.FindAll("input.e-input")[1].Change("*" + Owner);
+		await Click(page, "OK");
+
+		Assert.Equal(["*" + Owner], await answers.WaitAsync(TimeSpan.FromSeconds(10)));
+		Assert.Null(await Stored(Owner));
+		string token = aeCore.AeDecrypt(await Stored("*" + Owner));
+		Assert.NotEqual("ya29.old", token);
+		Assert.Equal(Owner, await Holder(token));
+	}
+
+	[Fact]
 	public async Task TheLoginWindowSignsInAtOnceCopiesItsAddressAndReturnsTheAccountStoredUnderItsReferenceName()
 	{
 		var (page, answers) = Open("/webmastertools/login");

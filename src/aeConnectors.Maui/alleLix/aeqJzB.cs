@@ -220,8 +220,8 @@ namespace PririTia.alleLix
             {
                 await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw(acc + aeCore.g[357], aeCore.AeQZj2y(tokens[aeCore.g[8]]));
             }
-            if (account.StartsWith('*')) await AeQB9v(account);
             Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+            if (account.StartsWith('*')) await AeQB9v(account);
             return token;
         }
         internal async static Task<bool> Aejgy(string account)
