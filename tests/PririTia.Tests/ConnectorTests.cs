@@ -179,6 +179,19 @@ public class ConnectorTests : IAsyncLifetime
 				table.AeW3k0z[i + 1].Sum() ?? 0);
 	}
 
+	// The date helpers the engine gives connectors: on a Sunday the week from Monday is not over, and last week ended seven days before.
+	[Fact]
+	public async Task LastWeekFromMondayEndsOnTheSundayBeforeThisWeeksMonday()
+	{
+		var cts = new CancellationTokenSource();
+		Assert.Null(await core.AeQX8jK.Ae9jyB([Set(100, aeCore.g[111]), Set(118, aeCore.g[111])], false, cts));
+
+		DateTime monday = DateTime.Today.AddDays(-((int)DateTime.Today.DayOfWeek + 6) % 7 - 7);
+		Assert.Equal(monday, await core.AeQX8jK.AeKqG("yyyy-MM-dd", cts));
+		Assert.Equal(monday.AddDays(6), await core.AeQX8jK.AeV8jz("yyyy-MM-dd", cts));
+		Assert.Equal(monday.AddDays(6).ToString("yyyy-MM-dd"), await core.AeQX8jK.Ae0y6g7w("yyyy-MM-dd", cts));
+	}
+
 	// The label the connector puts before a period's metric headers.
 	private static string Label(DateTime from, DateTime to) => aeCore.g[49] + from.ToString("yyyy-MM-dd") + aeCore.g[523] + to.ToString("yyyy-MM-dd") + aeCore.g[50] + Environment.NewLine;
 	private static string Set(int name, string value) => aeCore.g[230] + aeCore.g[name] + aeCore.g[412] + value;

@@ -39,7 +39,7 @@ namespace PririTia
                 }
                 if (endPeriod.StartsWith(aeCore.g[109], StringComparison.Ordinal)) return new DateTime(today.Year, 12, 31).ToString(dateFormat);
                 if (endPeriod.Equals(aeCore.g[110], StringComparison.Ordinal)) { int offset = (int)today.DayOfWeek - (int)DayOfWeek.Sunday; offset += 1; return today.AddDays(-offset).ToString(dateFormat); }
-                if (endPeriod.Equals(aeCore.g[111], StringComparison.Ordinal)) { int offset = (int)today.DayOfWeek - (int)DayOfWeek.Sunday; return today.AddDays(-offset).ToString(dateFormat); }
+                if (endPeriod.Equals(aeCore.g[111], StringComparison.Ordinal)) { int offset = (int)today.DayOfWeek - (int)DayOfWeek.Sunday; if (offset == 0) offset = 7; return today.AddDays(-offset).ToString(dateFormat); }
                 if (endPeriod.Equals(aeCore.g[112], StringComparison.Ordinal)) { return new DateTime(today.Year, today.Month, 1).AddDays(-1).ToString(dateFormat); }
                 if (endPeriod.StartsWith(aeCore.g[113], StringComparison.Ordinal))
                 {
@@ -213,7 +213,7 @@ namespace PririTia
                 }
                 if (endPeriod.StartsWith(aeCore.g[109], StringComparison.Ordinal)) return new DateTime(today.Year, 12, 31);
                 if (endPeriod.Equals(aeCore.g[110], StringComparison.Ordinal)) { int offset = (int)today.DayOfWeek - (int)DayOfWeek.Sunday; offset++; return today.AddDays(-offset); }
-                if (endPeriod.Equals(aeCore.g[111], StringComparison.Ordinal)) { int offset = (int)today.DayOfWeek - (int)DayOfWeek.Sunday; return today.AddDays(-offset); }
+                if (endPeriod.Equals(aeCore.g[111], StringComparison.Ordinal)) { int offset = (int)today.DayOfWeek - (int)DayOfWeek.Sunday; if (offset == 0) offset = 7; return today.AddDays(-offset); }
                 if (endPeriod.Equals(aeCore.g[112], StringComparison.Ordinal)) { return new DateTime(today.Year, today.Month, 1).AddDays(-1); }
                 if (endPeriod.StartsWith(aeCore.g[113], StringComparison.Ordinal))
                 {
