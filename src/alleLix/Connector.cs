@@ -78,7 +78,7 @@ namespace PririTia.alleLix
         {
             if (values.ContainsKey(name) && values[name] != null)
             {
-                if ((values[name] as string).Equals(aeCore.g[98], StringComparison.InvariantCultureIgnoreCase))
+                if ((values[name] as string)?.Equals(aeCore.g[98], StringComparison.InvariantCultureIgnoreCase) == true)
                 {
                     return true;
                 }

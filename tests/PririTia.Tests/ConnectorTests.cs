@@ -192,6 +192,17 @@ public class ConnectorTests : IAsyncLifetime
 		Assert.Equal(monday.AddDays(6).ToString("yyyy-MM-dd"), await core.AeQX8jK.Ae0y6g7w("yyyy-MM-dd", cts));
 	}
 
+	[Fact]
+	public void AFlagKeptAsAListIsReadLikeOneKeptAsText()
+	{
+		var values = new Dictionary<string, object>();
+		Connector.SetValue(values, aeCore.g[422], new List<string> { "false" });
+		Connector.SetValue(values, aeCore.g[423], aeCore.g[98]);
+
+		Assert.False(Connector.IsFlagSet(values, aeCore.g[422]));
+		Assert.True(Connector.IsFlagSet(values, aeCore.g[423]));
+	}
+
 	// The label the connector puts before a period's metric headers.
 	private static string Label(DateTime from, DateTime to) => aeCore.g[49] + from.ToString("yyyy-MM-dd") + aeCore.g[523] + to.ToString("yyyy-MM-dd") + aeCore.g[50] + Environment.NewLine;
 	private static string Set(int name, string value) => aeCore.g[230] + aeCore.g[name] + aeCore.g[412] + value;
