@@ -2586,7 +2586,7 @@ namespace PririTia
 		// Append a character as byte(s) to the buffer.
 		internal static void UrlDecode_AppendCharAsByte(IList buf, char ch, System.Text.Encoding e)
 		{
-			if (ch <= 0x00FF)
+			if (ch <= 0x007F)
 				buf.Add((byte)ch);
 			else
 			{
@@ -2663,7 +2663,7 @@ namespace PririTia
 					}
 					else if ((xchar = UrlDecode_DecodeFromHex(s, i + 1, 2)) != -1)
 					{
-						UrlDecode_AppendCharAsByte(bytes, (char)xchar, e);
+						bytes.Add((byte)xchar);
 						i += 2;
 					}
 					else UrlDecode_AppendCharAsByte(bytes, '%', e);

@@ -195,7 +195,7 @@ namespace PririTia.alleLix
         }
         internal static void AppendChar(IList buf, char ch, Encoding e)
         {
-            if (ch > 255)
+            if (ch > 127)
             {
                 foreach (byte b in e.GetBytes(new char[] { ch }))
                     buf.Add(b);
@@ -267,7 +267,7 @@ namespace PririTia.alleLix
                     }
                     else if ((code = ParseHex(s, pos + 1, 2)) != -1)
                     {
-                        AppendChar(bytes, (char)code, e);
+                        bytes.Add((byte)code);
                         pos += 2;
                     }
                     else
