@@ -516,7 +516,7 @@ namespace PririTia
 				// Close Database..
 				if (DatabaseService != null)
 				{
-					DatabaseService.CloseAsync();
+					Task.Run(() => DatabaseService.CloseAsync()).Wait();
 				}
 
 				// Clean up cancellation handler.
@@ -1123,7 +1123,7 @@ namespace PririTia
 			{
 				string tempFile = fileName + AeStrings[44];
 				string content = await AeHttpRequest(GET, url, null, null, null, null, false, 100, cts).ConfigureAwait(false);
-				if (cts.IsCancellationRequested) return;
+				if (cts.IsCancellationRequested || content.StartsWith('!')) return;
 
 				AeFileWriteContent(tempFile, new List<string> { content });
 				if (AeFileExists(fileName)) AeFileDelete(fileName);
@@ -2120,7 +2120,7 @@ namespace PririTia
 
 			if (cts.IsCancellationRequested)
 			{
-				AeFileAppend(AePath(AeTempFolder, debugFile + AeStrings[67]), AeStrings[0]);
+				if (AeDebugMode && !string.IsNullOrEmpty(debugFile)) AeFileAppend(AePath(AeTempFolder, debugFile + AeStrings[67]), AeStrings[0]);
 				return AeStrings[0];
 			}
 
@@ -2337,7 +2337,7 @@ namespace PririTia
 					}
 				}
 
-				var response = await AeHttpClient.SendAsync(request, cts.Token).ConfigureAwait(false);
+				using var response = await AeHttpClient.SendAsync(request, cts.Token).ConfigureAwait(false);
 
 				if (cts.IsCancellationRequested) return AeStrings[0];
 
@@ -2367,7 +2367,7 @@ namespace PririTia
 				if (AeFileExists(filePrefix + AeStrings[73])) AeFileDelete(filePrefix + AeStrings[73]);
 
 				var uri = new Uri(url);
-				var response = await AeHttpClient.GetAsync(uri);
+				using var response = await AeHttpClient.GetAsync(uri);
 
 				using (var fs = new System.IO.FileStream(filePrefix + AeStrings[72], FileMode.CreateNew))
 				{
