@@ -377,7 +377,7 @@ namespace PririTia.alleLix
             try
             {
                 if (dateFormat.Contains(aeCore.g[121]) && dateFormat.Contains(aeCore.g[122]) && dateFormat.Contains(aeCore.g[123])
-                    && (startDate.Length == 0 || dateFormat.Length == startDate.Length) && (endDate.Length == 0 || dateFormat.Length == endDate.Length))
+                    && (startDate.Length == 0 || dateFormat.Length == startDate.Length) && (endDate.Length == 0 || dateFormat.Length == endDate.Length) && (startDate.Length == 0 || endDate.Length == 0))
                 {
                     int i;
                     int year;

@@ -65,7 +65,7 @@ namespace PririTia
         {
             try
             {
-                if (dateFormat.Contains(aeCore.g[121]) && dateFormat.Contains(aeCore.g[122]) && dateFormat.Contains(aeCore.g[123]) && (startDate.Length == 0 || dateFormat.Length == startDate.Length) && (endDate.Length == 0 || dateFormat.Length == endDate.Length))
+                if (dateFormat.Contains(aeCore.g[121]) && dateFormat.Contains(aeCore.g[122]) && dateFormat.Contains(aeCore.g[123]) && (startDate.Length == 0 || dateFormat.Length == startDate.Length) && (endDate.Length == 0 || dateFormat.Length == endDate.Length) && (startDate.Length == 0 || endDate.Length == 0))
                 {
                     string lengthText = Ae8qqx0b(aeCore.g[124]);
                     string lengthUnit = Ae8qqx0b(aeCore.g[125]);

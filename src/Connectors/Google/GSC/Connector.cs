@@ -14,7 +14,7 @@ namespace PririTia.alleLix
         {
             try
             {
-                if ((dateFormat.Contains(aeCore.g[121]) == true) && (dateFormat.Contains(aeCore.g[122]) == true) && (dateFormat.Contains(aeCore.g[123]) == true) && ((String.IsNullOrEmpty(startDate) == true) || (dateFormat.Length == startDate.Length)) && ((String.IsNullOrEmpty(endDate) == true) || (dateFormat.Length == endDate.Length)))
+                if ((dateFormat.Contains(aeCore.g[121]) == true) && (dateFormat.Contains(aeCore.g[122]) == true) && (dateFormat.Contains(aeCore.g[123]) == true) && ((String.IsNullOrEmpty(startDate) == true) || (dateFormat.Length == startDate.Length)) && ((String.IsNullOrEmpty(endDate) == true) || (dateFormat.Length == endDate.Length)) && ((String.IsNullOrEmpty(startDate) == true) || (String.IsNullOrEmpty(endDate) == true)))
                 {
                     string periodCountText = AeQZGx.Ae8qqx0b(aeCore.g[124]);
                     string periodUnit = AeQZGx.Ae8qqx0b(aeCore.g[125]);
