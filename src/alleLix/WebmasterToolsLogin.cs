@@ -375,7 +375,7 @@ namespace PririTia.alleLix
             aeCore.OpenUrl(url);
             await InvokeAsync(StateHasChanged);
 
-            results = await module_GoogleSearchCons.Authorize(auth, cts).ConfigureAwait(false);
+            results = await module_GoogleSearchCons.Authorize(auth, cts);
 
             if (results.ContainsKey(g[391]))
                 return;
@@ -397,7 +397,7 @@ namespace PririTia.alleLix
                 return;
             }
 
-            hint = await module_GoogleSearchCons.GetAccountName(results, cts).ConfigureAwait(false);
+            hint = await module_GoogleSearchCons.GetAccountName(results, cts);
 
             if (!string.IsNullOrEmpty(hint))
             {
