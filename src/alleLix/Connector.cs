@@ -349,9 +349,10 @@ namespace PririTia.alleLix
                 if (String.IsNullOrEmpty(response))
                     return;
 
-                if (response.StartsWith('!') && result.AeQxxj == 0)
+                if (response.StartsWith('!'))
                 {
-                    return;
+                    if (cts.IsCancellationRequested) return;
+                    throw new Exception(response);
                 }
                 if (!response.StartsWith('!'))
                 {
