@@ -78,7 +78,7 @@ namespace PririTia.alleLix
         {
             if (values.ContainsKey(name) && values[name] != null)
             {
-                if ((values[name] as string).Equals(aeCore.g[98], StringComparison.InvariantCultureIgnoreCase))
+                if ((values[name] as string)?.Equals(aeCore.g[98], StringComparison.InvariantCultureIgnoreCase) == true)
                 {
                     return true;
                 }
@@ -195,7 +195,7 @@ namespace PririTia.alleLix
         }
         internal static void AppendChar(IList buf, char ch, Encoding e)
         {
-            if (ch > 255)
+            if (ch > 127)
             {
                 foreach (byte b in e.GetBytes(new char[] { ch }))
                     buf.Add(b);
@@ -267,7 +267,7 @@ namespace PririTia.alleLix
                     }
                     else if ((code = ParseHex(s, pos + 1, 2)) != -1)
                     {
-                        AppendChar(bytes, (char)code, e);
+                        bytes.Add((byte)code);
                         pos += 2;
                     }
                     else
@@ -349,9 +349,10 @@ namespace PririTia.alleLix
                 if (String.IsNullOrEmpty(response))
                     return;
 
-                if (response.StartsWith('!') && result.AeQxxj == 0)
+                if (response.StartsWith('!'))
                 {
-                    return;
+                    if (cts.IsCancellationRequested) return;
+                    throw new Exception(response);
                 }
                 if (!response.StartsWith('!'))
                 {
@@ -361,10 +362,11 @@ namespace PririTia.alleLix
                         try
                         {
                             object[,] rows = decoder.JsonDecode(response, aeCore.g[474], string.Empty);
-                            pageTable = new AeQQz0k(rows, true);
+                            if (rows != null) pageTable = new AeQQz0k(rows, true);
                         }
-                        catch { }
+                        catch { throw; }
                     }
+                    else throw new FormatException(response);
                 }
 
                 if (result.AeQxxj == 0)

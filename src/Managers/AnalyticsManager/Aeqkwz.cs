@@ -39,7 +39,7 @@ namespace PririTia
                 }
                 if (endPeriod.StartsWith(aeCore.g[109], StringComparison.Ordinal)) return new DateTime(today.Year, 12, 31).ToString(dateFormat);
                 if (endPeriod.Equals(aeCore.g[110], StringComparison.Ordinal)) { int offset = (int)today.DayOfWeek - (int)DayOfWeek.Sunday; offset += 1; return today.AddDays(-offset).ToString(dateFormat); }
-                if (endPeriod.Equals(aeCore.g[111], StringComparison.Ordinal)) { int offset = (int)today.DayOfWeek - (int)DayOfWeek.Sunday; return today.AddDays(-offset).ToString(dateFormat); }
+                if (endPeriod.Equals(aeCore.g[111], StringComparison.Ordinal)) { int offset = (int)today.DayOfWeek - (int)DayOfWeek.Sunday; if (offset == 0) offset = 7; return today.AddDays(-offset).ToString(dateFormat); }
                 if (endPeriod.Equals(aeCore.g[112], StringComparison.Ordinal)) { return new DateTime(today.Year, today.Month, 1).AddDays(-1).ToString(dateFormat); }
                 if (endPeriod.StartsWith(aeCore.g[113], StringComparison.Ordinal))
                 {
@@ -65,7 +65,7 @@ namespace PririTia
         {
             try
             {
-                if (dateFormat.Contains(aeCore.g[121]) && dateFormat.Contains(aeCore.g[122]) && dateFormat.Contains(aeCore.g[123]) && (startDate.Length == 0 || dateFormat.Length == startDate.Length) && (endDate.Length == 0 || dateFormat.Length == endDate.Length))
+                if (dateFormat.Contains(aeCore.g[121]) && dateFormat.Contains(aeCore.g[122]) && dateFormat.Contains(aeCore.g[123]) && (startDate.Length == 0 || dateFormat.Length == startDate.Length) && (endDate.Length == 0 || dateFormat.Length == endDate.Length) && (startDate.Length == 0 || endDate.Length == 0))
                 {
                     string lengthText = Ae8qqx0b(aeCore.g[124]);
                     string lengthUnit = Ae8qqx0b(aeCore.g[125]);
@@ -213,7 +213,7 @@ namespace PririTia
                 }
                 if (endPeriod.StartsWith(aeCore.g[109], StringComparison.Ordinal)) return new DateTime(today.Year, 12, 31);
                 if (endPeriod.Equals(aeCore.g[110], StringComparison.Ordinal)) { int offset = (int)today.DayOfWeek - (int)DayOfWeek.Sunday; offset++; return today.AddDays(-offset); }
-                if (endPeriod.Equals(aeCore.g[111], StringComparison.Ordinal)) { int offset = (int)today.DayOfWeek - (int)DayOfWeek.Sunday; return today.AddDays(-offset); }
+                if (endPeriod.Equals(aeCore.g[111], StringComparison.Ordinal)) { int offset = (int)today.DayOfWeek - (int)DayOfWeek.Sunday; if (offset == 0) offset = 7; return today.AddDays(-offset); }
                 if (endPeriod.Equals(aeCore.g[112], StringComparison.Ordinal)) { return new DateTime(today.Year, today.Month, 1).AddDays(-1); }
                 if (endPeriod.StartsWith(aeCore.g[113], StringComparison.Ordinal))
                 {
