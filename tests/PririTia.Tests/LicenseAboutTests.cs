@@ -176,4 +176,25 @@ public class LicenseAboutTests
 
 		Assert.Null(await Close(page, answers, "Cancel"));
 	}
+
+	// Cancel pressed as the window opens: the size limits are released after the window has gone, and nothing fails.
+	[Fact]
+	public async Task TheAboutWindowCancelledAsItOpensLeavesNoFailureBehind()
+	{
+		var (ctx, page) = Start(NewFolder("db"), NewFolder("export"));
+		using var _ = ctx;
+		var failures = new List<Exception>();
+		EventHandler<System.Runtime.ExceptionServices.FirstChanceExceptionEventArgs> seen = (s, e) => { if (e.Exception is KeyNotFoundException) lock (failures) failures.Add(e.Exception); };
+		AppDomain.CurrentDomain.FirstChanceException += seen;
+		try
+		{
+			var answers = aeCore.AeStaticRef.AeHelper.Ae4kV7v("/about", null, 700, 800, new CancellationTokenSource());
+			Assert.True(SpinWait.SpinUntil(() => aeCore.Ae7qBj6k.ContainsKey("/about"), 5000));
+			await aeCore.Ae7qBj6k["/about"].AeBZg();
+			Assert.Null(await answers.WaitAsync(TimeSpan.FromSeconds(10)));
+			await Task.Delay(1000);
+		}
+		finally { AppDomain.CurrentDomain.FirstChanceException -= seen; }
+		Assert.Empty(failures);
+	}
 }

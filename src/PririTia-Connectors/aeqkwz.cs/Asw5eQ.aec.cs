@@ -164,10 +164,10 @@ namespace PririTia
                     MainThread.BeginInvokeOnMainThread(async () =>
                     {
                         await Task.Delay(250);
-                        aeCore.AegQ4j[url].MinimumWidth = 0;
-                        aeCore.AegQ4j[url].MinimumHeight = 0;
-                        aeCore.AegQ4j[url].MaximumWidth = double.PositiveInfinity;
-                        aeCore.AegQ4j[url].MaximumHeight = double.PositiveInfinity;
+                        w.MinimumWidth = 0;
+                        w.MinimumHeight = 0;
+                        w.MaximumWidth = double.PositiveInfinity;
+                        w.MaximumHeight = double.PositiveInfinity;
                     });
 
                     await b.AeW6k4x.WaitAsync(cts.Token);
