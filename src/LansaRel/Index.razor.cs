@@ -141,6 +141,7 @@ public class Index : ComponentBase
 
             queue = ReadQueue(queueFile);
             DateTime startTime = DateTime.Now;
+            string head = queue.Count > 0 ? queue[0] : null; //the entry startTime counts for
             int wf = 0;//wait counter
             while (queue != null && queue.Count > 0 && !queue[0].Contains(queueEntry))
             {   
@@ -149,6 +150,7 @@ public class Index : ComponentBase
                 //check queue for timeout
                 queue = ReadQueue(queueFile);
                 string q0 = queue[0];
+                if (q0 != head) { head = q0; startTime = DateTime.Now; } //a new head has its own timeout
                 string t = q0.Substring(q0.LastIndexOf(',') + 1);
                 bool okt = int.TryParse(t, out int to); //in minutes
                 if (!okt || to == 0)

@@ -116,4 +116,21 @@ public class BatchTests
 		Assert.Equal(4, core.AeExtensionExitStatus);
 		Assert.Empty(File.ReadAllLines(Queue));
 	}
+
+	// The next head of the queue waits its own timeout from when it came first, not the run's.
+	[Fact]
+	public async Task AHeadThatFollowsATimedOutOneHasItsOwnTimeout()
+	{
+		var (ctx, core, index) = await Start(Entry(DateTime.Now, "/stale.csv", 1), Entry(DateTime.Now, "/next.csv", 1));
+		using var _ = ctx;
+		using var cts = new CancellationTokenSource();
+		var run = Run(index, core, "/nowhere.csv", cts);
+		await Until(() => !File.ReadAllText(Queue).Contains("/stale.csv"), 90);
+		await Task.Delay(TimeSpan.FromSeconds(20));
+		Assert.Contains("/next.csv", File.ReadAllText(Queue));
+		Assert.False(run.IsCompleted);
+		cts.Cancel();
+		await run.WaitAsync(TimeSpan.FromSeconds(15));
+		Assert.Equal(3, core.AeExtensionExitStatus);
+	}
 }
