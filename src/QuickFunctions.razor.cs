@@ -235,6 +235,7 @@ namespace PririTia
 			{
 				AeK9g2b = AeqYBz.Ae7gWG.Ae6qXJV["ᴁ Current Table"].AeyB4k;
 				string previous = AeQXv;
+				AeQXv = null;
 				AexBb.Clear();
 				if (Ae4j1x5x)
 				{
@@ -251,9 +252,10 @@ namespace PririTia
 					// Show column letters when not using column headers
 					for (int i = 0; i < AeK9g2b.Count; i++)
 					{
-						AexBb.Add(aeCore.IndexToLetters(i) + " (" + AeK9g2b[i] + ")");
-						if (AeK9g2b[i] == previous)
-							AeQXv = AeK9g2b[i];
+						string item = aeCore.IndexToLetters(i) + " (" + AeK9g2b[i] + ")";
+						AexBb.Add(item);
+						if (item == previous || AeK9g2b[i] == previous)
+							AeQXv = item;
 					}
 				}
 

@@ -172,7 +172,7 @@ public partial class QuickFunctions: ComponentBase
                     {
                         for (var i = 0; i < investigations.Count; i++)
                         {
-                            if (user.StartsWith(aeCore.IndexToLetters(i) + " " ))
+                            if (user == investigations[i])
                             {
                                 string item = $"{aeCore.IndexToLetters(i)} ({investigations[i]})";
                                 usersInvestigationList.Add(item);
@@ -291,7 +291,7 @@ public partial class QuickFunctions: ComponentBase
                     {
                         for (var i = 0; i < investigations.Count; i++)
                         {
-                            if (user.StartsWith(aeCore.IndexToLetters(i) + " "))
+                            if (user == investigations[i])
                             {
                                 string item = $"{aeCore.IndexToLetters(i)} ({investigations[i]})";
                                 usersInvestigationList.Add(item);

@@ -278,4 +278,66 @@ public class QuickFunctionsTests
 		w.Click(w.Button("OK"));
 		Assert.True(File.Exists(Path.Combine(w.Folder, "out.csv")), w.Record.Status + " | " + w.Record.FilePath);
 	}
+
+	// Shown by letter, the pivot's kept columns stay kept, in the list and in the refreshed preview.
+	[Fact]
+	public void ThePivotsKeptColumnsStayWhenTheColumnsAreShownByLetter()
+	{
+		using var w = new Window();
+		w.Page.Find("select").Change("2");
+		w.Idle();
+		Assert.Equal(new[] { "Query" }, w.Items(0));
+
+		w.Page.Find("input[type=checkbox]").Change(false);
+		w.Idle();
+		Assert.Equal(new[] { "A (Query)" }, w.Items(0));
+		w.Click(w.Page.Find("button.ae-button-refresh"));
+		Assert.Equal(new[] { "Query", "us", "uk" }, w.Table.AeyB4k.Values);
+
+		w.Page.Find("input[type=checkbox]").Change(true);
+		w.Idle();
+		Assert.Equal(new[] { "Query" }, w.Items(0));
+	}
+
+	// By letter, the sort column stays its entry "C (Clicks)" through a refresh, also when a rule by letter was picked while shown by name.
+	[Fact]
+	public void ASortColumnByLetterStaysItsEntryThroughARefresh()
+	{
+		using var w = new Window();
+		IElement Sort() => w.Fieldset(1);
+		Sort().QuerySelector("input[type=checkbox]").Change(false);
+		w.Idle();
+		Sort().QuerySelector("select").Change("2");
+		w.Click(w.Button("Ascending"));
+		string rule = "C" + S + g[135] + S + g[312] + S + g[131];
+		Assert.Equal(new[] { rule }, w.Items(1));
+		w.Click(w.Page.Find("button.ae-button-refresh"));
+		Assert.Equal("C (Clicks)", Sort().QuerySelector("option[selected]").TextContent);
+
+		Sort().QuerySelector("input[type=checkbox]").Change(true);
+		w.Idle();
+		w.Click(w.Item(rule));
+		w.Click(w.Page.Find("button.ae-button-refresh"));
+		Assert.Equal(new[] { "A (Query)", "B (Country)", "C (Clicks)" }, Sort().QuerySelector("select").QuerySelectorAll("option").Select(o => o.TextContent).Where(t => t != ""));
+		Assert.Equal("C (Clicks)", Sort().QuerySelector("option[selected]").TextContent);
+	}
+
+	// By letter, the filter column stays its entry through a refresh; once the pivot has taken it away, the first column is chosen.
+	[Fact]
+	public void AFilterColumnByLetterStaysItsEntryUntilItIsGone()
+	{
+		using var w = new Window();
+		IElement Filter() => w.Fieldset(0);
+		Filter().QuerySelector("input[type=checkbox]").Change(false);
+		w.Idle();
+		Filter().QuerySelector("select").Change("1");
+		w.Idle();
+		w.Click(w.Page.Find("button.ae-button-refresh"));
+		Assert.Equal("B (Country)", Filter().QuerySelector("option[selected]").TextContent);
+
+		w.Page.Find("select").Change("2");
+		w.Idle();
+		Assert.Equal(new[] { "A (Query)", "B (us)", "C (uk)" }, Filter().QuerySelector("select").QuerySelectorAll("option").Select(o => o.TextContent).Where(t => t != ""));
+		Assert.Equal("A (Query)", Filter().QuerySelector("option[selected]").TextContent);
+	}
 }

@@ -805,6 +805,7 @@ namespace PririTia
             {
                 Ae4xG4w = PW!.Workbook.Tables["ᴁ Current Table"].ColumnNames;
                 string? previousSelection    = Ae2ww;
+                Ae2ww    = null;
                 Selected2ColumnNamesS.Clear();
                 if ( AeQY3g )
                 {
@@ -822,10 +823,11 @@ namespace PririTia
                 {
                     for ( int i = 0; i < Ae4xG4w.Count; i++ )
                     {
-                        Selected2ColumnNamesS.Add(aeCore.IndexToLetters(i) + " (" + Ae4xG4w[i] + ")");
-                        if ( Ae4xG4w[i] == previousSelection )
+                        string item = aeCore.IndexToLetters(i) + " (" + Ae4xG4w[i] + ")";
+                        Selected2ColumnNamesS.Add(item);
+                        if ( item == previousSelection || Ae4xG4w[i] == previousSelection )
                         {
-                            Ae2ww = Ae4xG4w[i];
+                            Ae2ww = item;
                             Load_Selected2Column_Only(i, null);
                         }
                     }
