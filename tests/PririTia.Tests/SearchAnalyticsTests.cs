@@ -290,4 +290,21 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		Click("Cancel");
 		Assert.Equal(g[0], (await run.WaitAsync(TimeSpan.FromSeconds(10))).Status);
 	}
+
+	// The collection of data sources reports an item's change; once cleared, a former item's change reports nothing.
+	[Fact]
+	public void AClearedDataSourceCollectionNoLongerReportsItsFormerItems()
+	{
+		var item = new AeQKbG();
+		var list = new PririTia.aeConnector.Aex7k<AeQKbG> { item };
+		int changes = 0;
+		list.CollectionChanged += (s, e) => changes++;
+		item.AeGwJ = "a";
+		Assert.Equal(1, changes);
+
+		list.Clear();
+		changes = 0;
+		item.AeGwJ = "b";
+		Assert.Equal(0, changes);
+	}
 }

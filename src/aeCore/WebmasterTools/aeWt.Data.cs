@@ -56,6 +56,7 @@ namespace PririTia.aeConnector
                 if (e.NewItems != null) { foreach (System.ComponentModel.INotifyPropertyChanged nnpc in e.NewItems) nnpc.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(OnItemPropertyChanged); }
             }
         }
+        protected override void ClearItems() { foreach (T i in this) i.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(OnItemPropertyChanged); base.ClearItems(); }
         void OnItemPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             System.Collections.Specialized.NotifyCollectionChangedEventArgs a = new(System.Collections.Specialized.NotifyCollectionChangedAction.Reset);
