@@ -102,7 +102,11 @@ public class Index : ComponentBase
         }
         catch
         {
-
+            if (aeCore.Ae5q1bQ1g.Aeq1g9zY.Length > 3) //a failed batch export ends with status 1
+            {
+                aeCore.Ae5q1bQ1g.Aeq9x0jW = 1;
+                Application.Current!.Quit();
+            }
         }
     }
 

@@ -99,7 +99,7 @@ namespace PririTia
 
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
-                        aeCore.Current.SetBusy(false);
+                        if (!aeCore.Current.IsBusy) aeCore.Current.SetBusy(false); // a main operation started since keeps its busy state
                     });
                 }
 

@@ -161,7 +161,7 @@ public partial class QueryPage
                     }
                 }
             }
-            catch { }
+            catch (Exception ex) { Ae5g1zB = ex.Message; }
         }
         finally
         {
@@ -588,9 +588,9 @@ public partial class QueryPage
                         }
                         else
                         {
-                            string encoded = HttpUtility.HtmlEncode(textValue);
+                            string encoded = textValue;
                             if (encoded != null && encoded.StartsWith('\'')) encoded = encoded.Substring(1);
-                            SelectedSheetValues[row, column] = encoded;
+                            SelectedSheetValues[row, column] = HttpUtility.HtmlEncode(encoded);
                             SelectedSheetClasses[row, column] = cellClass;
                         }
                         continue;

@@ -702,8 +702,10 @@ namespace PririTia
                 else
                     AeJKJ = null;
             }
-            catch
+            catch (Exception ex)
             {
+                if ( AeY3vW != null)
+                    AeY3vW = "!Exception " + ex?.Message;
                 return false;
             }
             return true;

@@ -266,6 +266,10 @@ public partial class About
 
             LoadDetails();
         }
-        catch { }
+        catch (Exception ex)
+        {
+            if (Status != null)
+                Status = "!Exception " + ex?.Message;
+        }
     }
 }
