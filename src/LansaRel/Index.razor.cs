@@ -102,7 +102,11 @@ public class Index : ComponentBase
         }
         catch
         {
-
+            if (aeCore.Ae5q1bQ1g.Aeq1g9zY.Length > 3) //a failed batch export ends with status 1
+            {
+                aeCore.Ae5q1bQ1g.Aeq9x0jW = 1;
+                Application.Current!.Quit();
+            }
         }
     }
 
@@ -141,6 +145,7 @@ public class Index : ComponentBase
 
             queue = ReadQueue(queueFile);
             DateTime startTime = DateTime.Now;
+            string head = queue.Count > 0 ? queue[0] : null; //the entry startTime counts for
             int wf = 0;//wait counter
             while (queue != null && queue.Count > 0 && !queue[0].Contains(queueEntry))
             {   
@@ -149,6 +154,7 @@ public class Index : ComponentBase
                 //check queue for timeout
                 queue = ReadQueue(queueFile);
                 string q0 = queue[0];
+                if (q0 != head) { head = q0; startTime = DateTime.Now; } //a new head has its own timeout
                 string t = q0.Substring(q0.LastIndexOf(',') + 1);
                 bool okt = int.TryParse(t, out int to); //in minutes
                 if (!okt || to == 0)
