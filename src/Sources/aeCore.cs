@@ -1092,13 +1092,15 @@ namespace PririTia
 		internal async Task<bool> AeCheckLatestVersion(bool force, CancellationTokenSource cts)
 		{
 			string versionFile = AePath(AeUserFolder, AeExtensionName + AeStrings[41]);
-			DateTime nextCheck = AeFileCreationTime(versionFile).AddDays(6);
+			DateTime lastCheck = AeFileCreationTime(versionFile);
+			DateTime nextCheck = lastCheck.AddDays(6);
 			if (force || nextCheck < DateTime.Today)
 			{
 				await AeDownloadFile(AeStrings[42] + AeExtensionName + AeStrings[41], versionFile, cts);
 				if (AeFileExists(versionFile))
 				{
-					AeFileSetCreationTime(versionFile, DateTime.Now);
+					// A failed download keeps the old time, so the next start tries again.
+					if (AeFileCreationTime(versionFile) != lastCheck) AeFileSetCreationTime(versionFile, DateTime.Now);
 					List<string> lines = AeFileReadContent(versionFile);
 					foreach (string line in lines)
 					{
