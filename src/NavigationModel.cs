@@ -11,24 +11,24 @@ namespace PririTia
         {
             if (!Ae6qXJV.ContainsKey("ᴁ Current Table")) Ae6qXJV.Add("ᴁ Current Table", new aeTable(this));
 
-            string mode = Ae8qqx0b(aeCore.g[279]);
-            bool useAlternateMode = mode.Equals(aeCore.g[280], StringComparison.OrdinalIgnoreCase);
+            string mode = Ae8qqx0b(aeCore.AeStrings[279]);
+            bool useAlternateMode = mode.Equals(aeCore.AeStrings[280], StringComparison.OrdinalIgnoreCase);
 
             bool firstOption = false;
-            if (useOptions) firstOption = AejWX(aeCore.g[281]);
+            if (useOptions) firstOption = AejWX(aeCore.AeStrings[281]);
 
             bool secondOption = false;
-            if (useOptions) secondOption = AejWX(aeCore.g[282]);
+            if (useOptions) secondOption = AejWX(aeCore.AeStrings[282]);
 
             bool errorIfEmpty = false;
-            if (useOptions) errorIfEmpty = AejWX(aeCore.g[283]);
+            if (useOptions) errorIfEmpty = AejWX(aeCore.AeStrings[283]);
 
-            List<string> columns = Ae8kj7j(aeCore.g[284]);
+            List<string> columns = Ae8kj7j(aeCore.AeStrings[284]);
 
             aeTable table = Ae6qXJV["ᴁ Current Table"];
 
             if (errorIfEmpty && table.AeQxxj == 0)
-                return aeCore.g[285];
+                return aeCore.AeStrings[285];
 
             if (table.AeQxxj == 0) return null;
 
@@ -38,7 +38,7 @@ namespace PririTia
 
             if (errorIfEmpty && result.AeQxxj == 0)
             {
-                return aeCore.g[285];
+                return aeCore.AeStrings[285];
             }
 
             return null;
@@ -52,32 +52,32 @@ namespace PririTia
             if (table.AeQxxj == 0) return null;
 
             bool byName = true;
-            if (Ae0bV8w(aeCore.g[250]))
+            if (Ae0bV8w(aeCore.AeStrings[250]))
             {
-                byName = !AejWX(aeCore.g[250]);
+                byName = !AejWX(aeCore.AeStrings[250]);
             }
-            else if (!AejWX(aeCore.g[247]))
+            else if (!AejWX(aeCore.AeStrings[247]))
             {
                 byName = false;
             }
             string columnLetters = string.Empty;
-            if (useOptions) columnLetters = AeK5yy(aeCore.g[251]);
-            List<string> columnNames = Ae8kj7j(aeCore.g[286]);
+            if (useOptions) columnLetters = AeK5yy(aeCore.AeStrings[251]);
+            List<string> columnNames = Ae8kj7j(aeCore.AeStrings[286]);
             bool ignoreCase = false;
             if (useOptions) ignoreCase = AejWX("ignorecase");
-            string dateColumn = Ae8qqx0b(aeCore.g[287]);
+            string dateColumn = Ae8qqx0b(aeCore.AeStrings[287]);
             bool flagA = false;
-            if (useOptions) flagA = AejWX(aeCore.g[288]);
+            if (useOptions) flagA = AejWX(aeCore.AeStrings[288]);
             bool flagB = false;
-            if (useOptions) flagB = AejWX(aeCore.g[289]);
+            if (useOptions) flagB = AejWX(aeCore.AeStrings[289]);
             bool flagC = false;
-            if (useOptions) flagC = AejWX(aeCore.g[290]);
-            string valueColumn = Ae8qqx0b(aeCore.g[291]);
-            string aggregateName = Ae8qqx0b(aeCore.g[292]);
+            if (useOptions) flagC = AejWX(aeCore.AeStrings[290]);
+            string valueColumn = Ae8qqx0b(aeCore.AeStrings[291]);
+            string aggregateName = Ae8qqx0b(aeCore.AeStrings[292]);
             Aeqkwz.AeY0yw aggregate = AevgZ(aggregateName);
             string dateFormat = null;
-            if (useOptions) dateFormat = Ae8qqx0b(aeCore.g[293]);
-            if (dateFormat == aeCore.g[294]) dateFormat = Ae8qqx0b(aeCore.g[295]);
+            if (useOptions) dateFormat = Ae8qqx0b(aeCore.AeStrings[293]);
+            if (dateFormat == aeCore.AeStrings[294]) dateFormat = Ae8qqx0b(aeCore.AeStrings[295]);
             if (string.IsNullOrEmpty(dateFormat)) dateFormat = "yyyy-MM-dd";
 
             List<int> columnIndexes = new();
@@ -88,7 +88,7 @@ namespace PririTia
                     string[] letters = columnLetters.Split(',');
                     foreach (string letter in letters)
                     {
-                        int index = aeCore.Aew4wb(letter);
+                        int index = aeCore.AeColumnToIndex(letter);
                         columnIndexes.Add(index);
                     }
                 }
@@ -97,7 +97,7 @@ namespace PririTia
             {
                 foreach (string letter in columnNames)
                 {
-                    int index = aeCore.Aew4wb(letter);
+                    int index = aeCore.AeColumnToIndex(letter);
                     columnIndexes.Add(index);
                 }
             }
@@ -155,38 +155,38 @@ namespace PririTia
             else
             {
                 if (dateColumn.Contains(' ')) dateColumn = dateColumn.Substring(0, dateColumn.IndexOf(' '));
-                dateIndex = aeCore.Aew4wb(dateColumn);
+                dateIndex = aeCore.AeColumnToIndex(dateColumn);
                 if (valueColumn.Contains(' ')) valueColumn = valueColumn.Substring(0, valueColumn.IndexOf(' '));
-                valueIndex = aeCore.Aew4wb(valueColumn);
+                valueIndex = aeCore.AeColumnToIndex(valueColumn);
                 valueType = table.Aeg7v3q(valueIndex);
             }
 
-            if (dateIndex < 0) return aeCore.g[296];
-            if (valueIndex < 0) return aeCore.g[297];
+            if (dateIndex < 0) return aeCore.AeStrings[296];
+            if (valueIndex < 0) return aeCore.AeStrings[297];
 
-            bool useDateRange = AejWX(aeCore.g[298]);
+            bool useDateRange = AejWX(aeCore.AeStrings[298]);
 
             if (useDateRange)
             {
                 if (useOptions)
                 {
-                    string periodName = Ae8qqx0b(aeCore.g[299]);
+                    string periodName = Ae8qqx0b(aeCore.AeStrings[299]);
                     Aeqkwz.Aej2k7b period = AeJw1z(periodName);
 
-                    bool extraFlag = AejWX(aeCore.g[300]);
-                    string startText = Ae8qqx0b(aeCore.g[301]);
+                    bool extraFlag = AejWX(aeCore.AeStrings[300]);
+                    string startText = Ae8qqx0b(aeCore.AeStrings[301]);
 
-                    bool relativeToEnd = AejWX(aeCore.g[302]);
-                    bool wholePeriods = AejWX(aeCore.g[303]);
-                    int periodCount = Aew8w3z(aeCore.g[124]);
+                    bool relativeToEnd = AejWX(aeCore.AeStrings[302]);
+                    bool wholePeriods = AejWX(aeCore.AeStrings[303]);
+                    int periodCount = Aew8w3z(aeCore.AeStrings[124]);
 
-                    string unitName = Ae8qqx0b(aeCore.g[304]);
+                    string unitName = Ae8qqx0b(aeCore.AeStrings[304]);
                     Aeqkwz.Ae1qJ6wZ unit = AeGvX(unitName);
 
-                    bool otherFlag = AejWX(aeCore.g[305]);
-                    string endText = Ae8qqx0b(aeCore.g[306]);
+                    bool otherFlag = AejWX(aeCore.AeStrings[305]);
+                    string endText = Ae8qqx0b(aeCore.AeStrings[306]);
 
-                    string endModeName = Ae8qqx0b(aeCore.g[307]);
+                    string endModeName = Ae8qqx0b(aeCore.AeStrings[307]);
                     Aeqkwz.AebQV endMode = AekQ5w(endModeName);
 
                     DateTime minDate = DateTime.MaxValue;
@@ -413,14 +413,14 @@ namespace PririTia
 
             var table = Ae6qXJV["ᴁ Current Table"]; if (table.AeQxxj == 0) return null;
 
-            string filterMode = Ae8qqx0b(aeCore.g[308]) ?? string.Empty;
-            List<string> formulas = Ae8kj7j(aeCore.g[309]);
-            bool appendRules = false; if (useOptions) appendRules = AejWX(aeCore.g[310]);
-            bool useAlternateOperand = false; if (useOptions) useAlternateOperand = AejWX(aeCore.g[311]);
-            string operand = aeCore.g[312]; if (useAlternateOperand) operand = aeCore.g[313];
+            string filterMode = Ae8qqx0b(aeCore.AeStrings[308]) ?? string.Empty;
+            List<string> formulas = Ae8kj7j(aeCore.AeStrings[309]);
+            bool appendRules = false; if (useOptions) appendRules = AejWX(aeCore.AeStrings[310]);
+            bool useAlternateOperand = false; if (useOptions) useAlternateOperand = AejWX(aeCore.AeStrings[311]);
+            string operand = aeCore.AeStrings[312]; if (useAlternateOperand) operand = aeCore.AeStrings[313];
 
             List<string> rules = new();
-            if (filterMode.StartsWith(aeCore.g[314], StringComparison.OrdinalIgnoreCase))
+            if (filterMode.StartsWith(aeCore.AeStrings[314], StringComparison.OrdinalIgnoreCase))
             {
                 if (useOptions)
                 {
@@ -430,11 +430,11 @@ namespace PririTia
                         {
                             if (appendRules)
                             {
-                                rules.Add(aeCore.IndexToLetters(column) + aeCore.Ae5qkX3k + aeCore.g[135] + aeCore.Ae5qkX3k + operand + aeCore.Ae5qkX3k + aeCore.g[131]);
+                                rules.Add(aeCore.IndexToLetters(column) + aeCore.AeContinuation + aeCore.AeStrings[135] + aeCore.AeContinuation + operand + aeCore.AeContinuation + aeCore.AeStrings[131]);
                             }
                             else
                             {
-                                rules.Insert(0, aeCore.IndexToLetters(column) + aeCore.Ae5qkX3k + aeCore.g[135] + aeCore.Ae5qkX3k + operand + aeCore.Ae5qkX3k + aeCore.g[131]);
+                                rules.Insert(0, aeCore.IndexToLetters(column) + aeCore.AeContinuation + aeCore.AeStrings[135] + aeCore.AeContinuation + operand + aeCore.AeContinuation + aeCore.AeStrings[131]);
                             }
                         }
                     }
@@ -477,7 +477,7 @@ namespace PririTia
                     filtered.addColumn(selected, table.Aeq7jvB(col));
                 }
                 else filtered.AegQ3w(table.Aeq7jvB(col));
-                if (cts.IsCancellationRequested) { await Task.Yield(); return aeCore.g[0]; }
+                if (cts.IsCancellationRequested) { await Task.Yield(); return aeCore.AeStrings[0]; }
             }
             Ae6qXJV["ᴁ Current Table"] = filtered;
             return null;
@@ -488,9 +488,9 @@ namespace PririTia
             if (!Ae6qXJV.ContainsKey("ᴁ Current Table")) Ae6qXJV.Add("ᴁ Current Table", new aeTable(this));
 
             aeTable table = Ae6qXJV["ᴁ Current Table"]; if (table.AeQxxj == 0) return null;
-            bool keep = true; if (useOptions) keep = AejWX(aeCore.g[315]);
-            bool top = true; if (useOptions) top = AejWX(aeCore.g[316]);
-            int count = Aew8w3z(aeCore.g[317]);
+            bool keep = true; if (useOptions) keep = AejWX(aeCore.AeStrings[315]);
+            bool top = true; if (useOptions) top = AejWX(aeCore.AeStrings[316]);
+            int count = Aew8w3z(aeCore.AeStrings[317]);
             if (count > 0)
             {
                 var result = new aeTable(this);
@@ -539,7 +539,7 @@ namespace PririTia
                     {
                         result.AegQ3w(table.Aeq7jvB(column));
                     }
-                    if (cts.IsCancellationRequested) { await Task.Yield(); return aeCore.g[0]; }
+                    if (cts.IsCancellationRequested) { await Task.Yield(); return aeCore.AeStrings[0]; }
                 }
                 Ae6qXJV["ᴁ Current Table"] = result;
             }
@@ -551,32 +551,32 @@ namespace PririTia
             if (!Ae6qXJV.ContainsKey("ᴁ Current Table")) Ae6qXJV.Add("ᴁ Current Table", new aeTable(this));
             Ae3qXx0z = null;
 
-            string folder = Ae8qqx0b(aeCore.g[318]);
+            string folder = Ae8qqx0b(aeCore.AeStrings[318]);
             if (string.IsNullOrEmpty(folder))
             {
-                folder = aeCore.Aex4kB;
+                folder = aeCore.AeDocumentsFolder;
             }
 
-            string fileName = Ae8qqx0b(aeCore.g[319]);
-            string delimiter = Ae8qqx0b(aeCore.g[320]);
-            string extension = aeCore.g[67];
-            if (delimiter.Equals(aeCore.g[321], StringComparison.OrdinalIgnoreCase)) delimiter = Ae8qqx0b(aeCore.g[322]);
-            if (delimiter.Equals(aeCore.g[323], StringComparison.OrdinalIgnoreCase)) delimiter = char.ToString(' ');
-            else if (delimiter.Equals(aeCore.g[324], StringComparison.OrdinalIgnoreCase))
+            string fileName = Ae8qqx0b(aeCore.AeStrings[319]);
+            string delimiter = Ae8qqx0b(aeCore.AeStrings[320]);
+            string extension = aeCore.AeStrings[67];
+            if (delimiter.Equals(aeCore.AeStrings[321], StringComparison.OrdinalIgnoreCase)) delimiter = Ae8qqx0b(aeCore.AeStrings[322]);
+            if (delimiter.Equals(aeCore.AeStrings[323], StringComparison.OrdinalIgnoreCase)) delimiter = char.ToString(' ');
+            else if (delimiter.Equals(aeCore.AeStrings[324], StringComparison.OrdinalIgnoreCase))
             {
                 delimiter = char.ToString(','); 
-                extension = aeCore.g[73];
+                extension = aeCore.AeStrings[73];
             }
-            else if (delimiter.Equals(aeCore.g[325], StringComparison.OrdinalIgnoreCase))
+            else if (delimiter.Equals(aeCore.AeStrings[325], StringComparison.OrdinalIgnoreCase))
             {
                 delimiter = "\t"; 
-                extension = aeCore.g[326];
+                extension = aeCore.AeStrings[326];
             }
-            else if (delimiter.Equals(aeCore.g[327], StringComparison.OrdinalIgnoreCase)) delimiter = aeCore.g[328];
-            else if (delimiter.Equals(aeCore.g[329], StringComparison.OrdinalIgnoreCase)) delimiter = Environment.NewLine;
+            else if (delimiter.Equals(aeCore.AeStrings[327], StringComparison.OrdinalIgnoreCase)) delimiter = aeCore.AeStrings[328];
+            else if (delimiter.Equals(aeCore.AeStrings[329], StringComparison.OrdinalIgnoreCase)) delimiter = Environment.NewLine;
 
-            string dateFormat = Ae8qqx0b(aeCore.g[330]);
-            string timestampFormat = Ae8qqx0b(aeCore.g[331]);
+            string dateFormat = Ae8qqx0b(aeCore.AeStrings[330]);
+            string timestampFormat = Ae8qqx0b(aeCore.AeStrings[331]);
             string baseName = System.IO.Path.GetFileNameWithoutExtension(fileName);
 
             var ext = System.IO.Path.GetExtension(fileName);
@@ -597,7 +597,7 @@ namespace PririTia
             }
 
             bool firstOption = false, secondOption = false;
-            if (useOptions) { firstOption = AejWX(aeCore.g[332]); secondOption = AejWX(aeCore.g[333]); }
+            if (useOptions) { firstOption = AejWX(aeCore.AeStrings[332]); secondOption = AejWX(aeCore.AeStrings[333]); }
             if (string.IsNullOrEmpty(dateFormat)) dateFormat = "yyyy-MM-dd";
 
             var table = Ae6qXJV["ᴁ Current Table"];

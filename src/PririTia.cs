@@ -401,7 +401,7 @@ namespace PririTia {
                     double?[] numbers = new double?[length];
                     for (int i = startRow; i <= lastRow; i++) {
                         object cell = cells[i, c];
-                        numbers[i - startRow] = aeCore.AeqKV0g(cell);            
+                        numbers[i - startRow] = aeCore.AeToDouble(cell);            
                     }
                     AeW3k0z.Add(newColumn, numbers);
                     if (numbers.Length > AeQxxj) AeQxxj = numbers.Length;
@@ -409,7 +409,7 @@ namespace PririTia {
                     DateTime?[] dates = new DateTime?[length];
                     for (int i = startRow; i <= lastRow; i++) {
                         object cell = cells[i, c];
-                        dates[i - startRow] = aeCore.AeQwGB(cell);
+                        dates[i - startRow] = aeCore.AeToDateTime(cell);
                     }
                     AeQZgk.Add(newColumn, dates);
                     if (dates.Length > AeQxxj) AeQxxj = dates.Length;
@@ -426,8 +426,8 @@ namespace PririTia {
                         }
                         else AeyB4k.Add(newColumn, String.Empty);
                     }
-                    else if (firstCol == 1) AeyB4k.Add(newColumn, aeCore.g[344] + aeCore.AeWQw(c));
-                    else AeyB4k.Add(newColumn, aeCore.g[344] + aeCore.IndexToLetters(c));
+                    else if (firstCol == 1) AeyB4k.Add(newColumn, aeCore.AeStrings[344] + aeCore.AeNumberToLetters(c));
+                    else AeyB4k.Add(newColumn, aeCore.AeStrings[344] + aeCore.IndexToLetters(c));
                     newColumn++;
                 }
             }
@@ -710,7 +710,7 @@ namespace PririTia {
                     list.Add(row);
                     intersections.Add(key, list);              // row intersection and list of return rows
                 }
-                if (cts.IsCancellationRequested) return aeCore.AeYGG(aeCore.g[0]);      // ABORT!
+                if (cts.IsCancellationRequested) return aeCore.AeErrorTable(aeCore.AeStrings[0]);      // ABORT!
 
                 if (limitSize && (columnBySplit.Count * sourceRowByNewRow.Count) > maxCells) {        // Up to max values
                     limitReached = true;
@@ -718,10 +718,10 @@ namespace PririTia {
                 }                
                 processedRows++;
             } // end for each for loop
-            aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[345] + columnBySplit.Count.ToString());
-            aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[346] + sourceRowByNewRow.Count.ToString());
+            aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[345] + columnBySplit.Count.ToString());
+            aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[346] + sourceRowByNewRow.Count.ToString());
             if (limitReached) {
-                aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[347] + processedRows.ToString() + "/" + AeQxxj.ToString());
+                aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[347] + processedRows.ToString() + "/" + AeQxxj.ToString());
             }
 
             int newRowCount = sourceRowByNewRow.Count;     // number of rows in the new table
@@ -750,7 +750,7 @@ namespace PririTia {
 
             if (cts.IsCancellationRequested) {
                 await Task.Yield();
-                return aeCore.AeYGG(aeCore.g[0]);      // ABORT!
+                return aeCore.AeErrorTable(aeCore.AeStrings[0]);      // ABORT!
             }
 
             if (valueType == 1) {
@@ -788,7 +788,7 @@ namespace PririTia {
                                 break;                                              // the first non-blank one sets the value
                             }
                         }
-                        if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                        if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
                 } else if (aggregation == Aeqkwz.AeY0yw.AegkK) {
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -801,7 +801,7 @@ namespace PririTia {
                                 result.Ae8qQz8q[newColumn][newRow] = vs;
                             }
                         }
-                        if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                        if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
                 } else if (aggregation == Aeqkwz.AeY0yw.AeqVjj) {
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -816,7 +816,7 @@ namespace PririTia {
                                 length = vs.Length;                              // the longest value will win
                             }
                         }
-                        if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                        if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
                 } else if (aggregation == Aeqkwz.AeY0yw.Ae5qxWq) {
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -831,7 +831,7 @@ namespace PririTia {
                                 length = vs.Length;                              // the shortest value will win
                             }
                         }
-                        if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                        if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
                 } else if (aggregation == Aeqkwz.AeY0yw.AejzwK) {
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -846,7 +846,7 @@ namespace PririTia {
                             }
                         }
                         result.Ae8qQz8q[newColumn][newRow] = String.Join(',', unique);
-                        if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                        if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
                 }
 
@@ -866,7 +866,7 @@ namespace PririTia {
                                     break;                                              // the first non-blank one sets the value
                                 }
                             }
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Aeq8g2k5j) {      // last
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -879,7 +879,7 @@ namespace PririTia {
                                     result.AeW3k0z[newColumn][newRow] = number;
                                 }
                             }
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Ae0gk2j) {      // first nonzero
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -893,7 +893,7 @@ namespace PririTia {
                                     break;                                              // the first nonzero one sets the value
                                 }
                             }
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.AeQzqW) {      // last nonzero
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -906,7 +906,7 @@ namespace PririTia {
                                     result.AeW3k0z[newColumn][newRow] = number;
                                 }
                             }
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Ae9jzg2q) {      // sum
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -921,7 +921,7 @@ namespace PririTia {
                                 }
                             }
                             result.AeW3k0z[newColumn][newRow] = sum;
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Aeq0v3q8g) {      // average
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -938,7 +938,7 @@ namespace PririTia {
                                 }
                             }
                             if (count > 0) result.AeW3k0z[newColumn][newRow] = sum / count;
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Aeq8b0y4x) {      // median
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -964,7 +964,7 @@ namespace PririTia {
                             } else if (numbers.Count > 0) {
                                 result.AeW3k0z[newColumn][newRow] = numbers[0];
                             }
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.AeJzwW) {      // Q1
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -987,7 +987,7 @@ namespace PririTia {
                             } else if (numbers.Count > 0) {
                                 result.AeW3k0z[newColumn][newRow] = numbers[0];
                             }
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.AeJzWg) {      // Q3
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -1012,7 +1012,7 @@ namespace PririTia {
                             } else if (numbers.Count > 0) {
                                 result.AeW3k0z[newColumn][newRow] = numbers[0];
                             }
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.AeqVJK) {      // min
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -1027,7 +1027,7 @@ namespace PririTia {
                                     extreme = (double)number;
                                 }
                             }
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Ae3qv0j0x) {      // max
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -1042,7 +1042,7 @@ namespace PririTia {
                                     extreme = (double)number;
                                 }
                             }
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Ae2q1w9z4x) {      // count
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -1057,7 +1057,7 @@ namespace PririTia {
                                 }
                             }
                             result.AeW3k0z[newColumn][newRow] = count;
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Aew5yq) {      // count rows
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -1066,7 +1066,7 @@ namespace PririTia {
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             double count = sourceRows.Count;
                             result.AeW3k0z[newColumn][newRow] = count;
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Aeq9zQK) {      // unique nonblank
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -1081,7 +1081,7 @@ namespace PririTia {
                                 }
                             }
                             result.AeW3k0z[newColumn][newRow] = (double)unique.Count;
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     }
                 } else if (Ae1gwb[valueColumn] == 1) {      // if a string value item and numeric aggregator, then we need to aggregate spliters by the requested values criteria
@@ -1098,7 +1098,7 @@ namespace PririTia {
                                 }
                             }
                             result.AeW3k0z[newColumn][newRow] = count;
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Aew5yq) {      // count rows
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -1107,7 +1107,7 @@ namespace PririTia {
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             double count = sourceRows.Count;
                             result.AeW3k0z[newColumn][newRow] = count;
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Aeq9zQK) {      // unique nonblank
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -1122,7 +1122,7 @@ namespace PririTia {
                                 }
                             }
                             result.AeW3k0z[newColumn][newRow] = (double)unique.Count;
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     }
                 } else if (Ae1gwb[valueColumn] == 3) {      // if a DateTime value item and numeric aggregator, then we need to aggregate spliters by the requested values criteria
@@ -1139,7 +1139,7 @@ namespace PririTia {
                                 }
                             }
                             result.AeW3k0z[newColumn][newRow] = count;
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Aew5yq) {      // count rows
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -1148,7 +1148,7 @@ namespace PririTia {
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             double count = sourceRows.Count;
                             result.AeW3k0z[newColumn][newRow] = count;
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     } else if (aggregation == Aeqkwz.AeY0yw.Aeq9zQK) {      // unique nonblank
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -1163,7 +1163,7 @@ namespace PririTia {
                                 }
                             }
                             result.AeW3k0z[newColumn][newRow] = (double)unique.Count;
-                            if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                            if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     }
                 }
@@ -1181,7 +1181,7 @@ namespace PririTia {
                                 break;                                              // the first non-blank one sets the value
                             }
                         }
-                        if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                        if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
                 } else if (aggregation == Aeqkwz.AeY0yw.AegkK) {      // last
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -1194,7 +1194,7 @@ namespace PririTia {
                                 result.AeQZgk[newColumn][newRow] = dt;
                             }
                         }
-                        if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                        if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
                 } else if (aggregation == Aeqkwz.AeY0yw.Ae5qX8y2q) {      // min
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -1209,7 +1209,7 @@ namespace PririTia {
                                 extreme = (DateTime)dt;
                             }
                         }
-                        if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                        if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
                 } else if (aggregation == Aeqkwz.AeY0yw.Aeq8bYj) {      // max
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
@@ -1224,7 +1224,7 @@ namespace PririTia {
                                 extreme = (DateTime)dt;
                             }
                         }
-                        if (cts.IsCancellationRequested) { return aeCore.AeYGG(aeCore.g[0]); }      // ABORT!
+                        if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
                 }
             }
@@ -1464,23 +1464,23 @@ namespace PririTia {
                 if (expression != null && expression.EndsWith(Char.ToString(' ') + Char.ToString((char)9830)))
                     expression += " ";     // fix trimmed trailing spaces
                 bool startsGroup = false;
-                if (expression.StartsWith(aeCore.g[348])) {
+                if (expression.StartsWith(aeCore.AeStrings[348])) {
                     expression = expression.Substring(4);
                     startsGroup = false;
-                } else if (expression.StartsWith(aeCore.g[349])) {
+                } else if (expression.StartsWith(aeCore.AeStrings[349])) {
                     expression = expression.Substring(3);
                     startsGroup = true;
                 }
                 if (i == 0) startsGroup = false;  //no OR for 1st expression
 
                 bool byLetter = false;
-                if (expression.Contains(aeCore.g[131])) byLetter = true;
-                string[] parts = expression.Split(new string[] { aeCore.Ae5qkX3k }, StringSplitOptions.None);
+                if (expression.Contains(aeCore.AeStrings[131])) byLetter = true;
+                string[] parts = expression.Split(new string[] { aeCore.AeContinuation }, StringSplitOptions.None);
                 if (parts.GetLength(0) > 1) {
                     string columnName = parts[0];        // column name
                     int column = -1;
                     if (byLetter) {
-                        column = aeCore.Aew4wb(columnName);
+                        column = aeCore.AeColumnToIndex(columnName);
                     } else {
                         for (int c = 0; c < AeyB4k.Count; c++) {    // find column name in headers
                             if (Aeq7jvB(c).Equals(columnName, StringComparison.OrdinalIgnoreCase)) {
@@ -1490,7 +1490,7 @@ namespace PririTia {
                         }
                     }
                     if (column == -1) {
-                        result.Ae9qg8kG = aeCore.g[350] + columnName;
+                        result.Ae9qg8kG = aeCore.AeStrings[350] + columnName;
                         return result;
                     }
                     int type = Aeg7v3q(column);
@@ -1498,7 +1498,7 @@ namespace PririTia {
                     filterType[i] = type;
                     if (type == 1) {
                         string tok = parts[1];
-                        if (expression.Contains(aeCore.g[132])) tok += aeCore.g[351];
+                        if (expression.Contains(aeCore.AeStrings[132])) tok += aeCore.AeStrings[351];
                         fs[i] = Aeqkwz.AevJx(tok);
                         if (parts.GetLength(0) > 2) vs[i] = parts[2];
                     } else if (type == 2) {
@@ -1553,9 +1553,9 @@ namespace PririTia {
                                 } else if (op == Aeqkwz.AeyJ5z.AeGKY || op == Aeqkwz.AeyJ5z.AeVW7y) {
                                     ok = true;
                                 } else if (op == Aeqkwz.AeyJ5z.AeYwW || op == Aeqkwz.AeyJ5z.Ae1k8bg) {
-                                    if (aeCore.AeQzKQ(value)) ok = true;
+                                    if (aeCore.AeIsNumber(value)) ok = true;
                                 } else if (op == Aeqkwz.AeyJ5z.Aevqv || op == Aeqkwz.AeyJ5z.AeJ3yV) {
-                                    if (!aeCore.AeQzKQ(value)) ok = true;
+                                    if (!aeCore.AeIsNumber(value)) ok = true;
                                 } else if (!String.IsNullOrEmpty(comparand)) // beyond this point , don't care about null            
                                   {
                                     switch (op) {
@@ -1610,12 +1610,12 @@ namespace PririTia {
                                         case Aeqkwz.AeyJ5z.Ae4wyk:         // regex matching
                                         case Aeqkwz.AeyJ5z.Ae6vQx:
                                             try { if (Regex.Match(value, comparand, op == Aeqkwz.AeyJ5z.Ae4wyk ? RegexOptions.IgnoreCase : RegexOptions.None).Success) ok = true; }
-                                            catch (Exception e) { return aeCore.AeYGG(aeCore.g[352] + aeCore.Ae5qkX3k + e?.Message); }
+                                            catch (Exception e) { return aeCore.AeErrorTable(aeCore.AeStrings[352] + aeCore.AeContinuation + e?.Message); }
                                             break;
                                         case Aeqkwz.AeyJ5z.Ae2vWW:         // does not match
                                         case Aeqkwz.AeyJ5z.Ae3xQ3g:
                                             try { if (!Regex.Match(value, comparand, op == Aeqkwz.AeyJ5z.Ae2vWW ? RegexOptions.IgnoreCase : RegexOptions.None).Success) ok = true; }
-                                            catch (Exception e) { return aeCore.AeYGG(aeCore.g[352] + aeCore.Ae5qkX3k + e?.Message); }
+                                            catch (Exception e) { return aeCore.AeErrorTable(aeCore.AeStrings[352] + aeCore.AeContinuation + e?.Message); }
                                             break;
                                     }
                                 }
@@ -1715,7 +1715,7 @@ namespace PririTia {
 
                 if (cts.IsCancellationRequested) {
                     await Task.Yield();
-                    return aeCore.AeYGG(aeCore.g[0]);      // ABORT!
+                    return aeCore.AeErrorTable(aeCore.AeStrings[0]);      // ABORT!
                 }
             }
 
@@ -1782,7 +1782,7 @@ namespace PririTia {
                     }
                 } else if (!skipEmptyColumns) result.AegQ3w(AeyB4k[c]);
                 if (cts.IsCancellationRequested) {
-                    return aeCore.AeYGG(aeCore.g[0]);      // ABORT!
+                    return aeCore.AeErrorTable(aeCore.AeStrings[0]);      // ABORT!
                 }
             }
             return result;        // return new aeTable
@@ -1835,7 +1835,7 @@ namespace PririTia {
                         lineCount++;
                         if (cts.IsCancellationRequested) {
                             await Task.Yield();
-                            return aeCore.g[0];      // ABORT!
+                            return aeCore.AeStrings[0];      // ABORT!
                         }
                     }
                 } else {
@@ -1881,13 +1881,13 @@ namespace PririTia {
                         lineCount++;
                         if (cts.IsCancellationRequested) {
                             await Task.Yield();
-                            return aeCore.g[0];      // ABORT!
+                            return aeCore.AeStrings[0];      // ABORT!
                         }
                     }
                 }
-                return lineCount.ToString() + aeCore.g[353];
+                return lineCount.ToString() + aeCore.AeStrings[353];
             } catch (Exception e) {
-                return "!Exception " + aeCore.g[238] + aeCore.Ae5qkX3k + e?.Message;
+                return "!Exception " + aeCore.AeStrings[238] + aeCore.AeContinuation + e?.Message;
             }
         }
 

@@ -6,21 +6,21 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
                                                         bool execute,
                                                         System.Threading.CancellationTokenSource cts)
 {
-	if (cts.IsCancellationRequested) return aeCore.g[0];
+	if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 	if (!Ae6qXJV.ContainsKey("ᴁ Current Table")) Ae6qXJV.Add("ᴁ Current Table", new aeTable(this));
 	aeTable current = Ae6qXJV["ᴁ Current Table"];
-	if (Ae8wkG.ContainsKey(aeCore.g[247]))
+	if (Ae8wkG.ContainsKey(aeCore.AeStrings[247]))
 	{
 		aeTable result = new aeTable(this);
 		System.Collections.Generic.SortedDictionary<int, string> headers = current.AeyB4k;
 		System.Collections.Generic.SortedDictionary<int, int> types = current.Ae1gwb;
 		int columnCount = current.AeyB4k.Count;
-		System.Collections.Generic.List<string> names = Ae8kj7j(aeCore.g[248]); bool errorIfMissing = false;
-		if (execute) errorIfMissing = AejWX(aeCore.g[260]);
+		System.Collections.Generic.List<string> names = Ae8kj7j(aeCore.AeStrings[248]); bool errorIfMissing = false;
+		if (execute) errorIfMissing = AejWX(aeCore.AeStrings[260]);
 		
 		foreach (string name in names)
 		{
-			if (cts.IsCancellationRequested) return aeCore.g[0];
+			if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 			bool found = false;
 			
 			for (int index = 0; index < columnCount; index++)
@@ -39,26 +39,26 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			}
 			if (!found)
 			{
-				if (errorIfMissing) return aeCore.g[249] + name;
+				if (errorIfMissing) return aeCore.AeStrings[249] + name;
 				else result.AegQ3w(name);
 			}
 		}
 		
 		Ae6qXJV["ᴁ Current Table"] = result;
 	}
-	else if (Ae8wkG.ContainsKey(aeCore.g[252]))
+	else if (Ae8wkG.ContainsKey(aeCore.AeStrings[252]))
 	{
 		int columnCount = current.AeyB4k.Count;
 		System.Collections.Generic.SortedDictionary<int, string> headers = current.AeyB4k;
 		System.Collections.Generic.SortedDictionary<int, int> types = current.Ae1gwb;
 		System.Collections.Generic.List<int> selected = new System.Collections.Generic.List<int>();
 		
-		System.Collections.Generic.List<string> letters = Ae8kj7j(aeCore.g[253]);
+		System.Collections.Generic.List<string> letters = Ae8kj7j(aeCore.AeStrings[253]);
 		foreach (string letter in letters)
 		{
 			if (letter != "ZZZ")
 			{
-				int index = aeCore.Aew4wb(letter);
+				int index = aeCore.AeColumnToIndex(letter);
 				
 				if (index < columnCount) selected.Add(index);
 			}
@@ -77,9 +77,9 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			}
 		}
 		
-		if (Ae8wkG.ContainsKey(aeCore.g[254]))
+		if (Ae8wkG.ContainsKey(aeCore.AeStrings[254]))
 		{
-			bool descending = AejWX(aeCore.g[255]);
+			bool descending = AejWX(aeCore.AeStrings[255]);
 			System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<int>> groups = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<int>>();
 			
 			System.Collections.Generic.List<string> sortKeys = new System.Collections.Generic.List<string>();
@@ -115,7 +115,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			}
 			for (int col  = 0; col < columnCount; col ++)
 			{
-				if (cts.IsCancellationRequested) return aeCore.g[0];
+				if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 				if (!selected.Contains(col))
 				{
 					if (types[col] == 1) result.addColumn(current.AeG0v8v(col), headers[col]);
@@ -153,9 +153,9 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			
 			Ae6qXJV["ᴁ Current Table"] = result;
 		}
-		else if (Ae8wkG.ContainsKey(aeCore.g[256]))
+		else if (Ae8wkG.ContainsKey(aeCore.AeStrings[256]))
 		{
-			bool descending = AejWX(aeCore.g[255]);
+			bool descending = AejWX(aeCore.AeStrings[255]);
 			System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<int>> groups = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<int>>();
 			
 			System.Collections.Generic.List<double> sortKeys = new System.Collections.Generic.List<double>();
@@ -195,7 +195,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			}
 			for (int col  = 0; col < columnCount; col ++)
 			{
-				if (cts.IsCancellationRequested) return aeCore.g[0];
+				if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 				if (!selected.Contains(col))
 				{
 					if (types[col] == 1) result.addColumn(current.AeG0v8v(col), headers[col]);
@@ -233,9 +233,9 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			
 			Ae6qXJV["ᴁ Current Table"] = result;
 		}
-		else if (Ae8wkG.ContainsKey(aeCore.g[257]))
+		else if (Ae8wkG.ContainsKey(aeCore.AeStrings[257]))
 		{
-			bool descending = AejWX(aeCore.g[255]);
+			bool descending = AejWX(aeCore.AeStrings[255]);
 			System.Collections.Generic.Dictionary<System.DateTime, System.Collections.Generic.List<int>> groups = new System.Collections.Generic.Dictionary<System.DateTime, System.Collections.Generic.List<int>>();
 			
 			System.Collections.Generic.List<System.DateTime> sortKeys = new System.Collections.Generic.List<System.DateTime>();
@@ -275,7 +275,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			}
 			for (int col  = 0; col < columnCount; col ++)
 			{
-				if (cts.IsCancellationRequested) return aeCore.g[0];
+				if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 				if (!selected.Contains(col))
 				{
 					if (types[col] == 1) result.addColumn(current.AeG0v8v(col), headers[col]);
@@ -314,7 +314,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			Ae6qXJV["ᴁ Current Table"] = result;
 		}
 	}
-	else if (Ae8wkG.ContainsKey(aeCore.g[258]))
+	else if (Ae8wkG.ContainsKey(aeCore.AeStrings[258]))
 	{
 		System.Collections.Generic.SortedDictionary<int, string> headers = current.AeyB4k;
 		System.Collections.Generic.SortedDictionary<int, int> types = current.Ae1gwb;
@@ -343,7 +343,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			
 			for (int s1 = 0; s1 < segments.Length; s1 ++)
 			{
-				if (cts.IsCancellationRequested) return aeCore.g[0];
+				if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 				string part = segments[s1];
 				if (part.Contains(char.ToString('-')))
 				{
@@ -407,7 +407,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			
 			for (int level = 0; level < integration; level ++)
 			{
-				if (cts.IsCancellationRequested) return aeCore.g[0];
+				if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 				if (segments.Length > level)
 				{
 					if (counters[c, level] == 0)
@@ -430,7 +430,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 					{
 						for (int pad = 0; pad < padding; pad ++)
 						{
-							keyBuilder.Append(aeCore.g[259]);
+							keyBuilder.Append(aeCore.AeStrings[259]);
 						}
 					}
 					keyBuilder.Append(digits);
@@ -439,7 +439,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 				{
 					for (int j = 0; j < width; j ++)
 					{
-						keyBuilder.Append(aeCore.g[259]);
+						keyBuilder.Append(aeCore.AeStrings[259]);
 					}
 				}
 			}
@@ -491,7 +491,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 		int newRowCount = rowCount * slotCount;
 		for (int groupCount = groupNames.Count, i = 0; i < groupCount; i ++)
 		{
-			if (cts.IsCancellationRequested) return aeCore.g[0];
+			if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 			int type = groupTypes[i];
 			if (type == 1)
 			{
@@ -515,7 +515,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 		}
 		for (int c = 0; c < columnCount; c ++)
 		{
-			if (cts.IsCancellationRequested) return aeCore.g[0];
+			if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 			int groupIndex = groupOf[c];
 			int targetType = groupTypes[groupIndex];
 			if (targetType != types[c])
@@ -527,7 +527,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 		}
 		for (int r = 0; r < rowCount; r ++)
 		{
-			if (cts.IsCancellationRequested) return aeCore.g[0];
+			if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 			System.Collections.Generic.List<int> usedSlots = new System.Collections.Generic.List<int>();
 			for (int c = 0; c < columnCount; c ++)
 			{
@@ -614,24 +614,24 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			}
 		}
 
-		if (cts.IsCancellationRequested) return aeCore.g[0];
+		if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 		aeTable cleaned = result.Ae2j8k3w(true, false);
 		Ae6qXJV["ᴁ Current Table"] = cleaned;
 	}
-	else if (Ae8wkG.ContainsKey(aeCore.g[261]))
+	else if (Ae8wkG.ContainsKey(aeCore.AeStrings[261]))
 	{
 		if (execute)
 		{
 			aeTable result = new aeTable(this);
 			System.Collections.Generic.SortedDictionary<int, string> headers = current.AeyB4k;
 			System.Collections.Generic.SortedDictionary<int, int> types = current.Ae1gwb;
-			System.Collections.Generic.List<string> removeNames = Ae8kj7j(aeCore.g[262]);
-			System.Collections.Generic.List<string> removeLetters = Ae8kj7j(aeCore.g[263]);
+			System.Collections.Generic.List<string> removeNames = Ae8kj7j(aeCore.AeStrings[262]);
+			System.Collections.Generic.List<string> removeLetters = Ae8kj7j(aeCore.AeStrings[263]);
 			if (removeNames.Count > 0)
 			{
 				for (int count = headers.Count, index = 0; index < count; index ++)
 				{
-					if (cts.IsCancellationRequested) return aeCore.g[0];
+					if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 					if (!removeNames.Contains(headers[index]))
 					{
 						if (types[index] == 3) result.addColumn(current.AeGVj(index), headers[index]);
@@ -645,7 +645,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			{
 				for (int count = headers.Count, index = 0; index < count; index ++)
 				{
-					if (cts.IsCancellationRequested) return aeCore.g[0];
+					if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 					string columnLetters = aeCore.IndexToLetters(index);
 					if (!removeLetters.Contains(columnLetters))
 					{
@@ -660,32 +660,32 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			Ae6qXJV["ᴁ Current Table"] = result;
 		}
 	}
-	else if (Ae8wkG.ContainsKey(aeCore.g[264]))
+	else if (Ae8wkG.ContainsKey(aeCore.AeStrings[264]))
 	{
 		if (execute)
 		{
 			aeTable result = new aeTable(this);
 			System.Collections.Generic.SortedDictionary<int, string> headers = current.AeyB4k;
 			System.Collections.Generic.SortedDictionary<int, int> types = current.Ae1gwb;
-			System.Collections.Generic.List<string> targetNames = Ae8kj7j(aeCore.g[265]);
-			System.Collections.Generic.List<string> targetLetters = Ae8kj7j(aeCore.g[266]);
-			string newName = Ae8qqx0b(aeCore.g[267]);
+			System.Collections.Generic.List<string> targetNames = Ae8kj7j(aeCore.AeStrings[265]);
+			System.Collections.Generic.List<string> targetLetters = Ae8kj7j(aeCore.AeStrings[266]);
+			string newName = Ae8qqx0b(aeCore.AeStrings[267]);
 			if (newName.Contains(char.ToString('!'))) newName = await Ae2xVW(newName, cts);
-			string fillValue = Ae8qqx0b(aeCore.g[268]);
+			string fillValue = Ae8qqx0b(aeCore.AeStrings[268]);
 			if (fillValue.Contains(char.ToString('!'))) fillValue = await Ae2xVW(fillValue, cts);
-			string fillType = Ae8qqx0b(aeCore.g[269]);
-			if (string.IsNullOrEmpty(fillType)) fillType = aeCore.g[270];
-			bool insertAfter = AejWX(aeCore.g[271]);
+			string fillType = Ae8qqx0b(aeCore.AeStrings[269]);
+			if (string.IsNullOrEmpty(fillType)) fillType = aeCore.AeStrings[270];
+			bool insertAfter = AejWX(aeCore.AeStrings[271]);
 			if (targetNames.Count > 0)
 			{
 				for (int count = headers.Count, index = 0; index < count; index ++)
 				{
-					if (cts.IsCancellationRequested) return aeCore.g[0];
+					if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 					if (!insertAfter)
 					{
 						if (targetNames.Contains(headers[index]))
 						{
-							if (fillType == aeCore.g[272])
+							if (fillType == aeCore.AeStrings[272])
 							{
 								System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
 								for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(r + 1);
@@ -693,33 +693,33 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 							}
 							else if (!string.IsNullOrEmpty(fillValue))
 							{
-								if (fillType == aeCore.g[270])
+								if (fillType == aeCore.AeStrings[270])
 								{
 									string[] values = new string[current.AeQxxj];
 									for (int r = 0; r < current.AeQxxj; r ++) values[r] = fillValue;
 									result.addColumn(values, newName);
 								}
-								else if (fillType == aeCore.g[273])
+								else if (fillType == aeCore.AeStrings[273])
 								{
 									System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
 									for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(System.Convert.ToDouble(fillValue, System.Globalization.CultureInfo.CurrentCulture));
 									result.addColumn(values, newName);
 								}
-								else if (fillType == aeCore.g[274])
+								else if (fillType == aeCore.AeStrings[274])
 								{
-									if (fillValue.Equals(aeCore.g[275], System.StringComparison.OrdinalIgnoreCase))
+									if (fillValue.Equals(aeCore.AeStrings[275], System.StringComparison.OrdinalIgnoreCase))
 									{
 										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
 										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today);
 										result.addColumn(values, newName);
 									}
-									else if (fillValue.Equals(aeCore.g[276], System.StringComparison.OrdinalIgnoreCase))
+									else if (fillValue.Equals(aeCore.AeStrings[276], System.StringComparison.OrdinalIgnoreCase))
 									{
 										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
 										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Now);
 										result.addColumn(values, newName);
 									}
-									else if (fillValue.Equals(aeCore.g[277], System.StringComparison.OrdinalIgnoreCase))
+									else if (fillValue.Equals(aeCore.AeStrings[277], System.StringComparison.OrdinalIgnoreCase))
 									{
 										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
 										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today.AddDays(-1));
@@ -744,7 +744,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 					{
 						if (targetNames.Contains(headers[index]))
 						{
-							if (fillType == aeCore.g[272])
+							if (fillType == aeCore.AeStrings[272])
 							{
 								System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
 								for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(r + 1);
@@ -752,33 +752,33 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 							}
 							else if (!string.IsNullOrEmpty(fillValue))
 							{
-								if (fillType == aeCore.g[270])
+								if (fillType == aeCore.AeStrings[270])
 								{
 									string[] values = new string[current.AeQxxj];
 									for (int r = 0; r < current.AeQxxj; r ++) values[r] = fillValue;
 									result.addColumn(values, newName);
 								}
-								else if (fillType == aeCore.g[273])
+								else if (fillType == aeCore.AeStrings[273])
 								{
 									System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
 									for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(System.Convert.ToDouble(fillValue, System.Globalization.CultureInfo.CurrentCulture));
 									result.addColumn(values, newName);
 								}
-								else if (fillType == aeCore.g[274])
+								else if (fillType == aeCore.AeStrings[274])
 								{
-									if (fillValue.Equals(aeCore.g[275], System.StringComparison.OrdinalIgnoreCase))
+									if (fillValue.Equals(aeCore.AeStrings[275], System.StringComparison.OrdinalIgnoreCase))
 									{
 										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
 										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today);
 										result.addColumn(values, newName);
 									}
-									else if (fillValue.Equals(aeCore.g[276], System.StringComparison.OrdinalIgnoreCase))
+									else if (fillValue.Equals(aeCore.AeStrings[276], System.StringComparison.OrdinalIgnoreCase))
 									{
 										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
 										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Now);
 										result.addColumn(values, newName);
 									}
-									else if (fillValue.Equals(aeCore.g[277], System.StringComparison.OrdinalIgnoreCase))
+									else if (fillValue.Equals(aeCore.AeStrings[277], System.StringComparison.OrdinalIgnoreCase))
 									{
 										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
 										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today.AddDays(-1));
@@ -801,13 +801,13 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			{
 				for (int count = headers.Count, index = 0; index < count; index ++)
 				{
-					if (cts.IsCancellationRequested) return aeCore.g[0];
+					if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 					string columnLetters = aeCore.IndexToLetters(index);
 					if (!insertAfter)
 					{
 						if (targetLetters.Contains(columnLetters))
 						{
-							if (fillType == aeCore.g[272])
+							if (fillType == aeCore.AeStrings[272])
 							{
 								System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
 								for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(r + 1);
@@ -815,33 +815,33 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 							}
 							else if (!string.IsNullOrEmpty(fillValue))
 							{
-								if (fillType == aeCore.g[270])
+								if (fillType == aeCore.AeStrings[270])
 								{
 									string[] values = new string[current.AeQxxj];
 									for (int r = 0; r < current.AeQxxj; r ++) values[r] = fillValue;
 									result.addColumn(values, newName);
 								}
-								else if (fillType == aeCore.g[273])
+								else if (fillType == aeCore.AeStrings[273])
 								{
 									System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
 									for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(System.Convert.ToDouble(fillValue, System.Globalization.CultureInfo.CurrentCulture));
 									result.addColumn(values, newName);
 								}
-								else if (fillType == aeCore.g[274])
+								else if (fillType == aeCore.AeStrings[274])
 								{
-									if (fillValue.Equals(aeCore.g[275], System.StringComparison.OrdinalIgnoreCase))
+									if (fillValue.Equals(aeCore.AeStrings[275], System.StringComparison.OrdinalIgnoreCase))
 									{
 										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
 										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today);
 										result.addColumn(values, newName);
 									}
-									else if (fillValue.Equals(aeCore.g[276], System.StringComparison.OrdinalIgnoreCase))
+									else if (fillValue.Equals(aeCore.AeStrings[276], System.StringComparison.OrdinalIgnoreCase))
 									{
 										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
 										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Now);
 										result.addColumn(values, newName);
 									}
-									else if (fillValue.Equals(aeCore.g[277], System.StringComparison.OrdinalIgnoreCase))
+									else if (fillValue.Equals(aeCore.AeStrings[277], System.StringComparison.OrdinalIgnoreCase))
 									{
 										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
 										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today.AddDays(-1));
@@ -866,7 +866,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 					{
 						if (targetLetters.Contains(columnLetters))
 						{
-							if (fillType == aeCore.g[272])
+							if (fillType == aeCore.AeStrings[272])
 							{
 								System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
 								for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(r + 1);
@@ -874,33 +874,33 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 							}
 							else if (!string.IsNullOrEmpty(fillValue))
 							{
-								if (fillType == aeCore.g[270])
+								if (fillType == aeCore.AeStrings[270])
 								{
 									string[] values = new string[current.AeQxxj];
 									for (int r = 0; r < current.AeQxxj; r ++) values[r] = fillValue;
 									result.addColumn(values, newName);
 								}
-								else if (fillType == aeCore.g[273])
+								else if (fillType == aeCore.AeStrings[273])
 								{
 									System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
 									for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(System.Convert.ToDouble(fillValue, System.Globalization.CultureInfo.CurrentCulture));
 									result.addColumn(values, newName);
 								}
-								else if (fillType == aeCore.g[274])
+								else if (fillType == aeCore.AeStrings[274])
 								{
-									if (fillValue.Equals(aeCore.g[275], System.StringComparison.OrdinalIgnoreCase))
+									if (fillValue.Equals(aeCore.AeStrings[275], System.StringComparison.OrdinalIgnoreCase))
 									{
 										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
 										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today);
 										result.addColumn(values, newName);
 									}
-									else if (fillValue.Equals(aeCore.g[276], System.StringComparison.OrdinalIgnoreCase))
+									else if (fillValue.Equals(aeCore.AeStrings[276], System.StringComparison.OrdinalIgnoreCase))
 									{
 										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
 										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Now);
 										result.addColumn(values, newName);
 									}
-									else if (fillValue.Equals(aeCore.g[277], System.StringComparison.OrdinalIgnoreCase))
+									else if (fillValue.Equals(aeCore.AeStrings[277], System.StringComparison.OrdinalIgnoreCase))
 									{
 										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
 										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today.AddDays(-1));
@@ -922,11 +922,11 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			Ae6qXJV["ᴁ Current Table"] = result;
 		}
 	}
-	else if (Ae8wkG.ContainsKey(aeCore.g[250]))
+	else if (Ae8wkG.ContainsKey(aeCore.AeStrings[250]))
 	{
-		if (Ae8wkG.ContainsKey(aeCore.g[278]))
+		if (Ae8wkG.ContainsKey(aeCore.AeStrings[278]))
 		{
-			System.Collections.Generic.List<string> renames = Ae8kj7j(aeCore.g[278]);
+			System.Collections.Generic.List<string> renames = Ae8kj7j(aeCore.AeStrings[278]);
 			foreach (string cmd in renames)
 			{
 				int spc = (cmd ?? string.Empty).IndexOf(' ');
@@ -936,7 +936,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 					string letter = cmd.Substring(0, spc);
 					string text = cmd.Substring(spc + 1);
 					
-					int target = aeCore.Aew4wb(letter);
+					int target = aeCore.AeColumnToIndex(letter);
 					
 					while (target > current.AeyB4k.Count - 1) current.AegQ3w(string.Empty);
 					
@@ -945,20 +945,20 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			}
 		}
 		
-		if (Ae8wkG.ContainsKey(aeCore.g[251]))
+		if (Ae8wkG.ContainsKey(aeCore.AeStrings[251]))
 		{
 			aeTable result = new aeTable(this);
 			System.Collections.Generic.SortedDictionary<int, string> headers = current.AeyB4k;
 			System.Collections.Generic.SortedDictionary<int, int> types = current.Ae1gwb;
 			
-			string cmd = AeK5yy(aeCore.g[251]);
+			string cmd = AeK5yy(aeCore.AeStrings[251]);
 			
 			string[] letterList = (cmd ?? string.Empty).Split(',');
 			
 			foreach (string letter in letterList)
 			{
-				if (cts.IsCancellationRequested) return aeCore.g[0];
-				int index = aeCore.Aew4wb(letter);
+				if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
+				int index = aeCore.AeColumnToIndex(letter);
 				
 				if (index < current.AeyB4k.Count)
 				{

@@ -40,25 +40,25 @@ namespace PririTia
 					if (AeQY3g)
 					{
 						sb.Append(Ae2ww);
-						sb.Append(aeCore.Ae5qkX3k).Append(functionName);
-						sb.Append(aeCore.Ae5qkX3k).Append(argument);
+						sb.Append(aeCore.AeContinuation).Append(functionName);
+						sb.Append(aeCore.AeContinuation).Append(argument);
 					}
 					else
 					{
 						string prefix = Ae2ww;
-						if (prefix != null && prefix.Contains(aeCore.g[427]))
-							prefix = prefix.Substring(0, prefix.IndexOf(aeCore.g[427]));
+						if (prefix != null && prefix.Contains(aeCore.AeStrings[427]))
+							prefix = prefix.Substring(0, prefix.IndexOf(aeCore.AeStrings[427]));
 						sb.Append(prefix);
-						sb.Append(aeCore.Ae5qkX3k).Append(functionName);
-						sb.Append(aeCore.Ae5qkX3k).Append(argument);
-						sb.Append(aeCore.Ae5qkX3k).Append(aeCore.g[131]);
+						sb.Append(aeCore.AeContinuation).Append(functionName);
+						sb.Append(aeCore.AeContinuation).Append(argument);
+						sb.Append(aeCore.AeContinuation).Append(aeCore.AeStrings[131]);
 					}
 
 					List<string> existing = await Ae2qxy();
 					if (existing.Count > 0)
 					{
 						await Ae8xk3g.AddItemsAsync(
-							new string[] { aeCore.g[348] + sb.ToString() });
+							new string[] { aeCore.AeStrings[348] + sb.ToString() });
 						IEnumerable<string> mod = await Ae2qxy();
 						if (mod != null)
 						{
@@ -87,7 +87,7 @@ namespace PririTia
 
 				await AeJB2x();
 				await AeJKX(cts);
-				await AeqYBz.Ae7gWG.Aex6q4q(cts);
+				await AeqYBz.Engine.Aex6q4q(cts);
 			}
 			catch (Exception ex)
 			{
@@ -99,17 +99,17 @@ namespace PririTia
 		private async Task Ae0qYY()
 		{
 			AeqwJz.Clear();
-			using (AeQX2xW guard = new AeQX2xW(AeqYBz.AeJzkX))
+			using (OperationScope guard = new OperationScope(AeqYBz.CancellationSource))
 			{
 				await AeJB2x();
-				await AeJKX(guard.AeJzkX);
+				await AeJKX(guard.LinkedSource);
 			}
 		}
 
 		private void Load_Selected2Column_Only(int columnIndex, string current) => Ae0qGx(columnIndex, current);
 		private void Ae0qGx(int columnIndex, string current)
 		{
-			SortedDictionary<int, int> columnTypes = AeqYBz.Ae7gWG.Ae6qXJV["ᴁ Current Table"].Ae1gwb;
+			SortedDictionary<int, int> columnTypes = AeqYBz.Engine.Ae6qXJV["ᴁ Current Table"].Ae1gwb;
 			ObservableCollection<string> functions = new ObservableCollection<string>();
 			string? selected = null;
 			if (columnTypes.ContainsKey(columnIndex))
@@ -118,20 +118,20 @@ namespace PririTia
 				{
 					foreach (string s in new string[]
 						{
-									aeCore.g[142],
-									aeCore.g[163],
-									aeCore.g[139],
-									aeCore.g[151],
-									aeCore.g[140],
-									aeCore.g[141],
-									aeCore.g[143],
-									aeCore.g[144],
-									aeCore.g[154],
-									aeCore.g[164],
-									aeCore.g[152],
-									aeCore.g[153],
-									aeCore.g[155],
-									aeCore.g[161]
+									aeCore.AeStrings[142],
+									aeCore.AeStrings[163],
+									aeCore.AeStrings[139],
+									aeCore.AeStrings[151],
+									aeCore.AeStrings[140],
+									aeCore.AeStrings[141],
+									aeCore.AeStrings[143],
+									aeCore.AeStrings[144],
+									aeCore.AeStrings[154],
+									aeCore.AeStrings[164],
+									aeCore.AeStrings[152],
+									aeCore.AeStrings[153],
+									aeCore.AeStrings[155],
+									aeCore.AeStrings[161]
 						})
 					{
 						functions.Add(s);
@@ -145,12 +145,12 @@ namespace PririTia
 				{
 					foreach (string s in new string[]
 						{
-									aeCore.g[139],
-									aeCore.g[151],
-									aeCore.g[167],
-									aeCore.g[168],
-									aeCore.g[169],
-									aeCore.g[170]
+									aeCore.AeStrings[139],
+									aeCore.AeStrings[151],
+									aeCore.AeStrings[167],
+									aeCore.AeStrings[168],
+									aeCore.AeStrings[169],
+									aeCore.AeStrings[170]
 						})
 					{
 						functions.Add(s);
@@ -164,12 +164,12 @@ namespace PririTia
 				{
 					foreach (string s in new string[]
 						{
-									aeCore.g[139],
-									aeCore.g[151],
-									aeCore.g[171],
-									aeCore.g[172],
-									aeCore.g[173],
-									aeCore.g[174]
+									aeCore.AeStrings[139],
+									aeCore.AeStrings[151],
+									aeCore.AeStrings[171],
+									aeCore.AeStrings[172],
+									aeCore.AeStrings[173],
+									aeCore.AeStrings[174]
 						})
 					{
 						functions.Add(s);
@@ -183,28 +183,28 @@ namespace PririTia
 				{
 					foreach (string s in new string[]
 						{
-									aeCore.g[142],
-									aeCore.g[163],
-									aeCore.g[139],
-									aeCore.g[151],
-									aeCore.g[140],
-									aeCore.g[141],
-									aeCore.g[143],
-									aeCore.g[144],
-									aeCore.g[154],
-									aeCore.g[164],
-									aeCore.g[152],
-									aeCore.g[153],
-									aeCore.g[155],
-									aeCore.g[161],
-									aeCore.g[167],
-									aeCore.g[168],
-									aeCore.g[169],
-									aeCore.g[170],
-									aeCore.g[171],
-									aeCore.g[172],
-									aeCore.g[173],
-									aeCore.g[174]
+									aeCore.AeStrings[142],
+									aeCore.AeStrings[163],
+									aeCore.AeStrings[139],
+									aeCore.AeStrings[151],
+									aeCore.AeStrings[140],
+									aeCore.AeStrings[141],
+									aeCore.AeStrings[143],
+									aeCore.AeStrings[144],
+									aeCore.AeStrings[154],
+									aeCore.AeStrings[164],
+									aeCore.AeStrings[152],
+									aeCore.AeStrings[153],
+									aeCore.AeStrings[155],
+									aeCore.AeStrings[161],
+									aeCore.AeStrings[167],
+									aeCore.AeStrings[168],
+									aeCore.AeStrings[169],
+									aeCore.AeStrings[170],
+									aeCore.AeStrings[171],
+									aeCore.AeStrings[172],
+									aeCore.AeStrings[173],
+									aeCore.AeStrings[174]
 						})
 					{
 						functions.Add(s);
@@ -233,7 +233,7 @@ namespace PririTia
 		{
 			try
 			{
-				AeK9g2b = AeqYBz.Ae7gWG.Ae6qXJV["ᴁ Current Table"].AeyB4k;
+				AeK9g2b = AeqYBz.Engine.Ae6qXJV["ᴁ Current Table"].AeyB4k;
 				string previous = AeQXv;
 				AeQXv = null;
 				AexBb.Clear();
@@ -265,7 +265,7 @@ namespace PririTia
 				Ae4vXx.Clear();
 				foreach (string line in AeJqB4j)
 				{
-					if (line.StartsWith(aeCore.g[1347], StringComparison.OrdinalIgnoreCase))
+					if (line.StartsWith(aeCore.AeStrings[1347], StringComparison.OrdinalIgnoreCase))
 					{
 						string entry = line.Substring(line.IndexOf('=') + 1);
 						if (entry != null && entry.EndsWith(char.ToString(' ') + "♦"))
@@ -290,12 +290,12 @@ namespace PririTia
 			List<string> items = await Ae9qWW();
 			if (items.Count > 0)
 			{
-				AeJqB4j.Add("FUNCTION " + aeCore.g[236]);
+				AeJqB4j.Add("FUNCTION " + aeCore.AeStrings[236]);
 				foreach (string item in items)
 				{
-					AeJqB4j.Add(aeCore.g[1347] + item);
+					AeJqB4j.Add(aeCore.AeStrings[1347] + item);
 				}
-				AeJqB4j.Add(aeCore.g[1261]);
+				AeJqB4j.Add(aeCore.AeStrings[1261]);
 			}
 		}
 
@@ -306,10 +306,10 @@ namespace PririTia
 			List<string> items = await Ae9qWW();
 			if (items.Count > 0)
 			{
-				err = await AeqYBz.Ae7gWG.Ae9jyB(AeJqB4j, false, cts);
+				err = await AeqYBz.Engine.Ae9jyB(AeJqB4j, false, cts);
 				if (!string.IsNullOrEmpty(err))
 				{
-					return aeCore.g[1348] + err;
+					return aeCore.AeStrings[1348] + err;
 				}
 			}
 			return err;
@@ -320,11 +320,11 @@ namespace PririTia
 			AeJqB4j.Clear();
 			Ae4vXx.Clear();
 
-			using (AeQX2xW guard = new AeQX2xW(AeqYBz.AeJzkX))
+			using (OperationScope guard = new OperationScope(AeqYBz.CancellationSource))
 			{
 				await Aex8bZ();
-				await AeJKX(guard.AeJzkX);
-				await AeqYBz.Ae7gWG.Aex6q4q(guard.AeJzkX);
+				await AeJKX(guard.LinkedSource);
+				await AeqYBz.Engine.Aex6q4q(guard.LinkedSource);
 			}
 		}
 
@@ -336,7 +336,7 @@ namespace PririTia
 				AeV7kg = null;
 				foreach (string line in top)
 				{
-					if (line.StartsWith(aeCore.g[1349], StringComparison.OrdinalIgnoreCase))
+					if (line.StartsWith(aeCore.AeStrings[1349], StringComparison.OrdinalIgnoreCase))
 					{
 						AeV7kg = line.Substring(line.IndexOf('=') + 1);
 					}
@@ -354,13 +354,13 @@ namespace PririTia
 		private void AeYZK()
 		{
 			top.Clear();
-			if (!string.IsNullOrEmpty(AeV7kg) && AeV7kg != aeCore.g[259])
+			if (!string.IsNullOrEmpty(AeV7kg) && AeV7kg != aeCore.AeStrings[259])
 			{
-				top.Add(aeCore.g[1350] + AeV7kg);
-				top.Add(aeCore.g[1351]);
-				top.Add(aeCore.g[1352]);
-				top.Add(aeCore.g[1349] + AeV7kg);
-				top.Add(aeCore.g[1262]);
+				top.Add(aeCore.AeStrings[1350] + AeV7kg);
+				top.Add(aeCore.AeStrings[1351]);
+				top.Add(aeCore.AeStrings[1352]);
+				top.Add(aeCore.AeStrings[1349] + AeV7kg);
+				top.Add(aeCore.AeStrings[1262]);
 			}
 		}
 
@@ -370,10 +370,10 @@ namespace PririTia
 			string err = null;
 			if (top.Count > 0)
 			{
-				err = await AeqYBz.Ae7gWG.Ae9jyB(top, false, cts);
+				err = await AeqYBz.Engine.Ae9jyB(top, false, cts);
 				if (!string.IsNullOrEmpty(err))
 				{
-					return aeCore.g[1353] + err;
+					return aeCore.AeStrings[1353] + err;
 				}
 			}
 			return err;
@@ -390,33 +390,33 @@ namespace PririTia
 				{
 					foreach (string line in Aewx2b)
 					{
-						if (line.Contains(aeCore.g[1263]))
+						if (line.Contains(aeCore.AeStrings[1263]))
 						{
 						}
-						else if (line.StartsWith(aeCore.g[1264], StringComparison.OrdinalIgnoreCase))
+						else if (line.StartsWith(aeCore.AeStrings[1264], StringComparison.OrdinalIgnoreCase))
 						{
 							string value = line.Substring(line.IndexOf('=') + 1);
 							Aevvq = value;
 						}
-						else if (line.StartsWith(aeCore.g[1265], StringComparison.OrdinalIgnoreCase))
+						else if (line.StartsWith(aeCore.AeStrings[1265], StringComparison.OrdinalIgnoreCase))
 						{
 							string value = line.Substring(line.IndexOf('=') + 1);
 							Ae1bW5b = value;
 						}
-						else if (line.StartsWith(aeCore.g[1354], StringComparison.OrdinalIgnoreCase))
+						else if (line.StartsWith(aeCore.AeStrings[1354], StringComparison.OrdinalIgnoreCase))
 						{
 							string value = line.Substring(line.IndexOf('=') + 1);
-							if (value == aeCore.g[325])
-								Ae2q0wQ = aeCore.g[326];
+							if (value == aeCore.AeStrings[325])
+								Ae2q0wQ = aeCore.AeStrings[326];
 							else
-								Ae2q0wQ = aeCore.g[73];
+								Ae2q0wQ = aeCore.AeStrings[73];
 						}
-						else if (line.StartsWith(aeCore.g[1355], StringComparison.OrdinalIgnoreCase))
+						else if (line.StartsWith(aeCore.AeStrings[1355], StringComparison.OrdinalIgnoreCase))
 						{
 							string value = line.Substring(line.IndexOf('=') + 1);
 							AevVZ = value;
 						}
-						else if (line.StartsWith(aeCore.g[1356], StringComparison.OrdinalIgnoreCase))
+						else if (line.StartsWith(aeCore.AeStrings[1356], StringComparison.OrdinalIgnoreCase))
 						{
 							string value = line.Substring(line.IndexOf('=') + 1);
 							Ae4k2gZ = value;
@@ -444,7 +444,7 @@ namespace PririTia
 			string? folder = Path.GetDirectoryName(Ae1bW5b);
 			if (string.IsNullOrEmpty(fileName))
 			{
-				AeY3vW = aeCore.g[1357];
+				AeY3vW = aeCore.AeStrings[1357];
 			}
 			else
 			{
@@ -456,23 +456,23 @@ namespace PririTia
 
 				if (string.IsNullOrEmpty(Aevvq))
 				{
-					Aevvq = aeCore.Aex4kB;
+					Aevvq = aeCore.AeDocumentsFolder;
 				}
 
-				Aewx2b.Add("FUNCTION " + aeCore.g[1358] + Ae1bW5b);
-				Aewx2b.Add(aeCore.g[1264] + Aevvq);
-				Aewx2b.Add(aeCore.g[1355] + AevVZ);
-				Aewx2b.Add(aeCore.g[1265] + Ae1bW5b);
+				Aewx2b.Add("FUNCTION " + aeCore.AeStrings[1358] + Ae1bW5b);
+				Aewx2b.Add(aeCore.AeStrings[1264] + Aevvq);
+				Aewx2b.Add(aeCore.AeStrings[1355] + AevVZ);
+				Aewx2b.Add(aeCore.AeStrings[1265] + Ae1bW5b);
 
-				if (Ae2q0wQ == aeCore.g[326])
-					Aewx2b.Add(aeCore.g[1359]);
+				if (Ae2q0wQ == aeCore.AeStrings[326])
+					Aewx2b.Add(aeCore.AeStrings[1359]);
 				else
-					Aewx2b.Add(aeCore.g[1360]);
+					Aewx2b.Add(aeCore.AeStrings[1360]);
 
 				if (!string.IsNullOrEmpty(Ae4k2gZ))
-					Aewx2b.Add(aeCore.g[1356] + Ae4k2gZ);
+					Aewx2b.Add(aeCore.AeStrings[1356] + Ae4k2gZ);
 
-				Aewx2b.Add(aeCore.g[1263]);
+				Aewx2b.Add(aeCore.AeStrings[1263]);
 			}
 		}
 
@@ -481,10 +481,10 @@ namespace PririTia
 			string err = null;
 			if (Aewx2b.Count > 0)
 			{
-				err = await AeqYBz.Ae7gWG.Ae9jyB(Aewx2b, false, cts);
+				err = await AeqYBz.Engine.Ae9jyB(Aewx2b, false, cts);
 				if (!string.IsNullOrEmpty(err))
 				{
-					return aeCore.g[1361] + err;
+					return aeCore.AeStrings[1361] + err;
 				}
 			}
 			return err;
@@ -511,10 +511,10 @@ namespace PririTia
 			get
 			{
 				if (Aeb7j6b == description)
-					return aeCore.g[1181];
+					return aeCore.AeStrings[1181];
 				else if (AeY3vW == "...WAITING FOR MAIN WINDOW ACTION...")
-					return aeCore.g[1182];
-				return aeCore.g[1183];
+					return aeCore.AeStrings[1182];
+				return aeCore.AeStrings[1183];
 			}
 		}
 

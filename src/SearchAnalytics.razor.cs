@@ -19,20 +19,20 @@ public partial class SearchAnalytics : ComponentBase
       {
          try
          {
-            using (WebmasterToolsDb filterDb = new WebmasterToolsDb(this.aeConnWebmasterTools.Connection))
+            using (OperationScope filterDb = new OperationScope(this.aeConnWebmasterTools.CancellationSource))
             {
                string? xqFilterTag = args.ItemData;
                this.selectedFilterName = xqFilterTag;
                this.soGroupBy = xqFilterTag;
                this.selectedFilterResult = null;
                if (this.selectedFilterName.StartsWith('*')) this.selectedFilterName = this.selectedFilterName.Substring(1);
-               await this.doDatabaseFilter(filterDb.Connection);
+               await this.doDatabaseFilter(filterDb.LinkedSource);
             }
          }
          catch (Exception ex) { if (this.statusMessage != null) this.statusMessage="!Exception "+ex?.Message;}
       }
       catch (Exception ex) { exception = ex; }
-      if (!aeCore.IsOnMainThread) await aeCore.MainThreadContext; 
+      if (!aeCore.AirEnabled) await aeCore.AeSyncContext; 
       this.IsBusy = false;
       this.StateHasChanged();
       if (exception != null)
@@ -50,15 +50,15 @@ public partial class SearchAnalytics : ComponentBase
       this.IsBusy = true;
       await this.InvokeAsync(this.StateHasChanged);
       await Task.Delay(50);
-      if (!aeCore.IsOnMainThread) await aeCore.MainThreadContext; 
+      if (!aeCore.AirEnabled) await aeCore.AeSyncContext; 
       object? exception = null;
       try
       {
          try
          {
-            using (WebmasterToolsDb filterDb = new WebmasterToolsDb(this.aeConnWebmasterTools.Connection))
+            using (OperationScope filterDb = new OperationScope(this.aeConnWebmasterTools.CancellationSource))
             {
-               if (tag.Equals(aeCore.Strings[1655]))
+               if (tag.Equals(aeCore.AeStrings[1655]))
                {
                   if (this.unselectedFilters != null)
                   {
@@ -89,7 +89,7 @@ public partial class SearchAnalytics : ComponentBase
                      await this.RefreshResults();
                      }
                   }
-               }else if (tag.Equals(aeCore.Strings[1656]))
+               }else if (tag.Equals(aeCore.AeStrings[1656]))
                {
                   if (this.unselectedSaved != null)
                   {
@@ -126,7 +126,7 @@ public partial class SearchAnalytics : ComponentBase
          catch (Exception ex) { if (this.statusMessage != null) this.statusMessage="!Exception "+ex?.Message;}
       }
       catch (Exception ex) { exception = ex; }
-      if (!aeCore.IsOnMainThread) await aeCore.MainThreadContext; 
+      if (!aeCore.AirEnabled) await aeCore.AeSyncContext; 
       this.IsBusy = false;
       this.StateHasChanged();
       if (exception != null)

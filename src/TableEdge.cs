@@ -96,7 +96,7 @@ class ColumnTable
 
     internal static string NumberToLetters(int number)
     {
-        string letters = aeCore.g[116];
+        string letters = aeCore.AeStrings[116];
         decimal remaining = number;
         while (remaining > 0)
         {
@@ -961,9 +961,9 @@ class ColumnTable
                     ColumnNames.Add(column, string.Empty);
             }
             else if (firstCol == 1)
-                ColumnNames.Add(column, aeCore.g[344] + NumberToLetters(n));
+                ColumnNames.Add(column, aeCore.AeStrings[344] + NumberToLetters(n));
             else
-                ColumnNames.Add(column, aeCore.g[344] + IndexToLetters(n));
+                ColumnNames.Add(column, aeCore.AeStrings[344] + IndexToLetters(n));
             column++;
         }
     }

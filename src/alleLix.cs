@@ -24,10 +24,10 @@ namespace PririTia.alleLix
     internal partial class Connector
     {
         // Runs request 'index' of 'count' through Aeqgv within the throttle and always leaves its table in AeQqZz[index].
-        private async Task AeDZ3P(System.Text.StringBuilder url, string requestBody, int index, AeQQz0k constantColumns, string token, List<string> dimensions, List<string> metrics,
+        private async Task AeDZ3P(System.Text.StringBuilder url, string requestBody, int index, ColumnTable constantColumns, string token, List<string> dimensions, List<string> metrics,
             bool compareMode, List<string> sortColumns, int rowLimit, bool translate, SemaphoreSlim throttle, int count, CancellationTokenSource cts)
         {
-            AeQQz0k result = new AeQQz0k();
+            ColumnTable result = new ColumnTable();
             try
             {
                 await throttle.WaitAsync(cts.Token).ConfigureAwait(false);
@@ -42,12 +42,12 @@ namespace PririTia.alleLix
             }
             catch (OperationCanceledException)
             {
-                result.Ae1q7b3j1b = aeCore.g[0];
+                result.Ae1q7b3j1b = aeCore.AeStrings[0];
             }
             AeQqZz[index] = result;
         }
         // The same for one period of a date comparison.
-        private Task AeJiYr(System.Text.StringBuilder url, string requestBody, int index, AeQQz0k constantColumns, string token, List<string> dimensions, List<string> metrics,
+        private Task AeJiYr(System.Text.StringBuilder url, string requestBody, int index, ColumnTable constantColumns, string token, List<string> dimensions, List<string> metrics,
             bool compareMode, List<string> sortColumns, int rowLimit, bool translate, SemaphoreSlim throttle, int count, CancellationTokenSource cts)
             => AeDZ3P(url, requestBody, index, constantColumns, token, dimensions, metrics, compareMode, sortColumns, rowLimit, translate, throttle, count, cts);
         // Called while waiting for the requests; nothing to pump here.
@@ -55,15 +55,15 @@ namespace PririTia.alleLix
         {
         }
 
-        private static async Task<AeQQz0k> Aeqgv(Connector connector, int q, int n, string url, string token, string requestBody, bool compareMode,
-            AeQQz0k constantColumns, List<string> dimensions, List<string> metrics, bool translate, List<string> sortColumns, int rowLimit, CancellationTokenSource cts)
+        private static async Task<ColumnTable> Aeqgv(Connector connector, int q, int n, string url, string token, string requestBody, bool compareMode,
+            ColumnTable constantColumns, List<string> dimensions, List<string> metrics, bool translate, List<string> sortColumns, int rowLimit, CancellationTokenSource cts)
         {
-            AeQQz0k result = new AeQQz0k();
+            ColumnTable result = new ColumnTable();
             try
             {
                 while (!string.IsNullOrEmpty(url))
                 {
-                    AeQQz0k page = await Ae5k3g(url, token, requestBody, compareMode, cts).ConfigureAwait(false);
+                    ColumnTable page = await Ae5k3g(url, token, requestBody, compareMode, cts).ConfigureAwait(false);
 
                     if (result.AeQxxj == 0)
                         result = page;
@@ -80,13 +80,13 @@ namespace PririTia.alleLix
                     {
                         string body = requestBody;
                         body = body.Substring(0, body.IndexOf("\"rowLimit\""));
-                        body += "\"rowLimit\":25000,\"startRow\":" + result.AeQxxj.ToString() + aeCore.g[558];
+                        body += "\"rowLimit\":25000,\"startRow\":" + result.AeQxxj.ToString() + aeCore.AeStrings[558];
                         requestBody = body;
-                        aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[65] + result.AeQxxj.ToString());
+                        aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[65] + result.AeQxxj.ToString());
                         await Task.Delay(50);
                         if (cts.IsCancellationRequested)
                         {
-                            result.Ae1q7b3j1b = aeCore.g[0];
+                            result.Ae1q7b3j1b = aeCore.AeStrings[0];
                             return result;
                         }
                     }
@@ -98,11 +98,11 @@ namespace PririTia.alleLix
                 {
                     for (int i = 0; i < dimensions.Count; i++)
                     {
-                        if (columnNames[i].Contains(aeCore.g[559]))
+                        if (columnNames[i].Contains(aeCore.AeStrings[559]))
                         {
                             columnNames[i] = dimensions[i];
 
-                            if (dimensions[i] == aeCore.g[494] & translate)
+                            if (dimensions[i] == aeCore.AeStrings[494] & translate)
                             {
                                 List<string> values = result.AeQJzk[i];
                                 for (int row = 0; row < result.AeQxxj; row++)
@@ -112,7 +112,7 @@ namespace PririTia.alleLix
                                 }
                             }
 
-                            if (dimensions[i] == aeCore.g[501] & translate)
+                            if (dimensions[i] == aeCore.AeStrings[501] & translate)
                             {
                                 List<string> values = result.AeQJzk[i];
                                 for (int row = 0; row < result.AeQxxj; row++)
@@ -122,7 +122,7 @@ namespace PririTia.alleLix
                                 }
                             }
 
-                            if (dimensions[i] == aeCore.g[465] & translate)
+                            if (dimensions[i] == aeCore.AeStrings[465] & translate)
                             {
                                 List<string> values = result.AeQJzk[i];
                                 for (int row = 0; row < result.AeQxxj; row++)
@@ -140,7 +140,7 @@ namespace PririTia.alleLix
                                 }
                             }
 
-                            if (dimensions[i] == aeCore.g[539] & translate)
+                            if (dimensions[i] == aeCore.AeStrings[539] & translate)
                             {
                                 List<string> values = result.AeQJzk[i];
                                 for (int row = 0; row < result.AeQxxj; row++)
@@ -160,7 +160,7 @@ namespace PririTia.alleLix
 
                         }
                     }
-                    AeQQz0k table = new AeQQz0k();
+                    ColumnTable table = new ColumnTable();
                     int rowCount = result.AeQxxj;
                     int columnCount = constantColumns.AeyB4k.Count;
                     for (int col = 0; col < columnCount; col++)
@@ -198,10 +198,10 @@ namespace PririTia.alleLix
                     columnOrder.AddRange(metrics);
                     if (compareMode)
                     {
-                        if (dimensions.Contains(aeCore.g[519]))
+                        if (dimensions.Contains(aeCore.AeStrings[519]))
                         {
                             int firstColumn = 0;
-                            if (result.AeyB4k[columnTotal - 1] == aeCore.g[562])
+                            if (result.AeyB4k[columnTotal - 1] == aeCore.AeStrings[562])
                             {
                                 string threshold = result.AeQJzk[columnTotal - 1][0];
                                 List<double?> flags = new List<double?>();
@@ -217,13 +217,13 @@ namespace PririTia.alleLix
                                             flags.Add((double?)1);
                                     }
                                 }
-                                result.addColumn(flags, aeCore.g[563]);
-                                columnOrder.Add(aeCore.g[563]);
+                                result.addColumn(flags, aeCore.AeStrings[563]);
+                                columnOrder.Add(aeCore.AeStrings[563]);
                             }
                         }
                         else
                         {
-                            if (result.AeyB4k[columnTotal - 1] == aeCore.g[564])
+                            if (result.AeyB4k[columnTotal - 1] == aeCore.AeStrings[564])
                             {
                                 int firstColumn = 0;
                                 string threshold = result.AeQJzk[columnTotal - 1][0];
@@ -240,8 +240,8 @@ namespace PririTia.alleLix
                                             flags.Add((double?)1);
                                     }
                                 }
-                                result.addColumn(flags, aeCore.g[563]);
-                                columnOrder.Add(aeCore.g[563]);
+                                result.addColumn(flags, aeCore.AeStrings[563]);
+                                columnOrder.Add(aeCore.AeStrings[563]);
                             }
                         }
                     }
@@ -275,7 +275,7 @@ namespace PririTia.alleLix
                 Dictionary<int, bool> descending = new Dictionary<int, bool>();
                 if (sortColumns.Count == 0 && rowLimit > 0)
                 {
-                    string columnName = aeCore.g[560];
+                    string columnName = aeCore.AeStrings[560];
                     for (int index = 0; index < result.AeyB4k.Count(); index++)
                     {
                         if (result.AeyB4k[index] == columnName)
@@ -290,13 +290,13 @@ namespace PririTia.alleLix
                 {
                     foreach (string spec in sortColumns)
                     {
-                        string columnName = spec.Substring(spec.IndexOf(aeCore.g[427]) + 1);
+                        string columnName = spec.Substring(spec.IndexOf(aeCore.AeStrings[427]) + 1);
                         for (int index = 0; index < result.AeyB4k.Count(); index++)
                         {
                             if (result.AeyB4k[index] == columnName)
                             {
                                 sortIndexes.Add(index);
-                                descending.Add(index, spec.StartsWith(aeCore.g[561]));
+                                descending.Add(index, spec.StartsWith(aeCore.AeStrings[561]));
                                 break;
                             }
                         }
@@ -309,7 +309,7 @@ namespace PririTia.alleLix
 
                     if (string.IsNullOrEmpty(error))
                     {
-                        AeQQz0k sorted = new AeQQz0k();
+                        ColumnTable sorted = new ColumnTable();
                         int totalRows = result.AeQxxj;
                         for (int columnCount = result.AeyB4k.Count(), col = 0; col < columnCount; col++)
                         {
@@ -357,7 +357,7 @@ namespace PririTia.alleLix
                             }
                             else
                             {
-                                if (result.AeyB4k[col] == aeCore.g[560] || result.AeyB4k[col] == aeCore.g[565] || result.AeyB4k[col] == aeCore.g[566] || result.AeyB4k[col] == aeCore.g[567])
+                                if (result.AeyB4k[col] == aeCore.AeStrings[560] || result.AeyB4k[col] == aeCore.AeStrings[565] || result.AeyB4k[col] == aeCore.AeStrings[566] || result.AeyB4k[col] == aeCore.AeStrings[567])
                                 {
                                     List<double?> selected = new List<double?>(new double?[max]);
                                     sorted.addColumn(selected, result.Aeq7jvB(col));
@@ -416,7 +416,7 @@ namespace PririTia.alleLix
             }
             catch (OperationCanceledException)
             {
-                result.Ae1q7b3j1b = aeCore.g[0];
+                result.Ae1q7b3j1b = aeCore.AeStrings[0];
             }
             catch (Exception ex)
             {
@@ -425,7 +425,7 @@ namespace PririTia.alleLix
             return result;
         }
 
-        private static string AeYvK(List<int> subset, AeQQz0k table, ref List<int> order, int level, List<int> sortIndexes, Dictionary<int, bool> descending)
+        private static string AeYvK(List<int> subset, ColumnTable table, ref List<int> order, int level, List<int> sortIndexes, Dictionary<int, bool> descending)
         {
             if (level > sortIndexes.Count - 1) return null;
             int column = sortIndexes[level];
@@ -444,16 +444,16 @@ namespace PririTia.alleLix
             if (type == 1)
             {
                 kind = 1;
-                if (table.Aeq7jvB(column) == aeCore.g[568])
+                if (table.Aeq7jvB(column) == aeCore.AeStrings[568])
                 {
                     Dictionary<string, string> messages = new Dictionary<string, string>();
-                    messages.Add(aeCore.g[569], aeCore.g[259]);
-                    messages.Add(aeCore.g[570], aeCore.g[571]);
-                    messages.Add(aeCore.g[572], aeCore.g[573]);
-                    messages.Add(aeCore.g[574], aeCore.g[575]);
-                    messages.Add(aeCore.g[576], aeCore.g[577]);
-                    messages.Add(aeCore.g[578], aeCore.g[579]);
-                    messages.Add(aeCore.g[580], aeCore.g[581]);
+                    messages.Add(aeCore.AeStrings[569], aeCore.AeStrings[259]);
+                    messages.Add(aeCore.AeStrings[570], aeCore.AeStrings[571]);
+                    messages.Add(aeCore.AeStrings[572], aeCore.AeStrings[573]);
+                    messages.Add(aeCore.AeStrings[574], aeCore.AeStrings[575]);
+                    messages.Add(aeCore.AeStrings[576], aeCore.AeStrings[577]);
+                    messages.Add(aeCore.AeStrings[578], aeCore.AeStrings[579]);
+                    messages.Add(aeCore.AeStrings[580], aeCore.AeStrings[581]);
                     if (subset == null)
                     {
                         texts = new string[table.AeQxxj];
@@ -642,35 +642,35 @@ namespace PririTia.alleLix
         internal Dictionary<string, string> Aejk9y()
         {
             Dictionary<string, string> names = new Dictionary<string, string>();
-            names.Add(aeCore.g[596], aeCore.g[597]);
-            names.Add(aeCore.g[598], aeCore.g[599]);
-            names.Add(aeCore.g[600], aeCore.g[601]);
-            names.Add(aeCore.g[602], aeCore.g[603]);
-            names.Add(aeCore.g[604], aeCore.g[605]);
-            names.Add(aeCore.g[606], aeCore.g[607]);
-            names.Add(aeCore.g[608], aeCore.g[609]);
-            names.Add(aeCore.g[610], aeCore.g[611]);
-            names.Add(aeCore.g[612], aeCore.g[613]);
-            names.Add(aeCore.g[614], aeCore.g[615]);
-            names.Add(aeCore.g[616], aeCore.g[617]);
-            names.Add(aeCore.g[618], aeCore.g[619]);
-            names.Add(aeCore.g[620], aeCore.g[621]);
-            names.Add(aeCore.g[622], aeCore.g[623]);
-            names.Add(aeCore.g[624], aeCore.g[625]);
-            names.Add(aeCore.g[626], aeCore.g[627]);
-            names.Add(aeCore.g[628], aeCore.g[629]);
-            names.Add(aeCore.g[630], aeCore.g[631]);
-            names.Add(aeCore.g[632], aeCore.g[633]);
-            names.Add(aeCore.g[634], aeCore.g[635]);
-            names.Add(aeCore.g[636], aeCore.g[637]);
-            names.Add(aeCore.g[638], aeCore.g[639]);
-            names.Add(aeCore.g[640], aeCore.g[641]);
-            names.Add(aeCore.g[642], aeCore.g[643]);
-            names.Add(aeCore.g[644], aeCore.g[645]);
-            names.Add(aeCore.g[646], aeCore.g[647]);
-            names.Add(aeCore.g[648], aeCore.g[649]);
-            names.Add(aeCore.g[650], aeCore.g[651]);
-            names.Add(aeCore.g[652], aeCore.g[653]);
+            names.Add(aeCore.AeStrings[596], aeCore.AeStrings[597]);
+            names.Add(aeCore.AeStrings[598], aeCore.AeStrings[599]);
+            names.Add(aeCore.AeStrings[600], aeCore.AeStrings[601]);
+            names.Add(aeCore.AeStrings[602], aeCore.AeStrings[603]);
+            names.Add(aeCore.AeStrings[604], aeCore.AeStrings[605]);
+            names.Add(aeCore.AeStrings[606], aeCore.AeStrings[607]);
+            names.Add(aeCore.AeStrings[608], aeCore.AeStrings[609]);
+            names.Add(aeCore.AeStrings[610], aeCore.AeStrings[611]);
+            names.Add(aeCore.AeStrings[612], aeCore.AeStrings[613]);
+            names.Add(aeCore.AeStrings[614], aeCore.AeStrings[615]);
+            names.Add(aeCore.AeStrings[616], aeCore.AeStrings[617]);
+            names.Add(aeCore.AeStrings[618], aeCore.AeStrings[619]);
+            names.Add(aeCore.AeStrings[620], aeCore.AeStrings[621]);
+            names.Add(aeCore.AeStrings[622], aeCore.AeStrings[623]);
+            names.Add(aeCore.AeStrings[624], aeCore.AeStrings[625]);
+            names.Add(aeCore.AeStrings[626], aeCore.AeStrings[627]);
+            names.Add(aeCore.AeStrings[628], aeCore.AeStrings[629]);
+            names.Add(aeCore.AeStrings[630], aeCore.AeStrings[631]);
+            names.Add(aeCore.AeStrings[632], aeCore.AeStrings[633]);
+            names.Add(aeCore.AeStrings[634], aeCore.AeStrings[635]);
+            names.Add(aeCore.AeStrings[636], aeCore.AeStrings[637]);
+            names.Add(aeCore.AeStrings[638], aeCore.AeStrings[639]);
+            names.Add(aeCore.AeStrings[640], aeCore.AeStrings[641]);
+            names.Add(aeCore.AeStrings[642], aeCore.AeStrings[643]);
+            names.Add(aeCore.AeStrings[644], aeCore.AeStrings[645]);
+            names.Add(aeCore.AeStrings[646], aeCore.AeStrings[647]);
+            names.Add(aeCore.AeStrings[648], aeCore.AeStrings[649]);
+            names.Add(aeCore.AeStrings[650], aeCore.AeStrings[651]);
+            names.Add(aeCore.AeStrings[652], aeCore.AeStrings[653]);
 
             return names;
         }

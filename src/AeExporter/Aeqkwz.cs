@@ -35,18 +35,18 @@ namespace PririTia
                 string jData = string.Empty;
                 string kSelect = string.Empty;
                 bool reverseOrder = false;
-                string[] parts = text.Split(new string[] { aeCore.Ae5qkX3k }, StringSplitOptions.None);
+                string[] parts = text.Split(new string[] { aeCore.AeContinuation }, StringSplitOptions.None);
                 if (parts.Length > 4)
                 {
                     byColumnIndex = true;
                     caseSensitive = true;
                 }
-                else if (parts.Length > 3 && parts[3] == aeCore.g[131])
+                else if (parts.Length > 3 && parts[3] == aeCore.AeStrings[131])
                 {
                     byColumnIndex = true;
                     caseSensitive = false;
                 }
-                else if (parts.Length > 3 && parts[3] == aeCore.g[132])
+                else if (parts.Length > 3 && parts[3] == aeCore.AeStrings[132])
                 {
                     byColumnIndex = false;
                     caseSensitive = true;
@@ -61,13 +61,13 @@ namespace PririTia
                 {
                     jData = parts[0];
                     kSelect = parts[1];
-                    reverseOrder = parts[2].StartsWith(aeCore.g[133], StringComparison.OrdinalIgnoreCase);
+                    reverseOrder = parts[2].StartsWith(aeCore.AeStrings[133], StringComparison.OrdinalIgnoreCase);
                 }
 
                 int columnIndex = -1;
                 if (byColumnIndex)
                 {
-                    columnIndex = aeCore.Aew4wb(jData);
+                    columnIndex = aeCore.AeColumnToIndex(jData);
                 }
                 else
                 {
@@ -80,7 +80,7 @@ namespace PririTia
                         }
                     }
                 }
-                if (columnIndex == -1) return aeCore.g[134] + aeCore.Ae5qkX3k + jData;
+                if (columnIndex == -1) return aeCore.AeStrings[134] + aeCore.AeContinuation + jData;
 
                 int kType = table.Aeg7v3q(columnIndex);
                 var order = new List<int>();
@@ -91,7 +91,7 @@ namespace PririTia
 
                 if (kType == 1)
                 {
-                    if (kSelect.Equals(aeCore.g[135], StringComparison.OrdinalIgnoreCase))
+                    if (kSelect.Equals(aeCore.AeStrings[135], StringComparison.OrdinalIgnoreCase))
                     {
                         defType = 1; // string
                         if (rows is null) data = (string[])table.AeG0v8v(columnIndex).Clone();
@@ -103,14 +103,14 @@ namespace PririTia
                         }
                         order = Ae9qVK0v(ref data, reverseOrder);
                     }
-                    else if (kSelect.Equals(aeCore.g[136], StringComparison.OrdinalIgnoreCase))
+                    else if (kSelect.Equals(aeCore.AeStrings[136], StringComparison.OrdinalIgnoreCase))
                     {
                         defType = 4; // int
                         if (rows is null) dataInt = (int[])table.Ae1j8y3g(columnIndex).Clone();
                         else dataInt = table.Ae1yz(columnIndex, rows);
                         order = Ae9qVK0v(ref dataInt, reverseOrder);
                     }
-                    else if (kSelect.Equals(aeCore.g[137], StringComparison.OrdinalIgnoreCase))
+                    else if (kSelect.Equals(aeCore.AeStrings[137], StringComparison.OrdinalIgnoreCase))
                     {
                         defType = 1; // string domain
                         if (rows is null) data = (string[])table.AeG0v8v(columnIndex).Clone();
@@ -135,7 +135,7 @@ namespace PririTia
                         }
                         order = Ae9qVK0v(ref data, reverseOrder);
                     }
-                    else if (kSelect.Equals(aeCore.g[138], StringComparison.OrdinalIgnoreCase))
+                    else if (kSelect.Equals(aeCore.AeStrings[138], StringComparison.OrdinalIgnoreCase))
                     {
                         defType = 2; // doubles
                         if (rows is null) dataDouble = (double?[])table.AeVgQ(columnIndex).Clone();
@@ -308,34 +308,34 @@ namespace PririTia
         public static AeyJ5z AevJx(string value)
         {
             if (string.IsNullOrEmpty(value)) return AeyJ5z.AeqG5ky;
-            else if (value.Equals(aeCore.g[139], StringComparison.Ordinal)) return AeyJ5z.Ae0qbyZ;
-            else if (value.Equals(aeCore.g[140], StringComparison.Ordinal)) return AeyJ5z.AeQZq5x;
-            else if (value.Equals(aeCore.g[141], StringComparison.Ordinal)) return AeyJ5z.Ae3qjxv;
-            else if (value.Equals(aeCore.g[142], StringComparison.Ordinal)) return AeyJ5z.AeqxYz;
-            else if (value.Equals(aeCore.g[143], StringComparison.Ordinal)) return AeyJ5z.AeQxyJ;
-            else if (value.Equals(aeCore.g[144], StringComparison.Ordinal)) return AeyJ5z.AeYwW;
-            else if (value.Equals(aeCore.g[145], StringComparison.Ordinal)) return AeyJ5z.Ae1k8bg;
-            else if (value.Equals(aeCore.g[146], StringComparison.Ordinal)) return AeyJ5z.AeQz7qb;
-            else if (value.Equals(aeCore.g[147], StringComparison.Ordinal)) return AeyJ5z.Ae6bKv;
-            else if (value.Equals(aeCore.g[148], StringComparison.Ordinal)) return AeyJ5z.Ae2ywY;
-            else if (value.Equals(aeCore.g[149], StringComparison.Ordinal)) return AeyJ5z.Ae7w0yz;
-            else if (value.Equals(aeCore.g[150], StringComparison.Ordinal)) return AeyJ5z.Aewy9x;
-            else if (value.Equals(aeCore.g[151], StringComparison.Ordinal)) return AeyJ5z.AeQQ7jW;
-            else if (value.Equals(aeCore.g[152], StringComparison.Ordinal)) return AeyJ5z.AeYQ9v;
-            else if (value.Equals(aeCore.g[153], StringComparison.Ordinal)) return AeyJ5z.Aewy5v;
-            else if (value.Equals(aeCore.g[154], StringComparison.Ordinal)) return AeyJ5z.AeGkb;
-            else if (value.Equals(aeCore.g[155], StringComparison.Ordinal)) return AeyJ5z.AeGKY;
-            else if (value.Equals(aeCore.g[156], StringComparison.Ordinal)) return AeyJ5z.Aey2qB;
-            else if (value.Equals(aeCore.g[157], StringComparison.Ordinal)) return AeyJ5z.AeKq0k;
-            else if (value.Equals(aeCore.g[158], StringComparison.Ordinal)) return AeyJ5z.AeV6qK;
-            else if (value.Equals(aeCore.g[159], StringComparison.Ordinal)) return AeyJ5z.Ae8vwb;
-            else if (value.Equals(aeCore.g[160], StringComparison.Ordinal)) return AeyJ5z.AeVW7y;
-            else if (value.Equals(aeCore.g[161], StringComparison.Ordinal)) return AeyJ5z.Aevqv;
-            else if (value.Equals(aeCore.g[162], StringComparison.Ordinal)) return AeyJ5z.AeJ3yV;
-            else if (value.Equals(aeCore.g[163], StringComparison.Ordinal)) return AeyJ5z.Ae4wyk;
-            else if (value.Equals(aeCore.g[164], StringComparison.Ordinal)) return AeyJ5z.Ae2vWW;
-            else if (value.Equals(aeCore.g[165], StringComparison.Ordinal)) return AeyJ5z.Ae6vQx;
-            else if (value.Equals(aeCore.g[166], StringComparison.Ordinal)) return AeyJ5z.Ae3xQ3g;
+            else if (value.Equals(aeCore.AeStrings[139], StringComparison.Ordinal)) return AeyJ5z.Ae0qbyZ;
+            else if (value.Equals(aeCore.AeStrings[140], StringComparison.Ordinal)) return AeyJ5z.AeQZq5x;
+            else if (value.Equals(aeCore.AeStrings[141], StringComparison.Ordinal)) return AeyJ5z.Ae3qjxv;
+            else if (value.Equals(aeCore.AeStrings[142], StringComparison.Ordinal)) return AeyJ5z.AeqxYz;
+            else if (value.Equals(aeCore.AeStrings[143], StringComparison.Ordinal)) return AeyJ5z.AeQxyJ;
+            else if (value.Equals(aeCore.AeStrings[144], StringComparison.Ordinal)) return AeyJ5z.AeYwW;
+            else if (value.Equals(aeCore.AeStrings[145], StringComparison.Ordinal)) return AeyJ5z.Ae1k8bg;
+            else if (value.Equals(aeCore.AeStrings[146], StringComparison.Ordinal)) return AeyJ5z.AeQz7qb;
+            else if (value.Equals(aeCore.AeStrings[147], StringComparison.Ordinal)) return AeyJ5z.Ae6bKv;
+            else if (value.Equals(aeCore.AeStrings[148], StringComparison.Ordinal)) return AeyJ5z.Ae2ywY;
+            else if (value.Equals(aeCore.AeStrings[149], StringComparison.Ordinal)) return AeyJ5z.Ae7w0yz;
+            else if (value.Equals(aeCore.AeStrings[150], StringComparison.Ordinal)) return AeyJ5z.Aewy9x;
+            else if (value.Equals(aeCore.AeStrings[151], StringComparison.Ordinal)) return AeyJ5z.AeQQ7jW;
+            else if (value.Equals(aeCore.AeStrings[152], StringComparison.Ordinal)) return AeyJ5z.AeYQ9v;
+            else if (value.Equals(aeCore.AeStrings[153], StringComparison.Ordinal)) return AeyJ5z.Aewy5v;
+            else if (value.Equals(aeCore.AeStrings[154], StringComparison.Ordinal)) return AeyJ5z.AeGkb;
+            else if (value.Equals(aeCore.AeStrings[155], StringComparison.Ordinal)) return AeyJ5z.AeGKY;
+            else if (value.Equals(aeCore.AeStrings[156], StringComparison.Ordinal)) return AeyJ5z.Aey2qB;
+            else if (value.Equals(aeCore.AeStrings[157], StringComparison.Ordinal)) return AeyJ5z.AeKq0k;
+            else if (value.Equals(aeCore.AeStrings[158], StringComparison.Ordinal)) return AeyJ5z.AeV6qK;
+            else if (value.Equals(aeCore.AeStrings[159], StringComparison.Ordinal)) return AeyJ5z.Ae8vwb;
+            else if (value.Equals(aeCore.AeStrings[160], StringComparison.Ordinal)) return AeyJ5z.AeVW7y;
+            else if (value.Equals(aeCore.AeStrings[161], StringComparison.Ordinal)) return AeyJ5z.Aevqv;
+            else if (value.Equals(aeCore.AeStrings[162], StringComparison.Ordinal)) return AeyJ5z.AeJ3yV;
+            else if (value.Equals(aeCore.AeStrings[163], StringComparison.Ordinal)) return AeyJ5z.Ae4wyk;
+            else if (value.Equals(aeCore.AeStrings[164], StringComparison.Ordinal)) return AeyJ5z.Ae2vWW;
+            else if (value.Equals(aeCore.AeStrings[165], StringComparison.Ordinal)) return AeyJ5z.Ae6vQx;
+            else if (value.Equals(aeCore.AeStrings[166], StringComparison.Ordinal)) return AeyJ5z.Ae3xQ3g;
             else return AeyJ5z.AeqG5ky;
         }
 
@@ -347,12 +347,12 @@ namespace PririTia
         public static AeyQ1g AeVJj(string value)
         {
             if (string.IsNullOrEmpty(value)) return AeyQ1g.AeqG5ky;
-            else if (value.Equals(aeCore.g[139], StringComparison.Ordinal)) return AeyQ1g.Ae0qbyZ;
-            else if (value.Equals(aeCore.g[151], StringComparison.Ordinal)) return AeyQ1g.AeQQ7jW;
-            else if (value.Equals(aeCore.g[167], StringComparison.Ordinal)) return AeyQ1g.Ae1g1k9x;
-            else if (value.Equals(aeCore.g[168], StringComparison.Ordinal)) return AeyQ1g.Aexq5w;
-            else if (value.Equals(aeCore.g[169], StringComparison.Ordinal)) return AeyQ1g.Ae6qJXw;
-            else if (value.Equals(aeCore.g[170], StringComparison.Ordinal)) return AeyQ1g.AeKYz;
+            else if (value.Equals(aeCore.AeStrings[139], StringComparison.Ordinal)) return AeyQ1g.Ae0qbyZ;
+            else if (value.Equals(aeCore.AeStrings[151], StringComparison.Ordinal)) return AeyQ1g.AeQQ7jW;
+            else if (value.Equals(aeCore.AeStrings[167], StringComparison.Ordinal)) return AeyQ1g.Ae1g1k9x;
+            else if (value.Equals(aeCore.AeStrings[168], StringComparison.Ordinal)) return AeyQ1g.Aexq5w;
+            else if (value.Equals(aeCore.AeStrings[169], StringComparison.Ordinal)) return AeyQ1g.Ae6qJXw;
+            else if (value.Equals(aeCore.AeStrings[170], StringComparison.Ordinal)) return AeyQ1g.AeKYz;
             else return AeyQ1g.AeqG5ky;
         }
 
@@ -364,14 +364,14 @@ namespace PririTia
         public static AewYy Ae7bV6j(string value)
         {
             if (string.IsNullOrEmpty(value)) return AewYy.AeqG5ky;
-            else if (value.Equals(aeCore.g[139], StringComparison.Ordinal)) return AewYy.Ae0qbyZ;
-            else if (value.Equals(aeCore.g[151], StringComparison.Ordinal)) return AewYy.AeQQ7jW;
-            else if (value.Equals(aeCore.g[171], StringComparison.Ordinal)) return AewYy.Aeq1bbW;
-            else if (value.Equals(aeCore.g[172], StringComparison.Ordinal)) return AewYy.AeqWzj;
-            else if (value.Equals(aeCore.g[173], StringComparison.Ordinal)) return AewYy.Aebkk;
-            else if (value.Equals(aeCore.g[174], StringComparison.Ordinal)) return AewYy.AeY5qk;
-            else if (value.Equals(aeCore.g[175], StringComparison.Ordinal)) return AewYy.Ae3yW8g;
-            else if (value.Equals(aeCore.g[176], StringComparison.Ordinal)) return AewYy.Ae0q7vJ0q;
+            else if (value.Equals(aeCore.AeStrings[139], StringComparison.Ordinal)) return AewYy.Ae0qbyZ;
+            else if (value.Equals(aeCore.AeStrings[151], StringComparison.Ordinal)) return AewYy.AeQQ7jW;
+            else if (value.Equals(aeCore.AeStrings[171], StringComparison.Ordinal)) return AewYy.Aeq1bbW;
+            else if (value.Equals(aeCore.AeStrings[172], StringComparison.Ordinal)) return AewYy.AeqWzj;
+            else if (value.Equals(aeCore.AeStrings[173], StringComparison.Ordinal)) return AewYy.Aebkk;
+            else if (value.Equals(aeCore.AeStrings[174], StringComparison.Ordinal)) return AewYy.AeY5qk;
+            else if (value.Equals(aeCore.AeStrings[175], StringComparison.Ordinal)) return AewYy.Ae3yW8g;
+            else if (value.Equals(aeCore.AeStrings[176], StringComparison.Ordinal)) return AewYy.Ae0q7vJ0q;
             else return AewYy.AeqG5ky;
         }
 
@@ -383,15 +383,15 @@ namespace PririTia
         public static AeyQQ Ae7vq5g(string value)
         {
             if (string.IsNullOrEmpty(value)) return AeyQQ.AeqG5ky;
-            else if (value.StartsWith(aeCore.g[177], StringComparison.Ordinal)) return AeyQQ.AeqjKQ;
-            else if (value.StartsWith(aeCore.g[178], StringComparison.Ordinal)) return AeyQQ.AeQ2z8jX;
-            else if (value.StartsWith(aeCore.g[179], StringComparison.Ordinal)) return AeyQQ.Aeqj0kZ;
-            else if (value.StartsWith(aeCore.g[180], StringComparison.Ordinal)) return AeyQQ.AeQZJq;
-            else if (value.StartsWith(aeCore.g[181], StringComparison.Ordinal)) return AeyQQ.Aew0yB;
-            else if (value.StartsWith(aeCore.g[182], StringComparison.Ordinal)) return AeyQQ.AeQZJ4z;
-            else if (value.StartsWith(aeCore.g[183], StringComparison.Ordinal)) return AeyQQ.AeQ9j1xx;
-            else if (value.StartsWith(aeCore.g[184], StringComparison.Ordinal)) return AeyQQ.AeQ6zqV;
-            else if (value.StartsWith(aeCore.g[185], StringComparison.Ordinal)) return AeyQQ.AeQJXj;
+            else if (value.StartsWith(aeCore.AeStrings[177], StringComparison.Ordinal)) return AeyQQ.AeqjKQ;
+            else if (value.StartsWith(aeCore.AeStrings[178], StringComparison.Ordinal)) return AeyQQ.AeQ2z8jX;
+            else if (value.StartsWith(aeCore.AeStrings[179], StringComparison.Ordinal)) return AeyQQ.Aeqj0kZ;
+            else if (value.StartsWith(aeCore.AeStrings[180], StringComparison.Ordinal)) return AeyQQ.AeQZJq;
+            else if (value.StartsWith(aeCore.AeStrings[181], StringComparison.Ordinal)) return AeyQQ.Aew0yB;
+            else if (value.StartsWith(aeCore.AeStrings[182], StringComparison.Ordinal)) return AeyQQ.AeQZJ4z;
+            else if (value.StartsWith(aeCore.AeStrings[183], StringComparison.Ordinal)) return AeyQQ.AeQ9j1xx;
+            else if (value.StartsWith(aeCore.AeStrings[184], StringComparison.Ordinal)) return AeyQQ.AeQ6zqV;
+            else if (value.StartsWith(aeCore.AeStrings[185], StringComparison.Ordinal)) return AeyQQ.AeQJXj;
             else return AeyQQ.AeqG5ky;
         }
 
@@ -403,12 +403,12 @@ namespace PririTia
         public static Ae1qJ6wZ AeGvX(string value)
         {
             if (string.IsNullOrEmpty(value)) return Ae1qJ6wZ.AeqG5ky;
-            else if (value.StartsWith(aeCore.g[186], StringComparison.Ordinal)) return Ae1qJ6wZ.Ae0j7zW0v;
-            else if (value.StartsWith(aeCore.g[187], StringComparison.Ordinal)) return Ae1qJ6wZ.Ae5qG7vj;
-            else if (value.StartsWith(aeCore.g[188], StringComparison.Ordinal)) return Ae1qJ6wZ.AeQ7v9jz;
-            else if (value.StartsWith(aeCore.g[189], StringComparison.Ordinal)) return Ae1qJ6wZ.AeQwzY;
-            else if (value.StartsWith(aeCore.g[190], StringComparison.Ordinal)) return Ae1qJ6wZ.Ae1q7v0jW;
-            else if (value.StartsWith(aeCore.g[191], StringComparison.Ordinal)) return Ae1qJ6wZ.AeQGvx;
+            else if (value.StartsWith(aeCore.AeStrings[186], StringComparison.Ordinal)) return Ae1qJ6wZ.Ae0j7zW0v;
+            else if (value.StartsWith(aeCore.AeStrings[187], StringComparison.Ordinal)) return Ae1qJ6wZ.Ae5qG7vj;
+            else if (value.StartsWith(aeCore.AeStrings[188], StringComparison.Ordinal)) return Ae1qJ6wZ.AeQ7v9jz;
+            else if (value.StartsWith(aeCore.AeStrings[189], StringComparison.Ordinal)) return Ae1qJ6wZ.AeQwzY;
+            else if (value.StartsWith(aeCore.AeStrings[190], StringComparison.Ordinal)) return Ae1qJ6wZ.Ae1q7v0jW;
+            else if (value.StartsWith(aeCore.AeStrings[191], StringComparison.Ordinal)) return Ae1qJ6wZ.AeQGvx;
             else return Ae1qJ6wZ.AeqG5ky;
         }
 
@@ -420,18 +420,18 @@ namespace PririTia
         public static AebQV AekQ5w(string value)
         {
             if (string.IsNullOrEmpty(value)) return AebQV.AeqG5ky;
-            else if (value.Equals(aeCore.g[103], StringComparison.Ordinal)) return AebQV.Aeqw3qq;
-            else if (value.Equals(aeCore.g[104], StringComparison.Ordinal)) return AebQV.AeqjVZ;
-            else if (value.Equals(aeCore.g[105], StringComparison.Ordinal)) return AebQV.Aeqx7wx;
-            else if (value.Equals(aeCore.g[106], StringComparison.Ordinal)) return AebQV.AeQzJK;
-            else if (value.StartsWith(aeCore.g[107], StringComparison.Ordinal)) return AebQV.AeqJkJ;
-            else if (value.Equals(aeCore.g[108], StringComparison.Ordinal)) return AebQV.AeqZJ2v;
-            else if (value.Equals(aeCore.g[109], StringComparison.Ordinal)) return AebQV.Ae2qxWk;
-            else if (value.Equals(aeCore.g[110], StringComparison.Ordinal)) return AebQV.AeqxY2k;
-            else if (value.Equals(aeCore.g[111], StringComparison.Ordinal)) return AebQV.AeQ6zQy;
-            else if (value.Equals(aeCore.g[112], StringComparison.Ordinal)) return AebQV.Ae3q9jxy;
-            else if (value.Equals(aeCore.g[113], StringComparison.Ordinal)) return AebQV.Ae3qz4qG;
-            else if (value.Equals(aeCore.g[114], StringComparison.Ordinal)) return AebQV.AeqXyV;
+            else if (value.Equals(aeCore.AeStrings[103], StringComparison.Ordinal)) return AebQV.Aeqw3qq;
+            else if (value.Equals(aeCore.AeStrings[104], StringComparison.Ordinal)) return AebQV.AeqjVZ;
+            else if (value.Equals(aeCore.AeStrings[105], StringComparison.Ordinal)) return AebQV.Aeqx7wx;
+            else if (value.Equals(aeCore.AeStrings[106], StringComparison.Ordinal)) return AebQV.AeQzJK;
+            else if (value.StartsWith(aeCore.AeStrings[107], StringComparison.Ordinal)) return AebQV.AeqJkJ;
+            else if (value.Equals(aeCore.AeStrings[108], StringComparison.Ordinal)) return AebQV.AeqZJ2v;
+            else if (value.Equals(aeCore.AeStrings[109], StringComparison.Ordinal)) return AebQV.Ae2qxWk;
+            else if (value.Equals(aeCore.AeStrings[110], StringComparison.Ordinal)) return AebQV.AeqxY2k;
+            else if (value.Equals(aeCore.AeStrings[111], StringComparison.Ordinal)) return AebQV.AeQ6zQy;
+            else if (value.Equals(aeCore.AeStrings[112], StringComparison.Ordinal)) return AebQV.Ae3q9jxy;
+            else if (value.Equals(aeCore.AeStrings[113], StringComparison.Ordinal)) return AebQV.Ae3qz4qG;
+            else if (value.Equals(aeCore.AeStrings[114], StringComparison.Ordinal)) return AebQV.AeqXyV;
             else return AebQV.AeqG5ky;
         }
 
@@ -443,27 +443,27 @@ namespace PririTia
         public static AeY0yw AevgZ(string value)
         {
             if (string.IsNullOrEmpty(value)) return AeY0yw.AeqG5ky;
-            else if (value.Equals(aeCore.g[192], StringComparison.Ordinal)) return AeY0yw.AeQwzV;
-            else if (value.Equals(aeCore.g[193], StringComparison.Ordinal)) return AeY0yw.Aew2yj;
-            else if (value.Equals(aeCore.g[194], StringComparison.Ordinal)) return AeY0yw.Ae0gk2j;
-            else if (value.Equals(aeCore.g[195], StringComparison.Ordinal)) return AeY0yw.Aeq8g2k5j;
-            else if (value.Equals(aeCore.g[196], StringComparison.Ordinal)) return AeY0yw.AegkK;
-            else if (value.Equals(aeCore.g[197], StringComparison.Ordinal)) return AeY0yw.AeQzqW;
-            else if (value.StartsWith(aeCore.g[198], StringComparison.Ordinal)) return AeY0yw.AejzwK;
-            else if (value.Equals(aeCore.g[199], StringComparison.Ordinal)) return AeY0yw.AeqVjj;
-            else if (value.Equals(aeCore.g[200], StringComparison.Ordinal)) return AeY0yw.Ae5qxWq;
-            else if (value.Equals(aeCore.g[201], StringComparison.Ordinal)) return AeY0yw.Ae9jzg2q;
-            else if (value.Equals(aeCore.g[202], StringComparison.Ordinal)) return AeY0yw.Aeq0v3q8g;
-            else if (value.Equals(aeCore.g[203], StringComparison.Ordinal)) return AeY0yw.Ae2q1w9z4x;
-            else if (value.Equals(aeCore.g[204], StringComparison.Ordinal)) return AeY0yw.Aew5yq;
-            else if (value.Equals(aeCore.g[205], StringComparison.Ordinal)) return AeY0yw.Aeq9zQK;
-            else if (value.Equals(aeCore.g[206], StringComparison.Ordinal)) return AeY0yw.Aeq8b0y4x;
-            else if (value.Equals(aeCore.g[207], StringComparison.Ordinal)) return AeY0yw.AeJzwW;
-            else if (value.Equals(aeCore.g[208], StringComparison.Ordinal)) return AeY0yw.AeJzWg;
-            else if (value.Equals(aeCore.g[209], StringComparison.Ordinal)) return AeY0yw.AeqVJK;
-            else if (value.Equals(aeCore.g[210], StringComparison.Ordinal)) return AeY0yw.Ae3qv0j0x;
-            else if (value.Equals(aeCore.g[211], StringComparison.Ordinal)) return AeY0yw.Ae5qX8y2q;
-            else if (value.Equals(aeCore.g[212], StringComparison.Ordinal)) return AeY0yw.Aeq8bYj;
+            else if (value.Equals(aeCore.AeStrings[192], StringComparison.Ordinal)) return AeY0yw.AeQwzV;
+            else if (value.Equals(aeCore.AeStrings[193], StringComparison.Ordinal)) return AeY0yw.Aew2yj;
+            else if (value.Equals(aeCore.AeStrings[194], StringComparison.Ordinal)) return AeY0yw.Ae0gk2j;
+            else if (value.Equals(aeCore.AeStrings[195], StringComparison.Ordinal)) return AeY0yw.Aeq8g2k5j;
+            else if (value.Equals(aeCore.AeStrings[196], StringComparison.Ordinal)) return AeY0yw.AegkK;
+            else if (value.Equals(aeCore.AeStrings[197], StringComparison.Ordinal)) return AeY0yw.AeQzqW;
+            else if (value.StartsWith(aeCore.AeStrings[198], StringComparison.Ordinal)) return AeY0yw.AejzwK;
+            else if (value.Equals(aeCore.AeStrings[199], StringComparison.Ordinal)) return AeY0yw.AeqVjj;
+            else if (value.Equals(aeCore.AeStrings[200], StringComparison.Ordinal)) return AeY0yw.Ae5qxWq;
+            else if (value.Equals(aeCore.AeStrings[201], StringComparison.Ordinal)) return AeY0yw.Ae9jzg2q;
+            else if (value.Equals(aeCore.AeStrings[202], StringComparison.Ordinal)) return AeY0yw.Aeq0v3q8g;
+            else if (value.Equals(aeCore.AeStrings[203], StringComparison.Ordinal)) return AeY0yw.Ae2q1w9z4x;
+            else if (value.Equals(aeCore.AeStrings[204], StringComparison.Ordinal)) return AeY0yw.Aew5yq;
+            else if (value.Equals(aeCore.AeStrings[205], StringComparison.Ordinal)) return AeY0yw.Aeq9zQK;
+            else if (value.Equals(aeCore.AeStrings[206], StringComparison.Ordinal)) return AeY0yw.Aeq8b0y4x;
+            else if (value.Equals(aeCore.AeStrings[207], StringComparison.Ordinal)) return AeY0yw.AeJzwW;
+            else if (value.Equals(aeCore.AeStrings[208], StringComparison.Ordinal)) return AeY0yw.AeJzWg;
+            else if (value.Equals(aeCore.AeStrings[209], StringComparison.Ordinal)) return AeY0yw.AeqVJK;
+            else if (value.Equals(aeCore.AeStrings[210], StringComparison.Ordinal)) return AeY0yw.Ae3qv0j0x;
+            else if (value.Equals(aeCore.AeStrings[211], StringComparison.Ordinal)) return AeY0yw.Ae5qX8y2q;
+            else if (value.Equals(aeCore.AeStrings[212], StringComparison.Ordinal)) return AeY0yw.Aeq8bYj;
             else return AeY0yw.AeqG5ky;
         }
 
@@ -475,20 +475,20 @@ namespace PririTia
         public static Ae7qVVv AeQ7q9xv(string value)
         {
             if (string.IsNullOrEmpty(value)) return Ae7qVVv.AeqG5ky;
-            else if (value.Equals(aeCore.g[213], StringComparison.Ordinal)) return Ae7qVVv.Ae1jZwX;
-            else if (value.Equals(aeCore.g[214], StringComparison.Ordinal)) return Ae7qVVv.AeQxwj;
-            else if (value.Equals(aeCore.g[215], StringComparison.Ordinal)) return Ae7qVVv.Aeqz3jJ;
-            else if (value.Equals(aeCore.g[216], StringComparison.Ordinal)) return Ae7qVVv.AeqX3yb;
-            else if (value.Equals(aeCore.g[217], StringComparison.Ordinal)) return Ae7qVVv.AeQ1bB7g;
-            else if (value.Equals(aeCore.g[218], StringComparison.Ordinal)) return Ae7qVVv.AeQJX4k;
-            else if (value.StartsWith(aeCore.g[219], StringComparison.Ordinal)) return Ae7qVVv.Ae3qBYQ;
-            else if (value.Equals(aeCore.g[220], StringComparison.Ordinal)) return Ae7qVVv.AeQ0j0xB;
-            else if (value.Equals(aeCore.g[202], StringComparison.Ordinal)) return Ae7qVVv.Aeq0v3q8g;
-            else if (value.Equals(aeCore.g[203], StringComparison.Ordinal)) return Ae7qVVv.Ae2q1w9z4x;
-            else if (value.Equals(aeCore.g[209], StringComparison.Ordinal)) return Ae7qVVv.AeqVJK;
-            else if (value.Equals(aeCore.g[210], StringComparison.Ordinal)) return Ae7qVVv.Ae3qv0j0x;
-            else if (value.Equals(aeCore.g[201], StringComparison.Ordinal)) return Ae7qVVv.Ae9jzg2q;
-            else if (value.Equals(aeCore.g[221], StringComparison.Ordinal)) return Ae7qVVv.AeQ0xBg;
+            else if (value.Equals(aeCore.AeStrings[213], StringComparison.Ordinal)) return Ae7qVVv.Ae1jZwX;
+            else if (value.Equals(aeCore.AeStrings[214], StringComparison.Ordinal)) return Ae7qVVv.AeQxwj;
+            else if (value.Equals(aeCore.AeStrings[215], StringComparison.Ordinal)) return Ae7qVVv.Aeqz3jJ;
+            else if (value.Equals(aeCore.AeStrings[216], StringComparison.Ordinal)) return Ae7qVVv.AeqX3yb;
+            else if (value.Equals(aeCore.AeStrings[217], StringComparison.Ordinal)) return Ae7qVVv.AeQ1bB7g;
+            else if (value.Equals(aeCore.AeStrings[218], StringComparison.Ordinal)) return Ae7qVVv.AeQJX4k;
+            else if (value.StartsWith(aeCore.AeStrings[219], StringComparison.Ordinal)) return Ae7qVVv.Ae3qBYQ;
+            else if (value.Equals(aeCore.AeStrings[220], StringComparison.Ordinal)) return Ae7qVVv.AeQ0j0xB;
+            else if (value.Equals(aeCore.AeStrings[202], StringComparison.Ordinal)) return Ae7qVVv.Aeq0v3q8g;
+            else if (value.Equals(aeCore.AeStrings[203], StringComparison.Ordinal)) return Ae7qVVv.Ae2q1w9z4x;
+            else if (value.Equals(aeCore.AeStrings[209], StringComparison.Ordinal)) return Ae7qVVv.AeqVJK;
+            else if (value.Equals(aeCore.AeStrings[210], StringComparison.Ordinal)) return Ae7qVVv.Ae3qv0j0x;
+            else if (value.Equals(aeCore.AeStrings[201], StringComparison.Ordinal)) return Ae7qVVv.Ae9jzg2q;
+            else if (value.Equals(aeCore.AeStrings[221], StringComparison.Ordinal)) return Ae7qVVv.AeQ0xBg;
             else return Ae7qVVv.AeqG5ky;
         }
 
@@ -500,14 +500,14 @@ namespace PririTia
         public static Aej2k7b AeJw1z(string value)
         {
             if (string.IsNullOrEmpty(value)) return Aej2k7b.AeqG5ky;
-            else if (value.Equals(aeCore.g[222], StringComparison.Ordinal)) return Aej2k7b.AeqV6jV;
-            else if (value.Equals(aeCore.g[223], StringComparison.Ordinal)) return Aej2k7b.AeQwZB;
-            else if (value.Equals(aeCore.g[224], StringComparison.Ordinal)) return Aej2k7b.AeQgKQ;
-            else if (value.Equals(aeCore.g[225], StringComparison.Ordinal)) return Aej2k7b.Ae2qWQ4j;
-            else if (value.Equals(aeCore.g[226], StringComparison.Ordinal)) return Aej2k7b.Ae5qXYX;
-            else if (value.Equals(aeCore.g[227], StringComparison.Ordinal)) return Aej2k7b.Aeqby1k;
-            else if (value.Equals(aeCore.g[228], StringComparison.Ordinal)) return Aej2k7b.Aeq0xWZ;
-            else if (value.Equals(aeCore.g[229], StringComparison.Ordinal)) return Aej2k7b.Ae6qwQy;
+            else if (value.Equals(aeCore.AeStrings[222], StringComparison.Ordinal)) return Aej2k7b.AeqV6jV;
+            else if (value.Equals(aeCore.AeStrings[223], StringComparison.Ordinal)) return Aej2k7b.AeQwZB;
+            else if (value.Equals(aeCore.AeStrings[224], StringComparison.Ordinal)) return Aej2k7b.AeQgKQ;
+            else if (value.Equals(aeCore.AeStrings[225], StringComparison.Ordinal)) return Aej2k7b.Ae2qWQ4j;
+            else if (value.Equals(aeCore.AeStrings[226], StringComparison.Ordinal)) return Aej2k7b.Ae5qXYX;
+            else if (value.Equals(aeCore.AeStrings[227], StringComparison.Ordinal)) return Aej2k7b.Aeqby1k;
+            else if (value.Equals(aeCore.AeStrings[228], StringComparison.Ordinal)) return Aej2k7b.Aeq0xWZ;
+            else if (value.Equals(aeCore.AeStrings[229], StringComparison.Ordinal)) return Aej2k7b.Ae6qwQy;
             else return Aej2k7b.AeqG5ky;
         }
         // The number of scripts run without error.
@@ -530,7 +530,7 @@ namespace PririTia
             {
                 if (commands == null || commands.Count == 0)
                 {
-                    err = aeCore.g[0];
+                    err = aeCore.AeStrings[0];
                 }
                 else
                 {
@@ -542,20 +542,20 @@ namespace PririTia
                         if (cts.IsCancellationRequested) 
                         {
                             Aekw7x();
-                            err = aeCore.g[0];
+                            err = aeCore.AeStrings[0];
                             break;
                         }
 
                         if (string.IsNullOrEmpty(cmd)) continue;
 
-                        if (cmd.StartsWith(aeCore.g[230], StringComparison.OrdinalIgnoreCase))
+                        if (cmd.StartsWith(aeCore.AeStrings[230], StringComparison.OrdinalIgnoreCase))
                         {
-                            err = Ae7qGxW(cmd.Substring(aeCore.g[230].Length));
+                            err = Ae7qGxW(cmd.Substring(aeCore.AeStrings[230].Length));
                         }
-                        else if (cmd.StartsWith(aeCore.g[87], StringComparison.OrdinalIgnoreCase))
+                        else if (cmd.StartsWith(aeCore.AeStrings[87], StringComparison.OrdinalIgnoreCase))
                         {
 
-                            string commandText = cmd.Substring(aeCore.g[87].Length);
+                            string commandText = cmd.Substring(aeCore.AeStrings[87].Length);
                             
                             // Run the command on a background thread
                             try 
@@ -573,7 +573,7 @@ namespace PririTia
 
                             if (cts.IsCancellationRequested && string.IsNullOrEmpty(err))
                             {
-                                err = aeCore.g[0];
+                                err = aeCore.AeStrings[0];
                             }
 
                             Aekw7x();
@@ -585,11 +585,11 @@ namespace PririTia
 
                             string commandText = cmd.Substring("FUNCTION ".Length);
                             
-                            Ae5q1bQ1g.Ae2yY6b(aeCore.g[231] + commandText);
+                            Ae5q1bQ1g.AeReadyFlag(aeCore.AeStrings[231] + commandText);
                         }
                         else
                         {
-                            err = aeCore.g[232];
+                            err = aeCore.AeStrings[232];
                             break;
                         }
                     }

@@ -23,7 +23,7 @@ namespace PririTia
             {
                 AegQk = (string)args.Value;
 
-                using var aegz0 = new AeQX2xW(this.AeqYBz.AeJzkX);
+                using var aegz0 = new OperationScope(this.AeqYBz.CancellationSource);
 
                 //Select Columns UI
                 if (this.Ae5vbz != null)
@@ -39,12 +39,12 @@ namespace PririTia
 
                     var items = new List<string>();
 
-                    if (AegQk == aeCore.g[1321])
+                    if (AegQk == aeCore.AeStrings[1321])
                     {
                         AeqBXV.Clear();
                     }
                     else
-                    if (AegQk == aeCore.g[1324]) //All Column Names
+                    if (AegQk == aeCore.AeStrings[1324]) //All Column Names
                     {
                         for (int i = 0; i < AeXk4w.Count; i++)
                         {
@@ -52,7 +52,7 @@ namespace PririTia
                         }
                     }
                     else
-                    if (AegQk == aeCore.g[1322]) //Column Names with Letters
+                    if (AegQk == aeCore.AeStrings[1322]) //Column Names with Letters
                     {
                         for (int i = 0; i < AeXk4w.Count; i++)
                         {
@@ -60,7 +60,7 @@ namespace PririTia
                         }
                     }
                     else
-                    if (AegQk == aeCore.g[1327]) //Column Names with Letters Add ZZZ (LastColumn)
+                    if (AegQk == aeCore.AeStrings[1327]) //Column Names with Letters Add ZZZ (LastColumn)
                     {
                         for (int i = 0; i < AeXk4w.Count; i++)
                         {
@@ -69,7 +69,7 @@ namespace PririTia
                         items.Add("ZZZ (LastColumn)");
                     }
                     else
-                    if (AegQk == aeCore.g[1336]) //Nothing
+                    if (AegQk == aeCore.AeStrings[1336]) //Nothing
                     {
                     }
 
@@ -89,9 +89,9 @@ namespace PririTia
                 }
 
                 await Ae6jJ0g();
-                await AeJKX(aegz0.AeJzkX);
+                await AeJKX(aegz0.LinkedSource);
 
-                await this.AeqYBz.Ae7gWG.Aex6q4q(aegz0.AeJzkX);
+                await this.AeqYBz.Engine.Aex6q4q(aegz0.LinkedSource);
             }
             catch (Exception ex)
             {
@@ -102,9 +102,9 @@ namespace PririTia
             }
             finally
             {
-                if (aeCore.Ae4q3z0kZ == false)
+                if (aeCore.AirEnabled == false)
                 {
-                    await aeCore.AeQ8jz7v;
+                    await aeCore.AeSyncContext;
                 }
 
                 this.IsBusy = false;
@@ -130,10 +130,10 @@ namespace PririTia
             {
                 Ae7q7x = args.ItemData;
 
-                using var aegz0 = new AeQX2xW(this.AeqYBz.AeJzkX);
+                using var aegz0 = new OperationScope(this.AeqYBz.CancellationSource);
                 await Ae6jJ0g();
-                await AeJKX(aegz0.AeJzkX);
-                await this.AeqYBz.Ae7gWG.Aex6q4q(aegz0.AeJzkX);
+                await AeJKX(aegz0.LinkedSource);
+                await this.AeqYBz.Engine.Aex6q4q(aegz0.LinkedSource);
             }
             catch (Exception ex)
             {
@@ -144,9 +144,9 @@ namespace PririTia
             }
             finally
             {
-                if (aeCore.Ae4q3z0kZ == false)
+                if (aeCore.AirEnabled == false)
                 {
-                    await aeCore.AeQ8jz7v;
+                    await aeCore.AeSyncContext;
                 }
 
                 this.IsBusy = false;
@@ -160,9 +160,9 @@ namespace PririTia
         {
             if (AeQg8z != null)
             {
-                if (aeCore.Ae4q3z0kZ == false)
+                if (aeCore.AirEnabled == false)
                 {
-                    await aeCore.AeQ8jz7v;
+                    await aeCore.AeSyncContext;
                 }
 
                 var valuesList = AeQg8z.ToList();
@@ -180,12 +180,12 @@ namespace PririTia
                     }
                 }
 
-                using var aegz0 = new AeQX2xW(this.AeqYBz.AeJzkX);
+                using var aegz0 = new OperationScope(this.AeqYBz.CancellationSource);
 
                 await Aex8bZ();
-                await AeJKX(aegz0.AeJzkX);
+                await AeJKX(aegz0.LinkedSource);
 
-                await this.AeqYBz.Ae7gWG.Aex6q4q(aegz0.AeJzkX);
+                await this.AeqYBz.Engine.Aex6q4q(aegz0.LinkedSource);
 
             }
         }
@@ -208,7 +208,7 @@ namespace PririTia
             {
                 AegG5j = (string)args.Value;
 
-                using var aegz0 = new AeQX2xW(this.AeqYBz.AeJzkX);
+                using var aegz0 = new OperationScope(this.AeqYBz.CancellationSource);
                 await AeJB2x();
             }
             catch (Exception ex)
@@ -220,9 +220,9 @@ namespace PririTia
             }
             finally
             {
-                if (aeCore.Ae4q3z0kZ == false)
+                if (aeCore.AirEnabled == false)
                 {
-                    await aeCore.AeQ8jz7v;
+                    await aeCore.AeSyncContext;
                 }
 
                 this.IsBusy = false;

@@ -140,11 +140,11 @@ namespace PririTia.alleLix
 
         internal static string GetStartDate(Dictionary<string, object> parameters, string dateFormat)
         {
-            string startDate = Ae8qqx0b(parameters, aeCore.g[99]);
-            string startPeriod = Ae8qqx0b(parameters, aeCore.g[100]);
-            string startDefault = Ae8qqx0b(parameters, aeCore.g[101], dateFormat);
+            string startDate = Ae8qqx0b(parameters, aeCore.AeStrings[99]);
+            string startPeriod = Ae8qqx0b(parameters, aeCore.AeStrings[100]);
+            string startDefault = Ae8qqx0b(parameters, aeCore.AeStrings[101], dateFormat);
             if (string.IsNullOrEmpty(startDefault))
-                startDefault = Ae8qqx0b(parameters, aeCore.g[102], dateFormat);
+                startDefault = Ae8qqx0b(parameters, aeCore.AeStrings[102], dateFormat);
             return GetStartDate(startDate, startPeriod, startDefault, dateFormat);
         }
 
@@ -158,19 +158,19 @@ namespace PririTia.alleLix
                 DateTime today = DateTime.Today;
 
                 // Today
-                if (startPeriod.Equals(aeCore.g[103], StringComparison.Ordinal))
+                if (startPeriod.Equals(aeCore.AeStrings[103], StringComparison.Ordinal))
                     return today.ToString(dateFormat);
 
                 // Yesterday
-                if (startPeriod.Equals(aeCore.g[104], StringComparison.Ordinal))
+                if (startPeriod.Equals(aeCore.AeStrings[104], StringComparison.Ordinal))
                     return today.AddDays(-1).ToString(dateFormat);
 
                 // This Week (from Sunday)
-                if (startPeriod.Equals(aeCore.g[105], StringComparison.Ordinal))
+                if (startPeriod.Equals(aeCore.AeStrings[105], StringComparison.Ordinal))
                     return today.AddDays(0 - (int)today.DayOfWeek).ToString(dateFormat);
 
                 // This Week (from Monday)
-                if (startPeriod.Equals(aeCore.g[106], StringComparison.Ordinal))
+                if (startPeriod.Equals(aeCore.AeStrings[106], StringComparison.Ordinal))
                 {
                     var offset = 1 - (int)today.DayOfWeek;
                     if (offset > 0)
@@ -179,11 +179,11 @@ namespace PririTia.alleLix
                 }
 
                 // This Month
-                if (startPeriod.StartsWith(aeCore.g[107], StringComparison.Ordinal))
+                if (startPeriod.StartsWith(aeCore.AeStrings[107], StringComparison.Ordinal))
                     return today.AddDays(1 - today.Day).ToString(dateFormat);
 
                 // This Quarter
-                if (startPeriod.StartsWith(aeCore.g[108], StringComparison.Ordinal))
+                if (startPeriod.StartsWith(aeCore.AeStrings[108], StringComparison.Ordinal))
                 {
                     var m = today.Month;
                     if (m < 4)
@@ -197,15 +197,15 @@ namespace PririTia.alleLix
                 }
 
                 // This Year
-                if (startPeriod.StartsWith(aeCore.g[109], StringComparison.Ordinal))
+                if (startPeriod.StartsWith(aeCore.AeStrings[109], StringComparison.Ordinal))
                     return new DateTime(today.Year, 1, 1).ToString(dateFormat);
 
                 // Last Week (from Sunday)
-                if (startPeriod.Equals(aeCore.g[110], StringComparison.Ordinal))
+                if (startPeriod.Equals(aeCore.AeStrings[110], StringComparison.Ordinal))
                     return today.AddDays(0 - (int)today.DayOfWeek - 7).ToString(dateFormat);
 
                 // Last Week (from Monday)
-                if (startPeriod.Equals(aeCore.g[111], StringComparison.Ordinal))
+                if (startPeriod.Equals(aeCore.AeStrings[111], StringComparison.Ordinal))
                 {
                     var offset = 1 - (int)today.DayOfWeek;
                     if (offset > 0)
@@ -214,11 +214,11 @@ namespace PririTia.alleLix
                 }
 
                 // Last Month
-                if (startPeriod.Equals(aeCore.g[112], StringComparison.Ordinal))
+                if (startPeriod.Equals(aeCore.AeStrings[112], StringComparison.Ordinal))
                     return today.AddDays(1 - today.Day).AddMonths(-1).ToString(dateFormat);
 
                 // Last Quarter
-                if (startPeriod.StartsWith(aeCore.g[113], StringComparison.Ordinal))
+                if (startPeriod.StartsWith(aeCore.AeStrings[113], StringComparison.Ordinal))
                 {
                     var m = today.Month;
                     if (m < 4)
@@ -232,7 +232,7 @@ namespace PririTia.alleLix
                 }
 
                 // Last Year
-                if (startPeriod.StartsWith(aeCore.g[114], StringComparison.Ordinal))
+                if (startPeriod.StartsWith(aeCore.AeStrings[114], StringComparison.Ordinal))
                     return new DateTime(today.Year - 1, 1, 1).ToString(dateFormat);
             }
             else if (!string.IsNullOrEmpty(startDefault))
@@ -244,11 +244,11 @@ namespace PririTia.alleLix
 
         internal static string GetEndDate(Dictionary<string, object> parameters, string dateFormat)
         {
-            string endDate = Ae8qqx0b(parameters, aeCore.g[117]);
-            string endPeriod = Ae8qqx0b(parameters, aeCore.g[118]);
-            string endDefault = Ae8qqx0b(parameters, aeCore.g[119], dateFormat);
+            string endDate = Ae8qqx0b(parameters, aeCore.AeStrings[117]);
+            string endPeriod = Ae8qqx0b(parameters, aeCore.AeStrings[118]);
+            string endDefault = Ae8qqx0b(parameters, aeCore.AeStrings[119], dateFormat);
             if (string.IsNullOrEmpty(endDefault))
-                endDefault = Ae8qqx0b(parameters, aeCore.g[120], dateFormat);
+                endDefault = Ae8qqx0b(parameters, aeCore.AeStrings[120], dateFormat);
             return GetEndDate(endDate, endPeriod, endDefault, dateFormat);
         }
 
@@ -262,15 +262,15 @@ namespace PririTia.alleLix
                 DateTime today = DateTime.Today;
 
                 // Today
-                if (endPeriod.Equals(aeCore.g[103], StringComparison.Ordinal))
+                if (endPeriod.Equals(aeCore.AeStrings[103], StringComparison.Ordinal))
                     return today.ToString(dateFormat);
 
                 // Yesterday
-                if (endPeriod.Equals(aeCore.g[104], StringComparison.Ordinal))
+                if (endPeriod.Equals(aeCore.AeStrings[104], StringComparison.Ordinal))
                     return today.AddDays(-1).ToString(dateFormat);
 
                 // This Week (from Sunday)
-                if (endPeriod.Equals(aeCore.g[105], StringComparison.Ordinal))
+                if (endPeriod.Equals(aeCore.AeStrings[105], StringComparison.Ordinal))
                 {
                     var dayOfWeek = 6 - (int)today.DayOfWeek;
                     if (dayOfWeek < 0)
@@ -279,7 +279,7 @@ namespace PririTia.alleLix
                 }
 
                 // This Week (from Monday)
-                if (endPeriod.Equals(aeCore.g[106], StringComparison.Ordinal))
+                if (endPeriod.Equals(aeCore.AeStrings[106], StringComparison.Ordinal))
                 {
                     var dayOfWeek = 0 - (int)today.DayOfWeek;
                     if (dayOfWeek < 0)
@@ -288,7 +288,7 @@ namespace PririTia.alleLix
                 }
 
                 // This Month
-                if (endPeriod.StartsWith(aeCore.g[107], StringComparison.Ordinal))
+                if (endPeriod.StartsWith(aeCore.AeStrings[107], StringComparison.Ordinal))
                 {
                     var dt = new DateTime(today.Year, today.Month, 1);
                     dt = dt.AddMonths(1).AddDays(-1);
@@ -296,7 +296,7 @@ namespace PririTia.alleLix
                 }
 
                 // This Quarter
-                if (endPeriod.StartsWith(aeCore.g[108], StringComparison.Ordinal))
+                if (endPeriod.StartsWith(aeCore.AeStrings[108], StringComparison.Ordinal))
                 {
                     var m = today.Month;
                     if (m < 4)
@@ -310,34 +310,34 @@ namespace PririTia.alleLix
                 }
 
                 // This Year
-                if (endPeriod.StartsWith(aeCore.g[109], StringComparison.Ordinal))
+                if (endPeriod.StartsWith(aeCore.AeStrings[109], StringComparison.Ordinal))
                 {
                     return new DateTime(today.Year, 12, 31).ToString(dateFormat);
                 }
 
                 // Last Week (from Sunday)
-                if (endPeriod.Equals(aeCore.g[110], StringComparison.Ordinal))
+                if (endPeriod.Equals(aeCore.AeStrings[110], StringComparison.Ordinal))
                 {
                     int k = (int)today.DayOfWeek - 0;
                     k = k + 1;
                     return today.AddDays(-k).ToString(dateFormat);
                 }
                 // Last Week (from Monday)
-                if (endPeriod.Equals(aeCore.g[111], StringComparison.Ordinal))
+                if (endPeriod.Equals(aeCore.AeStrings[111], StringComparison.Ordinal))
                 {
                     int k = ((int)today.DayOfWeek + 6) % 7 + 1;
                     return today.AddDays(-k).ToString(dateFormat);
                 }
 
                 // Last Month
-                if (endPeriod.Equals(aeCore.g[112], StringComparison.Ordinal))
+                if (endPeriod.Equals(aeCore.AeStrings[112], StringComparison.Ordinal))
                 {
                     var dt = new DateTime(today.Year, today.Month, 1);
                     return dt.AddDays(-1).ToString(dateFormat);
                 }
 
                 // Last Quarter
-                if (endPeriod.StartsWith(aeCore.g[113], StringComparison.Ordinal))
+                if (endPeriod.StartsWith(aeCore.AeStrings[113], StringComparison.Ordinal))
                 {
                     var m = today.Month;
                     if (m < 4)
@@ -351,7 +351,7 @@ namespace PririTia.alleLix
                 }
 
                 // Last Year
-                if (endPeriod.StartsWith(aeCore.g[114], StringComparison.Ordinal))
+                if (endPeriod.StartsWith(aeCore.AeStrings[114], StringComparison.Ordinal))
                 {
                     return new DateTime(today.Year - 1, 12, 31).ToString(dateFormat);
                 }
@@ -365,8 +365,8 @@ namespace PririTia.alleLix
 
         internal static void ApplyDuration(Dictionary<string, object> parameters, ref string startDate, ref string endDate, string dateFormat)
         {
-            string duration = Ae8qqx0b(parameters, aeCore.g[124]);
-            string durationUnit = Ae8qqx0b(parameters, aeCore.g[125]);
+            string duration = Ae8qqx0b(parameters, aeCore.AeStrings[124]);
+            string durationUnit = Ae8qqx0b(parameters, aeCore.AeStrings[125]);
             ApplyDuration(duration, durationUnit, ref startDate, ref endDate, dateFormat);
         }
 
@@ -376,7 +376,7 @@ namespace PririTia.alleLix
                 dateFormat = "yyyy-MM-dd";
             try
             {
-                if (dateFormat.Contains(aeCore.g[121]) && dateFormat.Contains(aeCore.g[122]) && dateFormat.Contains(aeCore.g[123])
+                if (dateFormat.Contains(aeCore.AeStrings[121]) && dateFormat.Contains(aeCore.AeStrings[122]) && dateFormat.Contains(aeCore.AeStrings[123])
                     && (startDate.Length == 0 || dateFormat.Length == startDate.Length) && (endDate.Length == 0 || dateFormat.Length == endDate.Length) && (startDate.Length == 0 || endDate.Length == 0))
                 {
                     int i;
@@ -384,9 +384,9 @@ namespace PririTia.alleLix
                     int month;
                     int day;
                     DateTime dt;
-                    var yearIndex = dateFormat.IndexOf(aeCore.g[409]);
-                    var monthIndex = dateFormat.IndexOf(aeCore.g[410]);
-                    var dayIndex = dateFormat.IndexOf(aeCore.g[411]);
+                    var yearIndex = dateFormat.IndexOf(aeCore.AeStrings[409]);
+                    var monthIndex = dateFormat.IndexOf(aeCore.AeStrings[410]);
+                    var dayIndex = dateFormat.IndexOf(aeCore.AeStrings[411]);
                     if (!Int32.TryParse(duration, out i))
                         return;
 
@@ -397,13 +397,13 @@ namespace PririTia.alleLix
                         Int32.TryParse(startDate.Substring(dayIndex, 2), out day);
 
                         dt = new DateTime(year, month, day);
-                        if (durationUnit == aeCore.g[126])
+                        if (durationUnit == aeCore.AeStrings[126])
                             endDate = dt.AddDays(i - 1).ToString(dateFormat);
-                        else if (durationUnit == aeCore.g[127])
+                        else if (durationUnit == aeCore.AeStrings[127])
                             endDate = dt.AddDays((i * 7) - 1).ToString(dateFormat);
-                        else if (durationUnit == aeCore.g[128])
+                        else if (durationUnit == aeCore.AeStrings[128])
                             endDate = dt.AddMonths(i).AddDays(-1).ToString(dateFormat);
-                        else if (durationUnit == aeCore.g[129])
+                        else if (durationUnit == aeCore.AeStrings[129])
                         {
                             var y = dt.Year;
                             var m = dt.Month;
@@ -434,7 +434,7 @@ namespace PririTia.alleLix
                             else
                                 endDate = new DateTime(y, 12, 31).ToString(dateFormat);
                         }
-                        else if (durationUnit == aeCore.g[130])
+                        else if (durationUnit == aeCore.AeStrings[130])
                             endDate = dt.AddYears(i).AddDays(-1).ToString(dateFormat);
                     }
                     else if (!(string.IsNullOrEmpty(endDate)))
@@ -444,13 +444,13 @@ namespace PririTia.alleLix
                         Int32.TryParse(endDate.Substring(dayIndex, 2), out day);
 
                         dt = new DateTime(year, month, day);
-                        if (durationUnit == aeCore.g[126])
+                        if (durationUnit == aeCore.AeStrings[126])
                             startDate = dt.AddDays(-(i - 1)).ToString(dateFormat);
-                        else if (durationUnit == aeCore.g[127])
+                        else if (durationUnit == aeCore.AeStrings[127])
                             startDate = dt.AddDays(-(i * 7) + 1).ToString(dateFormat);
-                        else if (durationUnit == aeCore.g[128])
+                        else if (durationUnit == aeCore.AeStrings[128])
                             startDate = dt.AddDays(1).AddMonths(-i).ToString(dateFormat);
-                        else if (durationUnit == aeCore.g[129])
+                        else if (durationUnit == aeCore.AeStrings[129])
                         {
                             var y = dt.Year;
                             var m = dt.Month;
@@ -481,7 +481,7 @@ namespace PririTia.alleLix
                             else
                                 startDate = new DateTime(y, 10, 1).ToString(dateFormat);
                         }
-                        else if (durationUnit == aeCore.g[130])
+                        else if (durationUnit == aeCore.AeStrings[130])
                             startDate = dt.AddDays(1).AddYears(-i).ToString(dateFormat);
                     }
                 }
@@ -493,9 +493,9 @@ namespace PririTia.alleLix
         internal static void ApplyDuration(ref string startDate, ref string endDate, bool previousYear, string duration, string durationUnit)
         {
             string dateFormat = "yyyy-MM-dd";
-            var yearIndex = dateFormat.IndexOf(aeCore.g[409]);
-            var monthIndex = dateFormat.IndexOf(aeCore.g[410]);
-            var dayIndex = dateFormat.IndexOf(aeCore.g[411]);
+            var yearIndex = dateFormat.IndexOf(aeCore.AeStrings[409]);
+            var monthIndex = dateFormat.IndexOf(aeCore.AeStrings[410]);
+            var dayIndex = dateFormat.IndexOf(aeCore.AeStrings[411]);
             try
             {
                 if ((startDate.Length == 0 || dateFormat.Length == startDate.Length) && (endDate.Length == 0 || dateFormat.Length == endDate.Length))
@@ -539,13 +539,13 @@ namespace PririTia.alleLix
                         Int32.TryParse(startDate.Substring(monthIndex, 2), out j);
                         Int32.TryParse(startDate.Substring(dayIndex, 2), out year);
                         dt = new DateTime(t, j, year);
-                        if (durationUnit == aeCore.g[126])
+                        if (durationUnit == aeCore.AeStrings[126])
                             endDate = dt.AddDays(count - 1).ToString(dateFormat);
-                        else if (durationUnit == aeCore.g[127])
+                        else if (durationUnit == aeCore.AeStrings[127])
                             endDate = dt.AddDays((count * 7) - 1).ToString(dateFormat);
-                        else if (durationUnit == aeCore.g[128])
+                        else if (durationUnit == aeCore.AeStrings[128])
                             endDate = dt.AddMonths(count).AddDays(-1).ToString(dateFormat);
-                        else if (durationUnit == aeCore.g[129])
+                        else if (durationUnit == aeCore.AeStrings[129])
                         {
                             var vy = dt.Year;
                             var vm = dt.Month;
@@ -576,7 +576,7 @@ namespace PririTia.alleLix
                             else
                                 endDate = new DateTime(vy, 12, 31).ToString(dateFormat);
                         }
-                        else if (durationUnit == aeCore.g[130])
+                        else if (durationUnit == aeCore.AeStrings[130])
                             endDate = dt.AddYears(count).AddDays(-1).ToString(dateFormat);
                     }
                     else if (!(string.IsNullOrEmpty(endDate)))
@@ -585,13 +585,13 @@ namespace PririTia.alleLix
                         Int32.TryParse(endDate.Substring(monthIndex, 2), out j);
                         Int32.TryParse(endDate.Substring(dayIndex, 2), out year);
                         dt = new DateTime(t, j, year);
-                        if (durationUnit == aeCore.g[126])
+                        if (durationUnit == aeCore.AeStrings[126])
                             startDate = dt.AddDays(-(count - 1)).ToString(dateFormat);
-                        else if (durationUnit == aeCore.g[127])
+                        else if (durationUnit == aeCore.AeStrings[127])
                             startDate = dt.AddDays(-(count * 7) + 1).ToString(dateFormat);
-                        else if (durationUnit == aeCore.g[128])
+                        else if (durationUnit == aeCore.AeStrings[128])
                             startDate = dt.AddDays(1).AddMonths(-count).ToString(dateFormat);
-                        else if (durationUnit == aeCore.g[129])
+                        else if (durationUnit == aeCore.AeStrings[129])
                         {
                             var y = dt.Year;
                             var m = dt.Month;
@@ -622,7 +622,7 @@ namespace PririTia.alleLix
                             else
                                 startDate = new DateTime(y, 10, 1).ToString(dateFormat);
                         }
-                        else if (durationUnit == aeCore.g[130])
+                        else if (durationUnit == aeCore.AeStrings[130])
                             startDate = dt.AddDays(1).AddYears(-count).ToString(dateFormat);
                     }
                 }
@@ -635,11 +635,11 @@ namespace PririTia.alleLix
             Dictionary<string, object> parameters = new Dictionary<string, object>();
             foreach (string p in arguments)
             {
-                if (p.StartsWith(aeCore.g[230]))
+                if (p.StartsWith(aeCore.AeStrings[230]))
                 {
-                    var s = p.Substring(aeCore.g[230].Length);
-                    var key = s.Substring(0, s.IndexOf(aeCore.g[412]));
-                    var value = s.Substring(s.IndexOf(aeCore.g[412]) + 1);
+                    var s = p.Substring(aeCore.AeStrings[230].Length);
+                    var key = s.Substring(0, s.IndexOf(aeCore.AeStrings[412]));
+                    var value = s.Substring(s.IndexOf(aeCore.AeStrings[412]) + 1);
                     if (parameters.ContainsKey(key))
                     {
                         var o = parameters[key];
@@ -728,11 +728,11 @@ namespace PririTia.alleLix
         {
             foreach (string p in arguments)
             {
-                if (p.StartsWith(aeCore.g[230]))
+                if (p.StartsWith(aeCore.AeStrings[230]))
                 {
-                    var s = p.Substring(aeCore.g[230].Length);
-                    var key = s.Substring(0, s.IndexOf(aeCore.g[412]));
-                    var value = s.Substring(s.IndexOf(aeCore.g[412]) + 1);
+                    var s = p.Substring(aeCore.AeStrings[230].Length);
+                    var key = s.Substring(0, s.IndexOf(aeCore.AeStrings[412]));
+                    var value = s.Substring(s.IndexOf(aeCore.AeStrings[412]) + 1);
                     if (parameters.ContainsKey(key))
                     {
                         var o = parameters[key];

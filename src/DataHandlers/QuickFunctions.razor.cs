@@ -29,11 +29,11 @@ public partial class QuickFunctions: ComponentBase
             try
             {
                 AeKx = args?.ItemData;
-                using var scope = new AeQX2xW(AeqYBz.AeJzkX);
-                await AeqGK(scope.AeJzkX);
+                using var scope = new OperationScope(AeqYBz.CancellationSource);
+                await AeqGK(scope.LinkedSource);
                 await Ae1x5qJ();
-                await AeJKX(scope.AeJzkX);
-                await AeqYBz.Ae7gWG.Aex6q4q(scope.AeJzkX);
+                await AeJKX(scope.LinkedSource);
+                await AeqYBz.Engine.Aex6q4q(scope.LinkedSource);
             }
             catch (Exception ex)
             {
@@ -43,9 +43,9 @@ public partial class QuickFunctions: ComponentBase
         }
         finally
         {
-            if (aeCore.Ae4q3z0kZ is false)
+            if (aeCore.AirEnabled is false)
             {
-                await aeCore.AeQ8jz7v;
+                await aeCore.AeSyncContext;
             }
 
             IsBusy = false;
@@ -68,7 +68,7 @@ public partial class QuickFunctions: ComponentBase
             try
             {
                 Ae9qzv = args?.ItemData;
-                using var scope = new AeQX2xW(AeqYBz.AeJzkX);
+                using var scope = new OperationScope(AeqYBz.CancellationSource);
                 var investigations = Aegg0z.AeyB4k;
                 var ids = Aegg0z.Ae1gwb;
                 for (var i = 0; i < ids.Count; i++)
@@ -82,8 +82,8 @@ public partial class QuickFunctions: ComponentBase
                 }
 
                 await Ae1x5qJ();
-                await AeJKX(scope.AeJzkX);
-                await AeqYBz.Ae7gWG.Aex6q4q(scope.AeJzkX);
+                await AeJKX(scope.LinkedSource);
+                await AeqYBz.Engine.Aex6q4q(scope.LinkedSource);
             }
             catch (Exception ex)
             {
@@ -93,9 +93,9 @@ public partial class QuickFunctions: ComponentBase
         }
         finally
         {
-            if (aeCore.Ae4q3z0kZ is false)
+            if (aeCore.AirEnabled is false)
             {
-                await aeCore.AeQ8jz7v;
+                await aeCore.AeSyncContext;
             }
 
             IsBusy = false;
@@ -118,7 +118,7 @@ public partial class QuickFunctions: ComponentBase
             try
             {
                 AeQBg = (bool)args.Value;
-                using var scope = new AeQX2xW(AeqYBz.AeJzkX);
+                using var scope = new OperationScope(AeqYBz.CancellationSource);
                 List<string> mergeInvestigations = new();
                 List<string> possibleInvestigations = new();
 
@@ -211,9 +211,9 @@ public partial class QuickFunctions: ComponentBase
         }
         finally
         {
-            if (aeCore.Ae4q3z0kZ is false)
+            if (aeCore.AirEnabled is false)
             {
-                await aeCore.AeQ8jz7v;
+                await aeCore.AeSyncContext;
             }
 
             IsBusy = false;
@@ -237,7 +237,7 @@ public partial class QuickFunctions: ComponentBase
             try
             {
                 AeQBg = (bool)args.Value;
-                using var scope = new AeQX2xW(AeqYBz.AeJzkX);
+                using var scope = new OperationScope(AeqYBz.CancellationSource);
                 List<string> mergeInvestigations = new();
                 List<string> possibleInvestigations = new();
 
@@ -330,9 +330,9 @@ public partial class QuickFunctions: ComponentBase
         }
         finally
         {
-            if (aeCore.Ae4q3z0kZ is false)
+            if (aeCore.AirEnabled is false)
             {
-                await aeCore.AeQ8jz7v;
+                await aeCore.AeSyncContext;
             }
 
             IsBusy = false;
@@ -343,9 +343,9 @@ public partial class QuickFunctions: ComponentBase
     Task<List<string>> AeXQ() => GetFunctionNameListAsync();
     async Task<List<string>> Ae9qWW()
     {
-        if (aeCore.Ae4q3z0kZ is  false)
+        if (aeCore.AirEnabled is  false)
         {
-            await aeCore.AeQ8jz7v;
+            await aeCore.AeSyncContext;
         }
 
         var result = Ae4vXx.ToList();

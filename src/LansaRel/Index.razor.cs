@@ -19,12 +19,12 @@ public class Index : ComponentBase
     /// </summary>
     [Inject] private NavigationManager? nm { get; set; } = null;
 
-    private AeQ7kJz? queryRecord;
+    private AeHtmlWindow? htmlWindow;
 
     /// <summary>
     /// Gets or sets the status text shown on the page.
     /// </summary>
-    public string Ae0qzvx { get; set; } = "initializing...";
+    public string StatusText { get; set; } = "initializing...";
 
     /// <summary>
     /// Initializes a new instance of the <see cref="Index"/> class.
@@ -37,7 +37,7 @@ public class Index : ComponentBase
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
     {
         __builder.OpenElement(0, "i");
-        __builder.AddContent(1, Ae0qzvx);
+        __builder.AddContent(1, StatusText);
         __builder.CloseElement();
     }
 
@@ -49,12 +49,12 @@ public class Index : ComponentBase
             //full URI
             uri = nm!.Uri.Replace(nm.BaseUri, "/"); 
 
-            aeCore.Ae5q1bQ1g.nm = nm;
+            aeCore.AeStaticRef.nm = nm;
 
-            if (aeCore.Aeq5xx6q.ContainsKey(uri))
+            if (aeCore.AeHtmlWindowQueue.ContainsKey(uri))
             {
-                queryRecord = aeCore.Aeq5xx6q[uri];
-                queryLines = queryRecord.Ae5qXj1g;
+                htmlWindow = aeCore.AeHtmlWindowQueue[uri];
+                queryLines = htmlWindow.Items;
             }
         }
         catch
@@ -75,36 +75,36 @@ public class Index : ComponentBase
         {
             if (aeCore.AeYQX == null)
             {
-                aeCore.Ae5q1bQ1g.Initialize();
+                aeCore.AeStaticRef.Initialize();
             }
 
             if (aeCore.AeQ6yB6x == null || aeCore.Ae7qxx7y == null)
             {
                 await aeCore.Ae5q1bQ1g.Ae3vBG("/setup");
             }
-            else if (aeCore.Ae5q1bQ1g.Aeq1g9zY.Length > 3)
+            else if (aeCore.AeStaticRef.AeCommandLineArgs.Length > 3)
             {
-                using (AeQX2xW cts = new(aeCore.Ae7q3bJQ))
+                using (OperationScope scope = new(aeCore.AeExtensionCanceller))
                 {
-                    await RunExportAsync(cts.AeJzkX);
+                    await RunExportAsync(scope.LinkedSource);
                 }
                 
-                if (!aeCore.Ae4q3z0kZ)
+                if (!aeCore.AirEnabled)
                 {
-                    await aeCore.AeQ8jz7v;
+                    await aeCore.AeSyncContext;
                 }
                 Application.Current!.Quit();
             }
             else
             {
-                await aeCore.Ae5q1bQ1g.Ae3vBG("/query");
+                await aeCore.AeStaticRef.AeOpenHtmlWindow("/query");
             }
         }
         catch
         {
-            if (aeCore.Ae5q1bQ1g.Aeq1g9zY.Length > 3) //a failed batch export ends with status 1
+            if (aeCore.AeStaticRef.AeCommandLineArgs.Length > 3) //a failed batch export ends with status 1
             {
-                aeCore.Ae5q1bQ1g.Aeq9x0jW = 1;
+                aeCore.AeStaticRef.AeExtensionExitStatus = 1;
                 Application.Current!.Quit();
             }
         }
@@ -116,12 +116,12 @@ public class Index : ComponentBase
     internal async Task RunExportAsync(CancellationTokenSource cts)
     {
         
-        string queueFile = Path.Combine(aeCore.AekGq, aeCore.Aeg2jk + "Queue.csv");
+        string queueFile = Path.Combine(aeCore.AeUserFolder, aeCore.AeExtensionName + "Queue.csv");
         string now = DateTime.Now.ToString("s");
-        string filePath = aeCore.Ae5q1bQ1g.Aeq1g9zY[2];
-        string timeoutText = aeCore.Ae5q1bQ1g.Aeq1g9zY[3]; //in minutes
+        string filePath = aeCore.AeStaticRef.AeCommandLineArgs[2];
+        string timeoutText = aeCore.AeStaticRef.AeCommandLineArgs[3]; //in minutes
         if (!int.TryParse(timeoutText, out int timeoutMinutes)) { timeoutMinutes = 3; }//in minutes
-        Ae0qzvx = aeCore.AeWVK + " exporting to " + filePath;
+        StatusText = aeCore.AeExtensionNameFriendly + " exporting to " + filePath;
         StateHasChanged();
         await Task.Delay(50);
         string queueEntry = "\"" + filePath + "\"," + timeoutText;
@@ -146,7 +146,7 @@ public class Index : ComponentBase
             queue = ReadQueue(queueFile);
             DateTime startTime = DateTime.Now;
             string head = queue.Count > 0 ? queue[0] : null; //the entry startTime counts for
-            int wf = 0;//wait counter
+            int waitPosition = 0;//wait counter
             while (queue != null && queue.Count > 0 && !queue[0].Contains(queueEntry))
             {   
                 await Task.Delay(5133); //wait a bit first
@@ -155,11 +155,11 @@ public class Index : ComponentBase
                 queue = ReadQueue(queueFile);
                 string q0 = queue[0];
                 if (q0 != head) { head = q0; startTime = DateTime.Now; } //a new head has its own timeout
-                string t = q0.Substring(q0.LastIndexOf(',') + 1);
-                bool okt = int.TryParse(t, out int to); //in minutes
-                if (!okt || to == 0)
+                string headTimeoutText = q0.Substring(q0.LastIndexOf(',') + 1);
+                bool headTimeoutParsed = int.TryParse(headTimeoutText, out int headTimeoutMinutes); //in minutes
+                if (!headTimeoutParsed || headTimeoutMinutes == 0)
                 {
-                    to = 3;//in minutes
+                    headTimeoutMinutes = 3;//in minutes
                 }
 
                 //we timed out or received cancellation token...clear the queue
@@ -168,7 +168,7 @@ public class Index : ComponentBase
                     ClearQueue(queueFile);
                     queue = null;
                 }
-                else if (startTime.AddMinutes(to) < DateTime.Now)
+                else if (startTime.AddMinutes(headTimeoutMinutes) < DateTime.Now)
                 {
                     _ = RemoveFromQueue(queueFile, q0);
                     queue = ReadQueue(queueFile);
@@ -179,12 +179,12 @@ public class Index : ComponentBase
                     {
                         if (queue[i].Contains(queueEntry))
                         {
-                            if (wf == i)
+                            if (waitPosition == i)
                             {
                                 break;
                             }
-                            wf = i;
-                            Ae0qzvx += Environment.NewLine + $"...waiting in the queue #{i.ToString()}";
+                            waitPosition = i;
+                            StatusText += Environment.NewLine + $"...waiting in the queue #{i.ToString()}";
                             StateHasChanged();
                             await Task.Delay(50);
                             break;
@@ -201,16 +201,16 @@ public class Index : ComponentBase
         //check for cancelation? Status: 0 => success; 1 => error message; 3 => canceled; 4 => not found
         if (cts.IsCancellationRequested)
         {
-            aeCore.Ae5q1bQ1g.Aeq9x0jW = 3;
+            aeCore.AeStaticRef.AeExtensionExitStatus = 3;
         }
 
-        bool found4 = cts.IsCancellationRequested; //a cancelled run runs nothing and keeps status 3
-        List<aeQueryRecord> qs = await aeCore.Ae5q1bQ1g.DatabaseService.AewZ2x();
-        foreach (var iq in qs)
+        bool recordFound = cts.IsCancellationRequested; //a cancelled run runs nothing and keeps status 3
+        List<aeQueryRecord> queries = await aeCore.AeStaticRef.DatabaseService.GetQueriesAsync();
+        foreach (var record in queries)
         {
-            if (!found4 && iq.FilePath == filePath)
+            if (!recordFound && record.FilePath == filePath)
             {
-                found4 = true;
+                recordFound = true;
                 //load and run the query
                 if (timeoutMinutes < 3)
                 {
@@ -220,13 +220,13 @@ public class Index : ComponentBase
                 string? err = null;
                 if (string.IsNullOrEmpty(aeCore.Ae5q1bQ1g.Ae0y4bg)) //license check
                 {
-                    Ae0qzvx += Environment.NewLine + "...exporting data";
+                    StatusText += Environment.NewLine + "...exporting data";
                     StateHasChanged();
                     await Task.Delay(50);
-                    aeQueryRecord result = await aeCore.Ae5q1bQ1g.AeQX8jK.AevXY(iq, cts);
+                    aeQueryRecord result = await aeCore.AeStaticRef.AeHelper.AevXY(record, cts);
                     err = result.Status;
-                    await aeCore.Ae5q1bQ1g.DatabaseService.Ae5ybz(result);
-                    Ae0qzvx += Environment.NewLine + err;
+                    await aeCore.AeStaticRef.DatabaseService.UpdateQueryAsync(result);
+                    StatusText += Environment.NewLine + err;
                 }
                 else //failed license check, exporting not possible...go to license page
                 {
@@ -235,16 +235,16 @@ public class Index : ComponentBase
                 }
                 if (!string.IsNullOrEmpty(err) && err != aeCore.AeOk)
                 {
-                    aeCore.Ae5q1bQ1g.Aeq9x0jW = 1;
+                    aeCore.AeStaticRef.AeExtensionExitStatus = 1;
                     break;
                 }
-                aeCore.Ae5q1bQ1g.Aeq9x0jW = 0;
+                aeCore.AeStaticRef.AeExtensionExitStatus = 0;
                 break;
             }
         }
-        if(!found4)
+        if(!recordFound)
         {
-            aeCore.Ae5q1bQ1g.Aeq9x0jW = 4;
+            aeCore.AeStaticRef.AeExtensionExitStatus = 4;
         }
 
         queue = ReadQueue(queueFile);

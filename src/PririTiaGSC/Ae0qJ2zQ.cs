@@ -4,7 +4,6 @@ using Syncfusion.Blazor.Popups;
 
 namespace PririTia
 {
-    internal class AeQX2xW(CancellationTokenSource cts) : OperationScope(cts);
 
     internal class OperationScope : IDisposable
     {
@@ -17,12 +16,12 @@ namespace PririTia
 
             LinkedSource = CancellationTokenSource.CreateLinkedTokenSource(_parentSource.Token);
 
-            aeCore.Current.CurrentSource = LinkedSource;
+            aeCore.AeStaticRef.AeCancelToken = LinkedSource;
 
-            if (_parentSource == aeCore.Current.MainSource)
+            if (_parentSource == aeCore.AeStaticRef.AeLinkedCanceller)
             {
-                aeCore.Current.IsBusy = true;
-                aeCore.Current.SetBusy(true);
+                aeCore.AeStaticRef.IsBusy = true;
+                aeCore.AeStaticRef.AeSetQueryState(true);
 
                 StartRefreshLoop(LinkedSource.Token);
             }
@@ -31,9 +30,6 @@ namespace PririTia
         }
 
         internal CancellationTokenSource AeJzkX => LinkedSource;
-        internal CancellationTokenSource _aeCancel => LinkedSource;
-        internal CancellationTokenSource cts => LinkedSource;
-        internal CancellationTokenSource Connection => LinkedSource;
 
         public void Dispose()
         {
@@ -50,26 +46,26 @@ namespace PririTia
 
             try
             {
-                if (_parentSource == aeCore.Current.MainSource)
+                if (_parentSource == aeCore.AeStaticRef.AeLinkedCanceller)
                 {
-                    aeCore.Current.IsBusy = false;
+                    aeCore.AeStaticRef.IsBusy = false;
 
-                    if (aeCore.Current.MainSource.IsCancellationRequested)
+                    if (aeCore.AeStaticRef.AeLinkedCanceller.IsCancellationRequested)
                     {
-                        aeCore.Current.MainSource.Dispose();
-                        aeCore.Current.MainSource = CancellationTokenSource.CreateLinkedTokenSource(aeCore.AppLifetimeSource.Token);
+                        aeCore.AeStaticRef.AeLinkedCanceller.Dispose();
+                        aeCore.AeStaticRef.AeLinkedCanceller = CancellationTokenSource.CreateLinkedTokenSource(aeCore.AeExtensionCanceller.Token);
                     }
 
-                    aeCore.Current.CurrentSource = null;
+                    aeCore.AeStaticRef.AeCancelToken = null;
 
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
-                        aeCore.Current.SetBusy(false);
+                        aeCore.AeStaticRef.AeSetQueryState(false);
                     });
                 }
                 else
                 {
-                    aeCore.Current.CurrentSource = _parentSource;
+                    aeCore.AeStaticRef.AeCancelToken = _parentSource;
                 }
             }
             catch { }
@@ -85,7 +81,7 @@ namespace PririTia
                     {
                         if (aeCore.PendingQueue.Count == 0)
                         {
-                            await aeCore.Current.RefreshAsync();
+                            await aeCore.AeStaticRef.AeRefreshQueryPage();
                         }
 
                         if(!token.IsCancellationRequested) await Task.Delay(TimeSpan.FromSeconds(1), token);
@@ -93,13 +89,13 @@ namespace PririTia
                 }
                 catch { }
 
-                if (!aeCore.Current.MainSource.IsCancellationRequested)
+                if (!aeCore.AeStaticRef.AeLinkedCanceller.IsCancellationRequested)
                 {
-                    await aeCore.Current.RefreshAsync();
+                    await aeCore.AeStaticRef.AeRefreshQueryPage();
 
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
-                        if (!aeCore.Current.IsBusy) aeCore.Current.SetBusy(false); // a main operation started since keeps its busy state
+                        if (!aeCore.AeStaticRef.IsBusy) aeCore.AeStaticRef.AeSetQueryState(false); // a main operation started since keeps its busy state
                     });
                 }
 

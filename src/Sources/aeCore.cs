@@ -34,40 +34,22 @@ namespace PririTia
 	public class aeCore : INotifyPropertyChanged
 	{
 		public static bool AirEnabled => SynchronizationContext.Current != null && SynchronizationContext.Current == AeSyncContext;
-		public static bool Ae4q3z0kZ => AirEnabled;
-		public static bool aeMobile => AirEnabled;
-		public static bool IsOnUiThread => AirEnabled;
-		public static bool IsOnMainThread => AirEnabled;
 
 		// Name and version of this extension.
-		internal static string Aeg2jk => AeExtensionName;
 		internal static string AeExtensionName = "LansaRel";
-		internal static string AeWVK => AeExtensionNameFriendly;
-		internal static string aeVersionMessage => AeExtensionNameFriendly;
 		internal static string AeExtensionNameFriendly = "PririTia Exporter GSC";
 		internal static string AeExtensionNameEncr = "_7qp71ttepwn7e";
-		internal static List<string> AeyB3v => AeExtensionList;
 		internal static List<string> AeExtensionList { get; set; } = new List<string> { "aeConnectorWebmasterTools" };
 
-		public static ConcurrentDictionary<string, PopupWindow> Ae7qBj6k => AeWindowQueue;
-		public static ConcurrentDictionary<string, PopupWindow> AePopupWindows => AeWindowQueue;
-		public static ConcurrentDictionary<string, PopupWindow> popup_windows => AeWindowQueue;
-		public static ConcurrentDictionary<string, PopupWindow> PageStatus => AeWindowQueue;
 		public static ConcurrentDictionary<string, PopupWindow> AeWindowQueue = new ConcurrentDictionary<string, PopupWindow>();
-		public static ConcurrentDictionary<string, Microsoft.Maui.Controls.Window> AegQ4j => AeMauiWindowQueue;
 		public static ConcurrentDictionary<string, Microsoft.Maui.Controls.Window> AeMauiWindowQueue = new ConcurrentDictionary<string, Microsoft.Maui.Controls.Window>();
-		public static ConcurrentDictionary<string, AeHtmlWindow> Aeq5xx6q => AeHtmlWindowQueue;
 		public static ConcurrentDictionary<string, AeHtmlWindow> AeHtmlWindowQueue = new ConcurrentDictionary<string, AeHtmlWindow>();
-		internal static string AeyZ7q => AeCoreVersion;
-		internal static string XXaeLastVersion => AeCoreVersion;
 		internal static string AeCoreVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 		internal static string AeExtensionConfigFile = AeExtensionName + ".config"; // stores some key configuration items
 
 		// Resource strings, decrypted from the metadata file.
 		internal static List<string> g => AeStrings;
 		internal static List<string> aeString => AeStrings;
-		internal static List<string> Strings => AeStrings;
-		internal static List<string> StringTable => AeStrings;
 		internal static List<string> AeStrings = new List<string>();
 
 		// Used to read and cache Core Functions.
@@ -87,24 +69,16 @@ namespace PririTia
 		internal static string AeLicenseeTerms = null, AeLicenseeEmail = null, AeLicenseTrialKey = null, AeLicenseKey = null, AeLicenseExpiry = null;
 
 		// Used to permit a cancel operation while connecting.
-		internal static CancellationTokenSource Ae7q3bJQ => AeExtensionCanceller;
-		internal static CancellationTokenSource AppLifetimeSource => AeExtensionCanceller;
 		internal static CancellationTokenSource AeExtensionCanceller = new CancellationTokenSource();
 
 		internal static string AeLastQuery { get; set; } = null;
 
 		internal static AeJsonDecoder AeJson = new AeJsonDecoder();
 
-		internal static bool Ae0q1jJ9y { get => AeDebugMode; set => AeDebugMode = value; }
 		internal static bool AeDebugMode = false;
 
-		internal static string Ae5qkX3k => AeContinuation;
-		internal static string Separator => AeContinuation;
 		internal static string AeContinuation = " " + '♦' + " ";
 
-		internal static string AeQBQb => AeHelpTracking;
-		internal static string aeHelpVersion => AeHelpTracking;
-		internal static string HelpUrlSuffix => AeHelpTracking;
 		internal static string AeHelpTracking = "?utm_medium=" + AeExtensionName + "&utm_source=help&utm_campaign=topic";
 
 		private static TimeoutHandler AeTimeoutHandler = new TimeoutHandler
@@ -124,7 +98,7 @@ namespace PririTia
 		private static int AeSharedCount { get; set; } = 0;
 
 		internal Aeqkwz AeQX8jK => AeHelper;
-		internal AeCoreHelper AeHelper;
+		internal Aeqkwz AeHelper;
 
 		internal const string AeConnectorPrefix = "aeConnector";
 
@@ -135,13 +109,7 @@ namespace PririTia
 		internal const string AeKeyLicense = "License";
 		internal const string AeKeyTrialKey = "TrialKey";
 
-		internal static SynchronizationContext AeQ8jz7v => AeSyncContext;
-		internal static SynchronizationContext aeSynchronizationContext => AeSyncContext;
-		internal static SynchronizationContext UiContext => AeSyncContext;
-		internal static SynchronizationContext MainThreadContext => AeSyncContext;
 		internal static SynchronizationContext AeSyncContext;
-		internal CancellationTokenSource Ae5qqG5x { get => AeCancelToken; set => AeCancelToken = value; }
-		internal CancellationTokenSource CurrentSource { get => AeCancelToken; set => AeCancelToken = value; }
 		internal bool IsBusy;
 		internal CancellationTokenSource AeCancelToken;
 
@@ -204,7 +172,6 @@ namespace PririTia
 		internal const string AeTypeDate = "Date";
 		internal const string AeTypeSkip = "Skip";
 		internal const string AeHelp = "Help";
-		internal static string HelpTopic => AeHelp;
 		internal const string AeStatusWaiting = "...WAITING FOR MAIN WINDOW ACTION...";
 		public const string OK = "OK";
 		public const string CANCEL = "Cancel";
@@ -221,21 +188,13 @@ namespace PririTia
 
 		// Singleton reference for convenient access.
 		internal static aeCore Ae5q1bQ1g => AeStaticRef;
-		internal static aeCore Current => AeStaticRef;
 		internal static aeCore aeLicense => AeStaticRef;
 		internal static aeCore AeStaticRef { get; set; }
 
-		internal static string AevKQ => AeExecutableFolder;
-		internal static string AejYj => AeResourceFolder;
-		internal static string AebjZ => AeTempFolder;
-		internal static string AekGq => AeUserFolder;
-		internal static string Ae9xyv => AeTemplatesFolder;
-		internal static string aeUserConfigurationFolder { get => AeTemplatesFolder; set => AeTemplatesFolder = value; }
-		internal static string Aex4kB => AeDocumentsFolder;
 		internal static string aeUserDocumentsFolder { get => AeDocumentsFolder; set => AeDocumentsFolder = value; }
 		internal static string aeDatabaseName => AeExtensionName;
 		// The address of the last popup window, split at ':'.
-		internal static string AeYy3q, AegqQ;
+		internal static string AeLastPopupPrefix, AeLastPopupAddress;
 		internal static string AeExecutableFolder { get; set; }
 		internal static string AeResourceFolder { get; set; }
 		internal static string AeDocumentsFolder { get; set; }
@@ -250,40 +209,32 @@ namespace PririTia
 
 		internal aeDatabaseService DatabaseService { get; set; } = new aeDatabaseService();
 
-		internal string Aeb7jY => AeLatestVersion;
-		internal string XLhaeLatestVersion => AeLatestVersion;
 		internal string AeLatestVersion = AeCoreVersion;
 		internal string Ae0y4bg => AeExtensionUnlicenseReason;
 		internal string XLhaeErrorMessage => AeExtensionUnlicenseReason;
 		internal static string XXaeLicenseWarning => AeStaticRef?.AeExtensionUnlicenseReason;
 		internal string AeExtensionUnlicenseReason = "!Unlicensed";
-		internal int Aeq9x0jW { get => AeExtensionExitStatus; set => AeExtensionExitStatus = value; }
 		internal int AeExtensionExitStatus = 0;
-		internal CancellationTokenSource AeqQ8gk { get => AeLinkedCanceller; set => AeLinkedCanceller = value; }
-		internal CancellationTokenSource MainSource { get => AeLinkedCanceller; set => AeLinkedCanceller = value; }
 		internal CancellationTokenSource AeLinkedCanceller = CancellationTokenSource.CreateLinkedTokenSource(AeExtensionCanceller.Token);
 
 		private bool AeUpdatedFlag = false;
 
-		internal string[] Aeq1g9zY => AeCommandLineArgs;
 		internal string[] AeCommandLineArgs = Environment.GetCommandLineArgs();
 		internal string AeExtensionStatusMsg = "ok";
-		internal aeListTable AeResultTable = new aeListTable();
+		internal ColumnTable AeResultTable = new ColumnTable();
 
 		internal static ConcurrentQueue<string> PendingQueue => AeStaticRef.AeStatusQueue;
 		public ConcurrentQueue<string> AeStatusQueue { get; set; } = new ConcurrentQueue<string>();
 		public string AeStatusMessage { get; set; } = null;
-		public ObservableCollection<string> AebYQ => AeStatusLog;
 		public ObservableCollection<string> AeStatusLog { get; set; } = new ObservableCollection<string> { "status log" };
 		private List<List<string>> AeCachedTables = new List<List<string>>();
-		public List<CustomMenuItem> AevY7w => AeMenuItems;
 		public List<CustomMenuItem> AeMenuItems { get; set; } = new List<CustomMenuItem>();
 
 		public aeCore()
 		{
 			// Update singleton.
 			AeStaticRef = this;
-			AeHelper = new AeCoreHelper(this);
+			AeHelper = new Aeqkwz(this);
 
 			// Get reference to executable path
 			try {
@@ -565,13 +516,11 @@ namespace PririTia
 		}
 
 		// Cancel the current operation.
-		internal void AeY8wJ() => AeCancel();
 		internal void AeCancel()
 		{
 			if (AeCancelToken != null && !AeCancelToken.IsCancellationRequested) AeCancelToken.Cancel();
 		}
 
-		internal static QueryPage Ae2qQG7g { get => AeQueryParent; set => AeQueryParent = value; }
 		internal static QueryPage AeQueryParent { get; set; }
 
 		// Open a url in an html window.
@@ -601,7 +550,6 @@ namespace PririTia
 		}
 
 		// Writes a key to the extension config file and verifies it.
-		internal static bool aeSaveSetting(string key, string value) => AeConfigUpdate(key, value);
 		internal static bool AeConfigUpdate(string key, string value)
 		{
 			string fileConfig = AePath(AeUserFolder, AeExtensionConfigFile);
@@ -974,15 +922,12 @@ namespace PririTia
 			return null;
 		}
 
-		internal static List<string> AeGZV(string s) => AeSplitLines(s);
-		internal static List<string> ToText(string s) => AeSplitLines(s);
 		internal static List<string> AeSplitLines(string s)
 		{
 			if (string.IsNullOrEmpty(s)) return new List<string>();
 			return s.Split(Environment.NewLine, StringSplitOptions.None).ToList();
 		}
 
-		internal static string Ae8w1zY(List<string> lines) => AeJoinLines(lines);
 		internal static string AeJoinLines(List<string> lines)
 		{
 			if (lines == null || lines.Count == 0) return null;
@@ -990,8 +935,6 @@ namespace PririTia
 		}
 
 		// Compare version strings; true if candidate is newer than current.
-		internal static bool AeW9zb(string candidate, string current) => AeIsNewerVersion(candidate, current);
-		internal static bool aeCheckForUpdates(string candidate, string current) => AeIsNewerVersion(candidate, current);
 		internal static bool AeIsNewerVersion(string candidate, string current)
 		{
 			if (string.IsNullOrEmpty(candidate)) return false;
@@ -1087,7 +1030,6 @@ namespace PririTia
 		}
 
 		// Download the version file and read the latest version.
-		internal Task<bool> Ae4q4q2y(bool force, CancellationTokenSource cts) => AeCheckLatestVersion(force, cts);
 		internal Task<bool> aeInitialize(bool force, CancellationTokenSource cts) => AeCheckLatestVersion(force, cts);
 		internal async Task<bool> AeCheckLatestVersion(bool force, CancellationTokenSource cts)
 		{
@@ -1176,8 +1118,6 @@ namespace PririTia
 			return false;
 		}
 
-		internal static Task AeXB6x(string text, CancellationTokenSource cts) => AeClipboardCopy(text, cts);
-		internal static Task CopyToClipboard(string text, CancellationTokenSource cts) => AeClipboardCopy(text, cts);
 		internal static async Task AeClipboardCopy(string text, CancellationTokenSource cts)
 		{
 			if (cts.IsCancellationRequested) return;
@@ -1333,7 +1273,6 @@ namespace PririTia
 			return null;
 		}
 
-		internal Task RefreshAsync() => AeRefreshQueryPage();
 		internal async Task AeRefreshQueryPage()
 		{
 			try
@@ -1363,21 +1302,16 @@ namespace PririTia
 			return true;
 		}
 
-		internal void SetBusy(bool value) => AeSetQueryState(value);
 		internal void AeSetQueryState(bool value)
 		{
 			if (AeQueryParent != null) AeQueryParent.AeSetState(value);
 		}
 
-		internal static Dictionary<string, object> Aeqqjx(string json) => AeJsonToDictionary(json);
 		internal static Dictionary<string, object> AeJsonToDictionary(string json)
 		{
 			return (Dictionary<string, object>)JsonSerializer.Deserialize(json, typeof(Dictionary<string, object>), (JsonSerializerOptions)null);
 		}
 
-		internal static bool AeqQ5vK(string url) => AeOpenBrowser(url);
-		internal static bool aeRunOpenUrl(string url) => AeOpenBrowser(url);
-		internal static bool OpenUrl(string url) => AeOpenBrowser(url);
 		internal static bool AeOpenBrowser(string url)
 		{
 			try
@@ -1419,7 +1353,6 @@ namespace PririTia
 		}
 
 		// Datetime checkers: returns NULL if c# invariant datetime not detected.
-		internal static DateTime? AeQwGB(object o) => AeToDateTime(o);
 		internal static DateTime? AeToDateTime(object o)
 		{
 			if (o == null) return null;
@@ -1444,7 +1377,6 @@ namespace PririTia
 		}
 
 		// Number checkers.
-		internal static double? AeqKV0g(object o) => AeToDouble(o);
 		internal static double? AeToDouble(object o)
 		{
 			if (o == null) return null;
@@ -1480,8 +1412,6 @@ namespace PririTia
 		}
 
 		// Convert an excel column name into the corresponding 0-based index. 
-		internal static int Aew4wb(string s) => AeColumnToIndex(s);
-		internal static int LettersToIndex(string s) => AeColumnToIndex(s);
 		internal static int AeColumnToIndex(string s)
 		{
 			return AeColumnToNumber(s) - 1;
@@ -1508,7 +1438,6 @@ namespace PririTia
 			return AeNumberToLetters(index + 1);
 		}
 
-		internal static string AeWQw(int index) => AeNumberToLetters(index);
 		internal static string AeNumberToLetters(int index)
 		{
 			string letters = string.Empty;
@@ -1526,7 +1455,7 @@ namespace PririTia
 
 		// Value is numeric and does not commence with a leading zero.
 		// Whether a text is a number in the current culture.
-		internal static bool AeQzKQ(string s) => double.TryParse(s, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out _);
+		internal static bool AeIsNumber(string s) => double.TryParse(s, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out _);
 
 		internal static bool AeIsPlainNumber(string s, System.Globalization.NumberFormatInfo nfi)
 		{
@@ -1606,7 +1535,6 @@ namespace PririTia
 		}
 
 		// Manufacture an error table.
-		internal static aeTable AeYGG(string err) => AeErrorTable(err);
 		internal static aeTable AeErrorTable(string err)
 		{
 			aeTable aetable = new aeTable();
@@ -1622,10 +1550,9 @@ namespace PririTia
 			return aetable;
 		}
 
-		internal static aeListTable AeVj3q(string err) => AeErrorListTable(err);
-		internal static aeListTable AeErrorListTable(string err)
+		internal static ColumnTable AeErrorListTable(string err)
 		{
-			aeListTable aetable = new aeListTable();
+			ColumnTable aetable = new ColumnTable();
 			if (err == null) return aetable;
 			List<string> content = new List<string>();
 			if (err.Contains(Environment.NewLine)) {
@@ -1714,7 +1641,6 @@ namespace PririTia
 		}
 
 		// Decrypts a string.
-		internal static string Ae7qZJB(string Input) => AeDecrypt(Input);
 		internal static string AeDecrypt(string Input)
 		{
 			if (string.IsNullOrEmpty(Input)) return string.Empty;
@@ -1760,7 +1686,6 @@ namespace PririTia
 		}
 
 		// Encrypts a string.
-		internal static string AeQZj2y(string Input) => AeEncrypt(Input);
 		internal static string AeEncrypt(string Input)
 		{
 			if (string.IsNullOrEmpty(Input)) return string.Empty;
@@ -1805,7 +1730,6 @@ namespace PririTia
 			return base64EncodedCipherText ?? string.Empty;
 		}
 		// Create a random string.
-		internal static string Ae4vkz(uint length) => AeRandomString(length);
 		internal static string AeRandomString(uint length)
 		{
 			var csp = RandomNumberGenerator.Create();
@@ -1815,7 +1739,6 @@ namespace PririTia
 			return AeBase64UrlSafe(octets);
 		}
 
-		internal static byte[] Ae3qww7j(string verifier) => AeSha256Bytes(verifier);
 		internal static byte[] AeSha256Bytes(string verifier)
 		{
 			byte[] bytes = System.Text.Encoding.ASCII.GetBytes(verifier);
@@ -1825,7 +1748,6 @@ namespace PririTia
 
 
 		// base64-urlsafe encoded bytes.  Strip '=' chars, replace '+' with '-' and '/' with '_'. 
-		internal static string AeJ0bj(byte[] input) => AeBase64UrlSafe(input);
 		internal static string AeBase64UrlSafe(byte[] input)
 		{
 			string base64_urlsafe = Convert.ToBase64String(input);
@@ -1846,7 +1768,7 @@ namespace PririTia
 		/// <param name="contentBody"></param>
 		/// <param name="decompress"></param>
 		/// <returns></returns>
-		internal static Task<string> Aeq7kZK(string httpMethod, string url, string authorizationHeader = null, NameValueCollection headers = null,
+		internal static Task<string> AeHttpRequestWithDefaults(string httpMethod, string url, string authorizationHeader = null, NameValueCollection headers = null,
 			string contentType = null, string contentBody = null, bool decompress = false, int timeout = 100, CancellationTokenSource cts = null)
 			=> AeHttpRequest(httpMethod, url, authorizationHeader, headers, contentType, contentBody, decompress, timeout, cts);
 		internal static async Task<string> AeHttpRequest(
@@ -1987,9 +1909,6 @@ namespace PririTia
 		/// <param name="contentBody"></param>
 		/// <param name="decompress"></param>
 		/// <returns></returns>
-		internal static Task<string> Aeq7kZK(string httpMethod, string url, string authorizationHeader, NameValueCollection headers,
-			string contentType, string contentBody, bool decompress, int timeoutSecs, string debugFile, CancellationTokenSource cts)
-			=> AeHttpRequest(httpMethod, url, authorizationHeader, headers, contentType, contentBody, decompress, timeoutSecs, debugFile, cts);
 		internal static async Task<string> AeHttpRequest(string httpMethod, string url,
 			string authorizationHeader, NameValueCollection headers,
 			string contentType, string contentBody,
@@ -2402,7 +2321,6 @@ namespace PririTia
 			return result;
 		}
 
-		internal static string Aevgv() => AeStartListener();
 		internal static string AeStartListener()
 		{
 			if (!HttpListener.IsSupported)
@@ -2443,7 +2361,6 @@ namespace PririTia
 		/// </summary>
 		/// <param name="cts"></param>
 		/// <returns></returns>
-		internal static Task<NameValueCollection> AeqvB(CancellationTokenSource cts) => AeListenForCallback(cts);
 		internal static async Task<NameValueCollection> AeListenForCallback(CancellationTokenSource cts)
 		{
 			if (cts.IsCancellationRequested) return null;
@@ -2490,7 +2407,6 @@ namespace PririTia
 			return result;
 		}
 
-		internal static void AeVGK() => AeStopListener();
 		internal static void AeStopListener()
 		{
 			if (AeHttpListener != null)
@@ -2683,7 +2599,6 @@ namespace PririTia
 		////////////////////////////////////////////////////////////////////////////////////////
 
 		// Popup status message forwarding to the query window.
-		internal static void AeK9jg(string tag, Exception e) => AeToast(tag, e);
 		internal static async void AeToast(string tag, Exception e)
 		{
 			await Task.Delay(1);

@@ -57,19 +57,19 @@ namespace PririTia
 			return connection = db;
 		}
 
-		internal async Task<List<aeQueryRecord>> AewZ2x() => await (await Open()).Table<aeQueryRecord>().ToListAsync();
+		internal async Task<List<aeQueryRecord>> GetQueriesAsync() => await (await Open()).Table<aeQueryRecord>().ToListAsync();
 
-		internal async Task<int> Ae4yj4y(aeQueryRecord record) => await (await Open()).InsertAsync(record);
+		internal async Task<int> InsertQueryAsync(aeQueryRecord record) => await (await Open()).InsertAsync(record);
 
-		internal async Task<int> Ae5ybz(aeQueryRecord record) => await (await Open()).UpdateAsync(record);
+		internal async Task<int> UpdateQueryAsync(aeQueryRecord record) => await (await Open()).UpdateAsync(record);
 
-		internal async Task<int> AeYqj(aeQueryRecord record) => await (await Open()).DeleteAsync(record);
+		internal async Task<int> DeleteQueryAsync(aeQueryRecord record) => await (await Open()).DeleteAsync(record);
 
-		internal async Task<Dictionary<string, string>> AeYjQ() => (await (await Open()).Table<aeSetting>().ToListAsync()).ToDictionary(s => s.Key, s => s.Value);
+		internal async Task<Dictionary<string, string>> GetSettingsAsync() => (await (await Open()).Table<aeSetting>().ToListAsync()).ToDictionary(s => s.Key, s => s.Value);
 
-		internal async Task<int> Aey2kw(string key, string value) => await (await Open()).InsertOrReplaceAsync(new aeSetting { Key = key, Value = value });
+		internal async Task<int> SaveSettingAsync(string key, string value) => await (await Open()).InsertOrReplaceAsync(new aeSetting { Key = key, Value = value });
 
-		internal async Task<int> Ae1vWj(string key) => await (await Open()).DeleteAsync<aeSetting>(key);
+		internal async Task<int> DeleteSettingAsync(string key) => await (await Open()).DeleteAsync<aeSetting>(key);
 
 		internal async Task<int> aeCountTablesAsync() => await (await Open()).ExecuteScalarAsync<int>("select count(*) from sqlite_master where type = 'table'");
 

@@ -169,9 +169,9 @@ namespace PririTia
 	/// <summary>
 	/// Reads the objects under a key of a JSON text into a list table: a row each, a column per value (AeYyY.Aev0z).
 	/// </summary>
-	internal class AeYyY
+	internal class JsonTableReader
 	{
-		internal ColumnTable Aev0z(string json, string context)
+		internal ColumnTable Read(string json, string context)
 		{
 			object[,] cells = new AeJsonDecoder().JsonDecode(json, context);
 			return cells == null ? new ColumnTable() : new ColumnTable(cells, true);
@@ -181,9 +181,9 @@ namespace PririTia
 	/// <summary>
 	/// Parses JSON into a Hashtable (object), an ArrayList (array) or a value; text that is not JSON comes back as it is.
 	/// </summary>
-	internal static class AeqWX8j
+	internal static class JsonTreeReader
 	{
-		internal static object AeqzK6x(string json)
+		internal static object Read(string json)
 		{
 			try
 			{

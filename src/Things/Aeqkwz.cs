@@ -83,21 +83,21 @@ namespace PririTia
                     }
                 }
 
-                if (!aeCore.AeyB3v.Contains(connectorName))
+                if (!aeCore.AeExtensionList.Contains(connectorName))
                 {
-                    messages.Add(aeCore.g[91] + connector);
+                    messages.Add(aeCore.AeStrings[91] + connector);
                     return messages;
                 }
 
                 string command = parts[1];
                 if (command.StartsWith("ᴁ"))
                     command = command.Substring(1);
-                string request = aeCore.g[92] + command;
+                string request = aeCore.AeStrings[92] + command;
 
                 object result = null;
-                if (aeCore.AeyB3v.Contains(connectorName))
+                if (aeCore.AeExtensionList.Contains(connectorName))
                 {
-                    Type connectorType = Type.GetType(aeCore.g[35] + connectorName + aeCore.g[36]);
+                    Type connectorType = Type.GetType(aeCore.AeStrings[35] + connectorName + aeCore.AeStrings[36]);
                     if (connectorType != null)
                     {
                         dynamic connectorInstance = Activator.CreateInstance(connectorType, new object[] { this });
@@ -111,7 +111,7 @@ namespace PririTia
             }
             catch (Exception ex)
             {
-                aeCore.AeK9jg(aeCore.g[93], ex);
+                aeCore.AeToast(aeCore.AeStrings[93], ex);
                 string message = "!Exception " + ex.Message;
                 messages = new List<string>();
                 messages.Add(message);

@@ -34,10 +34,10 @@ public partial class QueryPage
     private string pagePath = null;
     private List<string> pageItems = new();
     private List<string> otherItems = new();
-    private AeQ7kJz pageState;
+    private AeHtmlWindow pageState;
 
     // A window's return shows a new page: the list that this page reads after storing goes to the page that is shown.
-    private List<aeQueryRecord> Queries { get => queries; set { queries = value; if (aeCore.Ae2qQG7g is QueryPage shown && shown != this) { shown.queries = value; _ = shown.InvokeAsync(shown.StateHasChanged); } } }
+    private List<aeQueryRecord> Queries { get => queries; set { queries = value; if (aeCore.AeQueryParent is QueryPage shown && shown != this) { shown.queries = value; _ = shown.InvokeAsync(shown.StateHasChanged); } } }
     private List<aeQueryRecord> queries = new();
     public string Aej8xY { get; set; } = null;
     public string Ae3bKw { get; set; } = null;
@@ -50,20 +50,20 @@ public partial class QueryPage
     public double Ae5j4zz4g { get; set; }
 
     public bool AebW2q { get; set; } = false;
-    private string[,] SelectedSheetClasses { get; set; } = new string[,] { { aeCore.g[1266], aeCore.g[1266], aeCore.g[1266] }, { aeCore.g[1266], aeCore.g[1266], aeCore.g[1266] }, { aeCore.g[1266], aeCore.g[1266], aeCore.g[1266] } };
+    private string[,] SelectedSheetClasses { get; set; } = new string[,] { { aeCore.AeStrings[1266], aeCore.AeStrings[1266], aeCore.AeStrings[1266] }, { aeCore.AeStrings[1266], aeCore.AeStrings[1266], aeCore.AeStrings[1266] }, { aeCore.AeStrings[1266], aeCore.AeStrings[1266], aeCore.AeStrings[1266] } };
     private string[,] SelectedSheetValues { get; set; } = new string[3, 3];
     private int SelectedSheetMore { get; set; } = 0;
 
     protected override void OnInitialized()
     {
         pagePath = nm.Uri.Replace(nm.BaseUri, "" + '/');
-        if (aeCore.Aeq5xx6q.ContainsKey(pagePath))
+        if (aeCore.AeHtmlWindowQueue.ContainsKey(pagePath))
         {
-            pageState = aeCore.Aeq5xx6q[pagePath];
-            pageItems = pageState.Ae5qXj1g;
+            pageState = aeCore.AeHtmlWindowQueue[pagePath];
+            pageItems = pageState.Items;
         }
-        aeCore.Ae2qQG7g = this;
-        if (aeCore.Ae5q1bQ1g.AevY7w.Count > 0) { Aej8xY = aeCore.Ae5q1bQ1g.AevY7w[0].Text; }
+        aeCore.AeQueryParent = this;
+        if (aeCore.AeStaticRef.AeMenuItems.Count > 0) { Aej8xY = aeCore.AeStaticRef.AeMenuItems[0].Text; }
     }
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -87,12 +87,12 @@ public partial class QueryPage
                 }
                 catch (Exception ex)
                 {
-                    aeCore.Ae5q1bQ1g.Ae2yY6b("!Exception " + ex?.Message);
+                    aeCore.AeStaticRef.AeReadyFlag("!Exception " + ex?.Message);
                 }
             }
             finally
             {
-                if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+                if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
                 IsBusy = false;
                 StateHasChanged();
             }
@@ -101,19 +101,19 @@ public partial class QueryPage
 
     private async Task Initialize(CancellationTokenSource cts)
     {
-        using (new AeQX2xW(pageState.AeJzkX))
+        using (new OperationScope(pageState.AeJzkX))
         {
-            Queries = await DatabaseService.AewZ2x();
+            Queries = await DatabaseService.GetQueriesAsync();
         }
 
-        aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.Ae9xyv);
-        aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.AevKQ);
-        aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.AejYj);
-        aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.AebjZ);
-        aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1230]);
-        await aeCore.Ae5q1bQ1g.Ae4q4q2y(false, cts);
+        aeCore.AeStaticRef.AeReadyFlag(aeCore.AeTemplatesFolder);
+        aeCore.AeStaticRef.AeReadyFlag(aeCore.AeExecutableFolder);
+        aeCore.AeStaticRef.AeReadyFlag(aeCore.AeResourceFolder);
+        aeCore.AeStaticRef.AeReadyFlag(aeCore.AeTempFolder);
+        aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1230]);
+        await aeCore.AeStaticRef.AeCheckLatestVersion(false, cts);
 
-        if (aeCore.AeW9zb(aeCore.Ae5q1bQ1g.Aeb7jY, aeCore.AeyZ7q) == true)
+        if (aeCore.AeIsNewerVersion(aeCore.AeStaticRef.AeLatestVersion, aeCore.AeCoreVersion) == true)
         { AeqkV = true; }
         else { AeqkV = false; }
     }
@@ -121,43 +121,43 @@ public partial class QueryPage
     private async Task RunNewQuery()
     {
         if (IsBusy == true) return;
-        string queryName = aeCore.Ae5q1bQ1g.AevY7w.FirstOrDefault()?.Id;
+        string queryName = aeCore.AeStaticRef.AeMenuItems.FirstOrDefault()?.Id;
         Ae5g1zB = null;
         Ae3bKw = null;
         if (string.IsNullOrEmpty(queryName) || queryName.StartsWith("ᴁ")) return;
-        if (aeCore.Ae5q1bQ1g.AeqQ8gk.IsCancellationRequested == true) return;
-        if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+        if (aeCore.AeStaticRef.AeLinkedCanceller.IsCancellationRequested == true) return;
+        if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
         IsBusy = true;
         StateHasChanged();
         try
         {
             try
             {
-                using (AeQX2xW guard = new AeQX2xW(aeCore.Ae5q1bQ1g.AeqQ8gk))
+                using (OperationScope guard = new OperationScope(aeCore.AeStaticRef.AeLinkedCanceller))
                 {
                     if (string.IsNullOrEmpty(aeCore.Ae5q1bQ1g.Ae0y4bg) == false)
                     {
                         List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1234], null, 700, 800, guard.AeJzkX);
                         return;
                     }
-                    aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1240] + queryName);
-                    aeQueryRecord record = await aeCore.Ae5q1bQ1g.AeQX8jK.AeYx(queryName, guard.AeJzkX);
-                    record.Category = aeCore.g[1241];
+                    aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1240] + queryName);
+                    aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.AeYx(queryName, guard.LinkedSource);
+                    record.Category = aeCore.AeStrings[1241];
                     record.LastRun = DateTime.Now;
                     Ae5g1zB = record.Status;
                     if (record.Status == "ok")
                     {
-                        Queries = await DatabaseService.AewZ2x();
+                        Queries = await DatabaseService.GetQueriesAsync();
                         foreach (var existing in Queries)
                         {
                             if (record.FilePath == existing.FilePath)
                             {
-                                await DatabaseService.AeYqj(existing);
+                                await DatabaseService.DeleteQueryAsync(existing);
                                 break;
                             }
                         }
-                        await DatabaseService.Ae4yj4y(record);
-                        Queries = await DatabaseService.AewZ2x();
+                        await DatabaseService.InsertQueryAsync(record);
+                        Queries = await DatabaseService.GetQueriesAsync();
                     }
                 }
             }
@@ -165,7 +165,7 @@ public partial class QueryPage
         }
         finally
         {
-            if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+            if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
             AeyK5b();
             IsBusy = false;
             StateHasChanged();
@@ -176,9 +176,9 @@ public partial class QueryPage
     {
         get
         {
-            if (AeY3vW == description) return aeCore.g[1181];
-            if (AeY3vW == "...WAITING FOR MAIN WINDOW ACTION...") return aeCore.g[1182];
-            else return aeCore.g[1183];
+            if (AeY3vW == description) return aeCore.AeStrings[1181];
+            if (AeY3vW == "...WAITING FOR MAIN WINDOW ACTION...") return aeCore.AeStrings[1182];
+            else return aeCore.AeStrings[1183];
         }
     }
 
@@ -211,7 +211,7 @@ public partial class QueryPage
                 {
                     if (System.IO.File.Exists(record.Aeq6vV4q) == true)
                     {
-                        preview.AppendLine(aeCore.g[1242]);
+                        preview.AppendLine(aeCore.AeStrings[1242]);
                         var fileInfo = new System.IO.FileInfo(record.Aeq6vV4q);
                         using (var reader = fileInfo.OpenText())
 
@@ -223,7 +223,7 @@ public partial class QueryPage
                                 preview.AppendLine(line ?? string.Empty);
                                 lineCount++;
                             }
-                            if (!reader.EndOfStream) preview.AppendLine(aeCore.g[65]);
+                            if (!reader.EndOfStream) preview.AppendLine(aeCore.AeStrings[65]);
                         }
                     }
                 }
@@ -245,8 +245,8 @@ public partial class QueryPage
     {
         if (IsBusy == true) return;
         if (string.IsNullOrEmpty(value) || value.StartsWith("ᴁ")) return;
-        if (aeCore.Ae5q1bQ1g.AeqQ8gk.IsCancellationRequested == true) return;
-        if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+        if (aeCore.AeStaticRef.AeLinkedCanceller.IsCancellationRequested == true) return;
+        if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
         IsBusy = true;
         StateHasChanged();
         Ae5g1zB = null;
@@ -255,7 +255,7 @@ public partial class QueryPage
         {
             try
             {
-                using (AeQX2xW guard = new AeQX2xW(aeCore.Ae5q1bQ1g.AeqQ8gk))
+                using (OperationScope guard = new OperationScope(aeCore.AeStaticRef.AeLinkedCanceller))
                 {
                     if (string.IsNullOrEmpty(aeCore.Ae5q1bQ1g.Ae0y4bg) == false)
                     {
@@ -269,7 +269,7 @@ public partial class QueryPage
         }
         finally
         {
-            if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+            if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
             AeyK5b();
             IsBusy = false;
             StateHasChanged();
@@ -277,25 +277,25 @@ public partial class QueryPage
     }
 
     // The work of the row buttons and Save/Load Query, once OnQueryAction has checked the licence.
-    internal async Task RunQueryAction(string value, AeQX2xW guard)
+    internal async Task RunQueryAction(string value, OperationScope guard)
     {
-        if (value == aeCore.g[1243])
+        if (value == aeCore.AeStrings[1243])
         {
             List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
             if (selectedRows != null && selectedRows.Count > 0)
             {
                 foreach (var selected in Grid.SelectedRecords)
                 {
-                    aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1244] + selected.Name);
-                    aeQueryRecord record = await aeCore.Ae5q1bQ1g.AeQX8jK.AevXY(selected, guard.AeJzkX);
+                    aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1244] + selected.Name);
+                    aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.AevXY(selected, guard.LinkedSource);
 
-                    await DatabaseService.Ae5ybz(record);
+                    await DatabaseService.UpdateQueryAsync(record);
                     if (record.Status != "ok") { Ae5g1zB = record.Name + " " + record.Status; break; }
                 }
-                Queries = await DatabaseService.AewZ2x();
+                Queries = await DatabaseService.GetQueriesAsync();
             }
         }
-        else if (value == aeCore.g[1245])
+        else if (value == aeCore.AeStrings[1245])
         {
             List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
             if (selectedRows != null && selectedRows.Count > 0)
@@ -304,48 +304,48 @@ public partial class QueryPage
                 if (selectedRecords.Count > 0)
                 {
                     string originalPath = selectedRecords[0].FilePath;
-                    aeQueryRecord record = await aeCore.Ae5q1bQ1g.AeQX8jK.Aeq7k5k(selectedRecords[0], guard.AeJzkX);
-                    aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1246] + record.Name);
-                    if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+                    aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.Aeq7k5k(selectedRecords[0], guard.LinkedSource);
+                    aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1246] + record.Name);
+                    if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
                     if (record.Status != "ok") { Ae5g1zB = record.Status; }
                     else
                     {
                         if (record.FilePath == originalPath)
                         {
-                            await DatabaseService.Ae5ybz(record);
+                            await DatabaseService.UpdateQueryAsync(record);
                         }
                         else
                         {
-                            Queries = await DatabaseService.AewZ2x();
+                            Queries = await DatabaseService.GetQueriesAsync();
                             foreach (var existing in Queries)
                             {
                                 if (record.FilePath == existing.FilePath)
                                 {
-                                    await DatabaseService.AeYqj(existing);
+                                    await DatabaseService.DeleteQueryAsync(existing);
                                     break;
                                 }
                             }
-                            await DatabaseService.Ae4yj4y(record);
+                            await DatabaseService.InsertQueryAsync(record);
                         }
-                        Queries = await DatabaseService.AewZ2x();
+                        Queries = await DatabaseService.GetQueriesAsync();
                     }
                 }
             }
         }
-        else if (value == aeCore.g[1247])
+        else if (value == aeCore.AeStrings[1247])
         {
             List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
             if (selectedRows != null && selectedRows.Count > 0)
             {
                 foreach (var selected in Grid.SelectedRecords)
                 {
-                    aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1248] + selected.Name);
-                    await DatabaseService.AeYqj(selected);
+                    aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1248] + selected.Name);
+                    await DatabaseService.DeleteQueryAsync(selected);
                 }
-                Queries = await DatabaseService.AewZ2x();
+                Queries = await DatabaseService.GetQueriesAsync();
             }
         }
-        else if (value.Equals(aeCore.g[1249]))
+        else if (value.Equals(aeCore.AeStrings[1249]))
         {
             List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
             if (selectedRows != null && selectedRows.Count > 0)
@@ -353,15 +353,15 @@ public partial class QueryPage
                 List<aeQueryRecord> selectedRecords = Grid.SelectedRecords;
                 if (selectedRecords.Count > 0)
                 {
-                    aeCore.Ae5q1bQ1g.AeQX8jK.AegG9q = selectedRecords[0];
-                    List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1250], null, 700, 800, guard.AeJzkX);
-                    await DatabaseService.Ae5ybz(aeCore.Ae5q1bQ1g.AeQX8jK.AegG9q);
-                    Queries = await DatabaseService.AewZ2x();
+                    aeCore.AeStaticRef.AeHelper.AegG9q = selectedRecords[0];
+                    List<string> answers = await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1250], null, 700, 800, guard.LinkedSource);
+                    await DatabaseService.UpdateQueryAsync(aeCore.AeStaticRef.AeHelper.AegG9q);
+                    Queries = await DatabaseService.GetQueriesAsync();
                 }
             }
         }
         else
-        if (value.Equals(aeCore.g[1251]))
+        if (value.Equals(aeCore.AeStrings[1251]))
         {
             List<int> selectedRows = await Grid.GetSelectedRowIndexesAsync();
             if (selectedRows != null && selectedRows.Count > 0)
@@ -373,11 +373,11 @@ public partial class QueryPage
                     string exportPath = record.FilePath;
                     if (string.IsNullOrEmpty(exportPath) == false)
                     {
-                        exportPath = exportPath + aeCore.g[1252];
+                        exportPath = exportPath + aeCore.AeStrings[1252];
                         if (System.IO.File.Exists(exportPath)) System.IO.File.Delete(exportPath);
 
                         StringBuilder content = new StringBuilder();
-                        content.Append(aeCore.g[1253]).Append(System.Environment.NewLine);
+                        content.Append(aeCore.AeStrings[1253]).Append(System.Environment.NewLine);
                         content.Append(record.Function).Append(System.Environment.NewLine);
                         if (!string.IsNullOrEmpty(record.Pivot)) content.Append(record.Pivot).Append(System.Environment.NewLine);
                         if (!string.IsNullOrEmpty(record.Arrange)) content.Append(record.Arrange).Append(System.Environment.NewLine);
@@ -388,23 +388,23 @@ public partial class QueryPage
                         System.IO.File.WriteAllText(exportPath, content.ToString());
 
                         IsBusy = false; StateHasChanged();
-                        await DialogService.AlertAsync(aeCore.g[1254] + exportPath);
+                        await DialogService.AlertAsync(aeCore.AeStrings[1254] + exportPath);
                         IsBusy = true; StateHasChanged();
                     }
                 }
             }
         }
         else
-        if (value.Equals(aeCore.g[1255]))
+        if (value.Equals(aeCore.AeStrings[1255]))
         {
-            string importPath = await Aeqkwz.Ae1w1g6q(new List<string>() { aeCore.g[1256] }, guard.AeJzkX);
+            string importPath = await Aeqkwz.Ae1w1g6q(new List<string>() { aeCore.AeStrings[1256] }, guard.LinkedSource);
             if (string.IsNullOrEmpty(importPath) == false)
             {
                 aeQueryRecord record = new aeQueryRecord();
-                record.FilePath = importPath.Replace(aeCore.g[1252], aeCore.g[116]);
-                record.Category = aeCore.g[1241];
+                record.FilePath = importPath.Replace(aeCore.AeStrings[1252], aeCore.AeStrings[116]);
+                record.Category = aeCore.AeStrings[1241];
                 string[] lines = System.IO.File.ReadAllLines(importPath);
-                if (lines.Length > 1 && lines[0] == aeCore.g[1253])
+                if (lines.Length > 1 && lines[0] == aeCore.AeStrings[1253])
                 {
                     StringBuilder section = new StringBuilder();
                     for (int lineIndex = 1; lineIndex < lines.Length; lineIndex++)
@@ -418,55 +418,55 @@ public partial class QueryPage
                                 section.Append(line);
                             }
                             else
-                            if (line.StartsWith(aeCore.g[1257], StringComparison.OrdinalIgnoreCase))
+                            if (line.StartsWith(aeCore.AeStrings[1257], StringComparison.OrdinalIgnoreCase))
                             {
                                 section.Append(System.Environment.NewLine).Append(line);
-                                if (line.StartsWith(aeCore.g[1258])) record.Pivot = section.ToString();
+                                if (line.StartsWith(aeCore.AeStrings[1258])) record.Pivot = section.ToString();
                                 else
-                                if (line.StartsWith(aeCore.g[1259])) record.Arrange = section.ToString();
+                                if (line.StartsWith(aeCore.AeStrings[1259])) record.Arrange = section.ToString();
                                 else
-                                if (line.StartsWith(aeCore.g[1260])) record.Filter = section.ToString();
+                                if (line.StartsWith(aeCore.AeStrings[1260])) record.Filter = section.ToString();
                                 else
-                                if (line.StartsWith(aeCore.g[1261])) record.Sort = section.ToString();
+                                if (line.StartsWith(aeCore.AeStrings[1261])) record.Sort = section.ToString();
                                 else
-                                if (line.StartsWith(aeCore.g[1262])) record.Top = section.ToString();
+                                if (line.StartsWith(aeCore.AeStrings[1262])) record.Top = section.ToString();
                                 else
-                                if (line.StartsWith(aeCore.g[1263])) record.WriteToTextFile = section.ToString();
+                                if (line.StartsWith(aeCore.AeStrings[1263])) record.WriteToTextFile = section.ToString();
                                 else { record.Function = section.ToString(); }
                                 section = new StringBuilder();
                             }
                             else
                             {
-                                if (!line.StartsWith(aeCore.g[1264]) && !line.StartsWith(aeCore.g[1265]))
+                                if (!line.StartsWith(aeCore.AeStrings[1264]) && !line.StartsWith(aeCore.AeStrings[1265]))
                                 {
                                     section.Append(System.Environment.NewLine).Append(line);
                                 }
                             }
                         }
                     }
-                    aeQueryRecord imported = await aeCore.Ae5q1bQ1g.AeQX8jK.Aeq7k5k(record, guard.AeJzkX);
-                    if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+                    aeQueryRecord imported = await aeCore.AeStaticRef.AeHelper.Aeq7k5k(record, guard.LinkedSource);
+                    if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
                     if (imported.Status != "ok") { Ae5g1zB = imported.Status; }
                     else
                     {
                         if (imported.FilePath == importPath)
                         {
-                            await DatabaseService.Ae5ybz(imported);
+                            await DatabaseService.UpdateQueryAsync(imported);
                         }
                         else
                         {
-                            Queries = await DatabaseService.AewZ2x();
+                            Queries = await DatabaseService.GetQueriesAsync();
                             foreach (var existing in Queries)
                             {
                                 if (imported.FilePath == existing.FilePath)
                                 {
-                                    await DatabaseService.AeYqj(existing);
+                                    await DatabaseService.DeleteQueryAsync(existing);
                                     break;
                                 }
                             }
-                            await DatabaseService.Ae4yj4y(imported);
+                            await DatabaseService.InsertQueryAsync(imported);
                         }
-                        Queries = await DatabaseService.AewZ2x();
+                        Queries = await DatabaseService.GetQueriesAsync();
                     }
                 }
             }
@@ -497,8 +497,8 @@ public partial class QueryPage
         try
         {
             AebW2q = false;
-            aeCore.Ae5q1bQ1g.AeQX8jK.Ae8wkG.Clear();
-            aeCore.Ae5q1bQ1g.AeQX8jK.AeWVQ();
+            aeCore.AeStaticRef.AeHelper.Ae8wkG.Clear();
+            aeCore.AeStaticRef.AeHelper.AeWVQ();
             StateHasChanged();
             return true;
         }
@@ -508,7 +508,7 @@ public partial class QueryPage
 
     private bool BuildSheet()
     {
-        aeTable table = aeCore.Ae5q1bQ1g.AeQX8jK.Ae6qXJV["ᴁ Current Table"];
+        aeTable table = aeCore.AeStaticRef.AeHelper.Ae6qXJV["ᴁ Current Table"];
         try
         {
             int maxCells = 20000;
@@ -539,7 +539,7 @@ public partial class QueryPage
             {
                 for (int column = 0; column < columnCount; column++)
                 {
-                    string cellClass = aeCore.g[1266];
+                    string cellClass = aeCore.AeStrings[1266];
                     if (row > table.AeQxxj || column + 1 > table.AeyB4k.Count)
                     {
                         SelectedSheetClasses[row, column] = cellClass;
@@ -556,7 +556,7 @@ public partial class QueryPage
                     {
                         DateTime? dateValue = table.AeQZgk[column][row - 1];
                         SelectedSheetValues[row, column] = dateValue.HasValue ? dateValue.Value.ToString("yyyy-MM-dd") : null;
-                        SelectedSheetClasses[row, column] = cellClass + aeCore.g[1267];
+                        SelectedSheetClasses[row, column] = cellClass + aeCore.AeStrings[1267];
                         continue;
                     }
                     if (table.Ae1gwb[column] == 2)
@@ -569,13 +569,13 @@ public partial class QueryPage
                         else if(Math.Abs(numberValue.Value) >= 100000)
                         {
                             SelectedSheetValues[row, column] = Math.Truncate(numberValue.Value).ToString();
-                            SelectedSheetClasses[row, column] = cellClass + aeCore.g[1268];
+                            SelectedSheetClasses[row, column] = cellClass + aeCore.AeStrings[1268];
                         }
                         else
                         {
                             string numberText = numberValue.Value.ToString("G6");
                             SelectedSheetValues[ row, column] = numberText;
-                            SelectedSheetClasses[row, column] = cellClass + aeCore.g[1268];
+                            SelectedSheetClasses[row, column] = cellClass + aeCore.AeStrings[1268];
                         }
                         continue;
                     }
@@ -598,7 +598,7 @@ public partial class QueryPage
                     if (table.Ae1gwb[column] == 10)
                     {
                         SelectedSheetValues[row, column] = table.Ae0y6bb[column];
-                        SelectedSheetClasses[row, column] = cellClass + aeCore.g[1269];
+                        SelectedSheetClasses[row, column] = cellClass + aeCore.AeStrings[1269];
                         continue;
                     }
                     SelectedSheetClasses[row, column] = cellClass;
@@ -616,44 +616,44 @@ public partial class QueryPage
             StringBuilder html = new StringBuilder();
             int rowCount = SelectedSheetValues.GetLength(0);
             int columnCount = SelectedSheetValues.GetLength(1);
-            html.Append(aeCore.g[1270]);
-            html.Append(aeCore.g[1271]);
-            html.Append(aeCore.g[1272]);
+            html.Append(aeCore.AeStrings[1270]);
+            html.Append(aeCore.AeStrings[1271]);
+            html.Append(aeCore.AeStrings[1272]);
             for (int column = 0; column < columnCount; column++)
             {
-                html.Append(aeCore.g[1273]).Append(aeCore.IndexToLetters(column)).Append(aeCore.g[1274]);
+                html.Append(aeCore.AeStrings[1273]).Append(aeCore.IndexToLetters(column)).Append(aeCore.AeStrings[1274]);
             }
-            html.Append(aeCore.g[1275]);
+            html.Append(aeCore.AeStrings[1275]);
 
-            string cellClass = aeCore.g[1266];
+            string cellClass = aeCore.AeStrings[1266];
             for (int row = 0; row < rowCount; row++)
             {
-                html.Append(aeCore.g[1271]);
-                html.Append(aeCore.g[1276]).Append((row + 1).ToString()).Append(aeCore.g[1274]);
+                html.Append(aeCore.AeStrings[1271]);
+                html.Append(aeCore.AeStrings[1276]).Append((row + 1).ToString()).Append(aeCore.AeStrings[1274]);
                 for (int column = 0; column < columnCount; column++)
                 {
                     string cellName = aeCore.IndexToLetters(column) + (row + 1).ToString();
                     cellClass = SelectedSheetClasses[row, column];
                     if (SelectedSheetValues[row, column] == null)
                     {
-                        html.Append(aeCore.g[1277]);
-                        html.Append(aeCore.g[1278]).Append(cellName).Append(aeCore.g[1279]).Append(cellClass).Append(aeCore.g[1280]);
-                        html.Append(aeCore.g[1274]);
+                        html.Append(aeCore.AeStrings[1277]);
+                        html.Append(aeCore.AeStrings[1278]).Append(cellName).Append(aeCore.AeStrings[1279]).Append(cellClass).Append(aeCore.AeStrings[1280]);
+                        html.Append(aeCore.AeStrings[1274]);
                     }
                     else
                     {
-                        html.Append(aeCore.g[1277]);
-                        html.Append(aeCore.g[1278]).Append(cellName).Append(aeCore.g[1279]).Append(cellClass).Append(aeCore.g[1281]);
+                        html.Append(aeCore.AeStrings[1277]);
+                        html.Append(aeCore.AeStrings[1278]).Append(cellName).Append(aeCore.AeStrings[1279]).Append(cellClass).Append(aeCore.AeStrings[1281]);
                         html.Append(SelectedSheetValues[row, column]);
-                        html.Append(aeCore.g[1282]);
-                        html.Append(aeCore.g[1274]);
+                        html.Append(aeCore.AeStrings[1282]);
+                        html.Append(aeCore.AeStrings[1274]);
                     }
                 }
-                html.Append(aeCore.g[1275]);
+                html.Append(aeCore.AeStrings[1275]);
             }
             if (SelectedSheetMore > 0)
             {
-                html.Append(aeCore.g[1283]).Append(SelectedSheetMore).Append(aeCore.g[1284]);
+                html.Append(aeCore.AeStrings[1283]).Append(SelectedSheetMore).Append(aeCore.AeStrings[1284]);
             }
             return html.ToString();
         }
@@ -662,7 +662,7 @@ public partial class QueryPage
     #endregion
 
     #region Checkpoint
-    public ObservableCollection<string> AebYQ { get; set; } = new() { aeCore.g[1230] };
+    public ObservableCollection<string> AebYQ { get; set; } = new() { aeCore.AeStrings[1230] };
     #endregion
 
     #region ReadLine AbleModify
@@ -695,7 +695,7 @@ public partial class QueryPage
             {
                 AebYQ.Clear();
                 AeXX1y.Clear();
-                AeXX1y.Enqueue(aeCore.g[1285]);
+                AeXX1y.Enqueue(aeCore.AeStrings[1285]);
                 Aev7xW = value;
             }
             else
@@ -704,7 +704,7 @@ public partial class QueryPage
                 string lastLine = null;
                 if (AebYQ.Count > 0) lastLine = AebYQ[AebYQ.Count - 1];
                 if (AeXX1y.Count > 0) lastLine = AeYk;
-                if (lastLine != null && lastLine.StartsWith(aeCore.g[66]) == false) AeXX1y.Enqueue(aeCore.g[1286] + DateTime.Now.ToString(aeCore.g[1287]));
+                if (lastLine != null && lastLine.StartsWith(aeCore.AeStrings[66]) == false) AeXX1y.Enqueue(aeCore.AeStrings[1286] + DateTime.Now.ToString(aeCore.AeStrings[1287]));
                 Aev7xW = value; Ae5vkb();
             }
         }
@@ -715,19 +715,19 @@ public partial class QueryPage
     {
         get
         {
-            if (aeCore.Ae5q1bQ1g?.Ae5qqG5x != null && aeCore.Ae5q1bQ1g.Ae5qqG5x.IsCancellationRequested == true)
+            if (aeCore.AeStaticRef?.AeCancelToken != null && aeCore.AeStaticRef.AeCancelToken.IsCancellationRequested == true)
             {
-                return aeCore.g[1288];
+                return aeCore.AeStrings[1288];
             }
             else
             if (pageState?.AeJzkX != null && pageState.AeJzkX.IsCancellationRequested == true)
             {
-                return aeCore.g[1288];
+                return aeCore.AeStrings[1288];
             }
             else
             if (IsBusy == true)
             {
-                return aeCore.g[1289];
+                return aeCore.AeStrings[1289];
             }
             else
             {
@@ -735,16 +735,16 @@ public partial class QueryPage
                 {
                     if (AebYQ.Count == 0)
                     {
-                        return aeCore.g[1290];
+                        return aeCore.AeStrings[1290];
                     }
                     string lastLine = AebYQ[AebYQ.Count - 1];
-                    if (lastLine != null && lastLine.StartsWith(aeCore.g[66]) == true)
+                    if (lastLine != null && lastLine.StartsWith(aeCore.AeStrings[66]) == true)
                     {
-                        return aeCore.g[1291];
+                        return aeCore.AeStrings[1291];
                     }
                 }
                 catch (Exception ex) { String message = ex.Message; }
-                return aeCore.g[1290];
+                return aeCore.AeStrings[1290];
             }
         }
     }
@@ -769,8 +769,8 @@ public partial class QueryPage
                 {
                     consoleText = consoleText + line + System.Environment.NewLine;
                 }
-                await aeCore.AeXB6x(consoleText, linkedSource);
-                if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+                await aeCore.AeClipboardCopy(consoleText, linkedSource);
+                if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
             }
         }
     }
@@ -779,7 +779,7 @@ public partial class QueryPage
     {
         get
         {
-            return aeCore.AeWVK;
+            return aeCore.AeExtensionNameFriendly;
         }
     }
 
@@ -787,7 +787,7 @@ public partial class QueryPage
     {
         if (tag.Equals("Cancel"))
         {
-            aeCore.Ae5q1bQ1g.AeY8wJ(); IsBusy = false; AeyK5b();
+            aeCore.AeStaticRef.AeCancel(); IsBusy = false; AeyK5b();
             StateHasChanged();
             return;
         }
@@ -802,19 +802,19 @@ public partial class QueryPage
                 if (tag.Equals("Help"))
                 {
                     IsBusy = true;
-                    string key = aeCore.g[1231];
-                    aeCore.AeqQ5vK(HelpBaseUrl + key + aeCore.AeQBQb);
+                    string key = aeCore.AeStrings[1231];
+                    aeCore.AeOpenBrowser(HelpBaseUrl + key + aeCore.AeHelpTracking);
                     IsBusy = false;
                 }
             }
             catch (Exception ex)
             {
-                aeCore.Ae5q1bQ1g.Ae2yY6b("!Exception " + ex?.Message);
+                aeCore.AeStaticRef.AeReadyFlag("!Exception " + ex?.Message);
             }
         }
         finally
         {
-            if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+            if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
             StateHasChanged();
         }
     }
@@ -822,19 +822,19 @@ public partial class QueryPage
     public async Task AewB5y(object tag)
     {
         string action = tag?.ToString();
-        if (action == aeCore.g[1232])
+        if (action == aeCore.AeStrings[1232])
         {
             try
             {
                 try
                 {
-                    aeCore.Ae5q1bQ1g.AeY8wJ();
+                    aeCore.AeStaticRef.AeCancel();
                 }
                 catch { }
             }
             finally
             {
-                if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+                if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
                 AeyK5b();
                 IsBusy = false;
                 StateHasChanged();
@@ -843,35 +843,35 @@ public partial class QueryPage
         }
         if (IsBusy == true) return;
         if (pageState.AeJzkX.IsCancellationRequested == true) return;
-        if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+        if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
         IsBusy = true;
         StateHasChanged();
         try
         {
             try
             {
-                using (AeQX2xW guard = new AeQX2xW(pageState.AeJzkX))
+                using (OperationScope guard = new OperationScope(pageState.AeJzkX))
                 {
-                    if (action == aeCore.g[1233])
+                    if (action == aeCore.AeStrings[1233])
                     {
-                        List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1234], null, 700, 800, guard.AeJzkX);
+                        List<string> answers = await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1234], null, 700, 800, guard.LinkedSource);
                         return;
                     }
-                    if (action == aeCore.g[1235])
+                    if (action == aeCore.AeStrings[1235])
                     {
-                        string key = aeCore.g[1231];
-                        aeCore.AeqQ5vK(HelpBaseUrl + key + aeCore.AeQBQb);
+                        string key = aeCore.AeStrings[1231];
+                        aeCore.AeOpenBrowser(HelpBaseUrl + key + aeCore.AeHelpTracking);
                         return;
                     }
-                    if (action == aeCore.g[1236])
+                    if (action == aeCore.AeStrings[1236])
                     {
-                        List<string> answers = await aeCore.Ae5q1bQ1g.AeQX8jK.Ae4kV7v(aeCore.g[1237], null, 700, 800, guard.AeJzkX);
+                        List<string> answers = await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1237], null, 700, 800, guard.LinkedSource);
                         return;
                     }
-                    if (action == aeCore.g[1238])
+                    if (action == aeCore.AeStrings[1238])
                     {
-                        string link = string.Concat(aeCore.g[42], aeCore.Aeg2jk, "-", aeCore.Ae5q1bQ1g.Aeb7jY, aeCore.g[1239]);
-                        aeCore.AeqQ5vK(link);
+                        string link = string.Concat(aeCore.AeStrings[42], aeCore.AeExtensionName, "-", aeCore.AeStaticRef.AeLatestVersion, aeCore.AeStrings[1239]);
+                        aeCore.AeOpenBrowser(link);
                     }
                 }
             }
@@ -879,7 +879,7 @@ public partial class QueryPage
         }
         finally
         {
-            if (aeCore.Ae4q3z0kZ == false) { await aeCore.AeQ8jz7v; }
+            if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
             AeyK5b();
             IsBusy = false;
             StateHasChanged();

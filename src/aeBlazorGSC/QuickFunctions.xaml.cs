@@ -18,8 +18,8 @@ public partial class QuickFunctions : ComponentBase
     {
         if (tag.Equals("Cancel"))
         {
-            AeqYBz.Ae7gWG.Ae7yBw.Status = aeCore.g[0];
-            await AeqYBz.AeBZg().ConfigureAwait(true);
+            AeqYBz.Engine.Ae7yBw.Status = aeCore.AeStrings[0];
+            await AeqYBz.Close().ConfigureAwait(true);
             return;
         }
 
@@ -35,33 +35,33 @@ public partial class QuickFunctions : ComponentBase
         {
             try
             {
-                using (var scope = new AeQX2xW(AeqYBz.AeJzkX))
+                using (var scope = new OperationScope(AeqYBz.CancellationSource))
                 {
                     string? command = tag as string;
 
                     if (command.Equals("Help"))
                     {
-                        string topic = aeCore.g[1293];
-                        aeCore.AeqQ5vK(string.Concat("https://help.vendor.example/function/", topic, aeCore.AeQBQb));
+                        string topic = aeCore.AeStrings[1293];
+                        aeCore.AeOpenBrowser(string.Concat("https://help.vendor.example/function/", topic, aeCore.AeHelpTracking));
                     }
                     else if (command.Equals("OK"))
                     {
                         await AeVYj().ConfigureAwait(true);
                         if (Aewx2b.Count == 0 || string.IsNullOrWhiteSpace(Ae1bW5b)) return;
 
-                        await AeJKX(scope.AeJzkX).ConfigureAwait(true);
+                        await AeJKX(scope.LinkedSource).ConfigureAwait(true);
                         string filePath = Path.Combine(Aevvq, Ae1bW5b);
 
                         if (filePath != AeQx0gZ)
                         {
-                            List<aeQueryRecord> records = await DatabaseService.AewZ2x().ConfigureAwait(true);
+                            List<aeQueryRecord> records = await DatabaseService.GetQueriesAsync().ConfigureAwait(true);
                             foreach (aeQueryRecord record in records)
                             {
                                 if (filePath == record.FilePath)
                                 {
                                     IsBusy = false;
                                     StateHasChanged();
-                                    bool confirmed = await DialogService.ConfirmAsync(aeCore.g[1294], aeCore.g[1295]).ConfigureAwait(true);
+                                    bool confirmed = await DialogService.ConfirmAsync(aeCore.AeStrings[1294], aeCore.AeStrings[1295]).ConfigureAwait(true);
                                     IsBusy = true;
                                     StateHasChanged();
                                     if (!confirmed) return;
@@ -70,77 +70,77 @@ public partial class QuickFunctions : ComponentBase
                             }
                         }
 
-                        Ae9qg8kG = await AeQzq(scope.AeJzkX).ConfigureAwait(true) ?? aeCore.AeOk;
-                        AeqYBz.Ae7gWG.Ae7yBw.FilePath = filePath;
-                        AeqYBz.Ae7gWG.Ae7yBw.Pivot = aeCore.Ae8w1zY(Ae6qg3gx);
-                        AeqYBz.Ae7gWG.Ae7yBw.Arrange = aeCore.Ae8w1zY(AeqBXV);
-                        AeqYBz.Ae7gWG.Ae7yBw.Filter = aeCore.Ae8w1zY(AeqwJz);
-                        AeqYBz.Ae7gWG.Ae7yBw.Sort = aeCore.Ae8w1zY(AeJqB4j);
-                        AeqYBz.Ae7gWG.Ae7yBw.Top = aeCore.Ae8w1zY(top);
-                        AeqYBz.Ae7gWG.Ae7yBw.WriteToTextFile = aeCore.Ae8w1zY(Aewx2b);
-                        AeqYBz.Ae7gWG.Ae7yBw.LastRun = DateTime.Now;
-                        AeqYBz.Ae7gWG.Ae7yBw.Aeq6vV4q = aeCore.Ae5q1bQ1g.AeQX8jK.Ae3qXx0z;
-                        AeqYBz.Ae7gWG.Ae7yBw.Status = Ae9qg8kG;
-                        await AeqYBz.AeBZg().ConfigureAwait(true);
+                        Ae9qg8kG = await AeQzq(scope.LinkedSource).ConfigureAwait(true) ?? aeCore.AeOk;
+                        AeqYBz.Engine.Ae7yBw.FilePath = filePath;
+                        AeqYBz.Engine.Ae7yBw.Pivot = aeCore.AeJoinLines(Ae6qg3gx);
+                        AeqYBz.Engine.Ae7yBw.Arrange = aeCore.AeJoinLines(AeqBXV);
+                        AeqYBz.Engine.Ae7yBw.Filter = aeCore.AeJoinLines(AeqwJz);
+                        AeqYBz.Engine.Ae7yBw.Sort = aeCore.AeJoinLines(AeJqB4j);
+                        AeqYBz.Engine.Ae7yBw.Top = aeCore.AeJoinLines(top);
+                        AeqYBz.Engine.Ae7yBw.WriteToTextFile = aeCore.AeJoinLines(Aewx2b);
+                        AeqYBz.Engine.Ae7yBw.LastRun = DateTime.Now;
+                        AeqYBz.Engine.Ae7yBw.Aeq6vV4q = aeCore.AeStaticRef.AeHelper.Ae3qXx0z;
+                        AeqYBz.Engine.Ae7yBw.Status = Ae9qg8kG;
+                        await AeqYBz.Close().ConfigureAwait(true);
                     }
-                    else if (command.Equals(aeCore.g[1296]))
+                    else if (command.Equals(aeCore.AeStrings[1296]))
                     {
                         await AeVYj().ConfigureAwait(true);
-                        await AeJKX(scope.AeJzkX).ConfigureAwait(true);
-                        await AeqYBz.Ae7gWG.Aex6q4q(scope.AeJzkX).ConfigureAwait(true);
+                        await AeJKX(scope.LinkedSource).ConfigureAwait(true);
+                        await AeqYBz.Engine.Aex6q4q(scope.LinkedSource).ConfigureAwait(true);
                     }
-                    else if (command.Equals(aeCore.g[1297]))
+                    else if (command.Equals(aeCore.AeStrings[1297]))
                     {
-                        await Ae3qg(scope.AeJzkX).ConfigureAwait(true);
+                        await Ae3qg(scope.LinkedSource).ConfigureAwait(true);
                     }
-                    else if (command.Equals(aeCore.g[1298]))
+                    else if (command.Equals(aeCore.AeStrings[1298]))
                     {
                         await AeXq9x().ConfigureAwait(true);
                     }
-                    else if (command.Equals(aeCore.g[1299]))
+                    else if (command.Equals(aeCore.AeStrings[1299]))
                     {
                         await AeQ9qq().ConfigureAwait(true);
                     }
-                    else if (command.Equals(aeCore.g[1300]))
+                    else if (command.Equals(aeCore.AeStrings[1300]))
                     {
-                        await AejZV(scope.AeJzkX).ConfigureAwait(true);
+                        await AejZV(scope.LinkedSource).ConfigureAwait(true);
                     }
-                    else if (command.Equals(aeCore.g[1301]))
+                    else if (command.Equals(aeCore.AeStrings[1301]))
                     {
                         await Ae0qYY().ConfigureAwait(true);
                     }
-                    else if (command.Equals(aeCore.g[1302]))
+                    else if (command.Equals(aeCore.AeStrings[1302]))
                     {
                         await AeQJy().ConfigureAwait(true);
                     }
-                    else if (command.Equals(aeCore.g[1303]))
+                    else if (command.Equals(aeCore.AeStrings[1303]))
                     {
-                        await Ae1jb8v(true, scope.AeJzkX).ConfigureAwait(true);
+                        await Ae1jb8v(true, scope.LinkedSource).ConfigureAwait(true);
                     }
-                    else if (command.Equals(aeCore.g[1304]))
+                    else if (command.Equals(aeCore.AeStrings[1304]))
                     {
-                        await Ae1jb8v(false, scope.AeJzkX).ConfigureAwait(true);
+                        await Ae1jb8v(false, scope.LinkedSource).ConfigureAwait(true);
                     }
-                    else if (command.Equals(aeCore.g[1305]))
+                    else if (command.Equals(aeCore.AeStrings[1305]))
                     {
                         await AeJX2z().ConfigureAwait(true);
                     }
-                    else if (command.Equals(aeCore.g[1306]))
+                    else if (command.Equals(aeCore.AeStrings[1306]))
                     {
                         await AeqYW().ConfigureAwait(true);
                     }
-                    else if (command.Equals(aeCore.g[1307]))
+                    else if (command.Equals(aeCore.AeStrings[1307]))
                     {
-                        string folder = await AeqYBz.Ae1yXB(scope.AeJzkX).ConfigureAwait(true);
+                        string folder = await AeqYBz.aeBrowseFolder(scope.LinkedSource).ConfigureAwait(true);
                         if (!string.IsNullOrEmpty(folder))
                         {
                             Aevvq = folder;
                         }
                     }
-                    else if (command.Equals(aeCore.g[1308]))
+                    else if (command.Equals(aeCore.AeStrings[1308]))
                     {
-                        string topic = aeCore.g[1309];
-                        aeCore.AeqQ5vK(string.Concat("https://help.vendor.example/function/", topic, aeCore.AeQBQb));
+                        string topic = aeCore.AeStrings[1309];
+                        aeCore.AeOpenBrowser(string.Concat("https://help.vendor.example/function/", topic, aeCore.AeHelpTracking));
                     }
                 }
             }
@@ -152,9 +152,9 @@ public partial class QuickFunctions : ComponentBase
         finally
         {
             // Always restore UI state, even on exception
-            if (!aeCore.Ae4q3z0kZ)
+            if (!aeCore.AirEnabled)
             {
-                await aeCore.AeQ8jz7v;
+                await aeCore.AeSyncContext;
             }
 
             IsBusy = false;
@@ -182,10 +182,10 @@ public partial class QuickFunctions : ComponentBase
 
                 if (Ae0qzY.Length != 0)
                 {
-                    using (new AeQX2xW(AeqYBz.AeJzkX))
+                    using (new OperationScope(AeqYBz.CancellationSource))
                     {
-                        if (AeQxW[0].EndsWith(aeCore.g[131])) AeQY3g = false; else AeQY3g = true;
-                        string[] parts = AeQxW[0].Split(new[] { aeCore.Ae5qkX3k }, StringSplitOptions.None);
+                        if (AeQxW[0].EndsWith(aeCore.AeStrings[131])) AeQY3g = false; else AeQY3g = true;
+                        string[] parts = AeQxW[0].Split(new[] { aeCore.AeContinuation }, StringSplitOptions.None);
 
                         if (parts.Length > 2)
                         {
@@ -205,7 +205,7 @@ public partial class QuickFunctions : ComponentBase
                                 foreach (string name in Aej1y5z)
                                 {
                                     string baseName = name;
-                                    if (baseName is not null && baseName.Contains(aeCore.g[427])) baseName = baseName.Substring(0, baseName.IndexOf(aeCore.g[427]));
+                                    if (baseName is not null && baseName.Contains(aeCore.AeStrings[427])) baseName = baseName.Substring(0, baseName.IndexOf(aeCore.AeStrings[427]));
                                     if (parts[0] == baseName)
                                     {
                                         Ae2ww = name;
@@ -228,9 +228,9 @@ public partial class QuickFunctions : ComponentBase
         finally
         {
             // Always restore UI state, even on exception
-            if (!aeCore.Ae4q3z0kZ)
+            if (!aeCore.AirEnabled)
             {
-                await aeCore.AeQ8jz7v;
+                await aeCore.AeSyncContext;
             }
 
             IsBusy = false;

@@ -78,7 +78,7 @@ namespace PririTia.alleLix
         {
             if (values.ContainsKey(name) && values[name] != null)
             {
-                if ((values[name] as string)?.Equals(aeCore.g[98], StringComparison.InvariantCultureIgnoreCase) == true)
+                if ((values[name] as string)?.Equals(aeCore.AeStrings[98], StringComparison.InvariantCultureIgnoreCase) == true)
                 {
                     return true;
                 }
@@ -104,7 +104,7 @@ namespace PririTia.alleLix
                 try
                 {
                     DateTime expiry = DateTime.MinValue;
-                    expiry = DateTime.ParseExact(expiryText, aeCore.g[81], CultureInfo.InvariantCulture);
+                    expiry = DateTime.ParseExact(expiryText, aeCore.AeStrings[81], CultureInfo.InvariantCulture);
                     if (expiry >= DateTime.Now)
                     {
                         return false;
@@ -117,13 +117,13 @@ namespace PririTia.alleLix
         }
         internal static string MatchJsonValue(string key, string json)
         {
-            Match match = Regex.Match(json, string.Format(aeCore.g[82], key));
-            return match.Success ? match.Groups[aeCore.g[83]].Value : string.Empty;
+            Match match = Regex.Match(json, string.Format(aeCore.AeStrings[82], key));
+            return match.Success ? match.Groups[aeCore.AeStrings[83]].Value : string.Empty;
         }
         internal static string DecodeJsonValue(string key, string json)
         {
 
-            AeQY1y4q decoder = new AeQY1y4q();
+            AeJsonDecoder decoder = new AeJsonDecoder();
             object[,] res = decoder.JsonDecode(json, string.Empty, key);
             if (res != null && res.GetLength(0) == 2)
             {
@@ -137,7 +137,7 @@ namespace PririTia.alleLix
         internal static List<string> DecodeJsonList(string key, string json)
         {
 
-            AeQY1y4q decoder = new AeQY1y4q();
+            AeJsonDecoder decoder = new AeJsonDecoder();
             object[,] res = decoder.JsonDecode(json, key);
             List<string> r = new List<string>();
             if (res != null && res.GetLength(0) > 1)
@@ -188,7 +188,7 @@ namespace PririTia.alleLix
 
             if (replaceEscapes)
             {
-                value = value.Replace(aeCore.g[84], aeCore.g[58]);
+                value = value.Replace(aeCore.AeStrings[84], aeCore.AeStrings[58]);
             }
 
             return value;
@@ -296,27 +296,27 @@ namespace PririTia.alleLix
             if (cts.IsCancellationRequested) return new List<string>();
             if (resolve)
             {
-                if (credential.Contains(aeCore.g[66]))
+                if (credential.Contains(aeCore.AeStrings[66]))
                     credential = await AeQZGx.Ae2xVW(credential, cts);
             }
 
             if (string.IsNullOrEmpty(credential) || credential.StartsWith('*')) credential = await AeqJzB.Ae6qBX();
 
             StringBuilder url = new StringBuilder();
-            url.Append(Ae0vyz).Append(aeCore.g[554]);
-            url.Append(aeCore.g[522]);
+            url.Append(Ae0vyz).Append(aeCore.AeStrings[554]);
+            url.Append(aeCore.AeStrings[522]);
 
-            if (!string.IsNullOrEmpty(AeQZGx.Aebgy)) url.Append(aeCore.g[555]).Append(Uri.EscapeDataString(AeQZGx.Aebgy));
+            if (!string.IsNullOrEmpty(AeQZGx.Aebgy)) url.Append(aeCore.AeStrings[555]).Append(Uri.EscapeDataString(AeQZGx.Aebgy));
 
-            AeQQz0k sites = await AeX5yJ(aeCore.g[554], url, credential, cts);
+            ColumnTable sites = await AeX5yJ(aeCore.AeStrings[554], url, credential, cts);
 
             if (sites.AeyB4k.Count > 0)
             {
-                if (sites.AeyB4k[0] == aeCore.g[556])
+                if (sites.AeyB4k[0] == aeCore.AeStrings[556])
                 {
                     return sites.AeQJzk[0];
                 }
-                if (sites.AeyB4k[0] == aeCore.g[51])
+                if (sites.AeyB4k[0] == aeCore.AeStrings[51])
                 {
                     return sites.AeQJzk[0];
                 }
@@ -324,19 +324,19 @@ namespace PririTia.alleLix
             return new List<string>();
         }//GetSitesAsync
 
-        private Task Ae3v2qj(string accessToken, string method, StringBuilder url, StringBuilder body, int requestIndex, AeQQz0k template, List<string> dimensions, List<string> metrics, bool friendlyNames, List<string> sortColumns, int maxRows, CancellationTokenSource cts)
+        private Task Ae3v2qj(string accessToken, string method, StringBuilder url, StringBuilder body, int requestIndex, ColumnTable template, List<string> dimensions, List<string> metrics, bool friendlyNames, List<string> sortColumns, int maxRows, CancellationTokenSource cts)
             => FetchReportAsync(accessToken, method, url, body, requestIndex, template, dimensions, metrics, friendlyNames, sortColumns, maxRows, cts);
-        private async Task FetchReportAsync(string accessToken, string method, StringBuilder url, StringBuilder body, int requestIndex, AeQQz0k template, List<string> dimensions, List<string> metrics, bool friendlyNames, List<string> sortColumns, int maxRows, CancellationTokenSource cts)
+        private async Task FetchReportAsync(string accessToken, string method, StringBuilder url, StringBuilder body, int requestIndex, ColumnTable template, List<string> dimensions, List<string> metrics, bool friendlyNames, List<string> sortColumns, int maxRows, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return;
 
-            AeQQz0k result = new AeQQz0k();
+            ColumnTable result = new ColumnTable();
             int page = 0;
-            AeQY1y4q decoder = new AeQY1y4q();
+            AeJsonDecoder decoder = new AeJsonDecoder();
 
             while (url.Length > 0)
             {
-                AeQQz0k pageTable = new AeQQz0k();
+                ColumnTable pageTable = new ColumnTable();
 
                 if (String.IsNullOrEmpty(accessToken))
                 {
@@ -344,7 +344,7 @@ namespace PririTia.alleLix
                 }
 
                 await Ae8qK2jB();
-                string response = await aeCore.Aeq7kZK(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.g[557] + requestIndex.ToString() + "-" + page++.ToString(), cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.AeStrings[557] + requestIndex.ToString() + "-" + page++.ToString(), cts).ConfigureAwait(false);
 
                 if (String.IsNullOrEmpty(response))
                     return;
@@ -356,13 +356,13 @@ namespace PririTia.alleLix
                 }
                 if (!response.StartsWith('!'))
                 {
-                    object parsed = AeqWX8j.AeqzK6x(response);
+                    object parsed = JsonTreeReader.Read(response);
                     if (parsed.GetType() == typeof(Hashtable))
                     {
                         try
                         {
-                            object[,] rows = decoder.JsonDecode(response, aeCore.g[474], string.Empty);
-                            if (rows != null) pageTable = new AeQQz0k(rows, true);
+                            object[,] rows = decoder.JsonDecode(response, aeCore.AeStrings[474], string.Empty);
+                            if (rows != null) pageTable = new ColumnTable(rows, true);
                         }
                         catch { throw; }
                     }
@@ -380,7 +380,7 @@ namespace PririTia.alleLix
                 {
                     string newBody = body.ToString();
                     newBody = newBody.Substring(0, newBody.IndexOf("\"rowLimit\""));
-                    newBody += "\"rowLimit\":25000,\"startRow\":" + result.AeQxxj.ToString() + aeCore.g[558];
+                    newBody += "\"rowLimit\":25000,\"startRow\":" + result.AeQxxj.ToString() + aeCore.AeStrings[558];
                     body = new StringBuilder(newBody);
                 }
             }
@@ -390,9 +390,9 @@ namespace PririTia.alleLix
             {
                 for (int i = 0; i < dimensions.Count; i++)
                 {
-                    if (names[i].Contains(aeCore.g[559]))
+                    if (names[i].Contains(aeCore.AeStrings[559]))
                     {
-                        if (dimensions[i] == aeCore.g[494] & friendlyNames)
+                        if (dimensions[i] == aeCore.AeStrings[494] & friendlyNames)
                         {
                             List<string> values = result.AeQJzk[i];
                             for (int j = 0; j < result.AeQxxj; j++)
@@ -400,7 +400,7 @@ namespace PririTia.alleLix
                                 if (Aeqq4gv.ContainsKey(values[j])) values[j] = Aeqq4gv[values[j]];
                             }
                         }
-                        if (dimensions[i] == aeCore.g[501] & friendlyNames)
+                        if (dimensions[i] == aeCore.AeStrings[501] & friendlyNames)
                         {
                             List<string> values = result.AeQJzk[i];
                             for (int j = 0; j < result.AeQxxj; j++)
@@ -408,7 +408,7 @@ namespace PririTia.alleLix
                                 if (AeVBX.ContainsKey(values[j])) values[j] = AeVBX[values[j]];
                             }
                         }
-                        if (dimensions[i] == aeCore.g[465] & friendlyNames)
+                        if (dimensions[i] == aeCore.AeStrings[465] & friendlyNames)
                         {
                             List<string> values = result.AeQJzk[i];
                             for (int j = 0; j < result.AeQxxj; j++)
@@ -423,7 +423,7 @@ namespace PririTia.alleLix
                                 }
                             }
                         }
-                        if (dimensions[i] == aeCore.g[539] & friendlyNames)
+                        if (dimensions[i] == aeCore.AeStrings[539] & friendlyNames)
                         {
                             List<string> values = result.AeQJzk[i];
                             for (int j = 0; j < result.AeQxxj; j++)
@@ -441,7 +441,7 @@ namespace PririTia.alleLix
                         names[i] = dimensions[i];
                     }
                 }
-                AeQQz0k table = new AeQQz0k();
+                ColumnTable table = new ColumnTable();
 
                 // Determine the total number of rows for the column length of the new table
                 int rowCount = result.AeQxxj;
@@ -521,7 +521,7 @@ namespace PririTia.alleLix
             Dictionary<int, bool> descending = new Dictionary<int, bool>();
             if (sortColumns.Count == 0 && maxRows > 0)
             {
-                string columnName = aeCore.g[560];
+                string columnName = aeCore.AeStrings[560];
                 for (int f = 0; f < result.AeyB4k.Count; f++)
                 {
                     if (result.AeyB4k[f] == columnName)
@@ -536,13 +536,13 @@ namespace PririTia.alleLix
             {
                 foreach (string sort in sortColumns)
                 {
-                    string columnName = sort.Substring(sort.IndexOf(aeCore.g[427]) + 1);
+                    string columnName = sort.Substring(sort.IndexOf(aeCore.AeStrings[427]) + 1);
                     for (int f = 0; f < result.AeyB4k.Count; f++)
                     {
                         if (result.AeyB4k[f] == columnName)
                         {
                             sortIndexes.Add(f);
-                            descending.Add(f, sort.StartsWith(aeCore.g[561]));
+                            descending.Add(f, sort.StartsWith(aeCore.AeStrings[561]));
                             break;
                         }
                     }
@@ -556,7 +556,7 @@ namespace PririTia.alleLix
                 if (string.IsNullOrEmpty(error))
                 {
                     // Rebuild the table in sorted row order
-                    AeQQz0k sorted = new AeQQz0k();
+                    ColumnTable sorted = new ColumnTable();
                     int totalRows = result.AeQxxj;
                     for (int columnCount = result.AeyB4k.Count, col = 0; col < columnCount; col++)
                     {

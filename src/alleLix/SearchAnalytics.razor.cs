@@ -17,13 +17,13 @@ public partial class SearchAnalytics : ComponentBase
         {
             if (Ae8xv1v)
             {
-                if (AeJbq.ContainsKey(aeCore.g[391])) AeJbq[aeCore.g[391]] = aeCore.g[0];
-                else AeJbq.Add(aeCore.g[391], aeCore.g[0]);
+                if (AeJbq.ContainsKey(aeCore.AeStrings[391])) AeJbq[aeCore.AeStrings[391]] = aeCore.AeStrings[0];
+                else AeJbq.Add(aeCore.AeStrings[391], aeCore.AeStrings[0]);
                 if (AeQ8qGJ != null && !AeQ8qGJ.IsCancellationRequested) AeQ8qGJ.Cancel();
                 return;
             }
-            if (AeqYBz.AeJzkX != null && !AeqYBz.AeJzkX.IsCancellationRequested) AeqYBz.AeJzkX.Cancel();
-            await AeqYBz.AeBZg();
+            if (AeqYBz.CancellationSource != null && !AeqYBz.CancellationSource.IsCancellationRequested) AeqYBz.CancellationSource.Cancel();
+            await AeqYBz.Close();
             return;
         }
 
@@ -32,94 +32,94 @@ public partial class SearchAnalytics : ComponentBase
         IsBusy = true;
         await InvokeAsync(StateHasChanged);
         await Task.Delay(50);
-        if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+        if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
 
         try
         {
             try
             {
-                using AeQX2xW CTS = new AeQX2xW(AeqYBz.AeJzkX);
-                AeQ8qGJ = CTS.AeJzkX;
+                using OperationScope CTS = new OperationScope(AeqYBz.CancellationSource);
+                AeQ8qGJ = CTS.LinkedSource;
                 if (tag.Equals("Help"))
                 {
-                    string strFN = aeCore.g[1633];
-                    aeCore.AeqQ5vK("https://help.priritia.com/function/" + strFN + aeCore.AeQBQb);
+                    string strFN = aeCore.AeStrings[1633];
+                    aeCore.AeOpenBrowser("https://help.priritia.com/function/" + strFN + aeCore.AeHelpTracking);
                 }
                 else if (tag.Equals("OK"))
                 {
                     if (await AeVYj())
                     {
-                        AeqYBz.Aeb2jj = Ae5qXj1g;
-                        await AeqYBz.AeBZg();
+                        AeqYBz.Answers = Ae5qXj1g;
+                        await AeqYBz.Close();
                     }
                 }
-                else if ((string)tag == aeCore.g[1634])
+                else if ((string)tag == aeCore.AeStrings[1634])
                 {
-                    aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1493]);
+                    aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1493]);
                     Ae2qKy5j = null;
-                    Dictionary<string, string> lmDic = await Ae5x9v7b(null, null, CTS.AeJzkX);
-                    if (lmDic.ContainsKey(aeCore.g[413])) Ae2qKy5j = lmDic[aeCore.g[413]];
-                    if (lmDic.ContainsKey(aeCore.g[391])) AeY3vW = lmDic[aeCore.g[391]];
+                    Dictionary<string, string> lmDic = await Ae5x9v7b(null, null, CTS.LinkedSource);
+                    if (lmDic.ContainsKey(aeCore.AeStrings[413])) Ae2qKy5j = lmDic[aeCore.AeStrings[413]];
+                    if (lmDic.ContainsKey(aeCore.AeStrings[391])) AeY3vW = lmDic[aeCore.AeStrings[391]];
                     else
                     {
-                        if (string.IsNullOrEmpty(Ae2qKy5j)) AeY3vW = aeCore.g[1494];
+                        if (string.IsNullOrEmpty(Ae2qKy5j)) AeY3vW = aeCore.AeStrings[1494];
                         else
                         {
                             await AeqJzB.AeXgV(Ae2qKy5j, lmDic);
                             await AejG7z();
                             Ae1kZV = Ae2qKy5j;
-                            await Ae3xWx(CTS.AeJzkX);
+                            await Ae3xWx(CTS.LinkedSource);
                         }
                     }
                 }
-                else if ((string)tag == aeCore.g[1635])
+                else if ((string)tag == aeCore.AeStrings[1635])
                 {
-                    aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1496]);
+                    aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1496]);
                     if (Ae1kZV == null)
                     {
-                        AeY3vW = aeCore.g[1497];
+                        AeY3vW = aeCore.AeStrings[1497];
                         return;
                     }
                     string strFilename = Ae1kZV;
-                    string stID = aeCore.Ae7qZJB(await AeqJzB.Aeqb3k(strFilename + aeCore.g[357]));
+                    string stID = aeCore.AeDecrypt(await AeqJzB.Aeqb3k(strFilename + aeCore.AeStrings[357]));
 
-                    Dictionary<string, string> loadDic = await Ae5x9v7b(strFilename, stID, CTS.AeJzkX);
-                    if (loadDic.ContainsKey(aeCore.g[391])) AeY3vW = loadDic[aeCore.g[391]];
+                    Dictionary<string, string> loadDic = await Ae5x9v7b(strFilename, stID, CTS.LinkedSource);
+                    if (loadDic.ContainsKey(aeCore.AeStrings[391])) AeY3vW = loadDic[aeCore.AeStrings[391]];
                     else
                     {
-                        if (string.IsNullOrEmpty(strFilename)) AeY3vW = aeCore.g[1494];
+                        if (string.IsNullOrEmpty(strFilename)) AeY3vW = aeCore.AeStrings[1494];
                         else
                         {
                             await AeqJzB.AeXgV(strFilename, loadDic);
                             await AejG7z();
                             Ae1kZV = strFilename;
-                            await Ae3xWx(CTS.AeJzkX);
+                            await Ae3xWx(CTS.LinkedSource);
                         }
                     }
                 }
-                else if ((string)tag == aeCore.g[1636])
+                else if ((string)tag == aeCore.AeStrings[1636])
                 {
-                    aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[1499]);
+                    aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1499]);
                     if (Ae1kZV == null)
                     {
-                        AeY3vW = aeCore.g[1497];
+                        AeY3vW = aeCore.AeStrings[1497];
                         return;
                     }
                     await AeqJzB.Aejgy(Ae1kZV);
                     Ae2qKy5j = await AejG7z();
                     Ae1kZV = Ae2qKy5j;
-                    await Ae3xWx(CTS.AeJzkX);
+                    await Ae3xWx(CTS.LinkedSource);
                 }
                 // Help
-                else if ((string)tag == aeCore.g[1637])
+                else if ((string)tag == aeCore.AeStrings[1637])
                 {
-                    string sFunctionName = aeCore.g[1309];
-                    aeCore.AeqQ5vK("https://help.priritia.com/function/" + sFunctionName + aeCore.AeQBQb);
+                    string sFunctionName = aeCore.AeStrings[1309];
+                    aeCore.AeOpenBrowser("https://help.priritia.com/function/" + sFunctionName + aeCore.AeHelpTracking);
                 }
-                else if (tag.Equals(aeCore.g[1638]))
+                else if (tag.Equals(aeCore.AeStrings[1638]))
                 {
-                    string sLink = aeCore.g[1639];
-                    aeCore.AeqQ5vK(sLink);
+                    string sLink = aeCore.AeStrings[1639];
+                    aeCore.AeOpenBrowser(sLink);
                 }
             }
             catch (Exception ex)
@@ -130,7 +130,7 @@ public partial class SearchAnalytics : ComponentBase
         finally
         {
             AeQ8qGJ = null;
-            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
             IsBusy = false;
             StateHasChanged();
         }
@@ -142,7 +142,7 @@ public partial class SearchAnalytics : ComponentBase
         IsBusy = true;
         await InvokeAsync(StateHasChanged);
         await Task.Delay(50);
-        if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+        if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
         try
         {
             Item current = Ae5k;
@@ -178,7 +178,7 @@ public partial class SearchAnalytics : ComponentBase
         }
         finally
         {
-            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
             IsBusy = false;
             StateHasChanged();
         }

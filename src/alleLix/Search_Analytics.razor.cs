@@ -15,7 +15,7 @@ namespace PririTia.alleLix
         private async Task AeVGgStartBusy(bool load)
         {
             if (!load) return;
-            using (var busyScope = new AeQX2xW(AeqYBz.AeJzkX))
+            using (var busyScope = new OperationScope(AeqYBz.CancellationSource))
             {
                 IsBusy = true;
                 await InvokeAsync(StateHasChanged);
@@ -29,22 +29,22 @@ namespace PririTia.alleLix
 
                         AexXk();
                         if (Connector.AeV2vY.Count > 0)
-                            await AeKwZ(Connector.AeV2vY, busyScope.AeJzkX);
+                            await AeKwZ(Connector.AeV2vY, busyScope.LinkedSource);
                         else if (AeWKv.Count > 0)
                         {
                             Ae1kZV = AeWKv[0];
                             //Remove * at the start if there is one.
                             Ae2qKy5j = Ae1kZV;
                             if (Ae2qKy5j.StartsWith('*')) Ae2qKy5j = Ae2qKy5j.Substring(1);
-                            await Ae3xWx(busyScope.AeJzkX);
+                            await Ae3xWx(busyScope.LinkedSource);
 
                             if (AeXJ6y.Count > 0) Ae1qqG = AeXJ6y[0];
 
                             // Initialize to date
-                            AeXjW.Add(new Item(aeCore.g[560], aeCore.g[583]));
-                            AeXjW.Add(new Item(aeCore.g[565], aeCore.g[584]));
-                            AeQ8wB.Add(new Item(aeCore.g[560], aeCore.g[583]));
-                            AeQ8wB.Add(new Item(aeCore.g[565], aeCore.g[584]));
+                            AeXjW.Add(new Item(aeCore.AeStrings[560], aeCore.AeStrings[583]));
+                            AeXjW.Add(new Item(aeCore.AeStrings[565], aeCore.AeStrings[584]));
+                            AeQ8wB.Add(new Item(aeCore.AeStrings[560], aeCore.AeStrings[583]));
+                            AeQ8wB.Add(new Item(aeCore.AeStrings[565], aeCore.AeStrings[584]));
 
                             if (AeJq8z.Count > 0)
                             {
@@ -70,7 +70,7 @@ namespace PririTia.alleLix
 
                             AekBq = true;
                             AeJ6xq = false;
-                            Ae6gb = aeCore.g[1509];
+                            Ae6gb = aeCore.AeStrings[1509];
                         }
 
                     }
@@ -81,8 +81,8 @@ namespace PririTia.alleLix
                 }
                 finally
                 {
-                    if (!aeCore.Ae4q3z0kZ)
-                        await aeCore.AeQ8jz7v;
+                    if (!aeCore.AirEnabled)
+                        await aeCore.AeSyncContext;
                     IsBusy = false;
                     StateHasChanged();
                 }

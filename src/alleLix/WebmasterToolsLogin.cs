@@ -144,13 +144,13 @@ namespace PririTia.alleLix
         }
 
         public string prompt { get; set; } = description;
-        private string prompt_color { get; set; } = g[1502];
+        private string prompt_color { get; set; } = AeStrings[1502];
 
         private string login_url { get; set; } = null;
 
         private bool reference_enabled { get; set; } = true;
 
-        private string login_button_background_color { get; set; } = g[1670];
+        private string login_button_background_color { get; set; } = AeStrings[1670];
 
         private static string description = "Login to the account you use for Google Search Console";
 
@@ -169,7 +169,7 @@ namespace PririTia.alleLix
         {
             get
             {
-                return aeCore.HelpTopic;
+                return aeCore.AeHelp;
             }
         }
 
@@ -177,10 +177,10 @@ namespace PririTia.alleLix
         {
             initial_call_cs = nm.Uri.Replace(nm.BaseUri, char.ToString('/'));
 
-            if (aeCore.popup_windows.ContainsKey(initial_call_cs))
+            if (aeCore.AeWindowQueue.ContainsKey(initial_call_cs))
             {
-                popup_window = aeCore.popup_windows[initial_call_cs];
-                popup_cs = popup_window.popup_cs;
+                popup_window = aeCore.AeWindowQueue[initial_call_cs];
+                popup_cs = popup_window.Items;
             };
         }
 
@@ -195,8 +195,8 @@ namespace PririTia.alleLix
                 {
                     try
                     {
-                        using (var cts_ui_block = new IDisposableCancellationTokenSource(popup_window.cts_popup))
-                            await Initialize(cts_ui_block.cts);
+                        using (var cts_ui_block = new OperationScope(popup_window.CancellationSource))
+                            await Initialize(cts_ui_block.LinkedSource);
                     }
                     catch (Exception ex)
                     {
@@ -206,8 +206,8 @@ namespace PririTia.alleLix
                 }
                 finally
                 {
-                    if (!aeCore.IsOnUiThread)
-                        await aeCore.UiContext;
+                    if (!aeCore.AirEnabled)
+                        await aeCore.AeSyncContext;
 
                     IsBusy = false;
                     StateHasChanged();
@@ -221,34 +221,34 @@ namespace PririTia.alleLix
 
             var resultsSetIndex = await Login(null, null, cts);
 
-            if (resultsSetIndex.ContainsKey(g[413]))
-                code = resultsSetIndex[g[413]];
+            if (resultsSetIndex.ContainsKey(AeStrings[413]))
+                code = resultsSetIndex[AeStrings[413]];
 
-            if (resultsSetIndex.ContainsKey(g[391]))
+            if (resultsSetIndex.ContainsKey(AeStrings[391]))
             {
-                popup_window.prompt_after = new() { resultsSetIndex[g[391]] };
+                popup_window.Answers = new() { resultsSetIndex[AeStrings[391]] };
 
-                if (popup_window.cts_popup != null && !popup_window.cts_popup.IsCancellationRequested)
-                    popup_window.cts_popup.Cancel();
-                await popup_window.results_showUp();
+                if (popup_window.CancellationSource != null && !popup_window.CancellationSource.IsCancellationRequested)
+                    popup_window.CancellationSource.Cancel();
+                await popup_window.Close();
             }
             else if (string.IsNullOrEmpty(code))
             {
-                prompt = g[1494];
-                popup_window.prompt_after = new() { g[1397] + prompt };
+                prompt = AeStrings[1494];
+                popup_window.Answers = new() { AeStrings[1397] + prompt };
 
-                if (popup_window.cts_popup != null && !popup_window.cts_popup.IsCancellationRequested)
-                    popup_window.cts_popup.Cancel();
-                await popup_window.results_showUp();
+                if (popup_window.CancellationSource != null && !popup_window.CancellationSource.IsCancellationRequested)
+                    popup_window.CancellationSource.Cancel();
+                await popup_window.Close();
             }
             else
             {
-                await module_GoogleSearchCons.ProcessToken(code, resultsSetIndex);
-                popup_window.prompt_after = new() { code };
+                await AeqJzB.ProcessToken(code, resultsSetIndex);
+                popup_window.Answers = new() { code };
 
-                if (popup_window.cts_popup != null && !popup_window.cts_popup.IsCancellationRequested)
-                    popup_window.cts_popup.Cancel();
-                await popup_window.results_showUp();
+                if (popup_window.CancellationSource != null && !popup_window.CancellationSource.IsCancellationRequested)
+                    popup_window.CancellationSource.Cancel();
+                await popup_window.Close();
             }
         }
 
@@ -256,8 +256,8 @@ namespace PririTia.alleLix
         {
             if (tag.Equals("Help"))
             {
-                string helpFile = aeCore.g[1491];
-                aeCore.OpenUrl("https://help.vendor.example/function/" + helpFile + aeCore.HelpUrlSuffix);
+                string helpFile = aeCore.AeStrings[1491];
+                aeCore.AeOpenBrowser("https://help.vendor.example/function/" + helpFile + aeCore.AeHelpTracking);
             }
 
             await Task.Yield();
@@ -267,51 +267,51 @@ namespace PririTia.alleLix
         {
             get
             {
-                if (prompt == description) return g[1181];
+                if (prompt == description) return AeStrings[1181];
 
-                else if (prompt == "...WAITING FOR MAIN WINDOW ACTION...") return g[1182];
+                else if (prompt == "...WAITING FOR MAIN WINDOW ACTION...") return AeStrings[1182];
 
-                else return g[1183];
+                else return AeStrings[1183];
             }
         }
 
         private async Task ButtonClick(object tag)
         {
             prompt = description;
-            if (tag.Equals(g[1507]))
+            if (tag.Equals(AeStrings[1507]))
             {
-                if (results.ContainsKey(aeCore.g[391])) results[aeCore.g[391]] = g[0]; else results.Add(aeCore.g[391], g[0]);
+                if (results.ContainsKey(aeCore.AeStrings[391])) results[aeCore.AeStrings[391]] = AeStrings[0]; else results.Add(aeCore.AeStrings[391], AeStrings[0]);
 
                 if (cts_initialize != null && !cts_initialize.IsCancellationRequested)
                     cts_initialize.Cancel();
 
-                if (popup_window.cts_popup != null && !popup_window.cts_popup.IsCancellationRequested)
-                    popup_window.cts_popup.Cancel();
-                await popup_window.results_showUp();
+                if (popup_window.CancellationSource != null && !popup_window.CancellationSource.IsCancellationRequested)
+                    popup_window.CancellationSource.Cancel();
+                await popup_window.Close();
                 return;
             }
-            else if (tag.Equals(g[1671]))
+            else if (tag.Equals(AeStrings[1671]))
             {
-                using (var cts_ui_block = new IDisposableCancellationTokenSource(popup_window.cts_popup))
-                    await aeCore.CopyToClipboard(login_url, cts_ui_block.cts);
+                using (var cts_ui_block = new OperationScope(popup_window.CancellationSource))
+                    await aeCore.AeClipboardCopy(login_url, cts_ui_block.LinkedSource);
             }
 
             if (IsBusy)
                 return;
 
-            if (tag.Equals(g[1508]))
+            if (tag.Equals(AeStrings[1508]))
             {
                 if (!string.IsNullOrEmpty(reference_name))
                 {
-                    if (results.ContainsKey(aeCore.g[413])) results[aeCore.g[413]] = reference_name; else results.Add(aeCore.g[413], reference_name);
+                    if (results.ContainsKey(aeCore.AeStrings[413])) results[aeCore.AeStrings[413]] = reference_name; else results.Add(aeCore.AeStrings[413], reference_name);
 
                     if (popup_complete_signal != null && popup_complete_signal.CurrentCount == 0)
                         popup_complete_signal.Release();
                 }
             }
 
-            if (!aeCore.IsOnUiThread)
-                await aeCore.UiContext;
+            if (!aeCore.AirEnabled)
+                await aeCore.AeSyncContext;
         }
 
         private async Task<Dictionary<string, string>> Login(string reference, string hint, CancellationTokenSource? cts)
@@ -322,11 +322,11 @@ namespace PririTia.alleLix
 
             cts_initialize = cts;
 
-            var dictionaryindex = module_GoogleSearchCons.authDictionaryIndex();
+            var dictionaryindex = AeqJzB.authDictionaryIndex();
 
-            if (!dictionaryindex.ContainsKey(aeCore.g[390]) || !dictionaryindex.ContainsKey(aeCore.g[383]))
+            if (!dictionaryindex.ContainsKey(aeCore.AeStrings[390]) || !dictionaryindex.ContainsKey(aeCore.AeStrings[383]))
             {
-                results.Add(g[391], g[1503]);
+                results.Add(AeStrings[391], AeStrings[1503]);
                 return results;
             }
 
@@ -334,7 +334,7 @@ namespace PririTia.alleLix
 
             if (!string.IsNullOrEmpty(hint))
             {
-                dictionaryindex[aeCore.g[390]] = dictionaryindex[aeCore.g[390]] + g[1504] + aeCore.UrlEncode(hint, module_GoogleSearchCons.url_encoding);
+                dictionaryindex[aeCore.AeStrings[390]] = dictionaryindex[aeCore.AeStrings[390]] + AeStrings[1504] + aeCore.UrlEncode(hint, AeqJzB.url_encoding);
             }
 
             try
@@ -344,12 +344,12 @@ namespace PririTia.alleLix
             catch (Exception ex)
             {
                 results.Clear();
-                results.Add(g[391], "!Exception " + g[1672] + aeCore.Separator + ex?.Message);
+                results.Add(AeStrings[391], "!Exception " + AeStrings[1672] + aeCore.AeContinuation + ex?.Message);
             }
 
             if (results.Count == 0)
             {
-                results.Add(g[391], g[0]);
+                results.Add(AeStrings[391], AeStrings[0]);
             }
 
             return results;
@@ -359,12 +359,12 @@ namespace PririTia.alleLix
         {
             if (cts == null || cts.IsCancellationRequested) return;
 
-            string url = auth[g[390]];
+            string url = auth[AeStrings[390]];
 
-            prompt_color = g[1502];
+            prompt_color = AeStrings[1502];
             reference_enabled = true;
             login_url = url;
-            login_button_background_color = g[1288];
+            login_button_background_color = AeStrings[1288];
             reference_visible = false;
 
             if (!string.IsNullOrEmpty(reference))
@@ -372,41 +372,41 @@ namespace PririTia.alleLix
             else
                 reference_name = null;
 
-            aeCore.OpenUrl(url);
+            aeCore.AeOpenBrowser(url);
             await InvokeAsync(StateHasChanged);
 
-            results = await module_GoogleSearchCons.Authorize(auth, cts);
+            results = await AeqJzB.Authorize(auth, cts);
 
-            if (results.ContainsKey(g[391]))
+            if (results.ContainsKey(AeStrings[391]))
                 return;
 
-            prompt_color = g[1288];
+            prompt_color = AeStrings[1288];
             reference_enabled = false;
-            login_url = g[1506];
-            login_button_background_color = g[1502];
+            login_url = AeStrings[1506];
+            login_button_background_color = AeStrings[1502];
             reference_visible = true;
 
             if (!string.IsNullOrEmpty(reference))
             {
-                if (results.ContainsKey(g[413])) results[g[413]] = reference; else results.Add(g[413], reference);
+                if (results.ContainsKey(AeStrings[413])) results[AeStrings[413]] = reference; else results.Add(AeStrings[413], reference);
 
                 if (!string.IsNullOrEmpty(hint))
                 {
-                    if (results.ContainsKey(g[8])) results[g[8]] = hint; else results.Add(g[8], hint);
+                    if (results.ContainsKey(AeStrings[8])) results[AeStrings[8]] = hint; else results.Add(AeStrings[8], hint);
                 }
                 return;
             }
 
-            hint = await module_GoogleSearchCons.GetAccountName(results, cts);
+            hint = await AeqJzB.GetAccountName(results, cts);
 
             if (!string.IsNullOrEmpty(hint))
             {
-                if (results.ContainsKey(g[8])) results[g[8]] = hint; else results.Add(g[8], hint);
+                if (results.ContainsKey(AeStrings[8])) results[AeStrings[8]] = hint; else results.Add(AeStrings[8], hint);
                 reference_name = hint;
             }
 
             if (string.IsNullOrEmpty(reference_name))
-                reference_name = g[53];
+                reference_name = AeStrings[53];
 
             try
             {
@@ -415,8 +415,8 @@ namespace PririTia.alleLix
                     if (popup_complete_signal != null && popup_complete_signal.CurrentCount == 1)
                         popup_complete_signal = new SemaphoreSlim(0, 1);
 
-                    if (!aeCore.IsOnUiThread)
-                        await aeCore.UiContext;
+                    if (!aeCore.AirEnabled)
+                        await aeCore.AeSyncContext;
 
                     IsBusy = false;
                     StateHasChanged();
@@ -434,12 +434,12 @@ namespace PririTia.alleLix
                 await InvokeAsync(StateHasChanged);
             }
 
-            if (!results.ContainsKey(g[391]))
+            if (!results.ContainsKey(AeStrings[391]))
             {
                 reference = reference_name?.Trim();
-                if (string.IsNullOrWhiteSpace(reference)) reference = g[53];
+                if (string.IsNullOrWhiteSpace(reference)) reference = AeStrings[53];
 
-                if (results.ContainsKey(g[413])) results[g[413]] = reference; else results.Add(g[413], reference);
+                if (results.ContainsKey(AeStrings[413])) results[AeStrings[413]] = reference; else results.Add(AeStrings[413], reference);
             }
         }
 

@@ -11,7 +11,7 @@ namespace PririTia.alleLix
         // Opens the address asked for in the browser.
         private Task Aev6by(string url, CancellationTokenSource cts)
         {
-            if (!cts.IsCancellationRequested) aeCore.AeqQ5vK(url);
+            if (!cts.IsCancellationRequested) aeCore.AeOpenBrowser(url);
             return Task.CompletedTask;
         }
 
@@ -21,11 +21,11 @@ namespace PririTia.alleLix
             {
                 try
                 {
-                    using AeQX2xW aeSQL = new AeQX2xW(AeqYBz.AeJzkX);
+                    using OperationScope aeSQL = new OperationScope(AeqYBz.CancellationSource);
 
                     string request_url = args;
 
-                    await Aev6by(request_url, aeSQL.AeJzkX);
+                    await Aev6by(request_url, aeSQL.LinkedSource);
                 }
                 catch (Exception ex)
                 {
@@ -35,8 +35,8 @@ namespace PririTia.alleLix
             }
             finally
             {
-                while (!aeCore.Ae4q3z0kZ)
-                    await aeCore.AeQ8jz7v;
+                while (!aeCore.AirEnabled)
+                    await aeCore.AeSyncContext;
 
 
                 IsBusy = false;
@@ -47,126 +47,126 @@ namespace PririTia.alleLix
         private Task<bool> AeVYj() => BuildCommandArguments();
         private async Task<bool> BuildCommandArguments()
         {
-            while (!aeCore.Ae4q3z0kZ)
-                await aeCore.AeQ8jz7v;
+            while (!aeCore.AirEnabled)
+                await aeCore.AeSyncContext;
 
 
             Ae5qXj1g = new List<string>();
 
             if (!string.IsNullOrEmpty(AeGwJ))
             {
-                Ae5qXj1g.Add(aeCore.g[1547] + AeGwJ);
+                Ae5qXj1g.Add(aeCore.AeStrings[1547] + AeGwJ);
 
-                Ae5qXj1g.Add(aeCore.g[1548] + AeGwJ);
+                Ae5qXj1g.Add(aeCore.AeStrings[1548] + AeGwJ);
             }
             else
             {
-                Ae5qXj1g.Add(aeCore.g[1549]);
+                Ae5qXj1g.Add(aeCore.AeStrings[1549]);
 
             }
 
             if (!string.IsNullOrEmpty(AeG3qY))
             {
-                Ae5qXj1g.Add(aeCore.g[1550]);
+                Ae5qXj1g.Add(aeCore.AeStrings[1550]);
 
-                Ae5qXj1g.Add(aeCore.g[1551] + AeG3qY);
+                Ae5qXj1g.Add(aeCore.AeStrings[1551] + AeG3qY);
             }
             else if (!string.IsNullOrEmpty(Ae2qKy5j))
             {
-                Ae5qXj1g.Add(aeCore.g[1551] + Ae2qKy5j);
+                Ae5qXj1g.Add(aeCore.AeStrings[1551] + Ae2qKy5j);
             }
             else
             {
-                AeY3vW = aeCore.g[1497];
+                AeY3vW = aeCore.AeStrings[1497];
 
                 return false;
             }
 
             if (!string.IsNullOrEmpty(Aev1b9b?.Trim()))
             {
-                Ae5qXj1g.Add(aeCore.g[1552]);
+                Ae5qXj1g.Add(aeCore.AeStrings[1552]);
 
-                Ae5qXj1g.Add(aeCore.g[1553] + Aev1b9b?.Trim());
+                Ae5qXj1g.Add(aeCore.AeStrings[1553] + Aev1b9b?.Trim());
             }
             else if (Ae1qqG is not null)
             {
-                Ae5qXj1g.Add(aeCore.g[1553] + Ae1qqG);
+                Ae5qXj1g.Add(aeCore.AeStrings[1553] + Ae1qqG);
             }
             else
             {
                 return false;
             }
 
-            if (Ae6gb != aeCore.g[1509])
+            if (Ae6gb != aeCore.AeStrings[1509])
             {
-                if (Ae6gb == aeCore.g[1512]) // day
+                if (Ae6gb == aeCore.AeStrings[1512]) // day
                 {
-                    Ae5qXj1g.Add(aeCore.g[1554]);
+                    Ae5qXj1g.Add(aeCore.AeStrings[1554]);
 
-                    if (AeJ6qy == aeCore.g[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.g[1555]);
+                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
+                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.g[1513]) // week
+                else if (Ae6gb == aeCore.AeStrings[1513]) // week
                 {
-                    Ae5qXj1g.Add(aeCore.g[1556]);
+                    Ae5qXj1g.Add(aeCore.AeStrings[1556]);
 
-                    if (AeJ6qy == aeCore.g[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.g[1555]);
+                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
+                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.g[1514]) // month
+                else if (Ae6gb == aeCore.AeStrings[1514]) // month
                 {
-                    Ae5qXj1g.Add(aeCore.g[1557]);
+                    Ae5qXj1g.Add(aeCore.AeStrings[1557]);
 
-                    if (AeJ6qy == aeCore.g[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.g[1555]);
+                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
+                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.g[1515]) // quarter
+                else if (Ae6gb == aeCore.AeStrings[1515]) // quarter
                 {
-                    Ae5qXj1g.Add(aeCore.g[1558]);
+                    Ae5qXj1g.Add(aeCore.AeStrings[1558]);
 
-                    if (AeJ6qy == aeCore.g[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.g[1555]);
+                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
+                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.g[1516]) // year
+                else if (Ae6gb == aeCore.AeStrings[1516]) // year
                 {
-                    Ae5qXj1g.Add(aeCore.g[1559]);
+                    Ae5qXj1g.Add(aeCore.AeStrings[1559]);
 
-                    if (AeJ6qy == aeCore.g[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.g[1555]);
+                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
+                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.g[1517]) // multiple_days
+                else if (Ae6gb == aeCore.AeStrings[1517]) // multiple_days
                 {
-                    Ae5qXj1g.Add(aeCore.g[1560]);
+                    Ae5qXj1g.Add(aeCore.AeStrings[1560]);
 
-                    if (AeJ6qy == aeCore.g[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.g[1555]);
+                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
+                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.g[189]) // hour
+                else if (Ae6gb == aeCore.AeStrings[189]) // hour
                 {
-                    Ae5qXj1g.Add(aeCore.g[1561]);
+                    Ae5qXj1g.Add(aeCore.AeStrings[1561]);
 
-                    if (AeJ6qy == aeCore.g[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.g[1555]);
+                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
+                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.g[537]) // site
-                    Ae5qXj1g.Add(aeCore.g[1562]);
-                else if (Ae6gb == aeCore.g[541]) // url
-                    Ae5qXj1g.Add(aeCore.g[1563]);
-                else if (Ae6gb == aeCore.g[1518]) // dow
-                    Ae5qXj1g.Add(aeCore.g[1564]);
-                else if (Ae6gb == aeCore.g[1519]) // prev N days
-                    Ae5qXj1g.Add(aeCore.g[1565] + Ae3bw6y);
-                else if (Ae6gb == aeCore.g[1520]) // last N days
-                    Ae5qXj1g.Add(aeCore.g[1566] + Ae3bw6y);
-                else if (Ae6gb == aeCore.g[1521]) // next N days
-                    Ae5qXj1g.Add(aeCore.g[1567] + Ae3bw6y);
+                else if (Ae6gb == aeCore.AeStrings[537]) // site
+                    Ae5qXj1g.Add(aeCore.AeStrings[1562]);
+                else if (Ae6gb == aeCore.AeStrings[541]) // url
+                    Ae5qXj1g.Add(aeCore.AeStrings[1563]);
+                else if (Ae6gb == aeCore.AeStrings[1518]) // dow
+                    Ae5qXj1g.Add(aeCore.AeStrings[1564]);
+                else if (Ae6gb == aeCore.AeStrings[1519]) // prev N days
+                    Ae5qXj1g.Add(aeCore.AeStrings[1565] + Ae3bw6y);
+                else if (Ae6gb == aeCore.AeStrings[1520]) // last N days
+                    Ae5qXj1g.Add(aeCore.AeStrings[1566] + Ae3bw6y);
+                else if (Ae6gb == aeCore.AeStrings[1521]) // next N days
+                    Ae5qXj1g.Add(aeCore.AeStrings[1567] + Ae3bw6y);
 
-                if (AexyW == aeCore.g[1523]) // all
-                    Ae5qXj1g.Add(aeCore.g[1568]);
-                else if (AexyW == aeCore.g[1524]) // asc
-                    Ae5qXj1g.Add(aeCore.g[1569]);
-                else if (AexyW == aeCore.g[1525]) // desc
-                    Ae5qXj1g.Add(aeCore.g[1570]);
+                if (AexyW == aeCore.AeStrings[1523]) // all
+                    Ae5qXj1g.Add(aeCore.AeStrings[1568]);
+                else if (AexyW == aeCore.AeStrings[1524]) // asc
+                    Ae5qXj1g.Add(aeCore.AeStrings[1569]);
+                else if (AexyW == aeCore.AeStrings[1525]) // desc
+                    Ae5qXj1g.Add(aeCore.AeStrings[1570]);
 
 
             }
@@ -175,33 +175,33 @@ namespace PririTia.alleLix
 
             foreach (var node in output)
             {
-                Ae5qXj1g.Add(aeCore.g[1571] + node.Key);
+                Ae5qXj1g.Add(aeCore.AeStrings[1571] + node.Key);
 
-                if (node.Key == aeCore.g[519])
+                if (node.Key == aeCore.AeStrings[519])
                     AekBq = true; // excludeTotal
             }
 
             var output2 = await Ae6gJ();
 
             foreach (var node in output2)
-                Ae5qXj1g.Add(aeCore.g[1572] + node.Key);
+                Ae5qXj1g.Add(aeCore.AeStrings[1572] + node.Key);
 
             if (AeW2g != AeQVBb)
             {
-                Ae5qXj1g.Add(aeCore.g[1573] + AeW2g);
-                Ae5qXj1g.Add(aeCore.g[1574] + AexGZ);
+                Ae5qXj1g.Add(aeCore.AeStrings[1573] + AeW2g);
+                Ae5qXj1g.Add(aeCore.AeStrings[1574] + AexGZ);
             }
 
             if (AeQqK != AeQVBb && AeQqK != Ae0q2xJZ)
             {
-                Ae5qXj1g.Add(aeCore.g[1575] + AeQqK);
-                Ae5qXj1g.Add(aeCore.g[1576] + Ae9k1xG);
+                Ae5qXj1g.Add(aeCore.AeStrings[1575] + AeQqK);
+                Ae5qXj1g.Add(aeCore.AeStrings[1576] + Ae9k1xG);
             }
 
             if (!string.IsNullOrEmpty(Aej7gv))
             {
-                Ae5qXj1g.Add(aeCore.g[1577]);
-                Ae5qXj1g.Add(aeCore.g[1578] + Aej7gv);
+                Ae5qXj1g.Add(aeCore.AeStrings[1577]);
+                Ae5qXj1g.Add(aeCore.AeStrings[1578] + Aej7gv);
             }
             else if (AeKy != AeQVBb)
             {
@@ -209,7 +209,7 @@ namespace PririTia.alleLix
                 {
                     if (key == AeKy)
                     {
-                        Ae5qXj1g.Add(aeCore.g[1578] + key);
+                        Ae5qXj1g.Add(aeCore.AeStrings[1578] + key);
 
                         break;
                     }
@@ -218,29 +218,29 @@ namespace PririTia.alleLix
 
             if (!string.IsNullOrEmpty(Aejgb))
             {
-                Ae5qXj1g.Add(aeCore.g[1579]);
-                Ae5qXj1g.Add(aeCore.g[1580] + Aejgb);
+                Ae5qXj1g.Add(aeCore.AeStrings[1579]);
+                Ae5qXj1g.Add(aeCore.AeStrings[1580] + Aejgb);
             }
 
             else if (Ae4kW != AeQVBb && Ae4kW != Ae0q2xJZ)
             {
-                Ae5qXj1g.Add(aeCore.g[1580] + Ae4kW);
+                Ae5qXj1g.Add(aeCore.AeStrings[1580] + Ae4kW);
             }
 
             if (!string.IsNullOrEmpty(AeKKz))
             {
-                Ae5qXj1g.Add(aeCore.g[1581]);
-                Ae5qXj1g.Add(aeCore.g[1582] + AeKKz);
+                Ae5qXj1g.Add(aeCore.AeStrings[1581]);
+                Ae5qXj1g.Add(aeCore.AeStrings[1582] + AeKKz);
             }
             else if (AeQqv != AeQVBb && AeQqv != Ae0q2xJZ)
             {
-                Ae5qXj1g.Add(aeCore.g[1582] + AeQqv);
+                Ae5qXj1g.Add(aeCore.AeStrings[1582] + AeQqv);
             }
 
             if (!string.IsNullOrEmpty(AeQG9y))
             {
-                Ae5qXj1g.Add(aeCore.g[1583]);
-                Ae5qXj1g.Add(aeCore.g[1584] + AeQG9y);
+                Ae5qXj1g.Add(aeCore.AeStrings[1583]);
+                Ae5qXj1g.Add(aeCore.AeStrings[1584] + AeQG9y);
             }
             else if (Ae8q9j != AeQVBb)
             {
@@ -248,48 +248,48 @@ namespace PririTia.alleLix
                 {
                     if (key == Ae8q9j)
                     {
-                        Ae5qXj1g.Add(aeCore.g[1584] + key);
+                        Ae5qXj1g.Add(aeCore.AeStrings[1584] + key);
 
                         break;
                     }
                 }
             }
 
-            if (Aebzb == aeCore.g[1529]) // regex
+            if (Aebzb == aeCore.AeStrings[1529]) // regex
             {
                 if (Ae7qjg)
-                    Ae5qXj1g.Add(aeCore.g[1585]); // nat filter
+                    Ae5qXj1g.Add(aeCore.AeStrings[1585]); // nat filter
 
                 if (Ae9kb)
-                    Ae5qXj1g.Add(aeCore.g[1586]); // anon filter
+                    Ae5qXj1g.Add(aeCore.AeStrings[1586]); // anon filter
 
                 bool addTotal = false;
 
-                Ae5qXj1g.Add(aeCore.g[1587] + AeYB); // dim filter
-                Ae5qXj1g.Add(aeCore.g[1588] + Ae3yy); //val filter 
+                Ae5qXj1g.Add(aeCore.AeStrings[1587] + AeYB); // dim filter
+                Ae5qXj1g.Add(aeCore.AeStrings[1588] + Ae3yy); //val filter 
 
                 if (Aeb5w != AeQVBb) // dom
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.g[1589] + Aeb5w); //DIM
-                    Ae5qXj1g.Add(aeCore.g[1590] + AeX2kJ); //LOGIC 
+                    Ae5qXj1g.Add(aeCore.AeStrings[1589] + Aeb5w); //DIM
+                    Ae5qXj1g.Add(aeCore.AeStrings[1590] + AeX2kJ); //LOGIC 
                 }
 
                 if (Aegz != AeQVBb && Aegz != Ae0q2xJZ) // ctry
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.g[1591] + Aegz); //DIM
-                    Ae5qXj1g.Add(aeCore.g[1592] + AexGQ); //LOGIC 
+                    Ae5qXj1g.Add(aeCore.AeStrings[1591] + Aegz); //DIM
+                    Ae5qXj1g.Add(aeCore.AeStrings[1592] + AexGQ); //LOGIC 
                 }
 
                 if (!string.IsNullOrEmpty(Ae7jvj))
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.g[1593]);
-                    Ae5qXj1g.Add(aeCore.g[1594] + Ae7jvj);
+                    Ae5qXj1g.Add(aeCore.AeStrings[1593]);
+                    Ae5qXj1g.Add(aeCore.AeStrings[1594] + Ae7jvj);
                 }
                 else if (AeJ1b != AeQVBb)
                 {
@@ -299,7 +299,7 @@ namespace PririTia.alleLix
                         {
                             addTotal = true;
 
-                            Ae5qXj1g.Add(aeCore.g[1594] + key);
+                            Ae5qXj1g.Add(aeCore.AeStrings[1594] + key);
 
                             break;
                         }
@@ -310,36 +310,36 @@ namespace PririTia.alleLix
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.g[1595]); //page filter
-                    Ae5qXj1g.Add(aeCore.g[1596] + AeJVX); //operator
+                    Ae5qXj1g.Add(aeCore.AeStrings[1595]); //page filter
+                    Ae5qXj1g.Add(aeCore.AeStrings[1596] + AeJVX); //operator
                 }
                 else if (Ae4jy != AeQVBb && Ae4jy != Ae0q2xJZ)
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.g[1596] + Ae4jy); //operator
+                    Ae5qXj1g.Add(aeCore.AeStrings[1596] + Ae4jy); //operator
                 }
 
                 if (!string.IsNullOrEmpty(Ae7xGj))
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.g[1597]); //q filter
-                    Ae5qXj1g.Add(aeCore.g[1598] + Ae7xGj); //operator
+                    Ae5qXj1g.Add(aeCore.AeStrings[1597]); //q filter
+                    Ae5qXj1g.Add(aeCore.AeStrings[1598] + Ae7xGj); //operator
                 }
                 else if (Ae9gQ != AeQVBb && Ae9gQ != Ae0q2xJZ)
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.g[1598] + Ae9gQ); //operator
+                    Ae5qXj1g.Add(aeCore.AeStrings[1598] + Ae9gQ); //operator
                 }
 
                 if (!string.IsNullOrEmpty(Ae3q2bQ))
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.g[1599]); //searchAppearance filter
-                    Ae5qXj1g.Add(aeCore.g[1600] + Ae3q2bQ); //operator
+                    Ae5qXj1g.Add(aeCore.AeStrings[1599]); //searchAppearance filter
+                    Ae5qXj1g.Add(aeCore.AeStrings[1600] + Ae3q2bQ); //operator
                 }
                 else if (AeQZ != AeQVBb)
                 {
@@ -349,7 +349,7 @@ namespace PririTia.alleLix
                         {
                             addTotal = true;
 
-                            Ae5qXj1g.Add(aeCore.g[1600] + key);
+                            Ae5qXj1g.Add(aeCore.AeStrings[1600] + key);
 
                             break;
                         }
@@ -358,130 +358,130 @@ namespace PririTia.alleLix
 
                 if (addTotal)
                 {
-                    Ae5qXj1g.Add(aeCore.g[1601]); //TOTAL
+                    Ae5qXj1g.Add(aeCore.AeStrings[1601]); //TOTAL
                 }
             }
 
             if (AekBq)
-                Ae5qXj1g.Add(aeCore.g[1602]);
+                Ae5qXj1g.Add(aeCore.AeStrings[1602]);
 
             if (AeJ6xq)
-                Ae5qXj1g.Add(aeCore.g[1603]); //aggregationType
+                Ae5qXj1g.Add(aeCore.AeStrings[1603]); //aggregationType
 
             if (AeK5xY == 0)
             {
-                Ae5qXj1g.Add(aeCore.g[1604] + Ae0qQJ); // min imp 
+                Ae5qXj1g.Add(aeCore.AeStrings[1604] + Ae0qQJ); // min imp 
             }
             else
             {
                 if (Aejz4b) // custom time span
                 {
-                    if (AeyKk == aeCore.g[99]) // day 
-                        Ae5qXj1g.Add(aeCore.g[1605] + Aej6jz.ToString("yyyy-MM-dd"));
-                    else if (AeyKk == aeCore.g[100]) // time 
-                        Ae5qXj1g.Add(aeCore.g[1606] + Ae1w7b.Replace(aeCore.g[1533], aeCore.g[116]));
-                    else if (AeyKk == aeCore.g[101]) // name 
-                        Ae5qXj1g.Add(aeCore.g[1607] + AejV2q);
+                    if (AeyKk == aeCore.AeStrings[99]) // day 
+                        Ae5qXj1g.Add(aeCore.AeStrings[1605] + Aej6jz.ToString("yyyy-MM-dd"));
+                    else if (AeyKk == aeCore.AeStrings[100]) // time 
+                        Ae5qXj1g.Add(aeCore.AeStrings[1606] + Ae1w7b.Replace(aeCore.AeStrings[1533], aeCore.AeStrings[116]));
+                    else if (AeyKk == aeCore.AeStrings[101]) // name 
+                        Ae5qXj1g.Add(aeCore.AeStrings[1607] + AejV2q);
                 }
 
                 if (Ae1qj2w) // CompareWithPreviousTimePeriod
                 {
-                    Ae5qXj1g.Add(aeCore.g[1608] + AeQ3b2z);
-                    Ae5qXj1g.Add(aeCore.g[1609] + AeBb);
+                    Ae5qXj1g.Add(aeCore.AeStrings[1608] + AeQ3b2z);
+                    Ae5qXj1g.Add(aeCore.AeStrings[1609] + AeBb);
                 }
 
                 if (Ae1j3bb) // SetResultCustomTimeSpan
                 {
-                    if (Ae1wg9x == aeCore.g[117]) // day 
-                        Ae5qXj1g.Add(aeCore.g[1610] + Ae4jWG.ToString("yyyy-MM-dd"));
-                    else if (Ae1wg9x == aeCore.g[118]) // time 
-                        Ae5qXj1g.Add(aeCore.g[1611] + Aeq5xq.Replace(aeCore.g[1533], aeCore.g[116]));
-                    else if (Ae1wg9x == aeCore.g[119]) // name 
-                        Ae5qXj1g.Add(aeCore.g[1612] + Ae8xK0q);
+                    if (Ae1wg9x == aeCore.AeStrings[117]) // day 
+                        Ae5qXj1g.Add(aeCore.AeStrings[1610] + Ae4jWG.ToString("yyyy-MM-dd"));
+                    else if (Ae1wg9x == aeCore.AeStrings[118]) // time 
+                        Ae5qXj1g.Add(aeCore.AeStrings[1611] + Aeq5xq.Replace(aeCore.AeStrings[1533], aeCore.AeStrings[116]));
+                    else if (Ae1wg9x == aeCore.AeStrings[119]) // name 
+                        Ae5qXj1g.Add(aeCore.AeStrings[1612] + Ae8xK0q);
                 }
             }
 
-            if (Ae6gb == aeCore.g[1509]) //if not multiplescenariosprev
+            if (Ae6gb == aeCore.AeStrings[1509]) //if not multiplescenariosprev
             {
-                if (Ae1b1yX != aeCore.g[1523]) //major and minor
+                if (Ae1b1yX != aeCore.AeStrings[1523]) //major and minor
                 {
-                    if (Ae1b1yX == aeCore.g[1534]) //major only
+                    if (Ae1b1yX == aeCore.AeStrings[1534]) //major only
                     {
-                        Ae5qXj1g.Add(aeCore.g[1613]);
+                        Ae5qXj1g.Add(aeCore.AeStrings[1613]);
                     }
-                    else if (Ae1b1yX == aeCore.g[1535]) //minor only
+                    else if (Ae1b1yX == aeCore.AeStrings[1535]) //minor only
                     {
-                        Ae5qXj1g.Add(aeCore.g[1614]);
+                        Ae5qXj1g.Add(aeCore.AeStrings[1614]);
                     }
-                    else if (Ae1b1yX == aeCore.g[1536]) //custom
+                    else if (Ae1b1yX == aeCore.AeStrings[1536]) //custom
                     {
-                        Ae5qXj1g.Add(aeCore.g[1615]);
+                        Ae5qXj1g.Add(aeCore.AeStrings[1615]);
                     }
-                    else if (Ae1b1yX == aeCore.g[1537]) //manual 
+                    else if (Ae1b1yX == aeCore.AeStrings[1537]) //manual 
                     {
-                        Ae5qXj1g.Add(aeCore.g[1616]);
+                        Ae5qXj1g.Add(aeCore.AeStrings[1616]);
 
-                        if (AeX9x2w == aeCore.g[274]) // day
-                            Ae5qXj1g.Add(aeCore.g[1617] + Ae3v2j.ToString("yyyy-MM-dd"));
-                        else if (AeX9x2w == aeCore.g[83]) // name
-                            Ae5qXj1g.Add(aeCore.g[1618] + AeYv);
+                        if (AeX9x2w == aeCore.AeStrings[274]) // day
+                            Ae5qXj1g.Add(aeCore.AeStrings[1617] + Ae3v2j.ToString("yyyy-MM-dd"));
+                        else if (AeX9x2w == aeCore.AeStrings[83]) // name
+                            Ae5qXj1g.Add(aeCore.AeStrings[1618] + AeYv);
 
-                        if (Ae5k4xx == aeCore.g[274]) // day 
-                            Ae5qXj1g.Add(aeCore.g[1619] + AeGG.ToString("yyyy-MM-dd"));
-                        else if (Ae5k4xx == aeCore.g[83]) // name
-                            Ae5qXj1g.Add(aeCore.g[1620] + Aeq6jQ);
+                        if (Ae5k4xx == aeCore.AeStrings[274]) // day 
+                            Ae5qXj1g.Add(aeCore.AeStrings[1619] + AeGG.ToString("yyyy-MM-dd"));
+                        else if (Ae5k4xx == aeCore.AeStrings[83]) // name
+                            Ae5qXj1g.Add(aeCore.AeStrings[1620] + Aeq6jQ);
                     }
 
                     if (AeQV8x) //include multiple
-                        Ae5qXj1g.Add(aeCore.g[1621]);
+                        Ae5qXj1g.Add(aeCore.AeStrings[1621]);
 
                     if (Ae6bV) //MaxProp
-                        Ae5qXj1g.Add(aeCore.g[1622]);
+                        Ae5qXj1g.Add(aeCore.AeStrings[1622]);
 
                 }
             }
 
             if (!string.IsNullOrEmpty(AekkQ)) //user ID
-                Ae5qXj1g.Add(aeCore.g[1623] + AekkQ);
+                Ae5qXj1g.Add(aeCore.AeStrings[1623] + AekkQ);
 
             var output3 = await Ae9qWW();
 
             foreach (var node in output3)
-                Ae5qXj1g.Add(aeCore.g[1624] + node);
+                Ae5qXj1g.Add(aeCore.AeStrings[1624] + node);
 
-            if (Aebyk == aeCore.g[1542]) // csv
+            if (Aebyk == aeCore.AeStrings[1542]) // csv
             {
-                Ae5qXj1g.Add(aeCore.g[1625]);
+                Ae5qXj1g.Add(aeCore.AeStrings[1625]);
             }
             else
             {
-                Ae5qXj1g.Add(aeCore.g[1355] + AevVZ);
+                Ae5qXj1g.Add(aeCore.AeStrings[1355] + AevVZ);
             }
 
 
-            if (Ae2yK3v == aeCore.g[270]) // overwrite file
+            if (Ae2yK3v == aeCore.AeStrings[270]) // overwrite file
             {
-                Ae5qXj1g.Add(aeCore.g[1626]);
-                Ae5qXj1g.Add(aeCore.g[1627] + AeXkX);
-                Ae5qXj1g.Add(aeCore.g[1628] + AevvJ);
+                Ae5qXj1g.Add(aeCore.AeStrings[1626]);
+                Ae5qXj1g.Add(aeCore.AeStrings[1627] + AeXkX);
+                Ae5qXj1g.Add(aeCore.AeStrings[1628] + AevvJ);
             }
 
-            if (Ae9x3wV == aeCore.g[274]) // open file when complete
+            if (Ae9x3wV == aeCore.AeStrings[274]) // open file when complete
             {
-                Ae5qXj1g.Add(aeCore.g[1629]);
+                Ae5qXj1g.Add(aeCore.AeStrings[1629]);
             }
 
-            if (Ae3bzY == aeCore.g[1544]) // header 
+            if (Ae3bzY == aeCore.AeStrings[1544]) // header 
             {
-                Ae5qXj1g.Add(aeCore.g[1630]);
+                Ae5qXj1g.Add(aeCore.AeStrings[1630]);
             }
 
-            if (Ae9xWb == aeCore.g[482]) // CSV + Raw Data
+            if (Ae9xWb == aeCore.AeStrings[482]) // CSV + Raw Data
             {
-                Ae5qXj1g.Add(aeCore.g[1631]);
+                Ae5qXj1g.Add(aeCore.AeStrings[1631]);
             }
 
-            Ae5qXj1g.Add(aeCore.g[1632]);
+            Ae5qXj1g.Add(aeCore.AeStrings[1632]);
 
             return true;
         }

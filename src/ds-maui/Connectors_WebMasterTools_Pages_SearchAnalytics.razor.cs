@@ -30,7 +30,7 @@ public partial class SearchAnalytics : ComponentBase
         if (cts is null || cts.IsCancellationRequested) return AeJbq;
         Dictionary<string, string> job = AeqJzB.AeQV5w();
         if (account is not null && account.StartsWith('*')) account = account.Substring(1);
-        if (!string.IsNullOrEmpty(hint)) job[aeCore.g[390]] = job[aeCore.g[390]] + aeCore.g[1504] + aeCore.UrlEncode(hint, AeqJzB.AeJwy);
+        if (!string.IsNullOrEmpty(hint)) job[aeCore.AeStrings[390]] = job[aeCore.AeStrings[390]] + aeCore.AeStrings[1504] + aeCore.UrlEncode(hint, AeqJzB.AeJwy);
         try
         {
             Ae8xv1v = true;
@@ -38,7 +38,7 @@ public partial class SearchAnalytics : ComponentBase
         }
         catch (Exception e)
         {
-            AeJbq[aeCore.g[391]] = "!Exception " + e?.Message;
+            AeJbq[aeCore.AeStrings[391]] = "!Exception " + e?.Message;
         }
         Ae8xv1v = false;
         return AeJbq;
@@ -47,42 +47,42 @@ public partial class SearchAnalytics : ComponentBase
     public async Task PromptForValueAsync(Dictionary<string, string> job, string value, string suggestion, CancellationTokenSource cts)
     {
         if (cts is null || cts.IsCancellationRequested) return;
-        string title = job[aeCore.g[390]];
-        Aeb = aeCore.g[1502];
+        string title = job[aeCore.AeStrings[390]];
+        Aeb = aeCore.AeStrings[1502];
         AeBX = true;
         Ae3b1jW = title.ToString();
-        AeY = aeCore.g[1288];
+        AeY = aeCore.AeStrings[1288];
         Aeb2k = false;
         if (!string.IsNullOrEmpty(value)) Aew6k = value; else Aew6k = null;
-        aeCore.AeqQ5vK(title.ToString());
+        aeCore.AeOpenBrowser(title.ToString());
         await InvokeAsync(StateHasChanged);
         AeJbq = await AeqJzB.Ae7v2q(job, cts);
-        if (AeJbq.ContainsKey(aeCore.g[391])) return;
-        Aeb = aeCore.g[1288];
+        if (AeJbq.ContainsKey(aeCore.AeStrings[391])) return;
+        Aeb = aeCore.AeStrings[1288];
         AeBX = false;
-        Ae3b1jW = aeCore.g[1506];
-        AeY = aeCore.g[1502];
+        Ae3b1jW = aeCore.AeStrings[1506];
+        AeY = aeCore.AeStrings[1502];
         Aeb2k = true;
         if (!string.IsNullOrEmpty(value))
         {
-            if (AeJbq.ContainsKey(aeCore.g[413])) AeJbq[aeCore.g[413]] = value; else AeJbq.Add(aeCore.g[413], value);
+            if (AeJbq.ContainsKey(aeCore.AeStrings[413])) AeJbq[aeCore.AeStrings[413]] = value; else AeJbq.Add(aeCore.AeStrings[413], value);
             if (!string.IsNullOrEmpty(suggestion))
             {
-                if (AeJbq.ContainsKey(aeCore.g[8])) AeJbq[aeCore.g[8]] = suggestion; else AeJbq.Add(aeCore.g[8], suggestion);
+                if (AeJbq.ContainsKey(aeCore.AeStrings[8])) AeJbq[aeCore.AeStrings[8]] = suggestion; else AeJbq.Add(aeCore.AeStrings[8], suggestion);
             }
             return;
         }
         if (string.IsNullOrEmpty(suggestion)) suggestion = await AeqJzB.Aej1k2v(AeJbq, cts);
         if (!string.IsNullOrEmpty(suggestion))
         {
-            if (AeJbq.ContainsKey(aeCore.g[8])) AeJbq[aeCore.g[8]] = suggestion; else AeJbq.Add(aeCore.g[8], suggestion);
+            if (AeJbq.ContainsKey(aeCore.AeStrings[8])) AeJbq[aeCore.AeStrings[8]] = suggestion; else AeJbq.Add(aeCore.AeStrings[8], suggestion);
             Aew6k = suggestion;
         }
-        if (string.IsNullOrEmpty(Aew6k)) Aew6k = aeCore.g[53];
+        if (string.IsNullOrEmpty(Aew6k)) Aew6k = aeCore.AeStrings[53];
         try
         {
             if (AeJzK is not null && AeJzK.CurrentCount == 1) AeJzK = new SemaphoreSlim(0, 1);
-            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
             IsBusy = false;
             StateHasChanged();
             if (AeJzK is not null) await AeJzK.WaitAsync(cts.Token);
@@ -95,13 +95,13 @@ public partial class SearchAnalytics : ComponentBase
         }
         if (cts is null || cts.IsCancellationRequested)
         {
-            if (AeJbq.ContainsKey(aeCore.g[391])) AeJbq[aeCore.g[391]] = aeCore.g[0]; else AeJbq.Add(aeCore.g[391], aeCore.g[0]);
+            if (AeJbq.ContainsKey(aeCore.AeStrings[391])) AeJbq[aeCore.AeStrings[391]] = aeCore.AeStrings[0]; else AeJbq.Add(aeCore.AeStrings[391], aeCore.AeStrings[0]);
         }
-        else if (!AeJbq.ContainsKey(aeCore.g[391]))
+        else if (!AeJbq.ContainsKey(aeCore.AeStrings[391]))
         {
             value = Aew6k?.Trim();
-            if (string.IsNullOrWhiteSpace(value)) value = aeCore.g[53];
-            if (AeJbq.ContainsKey(aeCore.g[413])) AeJbq[aeCore.g[413]] = value; else AeJbq.Add(aeCore.g[413], value);
+            if (string.IsNullOrWhiteSpace(value)) value = aeCore.AeStrings[53];
+            if (AeJbq.ContainsKey(aeCore.AeStrings[413])) AeJbq[aeCore.AeStrings[413]] = value; else AeJbq.Add(aeCore.AeStrings[413], value);
         }
     }
 
@@ -110,7 +110,7 @@ public partial class SearchAnalytics : ComponentBase
     private Task<List<Item>> getDbContextSaved() => GetDataSourceItemsAsync();
     public async Task<List<Item>> GetDataSourceItemsAsync()
     {
-        if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+        if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
         List<Item> items = AeXjW.ToList();
         if (Ae7j6vv is not null)
         {
@@ -124,7 +124,7 @@ public partial class SearchAnalytics : ComponentBase
     private Task<List<string>> Ae9qWW() => GetValueItemsAsync();
     public async Task<List<string>> GetValueItemsAsync()
     {
-        if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+        if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
         List<string> items = Ae4vXx.ToList();
         if (Ae3k3kk is not null)
         {
@@ -139,19 +139,19 @@ public partial class SearchAnalytics : ComponentBase
     public async Task OnDialogButtonClick(object tag)
     {
         AeY3vW = description;
-        if (tag.Equals(aeCore.g[1507]))
+        if (tag.Equals(aeCore.AeStrings[1507]))
         {
-            if (AeJbq.ContainsKey(aeCore.g[391])) AeJbq[aeCore.g[391]] = aeCore.g[0]; else AeJbq.Add(aeCore.g[391], aeCore.g[0]);
+            if (AeJbq.ContainsKey(aeCore.AeStrings[391])) AeJbq[aeCore.AeStrings[391]] = aeCore.AeStrings[0]; else AeJbq.Add(aeCore.AeStrings[391], aeCore.AeStrings[0]);
             if (AeQ8qGJ is not null && !AeQ8qGJ.IsCancellationRequested) AeQ8qGJ.Cancel();
         }
         if (IsBusy) return;
-        if (tag.Equals(aeCore.g[1508])) if (!string.IsNullOrEmpty(Aew6k))
+        if (tag.Equals(aeCore.AeStrings[1508])) if (!string.IsNullOrEmpty(Aew6k))
             {
-                if (AeJbq.ContainsKey(aeCore.g[413])) AeJbq[aeCore.g[413]] = Aew6k; else AeJbq.Add(aeCore.g[413], Aew6k);
+                if (AeJbq.ContainsKey(aeCore.AeStrings[413])) AeJbq[aeCore.AeStrings[413]] = Aew6k; else AeJbq.Add(aeCore.AeStrings[413], Aew6k);
                 if (AeJzK is not null && AeJzK.CurrentCount == 0) AeJzK.Release();
                 Ae8xv1v = false;
             }
-        if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+        if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
         IsBusy = false;
         StateHasChanged();
     }
@@ -162,7 +162,7 @@ public partial class SearchAnalytics : ComponentBase
         IsBusy = true;
         await InvokeAsync(StateHasChanged);
         await Task.Delay(50);
-        if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+        if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
         try
         {
             var dataSourceItem = Ae9q5q;
@@ -201,7 +201,7 @@ public partial class SearchAnalytics : ComponentBase
         }
         finally
         {
-            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
             IsBusy = false;
             StateHasChanged();
         }

@@ -40,20 +40,20 @@ namespace PririTia
                 Exception exc = null;
                 try
                 {
-                    this.QueryName = AppState.Store.CurrentQuery.Name;
+                    this.QueryName = AppState.Engine.CurrentQuery.Name;
                     this.CurrentTable = new();
-                    AppState.Store.LoadTable(AppState.Store.Tables["ᴁ Current Table"], this.CurrentTable);
-                    aeQueryRecord qr = AppState.Store.CurrentQuery;
+                    AppState.Engine.LoadTable(AppState.Engine.Tables["ᴁ Current Table"], this.CurrentTable);
+                    aeQueryRecord qr = AppState.Engine.CurrentQuery;
                     FilePath = qr.FilePath;
-                    this.Pivot = aeCore.ToText(qr.Pivot);
-                    this.Arrange = aeCore.ToText(qr.Arrange);
-                    this.Filter = aeCore.ToText(qr.Filter);
-                    this.Sort = aeCore.ToText(qr.Sort);
-                    this.top = aeCore.ToText(qr.Top);
-                    this.WriteToTextFile = aeCore.ToText(qr.WriteToTextFile);
+                    this.Pivot = aeCore.AeSplitLines(qr.Pivot);
+                    this.Arrange = aeCore.AeSplitLines(qr.Arrange);
+                    this.Filter = aeCore.AeSplitLines(qr.Filter);
+                    this.Sort = aeCore.AeSplitLines(qr.Sort);
+                    this.top = aeCore.AeSplitLines(qr.Top);
+                    this.WriteToTextFile = aeCore.AeSplitLines(qr.WriteToTextFile);
                     this.Status = qr.Status;
-                    await this.LoadFieldsAsync(AppState.Settings);
-                    await AppState.Store.RefreshAsync(AppState.Settings);
+                    await this.LoadFieldsAsync(AppState.CancellationSource);
+                    await AppState.Engine.RefreshAsync(AppState.CancellationSource);
                     IsLoaded = true;
                     qr = null;
                 }
@@ -66,8 +66,8 @@ namespace PririTia
             }
             finally
             {
-                if (!aeCore.IsOnUiThread)
-                    await aeCore.UiContext;
+                if (!aeCore.AirEnabled)
+                    await aeCore.AeSyncContext;
                 IsBusy = false;
                 this.StateHasChanged();
             }

@@ -20,14 +20,14 @@ public class AccountsTests : IAsyncLifetime
 		ctx = TestHost.Context();
 		app = TestHost.Page(ctx);
 		db = ctx.Services.GetRequiredService<aeDatabaseService>();
-		foreach (string key in (await db.AeYjQ()).Keys) await db.Ae1vWj(key);
+		foreach (string key in (await db.GetSettingsAsync()).Keys) await db.DeleteSettingAsync(key);
 		AeqJzB.Ae3bGq.Clear();
 	}
 
 	public async Task DisposeAsync()
 	{
 		// A window left waiting (a failed test) gives up its sign-in, and with it the listener.
-		foreach (var window in aeCore.Ae7qBj6k.Values) window.AeJzkX.Cancel();
+		foreach (var window in aeCore.AeWindowQueue.Values) window.CancellationSource.Cancel();
 		SpinWait.SpinUntil(() => aeCore.AeHttpListener?.IsListening != true, 5000);
 		Environment.SetEnvironmentVariable("PRIRITIA_GOOGLE_BASE_URL", null);
 		ctx.Dispose();
@@ -37,7 +37,7 @@ public class AccountsTests : IAsyncLifetime
 	private (IRenderedComponent<MainRouter> Page, Task<List<string>> Answers) Open(string url, List<string> items = null)
 	{
 		var answers = aeCore.AeStaticRef.AeHelper.Ae4kV7v(url, items, 700, 800, new CancellationTokenSource());
-		Assert.True(SpinWait.SpinUntil(() => aeCore.Ae7qBj6k.ContainsKey(url), 5000));
+		Assert.True(SpinWait.SpinUntil(() => aeCore.AeWindowQueue.ContainsKey(url), 5000));
 		TestHost.Shown(ctx, app, url);
 		return (app, answers);
 	}
@@ -66,7 +66,7 @@ public class AccountsTests : IAsyncLifetime
 
 	private static async Task Callback(Uri location)
 	{
-		Assert.StartsWith(aeCore.g[75], location.ToString());
+		Assert.StartsWith(aeCore.AeStrings[75], location.ToString());
 		using var http = new HttpClient();
 		(await http.GetAsync(location)).EnsureSuccessStatusCode();
 	}
@@ -82,7 +82,7 @@ public class AccountsTests : IAsyncLifetime
 		Assert.Contains(email, Listed(page));
 	}
 
-	private async Task<string> Stored(string key) => (await db.AeYjQ()).TryGetValue(key, out string v) ? v : null;
+	private async Task<string> Stored(string key) => (await db.GetSettingsAsync()).TryGetValue(key, out string v) ? v : null;
 
 	// The account whose access token the stand-in knows by the token.
 	private async Task<string> Holder(string token)
@@ -94,7 +94,7 @@ public class AccountsTests : IAsyncLifetime
 	[Fact]
 	public async Task SigningInStoresTheAccountWithItsTokensEncryptedAndListsIt()
 	{
-		var (page, _) = Open(aeCore.g[1164]);
+		var (page, _) = Open(aeCore.AeStrings[1164]);
 		Assert.Empty(Listed(page));
 		await Add(page, Owner);
 
@@ -102,15 +102,15 @@ public class AccountsTests : IAsyncLifetime
 		string token = await Stored(Owner);
 		Assert.DoesNotContain("ya29.", token);
 		Assert.Equal(Owner, await Holder(aeCore.AeDecrypt(token)));
-		Assert.StartsWith("1//", aeCore.AeDecrypt(await Stored(Owner + aeCore.g[355])));
-		Assert.Equal(Owner, aeCore.AeDecrypt(await Stored(Owner + aeCore.g[357])));
-		Assert.True(DateTime.ParseExact(aeCore.AeDecrypt(await Stored(Owner + aeCore.g[354])), aeCore.g[81], CultureInfo.InvariantCulture) > DateTime.Now);
+		Assert.StartsWith("1//", aeCore.AeDecrypt(await Stored(Owner + aeCore.AeStrings[355])));
+		Assert.Equal(Owner, aeCore.AeDecrypt(await Stored(Owner + aeCore.AeStrings[357])));
+		Assert.True(DateTime.ParseExact(aeCore.AeDecrypt(await Stored(Owner + aeCore.AeStrings[354])), aeCore.AeStrings[81], CultureInfo.InvariantCulture) > DateTime.Now);
 	}
 
 	[Fact]
 	public async Task ASecondAccountIsMadeTheDefaultRefreshedAsItselfAndTheFirstRemoved()
 	{
-		var (page, _) = Open(aeCore.g[1164]);
+		var (page, _) = Open(aeCore.AeStrings[1164]);
 		await Add(page, Owner);
 		await Add(page, Analyst);
 		Assert.Equal([Analyst, Owner], Listed(page));
@@ -136,38 +136,38 @@ public class AccountsTests : IAsyncLifetime
 		Select(page, Owner);
 		await Press(page, "delete");
 		Assert.Equal(["*" + Analyst], Listed(page));
-		Assert.DoesNotContain((await db.AeYjQ()).Keys, k => k.StartsWith(Owner));
+		Assert.DoesNotContain((await db.GetSettingsAsync()).Keys, k => k.StartsWith(Owner));
 	}
 
 	[Fact]
 	public async Task ACallbackWithAnotherStateIsRefused()
 	{
-		var (page, _) = Open(aeCore.g[1164]);
+		var (page, _) = Open(aeCore.AeStrings[1164]);
 		Task adding = Press(page, "add");
 		Uri location = await Authorize(Address(page));
 		Assert.EndsWith(";background-color:yellow;", page.Find("fieldset").GetAttribute("style"));
 		await Callback(new Uri(location.ToString().Replace("&state=", "&state=x")));
 
 		await adding.WaitAsync(TimeSpan.FromSeconds(10));
-		Assert.Contains(aeCore.g[395], page.Find(".aewiz-header").TextContent);
+		Assert.Contains(aeCore.AeStrings[395], page.Find(".aewiz-header").TextContent);
 		Assert.Empty(Listed(page));
-		Assert.Empty(await db.AeYjQ());
+		Assert.Empty(await db.GetSettingsAsync());
 	}
 
 	[Fact]
 	public async Task OkReturnsTheQueryWithTheSelectedAccountAndCancelReturnsNothing()
 	{
-		await db.Aey2kw("*" + Owner, aeCore.AeEncrypt("ya29.a"));
-		await db.Aey2kw(Analyst, aeCore.AeEncrypt("ya29.b"));
-		string command = aeCore.g[87] + "WebmasterTools.Accounts", account = aeCore.g[230] + aeCore.g[413] + aeCore.g[412];
-		var (page, answers) = Open(aeCore.g[1164], [account + "*", command]);
+		await db.SaveSettingAsync("*" + Owner, aeCore.AeEncrypt("ya29.a"));
+		await db.SaveSettingAsync(Analyst, aeCore.AeEncrypt("ya29.b"));
+		string command = aeCore.AeStrings[87] + "WebmasterTools.Accounts", account = aeCore.AeStrings[230] + aeCore.AeStrings[413] + aeCore.AeStrings[412];
+		var (page, answers) = Open(aeCore.AeStrings[1164], [account + "*", command]);
 		Assert.Equal(["*" + Owner, Analyst], Listed(page));
 
 		Select(page, "*" + Owner);
 		await Click(page, "OK");
 		Assert.Equal([account + Owner, command], await answers.WaitAsync(TimeSpan.FromSeconds(10)));
 
-		(page, answers) = Open(aeCore.g[1164], [command]);
+		(page, answers) = Open(aeCore.AeStrings[1164], [command]);
 		Select(page, Analyst);
 		await Click(page, "Cancel");
 		Assert.Null(await answers.WaitAsync(TimeSpan.FromSeconds(10)));
@@ -176,7 +176,7 @@ public class AccountsTests : IAsyncLifetime
 	[Fact]
 	public async Task SigningInAgainUnderTheStarredNameOfAStoredAccountMakesItTheDefaultWithTheNewToken()
 	{
-		await db.Aey2kw(Owner, aeCore.AeEncrypt("ya29.old"));
+		await db.SaveSettingAsync(Owner, aeCore.AeEncrypt("ya29.old"));
 		var (page, answers) = Open("/webmastertools/login");
 		await Callback(await Authorize(Address(page) + "&login_hint=" + Owner));
 		page.WaitForAssertion(() => Assert.Equal(Owner, page.FindAll("input.e-input")[1].GetAttribute("value")), TimeSpan.FromSeconds(10));
@@ -204,6 +204,6 @@ public class AccountsTests : IAsyncLifetime
 
 		Assert.Equal(["Acme"], await answers.WaitAsync(TimeSpan.FromSeconds(10)));
 		Assert.Equal(Analyst, await Holder(aeCore.AeDecrypt(await Stored("Acme"))));
-		Assert.Equal(Analyst, aeCore.AeDecrypt(await Stored("Acme" + aeCore.g[357])));
+		Assert.Equal(Analyst, aeCore.AeDecrypt(await Stored("Acme" + aeCore.AeStrings[357])));
 	}
 }

@@ -49,11 +49,11 @@ public class BatchTests
 	// A kept query that would write its export path; run while unlicensed, it waits in the licence window until the test closes it.
 	static async Task<Task> RunKept(BunitContext ctx, aeCore core, IRenderedComponent<Index> index, string path)
 	{
-		var g = aeCore.g;
+		var g = aeCore.AeStrings;
 		string write = string.Join(Environment.NewLine, "FUNCTION " + g[238], g[230] + g[318] + "=" + TestHost.Home, g[230] + g[319] + "=" + Path.GetFileName(path), g[230] + g[320] + "=" + g[324], g[87] + g[238]);
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { FilePath = path, WriteToTextFile = write });
+		await core.DatabaseService.InsertQueryAsync(new aeQueryRecord { FilePath = path, WriteToTextFile = write });
 		var run = Run(index, core, path, new());
-		await Until(() => aeCore.Ae7qBj6k.ContainsKey("/license") && ctx.Services.GetRequiredService<NavigationManager>().Uri.EndsWith("/license"));
+		await Until(() => aeCore.AeWindowQueue.ContainsKey("/license") && ctx.Services.GetRequiredService<NavigationManager>().Uri.EndsWith("/license"));
 		return run;
 	}
 
@@ -65,11 +65,11 @@ public class BatchTests
 		string path = Path.Combine(TestHost.Home, "batch.csv");
 		var run = await RunKept(ctx, core, index, path);
 		Assert.EndsWith("/license", ctx.Services.GetRequiredService<NavigationManager>().Uri);
-		await aeCore.Ae7qBj6k["/license"].AeBZg();
+		await aeCore.AeWindowQueue["/license"].Close();
 		await run;
 		Assert.Equal(1, core.AeExtensionExitStatus);
 		Assert.False(File.Exists(path));
-		Assert.Null((await core.DatabaseService.AewZ2x())[0].Status);
+		Assert.Null((await core.DatabaseService.GetQueriesAsync())[0].Status);
 		Assert.Empty(File.ReadAllLines(Queue));
 	}
 
@@ -86,7 +86,7 @@ public class BatchTests
 		Assert.Equal(2, File.ReadAllLines(Queue).Length);
 		Assert.False(next.IsCompleted);
 
-		await aeCore.Ae7qBj6k["/license"].AeBZg();
+		await aeCore.AeWindowQueue["/license"].Close();
 		await first;
 		Assert.Equal(1, core.AeExtensionExitStatus);
 		await next.WaitAsync(TimeSpan.FromSeconds(15));

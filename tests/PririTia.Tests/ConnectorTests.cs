@@ -31,7 +31,7 @@ public class ConnectorTests : IAsyncLifetime
 	[Fact]
 	public async Task QueryWithDateRangeAndFilterBecomesTheCurrentTable()
 	{
-		Assert.Contains(core.AevY7w, m => m.Id == "WebmasterTools." + aeCore.g[1168] && m.Text == aeCore.g[1167]);
+		Assert.Contains(core.AeMenuItems, m => m.Id == "WebmasterTools." + aeCore.AeStrings[1168] && m.Text == aeCore.AeStrings[1167]);
 		string account = await SignInAsync("owner@example.com", DateTime.Now.AddHours(1));
 		DateTime end = DateTime.Today.AddDays(-3), start = end.AddDays(-6);
 		(string err, aeTable table) = await RunAsync(Query(account, Site, start, end, Set(466, "contains"), Set(486, "\" pizza")));
@@ -55,12 +55,12 @@ public class ConnectorTests : IAsyncLifetime
 	{
 		string account = await SignInAsync("owner@example.com", DateTime.Now.AddHours(1));
 		DateTime end = DateTime.Today.AddDays(-2), start = end.AddDays(-5);
-		(string err, aeTable table) = await RunAsync(Query(account, Site, start, end, Set(442, aeCore.g[98]), Set(446, aeCore.g[98]), Set(447, aeCore.g[98])));
+		(string err, aeTable table) = await RunAsync(Query(account, Site, start, end, Set(442, aeCore.AeStrings[98]), Set(446, aeCore.AeStrings[98]), Set(447, aeCore.AeStrings[98])));
 
 		Assert.Null(err);
 		int Column(string header) => table.AeyB4k.Single(h => h.Value == header).Key;
 		int previous = Column(Label(start.AddDays(-6), start.AddDays(-1)) + "clicks"), current = Column(Label(start, end) + "clicks");
-		int difference = Column(aeCore.g[551] + Environment.NewLine + "clicks"), change = Column(aeCore.g[552] + Environment.NewLine + "clicks");
+		int difference = Column(aeCore.AeStrings[551] + Environment.NewLine + "clicks"), change = Column(aeCore.AeStrings[552] + Environment.NewLine + "clicks");
 		double?[] p = table.AeW3k0z[previous], c = table.AeW3k0z[current];
 		Assert.Equal(Expected(start.AddDays(-6), start.AddDays(-1), r => true).Values.Sum(v => v.Clicks), p.Sum());
 		Assert.Equal(Expected(start, end, r => true).Values.Sum(v => v.Clicks), c.Sum());
@@ -77,7 +77,7 @@ public class ConnectorTests : IAsyncLifetime
 	public async Task PreviousPeriodOfTheTwelveAndSixteenMonthPresetsEndsBeforeItStarts(int preset, int months)
 	{
 		string account = await SignInAsync("owner@example.com", DateTime.Now.AddHours(1));
-		(string err, aeTable table) = await RunAsync([Set(413, account), Set(418, Site), Set(419, "query"), Set(421, "clicks"), Set(425, aeCore.g[preset]), Set(442, aeCore.g[98]), Command]);
+		(string err, aeTable table) = await RunAsync([Set(413, account), Set(418, Site), Set(419, "query"), Set(421, "clicks"), Set(425, aeCore.AeStrings[preset]), Set(442, aeCore.AeStrings[98]), Command]);
 
 		Assert.Null(err);
 		DateTime last = DateTime.Today.AddDays(-2), start = last.AddMonths(-months).AddDays(1);
@@ -95,7 +95,7 @@ public class ConnectorTests : IAsyncLifetime
 			Set(99, start.ToString("yyyy-MM-dd")), Set(117, end.ToString("yyyy-MM-dd")), Set(473, "image"), Command]);
 
 		Assert.Null(err);
-		Assert.Equal(new[] { "query", aeCore.g[49] + "web" + aeCore.g[50] + Environment.NewLine + "clicks", aeCore.g[49] + "image" + aeCore.g[50] + Environment.NewLine + "clicks" }, table.AeyB4k.Values);
+		Assert.Equal(new[] { "query", aeCore.AeStrings[49] + "web" + aeCore.AeStrings[50] + Environment.NewLine + "clicks", aeCore.AeStrings[49] + "image" + aeCore.AeStrings[50] + Environment.NewLine + "clicks" }, table.AeyB4k.Values);
 		Assert.Equal(google.Data.Rows.Where(r => r.Site == Site && r.SearchType == "image").Sum(r => r.Clicks), table.AeW3k0z[2].Sum());
 	}
 
@@ -103,34 +103,34 @@ public class ConnectorTests : IAsyncLifetime
 	public async Task AnExpiredTokenIsRefreshedBeforeTheSitesAreListed()
 	{
 		string account = await SignInAsync("owner@example.com", DateTime.Now.AddMinutes(-1));
-		await core.DatabaseService.Aey2kw(account, aeCore.AeEncrypt("ya29.expired"));
+		await core.DatabaseService.SaveSettingAsync(account, aeCore.AeEncrypt("ya29.expired"));
 		AeqJzB.Ae3bGq.Clear();
 
-		List<string> sites = await new Connector(core.AeQX8jK).GetSitesAsync(account, false, new CancellationTokenSource());
+		List<string> sites = await new Connector(core.AeHelper).GetSitesAsync(account, false, new CancellationTokenSource());
 
 		Assert.Equal(new[] { Site, "sc-domain:example.org" }, sites);
-		var stored = await core.DatabaseService.AeYjQ();
+		var stored = await core.DatabaseService.GetSettingsAsync();
 		Assert.StartsWith("ya29.", aeCore.AeDecrypt(stored[account]));
 		Assert.NotEqual("ya29.expired", aeCore.AeDecrypt(stored[account]));
-		Assert.True(DateTime.ParseExact(aeCore.AeDecrypt(stored[account + aeCore.g[354]]), aeCore.g[81], CultureInfo.InvariantCulture) > DateTime.Now);
+		Assert.True(DateTime.ParseExact(aeCore.AeDecrypt(stored[account + aeCore.AeStrings[354]]), aeCore.AeStrings[81], CultureInfo.InvariantCulture) > DateTime.Now);
 	}
 
 	[Fact]
 	public async Task TheSitesListHasOnlyTheAccountsSites()
 	{
 		string account = await SignInAsync("analyst@example.com", DateTime.Now.AddHours(1));
-		Assert.Equal(new[] { "sc-domain:example.org" }, await new Connector(core.AeQX8jK).GetSitesAsync(account, false, new CancellationTokenSource()));
+		Assert.Equal(new[] { "sc-domain:example.org" }, await new Connector(core.AeHelper).GetSitesAsync(account, false, new CancellationTokenSource()));
 	}
 
 	[Fact]
 	public async Task TheAccountsCommandMakesTheAccountTheDefault()
 	{
 		string account = await SignInAsync("analyst@example.com", DateTime.Now.AddHours(1));
-		(string err, aeTable table) = await RunAsync([Set(413, account), aeCore.g[87] + "WebmasterTools.Accounts"]);
+		(string err, aeTable table) = await RunAsync([Set(413, account), aeCore.AeStrings[87] + "WebmasterTools.Accounts"]);
 
 		Assert.Null(err);
-		Assert.Equal(aeCore.g[414] + aeCore.Ae5qkX3k + account, table.Ae8qQz8q[0].Single());
-		var stored = await core.DatabaseService.AeYjQ();
+		Assert.Equal(aeCore.AeStrings[414] + aeCore.AeContinuation + account, table.Ae8qQz8q[0].Single());
+		var stored = await core.DatabaseService.GetSettingsAsync();
 		Assert.Contains("*" + account, stored.Keys);
 		Assert.DoesNotContain(account, stored.Keys);
 		Assert.Equal(account, await AeqJzB.Ae6qBX());
@@ -142,7 +142,7 @@ public class ConnectorTests : IAsyncLifetime
 		string account = await SignInAsync("analyst@example.com", DateTime.Now.AddHours(1));
 		(string err, _) = await RunAsync(Query(account, Site, DateTime.Today.AddDays(-9), DateTime.Today.AddDays(-3)));
 
-		Assert.StartsWith(aeCore.g[66] + "403 Forbidden" + aeCore.Ae5qkX3k, err);
+		Assert.StartsWith(aeCore.AeStrings[66] + "403 Forbidden" + aeCore.AeContinuation, err);
 		Assert.Contains("does not have sufficient permission for site '" + Site + "'", err);
 	}
 
@@ -158,7 +158,7 @@ public class ConnectorTests : IAsyncLifetime
 		var top = google.Data.Rows.Where(r => r.Site == Site && r.SearchType == "web" && r.Country == "deu")
 			.GroupBy(r => r.Query).OrderByDescending(g => g.Sum(r => r.Clicks)).Take(2).Select(g => g.Key);
 		Assert.Equal(top.OrderBy(q => q), table.Ae8qQz8q[0].Distinct().OrderBy(q => q));
-		Assert.Equal(aeCore.g[501], table.AeyB4k[1]);
+		Assert.Equal(aeCore.AeStrings[501], table.AeyB4k[1]);
 		Assert.All(table.Ae8qQz8q[1], a => Assert.NotEmpty(a));
 	}
 
@@ -169,11 +169,11 @@ public class ConnectorTests : IAsyncLifetime
 		DateTime end = DateTime.Today.AddDays(-2), start = end.AddDays(-13);
 		(string err, aeTable table) = await RunAsync([Set(413, account), Set(418, Site), Set(419, "query"), Set(421, "clicks"),
 			Set(99, start.ToString("yyyy-MM-dd")), Set(117, end.ToString("yyyy-MM-dd")), Set(466, "contains"), Set(486, "pizza"),
-			Set(464, aeCore.g[98]), Set(508, aeCore.g[98]), Set(511, "contains"), Set(512, "oven"), Command]);
+			Set(464, aeCore.AeStrings[98]), Set(508, aeCore.AeStrings[98]), Set(511, "contains"), Set(512, "oven"), Command]);
 
 		Assert.Null(err);
 		string[] types = ["image", "video", "news", "web"];
-		Assert.Equal(["query", .. types.Select(t => aeCore.g[49] + t + aeCore.g[50] + Environment.NewLine + "clicks")], table.AeyB4k.Values);
+		Assert.Equal(["query", .. types.Select(t => aeCore.AeStrings[49] + t + aeCore.AeStrings[50] + Environment.NewLine + "clicks")], table.AeyB4k.Values);
 		for (int i = 0; i < types.Length; i++)
 			Assert.Equal(google.Data.Rows.Where(r => r.Site == Site && r.SearchType == types[i] && r.Date >= start && r.Date <= end && r.Query.Contains("pizza")).Sum(r => r.Clicks),
 				table.AeW3k0z[i + 1].Sum() ?? 0);
@@ -184,29 +184,29 @@ public class ConnectorTests : IAsyncLifetime
 	public async Task LastWeekFromMondayEndsOnTheSundayBeforeThisWeeksMonday()
 	{
 		var cts = new CancellationTokenSource();
-		Assert.Null(await core.AeQX8jK.Ae9jyB([Set(100, aeCore.g[111]), Set(118, aeCore.g[111])], false, cts));
+		Assert.Null(await core.AeHelper.Ae9jyB([Set(100, aeCore.AeStrings[111]), Set(118, aeCore.AeStrings[111])], false, cts));
 
 		DateTime monday = DateTime.Today.AddDays(-((int)DateTime.Today.DayOfWeek + 6) % 7 - 7);
-		Assert.Equal(monday, await core.AeQX8jK.AeKqG("yyyy-MM-dd", cts));
-		Assert.Equal(monday.AddDays(6), await core.AeQX8jK.AeV8jz("yyyy-MM-dd", cts));
-		Assert.Equal(monday.AddDays(6).ToString("yyyy-MM-dd"), await core.AeQX8jK.Ae0y6g7w("yyyy-MM-dd", cts));
+		Assert.Equal(monday, await core.AeHelper.AeKqG("yyyy-MM-dd", cts));
+		Assert.Equal(monday.AddDays(6), await core.AeHelper.AeV8jz("yyyy-MM-dd", cts));
+		Assert.Equal(monday.AddDays(6).ToString("yyyy-MM-dd"), await core.AeHelper.Ae0y6g7w("yyyy-MM-dd", cts));
 	}
 
 	[Fact]
 	public void AFlagKeptAsAListIsReadLikeOneKeptAsText()
 	{
 		var values = new Dictionary<string, object>();
-		Connector.SetValue(values, aeCore.g[422], new List<string> { "false" });
-		Connector.SetValue(values, aeCore.g[423], aeCore.g[98]);
+		Connector.SetValue(values, aeCore.AeStrings[422], new List<string> { "false" });
+		Connector.SetValue(values, aeCore.AeStrings[423], aeCore.AeStrings[98]);
 
-		Assert.False(Connector.IsFlagSet(values, aeCore.g[422]));
-		Assert.True(Connector.IsFlagSet(values, aeCore.g[423]));
+		Assert.False(Connector.IsFlagSet(values, aeCore.AeStrings[422]));
+		Assert.True(Connector.IsFlagSet(values, aeCore.AeStrings[423]));
 	}
 
 	// The label the connector puts before a period's metric headers.
-	private static string Label(DateTime from, DateTime to) => aeCore.g[49] + from.ToString("yyyy-MM-dd") + aeCore.g[523] + to.ToString("yyyy-MM-dd") + aeCore.g[50] + Environment.NewLine;
-	private static string Set(int name, string value) => aeCore.g[230] + aeCore.g[name] + aeCore.g[412] + value;
-	private static readonly string Command = aeCore.g[87] + "WebmasterTools.SearchAnalytics";
+	private static string Label(DateTime from, DateTime to) => aeCore.AeStrings[49] + from.ToString("yyyy-MM-dd") + aeCore.AeStrings[523] + to.ToString("yyyy-MM-dd") + aeCore.AeStrings[50] + Environment.NewLine;
+	private static string Set(int name, string value) => aeCore.AeStrings[230] + aeCore.AeStrings[name] + aeCore.AeStrings[412] + value;
+	private static readonly string Command = aeCore.AeStrings[87] + "WebmasterTools.SearchAnalytics";
 
 	// The lines the Search Analytics window writes for an account, a site, dimensions date and query, the four metrics and a date range.
 	private static List<string> Query(string account, string site, DateTime start, DateTime end, params string[] more) =>
@@ -215,8 +215,8 @@ public class ConnectorTests : IAsyncLifetime
 
 	private async Task<(string, aeTable)> RunAsync(List<string> lines)
 	{
-		string err = await core.AeQX8jK.Ae9jyB(lines, false, new CancellationTokenSource());
-		return (err, core.AeQX8jK.Ae6qXJV["ᴁ Current Table"]);
+		string err = await core.AeHelper.Ae9jyB(lines, false, new CancellationTokenSource());
+		return (err, core.AeHelper.Ae6qXJV["ᴁ Current Table"]);
 	}
 
 	// The stand-in's web rows of the site and range that pass the filter, summed by date and query.
@@ -227,18 +227,18 @@ public class ConnectorTests : IAsyncLifetime
 	// Signs in at the stand-in as the browser would (authorisation code, then tokens) and stores the tokens encrypted as AeqJzB keeps them.
 	private async Task<string> SignInAsync(string email, DateTime expiry)
 	{
-		string clientId = aeCore.AeDecrypt(string.Concat(aeCore.g.Skip(358).Take(5)));
+		string clientId = aeCore.AeDecrypt(string.Concat(aeCore.AeStrings.Skip(358).Take(5)));
 		using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
 		var redirect = (await http.GetAsync(google.BaseUrl + "/o/oauth2/v2/auth?response_type=code&redirect_uri=http://127.0.0.1/&login_hint=" + email
-			+ "&client_id=" + Uri.EscapeDataString(clientId) + "&scope=" + Uri.EscapeDataString(aeCore.g[366]))).Headers.Location;
+			+ "&client_id=" + Uri.EscapeDataString(clientId) + "&scope=" + Uri.EscapeDataString(aeCore.AeStrings[366]))).Headers.Location;
 		string code = Uri.UnescapeDataString(redirect.Query.Split('&')[0].Substring("?code=".Length));
 		var answer = await http.PostAsync(google.BaseUrl + "/token", new FormUrlEncodedContent(new Dictionary<string, string>
 			{ ["code"] = code, ["grant_type"] = "authorization_code", ["client_id"] = clientId, ["redirect_uri"] = "http://127.0.0.1/" }));
 		var tokens = aeCore.AeJsonToDictionary(await answer.Content.ReadAsStringAsync());
 		string account = "gsc-" + Guid.NewGuid().ToString("N")[..8] + "@example.com";
-		await core.DatabaseService.Aey2kw(account, aeCore.AeEncrypt(tokens["access_token"].ToString()));
-		await core.DatabaseService.Aey2kw(account + aeCore.g[354], aeCore.AeEncrypt(expiry.ToString(aeCore.g[81])));
-		await core.DatabaseService.Aey2kw(account + aeCore.g[355], aeCore.AeEncrypt(tokens["refresh_token"].ToString()));
+		await core.DatabaseService.SaveSettingAsync(account, aeCore.AeEncrypt(tokens["access_token"].ToString()));
+		await core.DatabaseService.SaveSettingAsync(account + aeCore.AeStrings[354], aeCore.AeEncrypt(expiry.ToString(aeCore.AeStrings[81])));
+		await core.DatabaseService.SaveSettingAsync(account + aeCore.AeStrings[355], aeCore.AeEncrypt(tokens["refresh_token"].ToString()));
 		AeqJzB.Ae3bGq.Clear();
 		return account;
 	}

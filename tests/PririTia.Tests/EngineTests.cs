@@ -115,7 +115,7 @@ public class EngineTests : IDisposable
 		File.Delete(file);
 		q.Tables["ᴁ Current Table"] = Sample();
 		result = await q.AevXY(record, new CancellationTokenSource());
-		Assert.Equal(aeCore.g[350] + "Land", result.Status);
+		Assert.Equal(aeCore.AeStrings[350] + "Land", result.Status);
 		Assert.Null(result.Aeq6vV4q);
 		Assert.False(File.Exists(file));
 	}
@@ -212,7 +212,7 @@ public class EngineTests : IDisposable
 	{
 		string err = await Run(script.Split('|').Concat(new[] { "FUNCTION Top 1", "SET KeepRows=TRUE", "SET FromTop=TRUE", "SET Rows=1", "RUN Top" }).ToArray());
 
-		Assert.Equal(aeCore.g[entry] + detail, err);
+		Assert.Equal(aeCore.AeStrings[entry] + detail, err);
 		Assert.Equal("Country|Clicks|Date", Headers(Current));
 		Assert.Equal(5, Current.AeQxxj);
 	}
@@ -222,7 +222,7 @@ public class EngineTests : IDisposable
 	{
 		string err = await Run("SET Matches=Keep", "SET Rule=Country ♦ does not match ♦ [", "RUN Filter");
 
-		Assert.StartsWith(aeCore.g[352], err);
+		Assert.StartsWith(aeCore.AeStrings[352], err);
 		Assert.Equal(5, Current.AeQxxj);
 	}
 
@@ -293,7 +293,7 @@ public class EngineTests : IDisposable
 
 		var result = await q.Aeq7k5k(record, new CancellationTokenSource());
 
-		Assert.Equal(aeCore.g[91] + "Nobody", result.Status);
+		Assert.Equal(aeCore.AeStrings[91] + "Nobody", result.Status);
 		Assert.Equal("RUN Nobody.Export", result.Function);
 	}
 

@@ -27,7 +27,7 @@ public class LicenseAboutTests
 	private static Task<List<string>> Open(BunitContext ctx, IRenderedComponent<MainRouter> page, string url)
 	{
 		var answers = aeCore.AeStaticRef.AeHelper.Ae4kV7v(url, null, 700, 800, new CancellationTokenSource());
-		Assert.True(SpinWait.SpinUntil(() => aeCore.Ae7qBj6k.ContainsKey(url), 5000));
+		Assert.True(SpinWait.SpinUntil(() => aeCore.AeWindowQueue.ContainsKey(url), 5000));
 		TestHost.Shown(ctx, page, url);
 		return answers;
 	}
@@ -84,8 +84,8 @@ public class LicenseAboutTests
 		var (ctx, page) = Start(null, null);
 		using var _ = ctx;
 		var db = (await QueryPageTests.EmptyDatabase(ctx)).DatabaseService;
-		await db.Ae4yj4y(new aeQueryRecord { FilePath = "/x/one.csv" });
-		await db.Ae4yj4y(new aeQueryRecord { FilePath = "/x/two.csv" });
+		await db.InsertQueryAsync(new aeQueryRecord { FilePath = "/x/one.csv" });
+		await db.InsertQueryAsync(new aeQueryRecord { FilePath = "/x/two.csv" });
 		File.WriteAllText(Path.Combine(taken, "LansaRel.db3"), "");
 
 		// The copy fails where a database already is: the message, and the old folder stays in use.
@@ -98,7 +98,7 @@ public class LicenseAboutTests
 		await answers.WaitAsync(TimeSpan.FromSeconds(10));
 		Assert.Equal(database, aeCore.AeTemplatesFolder);
 		Assert.Contains("UserConfig=" + database, File.ReadAllLines(ConfigFile));
-		Assert.Equal(2, (await db.AewZ2x()).Count);
+		Assert.Equal(2, (await db.GetQueriesAsync()).Count);
 
 		answers = Open(ctx, page, "/license");
 		Browse(page, 0, target);
@@ -109,7 +109,7 @@ public class LicenseAboutTests
 		Assert.Equal(target + "/", aeCore.AeTemplatesFolder);
 		Assert.Contains("UserConfig=" + target + "/", File.ReadAllLines(ConfigFile));
 		Assert.True(File.Exists(Path.Combine(target, "LansaRel.db3")));
-		Assert.Equal(["one.csv", "two.csv"], (await db.AewZ2x()).Select(r => r.Name).OrderBy(n => n));
+		Assert.Equal(["one.csv", "two.csv"], (await db.GetQueriesAsync()).Select(r => r.Name).OrderBy(n => n));
 	}
 
 	[Fact]
@@ -189,8 +189,8 @@ public class LicenseAboutTests
 		try
 		{
 			var answers = aeCore.AeStaticRef.AeHelper.Ae4kV7v("/about", null, 700, 800, new CancellationTokenSource());
-			Assert.True(SpinWait.SpinUntil(() => aeCore.Ae7qBj6k.ContainsKey("/about"), 5000));
-			await aeCore.Ae7qBj6k["/about"].AeBZg();
+			Assert.True(SpinWait.SpinUntil(() => aeCore.AeWindowQueue.ContainsKey("/about"), 5000));
+			await aeCore.AeWindowQueue["/about"].Close();
 			Assert.Null(await answers.WaitAsync(TimeSpan.FromSeconds(10)));
 			await Task.Delay(1000);
 		}

@@ -7,20 +7,20 @@ namespace PririTia.Tests;
 public class QueryPageTests
 {
 	static readonly string NL = Environment.NewLine;
-	static List<string> g => aeCore.g;
+	static List<string> g => aeCore.AeStrings;
 	static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
 	internal static async Task<aeCore> EmptyDatabase(BunitContext ctx)
 	{
 		var core = ctx.Services.GetRequiredService<aeCore>();
-		foreach (var r in await core.DatabaseService.AewZ2x()) await core.DatabaseService.AeYqj(r);
+		foreach (var r in await core.DatabaseService.GetQueriesAsync()) await core.DatabaseService.DeleteQueryAsync(r);
 		return core;
 	}
 
 	static async Task<IRenderedComponent<MainRouter>> Open(BunitContext ctx, aeCore core)
 	{
 		var app = TestHost.Page(ctx);
-		await app.InvokeAsync(() => core.Ae3vBG("/query"));
+		await app.InvokeAsync(() => core.AeOpenHtmlWindow("/query"));
 		// The page is busy until its first render's licence and version requests have failed.
 		app.WaitForAssertion(() => Assert.Empty(app.FindAll(".spinner-border")), Wait);
 		return app;
@@ -31,7 +31,7 @@ public class QueryPageTests
 	// What OnQueryAction does once the licence check has passed: the button's work, then (its finally) the sheet closed and the page drawn.
 	internal static Task Act(IRenderedComponent<MainRouter> app, aeCore core, string button) => app.InvokeAsync(async () =>
 	{
-		using var guard = new AeQX2xW(core.AeqQ8gk);
+		using var guard = new OperationScope(core.AeLinkedCanceller);
 		await Page(app).RunQueryAction(button, guard);
 		Page(app).AeyK5b();
 	});
@@ -46,8 +46,8 @@ public class QueryPageTests
 		var core = await EmptyDatabase(ctx);
 		string output = Path.Combine(TestHost.Home, "out.csv");
 		File.WriteAllLines(output, Enumerable.Range(1, 60).Select(i => "line " + i));
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { FilePath = "/k/kept.csv", Aeq6vV4q = output });
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { FilePath = "/k/gone.csv" });
+		await core.DatabaseService.InsertQueryAsync(new aeQueryRecord { FilePath = "/k/kept.csv", Aeq6vV4q = output });
+		await core.DatabaseService.InsertQueryAsync(new aeQueryRecord { FilePath = "/k/gone.csv" });
 		var app = await Open(ctx, core);
 		Assert.Equal(2, app.FindAll(".e-grid tbody tr").Count);
 
@@ -62,7 +62,7 @@ public class QueryPageTests
 
 		await Select(app, "gone.csv");
 		await Act(app, core, "Remove");
-		Assert.Equal(["kept.csv"], (await core.DatabaseService.AewZ2x()).Select(r => r.Name));
+		Assert.Equal(["kept.csv"], (await core.DatabaseService.GetQueriesAsync()).Select(r => r.Name));
 		app.WaitForAssertion(() => Assert.DoesNotContain("gone.csv", app.Find(".e-grid").TextContent), Wait);
 	}
 
@@ -71,16 +71,16 @@ public class QueryPageTests
 	{
 		using var ctx = TestHost.Context();
 		var core = await EmptyDatabase(ctx);
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { FilePath = "/k/kept.csv" });
+		await core.DatabaseService.InsertQueryAsync(new aeQueryRecord { FilePath = "/k/kept.csv" });
 		var app = await Open(ctx, core);
 		await Select(app, "kept.csv");
 		var nm = ctx.Services.GetRequiredService<NavigationManager>();
 		var click = app.FindAll("button").First(b => b.TextContent == "Remove").ClickAsync(new());
 		app.WaitForAssertion(() => Assert.EndsWith(g[1234], nm.Uri), Wait);
-		await aeCore.Ae7qBj6k[g[1234]].AeBZg();
+		await aeCore.AeWindowQueue[g[1234]].Close();
 		await click;
 		Assert.EndsWith("/query", nm.Uri);
-		Assert.Single(await core.DatabaseService.AewZ2x());
+		Assert.Single(await core.DatabaseService.GetQueriesAsync());
 	}
 
 	[Fact]
@@ -90,7 +90,7 @@ public class QueryPageTests
 		var core = await EmptyDatabase(ctx);
 		string folder = Directory.CreateDirectory(Path.Combine(TestHost.Home, "refresh")).FullName;
 		string Param(int name, string value) => g[230] + g[name] + "=" + value;
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord
+		await core.DatabaseService.InsertQueryAsync(new aeQueryRecord
 		{
 			FilePath = Path.Combine(folder, "top.csv"),
 			Function = string.Join(NL, "FUNCTION " + g[237], Param(315, g[98]), Param(316, g[98]), Param(317, "2"), g[87] + g[237]),
@@ -100,13 +100,13 @@ public class QueryPageTests
 		var table = new aeTable();
 		table.addColumn(["a", "b", "c"], "Page");
 		table.addColumn([3, 2, 1], "Clicks");
-		core.AeQX8jK.Ae6qXJV["ᴁ Current Table"] = table;
+		core.AeHelper.Ae6qXJV["ᴁ Current Table"] = table;
 		DateTime before = DateTime.Now;
 
 		await Select(app, "top.csv");
 		await Act(app, core, "Refresh");
 
-		var stored = Assert.Single(await core.DatabaseService.AewZ2x());
+		var stored = Assert.Single(await core.DatabaseService.GetQueriesAsync());
 		Assert.InRange(stored.LastRun, before, DateTime.Now);
 		Assert.Equal(Path.Combine(folder, "top.csv"), stored.Aeq6vV4q);
 		Assert.Equal(["Page,Clicks", "a,3", "b,2"], File.ReadAllLines(stored.Aeq6vV4q));
@@ -119,7 +119,7 @@ public class QueryPageTests
 	{
 		using var ctx = TestHost.Context();
 		var core = await EmptyDatabase(ctx);
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { FilePath = "/k/daily.csv", ScheduleType = "Weekly", ScheduleTime = "Mon 06:00" });
+		await core.DatabaseService.InsertQueryAsync(new aeQueryRecord { FilePath = "/k/daily.csv", ScheduleType = "Weekly", ScheduleTime = "Mon 06:00" });
 		var app = await Open(ctx, core);
 
 		async Task Schedule(string type, string time, string button)
@@ -135,11 +135,11 @@ public class QueryPageTests
 			app.WaitForAssertion(() => Assert.NotNull(app.FindComponent<QueryPage>()), Wait);
 		}
 		await Schedule("Daily", "07:30", "Cancel");
-		var stored = Assert.Single(await core.DatabaseService.AewZ2x());
+		var stored = Assert.Single(await core.DatabaseService.GetQueriesAsync());
 		Assert.Equal(("Weekly", "Mon 06:00"), (stored.ScheduleType, stored.ScheduleTime));
 
 		await Schedule("Daily", "07:30", "OK");
-		stored = Assert.Single(await core.DatabaseService.AewZ2x());
+		stored = Assert.Single(await core.DatabaseService.GetQueriesAsync());
 		Assert.Equal(("Daily", "07:30"), (stored.ScheduleType, stored.ScheduleTime));
 		app.WaitForAssertion(() => Assert.Contains("07:30", app.Find(".e-grid").TextContent), Wait);
 	}
@@ -153,7 +153,7 @@ public class QueryPageTests
 		string function = string.Join(NL, "FUNCTION Import", g[230] + "site=example", g[87] + "Nowhere.Rows");
 		string pivot = string.Join(NL, "FUNCTION " + g[233], g[230] + "x=1", g[1258]);
 		string write = string.Join(NL, "FUNCTION " + g[238], g[1264] + "out", g[1263]);
-		await core.DatabaseService.Ae4yj4y(new aeQueryRecord { FilePath = path, Function = function, Pivot = pivot, WriteToTextFile = write });
+		await core.DatabaseService.InsertQueryAsync(new aeQueryRecord { FilePath = path, Function = function, Pivot = pivot, WriteToTextFile = write });
 		var app = await Open(ctx, core);
 
 		await Select(app, "saved.csv");
@@ -169,7 +169,7 @@ public class QueryPageTests
 		Microsoft.Maui.Storage.PickerDialog.Answer(path + g[1252]);
 		await load;
 		app.WaitForAssertion(() => Assert.Contains("Nowhere", app.Find(".ae-text-red").TextContent), Wait);
-		Assert.Single(await core.DatabaseService.AewZ2x());
+		Assert.Single(await core.DatabaseService.GetQueriesAsync());
 	}
 
 	[Fact]
@@ -182,7 +182,7 @@ public class QueryPageTests
 		table.addColumn(["x<y", "b", "c", "d"], "Name");
 		table.addColumn([-1234567, 0.00001234, 3e9, 1234.5678], "Value");
 		table.addColumn([new DateTime(2024, 5, 6), null, null, null], "Day");
-		core.AeQX8jK.Ae6qXJV["ᴁ Current Table"] = table;
+		core.AeHelper.Ae6qXJV["ᴁ Current Table"] = table;
 
 		await app.InvokeAsync(() => Page(app).AevBw());
 		Assert.Equal("Value", app.Find("#sheetgrid #B1").TextContent);
@@ -192,9 +192,9 @@ public class QueryPageTests
 		Assert.Equal(51, app.FindAll("#sheetgrid tr").Count);
 		await app.InvokeAsync(() => Page(app).AeyK5b());
 		Assert.Empty(app.FindAll("#sheetgrid"));
-		Assert.Equal(0, core.AeQX8jK.Ae6qXJV["ᴁ Current Table"].AeQxxj);
+		Assert.Equal(0, core.AeHelper.Ae6qXJV["ᴁ Current Table"].AeQxxj);
 
-		await app.InvokeAsync(() => { core.Ae2yY6b(g[66] + "boom"); return core.AeRefreshQueryPage(); });
+		await app.InvokeAsync(() => { core.AeReadyFlag(g[66] + "boom"); return core.AeRefreshQueryPage(); });
 		Assert.Contains("background-color:" + g[1291], app.Find("select").GetAttribute("style"));
 		await app.Find("select").ChangeAsync(new());
 		string copied = Microsoft.Maui.ApplicationModel.DataTransfer.Clipboard.Default.Text;

@@ -9,8 +9,8 @@ namespace PririTia.Tests;
 // on the engine's current table and record.
 public class QuickFunctionsTests
 {
-	static readonly string NL = Environment.NewLine, S = aeCore.Ae5qkX3k;
-	static List<string> g => aeCore.g;
+	static readonly string NL = Environment.NewLine, S = aeCore.AeContinuation;
+	static List<string> g => aeCore.AeStrings;
 
 	sealed class Window : IDisposable
 	{
@@ -33,7 +33,7 @@ public class QuickFunctionsTests
 			Engine.Tables["ᴁ Current Table"] = t;
 			Engine.CurrentRecord = Record = record ?? new aeQueryRecord();
 			Popup = new PopupWindow(Engine, "/quickfunctions", new List<string>(), new CancellationTokenSource());
-			aeCore.Ae7qBj6k["/quickfunctions"] = Popup;
+			aeCore.AeWindowQueue["/quickfunctions"] = Popup;
 			Ctx.Services.GetRequiredService<NavigationManager>().NavigateTo("/quickfunctions");
 			App.WaitForAssertion(() => Page = App.FindComponent<QuickFunctions>());
 			Idle();
@@ -52,7 +52,7 @@ public class QuickFunctionsTests
 		public IEnumerable<string> Items(int list) => Page.FindAll(".e-listbox-container")[list].QuerySelectorAll(".e-list-item").Select(e => e.TextContent.Trim());
 		public IElement WriteInput(int i) => Page.FindAll(".e-acrdn-panel").Last().QuerySelectorAll("input.e-input")[i];
 		public string Status => Page.Find(".aewiz-header").TextContent;
-		public bool Closed => Popup.AeW6k4x.CurrentCount == 1;
+		public bool Closed => Popup.ClosedSignal.CurrentCount == 1;
 		public aeTable Table => Engine.Tables["ᴁ Current Table"];
 		public string Column(string header)
 		{
@@ -76,7 +76,7 @@ public class QuickFunctionsTests
 
 		public void Dispose()
 		{
-			aeCore.Ae7qBj6k.TryRemove("/quickfunctions", out _);
+			aeCore.AeWindowQueue.TryRemove("/quickfunctions", out _);
 			Ctx.Dispose();
 			Directory.Delete(Folder, true);
 		}
@@ -176,7 +176,7 @@ public class QuickFunctionsTests
 		using var w = new Window();
 		string path = Path.Combine(w.Folder, "out");
 		var db = w.Ctx.Services.GetRequiredService<aeDatabaseService>();
-		await db.Ae4yj4y(new aeQueryRecord { FilePath = path });
+		await db.InsertQueryAsync(new aeQueryRecord { FilePath = path });
 		var dialog = w.App;
 		w.WriteInput(0).Change(w.Folder);
 		w.WriteInput(2).Change("out");

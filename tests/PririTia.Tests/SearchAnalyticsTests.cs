@@ -8,7 +8,7 @@ namespace PririTia.Tests;
 // Search Analytics window, the query runs against the stand-in for Google, the Quick Functions window shapes the table.
 public class SearchAnalyticsTests : IAsyncLifetime
 {
-	static List<string> g => aeCore.g;
+	static List<string> g => aeCore.AeStrings;
 	const string Site = "https://www.example.com/";
 	GoogleApi.Server google;
 	BunitContext ctx;
@@ -22,9 +22,9 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		Environment.SetEnvironmentVariable("PRIRITIA_GOOGLE_BASE_URL", google.BaseUrl);
 		ctx = TestHost.Context();
 		core = ctx.Services.GetRequiredService<aeCore>();
-		aeCore.Ae7qBj6k.Clear();
-		aeCore.AegQ4j.Clear();
-		foreach (string key in (await core.DatabaseService.AeYjQ()).Keys) await core.DatabaseService.Ae1vWj(key);
+		aeCore.AeWindowQueue.Clear();
+		aeCore.AeMauiWindowQueue.Clear();
+		foreach (string key in (await core.DatabaseService.GetSettingsAsync()).Keys) await core.DatabaseService.DeleteSettingAsync(key);
 		account = await StoreAccountAsync("owner@example.com");
 		page = TestHost.Page(ctx);
 	}
@@ -48,9 +48,9 @@ public class SearchAnalyticsTests : IAsyncLifetime
 			{ ["code"] = Uri.UnescapeDataString(back.Query.Split('&')[0][6..]), ["grant_type"] = "authorization_code", ["client_id"] = clientId, ["redirect_uri"] = "http://127.0.0.1/" }));
 		var tokens = aeCore.AeJsonToDictionary(await answer.Content.ReadAsStringAsync());
 		string name = email.Split('@')[0] + "-" + Guid.NewGuid().ToString("N")[..8];
-		await core.DatabaseService.Aey2kw(name, aeCore.AeEncrypt(tokens["access_token"].ToString()));
-		await core.DatabaseService.Aey2kw(name + g[354], aeCore.AeEncrypt(DateTime.Now.AddHours(1).ToString(g[81])));
-		await core.DatabaseService.Aey2kw(name + g[355], aeCore.AeEncrypt(tokens["refresh_token"].ToString()));
+		await core.DatabaseService.SaveSettingAsync(name, aeCore.AeEncrypt(tokens["access_token"].ToString()));
+		await core.DatabaseService.SaveSettingAsync(name + g[354], aeCore.AeEncrypt(DateTime.Now.AddHours(1).ToString(g[81])));
+		await core.DatabaseService.SaveSettingAsync(name + g[355], aeCore.AeEncrypt(tokens["refresh_token"].ToString()));
 		AeqJzB.Ae3bGq.Clear();
 		return name;
 	}
@@ -58,7 +58,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	// Waits for the engine to open the window at the address and shows it; the page loads on its first render.
 	void Opened(string url)
 	{
-		Assert.True(SpinWait.SpinUntil(() => aeCore.Ae7qBj6k.ContainsKey(url), 10000), url);
+		Assert.True(SpinWait.SpinUntil(() => aeCore.AeWindowQueue.ContainsKey(url), 10000), url);
 		page.WaitForAssertion(() => Assert.Contains(url == g[88] ? "Quick Functions" : "Google Search Analytics", page.Markup), TimeSpan.FromSeconds(10));
 		page.WaitForAssertion(() => Assert.DoesNotContain("spinner-border", page.Markup), TimeSpan.FromSeconds(30));
 	}
@@ -102,7 +102,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	// New Query up to the Quick Functions window: the window opens, the query is chosen and OK runs it.
 	Task<aeQueryRecord> ChosenQuery(DateTime start, DateTime end)
 	{
-		var run = core.AeQX8jK.AeYx(core.AevY7w[0].Id, new CancellationTokenSource());
+		var run = core.AeHelper.AeYx(core.AeMenuItems[0].Id, new CancellationTokenSource());
 		Opened(g[1162]);
 		ChooseQuery(start, end);
 		Click("OK");
@@ -135,7 +135,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	public async Task NewQueryRunsTheWindowsQueryAndQuickFunctionsWriteItsRowsToTheKeptQuerysFile()
 	{
 		DateTime end = DateTime.Today.AddDays(-3), start = end.AddDays(-6);
-		var run = core.AeQX8jK.AeYx(core.AevY7w[0].Id, new CancellationTokenSource());
+		var run = core.AeHelper.AeYx(core.AeMenuItems[0].Id, new CancellationTokenSource());
 		Opened(g[1162]);
 
 		var selects = page.FindAll("select");
@@ -145,7 +145,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		ChooseQuery(start, end);
 		Click("OK");
 		Opened(g[88]);
-		Assert.Equal(new[] { "Query", "Device", "Clicks", "Impressions" }, core.AeQX8jK.Tables["ᴁ Current Table"].AeyB4k.Values);
+		Assert.Equal(new[] { "Query", "Device", "Clicks", "Impressions" }, core.AeHelper.Tables["ᴁ Current Table"].AeyB4k.Values);
 		var record = await ShapeAsync(run);
 
 		Assert.Equal(aeCore.AeOk, record.Status);
@@ -159,8 +159,8 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		var clicks = lines.Skip(1).Select(l => double.Parse(l.Split(',')[^2])).ToList();
 		Assert.Equal(clicks.OrderByDescending(c => c), clicks);
 
-		await core.DatabaseService.Ae4yj4y(record);
-		Assert.Contains(await core.DatabaseService.AewZ2x(), q => q.FilePath == record.FilePath && q.Function == record.Function);
+		await core.DatabaseService.InsertQueryAsync(record);
+		Assert.Contains(await core.DatabaseService.GetQueriesAsync(), q => q.FilePath == record.FilePath && q.Function == record.Function);
 	}
 
 	// Load Query on the query page, behind its licence check: the windows run the saved blocks, and the page shown after them lists the kept query.
@@ -171,7 +171,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		var saved = await ShapeAsync(ChosenQuery(start, end));
 		string file = Path.Combine(folder, "saved" + g[1252]);
 		File.WriteAllLines(file, [g[1253], saved.Function, saved.Sort, saved.WriteToTextFile]);
-		await page.InvokeAsync(() => core.Ae3vBG("/query"));
+		await page.InvokeAsync(() => core.AeOpenHtmlWindow("/query"));
 		TestHost.Shown(ctx, page, "/query");
 
 		var load = QueryPageTests.Act(page, core, g[1255]);
@@ -184,23 +184,23 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		Output("loaded");
 		Click("OK");
 		await load.WaitAsync(TimeSpan.FromSeconds(20));
-		Assert.Contains(await core.DatabaseService.AewZ2x(), q => q.FilePath == Path.Combine(folder, "loaded"));
+		Assert.Contains(await core.DatabaseService.GetQueriesAsync(), q => q.FilePath == Path.Combine(folder, "loaded"));
 		page.WaitForAssertion(() => Assert.Contains(page.FindAll(".e-grid tbody tr"), r => r.QuerySelectorAll("td").Take(2).Select(td => td.TextContent.Trim()).SequenceEqual(["loaded", folder])), TimeSpan.FromSeconds(5));
 	}
 
 	[Fact]
 	public async Task CancelEndsTheNewQueryWithNothingStored()
 	{
-		int kept = (await core.DatabaseService.AewZ2x()).Count;
-		var run = core.AeQX8jK.AeYx(core.AevY7w[0].Id, new CancellationTokenSource());
+		int kept = (await core.DatabaseService.GetQueriesAsync()).Count;
+		var run = core.AeHelper.AeYx(core.AeMenuItems[0].Id, new CancellationTokenSource());
 		Opened(g[1162]);
 		Click("Cancel");
 
 		var record = await run.WaitAsync(TimeSpan.FromSeconds(10));
 		Assert.Equal(g[0], record.Status);
 		Assert.Null(record.Function);
-		Assert.False(aeCore.Ae7qBj6k.ContainsKey(g[88]));
-		Assert.Equal(kept, (await core.DatabaseService.AewZ2x()).Count);
+		Assert.False(aeCore.AeWindowQueue.ContainsKey(g[88]));
+		Assert.Equal(kept, (await core.DatabaseService.GetQueriesAsync()).Count);
 	}
 
 	[Fact]
@@ -210,7 +210,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		var kept = await ShapeAsync(ChosenQuery(start, end));
 		File.Delete(kept.Aeq6vV4q);
 
-		var run = core.AeQX8jK.Aeq7k5k(kept, new CancellationTokenSource());
+		var run = core.AeHelper.Aeq7k5k(kept, new CancellationTokenSource());
 		Opened(g[1162]);
 		string Selected(int i) => page.FindAll("select")[i].QuerySelector("option[selected]")?.TextContent;
 		Assert.Equal(account, Selected(0));
@@ -235,7 +235,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	public async Task AnAccountGivenAsValueLoadsItsOwnSitesAndIsTheQuerysAccount()
 	{
 		await StoreAccountAsync("analyst@example.com");
-		var run = core.AeQX8jK.AeYx(core.AevY7w[0].Id, new CancellationTokenSource());
+		var run = core.AeHelper.AeYx(core.AeMenuItems[0].Id, new CancellationTokenSource());
 		Opened(g[1162]);
 		Assert.Equal(new[] { "sc-domain:example.org" }, page.FindAll("select")[1].QuerySelectorAll("option").Select(o => o.TextContent));
 
@@ -252,7 +252,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	[Fact]
 	public async Task FieldsAreListedOnceAndRemovedAndASortRuleOrdersTheFetchedRows()
 	{
-		var run = core.AeQX8jK.AeYx(core.AevY7w[0].Id, new CancellationTokenSource());
+		var run = core.AeHelper.AeYx(core.AeMenuItems[0].Id, new CancellationTokenSource());
 		Opened(g[1162]);
 		Pick(Site);
 		foreach (string field in new[] { "Query", "Page", "Query" }) Pick(field);
@@ -266,8 +266,8 @@ public class SearchAnalyticsTests : IAsyncLifetime
 
 		Click("OK");
 		Opened(g[88]);
-		Assert.Contains(g[1624] + g[1666] + " clicks", core.AeQX8jK.CurrentRecord.Function);
-		var table = core.AeQX8jK.Tables["ᴁ Current Table"];
+		Assert.Contains(g[1624] + g[1666] + " clicks", core.AeHelper.CurrentRecord.Function);
+		var table = core.AeHelper.Tables["ᴁ Current Table"];
 		var clicks = table.AeW3k0z[table.AeyB4k.Single(h => h.Value == "Clicks").Key];
 		Assert.True(clicks.Length > 1);
 		Assert.Equal(clicks.Order(), clicks);
@@ -278,7 +278,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	[Fact]
 	public async Task CancelLoginStopsTheSignInAndKeepsTheAccounts()
 	{
-		var run = core.AeQX8jK.AeYx(core.AevY7w[0].Id, new CancellationTokenSource());
+		var run = core.AeHelper.AeYx(core.AeMenuItems[0].Id, new CancellationTokenSource());
 		Opened(g[1162]);
 		page.Find("button[title=add]").Click();
 		page.WaitForAssertion(() => Assert.StartsWith(google.BaseUrl + "/o/oauth2/v2/auth?", page.Find("input.e-input").GetAttribute("value")), TimeSpan.FromSeconds(10));
@@ -286,7 +286,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 
 		Assert.StartsWith("!", page.Find(".aewiz-header").TextContent.Replace("Google Search Analytics", ""));
 		Assert.Contains(account, page.FindAll("select")[0].QuerySelectorAll("option").Select(o => o.TextContent));
-		Assert.Equal(new[] { account, account + g[354], account + g[355] }, (await core.DatabaseService.AeYjQ()).Keys.Order());
+		Assert.Equal(new[] { account, account + g[354], account + g[355] }, (await core.DatabaseService.GetSettingsAsync()).Keys.Order());
 		Click("Cancel");
 		Assert.Equal(g[0], (await run.WaitAsync(TimeSpan.FromSeconds(10))).Status);
 	}

@@ -41,7 +41,7 @@ public class StartTests
 		var page = TestHost.Page(ctx);
 		Assert.True(await ctx.Renderer.Dispatcher.InvokeAsync(() => aeCore.AirEnabled));
 
-		await page.InvokeAsync(() => ctx.Services.GetRequiredService<aeCore>().Ae3vBG("/query"));
+		await page.InvokeAsync(() => ctx.Services.GetRequiredService<aeCore>().AeOpenHtmlWindow("/query"));
 		TestHost.Shown(ctx, page, "/query");
 		page.FindAll("button").First(b => b.TextContent == "About").Click();
 		TestHost.Shown(ctx, page, "/about");

@@ -25,7 +25,7 @@ public static class TestHost
 		// What an earlier test left waiting (its windows, its operations) ends before this one starts.
 		if (endEarlier)
 		{
-			foreach (var window in aeCore.AeWindowQueue.Values) window.AeJzkX?.Cancel();
+			foreach (var window in aeCore.AeWindowQueue.Values) window.CancellationSource?.Cancel();
 			aeCore.AeStaticRef?.AeLinkedCanceller.Cancel();
 		}
 		var ctx = new BunitContext();

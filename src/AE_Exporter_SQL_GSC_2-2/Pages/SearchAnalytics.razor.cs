@@ -36,7 +36,7 @@ namespace PririTia.alleLix
             if (ConnectorsByUrl.ContainsKey(Component_Url))
             {
                 aeConnector_Connector = ConnectorsByUrl[Component_Url];
-                connectionsParameters = aeConnector_Connector.connectionsParameters;
+                connectionsParameters = aeConnector_Connector.Items;
             }
         }
 
@@ -48,10 +48,10 @@ namespace PririTia.alleLix
             if (data == null) connectionsParameters = new List<string>();
             else connectionsParameters = data;
 
-            ScheduleCommand = GetDefaultString(StringTable[1510]);
+            ScheduleCommand = GetDefaultString(AeStrings[1510]);
             try
             {
-                SelectedAccount = GetDefaultString(StringTable[413]);
+                SelectedAccount = GetDefaultString(AeStrings[413]);
                 if (!String.IsNullOrEmpty(SelectedAccount))
                 {
                     if (SelectedAccount.StartsWith('*'))
@@ -60,7 +60,7 @@ namespace PririTia.alleLix
                         GSC_URL = "* Default Account";
                         SelectedAccount = await AccountStore.GetDefaultAccount();
                     }
-                    else if (ContainsParameter(StringTable[416]))
+                    else if (ContainsParameter(AeStrings[416]))
                     {
                         _seletedURL = null;
                         WebmasterSiteNameOrUrlPrefix = SelectedAccount;
@@ -81,53 +81,53 @@ namespace PririTia.alleLix
                     await LoadWebmasterProperties(cts);
                 }
 
-                string p_Property = GetDefaultString(StringTable[418]);
+                string p_Property = GetDefaultString(AeStrings[418]);
                 if (!String.IsNullOrEmpty(p_Property))
                 {
-                    if (ContainsGalleryItem(StringTable[1511]))
+                    if (ContainsGalleryItem(AeStrings[1511]))
                     {
                         Embedded_Site_URL = p_Property;
                     }
                     SelectedProperty = p_Property;
                 }
 
-                if (ContainsGalleryItem(StringTable[455])) TableName = StringTable[1512];
-                else if (ContainsGalleryItem(StringTable[457])) TableName = StringTable[1513];
-                else if (ContainsGalleryItem(StringTable[458])) TableName = StringTable[1514];
-                else if (ContainsGalleryItem(StringTable[459])) TableName = StringTable[1515];
-                else if (ContainsGalleryItem(StringTable[460])) TableName = StringTable[1516];
-                else if (ContainsGalleryItem(StringTable[461])) TableName = StringTable[1517];
-                else if (ContainsGalleryItem(StringTable[462])) TableName = StringTable[189];
-                else if (ContainsGalleryItem(StringTable[499])) TableName = StringTable[537];
-                else if (ContainsGalleryItem(StringTable[464])) TableName = StringTable[541];
-                else if (ContainsGalleryItem(StringTable[502])) TableName = StringTable[1518];
-                else if (ContainsGalleryItem(StringTable[492]))
+                if (ContainsGalleryItem(AeStrings[455])) TableName = AeStrings[1512];
+                else if (ContainsGalleryItem(AeStrings[457])) TableName = AeStrings[1513];
+                else if (ContainsGalleryItem(AeStrings[458])) TableName = AeStrings[1514];
+                else if (ContainsGalleryItem(AeStrings[459])) TableName = AeStrings[1515];
+                else if (ContainsGalleryItem(AeStrings[460])) TableName = AeStrings[1516];
+                else if (ContainsGalleryItem(AeStrings[461])) TableName = AeStrings[1517];
+                else if (ContainsGalleryItem(AeStrings[462])) TableName = AeStrings[189];
+                else if (ContainsGalleryItem(AeStrings[499])) TableName = AeStrings[537];
+                else if (ContainsGalleryItem(AeStrings[464])) TableName = AeStrings[541];
+                else if (ContainsGalleryItem(AeStrings[502])) TableName = AeStrings[1518];
+                else if (ContainsGalleryItem(AeStrings[492]))
                 {
-                    DampingFactor = GetDefaultString(StringTable[492]);
-                    TableName = StringTable[1519];
+                    DampingFactor = GetDefaultString(AeStrings[492]);
+                    TableName = AeStrings[1519];
                 }
-                else if (ContainsGalleryItem(StringTable[487]))
+                else if (ContainsGalleryItem(AeStrings[487]))
                 {
-                    DampingFactor = GetDefaultString(StringTable[487]);
-                    TableName = StringTable[1520];
+                    DampingFactor = GetDefaultString(AeStrings[487]);
+                    TableName = AeStrings[1520];
                 }
-                else if (ContainsGalleryItem(StringTable[497]))
+                else if (ContainsGalleryItem(AeStrings[497]))
                 {
-                    DampingFactor = GetDefaultString(StringTable[497]);
-                    TableName = StringTable[1521];
+                    DampingFactor = GetDefaultString(AeStrings[497]);
+                    TableName = AeStrings[1521];
                 }
                 else
                 {
-                    TableName = StringTable[1509];
+                    TableName = AeStrings[1509];
                 }
 
-                if (ContainsParameter(StringTable[456])) OutputModeResult = StringTable[1522];
+                if (ContainsParameter(AeStrings[456])) OutputModeResult = AeStrings[1522];
 
-                if (ContainsGalleryItem(StringTable[439])) ConflictResolution = StringTable[1523];
-                else if (ContainsGalleryItem(StringTable[440])) ConflictResolution = StringTable[1524];
-                else if (ContainsGalleryItem(StringTable[441])) ConflictResolution = StringTable[1525];
+                if (ContainsGalleryItem(AeStrings[439])) ConflictResolution = AeStrings[1523];
+                else if (ContainsGalleryItem(AeStrings[440])) ConflictResolution = AeStrings[1524];
+                else if (ContainsGalleryItem(AeStrings[441])) ConflictResolution = AeStrings[1525];
 
-                List<string> metricsList = GetDefaultStringList(StringTable[419]);
+                List<string> metricsList = GetDefaultStringList(AeStrings[419]);
                 MetricsListBoxValue.Clear();
                 MetricsSourcesValue.Clear();
                 ListBoxDataList.Clear();
@@ -143,7 +143,7 @@ namespace PririTia.alleLix
                     }
                 }
 
-                List<string> sourcesList = GetDefaultStringList(StringTable[421]);
+                List<string> sourcesList = GetDefaultStringList(AeStrings[421]);
                 foreach (string source in sourcesList)
                 {
                     foreach (Item d in ListBoxDataSources)
@@ -156,22 +156,22 @@ namespace PririTia.alleLix
                     }
                 }
 
-                string? p_DayOffset = GetDefaultString(StringTable[466]);
+                string? p_DayOffset = GetDefaultString(AeStrings[466]);
                 if (!String.IsNullOrEmpty(p_DayOffset)) DayOffsetValue = p_DayOffset;
 
-                string? p_FriendlyCategory = GetDefaultString(StringTable[486]);
+                string? p_FriendlyCategory = GetDefaultString(AeStrings[486]);
                 if (!String.IsNullOrEmpty(p_FriendlyCategory)) FriendlyCategory = p_FriendlyCategory;
 
-                string? p_FromDate = GetDefaultString(StringTable[490]);
+                string? p_FromDate = GetDefaultString(AeStrings[490]);
                 if (!String.IsNullOrEmpty(p_FromDate)) FromDate = p_FromDate;
 
-                string? p_FromDateBQ = GetDefaultString(StringTable[491]);
+                string? p_FromDateBQ = GetDefaultString(AeStrings[491]);
                 if (!String.IsNullOrEmpty(p_FromDateBQ)) FromDateBQ = p_FromDateBQ;
 
-                string? p_link = GetDefaultString(StringTable[494]);
+                string? p_link = GetDefaultString(AeStrings[494]);
                 if (!String.IsNullOrEmpty(p_link))
                 {
-                    if (ContainsGalleryItem(StringTable[496]))
+                    if (ContainsGalleryItem(AeStrings[496]))
                     {
                         Link = MakeTableName;
                         ManualLink = p_link;
@@ -186,10 +186,10 @@ namespace PririTia.alleLix
                     Link = LinkList[0]?.Key;
                 }
 
-                string? p_notifyBy = GetDefaultString(StringTable[465]);
+                string? p_notifyBy = GetDefaultString(AeStrings[465]);
                 if (!String.IsNullOrEmpty(p_notifyBy))
                 {
-                    if (ContainsGalleryItem(StringTable[1526]))
+                    if (ContainsGalleryItem(AeStrings[1526]))
                     {
                         NotifyBy = p_notifyBy;
                     }
@@ -199,10 +199,10 @@ namespace PririTia.alleLix
                     }
                 }
 
-                string? p_NotificationContent = GetDefaultString(StringTable[463]);
+                string? p_NotificationContent = GetDefaultString(AeStrings[463]);
                 if (!String.IsNullOrEmpty(p_NotificationContent))
                 {
-                    if (ContainsGalleryItem(StringTable[1527]))
+                    if (ContainsGalleryItem(AeStrings[1527]))
                     {
                         NotificationContent = p_NotificationContent;
                     }
@@ -212,11 +212,11 @@ namespace PririTia.alleLix
                     }
                 }
 
-                NotifyBySelection = GetDefaultString(StringTable[501]);
-                string? p_NotifyBySelectionCsv = GetDefaultString(StringTable[501]);
+                NotifyBySelection = GetDefaultString(AeStrings[501]);
+                string? p_NotifyBySelectionCsv = GetDefaultString(AeStrings[501]);
                 if (!String.IsNullOrEmpty(p_NotifyBySelectionCsv))
                 {
-                    if (ContainsGalleryItem(StringTable[1528]))
+                    if (ContainsGalleryItem(AeStrings[1528]))
                     {
                         NotifyBySelection = MakeTableName;
                         NotificationTopicsCsv = p_NotifyBySelectionCsv;
@@ -231,53 +231,53 @@ namespace PririTia.alleLix
                     NotifyBySelection = SelectorList[0]?.Key;
                 }
 
-                RowID = GetDefaultString(StringTable[483]);
+                RowID = GetDefaultString(AeStrings[483]);
 
-                EmailFrom = GetDefaultString(StringTable[509]);
+                EmailFrom = GetDefaultString(AeStrings[509]);
 
-                if (ContainsGalleryItem(StringTable[484]))
+                if (ContainsGalleryItem(AeStrings[484]))
                 {
                     NewRow = true;
                 }
 
-                if (ContainsGalleryItem(StringTable[485]))
+                if (ContainsGalleryItem(AeStrings[485]))
                 {
                     NewTable = true;
                 }
 
-                string? p_SQLInsert = GetDefaultString(StringTable[511]);
+                string? p_SQLInsert = GetDefaultString(AeStrings[511]);
                 if (!String.IsNullOrEmpty(p_SQLInsert))
                 {
-                    QueryFormat = StringTable[1529];
+                    QueryFormat = AeStrings[1529];
                     ManualQuery = p_SQLInsert;
                 }
 
-                string? p_SQLInsertPSDash = GetDefaultString(StringTable[512]);
+                string? p_SQLInsertPSDash = GetDefaultString(AeStrings[512]);
                 if (!String.IsNullOrEmpty(p_SQLInsertPSDash))
                 {
-                    QueryFormat = StringTable[1529];
+                    QueryFormat = AeStrings[1529];
                     Query = p_SQLInsertPSDash;
                 }
 
-                string? p_SQLQuery = GetDefaultString(StringTable[513]);
+                string? p_SQLQuery = GetDefaultString(AeStrings[513]);
                 if (!String.IsNullOrEmpty(p_SQLQuery))
                 {
-                    QueryFormat = StringTable[1529];
+                    QueryFormat = AeStrings[1529];
                     GetQuery = p_SQLQuery;
                 }
 
-                string? p_SQLQueryPSDash = GetDefaultString(StringTable[514]);
+                string? p_SQLQueryPSDash = GetDefaultString(AeStrings[514]);
                 if (!String.IsNullOrEmpty(p_SQLQueryPSDash))
                 {
-                    QueryFormat = StringTable[1529];
+                    QueryFormat = AeStrings[1529];
                     GetMetrics = p_SQLQueryPSDash;
                 }
 
-                string? p_sqlQueryGoogleBQ = GetDefaultString(StringTable[515]);
+                string? p_sqlQueryGoogleBQ = GetDefaultString(AeStrings[515]);
                 if (!String.IsNullOrEmpty(p_sqlQueryGoogleBQ))
                 {
-                    QueryFormat = StringTable[1529];
-                    if (ContainsGalleryItem(StringTable[516]))
+                    QueryFormat = AeStrings[1529];
+                    if (ContainsGalleryItem(AeStrings[516]))
                     {
                         CloudStorageShare = MakeTableName;
                         CloudStorageShareMode = p_sqlQueryGoogleBQ;
@@ -292,11 +292,11 @@ namespace PririTia.alleLix
                     CloudStorageShare = CloudStorageShareList[0]?.Key;
                 }
 
-                string? p_SQL = GetDefaultString(StringTable[517]);
+                string? p_SQL = GetDefaultString(AeStrings[517]);
                 if (!String.IsNullOrEmpty(p_SQL))
                 {
-                    QueryFormat = StringTable[1529];
-                    if (ContainsGalleryItem(StringTable[1530]))
+                    QueryFormat = AeStrings[1529];
+                    if (ContainsGalleryItem(AeStrings[1530]))
                     {
                         PreSQLManualCode = p_SQL;
                     }
@@ -306,11 +306,11 @@ namespace PririTia.alleLix
                     }
                 }
 
-                string? p_PreSql_Native = GetDefaultString(StringTable[473]);
+                string? p_PreSql_Native = GetDefaultString(AeStrings[473]);
                 if (!String.IsNullOrEmpty(p_PreSql_Native))
                 {
-                    QueryFormat = StringTable[1529];
-                    if (ContainsGalleryItem(StringTable[1531]))
+                    QueryFormat = AeStrings[1529];
+                    if (ContainsGalleryItem(AeStrings[1531]))
                     {
                         PreSQLFile = p_PreSql_Native;
                     }
@@ -320,12 +320,12 @@ namespace PririTia.alleLix
                     }
                 }
 
-                PreSQLType = GetDefaultString(StringTable[518]);
-                string? p_PreSQLType = GetDefaultString(StringTable[518]);
+                PreSQLType = GetDefaultString(AeStrings[518]);
+                string? p_PreSQLType = GetDefaultString(AeStrings[518]);
                 if (!String.IsNullOrEmpty(p_PreSQLType))
                 {
-                    QueryFormat = StringTable[1529];
-                    if (ContainsGalleryItem(StringTable[1532]))
+                    QueryFormat = AeStrings[1529];
+                    if (ContainsGalleryItem(AeStrings[1532]))
                     {
                         PreSQLType = MakeTableName;
                         PreSQLPath = p_PreSQLType;
@@ -340,16 +340,16 @@ namespace PririTia.alleLix
                     PreSQLType = PreSQLTypeList[0]?.Key;
                 }
 
-                bool p_AutomaticTablesCreation = ContainsParameter(StringTable[422]);
+                bool p_AutomaticTablesCreation = ContainsParameter(AeStrings[422]);
                 AutomaticTablesCreation = p_AutomaticTablesCreation;
 
-                bool p_DeleteOldRows = ContainsParameter(StringTable[423]);
+                bool p_DeleteOldRows = ContainsParameter(AeStrings[423]);
                 DeleteOldRows = p_DeleteOldRows;
 
-                string? p_LimitConnectionChar = GetDefaultString(StringTable[474]);
+                string? p_LimitConnectionChar = GetDefaultString(AeStrings[474]);
                 if (!String.IsNullOrEmpty(p_LimitConnectionChar)) LimitConnectionChar = p_LimitConnectionChar;
 
-                string? p_DateOffset = GetDefaultString(StringTable[425]);
+                string? p_DateOffset = GetDefaultString(AeStrings[425]);
                 if (!String.IsNullOrEmpty(p_DateOffset))
                 {
                     DateOffsetBehavior = 0;
@@ -360,231 +360,231 @@ namespace PririTia.alleLix
                 {
                     DateOffsetBehavior = 1;
 
-                    if (!String.IsNullOrEmpty(GetDefaultString(StringTable[99])))
+                    if (!String.IsNullOrEmpty(GetDefaultString(AeStrings[99])))
                     {
                         ChangeDateSelector = true;
-                        ChangeType = StringTable[99];
+                        ChangeType = AeStrings[99];
 
-                        DateTime p_p_DateValue1 = ConvertToDateTime(StringTable[99]);
+                        DateTime p_p_DateValue1 = ConvertToDateTime(AeStrings[99]);
                         FromDateValue = p_p_DateValue1;
                     }
 
-                    if (!String.IsNullOrEmpty(GetDefaultString(StringTable[100])))
+                    if (!String.IsNullOrEmpty(GetDefaultString(AeStrings[100])))
                     {
                         ChangeDateSelector = true;
-                        ChangeType = StringTable[100];
-                        string p_DateMath = GetDefaultString(StringTable[100])!;
+                        ChangeType = AeStrings[100];
+                        string p_DateMath = GetDefaultString(AeStrings[100])!;
                         if (DateMathList.Contains(p_DateMath)) fromDateMath = p_DateMath;
-                        else if (DateMathList.Contains(p_DateMath + StringTable[1533])) fromDateMath = p_DateMath + StringTable[1533];
+                        else if (DateMathList.Contains(p_DateMath + AeStrings[1533])) fromDateMath = p_DateMath + AeStrings[1533];
                     }
 
-                    string? p_fromDateMathFilter = GetDefaultString(StringTable[101]);
-                    if (String.IsNullOrEmpty(p_fromDateMathFilter)) p_fromDateMathFilter = GetDefaultString(StringTable[102]);
+                    string? p_fromDateMathFilter = GetDefaultString(AeStrings[101]);
+                    if (String.IsNullOrEmpty(p_fromDateMathFilter)) p_fromDateMathFilter = GetDefaultString(AeStrings[102]);
                     if (!String.IsNullOrEmpty(p_fromDateMathFilter))
                     {
                         ChangeDateSelector = true;
-                        ChangeType = StringTable[101];
+                        ChangeType = AeStrings[101];
                         fromDateMathFilter = p_fromDateMathFilter;
                     }
 
-                    string? p_ToDateSelector = GetDefaultString(StringTable[125]);
+                    string? p_ToDateSelector = GetDefaultString(AeStrings[125]);
                     if (!String.IsNullOrEmpty(p_ToDateSelector))
                     {
                         ToDateSelector = true;
-                        ToDateStaticDynamic = GetDefaultString(StringTable[124])!;
+                        ToDateStaticDynamic = GetDefaultString(AeStrings[124])!;
                         ToDateValue = p_ToDateSelector;
                     }
 
-                    if (!String.IsNullOrEmpty(GetDefaultString(StringTable[117])))
+                    if (!String.IsNullOrEmpty(GetDefaultString(AeStrings[117])))
                     {
                         ChangeToDateSelector = true;
-                        ToDateSelectorType = StringTable[117];
+                        ToDateSelectorType = AeStrings[117];
 
-                        DateTime p_DateValue2 = ConvertToDateTime(StringTable[117]);
+                        DateTime p_DateValue2 = ConvertToDateTime(AeStrings[117]);
                         ToDateValueDate = p_DateValue2;
                     }
 
-                    if (!String.IsNullOrEmpty(GetDefaultString(StringTable[118])))
+                    if (!String.IsNullOrEmpty(GetDefaultString(AeStrings[118])))
                     {
                         ChangeToDateSelector = true;
-                        ToDateSelectorType = StringTable[118];
-                        string p_DateMath = GetDefaultString(StringTable[118])!;
+                        ToDateSelectorType = AeStrings[118];
+                        string p_DateMath = GetDefaultString(AeStrings[118])!;
                         if (ToDateMathList.Contains(p_DateMath)) ToDateMath = p_DateMath;
-                        else if (ToDateMathList.Contains(p_DateMath + StringTable[1533])) ToDateMath = p_DateMath + StringTable[1533];
+                        else if (ToDateMathList.Contains(p_DateMath + AeStrings[1533])) ToDateMath = p_DateMath + AeStrings[1533];
 
                     }
 
-                    string? p_ToDateMathFilter = GetDefaultString(StringTable[119]);
-                    if (String.IsNullOrEmpty(p_ToDateMathFilter)) p_ToDateMathFilter = GetDefaultString(StringTable[120]);
+                    string? p_ToDateMathFilter = GetDefaultString(AeStrings[119]);
+                    if (String.IsNullOrEmpty(p_ToDateMathFilter)) p_ToDateMathFilter = GetDefaultString(AeStrings[120]);
                     if (!String.IsNullOrEmpty(p_ToDateMathFilter))
                     {
                         ChangeToDateSelector = true;
-                        ToDateSelectorType = StringTable[119];
+                        ToDateSelectorType = AeStrings[119];
                         ToDateMathFilter = p_ToDateMathFilter;
                     }
                 }
 
-                if (TableName == StringTable[1509])
+                if (TableName == AeStrings[1509])
                 {
-                    if (ContainsGalleryItem(StringTable[442]))
+                    if (ContainsGalleryItem(AeStrings[442]))
                     {
-                        DataSource = StringTable[1534];
-                        if (ContainsGalleryItem(StringTable[446]))
+                        DataSource = AeStrings[1534];
+                        if (ContainsGalleryItem(AeStrings[446]))
                         {
                             SitemapsOnly = true;
                         }
-                        if (ContainsGalleryItem(StringTable[447]))
+                        if (ContainsGalleryItem(AeStrings[447]))
                         {
                             IndexInspect = true;
                         }
                     }
-                    else if (ContainsGalleryItem(StringTable[444]))
+                    else if (ContainsGalleryItem(AeStrings[444]))
                     {
-                        DataSource = StringTable[1535];
-                        if (ContainsGalleryItem(StringTable[446]))
+                        DataSource = AeStrings[1535];
+                        if (ContainsGalleryItem(AeStrings[446]))
                         {
                             SitemapsOnly = true;
                         }
-                        if (ContainsGalleryItem(StringTable[447]))
+                        if (ContainsGalleryItem(AeStrings[447]))
                         {
                             IndexInspect = true;
                         }
                     }
-                    else if (ContainsGalleryItem(StringTable[443]))
+                    else if (ContainsGalleryItem(AeStrings[443]))
                     {
-                        DataSource = StringTable[1536];
-                        if (ContainsGalleryItem(StringTable[446]))
+                        DataSource = AeStrings[1536];
+                        if (ContainsGalleryItem(AeStrings[446]))
                         {
                             SitemapsOnly = true;
                         }
-                        if (ContainsGalleryItem(StringTable[447]))
+                        if (ContainsGalleryItem(AeStrings[447]))
                         {
                             IndexInspect = true;
                         }
                     }
-                    else if (ContainsGalleryItem(StringTable[445]))
+                    else if (ContainsGalleryItem(AeStrings[445]))
                     {
-                        DataSource = StringTable[1537];
-                        if (ContainsGalleryItem(StringTable[446]))
+                        DataSource = AeStrings[1537];
+                        if (ContainsGalleryItem(AeStrings[446]))
                         {
                             SitemapsOnly = true;
                         }
-                        if (ContainsGalleryItem(StringTable[447]))
+                        if (ContainsGalleryItem(AeStrings[447]))
                         {
                             IndexInspect = true;
                         }
-                        if (ContainsGalleryItem(StringTable[451]))
+                        if (ContainsGalleryItem(AeStrings[451]))
                         {
-                            SitemapsHistoryMode = StringTable[274];
+                            SitemapsHistoryMode = AeStrings[274];
 
-                            DateTime p_DateValue3 = ConvertToDateTime(StringTable[451]);
+                            DateTime p_DateValue3 = ConvertToDateTime(AeStrings[451]);
                             SitemapsHistoryAbsolute = p_DateValue3;
                         }
-                        if (ContainsGalleryItem(StringTable[452]))
+                        if (ContainsGalleryItem(AeStrings[452]))
                         {
-                            SitemapsHistoryMode = StringTable[83];
-                            SitemapsHistoryRelative = GetDefaultString(StringTable[452])!;
+                            SitemapsHistoryMode = AeStrings[83];
+                            SitemapsHistoryRelative = GetDefaultString(AeStrings[452])!;
                         }
-                        if (ContainsGalleryItem(StringTable[453]))
+                        if (ContainsGalleryItem(AeStrings[453]))
                         {
-                            InspectHistoryMode = StringTable[274];
+                            InspectHistoryMode = AeStrings[274];
 
-                            DateTime p_DateValue4 = ConvertToDateTime(StringTable[453]);
+                            DateTime p_DateValue4 = ConvertToDateTime(AeStrings[453]);
                             InspectHistoryAbsolute = p_DateValue4;
                         }
-                        if (ContainsGalleryItem(StringTable[454]))
+                        if (ContainsGalleryItem(AeStrings[454]))
                         {
-                            InspectHistoryMode = StringTable[83];
-                            InspectHistoryRelative = GetDefaultString(StringTable[454])!;
+                            InspectHistoryMode = AeStrings[83];
+                            InspectHistoryRelative = GetDefaultString(AeStrings[454])!;
                         }
                     }
                 }
 
-                if (ContainsGalleryItem(StringTable[1538]))
+                if (ContainsGalleryItem(AeStrings[1538]))
                 {
-                    List<string> permissions = GetDefaultStringList(StringTable[1538]);
-                    if (metricsList.Count == 1 && metricsList[0] == StringTable[274]) sharedPermissions.Add(StringTable[1539]);
+                    List<string> permissions = GetDefaultStringList(AeStrings[1538]);
+                    if (metricsList.Count == 1 && metricsList[0] == AeStrings[274]) sharedPermissions.Add(AeStrings[1539]);
                     foreach (string perm in permissions)
                     {
-                        if (perm == StringTable[567]) sharedPermissions.Add(StringTable[1540]);
-                        else sharedPermissions.Add(StringTable[1541] + perm);
+                        if (perm == AeStrings[567]) sharedPermissions.Add(AeStrings[1540]);
+                        else sharedPermissions.Add(AeStrings[1541] + perm);
                     }
                 }
 
-                List<string> dsList = GetDefaultStringList(StringTable[424]);
+                List<string> dsList = GetDefaultStringList(AeStrings[424]);
                 foreach (string ds in dsList) sharedPermissions.Add(ds);
 
-                DStartDelimiter = StringTable[1542];
-                if (ContainsParameter(StringTable[475]))
+                DStartDelimiter = AeStrings[1542];
+                if (ContainsParameter(AeStrings[475]))
                 {
-                    DEndDelimiter = StringTable[1542];
+                    DEndDelimiter = AeStrings[1542];
                 }
                 else
                 {
-                    DEndDelimiter = StringTable[270];
+                    DEndDelimiter = AeStrings[270];
                 }
 
-                if (ContainsGalleryItem(StringTable[330]))
+                if (ContainsGalleryItem(AeStrings[330]))
                 {
-                    DTimeFormat = GetDefaultString(StringTable[330])!;
+                    DTimeFormat = GetDefaultString(AeStrings[330])!;
                 }
                 else
                 {
                     DTimeFormat = "yyyy-MM-dd";
                 }
 
-                if (ContainsParameter(StringTable[477]))
+                if (ContainsParameter(AeStrings[477]))
                 {
-                    DStartDelimiter = StringTable[270];
+                    DStartDelimiter = AeStrings[270];
                 }
                 else
                 {
-                    DStartDelimiter = StringTable[1542];
+                    DStartDelimiter = AeStrings[1542];
                 }
 
-                if (ContainsGalleryItem(StringTable[476]))
+                if (ContainsGalleryItem(AeStrings[476]))
                 {
-                    DTimeFormatBQ = GetDefaultString(StringTable[476])!;
+                    DTimeFormatBQ = GetDefaultString(AeStrings[476])!;
                 }
                 else
                 {
                     DTimeFormatBQ = "yyyy-MM-dd";
                 }
 
-                if (ContainsGalleryItem(StringTable[478]))
+                if (ContainsGalleryItem(AeStrings[478]))
                 {
-                    TimeFormatMs = GetDefaultString(StringTable[478])!;
+                    TimeFormatMs = GetDefaultString(AeStrings[478])!;
                 }
                 else
                 {
-                    TimeFormatMs = StringTable[479];
+                    TimeFormatMs = AeStrings[479];
                 }
 
-                if (ContainsParameter(StringTable[480]))
+                if (ContainsParameter(AeStrings[480]))
                 {
-                    SStartDelimiter = StringTable[274];
+                    SStartDelimiter = AeStrings[274];
                 }
                 else
                 {
-                    SStartDelimiter = StringTable[1543];
+                    SStartDelimiter = AeStrings[1543];
                 }
 
-                if (ContainsParameter(StringTable[481]))
+                if (ContainsParameter(AeStrings[481]))
                 {
-                    SEndDelimiter = StringTable[1544];
+                    SEndDelimiter = AeStrings[1544];
                 }
                 else
                 {
-                    SEndDelimiter = StringTable[1545];
+                    SEndDelimiter = AeStrings[1545];
                 }
 
-                if (ContainsParameter(StringTable[482]))
+                if (ContainsParameter(AeStrings[482]))
                 {
-                    EmailSubjectLine = StringTable[482];
+                    EmailSubjectLine = AeStrings[482];
                 }
                 else
                 {
-                    EmailSubjectLine = StringTable[1546];
+                    EmailSubjectLine = AeStrings[1546];
                 }
             }
             catch (Exception ex)
@@ -604,7 +604,7 @@ namespace PririTia.alleLix
         private List<string> GetDefaultStringList(string name)
         {
             List<string> values = new List<string>();
-            string head = StringTable[230] + name + StringTable[412];
+            string head = AeStrings[230] + name + AeStrings[412];
             foreach (string line in connectionsParameters)
             {
                 if (line != null && line.StartsWith(head, StringComparison.OrdinalIgnoreCase)) values.Add(line.Substring(head.Length));
@@ -626,9 +626,9 @@ namespace PririTia.alleLix
         {
             get
             {
-                if (_autoTestResult == description) return StringTable[1181];
-                else if (_autoTestResult == "...WAITING FOR MAIN WINDOW ACTION...") return StringTable[1182];
-                else return StringTable[1183];
+                if (_autoTestResult == description) return AeStrings[1181];
+                else if (_autoTestResult == "...WAITING FOR MAIN WINDOW ACTION...") return AeStrings[1182];
+                else return AeStrings[1183];
             }
         }
         private string StatusStyle => AutoTestStatus;
@@ -682,7 +682,7 @@ namespace PririTia.alleLix
         private async Task OnAccountValueChanged(string value)
         {
             WebmasterSiteNameOrUrlPrefix = value;
-            await SelectAccount(value, AeqYBz.AeJzkX);
+            await SelectAccount(value, AeqYBz.CancellationSource);
         }
         private async Task SelectAccount(string value, CancellationTokenSource cts)
         {
@@ -762,11 +762,11 @@ namespace PririTia.alleLix
             // Entries with the prefix come first, the rest keep their sorted order
             foreach (var item in results)
             {
-                if (item.StartsWith(StringTable[1640])) WebmasterPropertiesValues.Add(item);
+                if (item.StartsWith(AeStrings[1640])) WebmasterPropertiesValues.Add(item);
             }
             foreach (var item in results)
             {
-                if (!item.StartsWith(StringTable[1640])) WebmasterPropertiesValues.Add(item);
+                if (!item.StartsWith(AeStrings[1640])) WebmasterPropertiesValues.Add(item);
             }
             SelectProperty(SelectedProperty);
 
@@ -796,19 +796,19 @@ namespace PririTia.alleLix
             {
                 _tableName = value;
                 OnPropertyChanged("TableName");
-                if (value == StringTable[1509])
+                if (value == AeStrings[1509])
                 {
                     OutputModeSettings = false;
                     ConflictResolutionSettings = false;
                     UrlDataSourcesSettings = false;
                 }
-                else if (value == StringTable[1514] || value == StringTable[1515] || value == StringTable[1516] || value == StringTable[1517] || value == StringTable[1512] || value == StringTable[1513] || value == StringTable[189])
+                else if (value == AeStrings[1514] || value == AeStrings[1515] || value == AeStrings[1516] || value == AeStrings[1517] || value == AeStrings[1512] || value == AeStrings[1513] || value == AeStrings[189])
                 {
                     OutputModeSettings = true;
                     ConflictResolutionSettings = true;
                     UrlDataSourcesSettings = false;
                 }
-                else if (value == StringTable[1519] || value == StringTable[1520] || value == StringTable[1521])
+                else if (value == AeStrings[1519] || value == AeStrings[1520] || value == AeStrings[1521])
                 {
                     OutputModeSettings = true;
                     ConflictResolutionSettings = false;

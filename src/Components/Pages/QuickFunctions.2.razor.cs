@@ -23,8 +23,8 @@ public partial class QuickFunctions : ComponentBase
     private List<string> AeJqB4j = new List<string>();
     private List<string> top = new List<string>();
     private List<string> Aewx2b = new List<string>();
-    private string Ae9qg8kG = aeCore.g[0];
-    private string Aeq9qw1j = aeCore.g[1292];
+    private string Ae9qg8kG = aeCore.AeStrings[0];
+    private string Aeq9qw1j = aeCore.AeStrings[1292];
     private SortedDictionary<int, string> AeXk4w = new SortedDictionary<int, string>();
     private SortedDictionary<int, string> Ae4xG4w = new SortedDictionary<int, string>();
     private SortedDictionary<int, string> AeK9g2b = new SortedDictionary<int, string>();
@@ -56,15 +56,15 @@ public partial class QuickFunctions : ComponentBase
     private ObservableCollection<string> ArrangeColumnList => AeB7b5j;
     private ObservableCollection<string> RangeColumnNames => AeB7b5j;
     private string[] Ae9j7z3z = null;
-    private string AegQk = aeCore.g[1321];
+    private string AegQk = aeCore.AeStrings[1321];
 
-    public ObservableCollection<string> Ae3jB0w { get; set; } = new ObservableCollection<string>() { aeCore.g[1329], aeCore.g[1331], aeCore.g[529] };
+    public ObservableCollection<string> Ae3jB0w { get; set; } = new ObservableCollection<string>() { aeCore.AeStrings[1329], aeCore.AeStrings[1331], aeCore.AeStrings[529] };
     private ObservableCollection<string> ArrangeSortFirstList => Ae3jB0w;
-    protected string Aevk = aeCore.g[1329];
+    protected string Aevk = aeCore.AeStrings[1329];
 
-    public ObservableCollection<string> AeQ4wz { get; set; } = new ObservableCollection<string>() { aeCore.g[312], aeCore.g[313] };
+    public ObservableCollection<string> AeQ4wz { get; set; } = new ObservableCollection<string>() { aeCore.AeStrings[312], aeCore.AeStrings[313] };
     private ObservableCollection<string> ArrangeSortSecondList => AeQ4wz;
-    protected string Ae7q7x = aeCore.g[312];
+    protected string Ae7q7x = aeCore.AeStrings[312];
     public ObservableCollection<string> Aej1y5z { get; set; } = new ObservableCollection<string>();
     private ObservableCollection<string> FilterColumnList => Aej1y5z;
     private ObservableCollection<string> Selected2ColumnNamesS => Aej1y5z;
@@ -78,7 +78,7 @@ public partial class QuickFunctions : ComponentBase
     protected string AeKq = null;
     protected string Ae9kzz = null;
     protected bool AeQ5k9b = true;
-    private string AegG5j = aeCore.g[1344];
+    private string AegG5j = aeCore.AeStrings[1344];
     protected bool Aeqgg = true;
     public ObservableCollection<string> Ae4vXx { get; set; } = new ObservableCollection<string>();
     private ObservableCollection<string> SortRuleList => Ae4vXx;
@@ -88,11 +88,11 @@ public partial class QuickFunctions : ComponentBase
     protected string AeqZ1b = null;
     protected string AekkY = null;
     private string AeK6kW = "yyyy-MM-dd";
-    private string AeKkG = aeCore.Aex4kB;
+    private string AeKkG = aeCore.AeDocumentsFolder;
     private string Ae2vBk = null;
-    public ObservableCollection<string> AeKBj { get; set; } = new ObservableCollection<string>() { aeCore.g[73], aeCore.g[326] };
+    public ObservableCollection<string> AeKBj { get; set; } = new ObservableCollection<string>() { aeCore.AeStrings[73], aeCore.AeStrings[326] };
     private ObservableCollection<string> FileTypeList => AeKBj;
-    private string AeQky = aeCore.g[73];
+    private string AeQky = aeCore.AeStrings[73];
     private string Ae8kz6j = null;
 
     [Inject]
@@ -190,8 +190,8 @@ public partial class QuickFunctions : ComponentBase
     private Task<List<string>> Get_Range_Columns() => Ae0jKZ();
     private async Task<List<string>> Ae0jKZ()
     {
-        if (!aeCore.Ae4q3z0kZ)
-            await aeCore.AeQ8jz7v;
+        if (!aeCore.AirEnabled)
+            await aeCore.AeSyncContext;
         var list = AeB7b5j.ToList();
         if (Ae5vbz != null)
         {
@@ -207,8 +207,8 @@ public partial class QuickFunctions : ComponentBase
     private Task<List<string>> Get_Join() => Ae9qZB();
     private async Task<List<string>> Ae9qZB()
     {
-        if (!aeCore.Ae4q3z0kZ)
-            await aeCore.AeQ8jz7v;
+        if (!aeCore.AirEnabled)
+            await aeCore.AeSyncContext;
         var list = AeKjv.ToList();
         if (Ae8xk3g != null)
         {
@@ -227,31 +227,31 @@ public partial class QuickFunctions : ComponentBase
             return;
         try
         {
-            string val = aeCore.g[313];
-            if (isFirstOption) val = aeCore.g[312];
+            string val = aeCore.AeStrings[313];
+            if (isFirstOption) val = aeCore.AeStrings[312];
             StringBuilder edited = new StringBuilder();
             if (AeQXv != null)
             {
                 if (Ae4j1x5x)
                 {
                     edited.Append(AeQXv);
-                    edited.Append(aeCore.Ae5qkX3k).Append(aeCore.g[135]);
-                    edited.Append(aeCore.Ae5qkX3k).Append(val);
+                    edited.Append(aeCore.AeContinuation).Append(aeCore.AeStrings[135]);
+                    edited.Append(aeCore.AeContinuation).Append(val);
                 }
                 else
                 { 
                     string tmp = AeQXv;
-                    if (tmp?.Contains(aeCore.g[427]) == true)
-                        tmp = tmp.Substring(0, tmp.IndexOf(aeCore.g[427]));
+                    if (tmp?.Contains(aeCore.AeStrings[427]) == true)
+                        tmp = tmp.Substring(0, tmp.IndexOf(aeCore.AeStrings[427]));
                     edited.Append(tmp);
-                    edited.Append(aeCore.Ae5qkX3k).Append(aeCore.g[135]);
-                    edited.Append(aeCore.Ae5qkX3k).Append(val);
-                    edited.Append(aeCore.Ae5qkX3k).Append(aeCore.g[131]);
+                    edited.Append(aeCore.AeContinuation).Append(aeCore.AeStrings[135]);
+                    edited.Append(aeCore.AeContinuation).Append(val);
+                    edited.Append(aeCore.AeContinuation).Append(aeCore.AeStrings[131]);
                     tmp = null;
                 }
 
-                if (!aeCore.Ae4q3z0kZ)
-                    await aeCore.AeQ8jz7v;
+                if (!aeCore.AirEnabled)
+                    await aeCore.AeSyncContext;
                 await Ae3k3kk.AddItemsAsync(new string[] { edited.ToString() });
 
                 var list = await Ae9qWW();
@@ -265,7 +265,7 @@ public partial class QuickFunctions : ComponentBase
 
             await Aex8bZ();
             await AeJKX(cts);
-            await AeqYBz.Ae7gWG.Aex6q4q(cts);
+            await AeqYBz.Engine.Aex6q4q(cts);
             val = null;
             edited = null;
         }
@@ -281,8 +281,8 @@ public partial class QuickFunctions : ComponentBase
     {
         if (Aeqw == null)
             return;
-        if (!aeCore.Ae4q3z0kZ)
-            await aeCore.AeQ8jz7v;
+        if (!aeCore.AirEnabled)
+            await aeCore.AeSyncContext;
         var annos = Aeqw.ToList();
         await AeQY8x.RemoveItemAsync(annos);
         var list = await AeXQ();
@@ -294,7 +294,7 @@ public partial class QuickFunctions : ComponentBase
         }
         await Ae1x5qJ();
         await AeJKX(cts);
-        await AeqYBz.Ae7gWG.Aex6q4q(cts);
+        await AeqYBz.Engine.Aex6q4q(cts);
     }
 
     private Task OnFilterByNameChanged(ChangeEventArgs args) => Ae7x1j0v(args);
@@ -310,7 +310,7 @@ public partial class QuickFunctions : ComponentBase
         try
         {
             AeQ5k9b = (bool)args.Value;
-            using (var awaiter = new AeQX2xW(AeqYBz.AeJzkX))
+            using (var awaiter = new OperationScope(AeqYBz.CancellationSource))
             {
                 var list = new List<string>();
                 string tmp = Ae2ww;
@@ -348,8 +348,8 @@ public partial class QuickFunctions : ComponentBase
         }
         finally
         {
-            if (!aeCore.Ae4q3z0kZ)
-                await aeCore.AeQ8jz7v;
+            if (!aeCore.AirEnabled)
+                await aeCore.AeSyncContext;
             IsBusy = false;
             StateHasChanged();
         }

@@ -23,7 +23,7 @@ namespace PririTia
             {
 #pragma warning disable UnhandledExceptionError
                 Ae8vB = args?.ItemData;
-                using var dataScope = new AeQX2xW(AeqYBz.AeJzkX);
+                using var dataScope = new OperationScope(AeqYBz.CancellationSource);
                 var status = Ae9bY;
                 
                 if (AeQY3g)
@@ -39,10 +39,10 @@ namespace PririTia
                 else
                 {
                     string? autoFunctionName = Ae2ww;
-                    if (autoFunctionName != null && autoFunctionName.Contains(aeCore.g[427]))
+                    if (autoFunctionName != null && autoFunctionName.Contains(aeCore.AeStrings[427]))
                     {
-                        autoFunctionName = autoFunctionName.Substring(0, autoFunctionName.IndexOf(aeCore.g[427]));
-                        Ae0qGx(aeCore.Aew4wb(autoFunctionName), status);
+                        autoFunctionName = autoFunctionName.Substring(0, autoFunctionName.IndexOf(aeCore.AeStrings[427]));
+                        Ae0qGx(aeCore.AeColumnToIndex(autoFunctionName), status);
                     }
                 }
 #pragma warning restore UnhandledExceptionError
@@ -54,7 +54,7 @@ namespace PririTia
             }
             finally
             {
-                if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+                if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
                 IsBusy = false;
                 StateHasChanged();
             }
@@ -67,7 +67,7 @@ namespace PririTia
             {
                 var listUpdate = AeJKJ.ToList();
                 
-                if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+                if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
                 await Ae5vbz.RemoveItemAsync(listUpdate);
                 
                 var listFromDatabase = await Ae0jKZ();
@@ -91,7 +91,7 @@ namespace PririTia
         {
             if (AeQxW == null) return;
             
-            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
             var listUpdate = AeQxW.ToList();
             await Ae8xk3g.RemoveItemAsync(listUpdate);
             
@@ -106,11 +106,11 @@ namespace PririTia
                 }
             }
 
-            using var dataScope = new AeQX2xW(AeqYBz.AeJzkX);
+            using var dataScope = new OperationScope(AeqYBz.CancellationSource);
 
             await AeJB2x();
-            await AeJKX(dataScope.AeJzkX);
-            await AeqYBz.Ae7gWG.Aex6q4q(dataScope.AeJzkX);
+            await AeJKX(dataScope.LinkedSource);
+            await AeqYBz.Engine.Aex6q4q(dataScope.LinkedSource);
         }
 
         private Task OnPivotAggregationSelected(SelectEventArgs<string>? args) => ListFilterFunctionChanged(args);
@@ -126,10 +126,10 @@ namespace PririTia
             try
             {
                 Ae5q6b = args?.ItemData;
-                using var dataScope = new AeQX2xW(AeqYBz.AeJzkX);
+                using var dataScope = new OperationScope(AeqYBz.CancellationSource);
                 await Ae1x5qJ();
-                await AeJKX(dataScope.AeJzkX);
-                await AeqYBz.Ae7gWG.Aex6q4q(dataScope.AeJzkX);
+                await AeJKX(dataScope.LinkedSource);
+                await AeqYBz.Engine.Aex6q4q(dataScope.LinkedSource);
             }
             catch (Exception ex)
             {
@@ -138,7 +138,7 @@ namespace PririTia
             }
             finally
             {
-                if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+                if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
                 IsBusy = false;
                 StateHasChanged();
             }
@@ -150,7 +150,7 @@ namespace PririTia
         private Task<List<string>?> Get_Arguments() => GetFunctionNameListAsync();
         private async Task<List<string>?> GetFunctionNameListAsync()
         {
-            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
             List<string> functionNames = Ae8jQ0w.ToList();
 
             if (AeQY8x != null)

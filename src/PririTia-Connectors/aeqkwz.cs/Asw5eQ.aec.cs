@@ -25,7 +25,7 @@ namespace PririTia
             string result = null;
             if (!(!String.IsNullOrEmpty(command) && command.Contains('.')) || command.StartsWith("."))
             {
-                result = aeCore.g[241] + command;
+                result = aeCore.AeStrings[241] + command;
                 return result;
             }
 
@@ -35,16 +35,16 @@ namespace PririTia
                 string connector = x[0];
                 string connectorName = "aeConnector" + connector;
 
-                if (!aeCore.AeyB3v.Contains(connectorName))
+                if (!aeCore.AeExtensionList.Contains(connectorName))
                 {
-                    result = aeCore.g[91] + connector;
+                    result = aeCore.AeStrings[91] + connector;
                 }
                 else
                 { 
                     if (!x[1].StartsWith("ᴁ"))
                     {
-                        string method = aeCore.g[242] + x[1];
-                        Type t = Type.GetType(aeCore.g[35] + connectorName + aeCore.g[36]);
+                        string method = aeCore.AeStrings[242] + x[1];
+                        Type t = Type.GetType(aeCore.AeStrings[35] + connectorName + aeCore.AeStrings[36]);
                         try
                         {
                             object o = Activator.CreateInstance(t, this);
@@ -53,7 +53,7 @@ namespace PririTia
                             {
                                 Ae6qXJV["ᴁ Current Table"] = (aeTable)r;
                                 aeTable table = Ae6qXJV["ᴁ Current Table"];
-                                if (table.AeyB4k.Count == 1 && table.Aeg7v3q(0) == 1 && (table.Aeq7jvB(0) == aeCore.g[243] || table.Aeq7jvB(0) == aeCore.g[51]))
+                                if (table.AeyB4k.Count == 1 && table.Aeg7v3q(0) == 1 && (table.Aeq7jvB(0) == aeCore.AeStrings[243] || table.Aeq7jvB(0) == aeCore.AeStrings[51]))
                                 {
                                     string[] row = table.Ae8qQz8q[0];
                                     if (row.Length == 1)
@@ -69,7 +69,7 @@ namespace PririTia
                             {
                                 Ae6qXJV["ᴁ Current Table"] = new aeTable(r);
                                 aeTable table = Ae6qXJV["ᴁ Current Table"];
-                                if (table.AeyB4k.Count == 1 && table.Aeg7v3q(0) == 1 && (table.Aeq7jvB(0) == aeCore.g[243] || table.Aeq7jvB(0) == aeCore.g[51]))
+                                if (table.AeyB4k.Count == 1 && table.Aeg7v3q(0) == 1 && (table.Aeq7jvB(0) == aeCore.AeStrings[243] || table.Aeq7jvB(0) == aeCore.AeStrings[51]))
                                 {
                                     string[] row = table.Ae8qQz8q[0];
                                     if (row.Length == 1)
@@ -85,26 +85,26 @@ namespace PririTia
                             {
                                 string text = (string)r;
                                 if (text.StartsWith("!")) result = text;
-                                else result = "!Error " + aeCore.g[244] + text;
+                                else result = "!Error " + aeCore.AeStrings[244] + text;
                             }
                             else
                             {
                                 if (r != null)
-                                    result = aeCore.g[245];
+                                    result = aeCore.AeStrings[245];
                                 else
                                     result = null;
                             }
                         }
                         catch (Exception e)
                         {
-                            result = "!Exception " + aeCore.g[246] + aeCore.Ae5qkX3k + e?.Message;
+                            result = "!Exception " + aeCore.AeStrings[246] + aeCore.AeContinuation + e?.Message;
                         }
                     }
                 }
             }
             catch (Exception e)
             {
-                result = "!Exception " + aeCore.g[246] + aeCore.Ae5qkX3k + e?.Message;
+                result = "!Exception " + aeCore.AeStrings[246] + aeCore.AeContinuation + e?.Message;
             }
 
             return result;
@@ -115,7 +115,7 @@ namespace PririTia
         public Task<List<string>> Ae4kV7v(string url, List<string> items, double width, double height, CancellationTokenSource cts) => AejR9n(url, items, width, height, cts);
         public async Task<List<string>> AejR9n(string url, List<string> items, double width, double height, CancellationTokenSource cts)
         {
-            if (!aeCore.Ae4q3z0kZ) await AsyncHelpers.GetAwaiter(aeCore.AeQ8jz7v);
+            if (!aeCore.AirEnabled) await AsyncHelpers.GetAwaiter(aeCore.AeSyncContext);
 
             PopupWindow b = null;
             try
@@ -124,23 +124,23 @@ namespace PririTia
                 {
                     if (url.Contains(':'))
                     {
-                        aeCore.AeYy3q = url.Substring(0, url.IndexOf(':'));
-                        aeCore.AegqQ = url.Substring(url.IndexOf(':') + 1);
+                        aeCore.AeLastPopupPrefix = url.Substring(0, url.IndexOf(':'));
+                        aeCore.AeLastPopupAddress = url.Substring(url.IndexOf(':') + 1);
                     }
                     else
                     {
-                        aeCore.AeYy3q = null;
-                        aeCore.AegqQ = url;
+                        aeCore.AeLastPopupPrefix = null;
+                        aeCore.AeLastPopupAddress = url;
                     }
 
-                    if (aeCore.Ae7qBj6k.ContainsKey(url))
+                    if (aeCore.AeWindowQueue.ContainsKey(url))
                     { // Close an earlier pop-up for the same address
-                        if (!aeCore.Ae7qBj6k[url].AeJzkX.IsCancellationRequested)
-                            aeCore.Ae7qBj6k[url].AeJzkX.Cancel();
+                        if (!aeCore.AeWindowQueue[url].CancellationSource.IsCancellationRequested)
+                            aeCore.AeWindowQueue[url].CancellationSource.Cancel();
 
-                        Microsoft.Maui.Controls.Application.Current?.CloseWindow(aeCore.AegQ4j[url]);
-                        aeCore.Ae7qBj6k.TryRemove(url, out var t);
-                        aeCore.AegQ4j.TryRemove(url, out _);
+                        Microsoft.Maui.Controls.Application.Current?.CloseWindow(aeCore.AeMauiWindowQueue[url]);
+                        aeCore.AeWindowQueue.TryRemove(url, out var t);
+                        aeCore.AeMauiWindowQueue.TryRemove(url, out _);
                         t = null;
                     }
 
@@ -150,14 +150,14 @@ namespace PririTia
                         b = new PopupWindow(this, url, items, cts);
 
 
-                    aeCore.Ae7qBj6k.TryAdd(url, b);
+                    aeCore.AeWindowQueue.TryAdd(url, b);
                     var w = new Microsoft.Maui.Controls.Window(b);
                     w.Destroying += AeBG1z;
                     w.MinimumWidth = width;
                     w.MaximumWidth = width;
                     w.MinimumHeight = height;
                     w.MaximumHeight = height;
-                    aeCore.AegQ4j.TryAdd(url, w);
+                    aeCore.AeMauiWindowQueue.TryAdd(url, w);
                     Microsoft.Maui.Controls.Application.Current?.OpenWindow(w);
 
                     // Release the fixed size once the window has been shown
@@ -170,25 +170,25 @@ namespace PririTia
                         w.MaximumHeight = double.PositiveInfinity;
                     });
 
-                    await b.AeW6k4x.WaitAsync(cts.Token);
-                    if (!aeCore.Ae4q3z0kZ) await AsyncHelpers.GetAwaiter(aeCore.AeQ8jz7v);
-                    Ae2yyx = b.Aeb2jj;
+                    await b.ClosedSignal.WaitAsync(cts.Token);
+                    if (!aeCore.AirEnabled) await AsyncHelpers.GetAwaiter(aeCore.AeSyncContext);
+                    Ae2yyx = b.Answers;
                 }
                 catch { }
             }
             finally
             {
-                if (!aeCore.Ae4q3z0kZ) await AsyncHelpers.GetAwaiter(aeCore.AeQ8jz7v);
+                if (!aeCore.AirEnabled) await AsyncHelpers.GetAwaiter(aeCore.AeSyncContext);
                 // A later window of the same address (a reloaded page's) has taken this one's place: its entries stay.
-                if (b != null && (!aeCore.Ae7qBj6k.TryGetValue(url, out var own) || own == b))
+                if (b != null && (!aeCore.AeWindowQueue.TryGetValue(url, out var own) || own == b))
                 {
-                    Ae2yyx = b.Aeb2jj;
+                    Ae2yyx = b.Answers;
                     try
                     {
-                        if (aeCore.AegQ4j.ContainsKey(url))
-                            Microsoft.Maui.Controls.Application.Current?.CloseWindow(aeCore.AegQ4j[url]);
-                        aeCore.Ae7qBj6k.TryRemove(url, out var w0);
-                        aeCore.AegQ4j.TryRemove(url, out var w1);
+                        if (aeCore.AeMauiWindowQueue.ContainsKey(url))
+                            Microsoft.Maui.Controls.Application.Current?.CloseWindow(aeCore.AeMauiWindowQueue[url]);
+                        aeCore.AeWindowQueue.TryRemove(url, out var w0);
+                        aeCore.AeMauiWindowQueue.TryRemove(url, out var w1);
                         w0 = null;
                         w1 = null;
                     }
@@ -202,7 +202,7 @@ namespace PririTia
         public async Task<string> Ae0Q8q(CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
-            if (!aeCore.Ae4q3z0kZ) await AsyncHelpers.GetAwaiter(aeCore.AeQ8jz7v);
+            if (!aeCore.AirEnabled) await AsyncHelpers.GetAwaiter(aeCore.AeSyncContext);
             CommunityToolkit.Maui.Storage.FolderPickerResult r;
             string s=null;
             r = await CommunityToolkit.Maui.Storage.FolderPicker.Default.PickAsync(cts.Token);
@@ -218,7 +218,7 @@ namespace PririTia
         public async Task<string> AetY2g(List<string> filelist, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
-            if (!aeCore.Ae4q3z0kZ) await AsyncHelpers.GetAwaiter(aeCore.AeQ8jz7v);
+            if (!aeCore.AirEnabled) await AsyncHelpers.GetAwaiter(aeCore.AeSyncContext);
             List<string> extP=new List<string>();
             List<string> extM=new List<string>();
             foreach (string i in filelist)
@@ -235,7 +235,7 @@ namespace PririTia
 
             PickOptions options = new()
             {
-                PickerTitle = aeCore.g[94],
+                PickerTitle = aeCore.AeStrings[94],
                 FileTypes = customFileType,
             };
 

@@ -78,13 +78,13 @@ namespace PririTia
 
             if (cts.IsCancellationRequested)
             {
-                target.Status = g[0];
+                target.Status = AeStrings[0];
                 return target;
             }
 
             if (string.IsNullOrEmpty(ImportCmd))
             {
-                target.Status = g[86];
+                target.Status = AeStrings[86];
                 return target;
             }
 
@@ -94,7 +94,7 @@ namespace PririTia
             var lines = await Ae8y7j(ImportCmd, cmds, cts);
             if (cts.IsCancellationRequested)
             {
-                target.Status = g[0];
+                target.Status = AeStrings[0];
                 return target;
             }
 
@@ -112,12 +112,12 @@ namespace PririTia
                 if (cts.IsCancellationRequested)
                 {
                     await RefreshViewAsync(cts);
-                    target.Status = g[0];
+                    target.Status = AeStrings[0];
                     return target;
                 }
             }
 
-            target.Function = aeCore.Ae8w1zY(lines);
+            target.Function = aeCore.AeJoinLines(lines);
             if (!string.IsNullOrEmpty(err) || !Tables.ContainsKey("ᴁ Current Table"))
             {
                 ResetTables();
@@ -129,7 +129,7 @@ namespace PririTia
             target = await runTargetQueryAsync(target, cts);
             if (cts.IsCancellationRequested)
             {
-                target.Status = g[0];
+                target.Status = AeStrings[0];
                 return target;
             }
             await RefreshViewAsync(cts);
@@ -150,7 +150,7 @@ namespace PririTia
         {
             if (cts.IsCancellationRequested)
             {
-                target.Status = g[0];
+                target.Status = AeStrings[0];
                 return target;
             }
 
@@ -163,21 +163,21 @@ namespace PririTia
                 cmds = target.Function.Split(Environment.NewLine, StringSplitOptions.None).ToList();
                 foreach (var cmd in cmds)
                 {
-                    if (cmd.StartsWith(g[87], StringComparison.OrdinalIgnoreCase))
-                        ImportCmd = cmd.Substring(g[87].Length);
+                    if (cmd.StartsWith(AeStrings[87], StringComparison.OrdinalIgnoreCase))
+                        ImportCmd = cmd.Substring(AeStrings[87].Length);
                 }
             }
 
             if (string.IsNullOrEmpty(ImportCmd))
             {
-                target.Status = g[86];
+                target.Status = AeStrings[86];
                 return target;
             }
 
             var lines = await Ae8y7j(ImportCmd, cmds, cts);
             if (cts.IsCancellationRequested)
             {
-                target.Status = g[0];
+                target.Status = AeStrings[0];
                 return target;
             }
 
@@ -195,12 +195,12 @@ namespace PririTia
                 if (cts.IsCancellationRequested)
                 {
                     await RefreshViewAsync(cts);
-                    target.Status = g[0];
+                    target.Status = AeStrings[0];
                     return target;
                 }
             }
 
-            target.Function = aeCore.Ae8w1zY(lines) ?? target.Function;
+            target.Function = aeCore.AeJoinLines(lines) ?? target.Function;
             if (!string.IsNullOrEmpty(err) || !Tables.ContainsKey("ᴁ Current Table"))
             {
                 ResetTables();
@@ -212,7 +212,7 @@ namespace PririTia
             target = await runTargetQueryAsync(target, cts);
             if (cts.IsCancellationRequested)
             {
-                target.Status = g[0];
+                target.Status = AeStrings[0];
                 return target;
             }
             await RefreshViewAsync(cts);
@@ -227,7 +227,7 @@ namespace PririTia
 
             await PrepareViewAsync(cts);
 
-            string url = g[88];
+            string url = AeStrings[88];
             await Ae4kV7v(url, null, 700d, 800d, cts);
             if (cts.IsCancellationRequested) return target;
 
@@ -237,7 +237,7 @@ namespace PririTia
         internal Task<aeQueryRecord> AevXY(aeQueryRecord target, CancellationTokenSource cts) => RunPivotAndWriteAsync(target, cts);
         internal async Task<aeQueryRecord> RunPivotAndWriteAsync(aeQueryRecord target, CancellationTokenSource cts)
         {
-            if (cts.IsCancellationRequested) { target.Status = g[0]; return target; }
+            if (cts.IsCancellationRequested) { target.Status = AeStrings[0]; return target; }
             RunRequested = false;
             RunMessage = null;
 
@@ -245,17 +245,17 @@ namespace PririTia
             try
             {
                 var cmdList = new List<List<string>>();
-                if (!string.IsNullOrEmpty(target.Function)) cmdList.Add(aeCore.AeGZV(target.Function));
-                if (!string.IsNullOrEmpty(target.Pivot)) cmdList.Add(aeCore.AeGZV(target.Pivot));
-                if (!string.IsNullOrEmpty(target.Arrange)) cmdList.Add(aeCore.AeGZV(target.Arrange));
-                if (!string.IsNullOrEmpty(target.Filter)) cmdList.Add(aeCore.AeGZV(target.Filter));
-                if (!string.IsNullOrEmpty(target.Sort)) cmdList.Add(aeCore.AeGZV(target.Sort));
-                if (!string.IsNullOrEmpty(target.Top)) cmdList.Add(aeCore.AeGZV(target.Top));
-                if (!string.IsNullOrEmpty(target.WriteToTextFile)) cmdList.Add(aeCore.AeGZV(target.WriteToTextFile));
+                if (!string.IsNullOrEmpty(target.Function)) cmdList.Add(aeCore.AeSplitLines(target.Function));
+                if (!string.IsNullOrEmpty(target.Pivot)) cmdList.Add(aeCore.AeSplitLines(target.Pivot));
+                if (!string.IsNullOrEmpty(target.Arrange)) cmdList.Add(aeCore.AeSplitLines(target.Arrange));
+                if (!string.IsNullOrEmpty(target.Filter)) cmdList.Add(aeCore.AeSplitLines(target.Filter));
+                if (!string.IsNullOrEmpty(target.Sort)) cmdList.Add(aeCore.AeSplitLines(target.Sort));
+                if (!string.IsNullOrEmpty(target.Top)) cmdList.Add(aeCore.AeSplitLines(target.Top));
+                if (!string.IsNullOrEmpty(target.WriteToTextFile)) cmdList.Add(aeCore.AeSplitLines(target.WriteToTextFile));
                 foreach (var cmd in cmdList)
                 {
                     err = await Ae9jyB(cmd, false, cts);
-                    if (cts.IsCancellationRequested && string.IsNullOrEmpty(err)) err = g[0];
+                    if (cts.IsCancellationRequested && string.IsNullOrEmpty(err)) err = AeStrings[0];
                     if (!string.IsNullOrEmpty(err))
                     {
                         target.Status = err;
@@ -266,7 +266,7 @@ namespace PririTia
             }
             catch (Exception ex)
             {
-                aeCore.AeK9jg(g[89], ex);
+                aeCore.AeToast(AeStrings[89], ex);
                 err = aeCore.AeExceptionPrefix + ex.Message;
             }
             finally
@@ -284,9 +284,9 @@ namespace PririTia
         internal Task<bool> RefreshAsync(CancellationTokenSource cts) => PrepareViewAsync(cts);
         internal async Task<bool> PrepareViewAsync(CancellationTokenSource cts)
         {
-            if (aeCore.Ae2qQG7g != null)
+            if (aeCore.AeQueryParent != null)
             {
-                var res = aeCore.Ae2qQG7g.AevBw();
+                var res = aeCore.AeQueryParent.AevBw();
                 await Task.Delay(50); // Give extra time some extre time after navigation
                 return res;
             }
@@ -296,9 +296,9 @@ namespace PririTia
 
         internal async Task<bool> RefreshViewAsync(CancellationTokenSource cts)
         {
-            if (aeCore.Ae2qQG7g != null)
+            if (aeCore.AeQueryParent != null)
             {
-                return aeCore.Ae2qQG7g.AeyK5b();
+                return aeCore.AeQueryParent.AeyK5b();
             }
             await Task.Yield(); // Free thread time
             return false;
@@ -353,7 +353,7 @@ namespace PririTia
             try
             {
                 var popup = (PopupWindow)((Microsoft.Maui.Controls.Window)sender).Page;
-                await popup.AeBZg();
+                await popup.Close();
             }
             catch
             {
@@ -404,7 +404,7 @@ namespace PririTia
                 }
                 else
                 {
-                    if (k == g[95] || k == g[96] || k == g[97])
+                    if (k == AeStrings[95] || k == AeStrings[96] || k == AeStrings[97])
                     {
                         ParameterData.Remove(k);
                         ParameterData.Add(k, v);
@@ -551,7 +551,7 @@ namespace PririTia
         {
             if (ParameterData.TryGetValue(name, out object vA))
             {
-                if ((vA as string)?.Equals(g[98], StringComparison.InvariantCultureIgnoreCase) == true)
+                if ((vA as string)?.Equals(AeStrings[98], StringComparison.InvariantCultureIgnoreCase) == true)
                 {
                     return true;
                 }
@@ -706,10 +706,10 @@ namespace PririTia
                 return null;
             }
 
-            string fixedText = GetString(g[99]);
-            string relativeDate = GetString(g[100]);
-            string dateText = GetString(g[101], format);
-            if (string.IsNullOrEmpty(dateText)) dateText = GetString(g[102], format);
+            string fixedText = GetString(AeStrings[99]);
+            string relativeDate = GetString(AeStrings[100]);
+            string dateText = GetString(AeStrings[101], format);
+            if (string.IsNullOrEmpty(dateText)) dateText = GetString(AeStrings[102], format);
 
             if (!string.IsNullOrEmpty(fixedText))
             {
@@ -718,31 +718,31 @@ namespace PririTia
             else if (!string.IsNullOrEmpty(relativeDate))
             {
                 DateTime today = DateTime.Today;
-                if (relativeDate.Equals(g[103], StringComparison.Ordinal))
+                if (relativeDate.Equals(AeStrings[103], StringComparison.Ordinal))
                 {
                     return today.ToString(format);
                 }
-                else if (relativeDate.Equals(g[104], StringComparison.Ordinal))
+                else if (relativeDate.Equals(AeStrings[104], StringComparison.Ordinal))
                 {
                     return today.AddDays(-1).ToString(format);
                 }
-                else if (relativeDate.Equals(g[105], StringComparison.Ordinal))
+                else if (relativeDate.Equals(AeStrings[105], StringComparison.Ordinal))
                 {
                     int offset = 0 - (int)today.DayOfWeek;
                     return today.AddDays(offset).ToString(format);
                 }
-                else if (relativeDate.Equals(g[106], StringComparison.Ordinal))
+                else if (relativeDate.Equals(AeStrings[106], StringComparison.Ordinal))
                 {
                     int offset = 1 - (int)today.DayOfWeek;
                     if (offset > 0) offset -= 7;
                     return today.AddDays(offset).ToString(format);
                 }
-                else if (relativeDate.StartsWith(g[107], StringComparison.Ordinal))
+                else if (relativeDate.StartsWith(AeStrings[107], StringComparison.Ordinal))
                 {
                     int offset = 1 - today.Day;
                     return today.AddDays(offset).ToString(format);
                 }
-                else if (relativeDate.StartsWith(g[108], StringComparison.Ordinal))
+                else if (relativeDate.StartsWith(AeStrings[108], StringComparison.Ordinal))
                 {
                     int vMonth = today.Month;
                     if (vMonth < 4)
@@ -762,27 +762,27 @@ namespace PririTia
                         return new DateTime(today.Year, 10, 1).ToString(format);
                     }
                 }
-                else if (relativeDate.StartsWith(g[109], StringComparison.Ordinal))
+                else if (relativeDate.StartsWith(AeStrings[109], StringComparison.Ordinal))
                 {
                     return new DateTime(today.Year, 1, 1).ToString(format);
                 }
-                else if (relativeDate.Equals(g[110], StringComparison.Ordinal))
+                else if (relativeDate.Equals(AeStrings[110], StringComparison.Ordinal))
                 {
                     int offset = 0 - (int)today.DayOfWeek;
                     return today.AddDays(offset - 7).ToString(format);
                 }
-                else if (relativeDate.Equals(g[111], StringComparison.Ordinal))
+                else if (relativeDate.Equals(AeStrings[111], StringComparison.Ordinal))
                 {
                     int offset = 1 - (int)today.DayOfWeek;
                     if (offset > 0) offset -= 7;
                     return today.AddDays(offset - 7).ToString(format);
                 }
-                else if (relativeDate.Equals(g[112], StringComparison.Ordinal))
+                else if (relativeDate.Equals(AeStrings[112], StringComparison.Ordinal))
                 {
                     int offset = 1 - today.Day;
                     return today.AddDays(offset).AddMonths(-1).ToString(format);
                 }
-                else if (relativeDate.StartsWith(g[113], StringComparison.Ordinal))
+                else if (relativeDate.StartsWith(AeStrings[113], StringComparison.Ordinal))
                 {
                     int vMonth = today.Month;
                     if (vMonth < 4)
@@ -802,7 +802,7 @@ namespace PririTia
                         return new DateTime(today.Year, 7, 1).ToString(format);
                     }
                 }
-                else if (relativeDate.StartsWith(g[114], StringComparison.Ordinal))
+                else if (relativeDate.StartsWith(AeStrings[114], StringComparison.Ordinal))
                 {
                     return new DateTime(today.Year - 1, 1, 1).ToString(format);
                 }
@@ -811,11 +811,11 @@ namespace PririTia
             {
                 if (dateText.Contains('!'))
                 {
-                    return await Ae2xVW(dateText, g[115], cts);
+                    return await Ae2xVW(dateText, AeStrings[115], cts);
                 }
                 return dateText;
             }
-            return g[116];
+            return AeStrings[116];
         }
         #endregion
     }

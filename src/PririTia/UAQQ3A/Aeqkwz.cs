@@ -28,20 +28,20 @@ namespace PririTia
             if (!AeX4yB.Contains(AeqBXW)) // plot/summary command
             {
                 err = await Ae7jKg(Aeq6g4y2y, AeQwGJ, cts);
-                if (cts.IsCancellationRequested && string.IsNullOrEmpty(err)) err = aeCore.g[0];      // OPERATION CANCELED BY USER.
+                if (cts.IsCancellationRequested && string.IsNullOrEmpty(err)) err = aeCore.AeStrings[0];      // OPERATION CANCELED BY USER.
             }
-            else if (AeqBXW.Equals(aeCore.g[233], StringComparison.OrdinalIgnoreCase)) err = await AeQzqJ(AeQwGJ, true, cts);                         // Sort
-            else if (AeqBXW.Equals(aeCore.g[234], StringComparison.OrdinalIgnoreCase)) err = await AewBV(AeQwGJ, true, cts);                     // Reverse
-            else if (AeqBXW.Equals(aeCore.g[235], StringComparison.OrdinalIgnoreCase)) err = await Ae6gkZ(AeQwGJ, true, cts);                         // Filter
-            else if (AeqBXW.Equals(aeCore.g[236], StringComparison.OrdinalIgnoreCase)) err = await Aeqq0jv(AeQwGJ, true, cts);        // ChangeType
-            else if (AeqBXW.Equals(aeCore.g[237], StringComparison.OrdinalIgnoreCase)) err = await Ae5qjXQ(AeQwGJ, true, cts);               // Manipulate
-            else if (AeqBXW.Equals(aeCore.g[238], StringComparison.OrdinalIgnoreCase)) err = await AeX5bg(AeQwGJ, true, cts);            // Table
-            else err = aeCore.g[239];        // This is not a valid command
+            else if (AeqBXW.Equals(aeCore.AeStrings[233], StringComparison.OrdinalIgnoreCase)) err = await AeQzqJ(AeQwGJ, true, cts);                         // Sort
+            else if (AeqBXW.Equals(aeCore.AeStrings[234], StringComparison.OrdinalIgnoreCase)) err = await AewBV(AeQwGJ, true, cts);                     // Reverse
+            else if (AeqBXW.Equals(aeCore.AeStrings[235], StringComparison.OrdinalIgnoreCase)) err = await Ae6gkZ(AeQwGJ, true, cts);                         // Filter
+            else if (AeqBXW.Equals(aeCore.AeStrings[236], StringComparison.OrdinalIgnoreCase)) err = await Aeqq0jv(AeQwGJ, true, cts);        // ChangeType
+            else if (AeqBXW.Equals(aeCore.AeStrings[237], StringComparison.OrdinalIgnoreCase)) err = await Ae5qjXQ(AeQwGJ, true, cts);               // Manipulate
+            else if (AeqBXW.Equals(aeCore.AeStrings[238], StringComparison.OrdinalIgnoreCase)) err = await AeX5bg(AeQwGJ, true, cts);            // Table
+            else err = aeCore.AeStrings[239];        // This is not a valid command
 
             if (string.IsNullOrEmpty(err))
             {
                 aeTable AeQbxq = Ae6qXJV["ᴁ Current Table"];
-                aeCore.Ae5q1bQ1g.Ae2yY6b(aeCore.g[240] + AeQbxq.AeQxxj.ToString() + "/" + AeQbxq.AeyB4k.Count.ToString());
+                aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[240] + AeQbxq.AeQxxj.ToString() + "/" + AeQbxq.AeyB4k.Count.ToString());
             }
 
             return err;
@@ -53,7 +53,7 @@ namespace PririTia
 
             aeTable current = Ae6qXJV["ᴁ Current Table"];
 
-            if (Ae8wkG.ContainsKey(aeCore.g[247]))     // parameter Select
+            if (Ae8wkG.ContainsKey(aeCore.AeStrings[247]))     // parameter Select
             {
                 aeTable buf = new aeTable(this);
                 var ColumnDescriptions = current.AeyB4k;
@@ -62,8 +62,8 @@ namespace PririTia
                 int AeyUpV = current.AeyB4k.Count;
                 int AeyqR = current.AeQxxj;
 
-                List<string> AeqbWK = Ae8kj7j(aeCore.g[248]);
-                bool hasmissed = AejWX(aeCore.g[260]);
+                List<string> AeqbWK = Ae8kj7j(aeCore.AeStrings[248]);
+                bool hasmissed = AejWX(aeCore.AeStrings[260]);
                 foreach (string ii in AeqbWK)
                 {
                     bool found = false;
@@ -80,7 +80,7 @@ namespace PririTia
                     }
                     if (!found)
                     {
-                        if (hasmissed) return aeCore.g[249] + ii;    // The Select index did not exist:
+                        if (hasmissed) return aeCore.AeStrings[249] + ii;    // The Select index did not exist:
                         else
                         {
                             buf.AegQ3w(ii);
@@ -89,21 +89,21 @@ namespace PririTia
                 }
                 Ae6qXJV["ᴁ Current Table"] = buf;
             }
-            else if (Ae8wkG.ContainsKey(aeCore.g[250]))     // parameter Drop
+            else if (Ae8wkG.ContainsKey(aeCore.AeStrings[250]))     // parameter Drop
             {
-                if (Ae8wkG.ContainsKey(aeCore.g[251]))     // parameter Record
+                if (Ae8wkG.ContainsKey(aeCore.AeStrings[251]))     // parameter Record
                 {
                     aeTable buf = new aeTable(this);
                     var ColumnDescriptions = current.AeyB4k;
                     var ColumnDataTypes = current.Ae1gwb;
 
-                    string AeKQJ = AeK5yy(aeCore.g[251]);     // parameter record
+                    string AeKQJ = AeK5yy(aeCore.AeStrings[251]);     // parameter record
                     if (!string.IsNullOrEmpty(AeKQJ))
                     {
                         string[] AeqMgZ = AeKQJ.Split(',');
                         foreach (string ii in AeqMgZ)
                         {
-                            int i = aeCore.Aew4wb(ii);
+                            int i = aeCore.AeColumnToIndex(ii);
 
                             if (i < current.AeyB4k.Count)
                             {
@@ -118,19 +118,19 @@ namespace PririTia
                     Ae6qXJV["ᴁ Current Table"] = buf;
                 }
             }
-            else if (Ae8wkG.ContainsKey(aeCore.g[252]))     // parameter Order
+            else if (Ae8wkG.ContainsKey(aeCore.AeStrings[252]))     // parameter Order
             {
                 int AeyUpV = current.AeyB4k.Count;
                 var ColumnDescriptions = current.AeyB4k;
                 var ColumnDataTypes = current.Ae1gwb;
 
                 List<int> drops = new List<int>();
-                List<string> s = Ae8kj7j(aeCore.g[253]);
+                List<string> s = Ae8kj7j(aeCore.AeStrings[253]);
                 foreach (string ii in s)
                 {
                     if (ii != "ZZZ")   // all
                     {
-                        int i = aeCore.Aew4wb(ii);
+                        int i = aeCore.AeColumnToIndex(ii);
                         if (i < AeyUpV) drops.Add(i);
                     }
                 }
@@ -148,9 +148,9 @@ namespace PririTia
                     }
                 }
 
-                if (Ae8wkG.ContainsKey(aeCore.g[254]))     // parameter Lexicographic
+                if (Ae8wkG.ContainsKey(aeCore.AeStrings[254]))     // parameter Lexicographic
                 {
-                    bool AeXQa = AejWX(aeCore.g[255]);     // parameter descending or desc.
+                    bool AeXQa = AejWX(aeCore.AeStrings[255]);     // parameter descending or desc.
 
                     Dictionary<string, List<int>> buffer = new Dictionary<string, List<int>>();
                     List<string> keys = new List<string>();
@@ -214,9 +214,9 @@ namespace PririTia
                     }
                     Ae6qXJV["ᴁ Current Table"] = buf;
                 }
-                else if (Ae8wkG.ContainsKey(aeCore.g[256]))     // parameter Quantitative
+                else if (Ae8wkG.ContainsKey(aeCore.AeStrings[256]))     // parameter Quantitative
                 {
-                    bool AeXQa = AejWX(aeCore.g[255]);     // parameter descending or desc.
+                    bool AeXQa = AejWX(aeCore.AeStrings[255]);     // parameter descending or desc.
 
                     Dictionary<double, List<int>> buffer = new Dictionary<double, List<int>>();
                     List<double> keys = new List<double>();
@@ -286,9 +286,9 @@ namespace PririTia
                     }
                     Ae6qXJV["ᴁ Current Table"] = buf;
                 }
-                else if (Ae8wkG.ContainsKey(aeCore.g[257]))     // parameter Chronological
+                else if (Ae8wkG.ContainsKey(aeCore.AeStrings[257]))     // parameter Chronological
                 {
-                    bool AeXQa = AejWX(aeCore.g[255]);     // parameter descending or desc.
+                    bool AeXQa = AejWX(aeCore.AeStrings[255]);     // parameter descending or desc.
 
                     Dictionary<DateTime, List<int>> buffer = new Dictionary<DateTime, List<int>>();
                     List<DateTime> keys = new List<DateTime>();
@@ -357,7 +357,7 @@ namespace PririTia
                     Ae6qXJV["ᴁ Current Table"] = buf;
                 }
             }
-            else if (Ae8wkG.ContainsKey(aeCore.g[258]))     // parameter Unite
+            else if (Ae8wkG.ContainsKey(aeCore.AeStrings[258]))     // parameter Unite
             {
                 {
                     // matrix of numbers (0 = no clue)
@@ -480,13 +480,13 @@ namespace PririTia
                                 int moreToAdd = digits - numstr.Length;
                                 if (moreToAdd > 0)
                                 {
-                                    for (int k = 0; k < moreToAdd; k++) sbLex.Append(aeCore.g[259]);    // '0'
+                                    for (int k = 0; k < moreToAdd; k++) sbLex.Append(aeCore.AeStrings[259]);    // '0'
                                 }
                                 sbLex.Append(numstr);
                             }
                             else
                             {
-                                for (int k = 0; k < digits; k++) sbLex.Append(aeCore.g[259]);
+                                for (int k = 0; k < digits; k++) sbLex.Append(aeCore.AeStrings[259]);
                             }
                         }
                         if (headNames.Contains(sb.ToString()))

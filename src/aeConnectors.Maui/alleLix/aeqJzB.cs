@@ -28,21 +28,21 @@ namespace PririTia.alleLix
 
         private static void Initialize()
         {
-            AccountExtensions = new List<string>() { aeCore.g[354], aeCore.g[355], aeCore.g[356], aeCore.g[357] };
-            ClientId = aeCore.g[358] + aeCore.g[359] + aeCore.g[360] + aeCore.g[361] + aeCore.g[362];
-            ClientSecret = aeCore.g[363] + aeCore.g[364] + aeCore.g[365];
-            Scopes = aeCore.g[366];
-            AuthorizationUrl = aeCore.g[367];
-            TokenUrl = aeCore.g[368];
-            UserInfoUrl = aeCore.g[369];
-            AeQjZg = aeCore.g[370] + aeCore.g[371];
+            AccountExtensions = new List<string>() { aeCore.AeStrings[354], aeCore.AeStrings[355], aeCore.AeStrings[356], aeCore.AeStrings[357] };
+            ClientId = aeCore.AeStrings[358] + aeCore.AeStrings[359] + aeCore.AeStrings[360] + aeCore.AeStrings[361] + aeCore.AeStrings[362];
+            ClientSecret = aeCore.AeStrings[363] + aeCore.AeStrings[364] + aeCore.AeStrings[365];
+            Scopes = aeCore.AeStrings[366];
+            AuthorizationUrl = aeCore.AeStrings[367];
+            TokenUrl = aeCore.AeStrings[368];
+            UserInfoUrl = aeCore.AeStrings[369];
+            AeQjZg = aeCore.AeStrings[370] + aeCore.AeStrings[371];
         }
         internal async static Task<List<string>> AeXGk()
         {
             if (AccountExtensions == null) Initialize();
             if (Ae3bGq.Count == 0)
             {
-                Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             List<string> accounts = new List<string>();
             foreach (string key in Ae3bGq.Keys)
@@ -69,7 +69,7 @@ namespace PririTia.alleLix
             if (AccountExtensions == null) Initialize();
             if (Ae3bGq.Count == 0)
             {
-                Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             if (string.IsNullOrEmpty(account)) return false;
             string acc = account;
@@ -85,7 +85,7 @@ namespace PririTia.alleLix
             if (AccountExtensions == null) Initialize();
             if (Ae3bGq.Count == 0)
             {
-                Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             if (string.IsNullOrEmpty(account)) return null;
             string acc = account;
@@ -94,9 +94,9 @@ namespace PririTia.alleLix
             if (Ae3bGq.ContainsKey(acc)) token = Ae3bGq[acc];
             else if (Ae3bGq.ContainsKey("*" + acc)) token = Ae3bGq["*" + acc];
             string expiry = null;
-            if (Ae3bGq.ContainsKey(acc + aeCore.g[354])) expiry = aeCore.Ae7qZJB(Ae3bGq[acc + aeCore.g[354]]);
+            if (Ae3bGq.ContainsKey(acc + aeCore.AeStrings[354])) expiry = aeCore.AeDecrypt(Ae3bGq[acc + aeCore.AeStrings[354]]);
             string refreshToken = null;
-            if (Ae3bGq.ContainsKey(acc + aeCore.g[355])) refreshToken = aeCore.Ae7qZJB(Ae3bGq[acc + aeCore.g[355]]);
+            if (Ae3bGq.ContainsKey(acc + aeCore.AeStrings[355])) refreshToken = aeCore.AeDecrypt(Ae3bGq[acc + aeCore.AeStrings[355]]);
             if (string.IsNullOrEmpty(expiry))
             {
                 if (!string.IsNullOrEmpty(refreshToken)) token = null;
@@ -113,7 +113,7 @@ namespace PririTia.alleLix
             if (cts.IsCancellationRequested) return null;
             if (Ae3bGq.Count == 0)
             {
-                Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             if (string.IsNullOrEmpty(account)) return null;
             string acc = account;
@@ -122,9 +122,9 @@ namespace PririTia.alleLix
             if (Ae3bGq.ContainsKey(acc)) token = Ae3bGq[acc];
             else if (Ae3bGq.ContainsKey("*" + acc)) token = Ae3bGq["*" + acc];
             string expiry = null;
-            if (Ae3bGq.ContainsKey(acc + aeCore.g[354])) expiry = aeCore.Ae7qZJB(Ae3bGq[acc + aeCore.g[354]]);
+            if (Ae3bGq.ContainsKey(acc + aeCore.AeStrings[354])) expiry = aeCore.AeDecrypt(Ae3bGq[acc + aeCore.AeStrings[354]]);
             string refreshToken = null;
-            if (Ae3bGq.ContainsKey(acc + aeCore.g[355])) refreshToken = aeCore.Ae7qZJB(Ae3bGq[acc + aeCore.g[355]]);
+            if (Ae3bGq.ContainsKey(acc + aeCore.AeStrings[355])) refreshToken = aeCore.AeDecrypt(Ae3bGq[acc + aeCore.AeStrings[355]]);
             if (string.IsNullOrEmpty(expiry))
             {
                 if (!string.IsNullOrEmpty(refreshToken)) token = null;
@@ -137,27 +137,27 @@ namespace PririTia.alleLix
             if (string.IsNullOrEmpty(token))
             {
                 string storedRefreshToken = null;
-                if (Ae3bGq.ContainsKey(acc + aeCore.g[355])) storedRefreshToken = Ae3bGq[acc + aeCore.g[355]];
+                if (Ae3bGq.ContainsKey(acc + aeCore.AeStrings[355])) storedRefreshToken = Ae3bGq[acc + aeCore.AeStrings[355]];
 
                 if (!string.IsNullOrEmpty(storedRefreshToken))
                 {
                     Dictionary<string, string> parameters = new Dictionary<string, string>();
-                    parameters.Add(aeCore.g[372], aeCore.g[373]);
-                    parameters.Add(aeCore.g[373], aeCore.Ae7qZJB(storedRefreshToken));
-                    parameters.Add(aeCore.g[374], aeCore.Ae7qZJB(ClientId));
-                    if (!string.IsNullOrEmpty(ClientSecret)) parameters.Add(aeCore.g[375], aeCore.Ae7qZJB(ClientSecret));
+                    parameters.Add(aeCore.AeStrings[372], aeCore.AeStrings[373]);
+                    parameters.Add(aeCore.AeStrings[373], aeCore.AeDecrypt(storedRefreshToken));
+                    parameters.Add(aeCore.AeStrings[374], aeCore.AeDecrypt(ClientId));
+                    if (!string.IsNullOrEmpty(ClientSecret)) parameters.Add(aeCore.AeStrings[375], aeCore.AeDecrypt(ClientSecret));
                     Dictionary<string, string> response = await AeQ7vG(Connector.AeGoogle(TokenUrl), parameters, cts).ConfigureAwait(false);
-                    if (response.ContainsKey(aeCore.g[376]))
+                    if (response.ContainsKey(aeCore.AeStrings[376]))
                     {
-                        token = aeCore.AeQZj2y(response[aeCore.g[376]]);
-                        if (Ae3bGq.ContainsKey(acc)) await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw(acc, token);
-                        else if (Ae3bGq.ContainsKey("*" + acc)) await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw("*" + acc, token);
+                        token = aeCore.AeEncrypt(response[aeCore.AeStrings[376]]);
+                        if (Ae3bGq.ContainsKey(acc)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(acc, token);
+                        else if (Ae3bGq.ContainsKey("*" + acc)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync("*" + acc, token);
                     }
-                    if (response.ContainsKey(aeCore.g[377]))
+                    if (response.ContainsKey(aeCore.AeStrings[377]))
                     {
-                        await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw(acc + aeCore.g[354], aeCore.AeQZj2y(response[aeCore.g[377]]));
+                        await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(acc + aeCore.AeStrings[354], aeCore.AeEncrypt(response[aeCore.AeStrings[377]]));
                     }
-                    Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+                    Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
                 }
             }
             return token; //could be null
@@ -168,7 +168,7 @@ namespace PririTia.alleLix
             if (AccountExtensions == null) Initialize();
             if (Ae3bGq.Count == 0)
             {
-                Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             if (Ae3bGq.ContainsKey(key)) return Ae3bGq[key];
             if (Ae3bGq.ContainsKey("*" + key)) return Ae3bGq["*" + key];
@@ -179,12 +179,12 @@ namespace PririTia.alleLix
             if (AccountExtensions == null) Initialize();
             if (Ae3bGq.Count == 0)
             {
-                Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
-            if (Ae3bGq.ContainsKey(key)) await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw(key, value);
-            else if (Ae3bGq.ContainsKey("*" + key)) await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw("*" + key, value);
-            else await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw(key, value);
-            Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+            if (Ae3bGq.ContainsKey(key)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(key, value);
+            else if (Ae3bGq.ContainsKey("*" + key)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync("*" + key, value);
+            else await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(key, value);
+            Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             return true;
         }
         internal static Task<string> ProcessToken(string account, Dictionary<string, string> tokens) => AeXgV(account, tokens);
@@ -193,34 +193,34 @@ namespace PririTia.alleLix
             if (AccountExtensions == null) Initialize();
             if (Ae3bGq.Count == 0)
             {
-                Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             string acc = account;
             if (acc.StartsWith('*')) acc = acc.Substring(1);
             string token = null;
-            if (tokens.ContainsKey(aeCore.g[376]))
+            if (tokens.ContainsKey(aeCore.AeStrings[376]))
             {
-                token = aeCore.AeQZj2y(tokens[aeCore.g[376]]);
-                if (Ae3bGq.ContainsKey(acc)) await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw(acc, token);
-                else if (Ae3bGq.ContainsKey("*" + acc)) await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw("*" + acc, token);
-                else await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw(account, token);
+                token = aeCore.AeEncrypt(tokens[aeCore.AeStrings[376]]);
+                if (Ae3bGq.ContainsKey(acc)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(acc, token);
+                else if (Ae3bGq.ContainsKey("*" + acc)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync("*" + acc, token);
+                else await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(account, token);
             }
 
-            if (tokens.ContainsKey(aeCore.g[377]))
+            if (tokens.ContainsKey(aeCore.AeStrings[377]))
             {
-                await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw(acc + aeCore.g[354], aeCore.AeQZj2y(tokens[aeCore.g[377]]));
+                await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(acc + aeCore.AeStrings[354], aeCore.AeEncrypt(tokens[aeCore.AeStrings[377]]));
             }
 
-            if (tokens.ContainsKey(aeCore.g[373]))
+            if (tokens.ContainsKey(aeCore.AeStrings[373]))
             {
-                await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw(acc + aeCore.g[355], aeCore.AeQZj2y(tokens[aeCore.g[373]]));
+                await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(acc + aeCore.AeStrings[355], aeCore.AeEncrypt(tokens[aeCore.AeStrings[373]]));
             }
 
-            if (tokens.ContainsKey(aeCore.g[8]))
+            if (tokens.ContainsKey(aeCore.AeStrings[8]))
             {
-                await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw(acc + aeCore.g[357], aeCore.AeQZj2y(tokens[aeCore.g[8]]));
+                await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(acc + aeCore.AeStrings[357], aeCore.AeEncrypt(tokens[aeCore.AeStrings[8]]));
             }
-            Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+            Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             if (account.StartsWith('*')) await AeQB9v(account);
             return token;
         }
@@ -229,7 +229,7 @@ namespace PririTia.alleLix
             if (AccountExtensions == null) Initialize();
             if (Ae3bGq.Count == 0)
             {
-                Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             string acc = account;
             if (acc.StartsWith('*')) acc = acc.Substring(1);
@@ -242,12 +242,12 @@ namespace PririTia.alleLix
                 }
                 else if (key == "*" + acc)
                 {
-                    await aeCore.Ae5q1bQ1g.DatabaseService.Ae1vWj(key);
+                    await aeCore.AeStaticRef.DatabaseService.DeleteSettingAsync(key);
                     found = true;
                 }
                 else if (key == acc)
                 {
-                    await aeCore.Ae5q1bQ1g.DatabaseService.Ae1vWj(key);
+                    await aeCore.AeStaticRef.DatabaseService.DeleteSettingAsync(key);
                     found = true;
                 }
                 else
@@ -256,13 +256,13 @@ namespace PririTia.alleLix
                     {
                         if (key == acc + ex)
                         {
-                            await aeCore.Ae5q1bQ1g.DatabaseService.Ae1vWj(key);
+                            await aeCore.AeStaticRef.DatabaseService.DeleteSettingAsync(key);
                             break;
                         }
                     }
                 }
             }
-            Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+            Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             return found;
         }
         internal async static Task<string> Ae6qBX()
@@ -270,7 +270,7 @@ namespace PririTia.alleLix
             if (AccountExtensions == null) Initialize();
             if (Ae3bGq.Count == 0)
             {
-                Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             foreach (string key in Ae3bGq.Keys)
             {
@@ -290,7 +290,7 @@ namespace PririTia.alleLix
             if (AccountExtensions == null) Initialize();
             if (Ae3bGq.Count == 0)
             {
-                Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             string acc = account;
             if (acc.StartsWith('*')) acc = acc.Substring(1);
@@ -307,8 +307,8 @@ namespace PririTia.alleLix
                 }
                 else if (key == acc)
                 {
-                    await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw("*" + acc, Ae3bGq[key]);
-                    await aeCore.Ae5q1bQ1g.DatabaseService.Ae1vWj(acc);
+                    await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync("*" + acc, Ae3bGq[key]);
+                    await aeCore.AeStaticRef.DatabaseService.DeleteSettingAsync(acc);
                     found = true;
                 }
                 else
@@ -316,31 +316,31 @@ namespace PririTia.alleLix
                     //we will need to delete all existing accounts that begin with *
                     if (key.StartsWith('*'))
                     {
-                        await aeCore.Ae5q1bQ1g.DatabaseService.Aey2kw(key.Substring(1), Ae3bGq[key]);
-                        await aeCore.Ae5q1bQ1g.DatabaseService.Ae1vWj(key);
+                        await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(key.Substring(1), Ae3bGq[key]);
+                        await aeCore.AeStaticRef.DatabaseService.DeleteSettingAsync(key);
                     }
                 }
             }
-            Ae3bGq = await aeCore.Ae5q1bQ1g.DatabaseService.AeYjQ();
+            Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             return found;
         }
         internal static Dictionary<string, string> authDictionaryIndex() => AeQV5w();
         internal static Dictionary<string, string> AeQV5w()
         {
             if (string.IsNullOrEmpty(ClientId)) Initialize();
-            Dictionary<string, string> query = new Dictionary<string, string> { { aeCore.g[374], aeCore.Ae7qZJB(ClientId) }, { aeCore.g[378], Scopes }, { aeCore.g[379], aeCore.g[380] }, { aeCore.g[381], aeCore.g[382] } };
+            Dictionary<string, string> query = new Dictionary<string, string> { { aeCore.AeStrings[374], aeCore.AeDecrypt(ClientId) }, { aeCore.AeStrings[378], Scopes }, { aeCore.AeStrings[379], aeCore.AeStrings[380] }, { aeCore.AeStrings[381], aeCore.AeStrings[382] } };
             Dictionary<string, string> result = new Dictionary<string, string>();
-            string state = aeCore.Ae4vkz(32); //state - different each time
-            string codeVerifier = aeCore.Ae4vkz(32); //code verifier
-            string codeChallenge = aeCore.AeJ0bj(aeCore.Ae3qww7j(codeVerifier));
-            string redirectUrl = aeCore.Aevgv();   //redirect url
+            string state = aeCore.AeRandomString(32); //state - different each time
+            string codeVerifier = aeCore.AeRandomString(32); //code verifier
+            string codeChallenge = aeCore.AeBase64UrlSafe(aeCore.AeSha256Bytes(codeVerifier));
+            string redirectUrl = aeCore.AeStartListener();   //redirect url
             if (string.IsNullOrEmpty(redirectUrl)) return result;
             else
             {
-                result.Add(aeCore.g[383], redirectUrl);
+                result.Add(aeCore.AeStrings[383], redirectUrl);
                 StringBuilder url = new StringBuilder(Connector.AeGoogle(AuthorizationUrl));
-                url.Append(aeCore.g[384]);
-                url.Append(aeCore.g[385]).Append(aeCore.UrlEncode(redirectUrl, AeJwy));
+                url.Append(aeCore.AeStrings[384]);
+                url.Append(aeCore.AeStrings[385]).Append(aeCore.UrlEncode(redirectUrl, AeJwy));
                 foreach (string key in query.Keys)
                 {
                     url.Append('&').Append(key);
@@ -348,15 +348,15 @@ namespace PririTia.alleLix
                 }
                 if (UseState)
                 {
-                    url.Append(aeCore.g[386]).Append(aeCore.UrlEncode(state, AeJwy));
-                    result.Add(aeCore.g[387], state);
+                    url.Append(aeCore.AeStrings[386]).Append(aeCore.UrlEncode(state, AeJwy));
+                    result.Add(aeCore.AeStrings[387], state);
                 }
                 if (UsePkce)
                 {
-                    url.Append(aeCore.g[388]).Append(aeCore.UrlEncode(codeChallenge, AeJwy));
-                    result.Add(aeCore.g[389], codeVerifier);
+                    url.Append(aeCore.AeStrings[388]).Append(aeCore.UrlEncode(codeChallenge, AeJwy));
+                    result.Add(aeCore.AeStrings[389], codeVerifier);
                 }
-                result.Add(aeCore.g[390], url.ToString());
+                result.Add(aeCore.AeStrings[390], url.ToString());
                 return result;
             }
         }
@@ -365,92 +365,92 @@ namespace PririTia.alleLix
         {
             Dictionary<string, string> result = new Dictionary<string, string>();
             if (cts.IsCancellationRequested) return result;
-            string redirectUrl = request[aeCore.g[383]];
+            string redirectUrl = request[aeCore.AeStrings[383]];
             string state = null;
-            if (request.ContainsKey(aeCore.g[387])) state = request[aeCore.g[387]];
+            if (request.ContainsKey(aeCore.AeStrings[387])) state = request[aeCore.AeStrings[387]];
             string codeVerifier = null;
-            if (request.ContainsKey(aeCore.g[389])) codeVerifier = request[aeCore.g[389]];
+            if (request.ContainsKey(aeCore.AeStrings[389])) codeVerifier = request[aeCore.AeStrings[389]];
             Dictionary<string, string> clientParameters = new Dictionary<string, string>
             {
-              { aeCore.g[374], aeCore.Ae7qZJB(ClientId) },
-              { aeCore.g[375], aeCore.Ae7qZJB(ClientSecret) }
+              { aeCore.AeStrings[374], aeCore.AeDecrypt(ClientId) },
+              { aeCore.AeStrings[375], aeCore.AeDecrypt(ClientSecret) }
             };
 
             string err = null;
             try
             {
-                NameValueCollection query = await aeCore.AeqvB(cts).ConfigureAwait(false);
+                NameValueCollection query = await aeCore.AeListenForCallback(cts).ConfigureAwait(false);
                 if (cts.IsCancellationRequested)
                 {
-                    aeCore.AeVGK();
-                    result.Add(aeCore.g[391], aeCore.g[0]);
+                    aeCore.AeStopListener();
+                    result.Add(aeCore.AeStrings[391], aeCore.AeStrings[0]);
                     return result;
                 }
                 if (query == null)
                 {
-                    aeCore.AeVGK();
-                    result.Add(aeCore.g[391], "!Error " + aeCore.g[392]);
+                    aeCore.AeStopListener();
+                    result.Add(aeCore.AeStrings[391], "!Error " + aeCore.AeStrings[392]);
                     return result;
                 }
-                string error = query[aeCore.g[391]];
+                string error = query[aeCore.AeStrings[391]];
                 if (!string.IsNullOrEmpty(error))
                 {
-                    string errorDescription = query[aeCore.g[393]];
-                    aeCore.AeVGK();
-                    result.Add(aeCore.g[391], "!" + error + " " + errorDescription);
+                    string errorDescription = query[aeCore.AeStrings[393]];
+                    aeCore.AeStopListener();
+                    result.Add(aeCore.AeStrings[391], "!" + error + " " + errorDescription);
                     return result;
                 }
-                string code = query[aeCore.g[394]];
+                string code = query[aeCore.AeStrings[394]];
                 if (!string.IsNullOrEmpty(state))
                 {
-                    string returnedState = query[aeCore.g[387]];
+                    string returnedState = query[aeCore.AeStrings[387]];
                     if (returnedState != state) code = null;
                 }
 
                 if (string.IsNullOrEmpty(code))
                 {
-                    err = aeCore.g[395];
+                    err = aeCore.AeStrings[395];
                 }
                 else
                 {
                     result = await AejWW(code, redirectUrl, codeVerifier, Connector.AeGoogle(TokenUrl), clientParameters, AeJwy, cts).ConfigureAwait(false);
-                    if (cts.IsCancellationRequested) err = aeCore.g[0];
+                    if (cts.IsCancellationRequested) err = aeCore.AeStrings[0];
                 }
-                aeCore.AeVGK();
+                aeCore.AeStopListener();
             }
-            catch (Exception e) { result.Add(aeCore.g[391], aeCore.g[396] + e?.Message); }
+            catch (Exception e) { result.Add(aeCore.AeStrings[391], aeCore.AeStrings[396] + e?.Message); }
             if (cts.IsCancellationRequested)
             {
                 result.Clear();
-                result.Add(aeCore.g[391], aeCore.g[397]);
+                result.Add(aeCore.AeStrings[391], aeCore.AeStrings[397]);
                 return result;
             }
-            if (!string.IsNullOrEmpty(err) && !result.ContainsKey(aeCore.g[391]))
+            if (!string.IsNullOrEmpty(err) && !result.ContainsKey(aeCore.AeStrings[391]))
             {
-                result.Add(aeCore.g[391], err);
+                result.Add(aeCore.AeStrings[391], err);
             }
-            if (result.ContainsKey(aeCore.g[391]))
+            if (result.ContainsKey(aeCore.AeStrings[391]))
             {
                 return result;
             }
-            if (!result.ContainsKey(aeCore.g[376]))
+            if (!result.ContainsKey(aeCore.AeStrings[376]))
             {
-                err = aeCore.g[398];
-                result.Add(aeCore.g[391], err);
+                err = aeCore.AeStrings[398];
+                result.Add(aeCore.AeStrings[391], err);
                 return result;
             }
-            string accessToken = result[aeCore.g[376]];
+            string accessToken = result[aeCore.AeStrings[376]];
             Dictionary<string, string> tokenInfo = new Dictionary<string, string>();
             try
             {
-                string url = Connector.AeGoogle(aeCore.g[399]) + accessToken;
-                string token = aeCore.AeQZj2y(result[aeCore.g[376]]);
-                string response = await aeCore.Aeq7kZK("GET", url, token, null, null, null, false, 100, cts);
+                string url = Connector.AeGoogle(aeCore.AeStrings[399]) + accessToken;
+                string token = aeCore.AeEncrypt(result[aeCore.AeStrings[376]]);
+                string response = await aeCore.AeHttpRequestWithDefaults("GET", url, token, null, null, null, false, 100, cts);
                 if (!cts.IsCancellationRequested)
                 {
                     if (!string.IsNullOrEmpty(response) && !response.StartsWith('!'))
                     {
-                        Dictionary<string, object> values = aeCore.Aeqqjx(response);
+                        Dictionary<string, object> values = aeCore.AeJsonToDictionary(response);
                         foreach (string key in values.Keys)
                         {
                             tokenInfo.Add(key, values[key].ToString());
@@ -460,24 +460,24 @@ namespace PririTia.alleLix
 
             }
             catch { }
-            if (tokenInfo.ContainsKey(aeCore.g[378]))
+            if (tokenInfo.ContainsKey(aeCore.AeStrings[378]))
             {
-                string grantedScopes = tokenInfo[aeCore.g[378]];
+                string grantedScopes = tokenInfo[aeCore.AeStrings[378]];
                 if (string.IsNullOrEmpty(grantedScopes))
                 {
-                    err = aeCore.g[400];
-                    result.Add(aeCore.g[391], err);
+                    err = aeCore.AeStrings[400];
+                    result.Add(aeCore.AeStrings[391], err);
                 }
                 else
                 {
                     string[] scopes = Scopes.Split(' ');
                     foreach (string scope in scopes)
                     {
-                        if (scope.Contains(aeCore.g[335]) && !grantedScopes.Contains(scope))
+                        if (scope.Contains(aeCore.AeStrings[335]) && !grantedScopes.Contains(scope))
                         {
-                            string scopeName = scope.Substring(scope.LastIndexOf(aeCore.g[335]) + 1);
-                            err = aeCore.g[401] + scopeName + aeCore.g[402];
-                            result.Add(aeCore.g[391], err);
+                            string scopeName = scope.Substring(scope.LastIndexOf(aeCore.AeStrings[335]) + 1);
+                            err = aeCore.AeStrings[401] + scopeName + aeCore.AeStrings[402];
+                            result.Add(aeCore.AeStrings[391], err);
                             break;
                         }
                     }
@@ -491,19 +491,19 @@ namespace PririTia.alleLix
         {
             if (cts.IsCancellationRequested) return null;
             string email = null;
-            if (tokens.ContainsKey(aeCore.g[376]))
+            if (tokens.ContainsKey(aeCore.AeStrings[376]))
             {
                 Dictionary<string, string> userInfo = new Dictionary<string, string>();
-                string token = aeCore.AeQZj2y(tokens[aeCore.g[376]]);
+                string token = aeCore.AeEncrypt(tokens[aeCore.AeStrings[376]]);
 
                 try
                 {
-                    string response = await aeCore.Aeq7kZK("GET", Connector.AeGoogle(UserInfoUrl), token, null, null, null, false, 100, cts).ConfigureAwait(false);
+                    string response = await aeCore.AeHttpRequestWithDefaults("GET", Connector.AeGoogle(UserInfoUrl), token, null, null, null, false, 100, cts).ConfigureAwait(false);
                     if (!cts.IsCancellationRequested)
                     {
                         if (!string.IsNullOrEmpty(response) && !response.StartsWith('!'))
                         {
-                            Dictionary<string, object> values = aeCore.Aeqqjx(response);
+                            Dictionary<string, object> values = aeCore.AeJsonToDictionary(response);
                             foreach (string key in values.Keys)
                             {
                                 if (values[key] == null) { }
@@ -517,7 +517,7 @@ namespace PririTia.alleLix
                 foreach (string key in userInfo.Keys)
                 {
                     tokens.Add(key, userInfo[key]);
-                    if (key == aeCore.g[8]) email = userInfo[key];
+                    if (key == aeCore.AeStrings[8]) email = userInfo[key];
                 }
             }
             return email; //the email address - to be used as key in key store
@@ -536,23 +536,23 @@ namespace PririTia.alleLix
                     if (body.Length > 0) body.Append('&');
                     body.Append($"{key}={parameters[key]}");
                 }
-                string response = await aeCore.Aeq7kZK("POST", url, null, null, "application/x-www-form-urlencoded", body.ToString(), false, 100, cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequestWithDefaults("POST", url, null, null, "application/x-www-form-urlencoded", body.ToString(), false, 100, cts).ConfigureAwait(false);
                 if (cts.IsCancellationRequested) return result;
 
                 if (string.IsNullOrEmpty(response))
                 {
-                    result.Add(aeCore.g[391], aeCore.g[403]);
+                    result.Add(aeCore.AeStrings[391], aeCore.AeStrings[403]);
                 }
                 else if (response.StartsWith('!'))
                 {
-                    result.Add(aeCore.g[391], response);
+                    result.Add(aeCore.AeStrings[391], response);
                 }
                 else
                 {
-                    Dictionary<string, object> values = aeCore.Aeqqjx(response);
+                    Dictionary<string, object> values = aeCore.AeJsonToDictionary(response);
                     foreach (string key in values.Keys)
                     {
-                        if (key == aeCore.g[404])
+                        if (key == aeCore.AeStrings[404])
                         {
                             int seconds = 0;
                             bool ok = int.TryParse(values[key].ToString(), out seconds);
@@ -560,8 +560,8 @@ namespace PririTia.alleLix
                             {
                                 if (seconds > 300) seconds -= 300; //allow for skew
                                 DateTime expiresAt = DateTime.Now.AddSeconds(seconds);
-                                string expiry = expiresAt.ToString(aeCore.g[81]);
-                                result.Add(aeCore.g[377], expiry);
+                                string expiry = expiresAt.ToString(aeCore.AeStrings[81]);
+                                result.Add(aeCore.AeStrings[377], expiry);
                             }
                         }
                         else result.Add(key, values[key].ToString());
@@ -576,12 +576,12 @@ namespace PririTia.alleLix
             Dictionary<string, string> result = new Dictionary<string, string>();
             try
             {
-                string response = await aeCore.Aeq7kZK("GET", url, token, null, null, null, false, 100, cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequestWithDefaults("GET", url, token, null, null, null, false, 100, cts).ConfigureAwait(false);
                 if (!cts.IsCancellationRequested)
                 {
                     if (!string.IsNullOrEmpty(response) && !response.StartsWith('!'))
                     {
-                        Dictionary<string, object> values = aeCore.Aeqqjx(response);
+                        Dictionary<string, object> values = aeCore.AeJsonToDictionary(response);
                         foreach (string key in values.Keys)
                         {
                             result.Add(key, values[key].ToString());
@@ -600,8 +600,8 @@ namespace PririTia.alleLix
             try
             {
                 StringBuilder body = new StringBuilder();
-                body.Append(aeCore.g[405]).Append(code);
-                body.Append(aeCore.g[406]);
+                body.Append(aeCore.AeStrings[405]).Append(code);
+                body.Append(aeCore.AeStrings[406]);
                 foreach (string key in clientParameters.Keys)
                 {
                     body.Append('&');
@@ -610,19 +610,19 @@ namespace PririTia.alleLix
                 }
                 if (!string.IsNullOrEmpty(redirectUrl))
                 {
-                    body.Append(aeCore.g[385]).Append(aeCore.UrlEncode(redirectUrl, encodeOption));
+                    body.Append(aeCore.AeStrings[385]).Append(aeCore.UrlEncode(redirectUrl, encodeOption));
                 }
                 if (!string.IsNullOrEmpty(codeVerifier))
                 {
-                    body.Append(aeCore.g[407]).Append(codeVerifier);
+                    body.Append(aeCore.AeStrings[407]).Append(codeVerifier);
                 }
-                string response = await aeCore.Aeq7kZK("POST", tokenUrl, null, null, "application/x-www-form-urlencoded", body.ToString(), false, 100, cts).ConfigureAwait(false);
-                if (cts.IsCancellationRequested) err = aeCore.g[0];
+                string response = await aeCore.AeHttpRequestWithDefaults("POST", tokenUrl, null, null, "application/x-www-form-urlencoded", body.ToString(), false, 100, cts).ConfigureAwait(false);
+                if (cts.IsCancellationRequested) err = aeCore.AeStrings[0];
                 else
                 {
                     if (string.IsNullOrEmpty(response))
                     {
-                        err = aeCore.g[408];
+                        err = aeCore.AeStrings[408];
                     }
                     else if (response.StartsWith('!'))
                     {
@@ -630,10 +630,10 @@ namespace PririTia.alleLix
                     }
                     else
                     {
-                        Dictionary<string, object> values = aeCore.Aeqqjx(response);
+                        Dictionary<string, object> values = aeCore.AeJsonToDictionary(response);
                         foreach (string key in values.Keys)
                         {
-                            if (key == aeCore.g[404])
+                            if (key == aeCore.AeStrings[404])
                             {
                                 int seconds = 0;
                                 bool ok = int.TryParse(values[key].ToString(), out seconds);
@@ -641,8 +641,8 @@ namespace PririTia.alleLix
                                 {
                                     if (seconds > 300) seconds -= 300; //allow for skew
                                     DateTime expiresAt = DateTime.Now.AddSeconds(seconds);
-                                    string expiry = expiresAt.ToString(aeCore.g[81]);
-                                    result.Add(aeCore.g[377], expiry);
+                                    string expiry = expiresAt.ToString(aeCore.AeStrings[81]);
+                                    result.Add(aeCore.AeStrings[377], expiry);
                                 }
                             }
                             else result.Add(key, values[key].ToString());
@@ -650,9 +650,9 @@ namespace PririTia.alleLix
                     }
 
                 }
-                if (!string.IsNullOrEmpty(err) && !result.ContainsKey(aeCore.g[391])) result.Add(aeCore.g[391], err);
+                if (!string.IsNullOrEmpty(err) && !result.ContainsKey(aeCore.AeStrings[391])) result.Add(aeCore.AeStrings[391], err);
             }
-            catch (Exception e) { result.Add(aeCore.g[391], aeCore.g[396] + e?.Message); }
+            catch (Exception e) { result.Add(aeCore.AeStrings[391], aeCore.AeStrings[396] + e?.Message); }
             return result;
         }
     }

@@ -15,7 +15,7 @@ namespace PririTia.alleLix
         async Task<List<string>> ReturnListAsync(List<string> items, System.Threading.CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return items;
-            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
             return items;
         }        //ReturnListAsync
         public Task<List<string>> Ae6xx6g(string selection, List<string> items, System.Threading.CancellationTokenSource cts) => SelectListAsync(selection, items, cts);
@@ -26,17 +26,17 @@ namespace PririTia.alleLix
         async Task<List<string>> SelectListAsync(string selection, List<string> items, System.Threading.CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return items;
-            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
             Connector.AeV2vY = items;
             Aeg0gx = false;
-            if (selection == aeCore.g[1161])
+            if (selection == aeCore.AeStrings[1161])
             {
-                string title = aeCore.g[1162];
+                string title = aeCore.AeStrings[1162];
                 return await Connector.AeQZGx.Ae4kV7v(title, items, 700d, 800d, cts);
             }
-            if (selection == aeCore.g[1163])
+            if (selection == aeCore.AeStrings[1163])
             {
-                string title = aeCore.g[1164];
+                string title = aeCore.AeStrings[1164];
                 return await Connector.AeQZGx.Ae4kV7v(title, items, 700d, 800d, cts);
             }
             return items;
@@ -48,11 +48,11 @@ namespace PririTia.alleLix
         async Task<object> ApplyCrawlRateAsync(string crawlRate, System.Threading.CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
-            string rate = Connector.AeQZGx.Ae8qqx0b(aeCore.g[413]);
+            string rate = Connector.AeQZGx.Ae8qqx0b(aeCore.AeStrings[413]);
             if (string.IsNullOrEmpty(rate) || rate.StartsWith('*')) rate = await AeqJzB.Ae6qBX();
             await AeqJzB.AeQB9v(rate);
-            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
-            return aeCore.AeYGG(aeCore.g[414] + aeCore.Ae5qkX3k + rate);
+            if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
+            return aeCore.AeErrorTable(aeCore.AeStrings[414] + aeCore.AeContinuation + rate);
         }        //ApplyCrawlRateAsync
         #endregion
     }        //Connector

@@ -12,34 +12,34 @@ namespace PririTia.alleLix {
 		private Task<object> Ae7jGx(string connectorName, CancellationTokenSource cts) => objects(cts);
 		internal async Task<object> objects(CancellationTokenSource cts) {
 			if (cts.IsCancellationRequested) return null;
-			string URL = AeQZGx.Ae8qqx0b(g[413]);
-			if (string.IsNullOrEmpty(URL)) { return AeYGG(g[415]); }
-			if (AeQZGx.AejWX(g[416])) {
-				if (URL.Contains(g[66])) { URL = await AeQZGx.Ae2xVW(URL, cts); }
+			string URL = AeQZGx.Ae8qqx0b(AeStrings[413]);
+			if (string.IsNullOrEmpty(URL)) { return AeErrorTable(AeStrings[415]); }
+			if (AeQZGx.AejWX(AeStrings[416])) {
+				if (URL.Contains(AeStrings[66])) { URL = await AeQZGx.Ae2xVW(URL, cts); }
 			}
 			if (string.IsNullOrEmpty(URL) || URL.StartsWith('*')) {
 				URL = await AeqJzB.Ae6qBX();
 			}
-			if (string.IsNullOrEmpty(URL)) return AeYGG(g[415]);
+			if (string.IsNullOrEmpty(URL)) return AeErrorTable(AeStrings[415]);
 			string ATP = await AeqJzB.Ae7qbJ(URL, false, cts);
-			if (string.IsNullOrEmpty(ATP)) return AeYGG(g[417] + raldaDex.Ae5qkX3k + URL);
-			string URI = AeQZGx.Ae8qqx0b(g[418]);
-			if (URI.Contains(g[66])) {
+			if (string.IsNullOrEmpty(ATP)) return AeErrorTable(AeStrings[417] + aeCore.AeContinuation + URL);
+			string URI = AeQZGx.Ae8qqx0b(AeStrings[418]);
+			if (URI.Contains(AeStrings[66])) {
 				URI = await AeQZGx.Ae2xVW(URI, cts);
 			}
-			List<string> dimensions = AeQZGx.Ae8kj7j(g[419]);
+			List<string> dimensions = AeQZGx.Ae8kj7j(AeStrings[419]);
 			string dimensionList = string.Empty;
 			foreach (string dimension in dimensions) {
-				if (!string.IsNullOrEmpty(dimensionList)) dimensionList += g[420];
+				if (!string.IsNullOrEmpty(dimensionList)) dimensionList += AeStrings[420];
 				dimensionList += "\"" + dimension + "\"";
 			}
-			List<string> sortFields = AeQZGx.Ae8kj7j(g[421]);
-			bool freshData = AeQZGx.AejWX(g[422]);
-			bool aggregationOption = AeQZGx.AejWX(g[423]);
-			List<string> listFilters = AeQZGx.Ae8kj7j(g[424]);
+			List<string> sortFields = AeQZGx.Ae8kj7j(AeStrings[421]);
+			bool freshData = AeQZGx.AejWX(AeStrings[422]);
+			bool aggregationOption = AeQZGx.AejWX(AeStrings[423]);
+			List<string> listFilters = AeQZGx.Ae8kj7j(AeStrings[424]);
 			List<DateTime> startDates = new List<DateTime>();
 			List<DateTime> endDates = new List<DateTime>();
-			string datePreset = AeQZGx.Ae8qqx0b(g[425]);
+			string datePreset = AeQZGx.Ae8qqx0b(AeStrings[425]);
 			DateTime lastDate;
 			if (freshData) lastDate = DateTime.Today;
 			else lastDate = await AeJW6j(ATP, URI, freshData, cts);
@@ -52,105 +52,105 @@ namespace PririTia.alleLix {
 				bool startParsed = DateTime.TryParseExact(startValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out start_date);
 				bool endParsed = DateTime.TryParseExact(endValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out end_date);
 				if (!startParsed && !endParsed) {
-					return AeYGG(g[426] + startValue + g[427] + endValue);
+					return AeErrorTable(AeStrings[426] + startValue + AeStrings[427] + endValue);
 				} else if (!startParsed) {
-					return AeYGG(g[428] + startValue);
+					return AeErrorTable(AeStrings[428] + startValue);
 				} else if (!endParsed) {
-					return AeYGG(g[429] + endValue);
+					return AeErrorTable(AeStrings[429] + endValue);
 				}
 			} else {
-				if (datePreset == g[103]) {
+				if (datePreset == AeStrings[103]) {
 					start_date = lastDate;
 					end_date = start_date;
-				} else if (datePreset == g[104]) {
+				} else if (datePreset == AeStrings[104]) {
 					start_date = lastDate.AddDays(-1);
 					end_date = start_date;
-				} else if (datePreset == g[430]) {
+				} else if (datePreset == AeStrings[430]) {
 					start_date = lastDate.AddDays(-6);
 					end_date = lastDate;
-				} else if (datePreset == g[431]) {
+				} else if (datePreset == AeStrings[431]) {
 					start_date = lastDate.AddDays(-9);
 					end_date = lastDate;
-				} else if (datePreset == g[432]) {
+				} else if (datePreset == AeStrings[432]) {
 					start_date = lastDate.AddDays(-27);
 					end_date = lastDate;
-				} else if (datePreset == g[433]) {
+				} else if (datePreset == AeStrings[433]) {
 					start_date = lastDate.AddDays(-89);
 					end_date = lastDate;
-				} else if (datePreset == g[434]) {
+				} else if (datePreset == AeStrings[434]) {
 					DateTime monthStart = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
 					start_date = monthStart.AddMonths(-1);
 					end_date = monthStart.AddDays(-1);
 					if (end_date > lastDate) end_date = lastDate;
-				} else if (datePreset == g[435]) {
+				} else if (datePreset == AeStrings[435]) {
 					start_date = lastDate.AddMonths(-3).AddDays(1);
 					end_date = lastDate;
-				} else if (datePreset == g[436]) {
+				} else if (datePreset == AeStrings[436]) {
 					start_date = lastDate.AddMonths(-6).AddDays(1);
 					end_date = lastDate;
-				} else if (datePreset == g[437]) {
+				} else if (datePreset == AeStrings[437]) {
 					start_date = lastDate.AddMonths(-12).AddDays(1);
 					end_date = lastDate;
-				} else if (datePreset == g[438]) {
+				} else if (datePreset == AeStrings[438]) {
 					start_date = lastDate.AddMonths(-16).AddDays(1);
 					end_date = lastDate;
 				}
 			}
-			string layout = g[439];
-			if (AeQZGx.AejWX(g[440])) {
-				layout = g[440];
+			string layout = AeStrings[439];
+			if (AeQZGx.AejWX(AeStrings[440])) {
+				layout = AeStrings[440];
 			}
-			if (AeQZGx.AejWX(g[441])) {
-				layout = g[441];
+			if (AeQZGx.AejWX(AeStrings[441])) {
+				layout = AeStrings[441];
 			}
 			bool reverseOrder = false;
 			string splitMode = null;
-			bool comparePrevious = AeQZGx.AejWX(g[442]);
-			bool compareWeekAgo = AeQZGx.AejWX(g[443]);
-			bool compareYearAgo = AeQZGx.AejWX(g[444]);
-			bool compareCustom = AeQZGx.AejWX(g[445]);
-			bool showDifference = AeQZGx.AejWX(g[446]);
-			bool showPercentChange = AeQZGx.AejWX(g[447]);
+			bool comparePrevious = AeQZGx.AejWX(AeStrings[442]);
+			bool compareWeekAgo = AeQZGx.AejWX(AeStrings[443]);
+			bool compareYearAgo = AeQZGx.AejWX(AeStrings[444]);
+			bool compareCustom = AeQZGx.AejWX(AeStrings[445]);
+			bool showDifference = AeQZGx.AejWX(AeStrings[446]);
+			bool showPercentChange = AeQZGx.AejWX(AeStrings[447]);
 			if (comparePrevious) {
-				layout = g[448];
+				layout = AeStrings[448];
 				if (end_date > lastDate) end_date = lastDate;
 				DateTime compareStart = start_date;
 				DateTime compareEnd = end_date;
 				if (!string.IsNullOrEmpty(datePreset)) {
 					compareEnd = start_date.AddDays(-1);
-					if (datePreset == g[103]) {
+					if (datePreset == AeStrings[103]) {
 						compareStart = compareEnd;
-					} else if (datePreset == g[104]) {
+					} else if (datePreset == AeStrings[104]) {
 						compareStart = compareEnd;
-					} else if (datePreset == g[430]) {
+					} else if (datePreset == AeStrings[430]) {
 						compareStart = compareStart.AddDays(-7);
-					} else if (datePreset == g[431]) {
+					} else if (datePreset == AeStrings[431]) {
 						compareStart = compareStart.AddDays(-10);
-					} else if (datePreset == g[432]) {
+					} else if (datePreset == AeStrings[432]) {
 						compareStart = compareStart.AddDays(-28);
-					} else if (datePreset == g[433]) {
+					} else if (datePreset == AeStrings[433]) {
 						compareStart = compareStart.AddDays(-90);
-					} else if (datePreset == g[434]) {
+					} else if (datePreset == AeStrings[434]) {
 						compareStart = compareStart.AddMonths(-1);
-					} else if (datePreset == g[435]) {
+					} else if (datePreset == AeStrings[435]) {
 						compareStart = compareStart.AddMonths(-3);
-					} else if (datePreset == g[436]) {
+					} else if (datePreset == AeStrings[436]) {
 						compareStart = compareStart.AddMonths(-6);
-					} else if (datePreset == g[437]) {
+					} else if (datePreset == AeStrings[437]) {
 						compareStart = compareStart.AddMonths(-12);
-					} else if (datePreset == g[438]) {
+					} else if (datePreset == AeStrings[438]) {
 						compareStart = compareStart.AddMonths(-16);
 					}
 					startDates.Add(compareStart);
 					endDates.Add(compareEnd);
-				} else if (!string.IsNullOrEmpty(AeQZGx.Ae8qqx0b(g[125]))) {
-					string compareStartValue = g[116];
+				} else if (!string.IsNullOrEmpty(AeQZGx.Ae8qqx0b(AeStrings[125]))) {
+					string compareStartValue = AeStrings[116];
 					string compareEndValue = compareStart.AddDays(-1).ToString("yyyy-MM-dd");
 					Ae3w3ky(ref compareStartValue, ref compareEndValue, "yyyy-MM-dd");
 					bool compareStartParsed = DateTime.TryParseExact(compareStartValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
 					bool compareEndParsed = DateTime.TryParseExact(compareEndValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
 					if (!compareStartParsed || !compareEndParsed) {
-						return AeYGG(g[449] + compareStartValue + g[450] + compareEndValue);
+						return AeErrorTable(AeStrings[449] + compareStartValue + AeStrings[450] + compareEndValue);
 					}
 					startDates.Add(compareStart);
 					endDates.Add(compareEnd);
@@ -164,7 +164,7 @@ namespace PririTia.alleLix {
 				startDates.Add(start_date);
 				endDates.Add(end_date);
 			} else if (compareWeekAgo) {
-				layout = g[448];
+				layout = AeStrings[448];
 				if (end_date > lastDate) end_date = lastDate;
 				DateTime compareStart = start_date;
 				DateTime compareEnd = end_date;
@@ -175,7 +175,7 @@ namespace PririTia.alleLix {
 				startDates.Add(start_date);
 				endDates.Add(end_date);
 			} else if (compareYearAgo) {
-				layout = g[448];
+				layout = AeStrings[448];
 				if (end_date > lastDate) end_date = lastDate;
 				DateTime compareStart = start_date;
 				DateTime compareEnd = end_date;
@@ -186,19 +186,19 @@ namespace PririTia.alleLix {
 				startDates.Add(start_date);
 				endDates.Add(end_date);
 			} else if (compareCustom) {
-				layout = g[448];
+				layout = AeStrings[448];
 				if (end_date > lastDate) end_date = lastDate;
 				DateTime compareStart = start_date;
 				DateTime compareEnd = end_date;
-				string compareStartText = AeQZGx.Ae8qqx0b(g[451], "yyyy-MM-dd");
-				string compareStartResolved = await AeQZGx.Ae2xVW(AeQZGx.Ae8qqx0b(g[452]), "yyyy-MM-dd", cts);
+				string compareStartText = AeQZGx.Ae8qqx0b(AeStrings[451], "yyyy-MM-dd");
+				string compareStartResolved = await AeQZGx.Ae2xVW(AeQZGx.Ae8qqx0b(AeStrings[452]), "yyyy-MM-dd", cts);
 				if (!string.IsNullOrEmpty(compareStartText)) {
 					DateTime.TryParseExact(compareStartText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
 				} else if (!string.IsNullOrEmpty(compareStartResolved)) {
 					DateTime.TryParseExact(compareStartResolved, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
 				}
-				string compareEndText = AeQZGx.Ae8qqx0b(g[453], "yyyy-MM-dd");
-				string compareEndResolved = await AeQZGx.Ae2xVW(AeQZGx.Ae8qqx0b(g[454]), "yyyy-MM-dd", cts);
+				string compareEndText = AeQZGx.Ae8qqx0b(AeStrings[453], "yyyy-MM-dd");
+				string compareEndResolved = await AeQZGx.Ae2xVW(AeQZGx.Ae8qqx0b(AeStrings[454]), "yyyy-MM-dd", cts);
 				if (!string.IsNullOrEmpty(compareEndText)) {
 					DateTime.TryParseExact(compareEndText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
 				} else if (!string.IsNullOrEmpty(compareEndResolved)) {
@@ -208,9 +208,9 @@ namespace PririTia.alleLix {
 				endDates.Add(compareEnd);
 				startDates.Add(start_date);
 				endDates.Add(end_date);
-			} else if (AeQZGx.AejWX(g[455])) {
-				splitMode = g[455];
-				reverseOrder = AeQZGx.AejWX(g[456]);
+			} else if (AeQZGx.AejWX(AeStrings[455])) {
+				splitMode = AeStrings[455];
+				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
 				while (end_date.DayOfWeek != DayOfWeek.Saturday) end_date = end_date.AddDays(-1);
 				DateTime firstStart = end_date.AddDays(-6);
 				while ((firstStart.AddDays(-7) >= start_date)) firstStart = firstStart.AddDays(-7);
@@ -221,9 +221,9 @@ namespace PririTia.alleLix {
 					else endDates.Add(period.AddDays(6));
 					period = period.AddDays(7);
 				}
-			} else if (AeQZGx.AejWX(g[457])) {
-				splitMode = g[457];
-				reverseOrder = AeQZGx.AejWX(g[456]);
+			} else if (AeQZGx.AejWX(AeStrings[457])) {
+				splitMode = AeStrings[457];
+				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
 				while (end_date.DayOfWeek != DayOfWeek.Sunday) end_date = end_date.AddDays(-1);
 				DateTime firstStart = end_date.AddDays(-6);
 				while ((firstStart.AddDays(-7) >= start_date)) firstStart = firstStart.AddDays(-7);
@@ -234,9 +234,9 @@ namespace PririTia.alleLix {
 					else endDates.Add(period.AddDays(6));
 					period = period.AddDays(7);
 				}
-			} else if (AeQZGx.AejWX(g[458])) {
-				splitMode = g[458];
-				reverseOrder = AeQZGx.AejWX(g[456]);
+			} else if (AeQZGx.AejWX(AeStrings[458])) {
+				splitMode = AeStrings[458];
+				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
 				DateTime firstStart = start_date;
 				DateTime period = firstStart;
 				while (period.Date <= end_date.Date) {
@@ -244,9 +244,9 @@ namespace PririTia.alleLix {
 					endDates.Add(period);
 					period = period.AddDays(1);
 				}
-			} else if (AeQZGx.AejWX(g[459])) {
-				splitMode = g[459];
-				reverseOrder = AeQZGx.AejWX(g[456]);
+			} else if (AeQZGx.AejWX(AeStrings[459])) {
+				splitMode = AeStrings[459];
+				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
 				DateTime firstStart = end_date.AddDays(-6);
 				while ((firstStart.AddDays(-7) >= start_date)) firstStart = firstStart.AddDays(-7);
 				DateTime period = firstStart;
@@ -256,9 +256,9 @@ namespace PririTia.alleLix {
 					else endDates.Add(period.AddDays(6));
 					period = period.AddDays(7);
 				}
-			} else if (AeQZGx.AejWX(g[460])) {
-				splitMode = g[460];
-				reverseOrder = AeQZGx.AejWX(g[456]);
+			} else if (AeQZGx.AejWX(AeStrings[460])) {
+				splitMode = AeStrings[460];
+				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
 				DateTime firstStart = end_date.AddDays(-13);
 				while ((firstStart.AddDays(-14) >= start_date)) firstStart = firstStart.AddDays(-14);
 				DateTime period = firstStart;
@@ -268,9 +268,9 @@ namespace PririTia.alleLix {
 					else endDates.Add(period.AddDays(13));
 					period = period.AddDays(14);
 				}
-			} else if (AeQZGx.AejWX(g[461])) {
-				splitMode = g[461];
-				reverseOrder = AeQZGx.AejWX(g[456]);
+			} else if (AeQZGx.AejWX(AeStrings[461])) {
+				splitMode = AeStrings[461];
+				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
 				DateTime firstStart = end_date.AddDays(-27);
 				while ((firstStart.AddDays(-28) >= start_date)) firstStart = firstStart.AddDays(-28);
 				DateTime period = firstStart;
@@ -280,9 +280,9 @@ namespace PririTia.alleLix {
 					else endDates.Add(period.AddDays(27));
 					period = period.AddDays(28);
 				}
-			} else if (AeQZGx.AejWX(g[462])) {
-				splitMode = g[462];
-				reverseOrder = AeQZGx.AejWX(g[456]);
+			} else if (AeQZGx.AejWX(AeStrings[462])) {
+				splitMode = AeStrings[462];
+				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
 				DateTime firstStart = end_date.AddDays(1).AddMonths(-1);
 				while (firstStart.AddDays(1).AddMonths(-1).AddDays(-1) >= start_date) {
 					firstStart = firstStart.AddDays(1).AddMonths(-1).AddDays(-1);
@@ -304,41 +304,41 @@ namespace PririTia.alleLix {
 				endDates.Reverse();
 			}
 			List<string> searchTypes = new List<string>();
-			string searchType = AeQZGx.Ae8qqx0b(g[463]);
-			if (searchType.Contains(g[66])) {
+			string searchType = AeQZGx.Ae8qqx0b(AeStrings[463]);
+			if (searchType.Contains(AeStrings[66])) {
 				searchType = await AeQZGx.Ae2xVW(searchType, cts);
 			}
-			if (AeQZGx.AejWX(g[464])) {
-				splitMode = g[464];
-				if (!(dimensions.Contains(g[465]) || dimensions.Contains(g[466]))) searchTypes.Add(g[467]);
-				if (!dimensions.Contains(g[466])) searchTypes.Add(g[468]);
-				searchTypes.Add(g[469]);
-				searchTypes.Add(g[470]);
-				searchTypes.Add(g[471]);
-				searchTypes.Add(g[472]);
+			if (AeQZGx.AejWX(AeStrings[464])) {
+				splitMode = AeStrings[464];
+				if (!(dimensions.Contains(AeStrings[465]) || dimensions.Contains(AeStrings[466]))) searchTypes.Add(AeStrings[467]);
+				if (!dimensions.Contains(AeStrings[466])) searchTypes.Add(AeStrings[468]);
+				searchTypes.Add(AeStrings[469]);
+				searchTypes.Add(AeStrings[470]);
+				searchTypes.Add(AeStrings[471]);
+				searchTypes.Add(AeStrings[472]);
 			} else if (!string.IsNullOrEmpty(searchType)) {
-				if (searchType == g[467] || searchType == g[468] || searchType == g[469] || searchType == g[470] || searchType == g[471] || searchType == g[472]) searchTypes.Add(searchType);
+				if (searchType == AeStrings[467] || searchType == AeStrings[468] || searchType == AeStrings[469] || searchType == AeStrings[470] || searchType == AeStrings[471] || searchType == AeStrings[472]) searchTypes.Add(searchType);
 			}
-			if (searchTypes.Count==0) searchTypes.Add(g[472]);
-			string compareSearchType = AeQZGx.Ae8qqx0b(g[473]);
-			if (compareSearchType.Contains(g[66])) {
+			if (searchTypes.Count==0) searchTypes.Add(AeStrings[472]);
+			string compareSearchType = AeQZGx.Ae8qqx0b(AeStrings[473]);
+			if (compareSearchType.Contains(AeStrings[66])) {
 				compareSearchType = await AeQZGx.Ae2xVW(compareSearchType, cts);
 			}
 			if (!string.IsNullOrEmpty(compareSearchType)) {
-				if (compareSearchType == g[467] || compareSearchType == g[468] || compareSearchType == g[469] || compareSearchType == g[470] || compareSearchType == g[471] || compareSearchType == g[472]) searchTypes.Add(compareSearchType);
-				if (searchTypes.Count == 1) searchTypes.Add(g[472]);
-				if (splitMode == null) { splitMode = g[464]; layout = g[448]; }
+				if (compareSearchType == AeStrings[467] || compareSearchType == AeStrings[468] || compareSearchType == AeStrings[469] || compareSearchType == AeStrings[470] || compareSearchType == AeStrings[471] || compareSearchType == AeStrings[472]) searchTypes.Add(compareSearchType);
+				if (searchTypes.Count == 1) searchTypes.Add(AeStrings[472]);
+				if (splitMode == null) { splitMode = AeStrings[464]; layout = AeStrings[448]; }
 			}
-			int valueOption = AeQZGx.Aew8w3z(g[474]);
-			bool nativeDates = AeQZGx.AejWX(g[475]);
-			string dateFormat = AeQZGx.Ae8qqx0b(g[330]);
-			string hourFormat = AeQZGx.Ae8qqx0b(g[476]);
-			bool keepHour = AeQZGx.AejWX(g[477]);
-			if (layout == g[448]) keepHour = true;
-			string hourSourceFormat = AeQZGx.Ae8qqx0b(g[478]);
-			if (layout == g[448] && string.IsNullOrEmpty(hourSourceFormat)) hourSourceFormat = g[479];
+			int valueOption = AeQZGx.Aew8w3z(AeStrings[474]);
+			bool nativeDates = AeQZGx.AejWX(AeStrings[475]);
+			string dateFormat = AeQZGx.Ae8qqx0b(AeStrings[330]);
+			string hourFormat = AeQZGx.Ae8qqx0b(AeStrings[476]);
+			bool keepHour = AeQZGx.AejWX(AeStrings[477]);
+			if (layout == AeStrings[448]) keepHour = true;
+			string hourSourceFormat = AeQZGx.Ae8qqx0b(AeStrings[478]);
+			if (layout == AeStrings[448] && string.IsNullOrEmpty(hourSourceFormat)) hourSourceFormat = AeStrings[479];
 			if (string.IsNullOrEmpty(dateFormat) && !nativeDates) {
-				if (dimensions.Contains(g[274])) {
+				if (dimensions.Contains(AeStrings[274])) {
 					dateFormat = "yyyy-MM-dd";
 				} else {
 					nativeDates = true;
@@ -350,54 +350,54 @@ namespace PririTia.alleLix {
 			if (string.IsNullOrEmpty(hourFormat)) {
 				hourFormat = "yyyy-MM-dd";
 			}
-			bool singleDate = AeQZGx.AejWX(g[480]);
-			bool inlineLabels = AeQZGx.AejWX(g[481]);
-			bool friendlyNames = AeQZGx.AejWX(g[482]);
+			bool singleDate = AeQZGx.AejWX(AeStrings[480]);
+			bool inlineLabels = AeQZGx.AejWX(AeStrings[481]);
+			bool friendlyNames = AeQZGx.AejWX(AeStrings[482]);
 			List<StringBuilder> filterGroups = new List<StringBuilder>();
 			List<string> filterLabels = new List<string>();
-			string filterLabel = AeQZGx.Ae8qqx0b(g[483]);
-			bool filterDifference = AeQZGx.AejWX(g[484]);
-			bool filterPercentChange = AeQZGx.AejWX(g[485]);
+			string filterLabel = AeQZGx.Ae8qqx0b(AeStrings[483]);
+			bool filterDifference = AeQZGx.AejWX(AeStrings[484]);
+			bool filterPercentChange = AeQZGx.AejWX(AeStrings[485]);
 			List<string> filters = new List<string>();
 			string rangeStart = start_date.ToString("yyyy-MM-dd");
 			string rangeEnd = end_date.ToString("yyyy-MM-dd");
 			List<string> queries = new List<string>();
-			string queryOperator = AeQZGx.Ae8qqx0b(g[466]);
-			string queryExpression = AeQZGx.Ae8qqx0b(g[486]);
-			if (queryExpression.Contains(g[66])) {
+			string queryOperator = AeQZGx.Ae8qqx0b(AeStrings[466]);
+			string queryExpression = AeQZGx.Ae8qqx0b(AeStrings[486]);
+			if (queryExpression.Contains(AeStrings[66])) {
 				queryExpression = await AeQZGx.Ae2xVW(queryExpression, cts);
 			}
-			if (AeQZGx.Ae0bV8w(g[487])) {
-				splitMode = g[487];
-			} else if (queryOperator != g[488] && !string.IsNullOrEmpty(queryExpression)) {
+			if (AeQZGx.Ae0bV8w(AeStrings[487])) {
+				splitMode = AeStrings[487];
+			} else if (queryOperator != AeStrings[488] && !string.IsNullOrEmpty(queryExpression)) {
 				filters.Add("{\"dimension\":\"query\",\"operator\":\"" + queryOperator + "\",\"expression\":\"" + EncodeJsonValue(queryExpression) + "\"}");
 				queries.Add(queryExpression);
 				if (string.IsNullOrEmpty(filterLabel)) {
-					filterLabel = g[489] + queryOperator + " " + queryExpression;
+					filterLabel = AeStrings[489] + queryOperator + " " + queryExpression;
 				}
 			}
 			List<string> pages = new List<string>();
-			string pageOperator = AeQZGx.Ae8qqx0b(g[490]);
-			string pageExpression = AeQZGx.Ae8qqx0b(g[491]);
-			if (pageExpression.Contains(g[66])) {
+			string pageOperator = AeQZGx.Ae8qqx0b(AeStrings[490]);
+			string pageExpression = AeQZGx.Ae8qqx0b(AeStrings[491]);
+			if (pageExpression.Contains(AeStrings[66])) {
 				pageExpression = await AeQZGx.Ae2xVW(pageExpression, cts);
 			}
-			if (AeQZGx.Ae0bV8w(g[492])) {
-				splitMode = g[492];
-			} else if (pageOperator != g[488] && !string.IsNullOrEmpty(pageExpression)) {
+			if (AeQZGx.Ae0bV8w(AeStrings[492])) {
+				splitMode = AeStrings[492];
+			} else if (pageOperator != AeStrings[488] && !string.IsNullOrEmpty(pageExpression)) {
 				filters.Add("{\"dimension\":\"page\",\"operator\":\"" + pageOperator + "\",\"expression\":\"" + EncodeJsonValue(pageExpression) + "\"}");
 				pages.Add(pageExpression);
 				if (string.IsNullOrEmpty(filterLabel)) {
-					filterLabel = g[493] + pageOperator + " " + pageExpression;
+					filterLabel = AeStrings[493] + pageOperator + " " + pageExpression;
 				}
 			}
 			List<string> countries = new List<string>();
-			string country = AeQZGx.Ae8qqx0b(g[494]);
-			if (country == g[495] || country == g[488]) {
+			string country = AeQZGx.Ae8qqx0b(AeStrings[494]);
+			if (country == AeStrings[495] || country == AeStrings[488]) {
 				country = string.Empty;
 			}
-			if (AeQZGx.AejWX(g[496])) {
-				if (country.Contains(g[66])) {
+			if (AeQZGx.AejWX(AeStrings[496])) {
+				if (country.Contains(AeStrings[66])) {
 					country = await AeQZGx.Ae2xVW(country, cts);
 				}
 			}
@@ -410,33 +410,33 @@ namespace PririTia.alleLix {
 					}
 				}
 			}
-			if (AeQZGx.Ae0bV8w(g[497])) {
-				splitMode = g[497];
+			if (AeQZGx.Ae0bV8w(AeStrings[497])) {
+				splitMode = AeStrings[497];
 			} else if (!string.IsNullOrEmpty(country)) {
 				filters.Add("{\"dimension\":\"country\",\"expression\":\"" + EncodeJsonValue(country) + "\"}");
 				countries.Add(country);
 				if (string.IsNullOrEmpty(filterLabel)) {
-					filterLabel = g[498] + country;
+					filterLabel = AeStrings[498] + country;
 				}
 			}
 			List<string> devices = new List<string>();
-			string device = AeQZGx.Ae8qqx0b(g[465]);
-			if (device.Contains(g[66])) {
+			string device = AeQZGx.Ae8qqx0b(AeStrings[465]);
+			if (device.Contains(AeStrings[66])) {
 				device = await AeQZGx.Ae2xVW(device, cts);
 			}
-			if (AeQZGx.AejWX(g[499])) {
-				splitMode = g[499];
-			} else if (!string.IsNullOrEmpty(device) && device != g[488]) {
+			if (AeQZGx.AejWX(AeStrings[499])) {
+				splitMode = AeStrings[499];
+			} else if (!string.IsNullOrEmpty(device) && device != AeStrings[488]) {
 				filters.Add("{\"dimension\":\"device\",\"expression\":\"" + EncodeJsonValue(device) + "\"}");
 				devices.Add(device);
 				if (string.IsNullOrEmpty(filterLabel)) {
-					filterLabel = g[500] + device;
+					filterLabel = AeStrings[500] + device;
 				}
 			}
 			List<string> appearances = new List<string>();
-			string appearance = AeQZGx.Ae8qqx0b(g[501]);
-			if (appearance == g[488]) appearance = string.Empty;
-			if (appearance.Contains(g[66])) {
+			string appearance = AeQZGx.Ae8qqx0b(AeStrings[501]);
+			if (appearance == AeStrings[488]) appearance = string.Empty;
+			if (appearance.Contains(AeStrings[66])) {
 				appearance = await AeQZGx.Ae2xVW(appearance, cts);
 			}
 			foreach (string key in AeVBX.Keys) {
@@ -446,17 +446,17 @@ namespace PririTia.alleLix {
 					break;
 				}
 			}
-			if (AeQZGx.AejWX(g[502])) {
-				splitMode = g[502];
+			if (AeQZGx.AejWX(AeStrings[502])) {
+				splitMode = AeStrings[502];
 			} else if (!string.IsNullOrEmpty(appearance)) {
 				filters.Add("{\"dimension\":\"searchAppearance\",\"expression\":\"" + EncodeJsonValue(appearance) + "\"}");
 				appearances.Add(appearance);
 				if (string.IsNullOrEmpty(filterLabel)) {
-					filterLabel = g[503] + appearance;
+					filterLabel = AeStrings[503] + appearance;
 				}
 			}
-			if (splitMode == g[487]) {
-				int topQueryOption = AeQZGx.Aew8w3z(g[487]);
+			if (splitMode == AeStrings[487]) {
+				int topQueryOption = AeQZGx.Aew8w3z(AeStrings[487]);
 				List<string> topQueries = await AevgJ(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, topQueryOption, cts);
 				foreach (string value in topQueries) {
 					StringBuilder group = new StringBuilder();
@@ -464,20 +464,20 @@ namespace PririTia.alleLix {
 					bool first = true;
 					foreach (string filter in filters) {
 						if (first) first = false;
-						else group.Append(g[420]);
+						else group.Append(AeStrings[420]);
 						group.Append(filter);
 					}
 					if (filters.Count > 0) {
-						group.Append(g[420]);
+						group.Append(AeStrings[420]);
 					}
 					group.Append("{\"dimension\":\"query\",\"operator\":\"equals\",\"expression\":\"" + EncodeJsonValue(value) + "\"}");
-					group.Append(g[504]);
+					group.Append(AeStrings[504]);
 					filterGroups.Add(group);
 					queries.Add(value);
 				}
 			}
-			else if (splitMode == g[492]) {
-				int topPageOption = AeQZGx.Aew8w3z(g[492]);
+			else if (splitMode == AeStrings[492]) {
+				int topPageOption = AeQZGx.Aew8w3z(AeStrings[492]);
 				List<string> topPages = await AeyJ6k(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, topPageOption, cts);
 				foreach (string value in topPages) {
 					StringBuilder group = new StringBuilder();
@@ -485,20 +485,20 @@ namespace PririTia.alleLix {
 					bool first = true;
 					foreach (string filter in filters) {
 						if (first) first = false;
-						else group.Append(g[420]);
+						else group.Append(AeStrings[420]);
 						group.Append(filter);
 					}
 					if (filters.Count > 0) {
-						group.Append(g[420]);
+						group.Append(AeStrings[420]);
 					}
 					group.Append("{\"dimension\":\"page\",\"operator\":\"equals\",\"expression\":\"" + EncodeJsonValue(value) + "\"}");
-					group.Append(g[504]);
+					group.Append(AeStrings[504]);
 					filterGroups.Add(group);
 					pages.Add(value);
 				}
 			}
-			else if (splitMode == g[497]) {
-				int topCountryOption = AeQZGx.Aew8w3z(g[497]);
+			else if (splitMode == AeStrings[497]) {
+				int topCountryOption = AeQZGx.Aew8w3z(AeStrings[497]);
 				List<string> topCountries = await AeKYb(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, topCountryOption, cts);
 				foreach (string value in topCountries) {
 					StringBuilder group = new StringBuilder();
@@ -506,42 +506,42 @@ namespace PririTia.alleLix {
 					bool first = true;
 					foreach (string filter in filters) {
 						if (first) first = false;
-						else group.Append(g[420]);
+						else group.Append(AeStrings[420]);
 						group.Append(filter);
 					}
 					if (filters.Count > 0) {
-						group.Append(g[420]);
+						group.Append(AeStrings[420]);
 					}
 					group.Append("{\"dimension\":\"country\",\"operator\":\"equals\",\"expression\":\"" + EncodeJsonValue(value) + "\"}");
-					group.Append(g[504]);
+					group.Append(AeStrings[504]);
 					filterGroups.Add(group);
 					countries.Add(value);
 				}
 			}
-			else if (splitMode == g[499]) {
+			else if (splitMode == AeStrings[499]) {
 				List<string> deviceTypes = new List<string>();
-				deviceTypes.Add(g[505]);
-				deviceTypes.Add(g[506]);
-				deviceTypes.Add(g[507]);
+				deviceTypes.Add(AeStrings[505]);
+				deviceTypes.Add(AeStrings[506]);
+				deviceTypes.Add(AeStrings[507]);
 				foreach (string value in deviceTypes) {
 					StringBuilder group = new StringBuilder();
 					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
 					bool first = true;
 					foreach (string filter in filters) {
 						if (first) first = false;
-						else group.Append(g[420]);
+						else group.Append(AeStrings[420]);
 						group.Append(filter);
 					}
 					if (filters.Count > 0) {
-						group.Append(g[420]);
+						group.Append(AeStrings[420]);
 					}
 					group.Append("{\"dimension\":\"device\",\"operator\":\"equals\",\"expression\":\"" + EncodeJsonValue(value) + "\"}");
-					group.Append(g[504]);
+					group.Append(AeStrings[504]);
 					filterGroups.Add(group);
 					devices.Add(value);
 				}
 			}
-			else if (splitMode == g[502]) {
+			else if (splitMode == AeStrings[502]) {
 				List<string> topAppearances = await Aej5kq(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, 0, cts);
 				foreach (string value in topAppearances) {
 					StringBuilder group = new StringBuilder();
@@ -549,14 +549,14 @@ namespace PririTia.alleLix {
 					bool first = true;
 					foreach (string filter in filters) {
 						if (first) first = false;
-						else group.Append(g[420]);
+						else group.Append(AeStrings[420]);
 						group.Append(filter);
 					}
 					if (filters.Count > 0) {
-						group.Append(g[420]);
+						group.Append(AeStrings[420]);
 					}
 					group.Append("{\"dimension\":\"searchAppearance\",\"operator\":\"equals\",\"expression\":\"" + EncodeJsonValue(value) + "\"}");
-					group.Append(g[504]);
+					group.Append(AeStrings[504]);
 					filterGroups.Add(group);
 					appearances.Add(value);
 				}
@@ -568,51 +568,51 @@ namespace PririTia.alleLix {
 					bool first = true;
 					foreach (string filter in filters) {
 						if (first) first = false;
-						else group.Append(g[420]);
+						else group.Append(AeStrings[420]);
 						group.Append(filter);
 					}
-					group.Append(g[504]);
+					group.Append(AeStrings[504]);
 					filterGroups.Add(group);
 				}
 			}
-			bool compareFilters = AeQZGx.AejWX(g[508]);
-			string secondLabel = AeQZGx.Ae8qqx0b(g[509]);
+			bool compareFilters = AeQZGx.AejWX(AeStrings[508]);
+			string secondLabel = AeQZGx.Ae8qqx0b(AeStrings[509]);
 			if (compareFilters) {
 				if (string.IsNullOrEmpty(filterLabel)) {
-					filterLabel = g[510];
+					filterLabel = AeStrings[510];
 				}
 				filterLabels.Add(filterLabel);
 				if (filterGroups.Count==0) filterGroups.Add(new StringBuilder());
-				layout = g[448];
+				layout = AeStrings[448];
 				List<string> secondFilters = new List<string>();
-				string secondQueryOperator = AeQZGx.Ae8qqx0b(g[511]);
-				string secondQueryExpression = AeQZGx.Ae8qqx0b(g[512]);
-				if (secondQueryExpression.Contains(g[66])) {
+				string secondQueryOperator = AeQZGx.Ae8qqx0b(AeStrings[511]);
+				string secondQueryExpression = AeQZGx.Ae8qqx0b(AeStrings[512]);
+				if (secondQueryExpression.Contains(AeStrings[66])) {
 					secondQueryExpression = await AeQZGx.Ae2xVW(secondQueryExpression, cts);
 				}
-				if (secondQueryOperator != g[488] && !string.IsNullOrEmpty(secondQueryExpression)) {
+				if (secondQueryOperator != AeStrings[488] && !string.IsNullOrEmpty(secondQueryExpression)) {
 					secondFilters.Add("{\"dimension\":\"query\",\"operator\":\"" + secondQueryOperator + "\",\"expression\":\"" + EncodeJsonValue(secondQueryExpression) + "\"}");
 					if (string.IsNullOrEmpty(secondLabel)) {
-						secondLabel = g[489] + secondQueryOperator + " " + secondQueryExpression;
+						secondLabel = AeStrings[489] + secondQueryOperator + " " + secondQueryExpression;
 					}
 				}
-				string secondPageOperator = AeQZGx.Ae8qqx0b(g[513]);
-				string secondPageExpression = AeQZGx.Ae8qqx0b(g[514]);
-				if (secondPageExpression.Contains(g[66])) {
+				string secondPageOperator = AeQZGx.Ae8qqx0b(AeStrings[513]);
+				string secondPageExpression = AeQZGx.Ae8qqx0b(AeStrings[514]);
+				if (secondPageExpression.Contains(AeStrings[66])) {
 					secondPageExpression = await AeQZGx.Ae2xVW(secondPageExpression, cts);
 				}
-				if (secondPageOperator != g[488] && !string.IsNullOrEmpty(secondPageExpression)) {
+				if (secondPageOperator != AeStrings[488] && !string.IsNullOrEmpty(secondPageExpression)) {
 					secondFilters.Add("{\"dimension\":\"page\",\"operator\":\"" + secondPageOperator + "\",\"expression\":\"" + EncodeJsonValue(secondPageExpression) + "\"}");
 					if (string.IsNullOrEmpty(secondLabel)) {
-						secondLabel = g[493] + secondPageOperator + " " + secondPageExpression;
+						secondLabel = AeStrings[493] + secondPageOperator + " " + secondPageExpression;
 					}
 				}
-				string secondCountry = AeQZGx.Ae8qqx0b(g[515]);
-				if (secondCountry == g[495] || secondCountry == g[488]) {
+				string secondCountry = AeQZGx.Ae8qqx0b(AeStrings[515]);
+				if (secondCountry == AeStrings[495] || secondCountry == AeStrings[488]) {
 					secondCountry = string.Empty;
 				}
-				if (AeQZGx.AejWX(g[516])) {
-					if (secondCountry.Contains(g[66])) {
+				if (AeQZGx.AejWX(AeStrings[516])) {
+					if (secondCountry.Contains(AeStrings[66])) {
 						secondCountry = await AeQZGx.Ae2xVW(secondCountry, cts);
 					}
 				}
@@ -626,22 +626,22 @@ namespace PririTia.alleLix {
 					}
 					secondFilters.Add("{\"dimension\":\"country\",\"expression\":\"" + EncodeJsonValue(secondCountry) + "\"}");
 					if (string.IsNullOrEmpty(secondLabel)) {
-						secondLabel = g[498] + secondCountry;
+						secondLabel = AeStrings[498] + secondCountry;
 					}
 				}
-				string secondDevice = AeQZGx.Ae8qqx0b(g[517]);
-				if (secondDevice.Contains(g[66])) {
+				string secondDevice = AeQZGx.Ae8qqx0b(AeStrings[517]);
+				if (secondDevice.Contains(AeStrings[66])) {
 					secondDevice = await AeQZGx.Ae2xVW(secondDevice, cts);
 				}
-				if (!string.IsNullOrEmpty(secondDevice) && secondDevice != g[488]) {
+				if (!string.IsNullOrEmpty(secondDevice) && secondDevice != AeStrings[488]) {
 					secondFilters.Add("{\"dimension\":\"device\",\"expression\":\"" + EncodeJsonValue(secondDevice) + "\"}");
 					if (string.IsNullOrEmpty(secondLabel)) {
-						secondLabel = g[500] + secondDevice;
+						secondLabel = AeStrings[500] + secondDevice;
 					}
 				}
-				string secondAppearance = AeQZGx.Ae8qqx0b(g[518]);
-				if (secondAppearance == g[488]) secondAppearance = string.Empty;
-				if (secondAppearance.Contains(g[66])) {
+				string secondAppearance = AeQZGx.Ae8qqx0b(AeStrings[518]);
+				if (secondAppearance == AeStrings[488]) secondAppearance = string.Empty;
+				if (secondAppearance.Contains(AeStrings[66])) {
 					secondAppearance = await AeQZGx.Ae2xVW(secondAppearance, cts);
 				}
 				if (!string.IsNullOrEmpty(secondAppearance)) {
@@ -654,11 +654,11 @@ namespace PririTia.alleLix {
 					}
 					secondFilters.Add("{\"dimension\":\"searchAppearance\",\"expression\":\"" + EncodeJsonValue(secondAppearance) + "\"}");
 					if (string.IsNullOrEmpty(secondLabel)) {
-						secondLabel = g[503] + secondAppearance;
+						secondLabel = AeStrings[503] + secondAppearance;
 					}
 				}
 				if (string.IsNullOrEmpty(secondLabel)) {
-					secondLabel = g[510];
+					secondLabel = AeStrings[510];
 				}
 				filterLabels.Add(secondLabel);
 				if (secondFilters.Count > 0) {
@@ -667,10 +667,10 @@ namespace PririTia.alleLix {
 					bool first = true;
 					foreach (string filter in secondFilters) {
 						if (first) first = false;
-						else group.Append(g[420]);
+						else group.Append(AeStrings[420]);
 						group.Append(filter);
 					}
-					group.Append(g[504]);
+					group.Append(AeStrings[504]);
 					filterGroups.Add(group);
 				}
 				else {
@@ -688,12 +688,12 @@ namespace PririTia.alleLix {
 					if (!string.IsNullOrEmpty(dimensionList)) {
 						request.Append(",\"dimensions\":[");
 						request.Append(dimensionList);
-						request.Append(g[50]);
+						request.Append(AeStrings[50]);
 					}
 					if (filterGroups.Count > 0) {
 						request.Append(filterGroups[0]);
 					}
-					if (dimensions.Contains(g[519])) {
+					if (dimensions.Contains(AeStrings[519])) {
 						request.Append(",\"dataState\":\"hourly_all\"");
 					} else if (freshData) {
 						request.Append(",\"dataState\":\"all\"");
@@ -711,14 +711,14 @@ namespace PririTia.alleLix {
 					if (!string.IsNullOrEmpty(dimensionList)) {
 						request.Append(",\"dimensions\":[");
 						request.Append(dimensionList);
-						request.Append(g[50]);
+						request.Append(AeStrings[50]);
 					}
 					if (filterGroups.Count == searchTypes.Count) {
 						request.Append(filterGroups[i]);
 					} else if (filterGroups.Count > 0) {
 						request.Append(filterGroups[0]);
 					}
-					if (dimensions.Contains(g[519])) {
+					if (dimensions.Contains(AeStrings[519])) {
 						request.Append(",\"dataState\":\"hourly_all\"");
 					} else if (freshData) {
 						request.Append(",\"dataState\":\"all\"");
@@ -740,10 +740,10 @@ namespace PririTia.alleLix {
 					if (!string.IsNullOrEmpty(dimensionList)) {
 						request.Append(",\"dimensions\":[");
 						request.Append(dimensionList);
-						request.Append(g[50]);
+						request.Append(AeStrings[50]);
 					}
 					request.Append(filterGroups[i]);
-					if (dimensions.Contains(g[519])) {
+					if (dimensions.Contains(AeStrings[519])) {
 						request.Append(",\"dataState\":\"hourly_all\"");
 					} else if (freshData) {
 						request.Append(",\"dataState\":\"all\"");
@@ -762,12 +762,12 @@ namespace PririTia.alleLix {
 				if (!string.IsNullOrEmpty(dimensionList)) {
 					request.Append(",\"dimensions\":[");
 					request.Append(dimensionList);
-					request.Append(g[50]);
+					request.Append(AeStrings[50]);
 				}
 				if (filterGroups.Count > 0) {
 					request.Append(filterGroups[0]);
 				}
-				if (dimensions.Contains(g[519])) {
+				if (dimensions.Contains(AeStrings[519])) {
 					request.Append(",\"dataState\":\"hourly_all\"");
 				} else if (freshData) {
 					request.Append(",\"dataState\":\"all\"");
@@ -781,14 +781,14 @@ namespace PririTia.alleLix {
 			AeQqZz.Clear();
 			List<string> labels = new List<string>();
 			List<string> columns = new List<string>();
-			AeQQz0k table = new AeQQz0k();
+			ColumnTable table = new ColumnTable();
 			StringBuilder query_string = new StringBuilder();
-			query_string.Append(Ae0vyz + g[520]);
+			query_string.Append(Ae0vyz + AeStrings[520]);
 			query_string.Append(Uri.EscapeDataString(URI));//site_url
-			query_string.Append(g[521]);
-			query_string.Append(g[522]);
+			query_string.Append(AeStrings[521]);
+			query_string.Append(AeStrings[522]);
 			try {
-				if (layout == g[448] && startDates.Count == requests.Count) {
+				if (layout == AeStrings[448] && startDates.Count == requests.Count) {
 					if (friendlyNames) {
 						foreach (string dimension in dimensions) {
 							foreach (var item in Ae7wBK) {
@@ -808,37 +808,37 @@ namespace PririTia.alleLix {
 						DateTime rangeEndDate = endDates[i];//end_date
 						if (inlineLabels) {
 							label = rangeStartDate.ToString(dateFormat);
-							if (!singleDate) label += g[523] + rangeEndDate.ToString(dateFormat);
+							if (!singleDate) label += AeStrings[523] + rangeEndDate.ToString(dateFormat);
 							label += " ";
 						} else {
-							label = rangeStartDate.ToString(g[49] + dateFormat);
-							if (!singleDate) label += g[523] + rangeEndDate.ToString(dateFormat);
-							label += g[50] + Environment.NewLine;
+							label = rangeStartDate.ToString(AeStrings[49] + dateFormat);
+							if (!singleDate) label += AeStrings[523] + rangeEndDate.ToString(dateFormat);
+							label += AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
 						StringBuilder query_payload = new StringBuilder(query_string.ToString());
 						string payload = requests[i];
 						int index = i;
-						AeQQz0k rows = new AeQQz0k();
+						ColumnTable rows = new ColumnTable();
 						await Task.Run(() => AeJiYr(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
 					while (j < loopTo) {
 						if (cts.IsCancellationRequested) break;
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
 							Aegvz();
 							await Task.Delay(85, cts.Token);
 						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
 							if (AeQqZz.ContainsKey(j)) {
-								AeQQz0k result = AeQqZz[j];
+								ColumnTable result = AeQqZz[j];
 								string status = result.Ae1q7b3j1b;
 								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
 								for (int p = 0; p < result.AeyB4k.Count; p++) {
 									try {
-										if (result.AeyB4k[p].Equals(g[274], StringComparison.OrdinalIgnoreCase)) {
+										if (result.AeyB4k[p].Equals(AeStrings[274], StringComparison.OrdinalIgnoreCase)) {
 											try {
 												List<string> dateValues = result.AeKqV(p, dateFormat);
 												Dictionary<string, int> distinctDates = new Dictionary<string, int>();
@@ -852,20 +852,20 @@ namespace PririTia.alleLix {
 													dateIndexes.Add(distinctDates[dateValue].ToString());
 												}
 												if (friendlyNames) {
-													result.AeyB4k[p] = g[528];
+													result.AeyB4k[p] = AeStrings[528];
 													result.AeQJzk[p] = dateIndexes;
 													for (int c = 0; c < columns.Count; c++) {
-														if (columns[c] == g[529]) {
-															columns[c] = g[528];
+														if (columns[c] == AeStrings[529]) {
+															columns[c] = AeStrings[528];
 															break;
 														}
 													}
 												} else {
-													result.AeyB4k[p] = g[530];
+													result.AeyB4k[p] = AeStrings[530];
 													result.AeQJzk[p] = dateIndexes;
 													for (int c = 0; c < columns.Count; c++) {
-														if (columns[c] == g[274]) {
-															columns[c] = g[530];
+														if (columns[c] == AeStrings[274]) {
+															columns[c] = AeStrings[530];
 															break;
 														}
 													}
@@ -875,7 +875,7 @@ namespace PririTia.alleLix {
 											}
 											break;
 										}
-										else if (result.AeyB4k[p].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+										else if (result.AeyB4k[p].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 											try {
 												List<string> hourValues = result.AeKqV(p, hourFormat);
 												Dictionary<string, int> distinctHours = new Dictionary<string, int>();
@@ -891,11 +891,11 @@ namespace PririTia.alleLix {
 												List<string> hourSource = result.AeKqV(p, hourSourceFormat);
 												result.AeQJzk[p] = hourSource;
 												if (friendlyNames) {
-													result.Aeqz3xw(p, hourIndexes, g[528]);
-													if (!columns.Contains(g[528])) columns.Insert(p, g[528]);
+													result.Aeqz3xw(p, hourIndexes, AeStrings[528]);
+													if (!columns.Contains(AeStrings[528])) columns.Insert(p, AeStrings[528]);
 												} else {
-													result.Aeqz3xw(p, hourIndexes, g[530]);
-													if (!columns.Contains(g[530])) columns.Insert(p, g[530]);
+													result.Aeqz3xw(p, hourIndexes, AeStrings[530]);
+													if (!columns.Contains(AeStrings[530])) columns.Insert(p, AeStrings[530]);
 												}
 											}
 											catch {
@@ -906,7 +906,7 @@ namespace PririTia.alleLix {
 									catch {
 									}
 								}
-								if (layout == g[439]) {
+								if (layout == AeStrings[439]) {
 									table.Aevz9x(AeQqZz[j]);
 								} else {
 									table.AeqzZk(AeQqZz[j], columns, labels[j]);
@@ -917,17 +917,17 @@ namespace PririTia.alleLix {
 						j++;
 					}
 				} else if (startDates.Count > 1 && startDates.Count == requests.Count) {
-					if (layout == g[439]) {
-						if (splitMode == g[531] | singleDate) {
-							if (friendlyNames) columns.Add(g[532]);
-							else columns.Add(g[533]);
+					if (layout == AeStrings[439]) {
+						if (splitMode == AeStrings[531] | singleDate) {
+							if (friendlyNames) columns.Add(AeStrings[532]);
+							else columns.Add(AeStrings[533]);
 						} else {
 							if (friendlyNames) {
-								columns.Add(g[532]);
-								columns.Add(g[534]);
+								columns.Add(AeStrings[532]);
+								columns.Add(AeStrings[534]);
 							} else {
-								columns.Add(g[533]);
-								columns.Add(g[535]);
+								columns.Add(AeStrings[533]);
+								columns.Add(AeStrings[535]);
 							}
 						}
 					}
@@ -950,55 +950,55 @@ namespace PririTia.alleLix {
 						string endLabel = endDates[i].ToString(dateFormat);
 						if (inlineLabels) {
 							label = startLabel;
-							if (splitMode != g[531] && !singleDate) label += g[523] + endLabel;
+							if (splitMode != AeStrings[531] && !singleDate) label += AeStrings[523] + endLabel;
 							label += " ";
 						} else {
-							label = g[49] + startLabel;
-							if (splitMode != g[531] && !singleDate) label += g[523] + endLabel;
-							label += g[50] + Environment.NewLine;
+							label = AeStrings[49] + startLabel;
+							if (splitMode != AeStrings[531] && !singleDate) label += AeStrings[523] + endLabel;
+							label += AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
 						StringBuilder query_payload = new StringBuilder(query_string.ToString());
 						string payload = requests[i];
 						int index = i;
-						AeQQz0k rows = new AeQQz0k();
-						if (layout == g[439])
+						ColumnTable rows = new ColumnTable();
+						if (layout == AeStrings[439])
 						{
 							DateTime? periodStart = new DateTime?(startDates[i]);
 							DateTime? periodEnd = new DateTime?(endDates[i]);
-							if (splitMode == g[531] | singleDate)
+							if (splitMode == AeStrings[531] | singleDate)
 							{
 								if (friendlyNames)
 								{
-									rows.addColumn(new List<DateTime?>() { periodStart }, g[532]);
+									rows.addColumn(new List<DateTime?>() { periodStart }, AeStrings[532]);
 								}
 								else
 								{
-									rows.addColumn(new List<DateTime?>() { periodStart }, g[533]);
+									rows.addColumn(new List<DateTime?>() { periodStart }, AeStrings[533]);
 								}
 							}
 							else
 							{
 								if (friendlyNames)
 								{
-									rows.addColumn(new List<DateTime?>() { periodStart }, g[532]);
-									rows.addColumn(new List<DateTime?>() { periodEnd }, g[534]);
+									rows.addColumn(new List<DateTime?>() { periodStart }, AeStrings[532]);
+									rows.addColumn(new List<DateTime?>() { periodEnd }, AeStrings[534]);
 								}
 								else
 								{
-									rows.addColumn(new List<DateTime?>() { periodStart }, g[533]);
-									rows.addColumn(new List<DateTime?>() { periodEnd }, g[535]);
+									rows.addColumn(new List<DateTime?>() { periodStart }, AeStrings[533]);
+									rows.addColumn(new List<DateTime?>() { periodEnd }, AeStrings[535]);
 								}
 							}
 						}
 						Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 						await Task.Delay(50);
 					}
 					int j = 0;
 					while (j < loopTo) {
 						if (cts.IsCancellationRequested) break;
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
 							Aegvz();
 							await Task.Delay(85, cts.Token);
@@ -1007,7 +1007,7 @@ namespace PririTia.alleLix {
 							if (AeQqZz.ContainsKey(j)) {
 								string status = AeQqZz[j].Ae1q7b3j1b;
 								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
-								if (layout==g[439]) {
+								if (layout==AeStrings[439]) {
 									table.Aevz9x(AeQqZz[j]);
 								} else {
 									table.AeqzZk(AeQqZz[j], columns, labels[j]);
@@ -1020,7 +1020,7 @@ namespace PririTia.alleLix {
 					if (keepHour) {
 						int hourColumn = -1;
 						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 								if (table.Ae1gwb[c] == 1) {
 									hourColumn = c;
 									break;
@@ -1032,13 +1032,13 @@ namespace PririTia.alleLix {
 								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
 								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
 								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
 					}
-				} else if (layout == g[448] && filterGroups.Count == requests.Count) {
+				} else if (layout == AeStrings[448] && filterGroups.Count == requests.Count) {
 					if (friendlyNames) {
 						foreach (string dimension in dimensions) {
 							foreach (var item in Ae7wBK) {
@@ -1063,14 +1063,14 @@ namespace PririTia.alleLix {
 						StringBuilder query_payload = new StringBuilder(query_string.ToString());
 						string payload = requests[i];
 						int index = i;
-						AeQQz0k rows = new AeQQz0k();
+						ColumnTable rows = new ColumnTable();
 						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
 					while (j < loopTo) {
 						if (cts.IsCancellationRequested) break;
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
 							Aegvz();
 							await Task.Delay(85, cts.Token);
@@ -1079,7 +1079,7 @@ namespace PririTia.alleLix {
 							if (AeQqZz.ContainsKey(j)) {
 								string status = AeQqZz[j].Ae1q7b3j1b;
 								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
-								if (layout==g[439]) {
+								if (layout==AeStrings[439]) {
 									table.Aevz9x(AeQqZz[j]);
 								} else {
 									table.AeqzZk(AeQqZz[j], columns, labels[j]);
@@ -1092,7 +1092,7 @@ namespace PririTia.alleLix {
 					if (keepHour) {
 						int hourColumn = -1;
 						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 								if (table.Ae1gwb[c] == 1) {
 									hourColumn = c;
 									break;
@@ -1104,21 +1104,21 @@ namespace PririTia.alleLix {
 								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
 								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
 								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
 					}
-				} else if (splitMode == g[499] && devices.Count == requests.Count) {
-					string deviceColumn = g[465];
-					if (layout == g[439]) {
+				} else if (splitMode == AeStrings[499] && devices.Count == requests.Count) {
+					string deviceColumn = AeStrings[465];
+					if (layout == AeStrings[439]) {
 						if (friendlyNames) {
-							if (dimensions.Contains(g[465])) deviceColumn = g[536];
-							else deviceColumn = g[537];
+							if (dimensions.Contains(AeStrings[465])) deviceColumn = AeStrings[536];
+							else deviceColumn = AeStrings[537];
 						} else {
-							if (dimensions.Contains(g[465])) deviceColumn = g[538];
-							else deviceColumn = g[465];
+							if (dimensions.Contains(AeStrings[465])) deviceColumn = AeStrings[538];
+							else deviceColumn = AeStrings[465];
 						}
 						columns.Add(deviceColumn);
 					}
@@ -1149,14 +1149,14 @@ namespace PririTia.alleLix {
 						if (inlineLabels) {
 							label = deviceName + " ";
 						} else {
-							label = g[49] + deviceName + g[50] + Environment.NewLine;
+							label = AeStrings[49] + deviceName + AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
 						StringBuilder query_payload = new StringBuilder(query_string.ToString());
 						string payload = requests[i];
 						int index = i;
-						AeQQz0k rows = new AeQQz0k();
-						if (layout == g[439]) {
+						ColumnTable rows = new ColumnTable();
+						if (layout == AeStrings[439]) {
 							string deviceValue = devices[i];
 							if (friendlyNames) {
 								bool found = false;
@@ -1175,12 +1175,12 @@ namespace PririTia.alleLix {
 							}
 						}
 						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
 					while (j < loopTo) {
 						if (cts.IsCancellationRequested) break;
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
 							Aegvz();
 							await Task.Delay(85, cts.Token);
@@ -1189,7 +1189,7 @@ namespace PririTia.alleLix {
 							if (AeQqZz.ContainsKey(j)) {
 								string status = AeQqZz[j].Ae1q7b3j1b;
 								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
-								if (layout==g[439]) {
+								if (layout==AeStrings[439]) {
 									table.Aevz9x(AeQqZz[j]);
 								} else {
 									table.AeqzZk(AeQqZz[j], columns, labels[j]);
@@ -1202,7 +1202,7 @@ namespace PririTia.alleLix {
 					if (keepHour) {
 						int hourColumn = -1;
 						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 								if (table.Ae1gwb[c] == 1) {
 									hourColumn = c;
 									break;
@@ -1214,21 +1214,21 @@ namespace PririTia.alleLix {
 								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
 								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
 								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
 					}
-				} else if (splitMode == g[464] && searchTypes.Count == requests.Count) {
-					string searchTypeColumn = g[539];
-					if (layout == g[439]) {
+				} else if (splitMode == AeStrings[464] && searchTypes.Count == requests.Count) {
+					string searchTypeColumn = AeStrings[539];
+					if (layout == AeStrings[439]) {
 						if (friendlyNames) {
-							if (dimensions.Contains(g[539])) searchTypeColumn = g[540];
-							else searchTypeColumn = g[541];
+							if (dimensions.Contains(AeStrings[539])) searchTypeColumn = AeStrings[540];
+							else searchTypeColumn = AeStrings[541];
 						} else {
-							if (dimensions.Contains(g[539])) searchTypeColumn = g[542];
-							else searchTypeColumn = g[539];
+							if (dimensions.Contains(AeStrings[539])) searchTypeColumn = AeStrings[542];
+							else searchTypeColumn = AeStrings[539];
 						}
 						columns.Add(searchTypeColumn);
 					}
@@ -1259,14 +1259,14 @@ namespace PririTia.alleLix {
 						if (inlineLabels) {
 							label = searchTypeName + " ";
 						} else {
-							label = g[49] + searchTypeName + g[50] + Environment.NewLine;
+							label = AeStrings[49] + searchTypeName + AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
 						StringBuilder query_payload = new StringBuilder(query_string.ToString());
 						string payload = requests[i];
 						int index = i;
-						AeQQz0k rows = new AeQQz0k();
-						if (layout == g[439]) {
+						ColumnTable rows = new ColumnTable();
+						if (layout == AeStrings[439]) {
 							string searchTypeValue = searchTypes[i];
 							if (friendlyNames) {
 								bool found = false;
@@ -1285,12 +1285,12 @@ namespace PririTia.alleLix {
 							}
 						}
 						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
 					while (j < loopTo) {
 						if (cts.IsCancellationRequested) break;
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
 							Aegvz();
 							await Task.Delay(85, cts.Token);
@@ -1299,7 +1299,7 @@ namespace PririTia.alleLix {
 							if (AeQqZz.ContainsKey(j)) {
 								string status = AeQqZz[j].Ae1q7b3j1b;
 								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
-								if (layout==g[439]) {
+								if (layout==AeStrings[439]) {
 									table.Aevz9x(AeQqZz[j]);
 								} else {
 									table.AeqzZk(AeQqZz[j], columns, labels[j]);
@@ -1312,7 +1312,7 @@ namespace PririTia.alleLix {
 					if (keepHour) {
 						int hourColumn = -1;
 						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 								if (table.Ae1gwb[c] == 1) {
 									hourColumn = c;
 									break;
@@ -1324,21 +1324,21 @@ namespace PririTia.alleLix {
 								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
 								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
 								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
 					}
-				} else if (splitMode == g[502] && appearances.Count == requests.Count) {
-					string appearanceColumn = g[501];
-					if (layout == g[439]) {
+				} else if (splitMode == AeStrings[502] && appearances.Count == requests.Count) {
+					string appearanceColumn = AeStrings[501];
+					if (layout == AeStrings[439]) {
 						if (friendlyNames) {
-							if (dimensions.Contains(g[501])) appearanceColumn = g[543];
-							else appearanceColumn = g[544];
+							if (dimensions.Contains(AeStrings[501])) appearanceColumn = AeStrings[543];
+							else appearanceColumn = AeStrings[544];
 						} else {
-							if (dimensions.Contains(g[501])) appearanceColumn = g[545];
-							else appearanceColumn = g[501];
+							if (dimensions.Contains(AeStrings[501])) appearanceColumn = AeStrings[545];
+							else appearanceColumn = AeStrings[501];
 						}
 						columns.Add(appearanceColumn);
 					}
@@ -1372,14 +1372,14 @@ namespace PririTia.alleLix {
 						if (inlineLabels) {
 							label = appearanceName + " ";
 						} else {
-							label = g[49] + appearanceName + g[50] + Environment.NewLine;
+							label = AeStrings[49] + appearanceName + AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
 						StringBuilder query_payload = new StringBuilder(query_string.ToString());
 						string payload = requests[i];
 						int index = i;
-						AeQQz0k rows = new AeQQz0k();
-						if (layout == g[439]) {
+						ColumnTable rows = new ColumnTable();
+						if (layout == AeStrings[439]) {
 							if (friendlyNames) {
 								rows.addColumn(new List<string>() { appearanceName }, appearanceColumn);
 							} else {
@@ -1387,12 +1387,12 @@ namespace PririTia.alleLix {
 							}
 						}
 						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
 					while (j < loopTo) {
 						if (cts.IsCancellationRequested) break;
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
 							Aegvz();
 							await Task.Delay(85, cts.Token);
@@ -1401,7 +1401,7 @@ namespace PririTia.alleLix {
 							if (AeQqZz.ContainsKey(j)) {
 								string status = AeQqZz[j].Ae1q7b3j1b;
 								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
-								if (layout==g[439]) {
+								if (layout==AeStrings[439]) {
 									table.Aevz9x(AeQqZz[j]);
 								} else {
 									table.AeqzZk(AeQqZz[j], columns, labels[j]);
@@ -1414,7 +1414,7 @@ namespace PririTia.alleLix {
 					if (keepHour) {
 						int hourColumn = -1;
 						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 								if (table.Ae1gwb[c] == 1) {
 									hourColumn = c;
 									break;
@@ -1426,21 +1426,21 @@ namespace PririTia.alleLix {
 								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
 								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
 								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
 					}
-				} else if (splitMode == g[497] && countries.Count == requests.Count) {
-					string countryColumn = g[494];
-					if (layout == g[439]) {
+				} else if (splitMode == AeStrings[497] && countries.Count == requests.Count) {
+					string countryColumn = AeStrings[494];
+					if (layout == AeStrings[439]) {
 						if (friendlyNames) {
-							if (dimensions.Contains(g[494])) countryColumn = g[546];
-							else countryColumn = g[547];
+							if (dimensions.Contains(AeStrings[494])) countryColumn = AeStrings[546];
+							else countryColumn = AeStrings[547];
 						} else {
-							if (dimensions.Contains(g[494])) countryColumn = g[548];
-							else countryColumn = g[494];
+							if (dimensions.Contains(AeStrings[494])) countryColumn = AeStrings[548];
+							else countryColumn = AeStrings[494];
 						}
 						columns.Add(countryColumn);
 					}
@@ -1474,14 +1474,14 @@ namespace PririTia.alleLix {
 						if (inlineLabels) {
 							label = countryName + " ";
 						} else {
-							label = g[49] + countryName + g[50] + Environment.NewLine;
+							label = AeStrings[49] + countryName + AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
 						StringBuilder query_payload = new StringBuilder(query_string.ToString());
 						string payload = requests[i];
 						int index = i;
-						AeQQz0k rows = new AeQQz0k();
-						if (layout == g[439]) {
+						ColumnTable rows = new ColumnTable();
+						if (layout == AeStrings[439]) {
 							if (friendlyNames) {
 								rows.addColumn(new List<string>() { countryName }, countryColumn);
 							} else {
@@ -1489,12 +1489,12 @@ namespace PririTia.alleLix {
 							}
 						}
 						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
 					while (j < loopTo) {
 						if (cts.IsCancellationRequested) break;
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
 							Aegvz();
 							await Task.Delay(85, cts.Token);
@@ -1503,7 +1503,7 @@ namespace PririTia.alleLix {
 							if (AeQqZz.ContainsKey(j)) {
 								string status = AeQqZz[j].Ae1q7b3j1b;
 								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
-								if (layout==g[439]) {
+								if (layout==AeStrings[439]) {
 									table.Aevz9x(AeQqZz[j]);
 								} else {
 									table.AeqzZk(AeQqZz[j], columns, labels[j]);
@@ -1516,7 +1516,7 @@ namespace PririTia.alleLix {
 					if (keepHour) {
 						int hourColumn = -1;
 						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 								if (table.Ae1gwb[c] == 1) {
 									hourColumn = c;
 									break;
@@ -1528,18 +1528,18 @@ namespace PririTia.alleLix {
 								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
 								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
 								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
 					}
-				} else if (splitMode == g[492] && pages.Count == requests.Count) {
-					if (layout == g[439]) {
+				} else if (splitMode == AeStrings[492] && pages.Count == requests.Count) {
+					if (layout == AeStrings[439]) {
 						if (friendlyNames) {
-							columns.Add(g[549]);
+							columns.Add(AeStrings[549]);
 						} else {
-							columns.Add(g[490]);
+							columns.Add(AeStrings[490]);
 						}
 					}
 					if (friendlyNames) {
@@ -1560,27 +1560,27 @@ namespace PririTia.alleLix {
 						if (inlineLabels) {
 							label = pages[i] + " ";
 						} else {
-							label = g[49] + pages[i] + g[50] + Environment.NewLine;
+							label = AeStrings[49] + pages[i] + AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
 						StringBuilder query_payload = new StringBuilder(query_string.ToString());
 						string payload = requests[i];
 						int index = i;
-						AeQQz0k rows = new AeQQz0k();
-						if (layout == g[439]) {
+						ColumnTable rows = new ColumnTable();
+						if (layout == AeStrings[439]) {
 							if (friendlyNames) {
-								rows.addColumn(new List<string>() { pages[i] }, g[549]);
+								rows.addColumn(new List<string>() { pages[i] }, AeStrings[549]);
 							} else {
-								rows.addColumn(new List<string>() { pages[i] }, g[490]);
+								rows.addColumn(new List<string>() { pages[i] }, AeStrings[490]);
 							}
 						}
 						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
 					while (j < loopTo) {
 						if (cts.IsCancellationRequested) break;
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
 							Aegvz();
 							await Task.Delay(85, cts.Token);
@@ -1589,7 +1589,7 @@ namespace PririTia.alleLix {
 							if (AeQqZz.ContainsKey(j)) {
 								string status = AeQqZz[j].Ae1q7b3j1b;
 								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
-								if (layout==g[439]) {
+								if (layout==AeStrings[439]) {
 									table.Aevz9x(AeQqZz[j]);
 								} else {
 									table.AeqzZk(AeQqZz[j], columns, labels[j]);
@@ -1602,7 +1602,7 @@ namespace PririTia.alleLix {
 					if (keepHour) {
 						int hourColumn = -1;
 						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 								if (table.Ae1gwb[c] == 1) {
 									hourColumn = c;
 									break;
@@ -1614,18 +1614,18 @@ namespace PririTia.alleLix {
 								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
 								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
 								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
 					}
-				} else if (splitMode == g[487] && queries.Count == requests.Count) {
-					if (layout == g[439]) {
+				} else if (splitMode == AeStrings[487] && queries.Count == requests.Count) {
+					if (layout == AeStrings[439]) {
 						if (friendlyNames) {
-							columns.Add(g[550]);
+							columns.Add(AeStrings[550]);
 						} else {
-							columns.Add(g[466]);
+							columns.Add(AeStrings[466]);
 						}
 					}
 					if (friendlyNames) {
@@ -1646,27 +1646,27 @@ namespace PririTia.alleLix {
 						if (inlineLabels) {
 							label = queries[i] + " ";
 						} else {
-							label = g[49] + queries[i] + g[50] + Environment.NewLine;
+							label = AeStrings[49] + queries[i] + AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
 						StringBuilder query_payload = new StringBuilder(query_string.ToString());
 						string payload = requests[i];
 						int index = i;
-						AeQQz0k rows = new AeQQz0k();
-						if (layout == g[439]) {
+						ColumnTable rows = new ColumnTable();
+						if (layout == AeStrings[439]) {
 							if (friendlyNames) {
-								rows.addColumn(new List<string>() { queries[i] }, g[550]);
+								rows.addColumn(new List<string>() { queries[i] }, AeStrings[550]);
 							} else {
-								rows.addColumn(new List<string>() { queries[i] }, g[466]);
+								rows.addColumn(new List<string>() { queries[i] }, AeStrings[466]);
 							}
 						}
 						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[525] + (i + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
 					while (j < loopTo) {
 						if (cts.IsCancellationRequested) break;
-						raldaDex.Ae5q1bQ1g.Ae2yY6b(g[527] + (j + 1) + g[526] + loopTo);
+						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
 							Aegvz();
 							await Task.Delay(85, cts.Token);
@@ -1675,7 +1675,7 @@ namespace PririTia.alleLix {
 							if (AeQqZz.ContainsKey(j)) {
 								string status = AeQqZz[j].Ae1q7b3j1b;
 								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
-								if (layout==g[439]) {
+								if (layout==AeStrings[439]) {
 									table.Aevz9x(AeQqZz[j]);
 								} else {
 									table.AeqzZk(AeQqZz[j], columns, labels[j]);
@@ -1688,7 +1688,7 @@ namespace PririTia.alleLix {
 					if (keepHour) {
 						int hourColumn = -1;
 						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 								if (table.Ae1gwb[c] == 1) {
 									hourColumn = c;
 									break;
@@ -1700,8 +1700,8 @@ namespace PririTia.alleLix {
 								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
 								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
 								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
@@ -1712,7 +1712,7 @@ namespace PririTia.alleLix {
 					StringBuilder query_payload = new StringBuilder(query_string.ToString());
 					string payload = requests[0];
 					int index = 0;
-					AeQQz0k rows = new AeQQz0k();
+					ColumnTable rows = new ColumnTable();
 					await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
 					do {
 						Aegvz();
@@ -1722,7 +1722,7 @@ namespace PririTia.alleLix {
 					if (keepHour) {
 						int hourColumn = -1;
 						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 								if (table.Ae1gwb[c] == 1) {
 									hourColumn = c;
 									break;
@@ -1734,8 +1734,8 @@ namespace PririTia.alleLix {
 								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
 								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
 								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, g[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, g[274]);
+								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
+								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
@@ -1747,7 +1747,7 @@ namespace PririTia.alleLix {
 			if (table.Ae1q7b3j1b == "OK" && !cts.IsCancellationRequested) {
 				bool anyCompare = comparePrevious | compareWeekAgo | compareYearAgo | compareCustom;
 				if ((anyCompare && (showDifference | showPercentChange)) || (compareFilters && (filterDifference | filterPercentChange))) {
-					AeQQz0k regrouped = new AeQQz0k();
+					ColumnTable regrouped = new ColumnTable();
 					regrouped.Ae1q7b3j1b = table.Ae1q7b3j1b;
 					List<int> metricColumns = new List<int>();
 					for (int i = 0; i < table.AeyB4k.Count; i++) {
@@ -1781,7 +1781,7 @@ namespace PririTia.alleLix {
 												for (int r = 0; r < table.Aeg7q8z[column].Count; r++) {
 													differences.Add(table.Aeg7q8z[otherColumn][r].GetValueOrDefault() - table.Aeg7q8z[column][r].GetValueOrDefault());
 												}
-												regrouped.addColumn(differences, g[551] + " " + metric);
+												regrouped.addColumn(differences, AeStrings[551] + " " + metric);
 											}
 											if ((anyCompare & showPercentChange) || (compareFilters & filterPercentChange)) {
 												List<double?> changes = new List<double?>();
@@ -1794,7 +1794,7 @@ namespace PririTia.alleLix {
 														changes.Add((current.GetValueOrDefault() - previous) / previous);
 													}
 												}
-												regrouped.addColumn(changes, g[552] + " " + metric);
+												regrouped.addColumn(changes, AeStrings[552] + " " + metric);
 											}
 										}
 									}
@@ -1817,7 +1817,7 @@ namespace PririTia.alleLix {
 												for (int r = 0; r < table.Aeg7q8z[column].Count; r++) {
 													differences.Add(table.Aeg7q8z[otherColumn][r].GetValueOrDefault() - table.Aeg7q8z[column][r].GetValueOrDefault());
 												}
-												regrouped.addColumn(differences, g[551] + Environment.NewLine + metric);
+												regrouped.addColumn(differences, AeStrings[551] + Environment.NewLine + metric);
 											}
 											if ((anyCompare & showPercentChange) || (compareFilters & filterPercentChange)) {
 												List<double?> changes = new List<double?>();
@@ -1830,7 +1830,7 @@ namespace PririTia.alleLix {
 														changes.Add((current.GetValueOrDefault() - previous) / previous);
 													}
 												}
-												regrouped.addColumn(changes, g[552] + Environment.NewLine + metric);
+												regrouped.addColumn(changes, AeStrings[552] + Environment.NewLine + metric);
 											}
 										}
 									}
@@ -1841,8 +1841,8 @@ namespace PririTia.alleLix {
 					}
 					regrouped.Aeqgj();
 					table = regrouped;
-				} else if (layout == g[441] || layout == g[448]) {
-					AeQQz0k regrouped = new AeQQz0k();
+				} else if (layout == AeStrings[441] || layout == AeStrings[448]) {
+					ColumnTable regrouped = new ColumnTable();
 					regrouped.Ae1q7b3j1b = table.Ae1q7b3j1b;
 					List<int> metricColumns = new List<int>();
 					for (int i = 0; i < table.AeyB4k.Count; i++) {
@@ -1900,8 +1900,8 @@ namespace PririTia.alleLix {
 			}
 			if (nativeDates) {
 				for (int i = 0; i < table.AeyB4k.Count; i++) {
-					if (table.AeyB4k[i].Equals(g[274], StringComparison.OrdinalIgnoreCase) ||
-						table.AeyB4k[i].Equals(g[533], StringComparison.OrdinalIgnoreCase)) {
+					if (table.AeyB4k[i].Equals(AeStrings[274], StringComparison.OrdinalIgnoreCase) ||
+						table.AeyB4k[i].Equals(AeStrings[533], StringComparison.OrdinalIgnoreCase)) {
 						if (table.Ae1gwb[i] == 1) {
 							try {
 								table.Ae4q3q1gb.Add(i, table.Aeygv(i));
@@ -1916,7 +1916,7 @@ namespace PririTia.alleLix {
 			} else {
 				if (singleDate) {
 					for (int i = 0; i < table.AeyB4k.Count; i++) {
-						if (table.AeyB4k[i].Equals(g[533], StringComparison.OrdinalIgnoreCase)) {
+						if (table.AeyB4k[i].Equals(AeStrings[533], StringComparison.OrdinalIgnoreCase)) {
 							if (table.Ae1gwb[i] == 3) {
 								try {
 									table.AeQJzk.Add(i, table.AeYgb(i, dateFormat));
@@ -1931,7 +1931,7 @@ namespace PririTia.alleLix {
 				}
 				if (dateFormat != "yyyy-MM-dd") {
 					for (int i = 0; i < table.AeyB4k.Count; i++) {
-						if (table.AeyB4k[i].Equals(g[274], StringComparison.OrdinalIgnoreCase)) {
+						if (table.AeyB4k[i].Equals(AeStrings[274], StringComparison.OrdinalIgnoreCase)) {
 							if (table.Ae1gwb[i] == 1) {
 								List<string> dateValues = table.AeQJzk[i];
 								int valueCount = dateValues.Count;
@@ -1956,7 +1956,7 @@ namespace PririTia.alleLix {
 			}
 			if (!keepHour) {
 				for (int i = 0; i < table.AeyB4k.Count; i++) {
-					if (layout != g[448] && table.AeyB4k[i].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+					if (layout != AeStrings[448] && table.AeyB4k[i].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 						if (table.Ae1gwb[i] == 1) {
 							try {
 								table.Ae4q3q1gb.Add(i, table.Aeygv(i));
@@ -1968,10 +1968,10 @@ namespace PririTia.alleLix {
 						break;
 					}
 				}
-			} else if (layout != g[439]) {
+			} else if (layout != AeStrings[439]) {
 				if (singleDate) {
 					for (int i = 0; i < table.AeyB4k.Count; i++) {
-						if (table.AeyB4k[i].Equals(g[533], StringComparison.OrdinalIgnoreCase)) {
+						if (table.AeyB4k[i].Equals(AeStrings[533], StringComparison.OrdinalIgnoreCase)) {
 							if (table.Ae1gwb[i] == 3) {
 								try {
 									table.AeQJzk.Add(i, table.AeYgb(i, dateFormat));
@@ -1986,7 +1986,7 @@ namespace PririTia.alleLix {
 				}
 				if (hourFormat != "yyyy-MM-dd") {
 					for (int i = 0; i < table.AeyB4k.Count; i++) {
-						if (table.AeyB4k[i].Equals(g[519], StringComparison.OrdinalIgnoreCase)) {
+						if (table.AeyB4k[i].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 							if (table.Ae1gwb[i] == 1) {
 								List<string> hourValues = table.AeQJzk[i];
 								int valueCount = hourValues.Count;
@@ -1996,7 +1996,7 @@ namespace PririTia.alleLix {
 										string hourText = hourValues[k];
 										DateTime parsedHour = DateTime.Today;
 										if (hourText!=null) {
-											parsed = DateTime.TryParseExact(hourText, g[553], System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out parsedHour);
+											parsed = DateTime.TryParseExact(hourText, AeStrings[553], System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out parsedHour);
 											if (parsed) {
 												hourValues[k] = parsedHour.ToString(hourFormat);
 											}

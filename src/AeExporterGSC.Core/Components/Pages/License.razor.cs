@@ -289,10 +289,10 @@ namespace PririTia
         {
             name = nm.Uri.Replace(nm.BaseUri, "/");
      
-            if (AePopupWindows.ContainsKey(name))
+            if (AeWindowQueue.ContainsKey(name))
             {
-                _popupWindow = AePopupWindows[name];
-                _aeLicenses = _popupWindow._aeLicenses;
+                _popupWindow = AeWindowQueue[name];
+                _aeLicenses = _popupWindow.Items;
             }
         }
         #endregion
@@ -307,13 +307,13 @@ namespace PririTia
 
                 try
                 {
-                    await Initialize(_popupWindow._aeCancel);
+                    await Initialize(_popupWindow.CancellationSource);
                 }
                 catch (Exception ex)
                 {
                     if (description_ != null) description_ = $"!Exception {ex.Message}";
                 }
-                if (!aeMobile) await aeSynchronizationContext;
+                if (!AirEnabled) await AeSyncContext;
                 IsBusy = false;
                 StateHasChanged();
             }
@@ -342,32 +342,32 @@ namespace PririTia
             await Task.Delay(50);
             try
             {
-                using (var cts = new aeLinkedCancellation(_popupWindow._aeCancel))
+                using (var cts = new OperationScope(_popupWindow.CancellationSource))
                 {
                     string tag_ = tag as string;
                     if (tag_.Equals("Cancel"))
                     {
-                        await _popupWindow.aeClose();
+                        await _popupWindow.Close();
                     }
                     else if (tag_.Equals("Help"))
                     {
-                        string function_ = aeString[1218];
-                        aeRunOpenUrl("https://help.vendor.example/function/" + function_ + aeHelpVersion);
+                        string function_ = AeStrings[1218];
+                        AeOpenBrowser("https://help.vendor.example/function/" + function_ + AeHelpTracking);
                     }
                     else if (tag_.Equals("OK"))
                     {
-                        if (UserConfigurationFolder != aeUserConfigurationFolder && !string.IsNullOrEmpty(UserConfigurationFolder))
+                        if (UserConfigurationFolder != AeTemplatesFolder && !string.IsNullOrEmpty(UserConfigurationFolder))
                         {
-                            string previousFolder = aeUserConfigurationFolder;
+                            string previousFolder = AeTemplatesFolder;
                             int tablesBefore = await DatabaseService.aeCountTablesAsync();
                             int recordsBefore = await DatabaseService.aeCountRecordsAsync();
                             try
                             {
                                 await DatabaseService.CloseAsync();
-                                string source = System.IO.Path.Combine(aeUserConfigurationFolder, aeDatabaseName + aeString[85]);
-                                string target = System.IO.Path.Combine(UserConfigurationFolder, aeDatabaseName + aeString[85]);
+                                string source = System.IO.Path.Combine(AeTemplatesFolder, aeDatabaseName + AeStrings[85]);
+                                string target = System.IO.Path.Combine(UserConfigurationFolder, aeDatabaseName + AeStrings[85]);
                                 System.IO.File.Copy(source, target);
-                                if (aeSaveSetting("UserConfig", UserConfigurationFolder)) aeUserConfigurationFolder = UserConfigurationFolder;
+                                if (AeConfigUpdate("UserConfig", UserConfigurationFolder)) AeTemplatesFolder = UserConfigurationFolder;
                             }
                             catch
                             {
@@ -375,33 +375,33 @@ namespace PririTia
                             int tablesAfter = await DatabaseService.aeCountTablesAsync();
                             int recordsAfter = await DatabaseService.aeCountRecordsAsync();
 
-                            if (UserConfigurationFolder != aeUserConfigurationFolder || tablesAfter != tablesBefore || recordsAfter != recordsBefore)
+                            if (UserConfigurationFolder != AeTemplatesFolder || tablesAfter != tablesBefore || recordsAfter != recordsBefore)
                             {
                                 IsBusy = false;
                                 StateHasChanged();
-                                await DialogService.AlertAsync(aeString[1219] + UserConfigurationFolder);
+                                await DialogService.AlertAsync(AeStrings[1219] + UserConfigurationFolder);
                                 IsBusy = true;
                                 StateHasChanged();
                                 UserConfigurationFolder = previousFolder;
-                                aeSaveSetting("UserConfig", previousFolder);
-                                aeUserConfigurationFolder = previousFolder;
+                                AeConfigUpdate("UserConfig", previousFolder);
+                                AeTemplatesFolder = previousFolder;
                             }
                             else
                             {
                                 IsBusy = false;
                                 StateHasChanged();
-                                await DialogService.AlertAsync(aeString[1220]);
+                                await DialogService.AlertAsync(AeStrings[1220]);
                                 IsBusy = true;
                                 StateHasChanged();
                             }
                         }
-                        if (UserDocumentsFolder != aeUserDocumentsFolder)
+                        if (UserDocumentsFolder != AeDocumentsFolder)
                         {
-                            aeUserDocumentsFolder = UserDocumentsFolder.Trim();
-                            aeSaveSetting("UserDocuments", aeUserDocumentsFolder);
+                            AeDocumentsFolder = UserDocumentsFolder.Trim();
+                            AeConfigUpdate("UserDocuments", AeDocumentsFolder);
                         }
-                        _popupWindow._aeResultLicenses = _aeLicenses;
-                        await _popupWindow.aeClose();
+                        _popupWindow.Answers = _aeLicenses;
+                        await _popupWindow.Close();
                     }
                 }
             }
@@ -409,7 +409,7 @@ namespace PririTia
             {
                 if (description_ != null) description_ = $"!Exception {ex.Message}";
             }
-            if (!aeMobile) await aeSynchronizationContext;
+            if (!AirEnabled) await AeSyncContext;
 
             IsBusy = false;
             StateHasChanged();
@@ -429,39 +429,39 @@ namespace PririTia
                 string tag_ = tag as string;
                 if (!string.IsNullOrEmpty(tag_))
                 {
-                    if (tag_.StartsWith(aeString[1221]))
+                    if (tag_.StartsWith(AeStrings[1221]))
                     {
-                        aeRunOpenUrl(tag_);
+                        AeOpenBrowser(tag_);
                     }
                     else
                     {
                         await InvokeAsync(StateHasChanged);
 
-                        if (!aeMobile) await aeSynchronizationContext;
+                        if (!AirEnabled) await AeSyncContext;
 
-                        if (tag_.Equals(aeString[1222]))
+                        if (tag_.Equals(AeStrings[1222]))
                         {
-                            using (var cts = new aeLinkedCancellation(_popupWindow._aeCancel))
+                            using (var cts = new OperationScope(_popupWindow.CancellationSource))
                             {
-                                UserDocumentsFolder = await _popupWindow.aeBrowseFolder(cts._aeCancel);
+                                UserDocumentsFolder = await _popupWindow.aeBrowseFolder(cts.LinkedSource);
                             }
                         }
-                        else if (tag_.Equals(aeString[1223]))
+                        else if (tag_.Equals(AeStrings[1223]))
                         {
-                            using (var cts = new aeLinkedCancellation(_popupWindow._aeCancel))
+                            using (var cts = new OperationScope(_popupWindow.CancellationSource))
                             {
-                                UserConfigurationFolder = await _popupWindow.aeBrowseFolder(cts._aeCancel);
+                                UserConfigurationFolder = await _popupWindow.aeBrowseFolder(cts.LinkedSource);
                             }
                         }
-                        else if (tag_.Equals(aeString[1224]))
+                        else if (tag_.Equals(AeStrings[1224]))
                         {
-                            aeRunOpenUrl(aeString[1225] + aeHelpVersion);
+                            AeOpenBrowser(AeStrings[1225] + AeHelpTracking);
                         }
-                        else if (tag_.Equals(aeString[1226]))
+                        else if (tag_.Equals(AeStrings[1226]))
                         {
-                            using (var cts = new aeLinkedCancellation(_popupWindow._aeCancel))
+                            using (var cts = new OperationScope(_popupWindow.CancellationSource))
                             {
-                                await ButtonAddinActivateOnClick(cts._aeCancel);
+                                await ButtonAddinActivateOnClick(cts.LinkedSource);
                             }
                         }
                     }
@@ -471,7 +471,7 @@ namespace PririTia
             {
                 if (description_ != null) description_ = $"!Exception {ex.Message}";
             }
-            if (!aeMobile) await aeSynchronizationContext;
+            if (!AirEnabled) await AeSyncContext;
 
             IsBusy = false;
             StateHasChanged();
@@ -484,9 +484,9 @@ namespace PririTia
         {
             get
             {
-                if (description_ == description) return aeString[1181];
-                else if (description_ == "...WAITING FOR MAIN WINDOW ACTION...") return aeString[1182];
-                else return aeString[1183];
+                if (description_ == description) return AeStrings[1181];
+                else if (description_ == "...WAITING FOR MAIN WINDOW ACTION...") return AeStrings[1182];
+                else return AeStrings[1183];
             }
         }
 
@@ -573,21 +573,21 @@ namespace PririTia
         {
             get
             {
-                return aeCheckForUpdates(aeLicense.XLhaeLatestVersion, XXaeLastVersion);
+                return AeIsNewerVersion(AeStaticRef.AeLatestVersion, AeCoreVersion);
             }
         }
         public string AvailableVersion
         {
             get
             {
-                return aeLicense.XLhaeLatestVersion;
+                return AeStaticRef.AeLatestVersion;
             }
         }
         public string LastVersion
         {
             get
             {
-                return XXaeLastVersion;
+                return AeCoreVersion;
             }
         }
         public string ActivateKey
@@ -624,7 +624,7 @@ namespace PririTia
         {
             get
             {
-                return aeString[1229] + aeVersionMessage;
+                return AeStrings[1229] + AeExtensionNameFriendly;
             }
         }
         public string DownloadCompleted { get; set; } = null;
@@ -632,7 +632,7 @@ namespace PririTia
 
         #region [Fields]
         private bool _multipleSelection = true;
-        private string _userConfigurationFolder = aeUserConfigurationFolder;
+        private string _userConfigurationFolder = AeTemplatesFolder;
         private string _userDocumentsFolder = aeUserDocumentsFolder;
         private string _activateKey = XXaeLicenseKey;
         private string _keyError = aeLicense.XLhaeErrorMessage;

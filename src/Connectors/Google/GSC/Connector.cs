@@ -14,12 +14,12 @@ namespace PririTia.alleLix
         {
             try
             {
-                if ((dateFormat.Contains(aeCore.g[121]) == true) && (dateFormat.Contains(aeCore.g[122]) == true) && (dateFormat.Contains(aeCore.g[123]) == true) && ((String.IsNullOrEmpty(startDate) == true) || (dateFormat.Length == startDate.Length)) && ((String.IsNullOrEmpty(endDate) == true) || (dateFormat.Length == endDate.Length)) && ((String.IsNullOrEmpty(startDate) == true) || (String.IsNullOrEmpty(endDate) == true)))
+                if ((dateFormat.Contains(aeCore.AeStrings[121]) == true) && (dateFormat.Contains(aeCore.AeStrings[122]) == true) && (dateFormat.Contains(aeCore.AeStrings[123]) == true) && ((String.IsNullOrEmpty(startDate) == true) || (dateFormat.Length == startDate.Length)) && ((String.IsNullOrEmpty(endDate) == true) || (dateFormat.Length == endDate.Length)) && ((String.IsNullOrEmpty(startDate) == true) || (String.IsNullOrEmpty(endDate) == true)))
                 {
-                    string periodCountText = AeQZGx.Ae8qqx0b(aeCore.g[124]);
-                    string periodUnit = AeQZGx.Ae8qqx0b(aeCore.g[125]);
+                    string periodCountText = AeQZGx.Ae8qqx0b(aeCore.AeStrings[124]);
+                    string periodUnit = AeQZGx.Ae8qqx0b(aeCore.AeStrings[125]);
                     int periodCount = 0, year = 0, month = 0, day = 0;
-                    int yearIndex = dateFormat.IndexOf(aeCore.g[409]), monthIndex = dateFormat.IndexOf(aeCore.g[410]), dayIndex = dateFormat.IndexOf(aeCore.g[411]);
+                    int yearIndex = dateFormat.IndexOf(aeCore.AeStrings[409]), monthIndex = dateFormat.IndexOf(aeCore.AeStrings[410]), dayIndex = dateFormat.IndexOf(aeCore.AeStrings[411]);
                     bool parsed = Int32.TryParse(periodCountText, out periodCount);
                     if (parsed == false) return;
                     if (!String.IsNullOrEmpty(startDate))
@@ -28,19 +28,19 @@ namespace PririTia.alleLix
                         parsed = Int32.TryParse(startDate.Substring(monthIndex, 2), out month);
                         parsed = Int32.TryParse(startDate.Substring(dayIndex, 2), out day);
                         DateTime start = new DateTime(year, month, day);
-                        if (periodUnit == aeCore.g[126])
+                        if (periodUnit == aeCore.AeStrings[126])
                         {
                             endDate = start.AddDays(periodCount - 1).ToString(dateFormat);
                         }
-                        else if (periodUnit == aeCore.g[127])
+                        else if (periodUnit == aeCore.AeStrings[127])
                         {
                             endDate = start.AddDays((periodCount * 7) - 1).ToString(dateFormat);
                         }
-                        else if (periodUnit == aeCore.g[128])
+                        else if (periodUnit == aeCore.AeStrings[128])
                         {
                             endDate = start.AddMonths(periodCount).AddDays(-1).ToString(dateFormat);
                         }
-                        else if (periodUnit == aeCore.g[129])
+                        else if (periodUnit == aeCore.AeStrings[129])
                         {
                             int quarterYear = start.Year, startMonth = start.Month, quarter = 0;
                             if (startMonth < 4) quarter = 1; else if (startMonth < 7) quarter = 2; else if (startMonth < 10) quarter = 3; else quarter = 4;
@@ -70,7 +70,7 @@ namespace PririTia.alleLix
                                 endDate = new DateTime(quarterYear, 12, 31).ToString(dateFormat);
                             }
                         }
-                        else if (periodUnit == aeCore.g[130])
+                        else if (periodUnit == aeCore.AeStrings[130])
                         {
                             endDate = start.AddYears(periodCount).AddDays(-1).ToString(dateFormat);
                         }
@@ -81,19 +81,19 @@ namespace PririTia.alleLix
                         parsed = Int32.TryParse(endDate.Substring(monthIndex, 2), out month);
                         parsed = Int32.TryParse(endDate.Substring(dayIndex, 2), out day);
                         DateTime end = new DateTime(year, month, day);
-                        if (periodUnit == aeCore.g[126])
+                        if (periodUnit == aeCore.AeStrings[126])
                         {
                             startDate = end.AddDays(-(periodCount - 1)).ToString(dateFormat);
                         }
-                        else if (periodUnit == aeCore.g[127])
+                        else if (periodUnit == aeCore.AeStrings[127])
                         {
                             startDate = end.AddDays(-((periodCount * 7) - 1)).ToString(dateFormat);
                         }
-                        else if (periodUnit == aeCore.g[128])
+                        else if (periodUnit == aeCore.AeStrings[128])
                         {
                             startDate = end.AddDays(1).AddMonths(-periodCount).ToString(dateFormat);
                         }
-                        else if (periodUnit == aeCore.g[129])
+                        else if (periodUnit == aeCore.AeStrings[129])
                         {
                             int quarterYear = end.Year, endMonth = end.Month, quarter = 0;
                             if (endMonth < 4) quarter = 1; else if (endMonth < 7) quarter = 2; else if (endMonth < 10) quarter = 3; else quarter = 4;
@@ -123,7 +123,7 @@ namespace PririTia.alleLix
                                 startDate = new DateTime(quarterYear, 10, 1).ToString(dateFormat);
                             }
                         }
-                        else if (periodUnit == aeCore.g[130])
+                        else if (periodUnit == aeCore.AeStrings[130])
                         {
                             startDate = end.AddDays(1).AddYears(-periodCount).ToString(dateFormat);
                         }
@@ -134,9 +134,9 @@ namespace PririTia.alleLix
             {
             }
         }
-        internal static async Task<AeQQz0k> Ae5k3g(string url, string accessToken, string requestBody, bool includeTotals, CancellationTokenSource cts)
+        internal static async Task<ColumnTable> Ae5k3g(string url, string accessToken, string requestBody, bool includeTotals, CancellationTokenSource cts)
         {
-            AeQQz0k result = new AeQQz0k();
+            ColumnTable result = new ColumnTable();
             if (cts.IsCancellationRequested == true) return result;
             try
             {
@@ -145,24 +145,24 @@ namespace PririTia.alleLix
                     return result;
                 }
                 await Ae8qK2jB();
-                string response = await aeCore.Aeq7kZK("POST", url, accessToken, null, "application/json", requestBody, false, 100, aeCore.g[1158], cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequest("POST", url, accessToken, null, "application/json", requestBody, false, 100, aeCore.AeStrings[1158], cts).ConfigureAwait(false);
                 if (String.IsNullOrEmpty(response))
                 {
-                    response = aeCore.g[1159];
+                    response = aeCore.AeStrings[1159];
                 }
                 if (response[0] == '!')
                 {
-                    result = aeCore.AeVj3q(response);
+                    result = aeCore.AeErrorListTable(response);
                     result.Ae1q7b3j1b = response;
                     return result;
                 }
-                AeYyY parser = new AeYyY();
-                result = parser.Aev0z(response, aeCore.g[474]);
+                JsonTableReader parser = new JsonTableReader();
+                result = parser.Read(response, aeCore.AeStrings[474]);
                 result.Ae1q7b3j1b = "OK";
                 if (includeTotals == true)
                 {
-                    AeQQz0k totals = new AeQQz0k();
-                    totals = parser.Aev0z(response, aeCore.g[1160]);
+                    ColumnTable totals = new ColumnTable();
+                    totals = parser.Read(response, aeCore.AeStrings[1160]);
                     if (totals.AeQJzk.ContainsKey(0))
                     {
                         result.addColumn(totals.AeQJzk[0], totals.AeyB4k[0]);
@@ -172,7 +172,7 @@ namespace PririTia.alleLix
             }
             catch (OperationCanceledException)
             {
-                result.Ae1q7b3j1b = aeCore.g[0];
+                result.Ae1q7b3j1b = aeCore.AeStrings[0];
             }
             catch (Exception ex)
             {
@@ -181,14 +181,14 @@ namespace PririTia.alleLix
             return result;
         }
         public static Dictionary<string, string> Aeqq4gv { get; set; } = new Dictionary<string, string>();
-        internal ConcurrentDictionary<int, AeQQz0k> AeQqZz = new ConcurrentDictionary<int, AeQQz0k>();
+        internal ConcurrentDictionary<int, ColumnTable> AeQqZz = new ConcurrentDictionary<int, ColumnTable>();
         public static Dictionary<string, string> AeVBX { get; set; } = new Dictionary<string, string>();
-        AeQY1y4q AeqbJ9z = new AeQY1y4q();
+        AeJsonDecoder AeqbJ9z = new AeJsonDecoder();
         private static DateTime AeQ7qGY { get; set; } = DateTime.Now;
-        internal List<PririTia.alleLix.Item> Ae7wBK { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.g[274], aeCore.g[529]), new Item(aeCore.g[519], aeCore.g[582]), new Item(aeCore.g[465], aeCore.g[537]), new Item(aeCore.g[494], aeCore.g[547]), new Item(aeCore.g[490], aeCore.g[549]), new Item(aeCore.g[466], aeCore.g[550]), new Item(aeCore.g[501], aeCore.g[544]) };
-        internal List<PririTia.alleLix.Item> AeQq9k0y { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.g[560], aeCore.g[583]), new Item(aeCore.g[565], aeCore.g[584]), new Item(aeCore.g[566], aeCore.g[585]), new Item(aeCore.g[567], aeCore.g[586]) };
-        internal static List<PririTia.alleLix.Item> Ae9qk9b0x { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.g[467], aeCore.g[587]), new Item(aeCore.g[468], aeCore.g[588]), new Item(aeCore.g[469], aeCore.g[589]), new Item(aeCore.g[470], aeCore.g[590]), new Item(aeCore.g[471], aeCore.g[591]), new Item(aeCore.g[472], aeCore.g[592]) };
-        internal static List<PririTia.alleLix.Item> Ae0q8qjk { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.g[505], aeCore.g[593]), new Item(aeCore.g[506], aeCore.g[594]), new Item(aeCore.g[507], aeCore.g[595]) };
+        internal List<PririTia.alleLix.Item> Ae7wBK { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[274], aeCore.AeStrings[529]), new Item(aeCore.AeStrings[519], aeCore.AeStrings[582]), new Item(aeCore.AeStrings[465], aeCore.AeStrings[537]), new Item(aeCore.AeStrings[494], aeCore.AeStrings[547]), new Item(aeCore.AeStrings[490], aeCore.AeStrings[549]), new Item(aeCore.AeStrings[466], aeCore.AeStrings[550]), new Item(aeCore.AeStrings[501], aeCore.AeStrings[544]) };
+        internal List<PririTia.alleLix.Item> AeQq9k0y { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[560], aeCore.AeStrings[583]), new Item(aeCore.AeStrings[565], aeCore.AeStrings[584]), new Item(aeCore.AeStrings[566], aeCore.AeStrings[585]), new Item(aeCore.AeStrings[567], aeCore.AeStrings[586]) };
+        internal static List<PririTia.alleLix.Item> Ae9qk9b0x { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[467], aeCore.AeStrings[587]), new Item(aeCore.AeStrings[468], aeCore.AeStrings[588]), new Item(aeCore.AeStrings[469], aeCore.AeStrings[589]), new Item(aeCore.AeStrings[470], aeCore.AeStrings[590]), new Item(aeCore.AeStrings[471], aeCore.AeStrings[591]), new Item(aeCore.AeStrings[472], aeCore.AeStrings[592]) };
+        internal static List<PririTia.alleLix.Item> Ae0q8qjk { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[505], aeCore.AeStrings[593]), new Item(aeCore.AeStrings[506], aeCore.AeStrings[594]), new Item(aeCore.AeStrings[507], aeCore.AeStrings[595]) };
         public static Aeqkwz AeQZGx { get; set; } = null;
         string Ae8k2vx = String.Empty;
         internal static List<string> AeV2vY { get; set; } = new List<string>();
@@ -209,7 +209,7 @@ namespace PririTia.alleLix
             get
             {
                 Type type = typeof(PririTia.aeConnectorWebmasterTools.Connector);
-                return type.Namespace.Replace(aeCore.g[35], String.Empty);
+                return type.Namespace.Replace(aeCore.AeStrings[35], String.Empty);
             }
         }
         public static string AeXgg { get; } = "Google Search";
@@ -231,8 +231,8 @@ namespace PririTia.alleLix
             if (cts.IsCancellationRequested == true) return null;
             Aeg0gx = true;
             object result = null;
-            if (Ae8qWkK == aeCore.g[1165]) result = await Ae7jGx(Aeq8bK7y, cts);
-            else if (Ae8qWkK == aeCore.g[1166]) result = await Ae1qzZ(Aeq8bK7y, cts);
+            if (Ae8qWkK == aeCore.AeStrings[1165]) result = await Ae7jGx(Aeq8bK7y, cts);
+            else if (Ae8qWkK == aeCore.AeStrings[1166]) result = await Ae1qzZ(Aeq8bK7y, cts);
             return result;
         }
         internal static string Ae0vyz => AeGoogle("https://www.googleapis.com/webmasters/v3/");
@@ -248,49 +248,49 @@ namespace PririTia.alleLix
             get
             {
                 NameValueCollection headers = new NameValueCollection();
-                headers.Add(aeCore.g[1167], aeCore.g[1168]);
+                headers.Add(aeCore.AeStrings[1167], aeCore.AeStrings[1168]);
                 return headers;
             }
         }
-        internal async Task<AeQQz0k> AeX5yJ(string listType, StringBuilder url, string account, CancellationTokenSource cts)
+        internal async Task<ColumnTable> AeX5yJ(string listType, StringBuilder url, string account, CancellationTokenSource cts)
         {
-            AeQQz0k result = new AeQQz0k();
+            ColumnTable result = new ColumnTable();
             if (cts.IsCancellationRequested == true) return result;
             NameValueCollection headers = new NameValueCollection();
             string body = String.Empty;
             try
             {
-                AeQY1y4q json = new AeQY1y4q();
+                AeJsonDecoder json = new AeJsonDecoder();
                 aeTable table = new aeTable();
                 string accessToken = await AeqJzB.Ae7qbJ(account, false, cts);
-                if (String.IsNullOrEmpty(accessToken)) return aeCore.AeVj3q(aeCore.g[417] + aeCore.Ae5qkX3k + account);
+                if (String.IsNullOrEmpty(accessToken)) return aeCore.AeErrorListTable(aeCore.AeStrings[417] + aeCore.AeContinuation + account);
                 await Ae8qK2jB();
-                string response = await aeCore.Aeq7kZK("GET", url.ToString(), accessToken, null, "application/json", null, false, 100, aeCore.g[1169] + listType, cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequest("GET", url.ToString(), accessToken, null, "application/json", null, false, 100, aeCore.AeStrings[1169] + listType, cts).ConfigureAwait(false);
                 if (String.IsNullOrEmpty(response))
                 {
-                    response = "!Error " + aeCore.g[1170];
+                    response = "!Error " + aeCore.AeStrings[1170];
                 }
                 if (response[0] == '!')
                 {
-                    return aeCore.AeVj3q(response);
+                    return aeCore.AeErrorListTable(response);
                 }
                 Hashtable hashtable;
-                object parsed = AeqWX8j.AeqzK6x(response);
+                object parsed = JsonTreeReader.Read(response);
                 if (parsed.GetType() == typeof(Hashtable))
                 {
                     try
                     {
-                        if (listType == aeCore.g[554])
+                        if (listType == aeCore.AeStrings[554])
                         {
                             hashtable = (Hashtable)parsed;
-                            object[,] rows = json.JsonDecode(response, aeCore.g[1171], String.Empty);
-                            result = new AeQQz0k(rows, true);
+                            object[,] rows = json.JsonDecode(response, aeCore.AeStrings[1171], String.Empty);
+                            result = new ColumnTable(rows, true);
                         }
-                        else if (listType == aeCore.g[1172])
+                        else if (listType == aeCore.AeStrings[1172])
                         {
                             hashtable = (Hashtable)parsed;
-                            object[,] rows = json.JsonDecode(response, aeCore.g[1173], String.Empty);
-                            result = new AeQQz0k(rows, true);
+                            object[,] rows = json.JsonDecode(response, aeCore.AeStrings[1173], String.Empty);
+                            result = new ColumnTable(rows, true);
                         }
                     }
                     catch
@@ -300,8 +300,8 @@ namespace PririTia.alleLix
             }
             catch (Exception e)
             {
-                if (cts.IsCancellationRequested) { return aeCore.AeVj3q(aeCore.g[0]); }
-                return aeCore.AeVj3q("!Error " + aeCore.Ae5qkX3k + e?.Message);
+                if (cts.IsCancellationRequested) { return aeCore.AeErrorListTable(aeCore.AeStrings[0]); }
+                return aeCore.AeErrorListTable("!Error " + aeCore.AeContinuation + e?.Message);
             }
             return result;
         }
@@ -317,35 +317,35 @@ namespace PririTia.alleLix
                 StringBuilder url = new StringBuilder();
                 string text = String.Empty;
                 string method = "POST";
-                url.Append(Ae0vyz).Append(aeCore.g[520]);
+                url.Append(Ae0vyz).Append(aeCore.AeStrings[520]);
                 url.Append(Uri.EscapeDataString(siteUrl));
-                url.Append(aeCore.g[521]);
-                url.Append(aeCore.g[522]);
+                url.Append(aeCore.AeStrings[521]);
+                url.Append(aeCore.AeStrings[522]);
                 body.Append("{\"startDate\":\"");
                 body.Append(DateTime.Today.AddDays(-10).ToString("yyyy-MM-dd"));
                 body.Append("\",\"endDate\":\"");
                 body.Append(DateTime.Today.ToString("yyyy-MM-dd"));
                 body.Append("\",\"dimensions\":[\"date\"]");
                 if (freshData) body.Append(",\"dataState\":\"all\"");
-                body.Append(aeCore.g[558]);
-                AeQY1y4q json = new AeQY1y4q();
+                body.Append(aeCore.AeStrings[558]);
+                AeJsonDecoder json = new AeJsonDecoder();
                 await Ae8qK2jB();
-                string response = await aeCore.Aeq7kZK(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.g[1174], cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.AeStrings[1174], cts).ConfigureAwait(false);
                 if (String.IsNullOrEmpty(response) || response[0] == '!')
                 {
                     return lastDate;
                 }
                 Hashtable hashtable;
-                object parsed = AeqWX8j.AeqzK6x(response);
+                object parsed = JsonTreeReader.Read(response);
                 if (parsed.GetType() == typeof(Hashtable))
                 {
                     try
                     {
                         hashtable = (Hashtable)parsed;
-                        object[,] rows = json.JsonDecode(response, aeCore.g[474], String.Empty);
+                        object[,] rows = json.JsonDecode(response, aeCore.AeStrings[474], String.Empty);
                         if (rows.GetLength(0) > 1)
                         {
-                            if (rows[0, 0].ToString() == aeCore.g[559])
+                            if (rows[0, 0].ToString() == aeCore.AeStrings[559])
                             {
                                 string lastDateText = rows[rows.GetLength(0) - 1, 0].ToString();
                                 lastDate = DateTime.ParseExact(lastDateText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
@@ -369,26 +369,26 @@ namespace PririTia.alleLix
             if (cts.IsCancellationRequested == true) return countries;
             string method = "POST";
             StringBuilder url = new StringBuilder();
-            url.Append(Ae0vyz).Append(aeCore.g[520]);
+            url.Append(Ae0vyz).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
-            url.Append(aeCore.g[521]);
-            url.Append(aeCore.g[522]);
+            url.Append(aeCore.AeStrings[521]);
+            url.Append(aeCore.AeStrings[522]);
             StringBuilder body = new StringBuilder();
             body.Append("{\"startDate\":\"");
             body.Append(startDate);
             body.Append("\",\"endDate\":\"");
             body.Append(endDate);
             body.Append("\",\"dimensions\":[\"country\"]");
-            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.g[420], filters)).Append(aeCore.g[504]);
+            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.AeStrings[420], filters)).Append(aeCore.AeStrings[504]);
             body.Append(",\"rowLimit\":" + rowLimit.ToString());
-            body.Append(aeCore.g[558]);
+            body.Append(aeCore.AeStrings[558]);
             List<string> dimensions = new List<string>();
-            dimensions.Add(aeCore.g[494]);
-            AeQQz0k template = new AeQQz0k();
+            dimensions.Add(aeCore.AeStrings[494]);
+            ColumnTable template = new ColumnTable();
             AeQqZz.Clear();
             await Ae3v2qj(accessToken, method, url, body, -1, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
             if (AeQqZz.Count != 1) return countries;
-            AeQQz0k table = AeQqZz[-1];
+            ColumnTable table = AeQqZz[-1];
             return table.AeQJzk[0];
         }
         async Task<List<string>> Aej5kq(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
@@ -397,25 +397,25 @@ namespace PririTia.alleLix
             if (cts.IsCancellationRequested == true) return appearances;
             string method = "POST";
             StringBuilder url = new StringBuilder();
-            url.Append(Ae0vyz).Append(aeCore.g[520]);
+            url.Append(Ae0vyz).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
-            url.Append(aeCore.g[521]);
-            url.Append(aeCore.g[522]);
+            url.Append(aeCore.AeStrings[521]);
+            url.Append(aeCore.AeStrings[522]);
             StringBuilder body = new StringBuilder();
             body.Append("{\"startDate\":\"");
             body.Append(startDate);
             body.Append("\",\"endDate\":\"");
             body.Append(endDate);
             body.Append("\",\"dimensions\":[\"searchAppearance\"]");
-            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.g[420], filters)).Append(aeCore.g[504]);
-            body.Append(aeCore.g[558]);
+            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.AeStrings[420], filters)).Append(aeCore.AeStrings[504]);
+            body.Append(aeCore.AeStrings[558]);
             List<string> dimensions = new List<string>();
-            dimensions.Add(aeCore.g[501]);
-            AeQQz0k template = new AeQQz0k();
+            dimensions.Add(aeCore.AeStrings[501]);
+            ColumnTable template = new ColumnTable();
             AeQqZz.Clear();
             await Ae3v2qj(accessToken, method, url, body, -2, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
             if (AeQqZz.Count != 1) return appearances;
-            AeQQz0k table = AeQqZz[-2];
+            ColumnTable table = AeQqZz[-2];
             return table.AeQJzk[0];
         }
         async Task<List<string>> AeyJ6k(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
@@ -424,26 +424,26 @@ namespace PririTia.alleLix
             if (cts.IsCancellationRequested == true) return pages;
             string method = "POST";
             StringBuilder url = new StringBuilder();
-            url.Append(Ae0vyz).Append(aeCore.g[520]);
+            url.Append(Ae0vyz).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
-            url.Append(aeCore.g[521]);
-            url.Append(aeCore.g[522]);
+            url.Append(aeCore.AeStrings[521]);
+            url.Append(aeCore.AeStrings[522]);
             StringBuilder body = new StringBuilder();
             body.Append("{\"startDate\":\"");
             body.Append(startDate);
             body.Append("\",\"endDate\":\"");
             body.Append(endDate);
             body.Append("\",\"dimensions\":[\"page\"]");
-            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.g[420], filters)).Append(aeCore.g[504]);
+            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.AeStrings[420], filters)).Append(aeCore.AeStrings[504]);
             body.Append(",\"rowLimit\":" + rowLimit.ToString());
-            body.Append(aeCore.g[558]);
+            body.Append(aeCore.AeStrings[558]);
             List<string> dimensions = new List<string>();
-            dimensions.Add(aeCore.g[490]);
-            AeQQz0k template = new AeQQz0k();
+            dimensions.Add(aeCore.AeStrings[490]);
+            ColumnTable template = new ColumnTable();
             AeQqZz.Clear();
             await Ae3v2qj(accessToken, method, url, body, -2, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
             if (AeQqZz.Count != 1) return pages;
-            AeQQz0k table = AeQqZz[-2];
+            ColumnTable table = AeQqZz[-2];
             return table.AeQJzk[0];
         }
         async Task<List<string>> AevgJ(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
@@ -452,26 +452,26 @@ namespace PririTia.alleLix
             if (cts.IsCancellationRequested == true) return queries;
             string method = "POST";
             StringBuilder url = new StringBuilder();
-            url.Append(Ae0vyz).Append(aeCore.g[520]);
+            url.Append(Ae0vyz).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
-            url.Append(aeCore.g[521]);
-            url.Append(aeCore.g[522]);
+            url.Append(aeCore.AeStrings[521]);
+            url.Append(aeCore.AeStrings[522]);
             StringBuilder body = new StringBuilder();
             body.Append("{\"startDate\":\"");
             body.Append(startDate);
             body.Append("\",\"endDate\":\"");
             body.Append(endDate);
             body.Append("\",\"dimensions\":[\"query\"]");
-            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.g[420], filters)).Append(aeCore.g[504]);
+            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.AeStrings[420], filters)).Append(aeCore.AeStrings[504]);
             body.Append(",\"rowLimit\":" + rowLimit.ToString());
-            body.Append(aeCore.g[558]);
+            body.Append(aeCore.AeStrings[558]);
             List<string> dimensions = new List<string>();
-            dimensions.Add(aeCore.g[466]);
-            AeQQz0k template = new AeQQz0k();
+            dimensions.Add(aeCore.AeStrings[466]);
+            ColumnTable template = new ColumnTable();
             AeQqZz.Clear();
             await Ae3v2qj(accessToken, method, url, body, -3, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
             if (AeQqZz.Count != 1) return queries;
-            AeQQz0k table = AeQqZz[-3];
+            ColumnTable table = AeQqZz[-3];
             return table.AeQJzk[0];
         }
         private static async Task Ae8qK2jB()

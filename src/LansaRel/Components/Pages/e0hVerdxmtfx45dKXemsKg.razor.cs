@@ -11,7 +11,7 @@ namespace PririTia
     {
         private async Task AeXq9x()
         {
-            if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+            if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
             if (Ae5vbz != null)
             {
                 var dataList = Ae5vbz.GetDataList();
@@ -19,10 +19,10 @@ namespace PririTia
                 List<string> list = new List<string>();
                 for (int i = 0; i < AeXk4w.Count; i++)
                 {
-                    if (AeQzBX == aeCore.g[1324]) list.Add((AeXk4w[i]));
+                    if (AeQzBX == aeCore.AeStrings[1324]) list.Add((AeXk4w[i]));
                     else list.Add(aeCore.IndexToLetters(i) + " (" + AeXk4w[i] + ")");
                 }
-                if (AeQzBX == aeCore.g[1327]) list.Add("ZZZ (LastColumn)");
+                if (AeQzBX == aeCore.AeStrings[1327]) list.Add("ZZZ (LastColumn)");
                 await ((SfDropDownBase<string>)Ae5vbz).AddItemsAsync(list);
                 var ret1 = await Ae0jKZ();
                 if (ret1 != null)
@@ -34,11 +34,11 @@ namespace PririTia
                     }
                 }
             }
-            using (AeQX2xW scope = new(AeqYBz.AeJzkX))
+            using (OperationScope scope = new(AeqYBz.CancellationSource))
             {
                 await Ae6jJ0g();
-                await AeJKX(scope.AeJzkX);
-                await AeqYBz.Ae7gWG.Aex6q4q(scope.AeJzkX);
+                await AeJKX(scope.LinkedSource);
+                await AeqYBz.Engine.Aex6q4q(scope.LinkedSource);
             }
         }
 
@@ -56,7 +56,7 @@ namespace PririTia
                     try
                     {
                         Aeqgg = (bool)args.Value;
-                        using (AeQX2xW scope = new(AeqYBz.AeJzkX))
+                        using (OperationScope scope = new(AeqYBz.CancellationSource))
                         {
                             List<string> menu = new();
                             string oldvalue = AeQXv;
@@ -92,7 +92,7 @@ namespace PririTia
                 }
                 finally
                 {
-                    if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+                    if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
                     IsBusy = false;
                     StateHasChanged();
                 }
@@ -112,11 +112,11 @@ namespace PririTia
                     try
                     {
                         Aevk = args?.ItemData;
-                        using (AeQX2xW scope = new(AeqYBz.AeJzkX))
+                        using (OperationScope scope = new(AeqYBz.CancellationSource))
                         {
                             await Ae6jJ0g();
-                            await AeJKX(scope.AeJzkX);
-                            await AeqYBz.Ae7gWG.Aex6q4q(scope.AeJzkX);
+                            await AeJKX(scope.LinkedSource);
+                            await AeqYBz.Engine.Aex6q4q(scope.LinkedSource);
                         }
                     }
                     catch (Exception ex)
@@ -126,7 +126,7 @@ namespace PririTia
                 }
                 finally
                 {
-                    if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+                    if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
                     IsBusy = false;
                     StateHasChanged();
                 }
@@ -147,11 +147,11 @@ namespace PririTia
                     {
                         IEnumerable<string> menu = args.Value;
                         Aeq7kg = menu.ToArray();
-                        if (Aeq7kg.Length != 0) using (AeQX2xW scope = new(AeqYBz.AeJzkX))
+                        if (Aeq7kg.Length != 0) using (OperationScope scope = new(AeqYBz.CancellationSource))
                         {
-                            if(AeQg8z[0].EndsWith(aeCore.g[131])) Ae4j1x5x = false; else Ae4j1x5x = true;
+                            if(AeQg8z[0].EndsWith(aeCore.AeStrings[131])) Ae4j1x5x = false; else Ae4j1x5x = true;
 
-                            string[] parts = AeQg8z[0].Split(new[] { aeCore.Ae5qkX3k }, StringSplitOptions.None);
+                            string[] parts = AeQg8z[0].Split(new[] { aeCore.AeContinuation }, StringSplitOptions.None);
                             if(parts.Length > 2)
                             {
                                 if(Ae4j1x5x) { 
@@ -168,7 +168,7 @@ namespace PririTia
                                     foreach(string i in AexBb)
                                     {
                                         string i1 = i;
-                                        if(i1 != null && i1.Contains(aeCore.g[427])) i1 = i1.Substring(0, i1.IndexOf(aeCore.g[427]));
+                                        if(i1 != null && i1.Contains(aeCore.AeStrings[427])) i1 = i1.Substring(0, i1.IndexOf(aeCore.AeStrings[427]));
                                         if(parts[0] == i1)
                                         {
                                             AeQXv = i;
@@ -186,7 +186,7 @@ namespace PririTia
                 }
                 finally
                 {
-                    if (!aeCore.Ae4q3z0kZ) await aeCore.AeQ8jz7v;
+                    if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
                     IsBusy = false;
                     StateHasChanged();
                 }

@@ -19,8 +19,8 @@ namespace PririTia.alleLix
     {
 
         #region .......................................................... QUERY INPUT ELEMENTS   ..........................................................
-        string[] Aeqjjw = new string[] { aeCore.g[519], aeCore.g[274], aeCore.g[465], aeCore.g[494], aeCore.g[490], aeCore.g[466], aeCore.g[501] };
-        string[] AeqbGW = new string[] { aeCore.g[560], aeCore.g[565], aeCore.g[566], aeCore.g[567] };
+        string[] Aeqjjw = new string[] { aeCore.AeStrings[519], aeCore.AeStrings[274], aeCore.AeStrings[465], aeCore.AeStrings[494], aeCore.AeStrings[490], aeCore.AeStrings[466], aeCore.AeStrings[501] };
+        string[] AeqbGW = new string[] { aeCore.AeStrings[560], aeCore.AeStrings[565], aeCore.AeStrings[566], aeCore.AeStrings[567] };
 
         public string AeY3vW { get; set; } = description;
         public string StatusText => AeY3vW;
@@ -55,35 +55,35 @@ namespace PririTia.alleLix
         public ObservableCollection<string> WebmasterPropertiesValues => AeXJ6y;
         private string Ae8wj =	null;
         private string Ae8k5gv =	null;
-        public ObservableCollection<Item> Aej6w6v { get; set; } = new ObservableCollection<Item>(new List<Item>() { new Item(aeCore.g[1509], aeCore.g[1509]), new Item(aeCore.g[1514], aeCore.g[1641]), new Item(aeCore.g[1515], aeCore.g[1642]), new Item(aeCore.g[1516], aeCore.g[1643]), new Item(aeCore.g[1517], aeCore.g[1644]), new Item(aeCore.g[1512], aeCore.g[1645]), new Item(aeCore.g[1513], aeCore.g[1646]), new Item(aeCore.g[189], aeCore.g[189]), new Item(aeCore.g[537], aeCore.g[537]), new Item(aeCore.g[541], aeCore.g[541]), new Item(aeCore.g[1518], aeCore.g[544]), new Item(aeCore.g[1519], aeCore.g[1647]), new Item(aeCore.g[1520], aeCore.g[1648]), new Item(aeCore.g[1521], aeCore.g[1649]) });
+        public ObservableCollection<Item> Aej6w6v { get; set; } = new ObservableCollection<Item>(new List<Item>() { new Item(aeCore.AeStrings[1509], aeCore.AeStrings[1509]), new Item(aeCore.AeStrings[1514], aeCore.AeStrings[1641]), new Item(aeCore.AeStrings[1515], aeCore.AeStrings[1642]), new Item(aeCore.AeStrings[1516], aeCore.AeStrings[1643]), new Item(aeCore.AeStrings[1517], aeCore.AeStrings[1644]), new Item(aeCore.AeStrings[1512], aeCore.AeStrings[1645]), new Item(aeCore.AeStrings[1513], aeCore.AeStrings[1646]), new Item(aeCore.AeStrings[189], aeCore.AeStrings[189]), new Item(aeCore.AeStrings[537], aeCore.AeStrings[537]), new Item(aeCore.AeStrings[541], aeCore.AeStrings[541]), new Item(aeCore.AeStrings[1518], aeCore.AeStrings[544]), new Item(aeCore.AeStrings[1519], aeCore.AeStrings[1647]), new Item(aeCore.AeStrings[1520], aeCore.AeStrings[1648]), new Item(aeCore.AeStrings[1521], aeCore.AeStrings[1649]) });
         public ObservableCollection<Item> MultiQueryTypes => Aej6w6v;
-        private string Aeb5z =	aeCore.g[1509];
+        private string Aeb5z =	aeCore.AeStrings[1509];
         private string _tableName { get => Aeb5z; set => Aeb5z = value; }
         private bool AeKv7j =	false;
         private bool AeJb9z = false;
         private bool Aexz6y =	false;
         #endregion
         #region ...... Agregate data by (1st level, 2nd level...)
-        private string AeV7bV =	aeCore.g[1454];
-        public ObservableCollection<string> AeVXj { get; set; } = new ObservableCollection<string>(new List<string>() { aeCore.g[1650],aeCore.g[1522]});
+        private string AeV7bV =	aeCore.AeStrings[1454];
+        public ObservableCollection<string> AeVXj { get; set; } = new ObservableCollection<string>(new List<string>() { aeCore.AeStrings[1650],aeCore.AeStrings[1522]});
         public ObservableCollection<string> MultiQueryPeriods => AeVXj;
-        private string AeqYj =	aeCore.g[1650];
+        private string AeqYj =	aeCore.AeStrings[1650];
         private string _OutputModeResult { get => AeqYj; set => AeqYj = value; }
-        public ObservableCollection<Item> Ae8w8qK { get; set; } = new ObservableCollection<Item>(new List<Item>() { new Item(aeCore.g[1523], aeCore.g[1651]), new Item(aeCore.g[1524], aeCore.g[1652]), new Item(aeCore.g[1525], aeCore.g[1653]) });
+        public ObservableCollection<Item> Ae8w8qK { get; set; } = new ObservableCollection<Item>(new List<Item>() { new Item(aeCore.AeStrings[1523], aeCore.AeStrings[1651]), new Item(aeCore.AeStrings[1524], aeCore.AeStrings[1652]), new Item(aeCore.AeStrings[1525], aeCore.AeStrings[1653]) });
         public ObservableCollection<Item> MultiQueryFields => Ae8w8qK;
-        private string AexzQ =	aeCore.g[1523];
+        private string AexzQ =	aeCore.AeStrings[1523];
         private string _ConflictResolution { get => AexzQ; set => AexzQ = value; }
         #endregion
         #region ...... Filter 1st layer query elements
         public ObservableCollection<Item> AeQQX { get; set; } = new ObservableCollection<Item>(new List<Item>() 
-            { new Item(aeCore.g[274], aeCore.g[529]),   new Item(aeCore.g[519], aeCore.g[1654]),     new Item(aeCore.g[465], aeCore.g[537]), 
-              new Item(aeCore.g[494], aeCore.g[547]),   new Item(aeCore.g[490], aeCore.g[549]),     new Item(aeCore.g[466], aeCore.g[550]), 
-              new Item(aeCore.g[501], aeCore.g[544]) });
+            { new Item(aeCore.AeStrings[274], aeCore.AeStrings[529]),   new Item(aeCore.AeStrings[519], aeCore.AeStrings[1654]),     new Item(aeCore.AeStrings[465], aeCore.AeStrings[537]), 
+              new Item(aeCore.AeStrings[494], aeCore.AeStrings[547]),   new Item(aeCore.AeStrings[490], aeCore.AeStrings[549]),     new Item(aeCore.AeStrings[466], aeCore.AeStrings[550]), 
+              new Item(aeCore.AeStrings[501], aeCore.AeStrings[544]) });
         public ObservableCollection<Item> AvailableDimensions => AeQQX;
         public ObservableCollection<Item> ListBoxData => AeQQX;
         public ObservableCollection<Item> AeqWj { get; set; } = new ObservableCollection<Item>(new List<Item>() 
-            { new Item(aeCore.g[560], aeCore.g[583]),   new Item(aeCore.g[565], aeCore.g[584]), 
-              new Item(aeCore.g[566], aeCore.g[585]),   new Item(aeCore.g[567], aeCore.g[586])});
+            { new Item(aeCore.AeStrings[560], aeCore.AeStrings[583]),   new Item(aeCore.AeStrings[565], aeCore.AeStrings[584]), 
+              new Item(aeCore.AeStrings[566], aeCore.AeStrings[585]),   new Item(aeCore.AeStrings[567], aeCore.AeStrings[586])});
         public ObservableCollection<Item> AvailableMetrics => AeqWj;
         public ObservableCollection<Item> ListBoxDataSources => AeqWj;
         public ObservableCollection<Item> AejqB { get; set; } = new ObservableCollection<Item>();
@@ -123,13 +123,13 @@ namespace PririTia.alleLix
         private bool AeQ6b8w = false;
         private bool Ae9q6zj = false; 
         private bool Ae3jJx = false;
-        public ObservableCollection<string> AexqV { get; set; } = new ObservableCollection<string>(new List<string>() { aeCore.g[103], aeCore.g[104], aeCore.g[430], aeCore.g[431], aeCore.g[432], aeCore.g[434], aeCore.g[433], aeCore.g[435], aeCore.g[436], aeCore.g[437], aeCore.g[438] });
+        public ObservableCollection<string> AexqV { get; set; } = new ObservableCollection<string>(new List<string>() { aeCore.AeStrings[103], aeCore.AeStrings[104], aeCore.AeStrings[430], aeCore.AeStrings[431], aeCore.AeStrings[432], aeCore.AeStrings[434], aeCore.AeStrings[433], aeCore.AeStrings[435], aeCore.AeStrings[436], aeCore.AeStrings[437], aeCore.AeStrings[438] });
         public ObservableCollection<string> DatePresets => AexqV;
-        private string AeY9w =	aeCore.g[435];
+        private string AeY9w =	aeCore.AeStrings[435];
         private string Ae0qQJ { get => AeY9w; set => AeY9w = value; }
         private string DatePreset { get => AeY9w; set => AeY9w = value; }
         private string DaysValue { get => AeY9w; set => AeY9w = value; }
-        private string AeBjX =	aeCore.g[100];
+        private string AeBjX =	aeCore.AeStrings[100];
         private string AeyKk { get => AeBjX; set => AeBjX = value; }
         private string StartDateMode { get => AeBjX; set => AeBjX = value; }
         private string ChangeType { get => AeBjX; set => AeBjX = value; }
@@ -141,10 +141,10 @@ namespace PririTia.alleLix
         
         #region .......................................................... RECEIVING RESULT SETTINGS ..........................................................
 
-        public ObservableCollection<string> Ae1j6bG { get; set; } = new ObservableCollection<string>(new List<string>() { aeCore.g[1657], aeCore.g[1658], aeCore.g[1156], aeCore.g[105], aeCore.g[106], aeCore.g[107], aeCore.g[108], aeCore.g[109], aeCore.g[110], aeCore.g[111], aeCore.g[112], aeCore.g[113], aeCore.g[114] });
+        public ObservableCollection<string> Ae1j6bG { get; set; } = new ObservableCollection<string>(new List<string>() { aeCore.AeStrings[1657], aeCore.AeStrings[1658], aeCore.AeStrings[1156], aeCore.AeStrings[105], aeCore.AeStrings[106], aeCore.AeStrings[107], aeCore.AeStrings[108], aeCore.AeStrings[109], aeCore.AeStrings[110], aeCore.AeStrings[111], aeCore.AeStrings[112], aeCore.AeStrings[113], aeCore.AeStrings[114] });
         public ObservableCollection<string> StartPeriods => Ae1j6bG;
         public ObservableCollection<string> DateMathList => Ae1j6bG;
-        private string AeV1v =	aeCore.g[107];
+        private string AeV1v =	aeCore.AeStrings[107];
         private string Ae1w7b { get => AeV1v; set => AeV1v = value; }
         private string StartPeriod { get => AeV1v; set => AeV1v = value; }
         private string fromDateMath { get => AeV1v; set => AeV1v = value; }
@@ -158,17 +158,17 @@ namespace PririTia.alleLix
         private string AeQ3b2z = null;
         private string DurationCount { get => AeQ3b2z; set => AeQ3b2z = value; }
         private string ToDateStaticDynamic { get => AeQ3b2z; set => AeQ3b2z = value; }
-        private string AeQJV =	aeCore.g[1474];
-        public ObservableCollection<string> Ae8j5x9k { get; set; } = new ObservableCollection<string>(new List<string>() { aeCore.g[126], aeCore.g[127], aeCore.g[128] });
+        private string AeQJV =	aeCore.AeStrings[1474];
+        public ObservableCollection<string> Ae8j5x9k { get; set; } = new ObservableCollection<string>(new List<string>() { aeCore.AeStrings[126], aeCore.AeStrings[127], aeCore.AeStrings[128] });
         public ObservableCollection<string> DurationUnits => Ae8j5x9k;
-        private string Aek8z =	aeCore.g[126];
+        private string Aek8z =	aeCore.AeStrings[126];
         private string AeBb { get => Aek8z; set => Aek8z = value; }
         private string DurationUnit { get => Aek8z; set => Aek8z = value; }
         private string ToDateValue { get => Aek8z; set => Aek8z = value; }
         private bool Ae1j3bb = false;
         private bool UseEndDate { get => Ae1j3bb; set => Ae1j3bb = value; }
         private bool ChangeToDateSelector { get => Ae1j3bb; set => Ae1j3bb = value; }
-        private string Aey1yJ =	aeCore.g[118];
+        private string Aey1yJ =	aeCore.AeStrings[118];
         private string Ae1wg9x { get => Aey1yJ; set => Aey1yJ = value; }
         private string EndDateMode { get => Aey1yJ; set => Aey1yJ = value; }
         private string ToDateSelectorType { get => Aey1yJ; set => Aey1yJ = value; }
@@ -179,10 +179,10 @@ namespace PririTia.alleLix
         #endregion
         
         #region .......................................................... RESULTS SCOPE SETTINGS             ............................................
-        public ObservableCollection<string> AexbK { get; set; } = new ObservableCollection<string>(new List<string>() { aeCore.g[1657],aeCore.g[1658],aeCore.g[1156], aeCore.g[105], aeCore.g[106], aeCore.g[107], aeCore.g[108], aeCore.g[109], aeCore.g[110], aeCore.g[111], aeCore.g[112], aeCore.g[113], aeCore.g[114] });
+        public ObservableCollection<string> AexbK { get; set; } = new ObservableCollection<string>(new List<string>() { aeCore.AeStrings[1657],aeCore.AeStrings[1658],aeCore.AeStrings[1156], aeCore.AeStrings[105], aeCore.AeStrings[106], aeCore.AeStrings[107], aeCore.AeStrings[108], aeCore.AeStrings[109], aeCore.AeStrings[110], aeCore.AeStrings[111], aeCore.AeStrings[112], aeCore.AeStrings[113], aeCore.AeStrings[114] });
         public ObservableCollection<string> EndPeriods => AexbK;
         public ObservableCollection<string> ToDateMathList => AexbK;
-        private string AeQ5zK =	aeCore.g[1657];
+        private string AeQ5zK =	aeCore.AeStrings[1657];
         private string Aeq5xq { get => AeQ5zK; set => AeQ5zK = value; }
         private string EndPeriod { get => AeQ5zK; set => AeQ5zK = value; }
         private string ToDateMath { get => AeQ5zK; set => AeQ5zK = value; }
@@ -190,7 +190,7 @@ namespace PririTia.alleLix
         private string Ae8xK0q { get => AeJ8vy; set => AeJ8vy = value; }
         private string EndValue { get => AeJ8vy; set => AeJ8vy = value; }
         private string ToDateMathFilter { get => AeJ8vy; set => AeJ8vy = value; }
-        public string Ae1b1yX { get; set; } = aeCore.g[1523];
+        public string Ae1b1yX { get; set; } = aeCore.AeStrings[1523];
         public string DateComparison { get => Ae1b1yX; set => Ae1b1yX = value; }
         public string DataSource { get => Ae1b1yX; set => Ae1b1yX = value; }
         private bool Ae8q6j0x =	false;
@@ -201,11 +201,11 @@ namespace PririTia.alleLix
         private bool Ae6bV { get => Aex7g; set => Aex7g = value; }
         private bool DateComparePercentChange { get => Aex7g; set => Aex7g = value; }
         private bool IndexInspect { get => Aex7g; set => Aex7g = value; }
-        private string AeJv3b = aeCore.g[274];
+        private string AeJv3b = aeCore.AeStrings[274];
         private string AeX9x2w { get => AeJv3b; set => AeJv3b = value; }
         private string CompareStartMode { get => AeJv3b; set => AeJv3b = value; }
         private string SitemapsHistoryMode { get => AeJv3b; set => AeJv3b = value; }
-        private string Ae0xVz = aeCore.g[274];
+        private string Ae0xVz = aeCore.AeStrings[274];
         private string Ae5k4xx { get => Ae0xVz; set => Ae0xVz = value; }
         private string CompareEndMode { get => Ae0xVz; set => Ae0xVz = value; }
         private string InspectHistoryMode { get => Ae0xVz; set => Ae0xVz = value; }
@@ -228,7 +228,7 @@ namespace PririTia.alleLix
         #endregion
         
         #region ..........................................................   RESULTS FILTERING        ..........................................
-        public ObservableCollection<string> AeV2yv { get; set; } = new ObservableCollection<string>(new List<string>() { AeQVBb, aeCore.g[1659], aeCore.g[1660], aeCore.g[1661], aeCore.g[1662], aeCore.g[1663], aeCore.g[1664] });
+        public ObservableCollection<string> AeV2yv { get; set; } = new ObservableCollection<string>(new List<string>() { AeQVBb, aeCore.AeStrings[1659], aeCore.AeStrings[1660], aeCore.AeStrings[1661], aeCore.AeStrings[1662], aeCore.AeStrings[1663], aeCore.AeStrings[1664] });
         public ObservableCollection<string> QueryFilterOptions => AeV2yv;
         private string Aevy = AeQVBb;
         private string AeW2g { get => Aevy; set => Aevy = value; }
@@ -238,7 +238,7 @@ namespace PririTia.alleLix
         private string AexGZ { get => Aexzk; set => Aexzk = value; }
         private string QueryFilterValue { get => Aexzk; set => Aexzk = value; }
         private string FriendlyCategory { get => Aexzk; set => Aexzk = value; }
-        public ObservableCollection<string> AebXV { get; set; } = new ObservableCollection<string>(new List<string>() { AeQVBb, aeCore.g[1659], aeCore.g[1660], aeCore.g[1661], aeCore.g[1662], aeCore.g[1663], aeCore.g[1664] });
+        public ObservableCollection<string> AebXV { get; set; } = new ObservableCollection<string>(new List<string>() { AeQVBb, aeCore.AeStrings[1659], aeCore.AeStrings[1660], aeCore.AeStrings[1661], aeCore.AeStrings[1662], aeCore.AeStrings[1663], aeCore.AeStrings[1664] });
         public ObservableCollection<string> PageFilterOptions => AebXV;
         private string Aew6z = AeQVBb;
         private string AeQqK { get => Aew6z; set => Aew6z = value; }
@@ -263,7 +263,7 @@ namespace PririTia.alleLix
         private string Aej7gv { get => Ae6j0j3v; set => Ae6j0j3v = value; }
         private string CountryFilterValue { get => Ae6j0j3v; set => Ae6j0j3v = value; }
         private string ManualLink { get => Ae6j0j3v; set => Ae6j0j3v = value; }
-        public ObservableCollection<string> Aek0b7x { get; set; } = new ObservableCollection<string>(new List<string>() { AeQVBb, Ae0q2xJZ, aeCore.g[505], aeCore.g[506], aeCore.g[507] });
+        public ObservableCollection<string> Aek0b7x { get; set; } = new ObservableCollection<string>(new List<string>() { AeQVBb, Ae0q2xJZ, aeCore.AeStrings[505], aeCore.AeStrings[506], aeCore.AeStrings[507] });
         public ObservableCollection<string> DeviceFilterOptions => Aek0b7x;
         private string Ae3jx = AeQVBb;
         private string Ae4kW { get => Ae3jx; set => Ae3jx = value; }
@@ -275,9 +275,9 @@ namespace PririTia.alleLix
         private string NotifyBy { get => Aejjb; set => Aejjb = value; }
 
 
-        public ObservableCollection<string> Aeb1xb { get; set; } = new ObservableCollection<string>(new List<string>() { Ae0q2xJZ, aeCore.g[472], aeCore.g[467], aeCore.g[468], aeCore.g[470], aeCore.g[469], aeCore.g[471] });
+        public ObservableCollection<string> Aeb1xb { get; set; } = new ObservableCollection<string>(new List<string>() { Ae0q2xJZ, aeCore.AeStrings[472], aeCore.AeStrings[467], aeCore.AeStrings[468], aeCore.AeStrings[470], aeCore.AeStrings[469], aeCore.AeStrings[471] });
         public ObservableCollection<string> TypeFilterOptions => Aeb1xb;
-        private string Ae1wQ =	aeCore.g[472];
+        private string Ae1wQ =	aeCore.AeStrings[472];
         private string AeQqv { get => Ae1wQ; set => Ae1wQ = value; }
         private string TypeFilter { get => Ae1wQ; set => Ae1wQ = value; }
         private string NotificationLine { get => Ae1wQ; set => Ae1wQ = value; }
@@ -299,7 +299,7 @@ namespace PririTia.alleLix
         private string NotificationTopicsCsv { get => AeQvQ; set => AeQvQ = value; }
         #endregion
         #region .......................................................... RESULTS COMPARE SETTINGS             ............................................
-        public string Aebzb { get; set; } = aeCore.g[1523];
+        public string Aebzb { get; set; } = aeCore.AeStrings[1523];
         public string FilterComparison { get => Aebzb; set => Aebzb = value; }
         public string QueryFormat { get => Aebzb; set => Aebzb = value; }
         public string AeYB { get; set; } = null;
@@ -317,7 +317,7 @@ namespace PririTia.alleLix
         private bool FilterComparePercentChange { get => AeJ8q; set => AeJ8q = value; }
         private bool NewTable { get => AeJ8q; set => AeJ8q = value; }
 
-        public ObservableCollection<string> Ae0vZ6b { get; set; } = new ObservableCollection<string>(new List<string>() { AeQVBb, aeCore.g[1659], aeCore.g[1660], aeCore.g[1661], aeCore.g[1662], aeCore.g[1663], aeCore.g[1664] });
+        public ObservableCollection<string> Ae0vZ6b { get; set; } = new ObservableCollection<string>(new List<string>() { AeQVBb, aeCore.AeStrings[1659], aeCore.AeStrings[1660], aeCore.AeStrings[1661], aeCore.AeStrings[1662], aeCore.AeStrings[1663], aeCore.AeStrings[1664] });
         public ObservableCollection<string> CompareQueryFilterOptions => Ae0vZ6b;
         private string Ae3kj = AeQVBb;
         private string Aeb5w { get => Ae3kj; set => Ae3kj = value; }
@@ -327,7 +327,7 @@ namespace PririTia.alleLix
         private string AeX2kJ { get => Aej7vW; set => Aej7vW = value; }
         private string CompareQueryFilterValue { get => Aej7vW; set => Aej7vW = value; }
         private string Query { get => Aej7vW; set => Aej7vW = value; }
-        public ObservableCollection<string> Ae4vyb { get; set; } = new ObservableCollection<string>(new List<string>() { AeQVBb, aeCore.g[1659], aeCore.g[1660], aeCore.g[1661], aeCore.g[1662], aeCore.g[1663], aeCore.g[1664] });
+        public ObservableCollection<string> Ae4vyb { get; set; } = new ObservableCollection<string>(new List<string>() { AeQVBb, aeCore.AeStrings[1659], aeCore.AeStrings[1660], aeCore.AeStrings[1661], aeCore.AeStrings[1662], aeCore.AeStrings[1663], aeCore.AeStrings[1664] });
         public ObservableCollection<string> ComparePageFilterOptions => Ae4vyb;
         private string AevW = AeQVBb;
         private string Aegz { get => AevW; set => AevW = value; }
@@ -348,7 +348,7 @@ namespace PririTia.alleLix
         private string Ae7jvj { get => Ae6jzj; set => Ae6jzj = value; }
         private string CompareCountryFilterValue { get => Ae6jzj; set => Ae6jzj = value; }
         private string CloudStorageShareMode { get => Ae6jzj; set => Ae6jzj = value; }
-        public ObservableCollection<string> Aek4z3g { get; set; } = new ObservableCollection<string>(new List<string>() { AeQVBb, Ae0q2xJZ, aeCore.g[505], aeCore.g[506], aeCore.g[507] });
+        public ObservableCollection<string> Aek4z3g { get; set; } = new ObservableCollection<string>(new List<string>() { AeQVBb, Ae0q2xJZ, aeCore.AeStrings[505], aeCore.AeStrings[506], aeCore.AeStrings[507] });
         public ObservableCollection<string> CompareDeviceFilterOptions => Aek4z3g;
         private string AeQ7v = AeQVBb;
         private string Ae4jy { get => AeQ7v; set => AeQ7v = value; }
@@ -359,9 +359,9 @@ namespace PririTia.alleLix
         private string CompareDeviceFilterValue { get => AeJ1z6x; set => AeJ1z6x = value; }
         private string PreSQLManualCode { get => AeJ1z6x; set => AeJ1z6x = value; }
 
-        public ObservableCollection<string> Ae2v7yy { get; set; } = new ObservableCollection<string>(new List<string>() { Ae0q2xJZ, aeCore.g[472], aeCore.g[467], aeCore.g[468], aeCore.g[470], aeCore.g[469], aeCore.g[471] });
+        public ObservableCollection<string> Ae2v7yy { get; set; } = new ObservableCollection<string>(new List<string>() { Ae0q2xJZ, aeCore.AeStrings[472], aeCore.AeStrings[467], aeCore.AeStrings[468], aeCore.AeStrings[470], aeCore.AeStrings[469], aeCore.AeStrings[471] });
         public ObservableCollection<string> CompareTypeFilterOptions => Ae2v7yy;
-        private string Aev9g = aeCore.g[472];
+        private string Aev9g = aeCore.AeStrings[472];
         private string Ae9gQ { get => Aev9g; set => Aev9g = value; }
         private string CompareTypeFilter { get => Aev9g; set => Aev9g = value; }
         private string PreSQLDatabase { get => Aev9g; set => Aev9g = value; }
@@ -399,7 +399,7 @@ namespace PririTia.alleLix
         private string MaxRows { get => AekkQ; set => AekkQ = value; }
         private string LimitConnectionChar { get => AekkQ; set => AekkQ = value; }
 
-        private string AeVbj = aeCore.g[1542];
+        private string AeVbj = aeCore.AeStrings[1542];
         private string Aebyk { get => AeVbj; set => AeVbj = value; }
         private string DateOutput { get => AeVbj; set => AeVbj = value; }
         private string DEndDelimiter { get => AeVbj; set => AeVbj = value; }
@@ -407,7 +407,7 @@ namespace PririTia.alleLix
         private string AevVZ { get => AeK6kW; set => AeK6kW = value; }
         private string DateTextFormat { get => AeK6kW; set => AeK6kW = value; }
         private string DTimeFormat { get => AeK6kW; set => AeK6kW = value; }
-        private string Ae6b6jk = aeCore.g[270];
+        private string Ae6b6jk = aeCore.AeStrings[270];
         private string Ae2yK3v { get => Ae6b6jk; set => Ae6b6jk = value; }
         private string HourOutput { get => Ae6b6jk; set => Ae6b6jk = value; }
         private string DStartDelimiter { get => Ae6b6jk; set => Ae6b6jk = value; }
@@ -415,19 +415,19 @@ namespace PririTia.alleLix
         private string AeXkX { get => Ae0jvG; set => Ae0jvG = value; }
         private string HourDateFormat { get => Ae0jvG; set => Ae0jvG = value; }
         private string DTimeFormatBQ { get => Ae0jvG; set => Ae0jvG = value; }
-        private string Ae4k2vZ = aeCore.g[479];
+        private string Ae4k2vZ = aeCore.AeStrings[479];
         private string AevvJ { get => Ae4k2vZ; set => Ae4k2vZ = value; }
         private string HourTextFormat { get => Ae4k2vZ; set => Ae4k2vZ = value; }
         private string TimeFormatMs { get => Ae4k2vZ; set => Ae4k2vZ = value; }
-        private string Aex6zJ = aeCore.g[274];
+        private string Aex6zJ = aeCore.AeStrings[274];
         private string Ae9x3wV { get => Aex6zJ; set => Aex6zJ = value; }
         private string DateRangeOutput { get => Aex6zJ; set => Aex6zJ = value; }
         private string SStartDelimiter { get => Aex6zJ; set => Aex6zJ = value; }
-        private string AeK3gW = aeCore.g[1544];
+        private string AeK3gW = aeCore.AeStrings[1544];
         private string Ae3bzY { get => AeK3gW; set => AeK3gW = value; }
         private string MultiQueryHeaders { get => AeK3gW; set => AeK3gW = value; }
         private string SEndDelimiter { get => AeK3gW; set => AeK3gW = value; }
-        private string AexZ9x = aeCore.g[482];
+        private string AexZ9x = aeCore.AeStrings[482];
         private string Ae9xWb { get => AexZ9x; set => AexZ9x = value; }
         private string FieldNames { get => AexZ9x; set => AexZ9x = value; }
         private string EmailSubjectLine { get => AexZ9x; set => AexZ9x = value; }
@@ -440,7 +440,7 @@ namespace PririTia.alleLix
         private NavigationManager nm { get; set; } = null;
         private NavigationManager NavigationManager => nm;
         private string Component_Url;
-        private System.Collections.Concurrent.ConcurrentDictionary<string, PopupWindow> ConnectorsByUrl => aeCore.Ae7qBj6k;
+        private System.Collections.Concurrent.ConcurrentDictionary<string, PopupWindow> ConnectorsByUrl => aeCore.AeWindowQueue;
         private PopupWindow AeqYBz;
         private PopupWindow aeConnector_Connector { get => AeqYBz; set => AeqYBz = value; }
         private PopupWindow aeConnWebmasterTools => AeqYBz;
@@ -449,7 +449,7 @@ namespace PririTia.alleLix
         [Inject]
         private SfDialogService DialogService { get; set; } = null;
 
-        private string AeJ = aeCore.g[1502];
+        private string AeJ = aeCore.AeStrings[1502];
         private string Aeb { get => AeJ; set => AeJ = value; }
         private string LoginUrlBackground => AeJ;
 
@@ -468,7 +468,7 @@ namespace PririTia.alleLix
         private string Ae7vX = null;
         private string Aew6k { get => Ae7vX; set => Ae7vX = value; }
         private string ReferenceName { get => Ae7vX; set => Ae7vX = value; }
-        private string Ae2x = aeCore.g[1288];
+        private string Ae2x = aeCore.AeStrings[1288];
         private string AeY { get => Ae2x; set => Ae2x = value; }
         private string ReferenceNameBackground => Ae2x;
         private bool AexW = false;
@@ -485,9 +485,9 @@ namespace PririTia.alleLix
             IsBusy = true;
             await InvokeAsync(() => StateHasChanged());
             await Task.Delay(50);
-            if (aeCore.Ae4q3z0kZ == false)
+            if (aeCore.AirEnabled == false)
             {
-                await aeCore.AeQ8jz7v;
+                await aeCore.AeSyncContext;
             };
 
 
@@ -497,21 +497,21 @@ namespace PririTia.alleLix
             {
                 try
                 {
-                    using (var AeQX = new AeQX2xW(AeqYBz.AeJzkX))
+                    using (var AeQX = new OperationScope(AeqYBz.CancellationSource))
                     {
                         if (Ae3k3kk == null) return;
-                        if ((string)tag == aeCore.g[1665])
+                        if ((string)tag == aeCore.AeStrings[1665])
                         {
-                            await Ae3k3kk.AddItemsAsync(new string[] { aeCore.g[1666] + " " + Ae1jg });
+                            await Ae3k3kk.AddItemsAsync(new string[] { aeCore.AeStrings[1666] + " " + Ae1jg });
                             var Aeq9 = await Ae9qWW(); if (Aeq9 != null) { Ae4vXx.Clear(); foreach (var r in Aeq9) Ae4vXx.Add(r); }
                         }
-                        else if ((string)tag == aeCore.g[1667])
+                        else if ((string)tag == aeCore.AeStrings[1667])
                         {
-                            await Ae3k3kk.AddItemsAsync(new string[] { aeCore.g[1668] + " " + Ae1jg });
+                            await Ae3k3kk.AddItemsAsync(new string[] { aeCore.AeStrings[1668] + " " + Ae1jg });
 
                             var Ae9y = await Ae9qWW(); if (Ae9y != null) { Ae4vXx.Clear(); foreach (var r in Ae9y) Ae4vXx.Add(r); }
                         }
-                        else if ((string)tag == aeCore.g[1669])
+                        else if ((string)tag == aeCore.AeStrings[1669])
                         {
                             if (AeQg8z == null) return;
 
@@ -533,7 +533,7 @@ namespace PririTia.alleLix
             }
             finally
             {
-                if (aeCore.Ae4q3z0kZ == false) await aeCore.AeQ8jz7v;
+                if (aeCore.AirEnabled == false) await aeCore.AeSyncContext;
                 IsBusy = false;
                 StateHasChanged();
             }
@@ -544,7 +544,7 @@ namespace PririTia.alleLix
         private Task<List<Item>> getDbContextFilters() => Ae3z7ja();
         private async Task<List<Item>> Ae3z7ja()
         {
-            if (aeCore.Ae4q3z0kZ == false) await aeCore.AeQ8jz7v;
+            if (aeCore.AirEnabled == false) await aeCore.AeSyncContext;
 
             var r1 = AejqB.ToList();
             if (Ae9qYQ != null) { var r = Ae9qYQ.GetDataList(); if (r == null) r1 = new List<Item>(); else r1 = r.ToList(); }

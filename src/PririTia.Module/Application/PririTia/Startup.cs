@@ -59,7 +59,7 @@ namespace PririTia
                 return;
             }
 
-            string[] values = Core.Aeq1g9zY;
+            string[] values = Core.AeCommandLineArgs;
 
             if (Url != null)
             {

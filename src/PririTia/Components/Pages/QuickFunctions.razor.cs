@@ -36,11 +36,11 @@ namespace PririTia
         protected override void OnInitialized()
         {
             Ae7jz9kB = nm.Uri.Replace(nm.BaseUri, @"/");
-            if ( aeCore.PageStatus.ContainsKey(Ae7jz9kB) )
+            if ( aeCore.AeWindowQueue.ContainsKey(Ae7jz9kB) )
             {
-                PW = aeCore.PageStatus[Ae7jz9kB];
+                PW = aeCore.AeWindowQueue[Ae7jz9kB];
                 AeqYBz = PW;
-                Ae5qXj1g = PW.MSC;
+                Ae5qXj1g = PW.Items;
             }
         }
 
@@ -54,8 +54,8 @@ namespace PririTia
             {
                 // Copy the table assigned to the output window as the current table
                 var T = new aeTable();
-                PW!.Workbook.Clone(OutputTable, T);
-                PW.Workbook.Tables["ᴁ Current Table"] = T;
+                PW!.Engine.Clone(OutputTable, T);
+                PW.Engine.Tables["ᴁ Current Table"] = T;
 
                 if ( await Get_Functions_Info() )
                 {
@@ -128,15 +128,15 @@ namespace PririTia
             if ( Ae6qg3gx.Count > 0 )
             {
                 // Existing compiled function
-                if ( Ae6qg3gx.Contains(aeCore.g[1310]) )
+                if ( Ae6qg3gx.Contains(aeCore.AeStrings[1310]) )
                 {
                     AeJ7zy = false;
                 }
-                else if ( Ae6qg3gx.Contains(aeCore.g[1311]) )
+                else if ( Ae6qg3gx.Contains(aeCore.AeStrings[1311]) )
                 {
                     AeJ7zy = true;
                 }
-                else if ( Ae6qg3gx.Contains(aeCore.g[1312]) )
+                else if ( Ae6qg3gx.Contains(aeCore.AeStrings[1312]) )
                 {
                     AeJ7zy = true;
                 }
@@ -153,7 +153,7 @@ namespace PririTia
 
             columnList.Add(Aeq9qw1j);
 
-            var tableColumns = PW!.Workbook.Tables["ᴁ Current Table"].ColumnNames;
+            var tableColumns = PW!.Engine.Tables["ᴁ Current Table"].ColumnNames;
             foreach ( int i in tableColumns.Keys )
             {
                 tableColumns.TryGetValue(i, out var columnName);
@@ -181,7 +181,7 @@ namespace PririTia
                     foreach ( string tempStr in Ae6qg3gx )
                     {
                         // Get the column selected as function argument
-                        if ( tempStr.StartsWith(aeCore.g[1313], StringComparison.OrdinalIgnoreCase) )
+                        if ( tempStr.StartsWith(aeCore.AeStrings[1313], StringComparison.OrdinalIgnoreCase) )
                         {
                             string value    = tempStr.Substring(tempStr.IndexOf('=') + 1);
                             bool wasFound = false;
@@ -200,7 +200,7 @@ namespace PririTia
                                 if ( !wasFound )
                                 {
                                     argumentList.Add(value);
-                                    AeY3vW = aeCore.g[1314] + value;
+                                    AeY3vW = aeCore.AeStrings[1314] + value;
                                 }
                             }
                             else
@@ -220,12 +220,12 @@ namespace PririTia
                                 {
                                     string label = value + " (~)";
                                     argumentList.Add(label);
-                                    AeY3vW = aeCore.g[1314] + value;
+                                    AeY3vW = aeCore.AeStrings[1314] + value;
                                 }
                             }
                         }
                         // Get the column the function works on
-                        else if (tempStr.StartsWith(aeCore.g[1315], StringComparison.OrdinalIgnoreCase) )
+                        else if (tempStr.StartsWith(aeCore.AeStrings[1315], StringComparison.OrdinalIgnoreCase) )
                         {
                             string value    = tempStr.Substring(tempStr.IndexOf('=') + 1);
                             bool wasFound = false;
@@ -244,7 +244,7 @@ namespace PririTia
                                 {
                                     columnList.Add(value);
                                     selectedColumn = value;
-                                    AeY3vW = aeCore.g[1314] + value;
+                                    AeY3vW = aeCore.AeStrings[1314] + value;
                                 }
                             }
                             else
@@ -263,12 +263,12 @@ namespace PririTia
                                     string label = value + " (~)";
                                     columnList.Add(label);
                                     selectedColumn = label;
-                                    AeY3vW = aeCore.g[1314] + value;
+                                    AeY3vW = aeCore.AeStrings[1314] + value;
                                 }
                             }
                         }
                         // Save this field as the default value of the argument
-                        else if (tempStr.StartsWith(aeCore.g[1316], StringComparison.OrdinalIgnoreCase) )
+                        else if (tempStr.StartsWith(aeCore.AeStrings[1316], StringComparison.OrdinalIgnoreCase) )
                         {
                             string value    = tempStr.Substring(tempStr.IndexOf('=') + 1);
                             bool wasFound = false;
@@ -289,7 +289,7 @@ namespace PririTia
                                 {
                                     columnNameList.Add(value);
                                     defaultColumn = value;
-                                    AeY3vW = aeCore.g[1314] + value;
+                                    AeY3vW = aeCore.AeStrings[1314] + value;
                                 }
                             }
                             else
@@ -311,12 +311,12 @@ namespace PririTia
                                     string label = value + " (~)";
                                     columnNameList.Add(label);
                                     defaultColumn = label;
-                                    AeY3vW = aeCore.g[1314] + value;
+                                    AeY3vW = aeCore.AeStrings[1314] + value;
                                 }
                             }
                             Suggest_Type(foundCol);
                         }
-                        else if (tempStr.StartsWith(aeCore.g[1317], StringComparison.OrdinalIgnoreCase) )
+                        else if (tempStr.StartsWith(aeCore.AeStrings[1317], StringComparison.OrdinalIgnoreCase) )
                         {
                             string value    = tempStr.Substring(tempStr.IndexOf('=') + 1);
                             AeJw    = value;
@@ -332,7 +332,7 @@ namespace PririTia
             else
             {
                 // Guess a good default column: the left-most one of type 2
-                var columnTypes = PW!.Workbook.Tables["ᴁ Current Table"].ColumnTypes;
+                var columnTypes = PW!.Engine.Tables["ᴁ Current Table"].ColumnTypes;
                 for ( int i = 0; i < tableColumns.Count; i++ )
                 {
                     if ( columnTypes[i] == 2 )
@@ -441,39 +441,39 @@ namespace PririTia
                     List<string> arguments = await Get_Arguments();
                     if ( AeJ7zy )
                     {
-                        Ae6qg3gx.Add("FUNCTION " + aeCore.g[1318] + AeBg);
-                        Ae6qg3gx.Add(aeCore.g[1312]);
+                        Ae6qg3gx.Add("FUNCTION " + aeCore.AeStrings[1318] + AeBg);
+                        Ae6qg3gx.Add(aeCore.AeStrings[1312]);
                         foreach (string item in arguments) {
-                            Ae6qg3gx.Add(aeCore.g[1313] + item);
+                            Ae6qg3gx.Add(aeCore.AeStrings[1313] + item);
                         }
                         if ( AeBg != null )
-                            Ae6qg3gx.Add(aeCore.g[1315] + AeBg);
+                            Ae6qg3gx.Add(aeCore.AeStrings[1315] + AeBg);
                         if ( Ae3qXK != null )
-                            Ae6qg3gx.Add(aeCore.g[1316] + Ae3qXK);
+                            Ae6qg3gx.Add(aeCore.AeStrings[1316] + Ae3qXK);
                     }
                     else
                     {
                         string column = AeBg;
-                        if ( column.Contains(aeCore.g[427]) )
-                            column = column.Substring(0, column.IndexOf(aeCore.g[427]));
+                        if ( column.Contains(aeCore.AeStrings[427]) )
+                            column = column.Substring(0, column.IndexOf(aeCore.AeStrings[427]));
                         string? selected    = Ae3qXK;
-                        if ( selected != null && selected.Contains(aeCore.g[427]) )
-                            selected = selected.Substring(0, selected.IndexOf(aeCore.g[427]));
-                        Ae6qg3gx.Add("FUNCTION " + aeCore.g[1318] + column);
+                        if ( selected != null && selected.Contains(aeCore.AeStrings[427]) )
+                            selected = selected.Substring(0, selected.IndexOf(aeCore.AeStrings[427]));
+                        Ae6qg3gx.Add("FUNCTION " + aeCore.AeStrings[1318] + column);
                         for ( int i = 0; i < arguments.Count; i++ ) {
                             string argument = arguments[i];
-                            if ( argument.Contains(aeCore.g[427]) )
-                                argument = argument.Substring(0, argument.IndexOf(aeCore.g[427]));
+                            if ( argument.Contains(aeCore.AeStrings[427]) )
+                                argument = argument.Substring(0, argument.IndexOf(aeCore.AeStrings[427]));
                             
-                            Ae6qg3gx.Add(aeCore.g[1313] + argument);
+                            Ae6qg3gx.Add(aeCore.AeStrings[1313] + argument);
                         }
                         if ( !String.IsNullOrEmpty( column ) )
-                            Ae6qg3gx.Add(aeCore.g[1315] + column);
+                            Ae6qg3gx.Add(aeCore.AeStrings[1315] + column);
                         if ( !String.IsNullOrEmpty( selected ) )
-                            Ae6qg3gx.Add(aeCore.g[1316] + selected);
+                            Ae6qg3gx.Add(aeCore.AeStrings[1316] + selected);
                     }
-                    Ae6qg3gx.Add(aeCore.g[1317] + AeJw);
-                    Ae6qg3gx.Add(aeCore.g[1258]);
+                    Ae6qg3gx.Add(aeCore.AeStrings[1317] + AeJw);
+                    Ae6qg3gx.Add(aeCore.AeStrings[1258]);
                 }
             }
             catch (Exception ex)
@@ -488,10 +488,10 @@ namespace PririTia
             string? Error = null;
             if ( AeBg != Aeq9qw1j )
             {
-                Error = await PW!.Workbook.ParseMSCode(Ae6qg3gx, false, cts);
+                Error = await PW!.Engine.ParseMSCode(Ae6qg3gx, false, cts);
                 if ( !String.IsNullOrEmpty(Error) )
                 {
-                    return aeCore.g[1319] + Error;
+                    return aeCore.AeStrings[1319] + Error;
                 }
             }
             return Error;
@@ -501,7 +501,7 @@ namespace PririTia
         private void Suggest_Type(int columnIndex)
         {
             // Make a suggestion as to what function we should create
-            var ColTypes = PW!.Workbook.Tables["ᴁ Current Table"].ColumnTypes;
+            var ColTypes = PW!.Engine.Tables["ᴁ Current Table"].ColumnTypes;
             Selected3ColumnNamesS.Clear();
             if ( ColTypes.ContainsKey(columnIndex) )
             {
@@ -509,82 +509,82 @@ namespace PririTia
                 {
                     string[] options =
                     {
-                        aeCore.g[1320],
-                        aeCore.g[193],
-                        aeCore.g[196],
-                        aeCore.g[200],
-                        aeCore.g[199],
-                        aeCore.g[204],
-                        aeCore.g[205]
+                        aeCore.AeStrings[1320],
+                        aeCore.AeStrings[193],
+                        aeCore.AeStrings[196],
+                        aeCore.AeStrings[200],
+                        aeCore.AeStrings[199],
+                        aeCore.AeStrings[204],
+                        aeCore.AeStrings[205]
                     };
                     foreach ( string option in options)   
                         Selected3ColumnNamesS.Add(option);
-                    AeJw = aeCore.g[193];
+                    AeJw = aeCore.AeStrings[193];
                 }
                 else if ( ColTypes[columnIndex] == 2 )
                 {
                     string[] options =
                     {
-                        aeCore.g[194],
-                        aeCore.g[197],
-                        aeCore.g[192],
-                        aeCore.g[195],
-                        aeCore.g[201],
-                        aeCore.g[202],
-                        aeCore.g[207],
-                        aeCore.g[206],
-                        aeCore.g[208],
-                        aeCore.g[209],
-                        aeCore.g[210],
-                        aeCore.g[204],
-                        aeCore.g[205]
+                        aeCore.AeStrings[194],
+                        aeCore.AeStrings[197],
+                        aeCore.AeStrings[192],
+                        aeCore.AeStrings[195],
+                        aeCore.AeStrings[201],
+                        aeCore.AeStrings[202],
+                        aeCore.AeStrings[207],
+                        aeCore.AeStrings[206],
+                        aeCore.AeStrings[208],
+                        aeCore.AeStrings[209],
+                        aeCore.AeStrings[210],
+                        aeCore.AeStrings[204],
+                        aeCore.AeStrings[205]
                     };
                     foreach ( string option in options)   
                         Selected3ColumnNamesS.Add(option);
-                    AeJw = aeCore.g[201];
+                    AeJw = aeCore.AeStrings[201];
                 }
                 else if ( ColTypes[columnIndex] == 3 )
                 {
                     string[] options =
                     {
-                        aeCore.g[193],
-                        aeCore.g[196],
-                        aeCore.g[211],
-                        aeCore.g[212],
-                        aeCore.g[204],
-                        aeCore.g[205]
+                        aeCore.AeStrings[193],
+                        aeCore.AeStrings[196],
+                        aeCore.AeStrings[211],
+                        aeCore.AeStrings[212],
+                        aeCore.AeStrings[204],
+                        aeCore.AeStrings[205]
                     };
                     foreach ( string option in options)   
                         Selected3ColumnNamesS.Add(option);
-                    AeJw = aeCore.g[193];
+                    AeJw = aeCore.AeStrings[193];
                 }
                 else
                 {
                     // For any other column type, suggest them all
                     string[] options =
                     {
-                        aeCore.g[1320],
-                        aeCore.g[193],
-                        aeCore.g[196],
-                        aeCore.g[200],
-                        aeCore.g[199],
-                        aeCore.g[204],
-                        aeCore.g[205],
-                        aeCore.g[192],
-                        aeCore.g[195],
-                        aeCore.g[201],
-                        aeCore.g[202],
-                        aeCore.g[207],
-                        aeCore.g[206],
-                        aeCore.g[208],
-                        aeCore.g[209],
-                        aeCore.g[210],
-                        aeCore.g[211],
-                        aeCore.g[212]
+                        aeCore.AeStrings[1320],
+                        aeCore.AeStrings[193],
+                        aeCore.AeStrings[196],
+                        aeCore.AeStrings[200],
+                        aeCore.AeStrings[199],
+                        aeCore.AeStrings[204],
+                        aeCore.AeStrings[205],
+                        aeCore.AeStrings[192],
+                        aeCore.AeStrings[195],
+                        aeCore.AeStrings[201],
+                        aeCore.AeStrings[202],
+                        aeCore.AeStrings[207],
+                        aeCore.AeStrings[206],
+                        aeCore.AeStrings[208],
+                        aeCore.AeStrings[209],
+                        aeCore.AeStrings[210],
+                        aeCore.AeStrings[211],
+                        aeCore.AeStrings[212]
                     };
                     foreach ( string option in options)   
                         Selected3ColumnNamesS.Add(option);
-                    AeJw = aeCore.g[193];
+                    AeJw = aeCore.AeStrings[193];
                 }
             }
         }
@@ -593,11 +593,11 @@ namespace PririTia
         {
             try
             {
-                AeXk4w = PW!.Workbook.Tables["ᴁ Current Table"].ColumnNames;
+                AeXk4w = PW!.Engine.Tables["ᴁ Current Table"].ColumnNames;
                 RangeColumnNames.Clear();
                 if ( AeqBXV.Count == 0 )
                 {
-                    AeQzBX = aeCore.g[1321];
+                    AeQzBX = aeCore.AeStrings[1321];
                     for ( int i = 0; i < AeXk4w.Count; i++ )
                     {
                         RangeColumnNames.Add(AeXk4w[i]);
@@ -606,28 +606,28 @@ namespace PririTia
                 var excluded = new List<string>();
                 foreach ( string tempStr in AeqBXV )
                 {
-                    if ( tempStr.StartsWith(aeCore.g[1310], StringComparison.OrdinalIgnoreCase) )
+                    if ( tempStr.StartsWith(aeCore.AeStrings[1310], StringComparison.OrdinalIgnoreCase) )
                     {
-                        AeQzBX = aeCore.g[1322];
+                        AeQzBX = aeCore.AeStrings[1322];
                     }
-                    else if ( tempStr.StartsWith(aeCore.g[1323], StringComparison.OrdinalIgnoreCase) )
+                    else if ( tempStr.StartsWith(aeCore.AeStrings[1323], StringComparison.OrdinalIgnoreCase) )
                     {
                         string value = tempStr.Substring(tempStr.IndexOf('=') + 1) ?? String.Empty;
                         string[] letters = value.Split(',', StringSplitOptions.None);
                         foreach ( string col in letters )
                         {
-                            int i = aeCore.LettersToIndex(col);
+                            int i = aeCore.AeColumnToIndex(col);
                             if ( i < AeXk4w.Count )
                                 RangeColumnNames.Add(col + " (" + AeXk4w[i] + ")");
                             else
                                 RangeColumnNames.Add(col + " (~)");
                         }
                     }
-                    else if ( tempStr.StartsWith(aeCore.g[1312], StringComparison.OrdinalIgnoreCase) )
+                    else if ( tempStr.StartsWith(aeCore.AeStrings[1312], StringComparison.OrdinalIgnoreCase) )
                     {
-                        AeQzBX = aeCore.g[1324];
+                        AeQzBX = aeCore.AeStrings[1324];
                     }
-                    else if ( tempStr.StartsWith(aeCore.g[1325], StringComparison.OrdinalIgnoreCase) )
+                    else if ( tempStr.StartsWith(aeCore.AeStrings[1325], StringComparison.OrdinalIgnoreCase) )
                     {
                         string value = tempStr.Substring(tempStr.IndexOf('=') + 1);
                         bool wasFound = false;
@@ -643,32 +643,32 @@ namespace PririTia
                         if ( !wasFound )
                             RangeColumnNames.Add(value);
                     }
-                    else if ( tempStr.StartsWith(aeCore.g[1326], StringComparison.OrdinalIgnoreCase) )
+                    else if ( tempStr.StartsWith(aeCore.AeStrings[1326], StringComparison.OrdinalIgnoreCase) )
                     {
-                        AeQzBX = aeCore.g[1327];
+                        AeQzBX = aeCore.AeStrings[1327];
                         for ( int i = 0; i < AeXk4w.Count; i++ )
                         {
                             RangeColumnNames.Add(aeCore.IndexToLetters(i) + " (" + AeXk4w[i] + ")");
                         }
                         RangeColumnNames.Add("ZZZ (LastColumn)");
                     }
-                    else if ( tempStr.StartsWith(aeCore.g[1328], StringComparison.OrdinalIgnoreCase) )
+                    else if ( tempStr.StartsWith(aeCore.AeStrings[1328], StringComparison.OrdinalIgnoreCase) )
                     {
-                        Ae5w5v = aeCore.g[1329];
+                        Ae5w5v = aeCore.AeStrings[1329];
                     }
-                    else if ( tempStr.StartsWith(aeCore.g[1330], StringComparison.OrdinalIgnoreCase) )
+                    else if ( tempStr.StartsWith(aeCore.AeStrings[1330], StringComparison.OrdinalIgnoreCase) )
                     {
-                        Ae5w5v = aeCore.g[1331];
+                        Ae5w5v = aeCore.AeStrings[1331];
                     }
-                    else if ( tempStr.StartsWith(aeCore.g[1332], StringComparison.OrdinalIgnoreCase) )
+                    else if ( tempStr.StartsWith(aeCore.AeStrings[1332], StringComparison.OrdinalIgnoreCase) )
                     {
-                        Ae5w5v = aeCore.g[529];
+                        Ae5w5v = aeCore.AeStrings[529];
                     }
-                    else if ( tempStr.StartsWith(aeCore.g[1333], StringComparison.OrdinalIgnoreCase) )
+                    else if ( tempStr.StartsWith(aeCore.AeStrings[1333], StringComparison.OrdinalIgnoreCase) )
                     {
-                        AeJ5v = aeCore.g[313];
+                        AeJ5v = aeCore.AeStrings[313];
                     }
-                    else if ( tempStr.StartsWith(aeCore.g[1334], StringComparison.OrdinalIgnoreCase) )
+                    else if ( tempStr.StartsWith(aeCore.AeStrings[1334], StringComparison.OrdinalIgnoreCase) )
                     {
                         string value = tempStr.Substring(tempStr.IndexOf('=') + 1);
                         bool wasFound = false;
@@ -676,9 +676,9 @@ namespace PririTia
                         foreach ( string item in rangeColumns )
                         {
                             string? letters = item;
-                            if ( letters != null && letters.Contains(aeCore.g[427]) )
+                            if ( letters != null && letters.Contains(aeCore.AeStrings[427]) )
                             {
-                                letters = letters.Substring(0, letters.IndexOf(aeCore.g[427]));
+                                letters = letters.Substring(0, letters.IndexOf(aeCore.AeStrings[427]));
                                 if ( value == letters )
                                 {
                                     wasFound = true;
@@ -692,9 +692,9 @@ namespace PririTia
                             RangeColumnNames.Add(value);
                         }
                     }
-                    else if ( tempStr.StartsWith(aeCore.g[1335], StringComparison.OrdinalIgnoreCase) )
+                    else if ( tempStr.StartsWith(aeCore.AeStrings[1335], StringComparison.OrdinalIgnoreCase) )
                     {
-                        AeQzBX = aeCore.g[1336];
+                        AeQzBX = aeCore.AeStrings[1336];
                     }
                 }
                 if ( excluded.Count > 0 )
@@ -715,30 +715,30 @@ namespace PririTia
         private async Task Make_Range_Section()
         {
             AeqBXV.Clear();
-            if ( AeQzBX == aeCore.g[1324] )
+            if ( AeQzBX == aeCore.AeStrings[1324] )
             {
-                AeqBXV.Add("FUNCTION " + aeCore.g[1337]);
-                AeqBXV.Add(aeCore.g[1312]);
+                AeqBXV.Add("FUNCTION " + aeCore.AeStrings[1337]);
+                AeqBXV.Add(aeCore.AeStrings[1312]);
                 List<string> rangeColumns = await Get_Range_Columns();
                 foreach ( string item in rangeColumns )
                 {
                     if ( !String.IsNullOrEmpty(item) )
-                        AeqBXV.Add(aeCore.g[1325] + item);
+                        AeqBXV.Add(aeCore.AeStrings[1325] + item);
                 }
-                AeqBXV.Add(aeCore.g[1259]);
+                AeqBXV.Add(aeCore.AeStrings[1259]);
             }
-            else if ( AeQzBX == aeCore.g[1322] )
+            else if ( AeQzBX == aeCore.AeStrings[1322] )
             {
-                AeqBXV.Add("FUNCTION " + aeCore.g[1338]);
-                AeqBXV.Add(aeCore.g[1310]);
+                AeqBXV.Add("FUNCTION " + aeCore.AeStrings[1338]);
+                AeqBXV.Add(aeCore.AeStrings[1310]);
                 List<string> rangeColumns = await Get_Range_Columns();
                 var sb = new System.Text.StringBuilder();
                 foreach ( string item in rangeColumns )
                 {
                     string? letters = item;
-                    if ( letters != null && letters.Contains(aeCore.g[427]) )
+                    if ( letters != null && letters.Contains(aeCore.AeStrings[427]) )
                     {
-                        letters = letters.Substring(0, letters.IndexOf(aeCore.g[427]));
+                        letters = letters.Substring(0, letters.IndexOf(aeCore.AeStrings[427]));
                         if ( letters != "ZZZ" )
                         {
                             if ( sb.Length > 0 )
@@ -747,21 +747,21 @@ namespace PririTia
                         }
                     }
                 }
-                AeqBXV.Add(aeCore.g[1323] + sb.ToString());
-                AeqBXV.Add(aeCore.g[1259]);
+                AeqBXV.Add(aeCore.AeStrings[1323] + sb.ToString());
+                AeqBXV.Add(aeCore.AeStrings[1259]);
             }
-            else if ( AeQzBX == aeCore.g[1327] )
+            else if ( AeQzBX == aeCore.AeStrings[1327] )
             {
-                AeqBXV.Add("FUNCTION " + aeCore.g[1339]);
-                AeqBXV.Add(aeCore.g[1326]);
-                if ( Ae5w5v == aeCore.g[1331] )
-                    AeqBXV.Add(aeCore.g[1330]);
-                else if ( Ae5w5v == aeCore.g[529] )
-                    AeqBXV.Add(aeCore.g[1332]);
+                AeqBXV.Add("FUNCTION " + aeCore.AeStrings[1339]);
+                AeqBXV.Add(aeCore.AeStrings[1326]);
+                if ( Ae5w5v == aeCore.AeStrings[1331] )
+                    AeqBXV.Add(aeCore.AeStrings[1330]);
+                else if ( Ae5w5v == aeCore.AeStrings[529] )
+                    AeqBXV.Add(aeCore.AeStrings[1332]);
                 else
-                    AeqBXV.Add(aeCore.g[1328]);
-                if ( AeJ5v == aeCore.g[313] )
-                    AeqBXV.Add(aeCore.g[1333]);
+                    AeqBXV.Add(aeCore.AeStrings[1328]);
+                if ( AeJ5v == aeCore.AeStrings[313] )
+                    AeqBXV.Add(aeCore.AeStrings[1333]);
                 if ( AeJKJ != null )
                 {
                     List<string> rangeColumns = await Get_Range_Columns();
@@ -770,32 +770,32 @@ namespace PririTia
                         if ( AeJKJ.Contains(item) )
                         {
                             string? letters = item;
-                            if ( letters != null && letters.Contains(aeCore.g[427]) )
+                            if ( letters != null && letters.Contains(aeCore.AeStrings[427]) )
                             {
-                                letters = letters.Substring(0, letters.IndexOf(aeCore.g[427]));
-                                AeqBXV.Add(aeCore.g[1334] + letters);
+                                letters = letters.Substring(0, letters.IndexOf(aeCore.AeStrings[427]));
+                                AeqBXV.Add(aeCore.AeStrings[1334] + letters);
                             }
                         }
                     }
                 }
-                AeqBXV.Add(aeCore.g[1259]);
+                AeqBXV.Add(aeCore.AeStrings[1259]);
             }
-            else if ( AeQzBX == aeCore.g[1336] )
+            else if ( AeQzBX == aeCore.AeStrings[1336] )
             {
-                AeqBXV.Add(aeCore.g[1335]);
-                AeqBXV.Add(aeCore.g[1259]);
+                AeqBXV.Add(aeCore.AeStrings[1335]);
+                AeqBXV.Add(aeCore.AeStrings[1259]);
             }
         }
 
         private async Task<string?> Remake_Function(System.Threading.CancellationTokenSource cts)
         {
             string? Error = null;
-            if ( AeQzBX != aeCore.g[1321] )
+            if ( AeQzBX != aeCore.AeStrings[1321] )
             {
-                Error = await PW!.Workbook.ParseMSCode(AeqBXV, false, cts);
+                Error = await PW!.Engine.ParseMSCode(AeqBXV, false, cts);
                 if ( !String.IsNullOrEmpty(Error) )
                 {
-                    return aeCore.g[1340] + Error;
+                    return aeCore.AeStrings[1340] + Error;
                 }
             }
             return Error;
@@ -805,7 +805,7 @@ namespace PririTia
         {
             try
             {
-                Ae4xG4w = PW!.Workbook.Tables["ᴁ Current Table"].ColumnNames;
+                Ae4xG4w = PW!.Engine.Tables["ᴁ Current Table"].ColumnNames;
                 string? previousSelection    = Ae2ww;
                 Ae2ww    = null;
                 Selected2ColumnNamesS.Clear();
@@ -845,7 +845,7 @@ namespace PririTia
                 JoinList.Clear();
                 foreach ( string option in AeqwJz )
                 {
-                    if ( option.StartsWith(aeCore.g[1341], StringComparison.OrdinalIgnoreCase) )
+                    if ( option.StartsWith(aeCore.AeStrings[1341], StringComparison.OrdinalIgnoreCase) )
                     {
                         string? join    = option.Substring(option.IndexOf('=') + 1);
                         if (join != null && join.EndsWith(char.ToString(' ') + "♦")) {
@@ -853,19 +853,19 @@ namespace PririTia
                         }
                         JoinList.Add(join);
                     }
-                    else if (option.StartsWith(aeCore.g[1342], StringComparison.OrdinalIgnoreCase) )
+                    else if (option.StartsWith(aeCore.AeStrings[1342], StringComparison.OrdinalIgnoreCase) )
                     {
                         isMax = true;
                     }
-                    else if (option.StartsWith(aeCore.g[1343], StringComparison.OrdinalIgnoreCase) )
+                    else if (option.StartsWith(aeCore.AeStrings[1343], StringComparison.OrdinalIgnoreCase) )
                     {
                         isMax = false;
                     }
                 }
                 if ( isMax )
-                    Ae9qq3b1v    = aeCore.g[1344];
+                    Ae9qq3b1v    = aeCore.AeStrings[1344];
                 else
-                    Ae9qq3b1v    = aeCore.g[1345];
+                    Ae9qq3b1v    = aeCore.AeStrings[1345];
             }
             catch (Exception ex)
             {
@@ -881,16 +881,16 @@ namespace PririTia
             List<string> joins = await Get_Join();
             if ( joins.Count > 0 )
             {
-                AeqwJz.Add("FUNCTION " + aeCore.g[235]);
-                if ( Ae9qq3b1v == aeCore.g[1344])
-                    AeqwJz.Add(aeCore.g[1342]);
-                else if ( Ae9qq3b1v == aeCore.g[1345])
-                    AeqwJz.Add(aeCore.g[1343]);
+                AeqwJz.Add("FUNCTION " + aeCore.AeStrings[235]);
+                if ( Ae9qq3b1v == aeCore.AeStrings[1344])
+                    AeqwJz.Add(aeCore.AeStrings[1342]);
+                else if ( Ae9qq3b1v == aeCore.AeStrings[1345])
+                    AeqwJz.Add(aeCore.AeStrings[1343]);
                 foreach (string option in joins)
                 {
-                    AeqwJz.Add(aeCore.g[1341] + option);
+                    AeqwJz.Add(aeCore.AeStrings[1341] + option);
                 }
-                AeqwJz.Add(aeCore.g[1260]);
+                AeqwJz.Add(aeCore.AeStrings[1260]);
             }
         }
 
@@ -901,10 +901,10 @@ namespace PririTia
             List<string> joins = await Get_Join();
             if ( joins.Count > 0 )
             {
-                Error = await PW!.Workbook.ParseMSCode(AeqwJz, false, cts);
+                Error = await PW!.Engine.ParseMSCode(AeqwJz, false, cts);
                 if ( !String.IsNullOrEmpty(Error) )
                 {
-                    return aeCore.g[1346] + Error;
+                    return aeCore.AeStrings[1346] + Error;
                 }
             }
             return Error;

@@ -51,10 +51,10 @@ namespace PririTia.alleLix
         protected override void OnInitialized()
         {
             pagePath = nm.Uri.Replace(nm.BaseUri, "/");
-            if (aeCore.Ae7qBj6k.ContainsKey(pagePath))
+            if (aeCore.AeWindowQueue.ContainsKey(pagePath))
             {
-                popupWindow = aeCore.Ae7qBj6k[pagePath];
-                windowArguments = popupWindow.Ae5qXj1g;
+                popupWindow = aeCore.AeWindowQueue[pagePath];
+                windowArguments = popupWindow.Items;
             }
         }
         protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -68,7 +68,7 @@ namespace PririTia.alleLix
                 }
                 finally
                 {
-                    if (!Ae4q3z0kZ) await AeQ8jz7v;
+                    if (!AirEnabled) await AeSyncContext;
                     IsBusy = false; StateHasChanged();
                 }
             }
@@ -87,8 +87,8 @@ namespace PririTia.alleLix
                 }
                 else
                 {
-                    if (popupWindow.AeJzkX != null && !popupWindow.AeJzkX.IsCancellationRequested) popupWindow.AeJzkX.Cancel();
-                    await popupWindow.AeBZg();
+                    if (popupWindow.CancellationSource != null && !popupWindow.CancellationSource.IsCancellationRequested) popupWindow.CancellationSource.Cancel();
+                    await popupWindow.Close();
                 }
             }
             else if (!IsBusy)
@@ -96,14 +96,14 @@ namespace PririTia.alleLix
                 AeY3vW = description;
                 if (tag.Equals("Help"))
                 {
-                    AeqQ5vK(string.Concat("https://help.priritia.com/function/", helpTopic, AeQBQb));
+                    AeOpenBrowser(string.Concat("https://help.priritia.com/function/", helpTopic, AeHelpTracking));
                 }
                 else if (tag.Equals("OK"))
                 {
-                    if (!string.IsNullOrEmpty(Ae1kZV)) popupWindow.Aeb2jj = windowArguments.Where(a => !a.StartsWith(g[230] + g[413] + g[412])).Prepend(g[230] + g[413] + g[412] + Ae1kZV.TrimStart('*')).ToList();
-                    await popupWindow.AeBZg();
+                    if (!string.IsNullOrEmpty(Ae1kZV)) popupWindow.Answers = windowArguments.Where(a => !a.StartsWith(AeStrings[230] + AeStrings[413] + AeStrings[412])).Prepend(AeStrings[230] + AeStrings[413] + AeStrings[412] + Ae1kZV.TrimStart('*')).ToList();
+                    await popupWindow.Close();
                 }
-                if (!Ae4q3z0kZ) await AeQ8jz7v;
+                if (!AirEnabled) await AeSyncContext;
             }
         }
 
@@ -115,14 +115,14 @@ namespace PririTia.alleLix
             await Task.Delay(50);
             try
             {
-                using (var cancellation = new AeQX2xW(popupWindow.AeJzkX))
+                using (var cancellation = new OperationScope(popupWindow.CancellationSource))
                 {
-                    loginCancellation = cancellation.AeJzkX;
+                    loginCancellation = cancellation.LinkedSource;
                     if (tag.Equals("AccountAdd"))
                     {
-                        Ae5q1bQ1g.Ae2yY6b("Add an account.");
+                        AeStaticRef.AeReadyFlag("Add an account.");
                         string accountId = null;
-                        Dictionary<string, string> result = await RequestLoginAsync(accountId, null, cancellation.AeJzkX);
+                        Dictionary<string, string> result = await RequestLoginAsync(accountId, null, cancellation.LinkedSource);
                         if (result.ContainsKey("ID")) accountId = result["ID"];
                         if (result.ContainsKey("Status")) AeY3vW = result["Status"];
                         else if (string.IsNullOrEmpty(accountId)) AeY3vW = "...No ID to add to the register...";
@@ -136,7 +136,7 @@ namespace PririTia.alleLix
                     }
                     else if (tag.Equals("AccountRefresh"))
                     {
-                        Ae5q1bQ1g.Ae2yY6b("Refresh the connection.");
+                        AeStaticRef.AeReadyFlag("Refresh the connection.");
                         if (string.IsNullOrEmpty(Ae1kZV))
                         {
                             AeY3vW = "...No ID to add to the register...";
@@ -144,8 +144,8 @@ namespace PririTia.alleLix
                         else
                         {
                             string accountId = Ae1kZV;
-                            string loginState = aeCore.Ae7qZJB(await AeqJzB.Aeqb3k(accountId.TrimStart('*') + aeCore.g[357]));
-                            Dictionary<string, string> result = await RequestLoginAsync(accountId, loginState, cancellation.AeJzkX);
+                            string loginState = aeCore.AeDecrypt(await AeqJzB.Aeqb3k(accountId.TrimStart('*') + aeCore.AeStrings[357]));
+                            Dictionary<string, string> result = await RequestLoginAsync(accountId, loginState, cancellation.LinkedSource);
                             if (result.ContainsKey("Status")) AeY3vW = result["Status"];
                             else if (string.IsNullOrEmpty(accountId)) AeY3vW = "...No ID to add to the register...";
                             else
@@ -158,7 +158,7 @@ namespace PririTia.alleLix
                     }
                     else if (tag.Equals("AccountDelete"))
                     {
-                        Ae5q1bQ1g.Ae2yY6b("Delete the account.");
+                        AeStaticRef.AeReadyFlag("Delete the account.");
                         if (string.IsNullOrEmpty(Ae1kZV))
                         {
                             AeY3vW = "...No ID to add to the register...";
@@ -172,7 +172,7 @@ namespace PririTia.alleLix
                     }
                     else if (tag.Equals("AccountDefault"))
                     {
-                        Ae5q1bQ1g.Ae2yY6b("Set as default.");
+                        AeStaticRef.AeReadyFlag("Set as default.");
                         if (string.IsNullOrEmpty(Ae1kZV))
                         {
                             AeY3vW = "...No ID to add to the register...";
@@ -192,7 +192,7 @@ namespace PririTia.alleLix
             finally
             {
                 loginCancellation = null;
-                if (!Ae4q3z0kZ) await AeQ8jz7v;
+                if (!AirEnabled) await AeSyncContext;
                 IsBusy = false; StateHasChanged();
             }
         }
@@ -301,7 +301,7 @@ namespace PririTia.alleLix
             // https://developers.google.com/identity/protocols/oauth2/native-app#step-5:-process-the-in-app-browser's-response
             if (!string.IsNullOrEmpty(loginState))
             {
-                options["Action"] = options["Action"] + aeCore.g[1504] + aeCore.UrlEncode(loginState, AeqJzB.AeJwy);
+                options["Action"] = options["Action"] + aeCore.AeStrings[1504] + aeCore.UrlEncode(loginState, AeqJzB.AeJwy);
             }
             try
             {
@@ -311,7 +311,7 @@ namespace PririTia.alleLix
             catch (Exception e)
             {
                 loginValues.Clear();
-                loginValues.Add("Status", "!Exception while getting Google authentication." + Ae5qkX3k + e?.Message);
+                loginValues.Add("Status", "!Exception while getting Google authentication." + AeContinuation + e?.Message);
             }
             if (loginValues.Count == 0)
             {
@@ -338,7 +338,7 @@ namespace PririTia.alleLix
             {
                 Aew6k = null;
             }
-            AeqQ5vK(actionUrl.ToString());
+            AeOpenBrowser(actionUrl.ToString());
             await InvokeAsync(StateHasChanged);
             loginValues = await AeqJzB.Ae7v2q(options, cts);
             if (loginValues.ContainsKey("Status")) return;
@@ -352,13 +352,13 @@ namespace PririTia.alleLix
                 if (loginValues.ContainsKey("ID")) loginValues["ID"] = accountId; else loginValues.Add("ID", accountId);
                 if (!string.IsNullOrEmpty(loginState))
                 {
-                    if (loginValues.ContainsKey(aeCore.g[8])) loginValues[aeCore.g[8]] = loginState; else loginValues.Add(aeCore.g[8], loginState);
+                    if (loginValues.ContainsKey(aeCore.AeStrings[8])) loginValues[aeCore.AeStrings[8]] = loginState; else loginValues.Add(aeCore.AeStrings[8], loginState);
                 }
                 return;
             }
             if (!string.IsNullOrEmpty(loginState))
             {
-                if (loginValues.ContainsKey(aeCore.g[8])) loginValues[aeCore.g[8]] = loginState; else loginValues.Add(aeCore.g[8], loginState);
+                if (loginValues.ContainsKey(aeCore.AeStrings[8])) loginValues[aeCore.AeStrings[8]] = loginState; else loginValues.Add(aeCore.AeStrings[8], loginState);
                 Aew6k = loginState;
             }
             else
@@ -366,7 +366,7 @@ namespace PririTia.alleLix
                 loginState = await AeqJzB.Aej1k2v(loginValues, cts);
                 if (!string.IsNullOrEmpty(loginState))
                 {
-                    if (loginValues.ContainsKey(aeCore.g[8])) loginValues[aeCore.g[8]] = loginState; else loginValues.Add(aeCore.g[8], loginState);
+                    if (loginValues.ContainsKey(aeCore.AeStrings[8])) loginValues[aeCore.AeStrings[8]] = loginState; else loginValues.Add(aeCore.AeStrings[8], loginState);
                     Aew6k = loginState;
                 }
             }
@@ -377,7 +377,7 @@ namespace PririTia.alleLix
             try
             {
                 if (loginSignal != null && loginSignal.CurrentCount == 1) loginSignal = new SemaphoreSlim(0, 1);
-                if (!Ae4q3z0kZ) await AeQ8jz7v;
+                if (!AirEnabled) await AeSyncContext;
                 IsBusy = false; StateHasChanged();
                 if (loginSignal != null) await loginSignal.WaitAsync(cts.Token);
             }
@@ -417,7 +417,7 @@ namespace PririTia.alleLix
                         return;
                     }
                 }
-                if (!Ae4q3z0kZ) await AeQ8jz7v;
+                if (!AirEnabled) await AeSyncContext;
             }
         }
     }

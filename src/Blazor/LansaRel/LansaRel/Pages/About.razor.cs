@@ -45,10 +45,10 @@ public partial class About
     protected override void OnInitialized()
     {
         pageKey = Navigation.Uri.Replace(Navigation.BaseUri, "/");
-        if (aeCore.Ae7qBj6k.ContainsKey(pageKey))
+        if (aeCore.AeWindowQueue.ContainsKey(pageKey))
         {
-            popup = aeCore.Ae7qBj6k[pageKey];
-            selections = popup.Ae5qXj1g;
+            popup = aeCore.AeWindowQueue[pageKey];
+            selections = popup.Items;
         }
     }
 
@@ -69,8 +69,8 @@ public partial class About
             }
             finally
             {
-                if (!aeCore.Ae4q3z0kZ)
-                    await aeCore.AeQ8jz7v;
+                if (!aeCore.AirEnabled)
+                    await aeCore.AeSyncContext;
                 IsBusy = false;
                 StateHasChanged();
             }
@@ -85,7 +85,7 @@ public partial class About
     public async Task OnButtonClick(object tag)
     {
         if (IsBusy && "Cancel".Equals(tag))
-            aeCore.Ae5q1bQ1g.AeY8wJ();
+            aeCore.AeStaticRef.AeCancel();
         if (IsBusy)
             return;
         IsBusy = true;
@@ -96,26 +96,26 @@ public partial class About
         {
             try
             {
-                using var cancellation = new AeQX2xW(popup.AeJzkX);
+                using var cancellation = new OperationScope(popup.CancellationSource);
                 String command = tag as String;
                 if (command.Equals("Cancel"))
                 {
-                    await popup.AeBZg();
+                    await popup.Close();
                 }
                 else if (command.Equals("Help"))
                 {
-                    String topic = aeCore.g[1179];
-                    aeCore.AeqQ5vK("https://help.northwindtools.example/function/" + topic + aeCore.AeQBQb);
+                    String topic = aeCore.AeStrings[1179];
+                    aeCore.AeOpenBrowser("https://help.northwindtools.example/function/" + topic + aeCore.AeHelpTracking);
                     topic = null;
                 }
                 else if (command.Equals("OK"))
                 {
-                    popup.Aeb2jj = selections;
-                    await popup.AeBZg();
+                    popup.Answers = selections;
+                    await popup.Close();
                 }
-                else if (command.Equals(aeCore.g[1180]))
+                else if (command.Equals(aeCore.AeStrings[1180]))
                 {
-                    await RunSelfTestAsync(cancellation.AeJzkX);
+                    await RunSelfTestAsync(cancellation.LinkedSource);
                 }
             }
             catch (Exception ex)
@@ -126,8 +126,8 @@ public partial class About
         }
         finally
         {
-            if (!aeCore.Ae4q3z0kZ)
-                await aeCore.AeQ8jz7v;
+            if (!aeCore.AirEnabled)
+                await aeCore.AeSyncContext;
             IsBusy = false;
             StateHasChanged();
         }
@@ -138,11 +138,11 @@ public partial class About
         get
         {
             if (Status == description)
-                return aeCore.g[1181];
+                return aeCore.AeStrings[1181];
             else if (Status == "...WAITING FOR MAIN WINDOW ACTION...")
-                return aeCore.g[1182];
+                return aeCore.AeStrings[1182];
             else
-                return aeCore.g[1183];
+                return aeCore.AeStrings[1183];
         }
     }
 
@@ -185,13 +185,13 @@ public partial class About
         String newLine = "\r\n";
         try
         {
-            Title = aeCore.AeWVK + aeCore.g[427] + aeCore.AeyZ7q;
-            Details = Details + aeCore.g[1184] + DateTime.Now.ToString(aeCore.g[1185]) + newLine;
-            Details = Details + aeCore.g[1186] + aeCore.Aeg2jk + newLine;
-            Details = Details + aeCore.g[1187] + aeCore.AeyZ7q + newLine;
-            Details = Details + aeCore.g[1188] + aeCore.AeQ6yB6x + newLine;
-            Details = Details + aeCore.g[1189] + aeCore.Ae7qxx7y + newLine;
-            Details = Details + aeCore.g[1190] + aeCore.Ae3qbjJ + newLine;
+            Title = aeCore.AeExtensionNameFriendly + aeCore.AeStrings[427] + aeCore.AeCoreVersion;
+            Details = Details + aeCore.AeStrings[1184] + DateTime.Now.ToString(aeCore.AeStrings[1185]) + newLine;
+            Details = Details + aeCore.AeStrings[1186] + aeCore.AeExtensionName + newLine;
+            Details = Details + aeCore.AeStrings[1187] + aeCore.AeCoreVersion + newLine;
+            Details = Details + aeCore.AeStrings[1188] + aeCore.AeQ6yB6x + newLine;
+            Details = Details + aeCore.AeStrings[1189] + aeCore.Ae7qxx7y + newLine;
+            Details = Details + aeCore.AeStrings[1190] + aeCore.Ae3qbjJ + newLine;
 
             var lines = aeCore.AeZ();
             foreach (var line in lines)
@@ -200,23 +200,23 @@ public partial class About
             }
             Details = Details + newLine;
             Details = Details + newLine;
-            Details = Details + aeCore.g[1191] + aeCore.Ae9xyv + newLine;
-            Details = Details + aeCore.g[1192] + aeCore.Aex4kB + newLine;
+            Details = Details + aeCore.AeStrings[1191] + aeCore.AeTemplatesFolder + newLine;
+            Details = Details + aeCore.AeStrings[1192] + aeCore.AeDocumentsFolder + newLine;
             var osVersion = Environment.OSVersion;
-            Details = Details + aeCore.g[1193] + RuntimeInformation.FrameworkDescription + newLine;
-            Details = Details + aeCore.g[1194] + RuntimeInformation.OSArchitecture.ToString() + newLine;
-            Details = Details + aeCore.g[1195] + RuntimeInformation.OSDescription + newLine;
-            Details = Details + aeCore.g[1196] + RuntimeInformation.ProcessArchitecture.ToString() + newLine;
-            Details = Details + aeCore.g[1197] + RuntimeInformation.RuntimeIdentifier + newLine;
-            Details = Details + aeCore.g[1198] + osVersion.Platform.ToString() + newLine;
-            Details = Details + aeCore.g[1199] + osVersion.VersionString + newLine;
-            Details = Details + aeCore.g[1200] + Environment.Is64BitOperatingSystem.ToString() + newLine;
-            Details = Details + aeCore.g[1201] + Environment.Is64BitProcess.ToString() + newLine;
-            Details = Details + aeCore.g[1202] + System.Globalization.CultureInfo.CurrentCulture.Name + newLine;
-            Details = Details + aeCore.g[1203] + System.Globalization.CultureInfo.CurrentUICulture.Name + newLine;
-            Details = Details + aeCore.g[1204] + aeCore.Ae7qZJB(aeCore.AeQZj2y(aeCore.g[1205])) + newLine;
-            Details = Details + aeCore.g[1206] + aeCore.AeYQX.Substring(5, 30) + newLine;
-            Details = Details + aeCore.g[1207] + aeCore.AejYj + newLine;
+            Details = Details + aeCore.AeStrings[1193] + RuntimeInformation.FrameworkDescription + newLine;
+            Details = Details + aeCore.AeStrings[1194] + RuntimeInformation.OSArchitecture.ToString() + newLine;
+            Details = Details + aeCore.AeStrings[1195] + RuntimeInformation.OSDescription + newLine;
+            Details = Details + aeCore.AeStrings[1196] + RuntimeInformation.ProcessArchitecture.ToString() + newLine;
+            Details = Details + aeCore.AeStrings[1197] + RuntimeInformation.RuntimeIdentifier + newLine;
+            Details = Details + aeCore.AeStrings[1198] + osVersion.Platform.ToString() + newLine;
+            Details = Details + aeCore.AeStrings[1199] + osVersion.VersionString + newLine;
+            Details = Details + aeCore.AeStrings[1200] + Environment.Is64BitOperatingSystem.ToString() + newLine;
+            Details = Details + aeCore.AeStrings[1201] + Environment.Is64BitProcess.ToString() + newLine;
+            Details = Details + aeCore.AeStrings[1202] + System.Globalization.CultureInfo.CurrentCulture.Name + newLine;
+            Details = Details + aeCore.AeStrings[1203] + System.Globalization.CultureInfo.CurrentUICulture.Name + newLine;
+            Details = Details + aeCore.AeStrings[1204] + aeCore.AeDecrypt(aeCore.AeEncrypt(aeCore.AeStrings[1205])) + newLine;
+            Details = Details + aeCore.AeStrings[1206] + aeCore.AeYQX.Substring(5, 30) + newLine;
+            Details = Details + aeCore.AeStrings[1207] + aeCore.AeResourceFolder + newLine;
             Details = Details + newLine;
         }
         catch { }
@@ -225,7 +225,7 @@ public partial class About
     private Boolean debugMode = false;
 
     public Boolean DebugMode
-    { get { return debugMode; } set { debugMode = value; aeCore.Ae0q1jJ9y = value; } }
+    { get { return debugMode; } set { debugMode = value; aeCore.AeDebugMode = value; } }
 
     private async Task RunSelfTestAsync(CancellationTokenSource cts)
     {
@@ -234,34 +234,34 @@ public partial class About
         String newLine = "\r\n";
         try
         {
-            Details = aeCore.g[1208] + newLine;
+            Details = aeCore.AeStrings[1208] + newLine;
 
-            var response = await aeCore.Aeq7kZK("GET", aeCore.g[1209], timeout: 100, cts: cts);
-            Details = Details + aeCore.g[1210] + response.Replace("\\n", newLine) + newLine;
+            var response = await aeCore.AeHttpRequestWithDefaults("GET", aeCore.AeStrings[1209], timeout: 100, cts: cts);
+            Details = Details + aeCore.AeStrings[1210] + response.Replace("\\n", newLine) + newLine;
             Details = Details + newLine;
 
             var browserOpened = false;
             try
             {
-                var url = aeCore.Aevgv();
-                aeCore.AeqQ5vK(url + aeCore.g[1211]);
-                var query = await aeCore.AeqvB(cts);
-                if (query is not null && !string.IsNullOrEmpty(query[aeCore.g[1212]]))
+                var url = aeCore.AeStartListener();
+                aeCore.AeOpenBrowser(url + aeCore.AeStrings[1211]);
+                var query = await aeCore.AeListenForCallback(cts);
+                if (query is not null && !string.IsNullOrEmpty(query[aeCore.AeStrings[1212]]))
                 {
-                    Details = Details + aeCore.g[1213] + newLine;
+                    Details = Details + aeCore.AeStrings[1213] + newLine;
                     Details = Details + url + newLine;
                     browserOpened = true;
                 }
-                aeCore.AeVGK();
+                aeCore.AeStopListener();
             }
             catch { }
             if (!browserOpened)
             {
-                Details = Details + aeCore.g[1214] + newLine;
-                Details = Details + aeCore.g[1215] + newLine;
-                Details = Details + aeCore.g[1216] + newLine;
+                Details = Details + aeCore.AeStrings[1214] + newLine;
+                Details = Details + aeCore.AeStrings[1215] + newLine;
+                Details = Details + aeCore.AeStrings[1216] + newLine;
             }
-            Details = Details + aeCore.g[1217] + newLine;
+            Details = Details + aeCore.AeStrings[1217] + newLine;
             Details = Details + newLine;
 
             LoadDetails();
