@@ -5,38 +5,38 @@ using System.Threading.Tasks;
 
 namespace PririTia
 {
-    public partial class Aeqkwz
+    public partial class aeQuery
     {
-        private async Task<string> Ae6gkZ(string p, bool useOptions, CancellationTokenSource cts)
+        private async Task<string> RunFilterAsync(string command, bool useOptions, CancellationTokenSource cts)
         {
-            if (!Ae6qXJV.ContainsKey("ᴁ Current Table")) Ae6qXJV.Add("ᴁ Current Table", new aeTable(this));
+            if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
 
-            string mode = Ae8qqx0b(aeCore.AeStrings[279]);
-            bool useAlternateMode = mode.Equals(aeCore.AeStrings[280], StringComparison.OrdinalIgnoreCase);
+            string mode = GetString(aeCore.AeStrings[279]);
+            bool keepMatches = mode.Equals(aeCore.AeStrings[280], StringComparison.OrdinalIgnoreCase);
 
-            bool firstOption = false;
-            if (useOptions) firstOption = AejWX(aeCore.AeStrings[281]);
+            bool skipBlankRows = false;
+            if (useOptions) skipBlankRows = IsFlagSet(aeCore.AeStrings[281]);
 
-            bool secondOption = false;
-            if (useOptions) secondOption = AejWX(aeCore.AeStrings[282]);
+            bool skipEmptyColumns = false;
+            if (useOptions) skipEmptyColumns = IsFlagSet(aeCore.AeStrings[282]);
 
             bool errorIfEmpty = false;
-            if (useOptions) errorIfEmpty = AejWX(aeCore.AeStrings[283]);
+            if (useOptions) errorIfEmpty = IsFlagSet(aeCore.AeStrings[283]);
 
-            List<string> columns = Ae8kj7j(aeCore.AeStrings[284]);
+            List<string> rules = GetStringList(aeCore.AeStrings[284]);
 
-            aeTable table = Ae6qXJV["ᴁ Current Table"];
+            aeTable table = Tables["ᴁ Current Table"];
 
-            if (errorIfEmpty && table.AeQxxj == 0)
+            if (errorIfEmpty && table.RowCount == 0)
                 return aeCore.AeStrings[285];
 
-            if (table.AeQxxj == 0) return null;
+            if (table.RowCount == 0) return null;
 
-            var result = await table.AekqB(useAlternateMode, firstOption, secondOption, columns ,cts);
-            if (string.IsNullOrEmpty(result.Ae9qg8kG)) Ae6qXJV["ᴁ Current Table"] = result;
-            else return result.Ae9qg8kG;
+            var result = await table.FilterAsync(keepMatches, skipBlankRows, skipEmptyColumns, rules ,cts);
+            if (string.IsNullOrEmpty(result.AeErrorText)) Tables["ᴁ Current Table"] = result;
+            else return result.AeErrorText;
 
-            if (errorIfEmpty && result.AeQxxj == 0)
+            if (errorIfEmpty && result.RowCount == 0)
             {
                 return aeCore.AeStrings[285];
             }
@@ -44,40 +44,40 @@ namespace PririTia
             return null;
         }
 
-        private async Task<string> AeQzqJ(string arguments, bool useOptions, CancellationTokenSource cts)
+        private async Task<string> RunPivotAsync(string command, bool useOptions, CancellationTokenSource cts)
         {
-            if (!Ae6qXJV.ContainsKey("ᴁ Current Table")) Ae6qXJV.Add("ᴁ Current Table", new aeTable(this));
+            if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
 
-            var table = Ae6qXJV["ᴁ Current Table"];
-            if (table.AeQxxj == 0) return null;
+            var table = Tables["ᴁ Current Table"];
+            if (table.RowCount == 0) return null;
 
             bool byName = true;
-            if (Ae0bV8w(aeCore.AeStrings[250]))
+            if (HasParameter(aeCore.AeStrings[250]))
             {
-                byName = !AejWX(aeCore.AeStrings[250]);
+                byName = !IsFlagSet(aeCore.AeStrings[250]);
             }
-            else if (!AejWX(aeCore.AeStrings[247]))
+            else if (!IsFlagSet(aeCore.AeStrings[247]))
             {
                 byName = false;
             }
             string columnLetters = string.Empty;
-            if (useOptions) columnLetters = AeK5yy(aeCore.AeStrings[251]);
-            List<string> columnNames = Ae8kj7j(aeCore.AeStrings[286]);
+            if (useOptions) columnLetters = GetCsv(aeCore.AeStrings[251]);
+            List<string> columnNames = GetStringList(aeCore.AeStrings[286]);
             bool ignoreCase = false;
-            if (useOptions) ignoreCase = AejWX("ignorecase");
-            string dateColumn = Ae8qqx0b(aeCore.AeStrings[287]);
-            bool flagA = false;
-            if (useOptions) flagA = AejWX(aeCore.AeStrings[288]);
-            bool flagB = false;
-            if (useOptions) flagB = AejWX(aeCore.AeStrings[289]);
-            bool flagC = false;
-            if (useOptions) flagC = AejWX(aeCore.AeStrings[290]);
-            string valueColumn = Ae8qqx0b(aeCore.AeStrings[291]);
-            string aggregateName = Ae8qqx0b(aeCore.AeStrings[292]);
-            Aeqkwz.AeY0yw aggregate = AevgZ(aggregateName);
+            if (useOptions) ignoreCase = IsFlagSet("ignorecase");
+            string pivotColumn = GetString(aeCore.AeStrings[287]);
+            bool skipBlankSplits = false;
+            if (useOptions) skipBlankSplits = IsFlagSet(aeCore.AeStrings[288]);
+            bool zeroForBlanks = false;
+            if (useOptions) zeroForBlanks = IsFlagSet(aeCore.AeStrings[289]);
+            bool limitSize = false;
+            if (useOptions) limitSize = IsFlagSet(aeCore.AeStrings[290]);
+            string valueColumn = GetString(aeCore.AeStrings[291]);
+            string aggregateName = GetString(aeCore.AeStrings[292]);
+            aeQuery.Aggregation aggregate = ParseAggregation(aggregateName);
             string dateFormat = null;
-            if (useOptions) dateFormat = Ae8qqx0b(aeCore.AeStrings[293]);
-            if (dateFormat == aeCore.AeStrings[294]) dateFormat = Ae8qqx0b(aeCore.AeStrings[295]);
+            if (useOptions) dateFormat = GetString(aeCore.AeStrings[293]);
+            if (dateFormat == aeCore.AeStrings[294]) dateFormat = GetString(aeCore.AeStrings[295]);
             if (string.IsNullOrEmpty(dateFormat)) dateFormat = "yyyy-MM-dd";
 
             List<int> columnIndexes = new();
@@ -106,9 +106,9 @@ namespace PririTia
                 foreach (string name in columnNames)
                 {
                     int index = -1;
-                    for (int count = table.AeyB4k.Count, i = 0; i < count; i++)
+                    for (int count = table.ColumnNames.Count, i = 0; i < count; i++)
                     {
-                        if (table.AeyB4k[i] == name)
+                        if (table.ColumnNames[i] == name)
                         {
                             index = i;
                             break;
@@ -117,82 +117,82 @@ namespace PririTia
                     if (index > -1) columnIndexes.Add(index);
                     else
                     {
-                        table.AegQ3w(name);
-                        columnIndexes.Add(table.AeyB4k.Count - 1);
+                        table.addHeaderColumn(name);
+                        columnIndexes.Add(table.ColumnNames.Count - 1);
                     }
                 }
             }
 
-            int dateIndex = 0;
+            int pivotIndex = 0;
             int valueIndex = 0;
             int valueType = 0;
 
             if (byName)
             {
                 int index = -1;
-                int count = table.AeyB4k.Count;
+                int count = table.ColumnNames.Count;
                 for (int i = 0; i < count; i++)
                 {
-                    if (table.AeyB4k[i] == dateColumn)
+                    if (table.ColumnNames[i] == pivotColumn)
                     {
                         index = i;
                         break;
                     }
                 }
-                dateIndex = index;
+                pivotIndex = index;
                 int found = -1;
                 for (int i = 0; i < count; i++)
                 {
-                    if (table.AeyB4k[i] == valueColumn)
+                    if (table.ColumnNames[i] == valueColumn)
                     {
                         found = i;
                         break;
                     }
                 }
                 valueIndex = found;
-                valueType = table.Aeg7v3q(valueIndex);
+                valueType = table.GetColumnType(valueIndex);
             }
             else
             {
-                if (dateColumn.Contains(' ')) dateColumn = dateColumn.Substring(0, dateColumn.IndexOf(' '));
-                dateIndex = aeCore.AeColumnToIndex(dateColumn);
+                if (pivotColumn.Contains(' ')) pivotColumn = pivotColumn.Substring(0, pivotColumn.IndexOf(' '));
+                pivotIndex = aeCore.AeColumnToIndex(pivotColumn);
                 if (valueColumn.Contains(' ')) valueColumn = valueColumn.Substring(0, valueColumn.IndexOf(' '));
                 valueIndex = aeCore.AeColumnToIndex(valueColumn);
-                valueType = table.Aeg7v3q(valueIndex);
+                valueType = table.GetColumnType(valueIndex);
             }
 
-            if (dateIndex < 0) return aeCore.AeStrings[296];
+            if (pivotIndex < 0) return aeCore.AeStrings[296];
             if (valueIndex < 0) return aeCore.AeStrings[297];
 
-            bool useDateRange = AejWX(aeCore.AeStrings[298]);
+            bool useDateRange = IsFlagSet(aeCore.AeStrings[298]);
 
             if (useDateRange)
             {
                 if (useOptions)
                 {
-                    string periodName = Ae8qqx0b(aeCore.AeStrings[299]);
-                    Aeqkwz.Aej2k7b period = AeJw1z(periodName);
+                    string periodName = GetString(aeCore.AeStrings[299]);
+                    aeQuery.DateTruncation period = ParseDateTruncation(periodName);
 
-                    bool extraFlag = AejWX(aeCore.AeStrings[300]);
-                    string startText = Ae8qqx0b(aeCore.AeStrings[301]);
+                    bool extraFlag = IsFlagSet(aeCore.AeStrings[300]);
+                    string startText = GetString(aeCore.AeStrings[301]);
 
-                    bool relativeToEnd = AejWX(aeCore.AeStrings[302]);
-                    bool wholePeriods = AejWX(aeCore.AeStrings[303]);
-                    int periodCount = Aew8w3z(aeCore.AeStrings[124]);
+                    bool relativeToEnd = IsFlagSet(aeCore.AeStrings[302]);
+                    bool wholePeriods = IsFlagSet(aeCore.AeStrings[303]);
+                    int periodCount = GetInt(aeCore.AeStrings[124]);
 
-                    string unitName = Ae8qqx0b(aeCore.AeStrings[304]);
-                    Aeqkwz.Ae1qJ6wZ unit = AeGvX(unitName);
+                    string unitName = GetString(aeCore.AeStrings[304]);
+                    aeQuery.PeriodUnit unit = ParsePeriodUnit(unitName);
 
-                    bool otherFlag = AejWX(aeCore.AeStrings[305]);
-                    string endText = Ae8qqx0b(aeCore.AeStrings[306]);
+                    bool otherFlag = IsFlagSet(aeCore.AeStrings[305]);
+                    string endText = GetString(aeCore.AeStrings[306]);
 
-                    string endModeName = Ae8qqx0b(aeCore.AeStrings[307]);
-                    Aeqkwz.AebQV endMode = AekQ5w(endModeName);
+                    string endModeName = GetString(aeCore.AeStrings[307]);
+                    aeQuery.RelativeDate endMode = ParseRelativeDate(endModeName);
 
                     DateTime minDate = DateTime.MaxValue;
                     DateTime maxDate = DateTime.MinValue;
-                    if (table.Aeg7v3q(dateIndex) == 3)
-                        table.AeQZj9g(dateIndex, out minDate, out maxDate);
+                    if (table.GetColumnType(pivotIndex) == 3)
+                        table.GetDateRange(pivotIndex, out minDate, out maxDate);
 
                     DateTime endDate = maxDate;
                     if (!string.IsNullOrEmpty(endText))
@@ -200,34 +200,34 @@ namespace PririTia
                     else if (endMode != default)
                     {
                         DateTime today = DateTime.Today;
-                        if (endMode == Aeqkwz.AebQV.Aeqw3qq)
+                        if (endMode == aeQuery.RelativeDate.Today)
                         {
                             endDate = today;
                         }
-                        else if (endMode == Aeqkwz.AebQV.AeqjVZ)
+                        else if (endMode == aeQuery.RelativeDate.Yesterday)
                         {
                             endDate = today.AddDays(-1);
                         }
-                        else if (endMode == Aeqkwz.AebQV.Aeqx7wx)
+                        else if (endMode == aeQuery.RelativeDate.ThisWeekSunday)
                         {
                             int offset = 6 - (int)today.DayOfWeek;
                             if (offset < 0) offset += 7;
                             endDate = today.AddDays(offset);
                         }
-                        else if (endMode == Aeqkwz.AebQV.AeQzJK)
+                        else if (endMode == aeQuery.RelativeDate.ThisWeekMonday)
                         {
                             int offset = 0 - (int)today.DayOfWeek;
                             if (offset < 0) offset += 7;
                             endDate = today.AddDays(offset);
                         }
-                        else if (endMode == Aeqkwz.AebQV.AeqJkJ)
+                        else if (endMode == aeQuery.RelativeDate.ThisMonth)
                         {
                             DateTime anchor;
                             anchor = new DateTime(today.Year, today.Month, 1);
                             anchor = anchor.AddMonths(1);
                             endDate = anchor.AddDays(-1);
                         }
-                        else if (endMode == Aeqkwz.AebQV.AeqZJ2v)
+                        else if (endMode == aeQuery.RelativeDate.ThisQuarter)
                         {
                             DateTime anchor;
                             if (today.Month >= 1 && today.Month <= 3)
@@ -251,29 +251,29 @@ namespace PririTia
                                 endDate = anchor.AddDays(-1);
                             }
                         }
-                        else if (endMode == Aeqkwz.AebQV.Ae2qxWk)
+                        else if (endMode == aeQuery.RelativeDate.ThisYear)
                         {
                             DateTime anchor = new DateTime(today.Year + 1, 1, 1);
                             endDate = anchor.AddDays(-1);
                         }
-                        else if (endMode == Aeqkwz.AebQV.AeqxY2k)
+                        else if (endMode == aeQuery.RelativeDate.LastWeekSunday)
                         {
                             int offset = -1 - (int)today.DayOfWeek;
                             if (offset > 0) offset -= 7;
                             endDate = today.AddDays(offset);
                         }
-                        else if (endMode == Aeqkwz.AebQV.AeQ6zQy)
+                        else if (endMode == aeQuery.RelativeDate.LastWeekMonday)
                         {
                             int offset = 0 - (int)today.DayOfWeek;
                             if (offset >= 0) offset -= 7;
                             endDate = today.AddDays(offset);
                         }
-                        else if (endMode == Aeqkwz.AebQV.Ae3q9jxy)
+                        else if (endMode == aeQuery.RelativeDate.LastMonth)
                         {
                             DateTime anchor = new DateTime(today.Year, today.Month, 1);
                             endDate = anchor.AddDays(-1);
                         }
-                        else if (endMode == Aeqkwz.AebQV.Ae3qz4qG)
+                        else if (endMode == aeQuery.RelativeDate.LastQuarter)
                         {
                             DateTime anchor;
                             if (today.Month >= 1 && today.Month <= 3)
@@ -297,7 +297,7 @@ namespace PririTia
                                 endDate = anchor.AddDays(-1);
                             }
                         }
-                        else if (endMode == Aeqkwz.AebQV.AeqXyV)
+                        else if (endMode == aeQuery.RelativeDate.LastYear)
                         {
                             DateTime anchor = new DateTime(today.Year, 1, 1);
                             endDate = anchor.AddDays(-1);
@@ -309,58 +309,58 @@ namespace PririTia
                         startDate = Convert.ToDateTime(startText);
                     else if (relativeToEnd)
                     {
-                        if (unit == Aeqkwz.Ae1qJ6wZ.Ae0j7zW0v)
+                        if (unit == aeQuery.PeriodUnit.Day)
                         {
                             startDate = endDate.AddDays(-1 * periodCount + 1);
                         }
-                        else if (unit == Aeqkwz.Ae1qJ6wZ.Ae5qG7vj)
+                        else if (unit == aeQuery.PeriodUnit.WeekSunday)
                         {
                             startDate = endDate.AddDays(-7 * periodCount + 1);
                         }
-                        else if (unit == Aeqkwz.Ae1qJ6wZ.AeQ7v9jz)
+                        else if (unit == aeQuery.PeriodUnit.WeekMonday)
                         {
                             startDate = endDate.AddDays(-7 * periodCount + 1);
                         }
-                        else if (unit == Aeqkwz.Ae1qJ6wZ.AeQwzY)
+                        else if (unit == aeQuery.PeriodUnit.Month)
                         {
                             startDate = endDate.AddDays(1).AddMonths(-1 * periodCount);
                         }
-                        else if (unit == Aeqkwz.Ae1qJ6wZ.Ae1q7v0jW)
+                        else if (unit == aeQuery.PeriodUnit.Quarter)
                         {
                             startDate = endDate.AddDays(1).AddMonths(-3 * periodCount);
                         }
-                        else if (unit == Aeqkwz.Ae1qJ6wZ.AeQGvx)
+                        else if (unit == aeQuery.PeriodUnit.Year)
                         {
                             startDate = endDate.AddDays(1).AddYears(-1 * periodCount);
                         }
                     }
                     else if (wholePeriods)
                     {
-                        if (unit == Aeqkwz.Ae1qJ6wZ.Ae0j7zW0v)
+                        if (unit == aeQuery.PeriodUnit.Day)
                         {
                             startDate = endDate.AddDays(-1 * periodCount + 1);
                         }
-                        else if (unit == Aeqkwz.Ae1qJ6wZ.Ae5qG7vj)
+                        else if (unit == aeQuery.PeriodUnit.WeekSunday)
                         {
                             int offset = 6 - (int)endDate.DayOfWeek;
                             if (offset < 0) offset += 7;
                             DateTime anchor = endDate.AddDays(offset + 1);
                             startDate = anchor.AddDays(-7 * periodCount);
                         }
-                        else if (unit == Aeqkwz.Ae1qJ6wZ.AeQ7v9jz)
+                        else if (unit == aeQuery.PeriodUnit.WeekMonday)
                         {
                             int offset = 0 - (int)endDate.DayOfWeek;
                             if (offset < 0) offset += 7;
                             DateTime anchor = endDate.AddDays(offset + 1);
                             startDate = anchor.AddDays(-7 * periodCount);
                         }
-                        else if (unit == Aeqkwz.Ae1qJ6wZ.AeQwzY)
+                        else if (unit == aeQuery.PeriodUnit.Month)
                         {
                             DateTime anchor = new DateTime(endDate.Year, endDate.Month, 1);
                             anchor = anchor.AddMonths(1);
                             startDate = anchor.AddMonths(-1 * periodCount);
                         }
-                        else if (unit == Aeqkwz.Ae1qJ6wZ.Ae1q7v0jW)
+                        else if (unit == aeQuery.PeriodUnit.Quarter)
                         {
                             DateTime anchor;
                             if (endDate.Month >= 1 && endDate.Month <= 3)
@@ -384,7 +384,7 @@ namespace PririTia
                                 startDate = anchor.AddMonths(-3 * periodCount);
                             }
                         }
-                        else if (unit == Aeqkwz.Ae1qJ6wZ.AeQGvx)
+                        else if (unit == aeQuery.PeriodUnit.Year)
                         {
                             DateTime anchor = new DateTime(endDate.Year + 1, 1, 1);
                             startDate = anchor.AddYears(-1 * periodCount);
@@ -393,40 +393,40 @@ namespace PririTia
                     if (startDate > endDate) startDate = endDate;
                     if (startDate == DateTime.MaxValue || endDate == DateTime.MinValue) return null;
 
-                    var result = await table.AeKyV(columnIndexes, ignoreCase, flagA, dateIndex, valueIndex, aggregate, dateFormat, period, startDate, endDate, flagB, flagC, cts);
-                    if (!string.IsNullOrEmpty(result.Ae9qg8kG)) return result.Ae9qg8kG;
-                    Ae6qXJV["ᴁ Current Table"] = result;
+                    var result = await table.PivotAsync(columnIndexes, ignoreCase, skipBlankSplits, pivotIndex, valueIndex, aggregate, dateFormat, period, startDate, endDate, zeroForBlanks, limitSize, cts);
+                    if (!string.IsNullOrEmpty(result.AeErrorText)) return result.AeErrorText;
+                    Tables["ᴁ Current Table"] = result;
                 }
             }
             else
             {
-                var result = await table.AeKyV(columnIndexes, ignoreCase, flagA, dateIndex, valueIndex, aggregate, dateFormat, Aej2k7b.AeqG5ky, null, null, flagB, flagC, cts);
-                if (!string.IsNullOrEmpty(result.Ae9qg8kG)) return result.Ae9qg8kG;
-                Ae6qXJV["ᴁ Current Table"] = result;
+                var result = await table.PivotAsync(columnIndexes, ignoreCase, skipBlankSplits, pivotIndex, valueIndex, aggregate, dateFormat, DateTruncation.None, null, null, zeroForBlanks, limitSize, cts);
+                if (!string.IsNullOrEmpty(result.AeErrorText)) return result.AeErrorText;
+                Tables["ᴁ Current Table"] = result;
             }
             return null;
         }
 
-        private async Task<string> Aeqq0jv(string p, bool useOptions, CancellationTokenSource cts)
+        private async Task<string> RunSortAsync(string command, bool useOptions, CancellationTokenSource cts)
         {
-            if (!Ae6qXJV.ContainsKey("ᴁ Current Table")) Ae6qXJV.Add("ᴁ Current Table", new aeTable(this));
+            if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
 
-            var table = Ae6qXJV["ᴁ Current Table"]; if (table.AeQxxj == 0) return null;
+            var table = Tables["ᴁ Current Table"]; if (table.RowCount == 0) return null;
 
-            string filterMode = Ae8qqx0b(aeCore.AeStrings[308]) ?? string.Empty;
-            List<string> formulas = Ae8kj7j(aeCore.AeStrings[309]);
-            bool appendRules = false; if (useOptions) appendRules = AejWX(aeCore.AeStrings[310]);
-            bool useAlternateOperand = false; if (useOptions) useAlternateOperand = AejWX(aeCore.AeStrings[311]);
-            string operand = aeCore.AeStrings[312]; if (useAlternateOperand) operand = aeCore.AeStrings[313];
+            string sortMode = GetString(aeCore.AeStrings[308]) ?? string.Empty;
+            List<string> formulas = GetStringList(aeCore.AeStrings[309]);
+            bool appendRules = false; if (useOptions) appendRules = IsFlagSet(aeCore.AeStrings[310]);
+            bool descending = false; if (useOptions) descending = IsFlagSet(aeCore.AeStrings[311]);
+            string operand = aeCore.AeStrings[312]; if (descending) operand = aeCore.AeStrings[313];
 
             List<string> rules = new();
-            if (filterMode.StartsWith(aeCore.AeStrings[314], StringComparison.OrdinalIgnoreCase))
+            if (sortMode.StartsWith(aeCore.AeStrings[314], StringComparison.OrdinalIgnoreCase))
             {
                 if (useOptions)
                 {
-                    for (int count = table.AeyB4k.Count, column = 0; column < count; column++)
+                    for (int count = table.ColumnNames.Count, column = 0; column < count; column++)
                     {
-                        if (table.Aeg7v3q(column) == 2)
+                        if (table.GetColumnType(column) == 2)
                         {
                             if (appendRules)
                             {
@@ -445,56 +445,56 @@ namespace PririTia
                 foreach (string formula in formulas) rules.Add(formula);
             }
             List<int> rows = new();
-            var err = Ae1qxz6z(rules, 0, null, table, ref rows);
+            var err = SortRows(rules, 0, null, table, ref rows);
             if (!string.IsNullOrEmpty(err)) return err;
 
             var filtered = new aeTable(this);
-            int rowCount = table.AeQxxj;
-            for (int columnCount = table.AeyB4k.Count, col = 0; col < columnCount; col++)
+            int rowCount = table.RowCount;
+            for (int columnCount = table.ColumnNames.Count, col = 0; col < columnCount; col++)
             {
-                int t = table.Aeg7v3q(col);
+                int t = table.GetColumnType(col);
                 if (t == 1) // TYPE_STRING
                 {
-                    string[] values = table.AeG0v8v(col);
+                    string[] values = table.GetStringColumn(col);
                     string[] selected = new string[rowCount];
                     int row = 0;
                     foreach (int r in rows) { selected[row] = values[r]; row++; }
-                    filtered.addColumn(selected, table.Aeq7jvB(col));
+                    filtered.addColumn(selected, table.GetColumnName(col));
                 }
                 else if (t == 2) // TYPE_DOUBLE
                 {
-                    double? [] values = table.Ae7yjx(col);
+                    double? [] values = table.GetNumberColumn(col);
                     double? [] selected = new double?[rowCount];
                     int row = 0;
                     foreach (int r in rows) { selected[row] = values[r]; row++; }
-                    filtered.addColumn(selected, table.Aeq7jvB(col));
+                    filtered.addColumn(selected, table.GetColumnName(col));
                 }
                 else if (t == 3) // TYPE_DATETIME
                 {
-                    DateTime? [] values = table.AeGVj(col);
+                    DateTime? [] values = table.GetDateColumn(col);
                     DateTime? [] selected = new DateTime?[rowCount];
                     int row = 0; foreach (int r in rows) { selected[row] = values[r]; row++; }
-                    filtered.addColumn(selected, table.Aeq7jvB(col));
+                    filtered.addColumn(selected, table.GetColumnName(col));
                 }
-                else filtered.AegQ3w(table.Aeq7jvB(col));
+                else filtered.addHeaderColumn(table.GetColumnName(col));
                 if (cts.IsCancellationRequested) { await Task.Yield(); return aeCore.AeStrings[0]; }
             }
-            Ae6qXJV["ᴁ Current Table"] = filtered;
+            Tables["ᴁ Current Table"] = filtered;
             return null;
         }
 
-        private async Task<string> Ae5qjXQ(string p, bool useOptions, CancellationTokenSource cts)
+        private async Task<string> RunTopAsync(string command, bool useOptions, CancellationTokenSource cts)
         {
-            if (!Ae6qXJV.ContainsKey("ᴁ Current Table")) Ae6qXJV.Add("ᴁ Current Table", new aeTable(this));
+            if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
 
-            aeTable table = Ae6qXJV["ᴁ Current Table"]; if (table.AeQxxj == 0) return null;
-            bool keep = true; if (useOptions) keep = AejWX(aeCore.AeStrings[315]);
-            bool top = true; if (useOptions) top = AejWX(aeCore.AeStrings[316]);
-            int count = Aew8w3z(aeCore.AeStrings[317]);
+            aeTable table = Tables["ᴁ Current Table"]; if (table.RowCount == 0) return null;
+            bool keep = true; if (useOptions) keep = IsFlagSet(aeCore.AeStrings[315]);
+            bool top = true; if (useOptions) top = IsFlagSet(aeCore.AeStrings[316]);
+            int count = GetInt(aeCore.AeStrings[317]);
             if (count > 0)
             {
                 var result = new aeTable(this);
-                int rowCount = table.AeQxxj;
+                int rowCount = table.RowCount;
                 if (count > rowCount) count = rowCount;
                 int first = 0, last = count - 1, size = count;
                 if (top && !keep)
@@ -509,58 +509,58 @@ namespace PririTia
                 {
                     first = 0; last = rowCount - 1 - count; size = rowCount - count;
                 }
-                for (int columnCount = table.AeyB4k.Count, column = 0; column < columnCount; column++)
+                for (int columnCount = table.ColumnNames.Count, column = 0; column < columnCount; column++)
                 {
-                    if (size > 0 && table.Aeg7v3q(column) == 1) // TYPE_STRING
+                    if (size > 0 && table.GetColumnType(column) == 1) // TYPE_STRING
                     {
                         string[] target = new string[size];
-                        string[] source = table.Ae8qQz8q[column];
+                        string[] source = table.StringColumns[column];
                         int r2 = 0;
                         for (int r = first; r <= last; r++) { target[r2] = source[r]; r2++; }
-                        result.addColumn(target, table.Aeq7jvB(column));
+                        result.addColumn(target, table.GetColumnName(column));
                     }
-                    else if (size > 0 && table.Aeg7v3q(column) == 2) // TYPE_DOUBLE
+                    else if (size > 0 && table.GetColumnType(column) == 2) // TYPE_DOUBLE
                     {
                         double? [] target = new double?[size];
-                        double? [] source = table.AeW3k0z[column];
+                        double? [] source = table.NumberColumns[column];
                         int r2 = 0;
                         for (int r = first; r <= last; r++) { target[r2] = source[r]; r2++; if (r2 >= size) break; }
-                        result.addColumn(target, table.Aeq7jvB(column));
+                        result.addColumn(target, table.GetColumnName(column));
                     }
-                    else if (size > 0 && table.Aeg7v3q(column) == 3) // TYPE_DATETIME
+                    else if (size > 0 && table.GetColumnType(column) == 3) // TYPE_DATETIME
                     {
                         DateTime? [] target = new DateTime?[size];
-                        DateTime? [] source = table.AeQZgk[column];
+                        DateTime? [] source = table.DateColumns[column];
                         int r2 = 0;
                         for (int r = first; r <= last; r++) { target[r2] = source[r]; r2++; }
-                        result.addColumn(target, table.Aeq7jvB(column));
+                        result.addColumn(target, table.GetColumnName(column));
                     }
                     else
                     {
-                        result.AegQ3w(table.Aeq7jvB(column));
+                        result.addHeaderColumn(table.GetColumnName(column));
                     }
                     if (cts.IsCancellationRequested) { await Task.Yield(); return aeCore.AeStrings[0]; }
                 }
-                Ae6qXJV["ᴁ Current Table"] = result;
+                Tables["ᴁ Current Table"] = result;
             }
             return null;
         }
 
-        private async Task<string> AeX5bg(string p, bool useOptions, CancellationTokenSource cts)
+        private async Task<string> RunWriteToTextFileAsync(string command, bool useOptions, CancellationTokenSource cts)
         {
-            if (!Ae6qXJV.ContainsKey("ᴁ Current Table")) Ae6qXJV.Add("ᴁ Current Table", new aeTable(this));
-            Ae3qXx0z = null;
+            if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
+            RunMessage = null;
 
-            string folder = Ae8qqx0b(aeCore.AeStrings[318]);
+            string folder = GetString(aeCore.AeStrings[318]);
             if (string.IsNullOrEmpty(folder))
             {
                 folder = aeCore.AeDocumentsFolder;
             }
 
-            string fileName = Ae8qqx0b(aeCore.AeStrings[319]);
-            string delimiter = Ae8qqx0b(aeCore.AeStrings[320]);
+            string fileName = GetString(aeCore.AeStrings[319]);
+            string delimiter = GetString(aeCore.AeStrings[320]);
             string extension = aeCore.AeStrings[67];
-            if (delimiter.Equals(aeCore.AeStrings[321], StringComparison.OrdinalIgnoreCase)) delimiter = Ae8qqx0b(aeCore.AeStrings[322]);
+            if (delimiter.Equals(aeCore.AeStrings[321], StringComparison.OrdinalIgnoreCase)) delimiter = GetString(aeCore.AeStrings[322]);
             if (delimiter.Equals(aeCore.AeStrings[323], StringComparison.OrdinalIgnoreCase)) delimiter = char.ToString(' ');
             else if (delimiter.Equals(aeCore.AeStrings[324], StringComparison.OrdinalIgnoreCase))
             {
@@ -575,8 +575,8 @@ namespace PririTia
             else if (delimiter.Equals(aeCore.AeStrings[327], StringComparison.OrdinalIgnoreCase)) delimiter = aeCore.AeStrings[328];
             else if (delimiter.Equals(aeCore.AeStrings[329], StringComparison.OrdinalIgnoreCase)) delimiter = Environment.NewLine;
 
-            string dateFormat = Ae8qqx0b(aeCore.AeStrings[330]);
-            string timestampFormat = Ae8qqx0b(aeCore.AeStrings[331]);
+            string dateFormat = GetString(aeCore.AeStrings[330]);
+            string timestampFormat = GetString(aeCore.AeStrings[331]);
             string baseName = System.IO.Path.GetFileNameWithoutExtension(fileName);
 
             var ext = System.IO.Path.GetExtension(fileName);
@@ -596,13 +596,13 @@ namespace PririTia
                 fileName = System.IO.Path.Combine(folder, fileName);
             }
 
-            bool firstOption = false, secondOption = false;
-            if (useOptions) { firstOption = AejWX(aeCore.AeStrings[332]); secondOption = AejWX(aeCore.AeStrings[333]); }
+            bool omitHeaders = false, transpose = false;
+            if (useOptions) { omitHeaders = IsFlagSet(aeCore.AeStrings[332]); transpose = IsFlagSet(aeCore.AeStrings[333]); }
             if (string.IsNullOrEmpty(dateFormat)) dateFormat = "yyyy-MM-dd";
 
-            var table = Ae6qXJV["ᴁ Current Table"];
-            string err = await table.Ae3kgk(fileName, delimiter, firstOption, secondOption, dateFormat, cts);
-            if (err != null && !err.StartsWith('!')) { Ae3qXx0z = fileName; err = null; }
+            var table = Tables["ᴁ Current Table"];
+            string err = await table.WriteToTextFileAsync(fileName, delimiter, omitHeaders, transpose, dateFormat, cts);
+            if (err != null && !err.StartsWith('!')) { RunMessage = fileName; err = null; }
             return err;
         }
     }

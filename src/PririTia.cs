@@ -10,19 +10,16 @@ using System.Threading.Tasks;
 
 namespace PririTia {
     public class aeTable {
-        public Dictionary<int, string[]> Ae8qQz8q;
-        public Dictionary<int, double?[]> AeW3k0z;
-        public Dictionary<int, DateTime?[]> AeQZgk;
+        public Dictionary<int, string[]> StringColumns;
+        public Dictionary<int, double?[]> NumberColumns;
+        public Dictionary<int, DateTime?[]> DateColumns;
         public Dictionary<int, string> Ae0y6bb;
-        public SortedDictionary<int, string> AeyB4k;     // display headers
-        public SortedDictionary<int, string> ColumnNames => AeyB4k;
-        public SortedDictionary<int, int> Ae1gwb;       // for each column index, what dictionary type 
-        public SortedDictionary<int, int> ColumnTypes => Ae1gwb;
+        public SortedDictionary<int, string> ColumnNames;     // display headers
+        public SortedDictionary<int, int> ColumnTypes;       // for each column index, what dictionary type 
         // types: 0 = intentional gap in the display 
         //        1 = string[], 2 = double?[], 3 = DateTime?[]
-        public int AeQxxj;
-        public string Ae9qg8kG = null;        // for off loading events
-        public string AeErrorText { get => Ae9qg8kG; set => Ae9qg8kG = value; }
+        public int RowCount;
+        public string AeErrorText = null;        // for off loading events
         public aeTable() {
             Clear();
         }
@@ -31,186 +28,186 @@ namespace PririTia {
             if (o.GetType() == typeof(object[])) {
                 object[] oa = (object[])o;
                 if (oa.Length == 6) {
-                    Ae1gwb = (SortedDictionary<int, int>)oa[0];
-                    AeyB4k = (SortedDictionary<int, string>)oa[1];
-                    Ae8qQz8q = (Dictionary<int, string[]>)oa[2];
-                    AeW3k0z = (Dictionary<int, double?[]>)oa[3];
-                    AeQZgk = (Dictionary<int, DateTime?[]>)oa[4];
+                    ColumnTypes = (SortedDictionary<int, int>)oa[0];
+                    ColumnNames = (SortedDictionary<int, string>)oa[1];
+                    StringColumns = (Dictionary<int, string[]>)oa[2];
+                    NumberColumns = (Dictionary<int, double?[]>)oa[3];
+                    DateColumns = (Dictionary<int, DateTime?[]>)oa[4];
                     Ae0y6bb = (Dictionary<int, string>)oa[5];
-                    AeQxxj = 0;
-                    List<int> stringKeys = (Ae8qQz8q.Keys).ToList();
+                    RowCount = 0;
+                    List<int> stringKeys = (StringColumns.Keys).ToList();
                     foreach (int key in stringKeys) {
-                        if (AeQxxj < Ae8qQz8q[key].Length) AeQxxj = Ae8qQz8q[key].Length;
+                        if (RowCount < StringColumns[key].Length) RowCount = StringColumns[key].Length;
                     }
-                    List<int> numberKeys = (AeW3k0z.Keys).ToList();
+                    List<int> numberKeys = (NumberColumns.Keys).ToList();
                     foreach (int key in numberKeys) {
-                        if (AeQxxj < AeW3k0z[key].Length) AeQxxj = AeW3k0z[key].Length;
+                        if (RowCount < NumberColumns[key].Length) RowCount = NumberColumns[key].Length;
                     }
-                    List<int> dateKeys = (AeQZgk.Keys).ToList();
+                    List<int> dateKeys = (DateColumns.Keys).ToList();
                     foreach (int key in dateKeys) {
-                        if (AeQxxj < AeQZgk[key].Length) AeQxxj = AeQZgk[key].Length;
+                        if (RowCount < DateColumns[key].Length) RowCount = DateColumns[key].Length;
                     }
                     foreach (int key in stringKeys) {
-                        if (AeQxxj > Ae8qQz8q[key].Length) {
-                            string[] stringArray = Ae8qQz8q[key];
-                            Array.Resize(ref stringArray, AeQxxj);
-                            Ae8qQz8q[key] = stringArray;
+                        if (RowCount > StringColumns[key].Length) {
+                            string[] stringArray = StringColumns[key];
+                            Array.Resize(ref stringArray, RowCount);
+                            StringColumns[key] = stringArray;
                         }
                     }
                     foreach (int key in numberKeys) {
-                        if (AeQxxj > AeW3k0z[key].Length) {
-                            double?[] doubleArray = AeW3k0z[key];
-                            Array.Resize(ref doubleArray, AeQxxj);
-                            AeW3k0z[key] = doubleArray;
+                        if (RowCount > NumberColumns[key].Length) {
+                            double?[] doubleArray = NumberColumns[key];
+                            Array.Resize(ref doubleArray, RowCount);
+                            NumberColumns[key] = doubleArray;
                         }
                     }
                     foreach (int key in dateKeys) {
-                        if (AeQxxj > AeQZgk[key].Length) {
-                            DateTime?[] dateArray = AeQZgk[key];
-                            Array.Resize(ref dateArray, AeQxxj);
-                            AeQZgk[key] = dateArray;
+                        if (RowCount > DateColumns[key].Length) {
+                            DateTime?[] dateArray = DateColumns[key];
+                            Array.Resize(ref dateArray, RowCount);
+                            DateColumns[key] = dateArray;
                         }
                     }
                 } else if (oa.Length == 5) {
-                    Ae1gwb = (SortedDictionary<int, int>)oa[0];
-                    AeyB4k = (SortedDictionary<int, string>)oa[1];
-                    Ae8qQz8q = (Dictionary<int, string[]>)oa[2];
-                    AeW3k0z = (Dictionary<int, double?[]>)oa[3];
-                    AeQZgk = (Dictionary<int, DateTime?[]>)oa[4];
-                    AeQxxj = 0;
-                    List<int> stringKeys = (Ae8qQz8q.Keys).ToList();
+                    ColumnTypes = (SortedDictionary<int, int>)oa[0];
+                    ColumnNames = (SortedDictionary<int, string>)oa[1];
+                    StringColumns = (Dictionary<int, string[]>)oa[2];
+                    NumberColumns = (Dictionary<int, double?[]>)oa[3];
+                    DateColumns = (Dictionary<int, DateTime?[]>)oa[4];
+                    RowCount = 0;
+                    List<int> stringKeys = (StringColumns.Keys).ToList();
                     foreach (int key in stringKeys) {
-                        if (AeQxxj < Ae8qQz8q[key].Length) AeQxxj = Ae8qQz8q[key].Length;
+                        if (RowCount < StringColumns[key].Length) RowCount = StringColumns[key].Length;
                     }
-                    List<int> numberKeys = (AeW3k0z.Keys).ToList();
+                    List<int> numberKeys = (NumberColumns.Keys).ToList();
                     foreach (int key in numberKeys) {
-                        if (AeQxxj < AeW3k0z[key].Length) AeQxxj = AeW3k0z[key].Length;
+                        if (RowCount < NumberColumns[key].Length) RowCount = NumberColumns[key].Length;
                     }
-                    List<int> dateKeys = (AeQZgk.Keys).ToList();
+                    List<int> dateKeys = (DateColumns.Keys).ToList();
                     foreach (int key in dateKeys) {
-                        if (AeQxxj < AeQZgk[key].Length) AeQxxj = AeQZgk[key].Length;
+                        if (RowCount < DateColumns[key].Length) RowCount = DateColumns[key].Length;
                     }
                     foreach (int key in stringKeys) {
-                        if (AeQxxj > Ae8qQz8q[key].Length) {
-                            string[] stringArray = Ae8qQz8q[key];
-                            Array.Resize(ref stringArray, AeQxxj);
-                            Ae8qQz8q[key] = stringArray;
+                        if (RowCount > StringColumns[key].Length) {
+                            string[] stringArray = StringColumns[key];
+                            Array.Resize(ref stringArray, RowCount);
+                            StringColumns[key] = stringArray;
                         }
                     }
                     foreach (int key in numberKeys) {
-                        if (AeQxxj > AeW3k0z[key].Length) {
-                            double?[] doubleArray = AeW3k0z[key];
-                            Array.Resize(ref doubleArray, AeQxxj);
-                            AeW3k0z[key] = doubleArray;
+                        if (RowCount > NumberColumns[key].Length) {
+                            double?[] doubleArray = NumberColumns[key];
+                            Array.Resize(ref doubleArray, RowCount);
+                            NumberColumns[key] = doubleArray;
                         }
                     }
                     foreach (int key in dateKeys) {
-                        if (AeQxxj > AeQZgk[key].Length) {
-                            DateTime?[] dateArray = AeQZgk[key];
-                            Array.Resize(ref dateArray, AeQxxj);
-                            AeQZgk[key] = dateArray;
+                        if (RowCount > DateColumns[key].Length) {
+                            DateTime?[] dateArray = DateColumns[key];
+                            Array.Resize(ref dateArray, RowCount);
+                            DateColumns[key] = dateArray;
                         }
                     }
                 }
             }
         }
         public void Clear() {
-            Ae8qQz8q = new Dictionary<int, string[]>();
-            AeW3k0z = new Dictionary<int, double?[]>();
-            AeQZgk = new Dictionary<int, DateTime?[]>();
+            StringColumns = new Dictionary<int, string[]>();
+            NumberColumns = new Dictionary<int, double?[]>();
+            DateColumns = new Dictionary<int, DateTime?[]>();
             Ae0y6bb = new Dictionary<int, string>();
-            AeyB4k = new SortedDictionary<int, string>();
-            Ae1gwb = new SortedDictionary<int, int>();
-            AeQxxj = 0;
+            ColumnNames = new SortedDictionary<int, string>();
+            ColumnTypes = new SortedDictionary<int, int>();
+            RowCount = 0;
         }
         public void addColumn(string[] values, string header) {
-            int column = AeyB4k.Count;
-            Ae1gwb.Add(column, 1);
-            AeyB4k.Add(column, header?.Trim());
-            Ae8qQz8q.Add(column, values);
-            if (values.Length != AeQxxj) Aeqgj();
+            int column = ColumnNames.Count;
+            ColumnTypes.Add(column, 1);
+            ColumnNames.Add(column, header?.Trim());
+            StringColumns.Add(column, values);
+            if (values.Length != RowCount) NormalizeRowCount();
         }
         public void addColumn(double?[] values, string header) {
-            int column = AeyB4k.Count;
-            Ae1gwb.Add(column, 2);
-            AeyB4k.Add(column, header?.Trim());
-            AeW3k0z.Add(column, values);
-            if (values.Length != AeQxxj) Aeqgj();
+            int column = ColumnNames.Count;
+            ColumnTypes.Add(column, 2);
+            ColumnNames.Add(column, header?.Trim());
+            NumberColumns.Add(column, values);
+            if (values.Length != RowCount) NormalizeRowCount();
         }
         public void addColumn(DateTime?[] values, string header) {
-            int column = AeyB4k.Count;
-            Ae1gwb.Add(column, 3);
-            AeyB4k.Add(column, header?.Trim());
-            AeQZgk.Add(column, values);
-            if (values.Length != AeQxxj) Aeqgj();
+            int column = ColumnNames.Count;
+            ColumnTypes.Add(column, 3);
+            ColumnNames.Add(column, header?.Trim());
+            DateColumns.Add(column, values);
+            if (values.Length != RowCount) NormalizeRowCount();
         }
-        public void AegQ3w(string header) {
-            int column = AeyB4k.Count;
-            AeyB4k.Add(column, header?.Trim());
-            Ae1gwb.Add(column, 0);
+        public void addHeaderColumn(string header) {
+            int column = ColumnNames.Count;
+            ColumnNames.Add(column, header?.Trim());
+            ColumnTypes.Add(column, 0);
         }
-        public void Aeggw(int column, string[] values) {
-            if (Ae1gwb[column] == 1) Ae8qQz8q.Remove(column);
-            else if (Ae1gwb[column] == 2) AeW3k0z.Remove(column);
-            else if (Ae1gwb[column] == 3) AeQZgk.Remove(column);
-            Ae8qQz8q.Add(column, values);
-            Ae1gwb[column] = 1;
+        public void ReplaceColumn(int column, string[] values) {
+            if (ColumnTypes[column] == 1) StringColumns.Remove(column);
+            else if (ColumnTypes[column] == 2) NumberColumns.Remove(column);
+            else if (ColumnTypes[column] == 3) DateColumns.Remove(column);
+            StringColumns.Add(column, values);
+            ColumnTypes[column] = 1;
         }
-        public void Aeggw(int column, double?[] values) {
-            if (Ae1gwb[column] == 1) Ae8qQz8q.Remove(column);
-            else if (Ae1gwb[column] == 2) AeW3k0z.Remove(column);
-            else if (Ae1gwb[column] == 3) AeQZgk.Remove(column);
-            AeW3k0z.Add(column, values);
-            Ae1gwb[column] = 2;
+        public void ReplaceColumn(int column, double?[] values) {
+            if (ColumnTypes[column] == 1) StringColumns.Remove(column);
+            else if (ColumnTypes[column] == 2) NumberColumns.Remove(column);
+            else if (ColumnTypes[column] == 3) DateColumns.Remove(column);
+            NumberColumns.Add(column, values);
+            ColumnTypes[column] = 2;
         }
-        public void Aeggw(int column, DateTime?[] values) {
-            if (Ae1gwb[column] == 1) Ae8qQz8q.Remove(column);
-            else if (Ae1gwb[column] == 2) AeW3k0z.Remove(column);
-            else if (Ae1gwb[column] == 3) AeQZgk.Remove(column);
-            AeQZgk.Add(column, values);
-            Ae1gwb[column] = 3;
+        public void ReplaceColumn(int column, DateTime?[] values) {
+            if (ColumnTypes[column] == 1) StringColumns.Remove(column);
+            else if (ColumnTypes[column] == 2) NumberColumns.Remove(column);
+            else if (ColumnTypes[column] == 3) DateColumns.Remove(column);
+            DateColumns.Add(column, values);
+            ColumnTypes[column] = 3;
         }
-        public string Aeq7jvB(int column) {
+        public string GetColumnName(int column) {
             string header;
-            bool found = AeyB4k.TryGetValue(column, out header);
+            bool found = ColumnNames.TryGetValue(column, out header);
             if (found) return header;
             return null;
         }
-        public int Aeg7v3q(int column) {
+        public int GetColumnType(int column) {
             int type;
-            bool found = Ae1gwb.TryGetValue(column, out type);
+            bool found = ColumnTypes.TryGetValue(column, out type);
             if (found) return type;
             return 0;
         }
-        public string[] AeG0v8v(int column) {
+        public string[] GetStringColumn(int column) {
             string[] values;
-            bool found = Ae8qQz8q.TryGetValue(column, out values);
+            bool found = StringColumns.TryGetValue(column, out values);
             if (found) {
                 return values;
             } else {
-                return new string[AeQxxj];
+                return new string[RowCount];
             }
         }
-        public string[] AeYgb(int column) {
+        public string[] GetColumnAsStrings(int column) {
             string[] result;
-            bool found = Ae1gwb.TryGetValue(column, out int type);
-            if (!found) return new string[AeQxxj];
+            bool found = ColumnTypes.TryGetValue(column, out int type);
+            if (!found) return new string[RowCount];
             else if (type == 1) {
-                found = Ae8qQz8q.TryGetValue(column, out result);
+                found = StringColumns.TryGetValue(column, out result);
                 if (found) {
                     return result;
                 } else {
-                    return new string[AeQxxj];
+                    return new string[RowCount];
                 }
             } else if (type == 2) {
-                double?[] a = AeW3k0z[column];
+                double?[] a = NumberColumns[column];
                 int count = a.Length;
                 result = new string[count];
                 for (int i = 0; i < count; i++) {
                     if (a[i] != null) result[i] = a[i].ToString();
                 }
             } else if (type == 3) {
-                DateTime?[] a = AeQZgk[column];
+                DateTime?[] a = DateColumns[column];
                 result = new string[a.Length];
                 for (int i = 0; i < a.Length; i++) {
                     if (a[i] != null) {
@@ -218,29 +215,29 @@ namespace PririTia {
                     }
                 }
             } else {
-                result = new string[AeQxxj];
+                result = new string[RowCount];
             }
             return result;
         }
-        public string[] AeYgb(int column, string dateFormat) { // apply date formatting
+        public string[] GetColumnAsStrings(int column, string dateFormat) { // apply date formatting
             string[] result;
-            bool found = Ae1gwb.TryGetValue(column, out int type);
-            if (!found) return new string[AeQxxj];
+            bool found = ColumnTypes.TryGetValue(column, out int type);
+            if (!found) return new string[RowCount];
             else if (type == 1) {
-                found = Ae8qQz8q.TryGetValue(column, out result);
+                found = StringColumns.TryGetValue(column, out result);
                 if (found) {
                     return result;
                 } else {
-                    return new string[AeQxxj];
+                    return new string[RowCount];
                 }
             } else if (type == 2) {
-                double?[] a = AeW3k0z[column];
+                double?[] a = NumberColumns[column];
                 result = new string[a.Length];
                 for (int i = 0; i < a.Length; i++) {
                     if (a[i] != null) result[i] = a[i].ToString();
                 }
             } else if (type == 3) {
-                DateTime?[] a = AeQZgk[column];
+                DateTime?[] a = DateColumns[column];
                 result = new string[a.Length];
                 for (int i = 0; i < a.Length; i++) {
                     if (a[i] != null) {
@@ -248,20 +245,20 @@ namespace PririTia {
                     }
                 }
             } else {
-                result = new string[AeQxxj];
+                result = new string[RowCount];
             }
             return result;
         }
-        public double?[] Ae7yjx(int column) {
+        public double?[] GetNumberColumn(int column) {
             double?[] values;
-            bool found = AeW3k0z.TryGetValue(column, out values);
+            bool found = NumberColumns.TryGetValue(column, out values);
             if (found) return values;
-            return new double?[AeQxxj];
+            return new double?[RowCount];
         }
-        public double?[] AeVgQ(int column) {
+        public double?[] GetColumnAsNumbers(int column) {
             double?[] result;
-            if (Ae1gwb[column] == 1) {
-                string[] a = Ae8qQz8q[column];
+            if (ColumnTypes[column] == 1) {
+                string[] a = StringColumns[column];
                 int count = a.Length;
                 result = new double?[count];
                 for (int i = 0; i < count; i++) {
@@ -280,31 +277,31 @@ namespace PririTia {
                         }
                     }
                 }
-            } else if (Ae1gwb[column] == 2) {
-                bool found = AeW3k0z.TryGetValue(column, out result);
+            } else if (ColumnTypes[column] == 2) {
+                bool found = NumberColumns.TryGetValue(column, out result);
                 if (found) return result;
                 return Array.Empty<double?>();
-            } else if (Ae1gwb[column] == 3) {
-                DateTime?[] a = AeQZgk[column];
+            } else if (ColumnTypes[column] == 3) {
+                DateTime?[] a = DateColumns[column];
                 int count = a.Length;
                 result = new double?[count];
                 for (int i = 0; i < count; i++) {
                     DateTime? date = a[i];
                     if (date.HasValue) result[i] = date.Value.ToOADate();
                 }
-            } else result = new double?[AeQxxj];
+            } else result = new double?[RowCount];
             return result;
         }
-        public DateTime?[] AeGVj(int column) {
+        public DateTime?[] GetDateColumn(int column) {
             DateTime?[] values;
-            bool found = AeQZgk.TryGetValue(column, out values);
+            bool found = DateColumns.TryGetValue(column, out values);
             if (found) return values;
-            return new DateTime?[AeQxxj];
+            return new DateTime?[RowCount];
         }
-        public DateTime?[] Aeygv(int column) {
+        public DateTime?[] GetColumnAsDates(int column) {
             DateTime?[] result;
-            if (Ae1gwb[column] == 1) {
-                string[] a = Ae8qQz8q[column];
+            if (ColumnTypes[column] == 1) {
+                string[] a = StringColumns[column];
                 int count = a.Length;
                 result = new DateTime?[count];
                 for (int i = 0; i < count; i++) {
@@ -317,23 +314,23 @@ namespace PririTia {
                         }
                     }
                 }
-            } else if (Ae1gwb[column] == 2) {
-                double?[] a = AeW3k0z[column];
+            } else if (ColumnTypes[column] == 2) {
+                double?[] a = NumberColumns[column];
                 int count = a.Length;
                 result = new DateTime?[count];
                 for (int i = 0; i < count; i++) {
                     double? number = a[i];
                     if (number != null) result[i] = DateTime.FromOADate((double)number);
                 }                
-            } else if (Ae1gwb[column] == 3) {
-                bool found = AeQZgk.TryGetValue(column, out result);
+            } else if (ColumnTypes[column] == 3) {
+                bool found = DateColumns.TryGetValue(column, out result);
                 if (found) return result;
-                return new DateTime?[AeQxxj];
-            } else result = new DateTime?[AeQxxj];
+                return new DateTime?[RowCount];
+            } else result = new DateTime?[RowCount];
             return result;
         }
-        internal void Aej8g8q(object[,] cells,  bool hasHeaders) { // evalute contents of cells to find thier true type and store them in the appropriate dictionary
-            int newColumn = AeyB4k.Count;
+        internal void LoadArray(object[,] cells,  bool hasHeaders) { // evalute contents of cells to find thier true type and store them in the appropriate dictionary
+            int newColumn = ColumnNames.Count;
             int firstRow = cells.GetLowerBound(0);
             int lastRow = cells.GetUpperBound(0);
             if (hasHeaders) firstRow++;
@@ -386,7 +383,7 @@ namespace PririTia {
                 }
                 int startRow = firstRow;
                 int length = 1 + lastRow - startRow;
-                if (AeQxxj > 0 && length < AeQxxj) length = AeQxxj;
+                if (RowCount > 0 && length < RowCount) length = RowCount;
                 if (type == 1) {       //string
                     string[] strings = new string[length];
                     for (int i = startRow; i <= lastRow; i++) {
@@ -395,136 +392,136 @@ namespace PririTia {
                             strings[i - startRow] = ((DateTime)cells[i, c]).ToString("yyyy-MM-dd");
                         else strings[i - startRow] = cells[i, c]?.ToString();
                     }
-                    Ae8qQz8q.Add(newColumn, strings);
-                    if (strings.Length > AeQxxj) AeQxxj = strings.Length;
+                    StringColumns.Add(newColumn, strings);
+                    if (strings.Length > RowCount) RowCount = strings.Length;
                 } else if (type == 2) {        // double
                     double?[] numbers = new double?[length];
                     for (int i = startRow; i <= lastRow; i++) {
                         object cell = cells[i, c];
                         numbers[i - startRow] = aeCore.AeToDouble(cell);            
                     }
-                    AeW3k0z.Add(newColumn, numbers);
-                    if (numbers.Length > AeQxxj) AeQxxj = numbers.Length;
+                    NumberColumns.Add(newColumn, numbers);
+                    if (numbers.Length > RowCount) RowCount = numbers.Length;
                 } else if (type == 3) {        //datetime
                     DateTime?[] dates = new DateTime?[length];
                     for (int i = startRow; i <= lastRow; i++) {
                         object cell = cells[i, c];
                         dates[i - startRow] = aeCore.AeToDateTime(cell);
                     }
-                    AeQZgk.Add(newColumn, dates);
-                    if (dates.Length > AeQxxj) AeQxxj = dates.Length;
+                    DateColumns.Add(newColumn, dates);
+                    if (dates.Length > RowCount) RowCount = dates.Length;
                 }
                 object headerCell = cells[cells.GetLowerBound(0), c];   // variable or string in 1st row
                 if ((type > 0) || (hasHeaders && !String.IsNullOrEmpty(headerCell?.ToString()))) {
-                    Ae1gwb.Add(newColumn, type);
+                    ColumnTypes.Add(newColumn, type);
                     if (hasHeaders) {
                         if (headerCell != null && !String.IsNullOrEmpty(headerCell.ToString())) {
                             string headerText = headerCell.ToString();
                             if (headerCell.GetType() == typeof(DateTime))
                                 headerText = ((DateTime)headerCell).ToString("yyyy-MM-dd");
-                            AeyB4k.Add(newColumn, headerText.Trim());
+                            ColumnNames.Add(newColumn, headerText.Trim());
                         }
-                        else AeyB4k.Add(newColumn, String.Empty);
+                        else ColumnNames.Add(newColumn, String.Empty);
                     }
-                    else if (firstCol == 1) AeyB4k.Add(newColumn, aeCore.AeStrings[344] + aeCore.AeNumberToLetters(c));
-                    else AeyB4k.Add(newColumn, aeCore.AeStrings[344] + aeCore.IndexToLetters(c));
+                    else if (firstCol == 1) ColumnNames.Add(newColumn, aeCore.AeStrings[344] + aeCore.AeNumberToLetters(c));
+                    else ColumnNames.Add(newColumn, aeCore.AeStrings[344] + aeCore.IndexToLetters(c));
                     newColumn++;
                 }
             }
             // end for each column
         }
-        internal void Aeqgj() { // standardizes all columns to be the length of the largest column
+        internal void NormalizeRowCount() { // standardizes all columns to be the length of the largest column
             int maxLength = 0;
-            foreach (int key in Ae8qQz8q.Keys) {
-                if (Ae8qQz8q[key].Length > maxLength) maxLength = Ae8qQz8q[key].Length;
+            foreach (int key in StringColumns.Keys) {
+                if (StringColumns[key].Length > maxLength) maxLength = StringColumns[key].Length;
             }
-            foreach (int key in AeW3k0z.Keys) {
-                if (AeW3k0z[key].Length > maxLength) maxLength = AeW3k0z[key].Length;
+            foreach (int key in NumberColumns.Keys) {
+                if (NumberColumns[key].Length > maxLength) maxLength = NumberColumns[key].Length;
             }
-            foreach (int key in AeQZgk.Keys) {
-                if (AeQZgk[key].Length > maxLength) maxLength = AeQZgk[key].Length;
+            foreach (int key in DateColumns.Keys) {
+                if (DateColumns[key].Length > maxLength) maxLength = DateColumns[key].Length;
             }
-            foreach (int key in Ae8qQz8q.Keys) {
-                string[] values = Ae8qQz8q[key];
+            foreach (int key in StringColumns.Keys) {
+                string[] values = StringColumns[key];
                 if (values.Length != maxLength) {
                     int oldLength = values.Length;
                     string[] resized = new string[maxLength];
                     for (int k = 0; k < maxLength; k++) {
                         if (k < oldLength) resized[k] = values[k];
                     }
-                    Ae8qQz8q[key] = resized;
+                    StringColumns[key] = resized;
                 }
             }
-            foreach (int key in AeW3k0z.Keys) {
-                double?[] values = AeW3k0z[key];
+            foreach (int key in NumberColumns.Keys) {
+                double?[] values = NumberColumns[key];
                 if (values.Length != maxLength) {
                     int oldLength = values.Length;
                     double?[] resized = new double?[maxLength];
                     for (int k = 0; k < maxLength; k++) {
                         if (k < oldLength) resized[k] = values[k];
                     }
-                    AeW3k0z[key] = resized;
+                    NumberColumns[key] = resized;
                 }
             }
-            foreach (int key in AeQZgk.Keys) {
-                DateTime?[] values = AeQZgk[key];
+            foreach (int key in DateColumns.Keys) {
+                DateTime?[] values = DateColumns[key];
                 if (values.Length != maxLength) {
                     int oldLength = values.Length;
                     DateTime?[] resized = new DateTime?[maxLength];
                     for (int k = 0; k < maxLength; k++) {
                         if (k < oldLength) resized[k] = values[k];
                     }
-                    AeQZgk[key] = resized;
+                    DateColumns[key] = resized;
                 }
             }
-            AeQxxj = maxLength;
+            RowCount = maxLength;
         }
-        public string[] AekJq(int column, List<int> rows) {
+        public string[] GetStringValues(int column, List<int> rows) {
             string[] values;
-            bool found = Ae8qQz8q.TryGetValue(column, out values);
+            bool found = StringColumns.TryGetValue(column, out values);
             if (found) {
                 List<string> list = new List<string>();
                 foreach (int row in rows) {
-                    if (row < AeQxxj) list.Add(values[row]);
+                    if (row < RowCount) list.Add(values[row]);
                 }
                 return list.ToArray();
             } else {
                 List<string> list = new List<string>();
                 foreach (int row in rows) {
-                    if (row < AeQxxj) list.Add(null);
+                    if (row < RowCount) list.Add(null);
                 }
                 return list.ToArray();
             }
         }
-        private string[] TruncatedDateStrings(int column, string dateFormat, Aeqkwz.Aej2k7b truncation) { // for date truncating
-            string[] result = new string[AeQxxj];
-            if (Ae1gwb[column] == 3) {
-                DateTime?[] a = AeQZgk[column];
-                for (int i = 0; i < AeQxxj; i++) {
+        private string[] TruncatedDateStrings(int column, string dateFormat, aeQuery.DateTruncation truncation) { // for date truncating
+            string[] result = new string[RowCount];
+            if (ColumnTypes[column] == 3) {
+                DateTime?[] a = DateColumns[column];
+                for (int i = 0; i < RowCount; i++) {
                     if (a[i] != null) {
                         DateTime d = (DateTime)a[i];
-                        if (truncation == Aeqkwz.Aej2k7b.AeqV6jV) {
+                        if (truncation == aeQuery.DateTruncation.Minute) {
                             d = new DateTime(d.Year, d.Month, d.Day, d.Hour, d.Minute, 0);
-                        } else if (truncation == Aeqkwz.Aej2k7b.AeQwZB) {
+                        } else if (truncation == aeQuery.DateTruncation.Hour) {
                             d = new DateTime(d.Year, d.Month, d.Day, d.Hour, 0, 0);
-                        } else if (truncation == Aeqkwz.Aej2k7b.AeQgKQ) {
+                        } else if (truncation == aeQuery.DateTruncation.Day) {
                             d = d.Date;
-                        } else if (truncation == Aeqkwz.Aej2k7b.Ae2qWQ4j) { // week starting sunday
+                        } else if (truncation == aeQuery.DateTruncation.WeekSunday) { // week starting sunday
                             int offset = (int)d.DayOfWeek - 0;
                             if (offset < 0) offset += 7;
                             d = new DateTime(d.Year, d.Month, d.Day).AddDays(-1 * offset);
-                        } else if (truncation == Aeqkwz.Aej2k7b.Ae5qXYX) { // week monday
+                        } else if (truncation == aeQuery.DateTruncation.WeekMonday) { // week monday
                             int offset = (int)d.DayOfWeek - 1;
                             if (offset < 0) offset += 7;
                             d = new DateTime(d.Year, d.Month, d.Day).AddDays(-1 * offset);
-                        } else if (truncation == Aeqkwz.Aej2k7b.Aeqby1k) {       // month
+                        } else if (truncation == aeQuery.DateTruncation.Month) {       // month
                             d = new DateTime(d.Year, d.Month, 1);
-                        } else if (truncation == Aeqkwz.Aej2k7b.Aeq0xWZ) {       // quarter
+                        } else if (truncation == aeQuery.DateTruncation.Quarter) {       // quarter
                             if (d.Month >= 1 && d.Month <= 3) d = new DateTime(d.Year, 1, 1);
                             else if (d.Month >= 4 && d.Month <= 6) d = new DateTime(d.Year, 4, 1);
                             else if (d.Month >= 7 && d.Month <= 9) d = new DateTime(d.Year, 7, 1);
                             else if (d.Month >= 10 && d.Month <= 12) d = new DateTime(d.Year, 10, 1);
-                        } else if (truncation == Aeqkwz.Aej2k7b.Ae6qwQy) {
+                        } else if (truncation == aeQuery.DateTruncation.Year) {
                             d = new DateTime(d.Year, 1, 1);
                         }
                         result[i] = d.ToString(dateFormat);
@@ -533,23 +530,23 @@ namespace PririTia {
             }
             return result;
         }
-        public int[] Ae1j8y3g(int column) { // return lengths of strings 
+        public int[] GetStringLengths(int column) { // return lengths of strings 
             int[] lengths;
-            if (Ae1gwb[column] == 1) {
-                string[] a = Ae8qQz8q[column];
+            if (ColumnTypes[column] == 1) {
+                string[] a = StringColumns[column];
                 int count = a.Length;
                 lengths = new int[count];
                 for (int i = 0; i < count; i++) {
                     if (a[i] != null) lengths[i] = a[i].Length;
                     else lengths[i] = 0;
                 }
-            } else lengths = new int[AeQxxj];
+            } else lengths = new int[RowCount];
             return lengths;
         }
-        public int[] Ae1yz(int column, List<int> rows) {
+        public int[] GetStringLengths(int column, List<int> rows) {
             int[] lengths;
-            if (Ae1gwb[column] == 1) {
-                string[] values = Ae8qQz8q[column];
+            if (ColumnTypes[column] == 1) {
+                string[] values = StringColumns[column];
                 int count = rows.Count;
                 lengths = new int[count];
                 for (int i = 0; i < rows.Count; i++) {
@@ -559,21 +556,21 @@ namespace PririTia {
             } else lengths = new int[rows.Count];
             return lengths;
         }
-        public double?[] Ae8jwQ(int column, List<int> rows) {
+        public double?[] GetNumberValues(int column, List<int> rows) {
             double?[] values;
-            bool found = AeW3k0z.TryGetValue(column, out values);
+            bool found = NumberColumns.TryGetValue(column, out values);
             if (found) {    
                 List<double?> list = new List<double?>();
                 foreach (int row in rows) {
-                    if (row < AeQxxj) list.Add(values[row]);
+                    if (row < RowCount) list.Add(values[row]);
                 }
                 return list.ToArray();
             } else return new double?[rows.Count];
         }
-        public double?[] Aejq2x(int column, List<int> rows) {
+        public double?[] GetValuesAsNumbers(int column, List<int> rows) {
             double?[] values;
-            if (Ae1gwb[column] == 1) {
-                string[] strings = AekJq(column, rows);
+            if (ColumnTypes[column] == 1) {
+                string[] strings = GetStringValues(column, rows);
                 int count = strings.Length;
                 values = new double?[count];
                 for (int i = 0; i < count; i++) {
@@ -592,10 +589,10 @@ namespace PririTia {
                         }
                     }
                 }
-            } else if (Ae1gwb[column] == 2) {
-                values = Ae8jwQ(column, rows);
-            } else if (Ae1gwb[column] == 3) {
-                DateTime?[] dates = Aek6jZ(column, rows);
+            } else if (ColumnTypes[column] == 2) {
+                values = GetNumberValues(column, rows);
+            } else if (ColumnTypes[column] == 3) {
+                DateTime?[] dates = GetDateValues(column, rows);
                 int count = dates.Length;
                 values = new double?[count];
                 for (int i = 0; i < count; i++) {
@@ -605,23 +602,23 @@ namespace PririTia {
             } else values = new double?[rows.Count];
             return values;
         }
-        public DateTime?[] Aek6jZ(int column, List<int> rows) {
+        public DateTime?[] GetDateValues(int column, List<int> rows) {
             DateTime?[] values;
-            bool found = AeQZgk.TryGetValue(column, out values);
+            bool found = DateColumns.TryGetValue(column, out values);
             if (found) {                               
                 List<DateTime?> list = new List<DateTime?>();
                 foreach (int row in rows) {
-                    if (row < AeQxxj) list.Add(values[row]);
+                    if (row < RowCount) list.Add(values[row]);
                 }
                 return list.ToArray();
             } else return new DateTime?[rows.Count];
         }
-        public void Ae8qJgv(int column, string header) {        // change displayed header 
-            if (column < AeyB4k.Count && !String.IsNullOrEmpty(header))
-                AeyB4k[column] = header;
+        public void SetColumnName(int column, string header) {        // change displayed header 
+            if (column < ColumnNames.Count && !String.IsNullOrEmpty(header))
+                ColumnNames[column] = header;
         }
-        public async Task<aeTable> AeKyV(List<int> groupColumns, bool ignoreCase, bool skipBlankSplits, int splitColumn, int valueColumn,
-            Aeqkwz.AeY0yw aggregation, string dateFormat, Aeqkwz.Aej2k7b dateTruncation, DateTime? rangeStart, DateTime? rangeEnd, bool zeroForBlanks, 
+        public async Task<aeTable> PivotAsync(List<int> groupColumns, bool ignoreCase, bool skipBlankSplits, int splitColumn, int valueColumn,
+            aeQuery.Aggregation aggregation, string dateFormat, aeQuery.DateTruncation dateTruncation, DateTime? rangeStart, DateTime? rangeEnd, bool zeroForBlanks, 
             bool limitSize, CancellationTokenSource cts) {
             aeTable result = new aeTable(); // the new table
 
@@ -632,13 +629,13 @@ namespace PririTia {
             Dictionary<int, int> sourceRowByNewRow = new Dictionary<int, int>();            // key-value pairs for New table rows mapped to group_by columns
             Dictionary<int, string> splitHeaders = new Dictionary<int, string>();
 
-            int?[] newRowOfCell = new int?[AeQxxj];                           // mapping of new table rows to return cells
-            int?[] newColumnOfCell = new int?[AeQxxj];                           // mapping of new table columns to return cells
+            int?[] newRowOfCell = new int?[RowCount];                           // mapping of new table rows to return cells
+            int?[] newColumnOfCell = new int?[RowCount];                           // mapping of new table columns to return cells
 
             Dictionary<Tuple<int, int>, List<int>> intersections = new Dictionary<Tuple<int, int>, List<int>>();     // return rows of every intersection
 
             string[] splitValues = null;
-            if (dateTruncation != Aeqkwz.Aej2k7b.AeQwGB && rangeStart != null && rangeEnd != null) {   // add missing dates to split and column lists
+            if (dateTruncation != aeQuery.DateTruncation.None && rangeStart != null && rangeEnd != null) {   // add missing dates to split and column lists
                 List<string> labels = DateLabelsInRange(dateFormat, dateTruncation, (DateTime)rangeStart, (DateTime)rangeEnd);
                 int i = 0;
                 foreach (string label in labels) {
@@ -648,12 +645,12 @@ namespace PririTia {
                 }
                 splitValues = TruncatedDateStrings(splitColumn, dateFormat, dateTruncation);
             } else {
-                splitValues = AeYgb(splitColumn, dateFormat);
+                splitValues = GetColumnAsStrings(splitColumn, dateFormat);
             }
 
-            int valueType = Ae1gwb[valueColumn];                                    // this is the Type of the value column
-            if (aggregation == Aeqkwz.AeY0yw.Ae2q1w9z4x || aggregation == Aeqkwz.AeY0yw.Aew5yq ||
-                aggregation == Aeqkwz.AeY0yw.Aeq9zQK) { valueType = 2; }
+            int valueType = ColumnTypes[valueColumn];                                    // this is the Type of the value column
+            if (aggregation == aeQuery.Aggregation.CountValues || aggregation == aeQuery.Aggregation.Count ||
+                aggregation == aeQuery.Aggregation.CountUnique) { valueType = 2; }
                
 
             int maxCells = 1000000000;
@@ -662,18 +659,18 @@ namespace PririTia {
 
             int processedRows = 0;             // rows processed before the limit
 
-            for (int row = 0; row < AeQxxj; row++) {             // for each row
+            for (int row = 0; row < RowCount; row++) {             // for each row
                 int newRow = 0;        // row index for returned rows
                 StringBuilder hash;      // build a key of the values of the intersecting columns
                 hash = new StringBuilder();
                 foreach (int column in groupColumns) {  // groupColumns is just a list of column indices, either from split list or column one item list
-                    if (Ae1gwb[column] == 1) {
-                        string text = ignoreCase ? Ae8qQz8q[column][row]?.ToLower() : Ae8qQz8q[column][row];
+                    if (ColumnTypes[column] == 1) {
+                        string text = ignoreCase ? StringColumns[column][row]?.ToLower() : StringColumns[column][row];
                         hash.Append(text == null ? "~" : text.Length + ":" + text);
-                    } else if (Ae1gwb[column] == 2) 
-                        hash.Append(AeW3k0z[column][row]?.ToString("R") + ";");
-                    else if (Ae1gwb[column] == 3) 
-                        hash.Append(AeQZgk[column][row]?.Ticks + ";");
+                    } else if (ColumnTypes[column] == 2) 
+                        hash.Append(NumberColumns[column][row]?.ToString("R") + ";");
+                    else if (ColumnTypes[column] == 3) 
+                        hash.Append(DateColumns[column][row]?.Ticks + ";");
                     else hash.Append(";");
                 }
                 string hashCode = hash.ToString();
@@ -721,31 +718,31 @@ namespace PririTia {
             aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[345] + columnBySplit.Count.ToString());
             aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[346] + sourceRowByNewRow.Count.ToString());
             if (limitReached) {
-                aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[347] + processedRows.ToString() + "/" + AeQxxj.ToString());
+                aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[347] + processedRows.ToString() + "/" + RowCount.ToString());
             }
 
             int newRowCount = sourceRowByNewRow.Count;     // number of rows in the new table
 
             foreach (int c in groupColumns) {     // columns from old table, some may exist in new table
-                if (Ae1gwb[c] == 1) {
+                if (ColumnTypes[c] == 1) {
                     string[] values = new string[newRowCount];
                     foreach (int newRow in sourceRowByNewRow.Keys) {    // fill by row
-                        values[newRow] = Ae8qQz8q[c][sourceRowByNewRow[newRow]];
+                        values[newRow] = StringColumns[c][sourceRowByNewRow[newRow]];
                     }
-                    result.addColumn(values, AeyB4k[c]);
-                } else if (Ae1gwb[c] == 2) {
+                    result.addColumn(values, ColumnNames[c]);
+                } else if (ColumnTypes[c] == 2) {
                     double?[] values = new double?[newRowCount];
                     foreach (int newRow in sourceRowByNewRow.Keys) {    // fill by row
-                        values[newRow] = AeW3k0z[c][sourceRowByNewRow[newRow]];
+                        values[newRow] = NumberColumns[c][sourceRowByNewRow[newRow]];
                     }
-                    result.addColumn(values, AeyB4k[c]);
-                } else if (Ae1gwb[c] == 3) {
+                    result.addColumn(values, ColumnNames[c]);
+                } else if (ColumnTypes[c] == 3) {
                     DateTime?[] values = new DateTime?[newRowCount];
                     foreach (int newRow in sourceRowByNewRow.Keys) {
-                        values[newRow] = AeQZgk[c][sourceRowByNewRow[newRow]];
+                        values[newRow] = DateColumns[c][sourceRowByNewRow[newRow]];
                     }
-                    result.addColumn(values, AeyB4k[c]);
-                } else result.AegQ3w(AeyB4k[c]);
+                    result.addColumn(values, ColumnNames[c]);
+                } else result.addHeaderColumn(ColumnNames[c]);
             }
 
             if (cts.IsCancellationRequested) {
@@ -771,81 +768,81 @@ namespace PririTia {
                 }
             } else {
                 for (int c = firstSplitColumn; c < (firstSplitColumn + splitHeaders.Count); c++) {     // columns from new aggregated (split ) columns
-                    result.AegQ3w(splitHeaders[c]);
+                    result.addHeaderColumn(splitHeaders[c]);
                 }
             }
 
             if (valueType == 1) {  // if first value item is of the same type, then use it as is
-                if (aggregation == Aeqkwz.AeY0yw.Aew2yj) {
+                if (aggregation == aeQuery.Aggregation.FirstNonBlank) {
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
                         int newRow = key.Item1;                      // new table row of value
                         int newColumn = key.Item2;                      // new table column for value
                         List<int> sourceRows = intersections[key];             // rows in original table to locate value
                         foreach (int r in sourceRows) {
-                            string vs = Ae8qQz8q[valueColumn][r];
+                            string vs = StringColumns[valueColumn][r];
                             if (!String.IsNullOrEmpty(vs)) {
-                                result.Ae8qQz8q[newColumn][newRow] = vs;
+                                result.StringColumns[newColumn][newRow] = vs;
                                 break;                                              // the first non-blank one sets the value
                             }
                         }
                         if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
-                } else if (aggregation == Aeqkwz.AeY0yw.AegkK) {
+                } else if (aggregation == aeQuery.Aggregation.LastNonBlank) {
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
                         int newRow = key.Item1;                      // new table row of value
                         int newColumn = key.Item2;                      // new table column for value
                         List<int> sourceRows = intersections[key];             // rows in original table to locate value
                         foreach (int r in sourceRows) {
-                            string vs = Ae8qQz8q[valueColumn][r];
+                            string vs = StringColumns[valueColumn][r];
                             if (!String.IsNullOrEmpty(vs)) {
-                                result.Ae8qQz8q[newColumn][newRow] = vs;
+                                result.StringColumns[newColumn][newRow] = vs;
                             }
                         }
                         if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
-                } else if (aggregation == Aeqkwz.AeY0yw.AeqVjj) {
+                } else if (aggregation == aeQuery.Aggregation.Longest) {
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
                         int newRow = key.Item1;                      // new table row of value
                         int newColumn = key.Item2;                      // new table column for value
                         List<int> sourceRows = intersections[key];               // rows in original table to locate value
                         int length = 0;
                         foreach (int r in sourceRows) {
-                            string vs = Ae8qQz8q[valueColumn][r];
+                            string vs = StringColumns[valueColumn][r];
                             if (vs != null && vs.Length > length) {
-                                result.Ae8qQz8q[newColumn][newRow] = vs;
+                                result.StringColumns[newColumn][newRow] = vs;
                                 length = vs.Length;                              // the longest value will win
                             }
                         }
                         if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
-                } else if (aggregation == Aeqkwz.AeY0yw.Ae5qxWq) {
+                } else if (aggregation == aeQuery.Aggregation.Shortest) {
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
                         int newRow = key.Item1;                      // new table row of value
                         int newColumn = key.Item2;                      // new table column for value
                         List<int> sourceRows = intersections[key];             // rows in original table to locate value
                         int length = Int32.MaxValue;
                         foreach (int r in sourceRows) {
-                            string vs = Ae8qQz8q[valueColumn][r];
+                            string vs = StringColumns[valueColumn][r];
                             if (vs != null && vs.Length < length) {
-                                result.Ae8qQz8q[newColumn][newRow] = vs;
+                                result.StringColumns[newColumn][newRow] = vs;
                                 length = vs.Length;                              // the shortest value will win
                             }
                         }
                         if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
-                } else if (aggregation == Aeqkwz.AeY0yw.AejzwK) {
+                } else if (aggregation == aeQuery.Aggregation.Join) {
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
                         int newRow = key.Item1;                      // new table row of value
                         int newColumn = key.Item2;                      // new table column for value
                         List<int> sourceRows = intersections[key];             // rows in original table to locate value
                         List<string> unique = new List<string>();
                         foreach (int r in sourceRows) {
-                            string vs = Ae8qQz8q[valueColumn][r];
+                            string vs = StringColumns[valueColumn][r];
                             if (!String.IsNullOrEmpty(vs) && !unique.Contains(vs)) {
                                 unique.Add(vs);                              // collect unique values for intersection
                             }
                         }
-                        result.Ae8qQz8q[newColumn][newRow] = String.Join(',', unique);
+                        result.StringColumns[newColumn][newRow] = String.Join(',', unique);
                         if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
                 }
@@ -853,77 +850,77 @@ namespace PririTia {
             } else if (valueType == 2) { // numeric value
 
 
-                if (Ae1gwb[valueColumn] == 2) {      // if a numeric value, then we need to aggregate spliters by the requested values criteria
-                    if (aggregation == Aeqkwz.AeY0yw.AeQwzV) {        // first
+                if (ColumnTypes[valueColumn] == 2) {      // if a numeric value, then we need to aggregate spliters by the requested values criteria
+                    if (aggregation == aeQuery.Aggregation.First) {        // first
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
+                                double? number = NumberColumns[valueColumn][r];
                                 if (number != null) {
-                                    result.AeW3k0z[newColumn][newRow] = number;
+                                    result.NumberColumns[newColumn][newRow] = number;
                                     break;                                              // the first non-blank one sets the value
                                 }
                             }
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.Aeq8g2k5j) {      // last
+                    } else if (aggregation == aeQuery.Aggregation.Last) {      // last
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
+                                double? number = NumberColumns[valueColumn][r];
                                 if (number != null) {
-                                    result.AeW3k0z[newColumn][newRow] = number;
+                                    result.NumberColumns[newColumn][newRow] = number;
                                 }
                             }
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.Ae0gk2j) {      // first nonzero
+                    } else if (aggregation == aeQuery.Aggregation.FirstNonZero) {      // first nonzero
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
+                                double? number = NumberColumns[valueColumn][r];
                                 if (number != null && number != 0) {
-                                    result.AeW3k0z[newColumn][newRow] = number;
+                                    result.NumberColumns[newColumn][newRow] = number;
                                     break;                                              // the first nonzero one sets the value
                                 }
                             }
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.AeQzqW) {      // last nonzero
+                    } else if (aggregation == aeQuery.Aggregation.LastNonZero) {      // last nonzero
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
+                                double? number = NumberColumns[valueColumn][r];
                                 if (number != null && number != 0) {
-                                    result.AeW3k0z[newColumn][newRow] = number;
+                                    result.NumberColumns[newColumn][newRow] = number;
                                 }
                             }
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.Ae9jzg2q) {      // sum
+                    } else if (aggregation == aeQuery.Aggregation.Sum) {      // sum
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             double sum = 0;
                             foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
+                                double? number = NumberColumns[valueColumn][r];
                                 if (number != null && number != 0) {
                                     sum += (double)number;
                                 }
                             }
-                            result.AeW3k0z[newColumn][newRow] = sum;
+                            result.NumberColumns[newColumn][newRow] = sum;
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.Aeq0v3q8g) {      // average
+                    } else if (aggregation == aeQuery.Aggregation.Average) {      // average
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
@@ -931,23 +928,23 @@ namespace PririTia {
                             double sum = 0;
                             double count = 0;
                             foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
+                                double? number = NumberColumns[valueColumn][r];
                                 if (number != null) {
                                     sum += (double)number;
                                     count++;
                                 }
                             }
-                            if (count > 0) result.AeW3k0z[newColumn][newRow] = sum / count;
+                            if (count > 0) result.NumberColumns[newColumn][newRow] = sum / count;
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.Aeq8b0y4x) {      // median
+                    } else if (aggregation == aeQuery.Aggregation.Median) {      // median
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             List<double> numbers = new List<double>();
                             foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
+                                double? number = NumberColumns[valueColumn][r];
                                 if (number != null) {
                                     numbers.Add((double)number);
                                 }
@@ -956,24 +953,24 @@ namespace PririTia {
                             if (numbers.Count > 1) {
                                 if (numbers.Count % 2 == 0) {
                                     int index = (numbers.Count / 2) - 1;
-                                    result.AeW3k0z[newColumn][newRow] = (numbers[index] + numbers[index + 1]) / 2;
+                                    result.NumberColumns[newColumn][newRow] = (numbers[index] + numbers[index + 1]) / 2;
                                 } else {
                                     int index = numbers.Count / 2;
-                                    result.AeW3k0z[newColumn][newRow] = numbers[index];
+                                    result.NumberColumns[newColumn][newRow] = numbers[index];
                                 }
                             } else if (numbers.Count > 0) {
-                                result.AeW3k0z[newColumn][newRow] = numbers[0];
+                                result.NumberColumns[newColumn][newRow] = numbers[0];
                             }
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.AeJzwW) {      // Q1
+                    } else if (aggregation == aeQuery.Aggregation.FirstQuartile) {      // Q1
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             List<double> numbers = new List<double>();
                             foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
+                                double? number = NumberColumns[valueColumn][r];
                                 if (number != null) {
                                     numbers.Add((double)number);
                                 }
@@ -983,20 +980,20 @@ namespace PririTia {
                                 int index = ((numbers.Count + 2) / 4) - 1;
                                 double step = numbers[index + 1] - numbers[index];
                                 double fraction = Convert.ToDouble((numbers.Count + 2) % 4) / 4;
-                                result.AeW3k0z[newColumn][newRow] = numbers[index] + fraction * step;
+                                result.NumberColumns[newColumn][newRow] = numbers[index] + fraction * step;
                             } else if (numbers.Count > 0) {
-                                result.AeW3k0z[newColumn][newRow] = numbers[0];
+                                result.NumberColumns[newColumn][newRow] = numbers[0];
                             }
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.AeJzWg) {      // Q3
+                    } else if (aggregation == aeQuery.Aggregation.ThirdQuartile) {      // Q3
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             List<double> numbers = new List<double>();
                             foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
+                                double? number = NumberColumns[valueColumn][r];
                                 if (number != null) {
                                     numbers.Add((double)number);
                                 }
@@ -1006,221 +1003,221 @@ namespace PririTia {
                                 int index = ((3 * numbers.Count + 2) / 4) - 1;
                                 double step = numbers[index + 1] - numbers[index];
                                 double fraction = Convert.ToDouble((3 * numbers.Count + 2) % 4) / 4;
-                                result.AeW3k0z[newColumn][newRow] = numbers[index] + fraction * step;
+                                result.NumberColumns[newColumn][newRow] = numbers[index] + fraction * step;
                             } else if (numbers.Count > 1) {
-                                result.AeW3k0z[newColumn][newRow] = numbers[1];
+                                result.NumberColumns[newColumn][newRow] = numbers[1];
                             } else if (numbers.Count > 0) {
-                                result.AeW3k0z[newColumn][newRow] = numbers[0];
+                                result.NumberColumns[newColumn][newRow] = numbers[0];
                             }
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.AeqVJK) {      // min
+                    } else if (aggregation == aeQuery.Aggregation.Minimum) {      // min
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             double extreme = Double.MaxValue;
                             foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
+                                double? number = NumberColumns[valueColumn][r];
                                 if (number != null && number < extreme) {
-                                    result.AeW3k0z[newColumn][newRow] = number;
+                                    result.NumberColumns[newColumn][newRow] = number;
                                     extreme = (double)number;
                                 }
                             }
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.Ae3qv0j0x) {      // max
+                    } else if (aggregation == aeQuery.Aggregation.Maximum) {      // max
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             double extreme = Double.MinValue;
                             foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
+                                double? number = NumberColumns[valueColumn][r];
                                 if (number != null && number > extreme) {
-                                    result.AeW3k0z[newColumn][newRow] = number;
+                                    result.NumberColumns[newColumn][newRow] = number;
                                     extreme = (double)number;
                                 }
                             }
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.Ae2q1w9z4x) {      // count
+                    } else if (aggregation == aeQuery.Aggregation.CountValues) {      // count
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             double count = 0;
                             foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
+                                double? number = NumberColumns[valueColumn][r];
                                 if (number != null) {
                                     count++;
                                 }
                             }
-                            result.AeW3k0z[newColumn][newRow] = count;
+                            result.NumberColumns[newColumn][newRow] = count;
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.Aew5yq) {      // count rows
+                    } else if (aggregation == aeQuery.Aggregation.Count) {      // count rows
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             double count = sourceRows.Count;
-                            result.AeW3k0z[newColumn][newRow] = count;
+                            result.NumberColumns[newColumn][newRow] = count;
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.Aeq9zQK) {      // unique nonblank
+                    } else if (aggregation == aeQuery.Aggregation.CountUnique) {      // unique nonblank
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             List<double> unique = new List<double>();
                             foreach (int r in sourceRows) {
-                                double? number = AeW3k0z[valueColumn][r];
+                                double? number = NumberColumns[valueColumn][r];
                                 if (number != null && !unique.Contains((double)number)) {
                                     unique.Add((double)number);
                                 }
                             }
-                            result.AeW3k0z[newColumn][newRow] = (double)unique.Count;
+                            result.NumberColumns[newColumn][newRow] = (double)unique.Count;
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     }
-                } else if (Ae1gwb[valueColumn] == 1) {      // if a string value item and numeric aggregator, then we need to aggregate spliters by the requested values criteria
-                    if (aggregation == Aeqkwz.AeY0yw.Ae2q1w9z4x) {      // count
+                } else if (ColumnTypes[valueColumn] == 1) {      // if a string value item and numeric aggregator, then we need to aggregate spliters by the requested values criteria
+                    if (aggregation == aeQuery.Aggregation.CountValues) {      // count
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             double count = 0;
                             foreach (int r in sourceRows) {
-                                string vs = Ae8qQz8q[valueColumn][r];
+                                string vs = StringColumns[valueColumn][r];
                                 if (!String.IsNullOrEmpty(vs)) {
                                     count++;
                                 }
                             }
-                            result.AeW3k0z[newColumn][newRow] = count;
+                            result.NumberColumns[newColumn][newRow] = count;
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.Aew5yq) {      // count rows
+                    } else if (aggregation == aeQuery.Aggregation.Count) {      // count rows
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             double count = sourceRows.Count;
-                            result.AeW3k0z[newColumn][newRow] = count;
+                            result.NumberColumns[newColumn][newRow] = count;
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.Aeq9zQK) {      // unique nonblank
+                    } else if (aggregation == aeQuery.Aggregation.CountUnique) {      // unique nonblank
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             List<string> unique = new List<string>();
                             foreach (int r in sourceRows) {
-                                string vs = Ae8qQz8q[valueColumn][r];
+                                string vs = StringColumns[valueColumn][r];
                                 if (!String.IsNullOrEmpty(vs) && !unique.Contains(vs)) {
                                     unique.Add(vs);
                                 }
                             }
-                            result.AeW3k0z[newColumn][newRow] = (double)unique.Count;
+                            result.NumberColumns[newColumn][newRow] = (double)unique.Count;
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     }
-                } else if (Ae1gwb[valueColumn] == 3) {      // if a DateTime value item and numeric aggregator, then we need to aggregate spliters by the requested values criteria
-                    if (aggregation == Aeqkwz.AeY0yw.Ae2q1w9z4x) {      // count
+                } else if (ColumnTypes[valueColumn] == 3) {      // if a DateTime value item and numeric aggregator, then we need to aggregate spliters by the requested values criteria
+                    if (aggregation == aeQuery.Aggregation.CountValues) {      // count
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             double count = 0;
                             foreach (int r in sourceRows) {
-                                DateTime? dt = AeQZgk[valueColumn][r];
+                                DateTime? dt = DateColumns[valueColumn][r];
                                 if (dt != null) {
                                     count++;
                                 }
                             }
-                            result.AeW3k0z[newColumn][newRow] = count;
+                            result.NumberColumns[newColumn][newRow] = count;
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.Aew5yq) {      // count rows
+                    } else if (aggregation == aeQuery.Aggregation.Count) {      // count rows
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             double count = sourceRows.Count;
-                            result.AeW3k0z[newColumn][newRow] = count;
+                            result.NumberColumns[newColumn][newRow] = count;
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
-                    } else if (aggregation == Aeqkwz.AeY0yw.Aeq9zQK) {      // unique nonblank
+                    } else if (aggregation == aeQuery.Aggregation.CountUnique) {      // unique nonblank
                         foreach (var key in intersections.Keys) {              // find all rows that intersect
                             int newRow = key.Item1;                      // new table row of value
                             int newColumn = key.Item2;                      // new table column for value
                             List<int> sourceRows = intersections[key];             // rows in original table to locate value
                             List<DateTime> unique = new List<DateTime>();
                             foreach (int r in sourceRows) {
-                                DateTime? dt = AeQZgk[valueColumn][r];
+                                DateTime? dt = DateColumns[valueColumn][r];
                                 if (dt != null && !unique.Contains((DateTime)dt)) {
                                     unique.Add((DateTime)dt);
                                 }
                             }
-                            result.AeW3k0z[newColumn][newRow] = (double)unique.Count;
+                            result.NumberColumns[newColumn][newRow] = (double)unique.Count;
                             if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                         }
                     }
                 }
             } else if (valueType == 3) { // date value
 
-                if (aggregation == Aeqkwz.AeY0yw.Aew2yj) {        // first
+                if (aggregation == aeQuery.Aggregation.FirstNonBlank) {        // first
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
                         int newRow = key.Item1;                      // new table row of value
                         int newColumn = key.Item2;                      // new table column for value
                         List<int> sourceRows = intersections[key];             // rows in original table to locate value
                         foreach (int r in sourceRows) {
-                            DateTime? dt = AeQZgk[valueColumn][r];
+                            DateTime? dt = DateColumns[valueColumn][r];
                             if (dt != null) {
-                                result.AeQZgk[newColumn][newRow] = dt;
+                                result.DateColumns[newColumn][newRow] = dt;
                                 break;                                              // the first non-blank one sets the value
                             }
                         }
                         if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
-                } else if (aggregation == Aeqkwz.AeY0yw.AegkK) {      // last
+                } else if (aggregation == aeQuery.Aggregation.LastNonBlank) {      // last
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
                         int newRow = key.Item1;                      // new table row of value
                         int newColumn = key.Item2;                      // new table column for value
                         List<int> sourceRows = intersections[key];             // rows in original table to locate value
                         foreach (int r in sourceRows) {
-                            DateTime? dt = AeQZgk[valueColumn][r];
+                            DateTime? dt = DateColumns[valueColumn][r];
                             if (dt != null) {
-                                result.AeQZgk[newColumn][newRow] = dt;
+                                result.DateColumns[newColumn][newRow] = dt;
                             }
                         }
                         if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
-                } else if (aggregation == Aeqkwz.AeY0yw.Ae5qX8y2q) {      // min
+                } else if (aggregation == aeQuery.Aggregation.Earliest) {      // min
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
                         int newRow = key.Item1;                      // new table row of value
                         int newColumn = key.Item2;                      // new table column for value
                         List<int> sourceRows = intersections[key];             // rows in original table to locate value
                         DateTime extreme = DateTime.MaxValue;
                         foreach (int r in sourceRows) {
-                            DateTime? dt = AeQZgk[valueColumn][r];
+                            DateTime? dt = DateColumns[valueColumn][r];
                             if (dt != null && dt < extreme) {
-                                result.AeQZgk[newColumn][newRow] = dt;
+                                result.DateColumns[newColumn][newRow] = dt;
                                 extreme = (DateTime)dt;
                             }
                         }
                         if (cts.IsCancellationRequested) { return aeCore.AeErrorTable(aeCore.AeStrings[0]); }      // ABORT!
                     }
-                } else if (aggregation == Aeqkwz.AeY0yw.Aeq8bYj) {      // max
+                } else if (aggregation == aeQuery.Aggregation.Latest) {      // max
                     foreach (var key in intersections.Keys) {              // find all rows that intersect
                         int newRow = key.Item1;                      // new table row of value
                         int newColumn = key.Item2;                      // new table column for value
                         List<int> sourceRows = intersections[key];             // rows in original table to locate value
                         DateTime extreme = DateTime.MinValue;
                         foreach (int r in sourceRows) {
-                            DateTime? dt = AeQZgk[valueColumn][r];
+                            DateTime? dt = DateColumns[valueColumn][r];
                             if (dt != null && dt > extreme) {
-                                result.AeQZgk[newColumn][newRow] = dt;
+                                result.DateColumns[newColumn][newRow] = dt;
                                 extreme = (DateTime)dt;
                             }
                         }
@@ -1231,10 +1228,10 @@ namespace PririTia {
                 
 
             if (zeroForBlanks) {   // replace nulls in last table
-                for (int i = firstSplitColumn; i < result.AeyB4k.Count; i++) {
-                    if (result.Ae1gwb[i] == 2) {
-                        double?[] values = result.AeW3k0z[i];
-                        for (int r = 0; r < result.AeQxxj; r++) {
+                for (int i = firstSplitColumn; i < result.ColumnNames.Count; i++) {
+                    if (result.ColumnTypes[i] == 2) {
+                        double?[] values = result.NumberColumns[i];
+                        for (int r = 0; r < result.RowCount; r++) {
                             if (values[r] == null) values[r] = 0d;
                         }
                     }
@@ -1244,13 +1241,13 @@ namespace PririTia {
             return result;        // return new aeTable
         }
 
-        private static List<string> DateLabelsInRange(string dateFormat, Aeqkwz.Aej2k7b truncation, DateTime rangeStart, DateTime rangeEnd) {   // for pivot tables with dates of types other than occured
+        private static List<string> DateLabelsInRange(string dateFormat, aeQuery.DateTruncation truncation, DateTime rangeStart, DateTime rangeEnd) {   // for pivot tables with dates of types other than occured
             List<string> labels = new List<string>();
             if (rangeStart == DateTime.MaxValue || rangeEnd == DateTime.MinValue) return labels;  // empty range selected
             DateTime current = rangeStart;      // range min
 
             int guard = 0;         // safety counter
-            if (truncation == Aeqkwz.Aej2k7b.AeqV6jV) {
+            if (truncation == aeQuery.DateTruncation.Minute) {
                 current = new DateTime(current.Year, current.Month, current.Day, current.Hour, current.Minute, 0);
                 while (current <= rangeEnd && guard<64000) {     
                     string label = current.ToString(dateFormat);
@@ -1259,7 +1256,7 @@ namespace PririTia {
                     current = current.AddMinutes(1);
                     guard++;
                 }
-            } else if (truncation == Aeqkwz.Aej2k7b.AeQwZB) {
+            } else if (truncation == aeQuery.DateTruncation.Hour) {
                 current = new DateTime(current.Year, current.Month, current.Day, current.Hour, 0, 0);
                 while (current <= rangeEnd && guard < 64000) {
                     string label = current.ToString(dateFormat);
@@ -1268,7 +1265,7 @@ namespace PririTia {
                     current = current.AddHours(1);
                     guard++;
                 }
-            } else if (truncation == Aeqkwz.Aej2k7b.AeQgKQ) {
+            } else if (truncation == aeQuery.DateTruncation.Day) {
                 current = current.Date;
                 while (current <= rangeEnd && guard < 64000) {
                     string label = current.ToString(dateFormat);
@@ -1277,7 +1274,7 @@ namespace PririTia {
                     current = current.AddDays(1);
                     guard++;
                 }
-            } else if (truncation == Aeqkwz.Aej2k7b.Ae2qWQ4j) {
+            } else if (truncation == aeQuery.DateTruncation.WeekSunday) {
                 int offset = (int)current.DayOfWeek - 0;
                 if (offset < 0) offset += 7;
                 current = new DateTime(current.Year, current.Month, current.Day).AddDays(-1 * offset);
@@ -1288,7 +1285,7 @@ namespace PririTia {
                     current = current.AddDays(7);                          // week starting sunday
                     guard++;
                 }
-            } else if (truncation == Aeqkwz.Aej2k7b.Ae5qXYX) {
+            } else if (truncation == aeQuery.DateTruncation.WeekMonday) {
                 int offset = (int)current.DayOfWeek - 1;
                 if (offset < 0) offset += 7;
                 current = new DateTime(current.Year, current.Month, current.Day).AddDays(-1 * offset);
@@ -1299,7 +1296,7 @@ namespace PririTia {
                     current = current.AddDays(7);                          // week starting monday
                     guard++;
                 }
-            } else if (truncation == Aeqkwz.Aej2k7b.Aeqby1k) {
+            } else if (truncation == aeQuery.DateTruncation.Month) {
                 current = new DateTime(current.Year, current.Month, 1);
                 while (current <= rangeEnd && guard < 64000) {     
                     string label = current.ToString(dateFormat);
@@ -1308,7 +1305,7 @@ namespace PririTia {
                     current = current.AddMonths(1);
                     guard++;
                 }
-            } else if (truncation == Aeqkwz.Aej2k7b.Aeq0xWZ) {
+            } else if (truncation == aeQuery.DateTruncation.Quarter) {
                 if (current.Month >= 1 && current.Month <= 3) current = new DateTime(current.Year, 1, 1);
                 else if (current.Month >= 4 && current.Month <= 6) current = new DateTime(current.Year, 4, 1);
                 else if (current.Month >= 7 && current.Month <= 9) current = new DateTime(current.Year, 7, 1);
@@ -1320,7 +1317,7 @@ namespace PririTia {
                     current = current.AddMonths(3);
                     guard++;
                 }
-            } else if (truncation == Aeqkwz.Aej2k7b.Ae6qwQy) {
+            } else if (truncation == aeQuery.DateTruncation.Year) {
                 current = new DateTime(current.Year, 1, 1);
                 while (current <= rangeEnd && guard < 64000) {  
                     string label = current.ToString(dateFormat);
@@ -1332,39 +1329,39 @@ namespace PririTia {
             }
             return labels;
         }
-        public void AeQZj9g(int column, out DateTime earliest, out DateTime latest) {
+        public void GetDateRange(int column, out DateTime earliest, out DateTime latest) {
             earliest = DateTime.MaxValue;
             latest = DateTime.MinValue;
-            if (column < 0 || column >= AeyB4k.Count || Ae1gwb[column] != 3) return;
-            foreach (DateTime? date in AeQZgk[column]) {
+            if (column < 0 || column >= ColumnNames.Count || ColumnTypes[column] != 3) return;
+            foreach (DateTime? date in DateColumns[column]) {
                 if (date != null && date > latest) latest = (DateTime)date;
                 if (date != null && date < earliest) earliest = (DateTime)date;
             }
         }
-        public aeTable Ae2j8k3w(bool skipBlankRows, bool skipEmptyColumns) {   // skipBlankRows removes blank rows, skipEmptyColumns removes columns without values
+        public aeTable CopyWithoutBlanks(bool skipBlankRows, bool skipEmptyColumns) {   // skipBlankRows removes blank rows, skipEmptyColumns removes columns without values
             aeTable result = new aeTable();
             List<int> keptRows = new List<int>();
-            for (int row = 0; row < AeQxxj; row++) {
+            for (int row = 0; row < RowCount; row++) {
                 bool keep = true;
                 if (skipBlankRows) {
                     keep = false;
-                    foreach (int key in Ae8qQz8q.Keys) {
-                        if (Ae8qQz8q[key][row] != null) {
+                    foreach (int key in StringColumns.Keys) {
+                        if (StringColumns[key][row] != null) {
                             keep = true;
                             break;
                         }
                     }
                     if (keep == false) {
-                        foreach (int key in AeW3k0z.Keys) {
-                            if (AeW3k0z[key][row] != null) {
+                        foreach (int key in NumberColumns.Keys) {
+                            if (NumberColumns[key][row] != null) {
                                 keep = true;
                                 break;
                             }
                         }
                     }
                     if (keep == false) {
-                        foreach (int key in AeQZgk.Keys) {
-                            if (AeQZgk[key][row] != null) {
+                        foreach (int key in DateColumns.Keys) {
+                            if (DateColumns[key][row] != null) {
                                 keep = true;
                                 break;
                             }
@@ -1375,13 +1372,13 @@ namespace PririTia {
             }
 
             int keptCount = keptRows.Count;
-            for (int c = 0; c < AeyB4k.Count; c++) {
-                int type = Ae1gwb[c];
+            for (int c = 0; c < ColumnNames.Count; c++) {
+                int type = ColumnTypes[c];
                 if (type == 1) {
                     bool keep = false;
                     if (skipEmptyColumns) {
                         foreach (int r in keptRows) {
-                            if (!String.IsNullOrEmpty(Ae8qQz8q[c][r])) {
+                            if (!String.IsNullOrEmpty(StringColumns[c][r])) {
                                 keep = true;
                                 break;
                             }
@@ -1391,16 +1388,16 @@ namespace PririTia {
                         string[] values = new string[keptCount];
                         int r1 = 0;
                         foreach (int r in keptRows) {
-                            values[r1] = Ae8qQz8q[c][r];
+                            values[r1] = StringColumns[c][r];
                             r1++;
                         }
-                        result.addColumn(values, AeyB4k[c]);
+                        result.addColumn(values, ColumnNames[c]);
                     }
                 } else if (type == 2) {                   
                     bool keep = false;
                     if (skipEmptyColumns) {
                         foreach (int r in keptRows) {
-                            if (AeW3k0z[c][r] != null) {
+                            if (NumberColumns[c][r] != null) {
                                 keep = true;
                                 break;
                             }
@@ -1410,16 +1407,16 @@ namespace PririTia {
                         double?[] values = new double?[keptCount];
                         int r1 = 0;
                         foreach (int r in keptRows) {
-                            values[r1] = AeW3k0z[c][r];
+                            values[r1] = NumberColumns[c][r];
                             r1++;
                         }
-                        result.addColumn(values, AeyB4k[c]);
+                        result.addColumn(values, ColumnNames[c]);
                     }
                 } else if (type == 3) {                   
                     bool keep = false;
                     if (skipEmptyColumns) {
                         foreach (int r in keptRows) {
-                            if (AeQZgk[c][r] != null) {
+                            if (DateColumns[c][r] != null) {
                                 keep = true;
                                 break;
                             }
@@ -1429,17 +1426,17 @@ namespace PririTia {
                         DateTime?[] values = new DateTime?[keptCount];
                         int r1 = 0;
                         foreach (int r in keptRows) {
-                            values[r1] = AeQZgk[c][r];
+                            values[r1] = DateColumns[c][r];
                             r1++;
                         }
-                        result.addColumn(values, AeyB4k[c]);
+                        result.addColumn(values, ColumnNames[c]);
                     }
-                } else result.AegQ3w(AeyB4k[c]);
+                } else result.addHeaderColumn(ColumnNames[c]);
             }
             return result;        // return new aeTable
        
         }
-        public async Task<aeTable> AekqB(bool keepMatches, bool skipBlankRows, bool skipEmptyColumns, List<string> filters, 
+        public async Task<aeTable> FilterAsync(bool keepMatches, bool skipBlankRows, bool skipEmptyColumns, List<string> filters, 
             CancellationTokenSource cts) { // conditionally build a new aeTable and return it, keepMatches false keeps the rows that do not match
 
             // create the new table
@@ -1449,15 +1446,15 @@ namespace PririTia {
             int filterCount = filters.Count;                // number of Restrictions
             int[] filterColumn = new int[filterCount];        // index of the column of the Restriction
             int[] filterType = new int[filterCount];         // type of the column of the Restriction
-            Aeqkwz.AeyJ5z[] fs = new Aeqkwz.AeyJ5z[filterCount];  // selector on string relative restriction
-            string[] vs = new string[filterCount];             // comparator value for string restriction
-            Aeqkwz.AeyQ1g[] fn = new Aeqkwz.AeyQ1g[filterCount];  // selector on numeric relative restriction
-            double?[] vn = new double?[filterCount];             // comparator value for double restriction
-            Aeqkwz.AewYy[] fd = new Aeqkwz.AewYy[filterCount];         // selector on DateTime relative restriction
-            DateTime?[] vd = new DateTime?[filterCount];             // comparator value for DateTime restriction
+            aeQuery.TextComparison[] textComparisons = new aeQuery.TextComparison[filterCount];  // selector on string relative restriction
+            string[] textComparands = new string[filterCount];             // comparator value for string restriction
+            aeQuery.NumberComparison[] numberComparisons = new aeQuery.NumberComparison[filterCount];  // selector on numeric relative restriction
+            double?[] numberComparands = new double?[filterCount];             // comparator value for double restriction
+            aeQuery.DateComparison[] dateComparisons = new aeQuery.DateComparison[filterCount];         // selector on DateTime relative restriction
+            DateTime?[] dateComparands = new DateTime?[filterCount];             // comparator value for DateTime restriction
 
-            List<int> AND = new List<int>();
-            List<List<int>> OR = new List<List<int>>();
+            List<int> andGroup = new List<int>();
+            List<List<int>> orGroups = new List<List<int>>();
             for (int i = 0; i < filterCount; i++) {  // run each restriction row
                 string exp = filters[i] ?? String.Empty;
                 string expression = exp;
@@ -1482,54 +1479,54 @@ namespace PririTia {
                     if (byLetter) {
                         column = aeCore.AeColumnToIndex(columnName);
                     } else {
-                        for (int c = 0; c < AeyB4k.Count; c++) {    // find column name in headers
-                            if (Aeq7jvB(c).Equals(columnName, StringComparison.OrdinalIgnoreCase)) {
+                        for (int c = 0; c < ColumnNames.Count; c++) {    // find column name in headers
+                            if (GetColumnName(c).Equals(columnName, StringComparison.OrdinalIgnoreCase)) {
                                 column = c;
                                 break;
                             }
                         }
                     }
                     if (column == -1) {
-                        result.Ae9qg8kG = aeCore.AeStrings[350] + columnName;
+                        result.AeErrorText = aeCore.AeStrings[350] + columnName;
                         return result;
                     }
-                    int type = Aeg7v3q(column);
+                    int type = GetColumnType(column);
                     filterColumn[i] = column;
                     filterType[i] = type;
                     if (type == 1) {
                         string tok = parts[1];
                         if (expression.Contains(aeCore.AeStrings[132])) tok += aeCore.AeStrings[351];
-                        fs[i] = Aeqkwz.AevJx(tok);
-                        if (parts.GetLength(0) > 2) vs[i] = parts[2];
+                        textComparisons[i] = aeQuery.ParseTextComparison(tok);
+                        if (parts.GetLength(0) > 2) textComparands[i] = parts[2];
                     } else if (type == 2) {
                         string tok = parts[1];
-                        fn[i] = Aeqkwz.AeVJj(tok);
+                        numberComparisons[i] = aeQuery.ParseNumberComparison(tok);
                         if (parts.GetLength(0) > 2) {
                             bool ok = Double.TryParse(parts[2], out double n);
-                            if (ok) vn[i] = n;
+                            if (ok) numberComparands[i] = n;
                         }
                     } else if (type == 3) {
                         string tok = parts[1];
-                        fd[i] = Aeqkwz.Ae7bV6j(tok);
+                        dateComparisons[i] = aeQuery.ParseDateComparison(tok);
                         if (parts.GetLength(0) > 2) {
                             bool ok = DateTime.TryParse(parts[2], out DateTime d);
-                            if (ok) vd[i] = d;
+                            if (ok) dateComparands[i] = d;
                         }
                     }
                     // add to OR / AND list
                     if (startsGroup) {
-                        OR.Add(AND);
-                        AND = new List<int>();
+                        orGroups.Add(andGroup);
+                        andGroup = new List<int>();
                     }
-                    AND.Add(i);
+                    andGroup.Add(i);
                 }
             }
-            if (AND.Count > 0) OR.Add(AND);
+            if (andGroup.Count > 0) orGroups.Add(andGroup);
 
-            for (int r = 0; r < AeQxxj; r++) {                // running the restrictions. r is the row being checked
+            for (int r = 0; r < RowCount; r++) {                // running the restrictions. r is the row being checked
                 bool matched = false;          // assume false at first
-                if (OR.Count > 0) {
-                    foreach (List<int> group in OR) {
+                if (orGroups.Count > 0) {
+                    foreach (List<int> group in orGroups) {
                         if (matched == true) {
                             break;      // or is satisfied
                         }
@@ -1537,136 +1534,136 @@ namespace PririTia {
                         foreach (int i in group) {
                             bool ok = false;
                             if (filterType[i] == 1) {
-                                string value = Ae8qQz8q[filterColumn[i]][r];      // value to test
-                                string comparand = vs[i];                       // comparator value
-                                Aeqkwz.AeyJ5z op = fs[i];           // enum comparator type
+                                string value = StringColumns[filterColumn[i]][r];      // value to test
+                                string comparand = textComparands[i];                       // comparator value
+                                aeQuery.TextComparison op = textComparisons[i];           // enum comparator type
                                 if (String.IsNullOrEmpty(value)) {
-                                    if (op == Aeqkwz.AeyJ5z.Ae0qbyZ || op == Aeqkwz.AeyJ5z.AeQz7qb) {
+                                    if (op == aeQuery.TextComparison.IsEqual || op == aeQuery.TextComparison.IsEqualCaseSensitive) {
                                         if (String.IsNullOrEmpty(comparand)) {
                                             ok = true;                                                  // null = null or empty
                                         }
-                                    } else if (op == Aeqkwz.AeyJ5z.AeQxyJ || op == Aeqkwz.AeyJ5z.Aewy9x) {
+                                    } else if (op == aeQuery.TextComparison.IsEmpty || op == aeQuery.TextComparison.IsEmptyCaseSensitive) {
                                         ok = true;
-                                    } else if (op == Aeqkwz.AeyJ5z.Aevqv || op == Aeqkwz.AeyJ5z.AeJ3yV) {
+                                    } else if (op == aeQuery.TextComparison.IsNotNumeric || op == aeQuery.TextComparison.IsNotNumericCaseSensitive) {
                                         ok = true;
                                     }
-                                } else if (op == Aeqkwz.AeyJ5z.AeGKY || op == Aeqkwz.AeyJ5z.AeVW7y) {
+                                } else if (op == aeQuery.TextComparison.IsNotEmpty || op == aeQuery.TextComparison.IsNotEmptyCaseSensitive) {
                                     ok = true;
-                                } else if (op == Aeqkwz.AeyJ5z.AeYwW || op == Aeqkwz.AeyJ5z.Ae1k8bg) {
+                                } else if (op == aeQuery.TextComparison.IsNumeric || op == aeQuery.TextComparison.IsNumericCaseSensitive) {
                                     if (aeCore.AeIsNumber(value)) ok = true;
-                                } else if (op == Aeqkwz.AeyJ5z.Aevqv || op == Aeqkwz.AeyJ5z.AeJ3yV) {
+                                } else if (op == aeQuery.TextComparison.IsNotNumeric || op == aeQuery.TextComparison.IsNotNumericCaseSensitive) {
                                     if (!aeCore.AeIsNumber(value)) ok = true;
                                 } else if (!String.IsNullOrEmpty(comparand)) // beyond this point , don't care about null            
                                   {
                                     switch (op) {
-                                        case Aeqkwz.AeyJ5z.Ae6bKv:          // starts with
+                                        case aeQuery.TextComparison.StartsWithCaseSensitive:          // starts with
                                             if (value.StartsWith(comparand, StringComparison.Ordinal)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.AeQZq5x:         // starts with, ignore case
+                                        case aeQuery.TextComparison.StartsWith:         // starts with, ignore case
                                             if (value.StartsWith(comparand, StringComparison.OrdinalIgnoreCase)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.Ae7w0yz:          // contains
+                                        case aeQuery.TextComparison.ContainsCaseSensitive:          // contains
                                             if (value.Contains(comparand)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.AeqxYz:         // contains, ignore case
+                                        case aeQuery.TextComparison.Contains:         // contains, ignore case
                                             if (value.Contains(comparand, StringComparison.OrdinalIgnoreCase)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.Ae2ywY:          // ends with
+                                        case aeQuery.TextComparison.EndsWithCaseSensitive:          // ends with
                                             if (value.EndsWith(comparand, StringComparison.Ordinal)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.Ae3qjxv:         // ends with, ignore case
+                                        case aeQuery.TextComparison.EndsWith:         // ends with, ignore case
                                             if (value.EndsWith(comparand, StringComparison.OrdinalIgnoreCase)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.AeQz7qb:          // equal, case sensitive
+                                        case aeQuery.TextComparison.IsEqualCaseSensitive:          // equal, case sensitive
                                             if (value.Equals(comparand, StringComparison.Ordinal)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.Ae0qbyZ:          // equal, ignore case
+                                        case aeQuery.TextComparison.IsEqual:          // equal, ignore case
                                             if (value.Equals(comparand, StringComparison.OrdinalIgnoreCase)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.AeKq0k:
+                                        case aeQuery.TextComparison.DoesNotStartWithCaseSensitive:
                                             if (!value.StartsWith(comparand, StringComparison.Ordinal)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.AeYQ9v:
+                                        case aeQuery.TextComparison.DoesNotStartWith:
                                             if (!value.StartsWith(comparand, StringComparison.OrdinalIgnoreCase)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.Ae8vwb:
+                                        case aeQuery.TextComparison.DoesNotContainCaseSensitive:
                                             if (!value.Contains(comparand)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.AeGkb:
+                                        case aeQuery.TextComparison.DoesNotContain:
                                             if (!value.Contains(comparand, StringComparison.OrdinalIgnoreCase)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.AeV6qK:
+                                        case aeQuery.TextComparison.DoesNotEndWithCaseSensitive:
                                             if (!value.EndsWith(comparand, StringComparison.Ordinal)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.Aewy5v:
+                                        case aeQuery.TextComparison.DoesNotEndWith:
                                             if (!value.EndsWith(comparand, StringComparison.OrdinalIgnoreCase)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.Aey2qB:         // not equal case sensitive
+                                        case aeQuery.TextComparison.IsNotEqualCaseSensitive:         // not equal case sensitive
                                             if (!value.Equals(comparand, StringComparison.Ordinal)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.AeQQ7jW:         // not equal case insensitive
+                                        case aeQuery.TextComparison.IsNotEqual:         // not equal case insensitive
                                             if (!value.Equals(comparand, StringComparison.OrdinalIgnoreCase)) ok = true;
                                             break;
-                                        case Aeqkwz.AeyJ5z.Ae4wyk:         // regex matching
-                                        case Aeqkwz.AeyJ5z.Ae6vQx:
-                                            try { if (Regex.Match(value, comparand, op == Aeqkwz.AeyJ5z.Ae4wyk ? RegexOptions.IgnoreCase : RegexOptions.None).Success) ok = true; }
+                                        case aeQuery.TextComparison.Matches:         // regex matching
+                                        case aeQuery.TextComparison.MatchesCaseSensitive:
+                                            try { if (Regex.Match(value, comparand, op == aeQuery.TextComparison.Matches ? RegexOptions.IgnoreCase : RegexOptions.None).Success) ok = true; }
                                             catch (Exception e) { return aeCore.AeErrorTable(aeCore.AeStrings[352] + aeCore.AeContinuation + e?.Message); }
                                             break;
-                                        case Aeqkwz.AeyJ5z.Ae2vWW:         // does not match
-                                        case Aeqkwz.AeyJ5z.Ae3xQ3g:
-                                            try { if (!Regex.Match(value, comparand, op == Aeqkwz.AeyJ5z.Ae2vWW ? RegexOptions.IgnoreCase : RegexOptions.None).Success) ok = true; }
+                                        case aeQuery.TextComparison.DoesNotMatch:         // does not match
+                                        case aeQuery.TextComparison.DoesNotMatchCaseSensitive:
+                                            try { if (!Regex.Match(value, comparand, op == aeQuery.TextComparison.DoesNotMatch ? RegexOptions.IgnoreCase : RegexOptions.None).Success) ok = true; }
                                             catch (Exception e) { return aeCore.AeErrorTable(aeCore.AeStrings[352] + aeCore.AeContinuation + e?.Message); }
                                             break;
                                     }
                                 }
                             } else if (filterType[i] == 2) {
-                                double? value = AeW3k0z[filterColumn[i]][r];      // value to test
-                                double? comparand = vn[i];                       // comparator value
-                                Aeqkwz.AeyQ1g op = fn[i];           // enum comparator type
+                                double? value = NumberColumns[filterColumn[i]][r];      // value to test
+                                double? comparand = numberComparands[i];                       // comparator value
+                                aeQuery.NumberComparison op = numberComparisons[i];           // enum comparator type
                                 if (value != null && comparand != null) {
                                     switch (op) {
-                                        case Aeqkwz.AeyQ1g.Ae0qbyZ:          // =
+                                        case aeQuery.NumberComparison.IsEqual:          // =
                                             if (value == comparand) ok = true;
                                             break;
-                                        case Aeqkwz.AeyQ1g.AeQQ7jW:          // not equal
+                                        case aeQuery.NumberComparison.IsNotEqual:          // not equal
                                             if (value != comparand) ok = true;
                                             break;
-                                        case Aeqkwz.AeyQ1g.Ae1g1k9x:          // >
+                                        case aeQuery.NumberComparison.IsGreaterThan:          // >
                                             if (value > comparand) ok = true;
                                             break;
-                                        case Aeqkwz.AeyQ1g.Aexq5w:         // >=
+                                        case aeQuery.NumberComparison.IsGreaterThanOrEqual:         // >=
                                             if (value >= comparand) ok = true;
                                             break;
-                                        case Aeqkwz.AeyQ1g.Ae6qJXw:          // <
+                                        case aeQuery.NumberComparison.IsLessThan:          // <
                                             if (value < comparand) ok = true;
                                             break;
-                                        case Aeqkwz.AeyQ1g.AeKYz:         // <=
+                                        case aeQuery.NumberComparison.IsLessThanOrEqual:         // <=
                                             if (value <= comparand) ok = true;
                                             break;
                                     }
                                 }
                             } else if (filterType[i] == 3) {
-                                DateTime? value = AeQZgk[filterColumn[i]][r];      // value to test
-                                DateTime? comparand = vd[i];                       // comparator value
-                                Aeqkwz.AewYy op = fd[i];           // enum comparator type
+                                DateTime? value = DateColumns[filterColumn[i]][r];      // value to test
+                                DateTime? comparand = dateComparands[i];                       // comparator value
+                                aeQuery.DateComparison op = dateComparisons[i];           // enum comparator type
                                 if (value != null && comparand != null) {
                                     switch (op) {
-                                        case Aeqkwz.AewYy.Ae0qbyZ:          // =
+                                        case aeQuery.DateComparison.IsEqual:          // =
                                             if (value == comparand) ok = true;
                                             break;
-                                        case Aeqkwz.AewYy.AeQQ7jW:          // not equal
+                                        case aeQuery.DateComparison.IsNotEqual:          // not equal
                                             if (value != comparand) ok = true;
                                             break;
-                                        case Aeqkwz.AewYy.AeY5qk:          // >=
+                                        case aeQuery.DateComparison.IsOnOrAfter:          // >=
                                             if (value >= comparand) ok = true;
                                             break;
-                                        case Aeqkwz.AewYy.Aebkk:         // <=
+                                        case aeQuery.DateComparison.IsOnOrBefore:         // <=
                                             if (value <= comparand) ok = true;
                                             break;
-                                        case Aeqkwz.AewYy.AeqWzj:          // >
+                                        case aeQuery.DateComparison.IsAfter:          // >
                                             if (value > comparand) ok = true;
                                             break;
-                                        case Aeqkwz.AewYy.Aeq1bbW:         // <
+                                        case aeQuery.DateComparison.IsBefore:         // <
                                             if (value < comparand) ok = true;
                                             break;
                                     }
@@ -1687,23 +1684,23 @@ namespace PririTia {
                     bool keep = true;
                     if (skipBlankRows) {
                         keep = false;
-                        foreach (int key in Ae8qQz8q.Keys) {
-                            if (Ae8qQz8q[key][r] != null) {
+                        foreach (int key in StringColumns.Keys) {
+                            if (StringColumns[key][r] != null) {
                                 keep = true;
                                 break;
                             }
                         }
                         if (keep == false) {
-                            foreach (int key in AeW3k0z.Keys) {
-                                if (AeW3k0z[key][r] != null) {
+                            foreach (int key in NumberColumns.Keys) {
+                                if (NumberColumns[key][r] != null) {
                                     keep = true;
                                     break;
                                 }
                             }
                         }
                         if (keep == false) {
-                            foreach (int key in AeQZgk.Keys) {
-                                if (AeQZgk[key][r] != null) {
+                            foreach (int key in DateColumns.Keys) {
+                                if (DateColumns[key][r] != null) {
                                     keep = true;
                                     break;
                                 }
@@ -1721,13 +1718,13 @@ namespace PririTia {
 
             // copy the AND/OR filtered rows into aeTable
             int keptCount = keptRows.Count;
-            for (int c = 0; c < AeyB4k.Count; c++) {
-                int type = Ae1gwb[c];
+            for (int c = 0; c < ColumnNames.Count; c++) {
+                int type = ColumnTypes[c];
                 if (type == 1) {
                     bool keep = false;
                     if (skipEmptyColumns) {
                         foreach (int r in keptRows) {
-                            if (!String.IsNullOrEmpty(Ae8qQz8q[c][r])) {
+                            if (!String.IsNullOrEmpty(StringColumns[c][r])) {
                                 keep = true;
                                 break;
                             }
@@ -1737,16 +1734,16 @@ namespace PririTia {
                         string[] values = new string[keptCount];
                         int r1 = 0;
                         foreach (int r in keptRows) {
-                            values[r1] = Ae8qQz8q[c][r];
+                            values[r1] = StringColumns[c][r];
                             r1++;
                         }
-                        result.addColumn(values, AeyB4k[c]);
+                        result.addColumn(values, ColumnNames[c]);
                     }
                 } else if (type == 2) {
                     bool keep = false;
                     if (skipEmptyColumns) {
                         foreach (int r in keptRows) {
-                            if (AeW3k0z[c][r] != null) {
+                            if (NumberColumns[c][r] != null) {
                                 keep = true;
                                 break;
                             }
@@ -1756,16 +1753,16 @@ namespace PririTia {
                         double?[] values = new double?[keptCount];
                         int r1 = 0;
                         foreach (int r in keptRows) {
-                            values[r1] = AeW3k0z[c][r];
+                            values[r1] = NumberColumns[c][r];
                             r1++;
                         }
-                        result.addColumn(values, AeyB4k[c]);
+                        result.addColumn(values, ColumnNames[c]);
                     }
                 } else if (type == 3) {
                     bool keep = false;
                     if (skipEmptyColumns) {
                         foreach (int r in keptRows) {
-                            if (AeQZgk[c][r] != null) {
+                            if (DateColumns[c][r] != null) {
                                 keep = true;
                                 break;
                             }
@@ -1775,29 +1772,29 @@ namespace PririTia {
                         DateTime?[] values = new DateTime?[keptCount];
                         int r1 = 0;
                         foreach (int r in keptRows) {
-                            values[r1] = AeQZgk[c][r];
+                            values[r1] = DateColumns[c][r];
                             r1++;
                         }
-                        result.addColumn(values, AeyB4k[c]);
+                        result.addColumn(values, ColumnNames[c]);
                     }
-                } else if (!skipEmptyColumns) result.AegQ3w(AeyB4k[c]);
+                } else if (!skipEmptyColumns) result.addHeaderColumn(ColumnNames[c]);
                 if (cts.IsCancellationRequested) {
                     return aeCore.AeErrorTable(aeCore.AeStrings[0]);      // ABORT!
                 }
             }
             return result;        // return new aeTable
         }
-        public async Task<string> Ae3kgk(string path, string separator, bool omitHeaders, bool transpose, // file path, separator, omit headers, one line per column
+        public async Task<string> WriteToTextFileAsync(string path, string separator, bool omitHeaders, bool transpose, // file path, separator, omit headers, one line per column
             string dateFormat, CancellationTokenSource cts) {     // date format
             int lineCount = 0;
             try {
                 using StreamWriter sw = new StreamWriter(path);
                 if (transpose) {
-                    int rowCount = AeQxxj;
-                    for (int col = 0; col < AeyB4k.Count; col++) {
+                    int rowCount = RowCount;
+                    for (int col = 0; col < ColumnNames.Count; col++) {
                         bool needSeparator = false;
                         if (!omitHeaders) {       // if OmitHeaders then do not write headers
-                            string value = Aeq7jvB(col);
+                            string value = GetColumnName(col);
                             if (!String.IsNullOrEmpty(value)) {
                                 if (value.IndexOf('"') + value.IndexOf(separator) > -2)
                                     sw.Write("\"" + value.Replace(Char.ToString('"'), Char.ToString('"') + Char.ToString('"')) + "\"");
@@ -1808,21 +1805,21 @@ namespace PririTia {
                         for (int row = 0; row < rowCount; row++) {
                             if (needSeparator) sw.Write(separator);
                             else needSeparator = true;
-                            int type = Ae1gwb[col];
+                            int type = ColumnTypes[col];
                             if (type == 1) {
-                                string value = Ae8qQz8q[col][row];
+                                string value = StringColumns[col][row];
                                 if (!String.IsNullOrEmpty(value)) {
                                     if (value.IndexOf('"') + value.IndexOf(separator) > -2)
                                         sw.Write("\"" + value.Replace(Char.ToString('"'), Char.ToString('"') + Char.ToString('"')) + "\"");
                                     else sw.Write(value);
                                 }            // test if text contains the delimiter
                             } else if (type == 2) {
-                                double? value = AeW3k0z[col][row];
+                                double? value = NumberColumns[col][row];
                                 if (value != null) {
                                     sw.Write(((double)value).ToString(CultureInfo.InvariantCulture));
                                 }
                             } else if (type == 3) {
-                                DateTime? dt = AeQZgk[col][row];
+                                DateTime? dt = DateColumns[col][row];
                                 if (dt != null) {
                                     string value = ((DateTime)dt).ToString(dateFormat); // DateFormat
                                     if (value.IndexOf('"') + value.IndexOf(separator) > -2)
@@ -1840,9 +1837,9 @@ namespace PririTia {
                     }
                 } else {
                     if (!omitHeaders) {        // if OmitHeaders then do not write headers
-                        for (int col = 0; col < AeyB4k.Count; col++) {
+                        for (int col = 0; col < ColumnNames.Count; col++) {
                             if (col > 0) sw.Write(separator);
-                            string value = Aeq7jvB(col);
+                            string value = GetColumnName(col);
                             if (value.IndexOf('"') + value.IndexOf(separator) > -2)
                                 sw.Write("\"" + value.Replace(Char.ToString('"'), Char.ToString('"') + Char.ToString('"')) + "\"");
                             else sw.Write(value);            // test if text contains the delimiter
@@ -1850,14 +1847,14 @@ namespace PririTia {
                         sw.WriteLine();
                     }
 
-                    for (int rowCount = AeQxxj, row = 0; row < rowCount; row++) {
+                    for (int rowCount = RowCount, row = 0; row < rowCount; row++) {
                         bool needSeparator = false;
-                        for (int col = 0; col < AeyB4k.Count; col++) {
+                        for (int col = 0; col < ColumnNames.Count; col++) {
                             if (needSeparator) sw.Write(separator);
                             else needSeparator = true;
-                            int type = Ae1gwb[col];
+                            int type = ColumnTypes[col];
                             if (type == 1) {
-                                string value = Ae8qQz8q[col][row];
+                                string value = StringColumns[col][row];
                                 if (!String.IsNullOrEmpty(value)) {
 
                                     if (value.IndexOf('"') + value.IndexOf(separator) > -2)
@@ -1865,10 +1862,10 @@ namespace PririTia {
                                     else sw.Write(value);
                                 }    // test if text contains the delimiter 
                             } else if (type == 2) {
-                                double? value = AeW3k0z[col][row];
+                                double? value = NumberColumns[col][row];
                                 if (value != null) sw.Write(((double)value).ToString(CultureInfo.InvariantCulture));
                             } else if (type == 3) {
-                                DateTime? dt = AeQZgk[col][row];
+                                DateTime? dt = DateColumns[col][row];
                                 if (dt != null) {
                                     string value = ((DateTime)dt).ToString(dateFormat); // date format
                                     if (value.IndexOf('"') + value.IndexOf(separator) > -2)

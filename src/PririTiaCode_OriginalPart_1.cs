@@ -1,22 +1,22 @@
 namespace PririTia
 {
-public partial class Aeqkwz
+public partial class aeQuery
 {
-private async System.Threading.Tasks.Task<string> AewBV(string p,
+private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command,
                                                         bool execute,
                                                         System.Threading.CancellationTokenSource cts)
 {
 	if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
-	if (!Ae6qXJV.ContainsKey("ᴁ Current Table")) Ae6qXJV.Add("ᴁ Current Table", new aeTable(this));
-	aeTable current = Ae6qXJV["ᴁ Current Table"];
-	if (Ae8wkG.ContainsKey(aeCore.AeStrings[247]))
+	if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
+	aeTable current = Tables["ᴁ Current Table"];
+	if (ParameterData.ContainsKey(aeCore.AeStrings[247]))
 	{
 		aeTable result = new aeTable(this);
-		System.Collections.Generic.SortedDictionary<int, string> headers = current.AeyB4k;
-		System.Collections.Generic.SortedDictionary<int, int> types = current.Ae1gwb;
-		int columnCount = current.AeyB4k.Count;
-		System.Collections.Generic.List<string> names = Ae8kj7j(aeCore.AeStrings[248]); bool errorIfMissing = false;
-		if (execute) errorIfMissing = AejWX(aeCore.AeStrings[260]);
+		System.Collections.Generic.SortedDictionary<int, string> headers = current.ColumnNames;
+		System.Collections.Generic.SortedDictionary<int, int> types = current.ColumnTypes;
+		int columnCount = current.ColumnNames.Count;
+		System.Collections.Generic.List<string> names = GetStringList(aeCore.AeStrings[248]); bool errorIfMissing = false;
+		if (execute) errorIfMissing = IsFlagSet(aeCore.AeStrings[260]);
 		
 		foreach (string name in names)
 		{
@@ -29,10 +29,10 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 				{
 					found = true;
 					
-					if (types[index] == 3) result.addColumn(current.AeGVj(index), name);
-					else if (types[index] == 2) result.addColumn(current.Ae7yjx(index), name);
-					else if (types[index] == 1) result.addColumn(current.AeG0v8v(index), name);
-					else result.AegQ3w(name);
+					if (types[index] == 3) result.addColumn(current.GetDateColumn(index), name);
+					else if (types[index] == 2) result.addColumn(current.GetNumberColumn(index), name);
+					else if (types[index] == 1) result.addColumn(current.GetStringColumn(index), name);
+					else result.addHeaderColumn(name);
 					
 				}
 				
@@ -40,20 +40,20 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			if (!found)
 			{
 				if (errorIfMissing) return aeCore.AeStrings[249] + name;
-				else result.AegQ3w(name);
+				else result.addHeaderColumn(name);
 			}
 		}
 		
-		Ae6qXJV["ᴁ Current Table"] = result;
+		Tables["ᴁ Current Table"] = result;
 	}
-	else if (Ae8wkG.ContainsKey(aeCore.AeStrings[252]))
+	else if (ParameterData.ContainsKey(aeCore.AeStrings[252]))
 	{
-		int columnCount = current.AeyB4k.Count;
-		System.Collections.Generic.SortedDictionary<int, string> headers = current.AeyB4k;
-		System.Collections.Generic.SortedDictionary<int, int> types = current.Ae1gwb;
+		int columnCount = current.ColumnNames.Count;
+		System.Collections.Generic.SortedDictionary<int, string> headers = current.ColumnNames;
+		System.Collections.Generic.SortedDictionary<int, int> types = current.ColumnTypes;
 		System.Collections.Generic.List<int> selected = new System.Collections.Generic.List<int>();
 		
-		System.Collections.Generic.List<string> letters = Ae8kj7j(aeCore.AeStrings[253]);
+		System.Collections.Generic.List<string> letters = GetStringList(aeCore.AeStrings[253]);
 		foreach (string letter in letters)
 		{
 			if (letter != "ZZZ")
@@ -77,9 +77,9 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			}
 		}
 		
-		if (Ae8wkG.ContainsKey(aeCore.AeStrings[254]))
+		if (ParameterData.ContainsKey(aeCore.AeStrings[254]))
 		{
-			bool descending = AejWX(aeCore.AeStrings[255]);
+			bool descending = IsFlagSet(aeCore.AeStrings[255]);
 			System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<int>> groups = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<int>>();
 			
 			System.Collections.Generic.List<string> sortKeys = new System.Collections.Generic.List<string>();
@@ -118,10 +118,10 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 				if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 				if (!selected.Contains(col))
 				{
-					if (types[col] == 1) result.addColumn(current.AeG0v8v(col), headers[col]);
-					else if (types[col] == 2) result.addColumn(current.Ae7yjx(col), headers[col]);
-					else if (types[col] == 3) result.addColumn(current.AeGVj(col), headers[col]);
-					else result.AegQ3w(headers[col]);
+					if (types[col] == 1) result.addColumn(current.GetStringColumn(col), headers[col]);
+					else if (types[col] == 2) result.addColumn(current.GetNumberColumn(col), headers[col]);
+					else if (types[col] == 3) result.addColumn(current.GetDateColumn(col), headers[col]);
+					else result.addHeaderColumn(headers[col]);
 				}
 				else
 				{
@@ -143,19 +143,19 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 						}
 					}
 					
-					if (types[source] == 1) result.addColumn(current.AeG0v8v(source), headers[source]);
-					else if (types[source] == 2) result.addColumn(current.Ae7yjx(source), headers[source]);
-					else if (types[source] == 3) result.addColumn(current.AeGVj(source), headers[source]);
-					else result.AegQ3w(headers[source]);
+					if (types[source] == 1) result.addColumn(current.GetStringColumn(source), headers[source]);
+					else if (types[source] == 2) result.addColumn(current.GetNumberColumn(source), headers[source]);
+					else if (types[source] == 3) result.addColumn(current.GetDateColumn(source), headers[source]);
+					else result.addHeaderColumn(headers[source]);
 				}
 				
 			}
 			
-			Ae6qXJV["ᴁ Current Table"] = result;
+			Tables["ᴁ Current Table"] = result;
 		}
-		else if (Ae8wkG.ContainsKey(aeCore.AeStrings[256]))
+		else if (ParameterData.ContainsKey(aeCore.AeStrings[256]))
 		{
-			bool descending = AejWX(aeCore.AeStrings[255]);
+			bool descending = IsFlagSet(aeCore.AeStrings[255]);
 			System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<int>> groups = new System.Collections.Generic.Dictionary<double, System.Collections.Generic.List<int>>();
 			
 			System.Collections.Generic.List<double> sortKeys = new System.Collections.Generic.List<double>();
@@ -198,10 +198,10 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 				if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 				if (!selected.Contains(col))
 				{
-					if (types[col] == 1) result.addColumn(current.AeG0v8v(col), headers[col]);
-					else if (types[col] == 2) result.addColumn(current.Ae7yjx(col), headers[col]);
-					else if (types[col] == 3) result.addColumn(current.AeGVj(col), headers[col]);
-					else result.AegQ3w(headers[col]);
+					if (types[col] == 1) result.addColumn(current.GetStringColumn(col), headers[col]);
+					else if (types[col] == 2) result.addColumn(current.GetNumberColumn(col), headers[col]);
+					else if (types[col] == 3) result.addColumn(current.GetDateColumn(col), headers[col]);
+					else result.addHeaderColumn(headers[col]);
 				}
 				else
 				{
@@ -223,19 +223,19 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 						}
 					}
 					
-					if (types[source] == 1) result.addColumn(current.AeG0v8v(source), headers[source]);
-					else if (types[source] == 2) result.addColumn(current.Ae7yjx(source), headers[source]);
-					else if (types[source] == 3) result.addColumn(current.AeGVj(source), headers[source]);
-					else result.AegQ3w(headers[source]);
+					if (types[source] == 1) result.addColumn(current.GetStringColumn(source), headers[source]);
+					else if (types[source] == 2) result.addColumn(current.GetNumberColumn(source), headers[source]);
+					else if (types[source] == 3) result.addColumn(current.GetDateColumn(source), headers[source]);
+					else result.addHeaderColumn(headers[source]);
 				}
 				
 			}
 			
-			Ae6qXJV["ᴁ Current Table"] = result;
+			Tables["ᴁ Current Table"] = result;
 		}
-		else if (Ae8wkG.ContainsKey(aeCore.AeStrings[257]))
+		else if (ParameterData.ContainsKey(aeCore.AeStrings[257]))
 		{
-			bool descending = AejWX(aeCore.AeStrings[255]);
+			bool descending = IsFlagSet(aeCore.AeStrings[255]);
 			System.Collections.Generic.Dictionary<System.DateTime, System.Collections.Generic.List<int>> groups = new System.Collections.Generic.Dictionary<System.DateTime, System.Collections.Generic.List<int>>();
 			
 			System.Collections.Generic.List<System.DateTime> sortKeys = new System.Collections.Generic.List<System.DateTime>();
@@ -278,10 +278,10 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 				if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 				if (!selected.Contains(col))
 				{
-					if (types[col] == 1) result.addColumn(current.AeG0v8v(col), headers[col]);
-					else if (types[col] == 2) result.addColumn(current.Ae7yjx(col), headers[col]);
-					else if (types[col] == 3) result.addColumn(current.AeGVj(col), headers[col]);
-					else result.AegQ3w(headers[col]);
+					if (types[col] == 1) result.addColumn(current.GetStringColumn(col), headers[col]);
+					else if (types[col] == 2) result.addColumn(current.GetNumberColumn(col), headers[col]);
+					else if (types[col] == 3) result.addColumn(current.GetDateColumn(col), headers[col]);
+					else result.addHeaderColumn(headers[col]);
 				}
 				else
 				{
@@ -303,22 +303,22 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 						}
 					}
 					
-					if (types[source] == 1) result.addColumn(current.AeG0v8v(source), headers[source]);
-					else if (types[source] == 2) result.addColumn(current.Ae7yjx(source), headers[source]);
-					else if (types[source] == 3) result.addColumn(current.AeGVj(source), headers[source]);
-					else result.AegQ3w(headers[source]);
+					if (types[source] == 1) result.addColumn(current.GetStringColumn(source), headers[source]);
+					else if (types[source] == 2) result.addColumn(current.GetNumberColumn(source), headers[source]);
+					else if (types[source] == 3) result.addColumn(current.GetDateColumn(source), headers[source]);
+					else result.addHeaderColumn(headers[source]);
 				}
 				
 			}
 			
-			Ae6qXJV["ᴁ Current Table"] = result;
+			Tables["ᴁ Current Table"] = result;
 		}
 	}
-	else if (Ae8wkG.ContainsKey(aeCore.AeStrings[258]))
+	else if (ParameterData.ContainsKey(aeCore.AeStrings[258]))
 	{
-		System.Collections.Generic.SortedDictionary<int, string> headers = current.AeyB4k;
-		System.Collections.Generic.SortedDictionary<int, int> types = current.Ae1gwb;
-		int columnCount = current.AeyB4k.Count;
+		System.Collections.Generic.SortedDictionary<int, string> headers = current.ColumnNames;
+		System.Collections.Generic.SortedDictionary<int, int> types = current.ColumnTypes;
+		int columnCount = current.ColumnNames.Count;
 		int integration = 0;
 		for (int c = 0; c < columnCount; c ++)
 		{
@@ -486,7 +486,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 		}
 		
 		aeTable result = new aeTable(this);
-		int rowCount = current.AeQxxj;
+		int rowCount = current.RowCount;
 		int slotCount = counterKeys.Count;
 		int newRowCount = rowCount * slotCount;
 		for (int groupCount = groupNames.Count, i = 0; i < groupCount; i ++)
@@ -510,7 +510,7 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			}
 			else
 			{
-				result.AegQ3w(groupNames[i]);
+				result.addHeaderColumn(groupNames[i]);
 			}
 		}
 		for (int c = 0; c < columnCount; c ++)
@@ -520,9 +520,9 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 			int targetType = groupTypes[groupIndex];
 			if (targetType != types[c])
 			{
-				if (targetType == 1) current.Aeggw(c, current.AeYgb(c));
-				else if (targetType == 2) current.Aeggw(c, current.AeVgQ(c));
-				else if (targetType == 3) current.Aeggw(c, current.Aeygv(c));
+				if (targetType == 1) current.ReplaceColumn(c, current.GetColumnAsStrings(c));
+				else if (targetType == 2) current.ReplaceColumn(c, current.GetColumnAsNumbers(c));
+				else if (targetType == 3) current.ReplaceColumn(c, current.GetColumnAsDates(c));
 			}
 		}
 		for (int r = 0; r < rowCount; r ++)
@@ -535,10 +535,10 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 				int type = groupTypes[groupIndex];
 				if (type == 1)
 				{
-					string[] values = current.Ae8qQz8q[c];
+					string[] values = current.StringColumns[c];
 					if (values[r] != null)
 					{
-						string[] target = result.Ae8qQz8q[groupIndex];
+						string[] target = result.StringColumns[groupIndex];
 						int slotIndex = slotOf[c];
 						if (!usedSlots.Contains(slotIndex)) usedSlots.Add(slotIndex);
 						target[r * slotCount + slotIndex] = values[r];
@@ -546,10 +546,10 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 				}
 				else if (type == 2)
 				{
-					System.Nullable<double>[] values = current.AeW3k0z[c];
+					System.Nullable<double>[] values = current.NumberColumns[c];
 					if (values[r].HasValue)
 					{
-						System.Nullable<double>[] target = result.AeW3k0z[groupIndex];
+						System.Nullable<double>[] target = result.NumberColumns[groupIndex];
 						int slotIndex = slotOf[c];
 						if (!usedSlots.Contains(slotIndex)) usedSlots.Add(slotIndex);
 						target[r * slotCount + slotIndex] = values[r];
@@ -557,10 +557,10 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 				}
 				else if (type == 3)
 				{
-					System.Nullable<System.DateTime>[] values = current.AeQZgk[c];
+					System.Nullable<System.DateTime>[] values = current.DateColumns[c];
 					if (values[r].HasValue)
 					{
-						System.Nullable<System.DateTime>[] target = result.AeQZgk[groupIndex];
+						System.Nullable<System.DateTime>[] target = result.DateColumns[groupIndex];
 						int slotIndex = slotOf[c];
 						if (!usedSlots.Contains(slotIndex)) usedSlots.Add(slotIndex);
 						target[r * slotCount + slotIndex] = values[r];
@@ -585,8 +585,8 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 					int type = groupTypes[groupIndex];
 					if (type == 1)
 					{
-						string[] values = current.Ae8qQz8q[sourceColumn];
-						string[] target = result.Ae8qQz8q[groupIndex];
+						string[] values = current.StringColumns[sourceColumn];
+						string[] target = result.StringColumns[groupIndex];
 						foreach (int slotIndex in usedSlots)
 						{
 							target[r * slotCount + slotIndex] = values[r];
@@ -594,8 +594,8 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 					}
 					else if (type == 2)
 					{
-						System.Nullable<double>[] values = current.AeW3k0z[sourceColumn];
-						System.Nullable<double>[] target = result.AeW3k0z[groupIndex];
+						System.Nullable<double>[] values = current.NumberColumns[sourceColumn];
+						System.Nullable<double>[] target = result.NumberColumns[groupIndex];
 						foreach (int slotIndex in usedSlots)
 						{
 							target[r * slotCount + slotIndex] = values[r];
@@ -603,8 +603,8 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 					}
 					else if (type == 3)
 					{
-						System.Nullable<System.DateTime>[] values = current.AeQZgk[sourceColumn];
-						System.Nullable<System.DateTime>[] target = result.AeQZgk[groupIndex];
+						System.Nullable<System.DateTime>[] values = current.DateColumns[sourceColumn];
+						System.Nullable<System.DateTime>[] target = result.DateColumns[groupIndex];
 						foreach (int slotIndex in usedSlots)
 						{
 							target[r * slotCount + slotIndex] = values[r];
@@ -615,18 +615,18 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 		}
 
 		if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
-		aeTable cleaned = result.Ae2j8k3w(true, false);
-		Ae6qXJV["ᴁ Current Table"] = cleaned;
+		aeTable cleaned = result.CopyWithoutBlanks(true, false);
+		Tables["ᴁ Current Table"] = cleaned;
 	}
-	else if (Ae8wkG.ContainsKey(aeCore.AeStrings[261]))
+	else if (ParameterData.ContainsKey(aeCore.AeStrings[261]))
 	{
 		if (execute)
 		{
 			aeTable result = new aeTable(this);
-			System.Collections.Generic.SortedDictionary<int, string> headers = current.AeyB4k;
-			System.Collections.Generic.SortedDictionary<int, int> types = current.Ae1gwb;
-			System.Collections.Generic.List<string> removeNames = Ae8kj7j(aeCore.AeStrings[262]);
-			System.Collections.Generic.List<string> removeLetters = Ae8kj7j(aeCore.AeStrings[263]);
+			System.Collections.Generic.SortedDictionary<int, string> headers = current.ColumnNames;
+			System.Collections.Generic.SortedDictionary<int, int> types = current.ColumnTypes;
+			System.Collections.Generic.List<string> removeNames = GetStringList(aeCore.AeStrings[262]);
+			System.Collections.Generic.List<string> removeLetters = GetStringList(aeCore.AeStrings[263]);
 			if (removeNames.Count > 0)
 			{
 				for (int count = headers.Count, index = 0; index < count; index ++)
@@ -634,10 +634,10 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 					if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 					if (!removeNames.Contains(headers[index]))
 					{
-						if (types[index] == 3) result.addColumn(current.AeGVj(index), headers[index]);
-						else if (types[index] == 2) result.addColumn(current.Ae7yjx(index), headers[index]);
-						else if (types[index] == 1) result.addColumn(current.AeG0v8v(index), headers[index]);
-						else result.AegQ3w(headers[index]);
+						if (types[index] == 3) result.addColumn(current.GetDateColumn(index), headers[index]);
+						else if (types[index] == 2) result.addColumn(current.GetNumberColumn(index), headers[index]);
+						else if (types[index] == 1) result.addColumn(current.GetStringColumn(index), headers[index]);
+						else result.addHeaderColumn(headers[index]);
 					}
 				}
 			}
@@ -649,33 +649,33 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 					string columnLetters = aeCore.IndexToLetters(index);
 					if (!removeLetters.Contains(columnLetters))
 					{
-						if (types[index] == 3) result.addColumn(current.AeGVj(index), headers[index]);
-						else if (types[index] == 2) result.addColumn(current.Ae7yjx(index), headers[index]);
-						else if (types[index] == 1) result.addColumn(current.AeG0v8v(index), headers[index]);
-						else result.AegQ3w(headers[index]);
+						if (types[index] == 3) result.addColumn(current.GetDateColumn(index), headers[index]);
+						else if (types[index] == 2) result.addColumn(current.GetNumberColumn(index), headers[index]);
+						else if (types[index] == 1) result.addColumn(current.GetStringColumn(index), headers[index]);
+						else result.addHeaderColumn(headers[index]);
 					}
 				}
 			}
 			
-			Ae6qXJV["ᴁ Current Table"] = result;
+			Tables["ᴁ Current Table"] = result;
 		}
 	}
-	else if (Ae8wkG.ContainsKey(aeCore.AeStrings[264]))
+	else if (ParameterData.ContainsKey(aeCore.AeStrings[264]))
 	{
 		if (execute)
 		{
 			aeTable result = new aeTable(this);
-			System.Collections.Generic.SortedDictionary<int, string> headers = current.AeyB4k;
-			System.Collections.Generic.SortedDictionary<int, int> types = current.Ae1gwb;
-			System.Collections.Generic.List<string> targetNames = Ae8kj7j(aeCore.AeStrings[265]);
-			System.Collections.Generic.List<string> targetLetters = Ae8kj7j(aeCore.AeStrings[266]);
-			string newName = Ae8qqx0b(aeCore.AeStrings[267]);
-			if (newName.Contains(char.ToString('!'))) newName = await Ae2xVW(newName, cts);
-			string fillValue = Ae8qqx0b(aeCore.AeStrings[268]);
-			if (fillValue.Contains(char.ToString('!'))) fillValue = await Ae2xVW(fillValue, cts);
-			string fillType = Ae8qqx0b(aeCore.AeStrings[269]);
+			System.Collections.Generic.SortedDictionary<int, string> headers = current.ColumnNames;
+			System.Collections.Generic.SortedDictionary<int, int> types = current.ColumnTypes;
+			System.Collections.Generic.List<string> targetNames = GetStringList(aeCore.AeStrings[265]);
+			System.Collections.Generic.List<string> targetLetters = GetStringList(aeCore.AeStrings[266]);
+			string newName = GetString(aeCore.AeStrings[267]);
+			if (newName.Contains(char.ToString('!'))) newName = await ResolveReferenceAsync(newName, cts);
+			string fillValue = GetString(aeCore.AeStrings[268]);
+			if (fillValue.Contains(char.ToString('!'))) fillValue = await ResolveReferenceAsync(fillValue, cts);
+			string fillType = GetString(aeCore.AeStrings[269]);
 			if (string.IsNullOrEmpty(fillType)) fillType = aeCore.AeStrings[270];
-			bool insertAfter = AejWX(aeCore.AeStrings[271]);
+			bool insertAfter = IsFlagSet(aeCore.AeStrings[271]);
 			if (targetNames.Count > 0)
 			{
 				for (int count = headers.Count, index = 0; index < count; index ++)
@@ -687,112 +687,112 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 						{
 							if (fillType == aeCore.AeStrings[272])
 							{
-								System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
-								for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(r + 1);
+								System.Nullable<double>[] values = new System.Nullable<double>[current.RowCount];
+								for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<double>(r + 1);
 								result.addColumn(values, newName);
 							}
 							else if (!string.IsNullOrEmpty(fillValue))
 							{
 								if (fillType == aeCore.AeStrings[270])
 								{
-									string[] values = new string[current.AeQxxj];
-									for (int r = 0; r < current.AeQxxj; r ++) values[r] = fillValue;
+									string[] values = new string[current.RowCount];
+									for (int r = 0; r < current.RowCount; r ++) values[r] = fillValue;
 									result.addColumn(values, newName);
 								}
 								else if (fillType == aeCore.AeStrings[273])
 								{
-									System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
-									for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(System.Convert.ToDouble(fillValue, System.Globalization.CultureInfo.CurrentCulture));
+									System.Nullable<double>[] values = new System.Nullable<double>[current.RowCount];
+									for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<double>(System.Convert.ToDouble(fillValue, System.Globalization.CultureInfo.CurrentCulture));
 									result.addColumn(values, newName);
 								}
 								else if (fillType == aeCore.AeStrings[274])
 								{
 									if (fillValue.Equals(aeCore.AeStrings[275], System.StringComparison.OrdinalIgnoreCase))
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today);
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today);
 										result.addColumn(values, newName);
 									}
 									else if (fillValue.Equals(aeCore.AeStrings[276], System.StringComparison.OrdinalIgnoreCase))
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Now);
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Now);
 										result.addColumn(values, newName);
 									}
 									else if (fillValue.Equals(aeCore.AeStrings[277], System.StringComparison.OrdinalIgnoreCase))
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today.AddDays(-1));
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today.AddDays(-1));
 										result.addColumn(values, newName);
 									}
 									else
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.Convert.ToDateTime(fillValue, System.Globalization.CultureInfo.CurrentCulture));
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.Convert.ToDateTime(fillValue, System.Globalization.CultureInfo.CurrentCulture));
 										result.addColumn(values, newName);
 									}
 								}
 							}
-							else result.AegQ3w(newName);
+							else result.addHeaderColumn(newName);
 						}
 					}
-					if (types[index] == 3) result.addColumn(current.AeGVj(index), headers[index]);
-					else if (types[index] == 2) result.addColumn(current.Ae7yjx(index), headers[index]);
-					else if (types[index] == 1) result.addColumn(current.AeG0v8v(index), headers[index]);
-					else result.AegQ3w(headers[index]);
+					if (types[index] == 3) result.addColumn(current.GetDateColumn(index), headers[index]);
+					else if (types[index] == 2) result.addColumn(current.GetNumberColumn(index), headers[index]);
+					else if (types[index] == 1) result.addColumn(current.GetStringColumn(index), headers[index]);
+					else result.addHeaderColumn(headers[index]);
 					if (insertAfter)
 					{
 						if (targetNames.Contains(headers[index]))
 						{
 							if (fillType == aeCore.AeStrings[272])
 							{
-								System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
-								for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(r + 1);
+								System.Nullable<double>[] values = new System.Nullable<double>[current.RowCount];
+								for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<double>(r + 1);
 								result.addColumn(values, newName);
 							}
 							else if (!string.IsNullOrEmpty(fillValue))
 							{
 								if (fillType == aeCore.AeStrings[270])
 								{
-									string[] values = new string[current.AeQxxj];
-									for (int r = 0; r < current.AeQxxj; r ++) values[r] = fillValue;
+									string[] values = new string[current.RowCount];
+									for (int r = 0; r < current.RowCount; r ++) values[r] = fillValue;
 									result.addColumn(values, newName);
 								}
 								else if (fillType == aeCore.AeStrings[273])
 								{
-									System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
-									for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(System.Convert.ToDouble(fillValue, System.Globalization.CultureInfo.CurrentCulture));
+									System.Nullable<double>[] values = new System.Nullable<double>[current.RowCount];
+									for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<double>(System.Convert.ToDouble(fillValue, System.Globalization.CultureInfo.CurrentCulture));
 									result.addColumn(values, newName);
 								}
 								else if (fillType == aeCore.AeStrings[274])
 								{
 									if (fillValue.Equals(aeCore.AeStrings[275], System.StringComparison.OrdinalIgnoreCase))
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today);
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today);
 										result.addColumn(values, newName);
 									}
 									else if (fillValue.Equals(aeCore.AeStrings[276], System.StringComparison.OrdinalIgnoreCase))
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Now);
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Now);
 										result.addColumn(values, newName);
 									}
 									else if (fillValue.Equals(aeCore.AeStrings[277], System.StringComparison.OrdinalIgnoreCase))
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today.AddDays(-1));
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today.AddDays(-1));
 										result.addColumn(values, newName);
 									}
 									else
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.Convert.ToDateTime(fillValue, System.Globalization.CultureInfo.CurrentCulture));
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.Convert.ToDateTime(fillValue, System.Globalization.CultureInfo.CurrentCulture));
 										result.addColumn(values, newName);
 									}
 								}
 							}
-							else result.AegQ3w(newName);
+							else result.addHeaderColumn(newName);
 						}
 					}
 				}
@@ -809,124 +809,124 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 						{
 							if (fillType == aeCore.AeStrings[272])
 							{
-								System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
-								for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(r + 1);
+								System.Nullable<double>[] values = new System.Nullable<double>[current.RowCount];
+								for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<double>(r + 1);
 								result.addColumn(values, newName);
 							}
 							else if (!string.IsNullOrEmpty(fillValue))
 							{
 								if (fillType == aeCore.AeStrings[270])
 								{
-									string[] values = new string[current.AeQxxj];
-									for (int r = 0; r < current.AeQxxj; r ++) values[r] = fillValue;
+									string[] values = new string[current.RowCount];
+									for (int r = 0; r < current.RowCount; r ++) values[r] = fillValue;
 									result.addColumn(values, newName);
 								}
 								else if (fillType == aeCore.AeStrings[273])
 								{
-									System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
-									for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(System.Convert.ToDouble(fillValue, System.Globalization.CultureInfo.CurrentCulture));
+									System.Nullable<double>[] values = new System.Nullable<double>[current.RowCount];
+									for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<double>(System.Convert.ToDouble(fillValue, System.Globalization.CultureInfo.CurrentCulture));
 									result.addColumn(values, newName);
 								}
 								else if (fillType == aeCore.AeStrings[274])
 								{
 									if (fillValue.Equals(aeCore.AeStrings[275], System.StringComparison.OrdinalIgnoreCase))
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today);
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today);
 										result.addColumn(values, newName);
 									}
 									else if (fillValue.Equals(aeCore.AeStrings[276], System.StringComparison.OrdinalIgnoreCase))
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Now);
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Now);
 										result.addColumn(values, newName);
 									}
 									else if (fillValue.Equals(aeCore.AeStrings[277], System.StringComparison.OrdinalIgnoreCase))
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today.AddDays(-1));
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today.AddDays(-1));
 										result.addColumn(values, newName);
 									}
 									else
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.Convert.ToDateTime(fillValue, System.Globalization.CultureInfo.CurrentCulture));
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.Convert.ToDateTime(fillValue, System.Globalization.CultureInfo.CurrentCulture));
 										result.addColumn(values, newName);
 									}
 								}
 							}
-							else result.AegQ3w(newName);
+							else result.addHeaderColumn(newName);
 						}
 					}
-					if (types[index] == 3) result.addColumn(current.AeGVj(index), headers[index]);
-					else if (types[index] == 2) result.addColumn(current.Ae7yjx(index), headers[index]);
-					else if (types[index] == 1) result.addColumn(current.AeG0v8v(index), headers[index]);
-					else result.AegQ3w(headers[index]);
+					if (types[index] == 3) result.addColumn(current.GetDateColumn(index), headers[index]);
+					else if (types[index] == 2) result.addColumn(current.GetNumberColumn(index), headers[index]);
+					else if (types[index] == 1) result.addColumn(current.GetStringColumn(index), headers[index]);
+					else result.addHeaderColumn(headers[index]);
 					if (insertAfter)
 					{
 						if (targetLetters.Contains(columnLetters))
 						{
 							if (fillType == aeCore.AeStrings[272])
 							{
-								System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
-								for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(r + 1);
+								System.Nullable<double>[] values = new System.Nullable<double>[current.RowCount];
+								for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<double>(r + 1);
 								result.addColumn(values, newName);
 							}
 							else if (!string.IsNullOrEmpty(fillValue))
 							{
 								if (fillType == aeCore.AeStrings[270])
 								{
-									string[] values = new string[current.AeQxxj];
-									for (int r = 0; r < current.AeQxxj; r ++) values[r] = fillValue;
+									string[] values = new string[current.RowCount];
+									for (int r = 0; r < current.RowCount; r ++) values[r] = fillValue;
 									result.addColumn(values, newName);
 								}
 								else if (fillType == aeCore.AeStrings[273])
 								{
-									System.Nullable<double>[] values = new System.Nullable<double>[current.AeQxxj];
-									for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<double>(System.Convert.ToDouble(fillValue, System.Globalization.CultureInfo.CurrentCulture));
+									System.Nullable<double>[] values = new System.Nullable<double>[current.RowCount];
+									for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<double>(System.Convert.ToDouble(fillValue, System.Globalization.CultureInfo.CurrentCulture));
 									result.addColumn(values, newName);
 								}
 								else if (fillType == aeCore.AeStrings[274])
 								{
 									if (fillValue.Equals(aeCore.AeStrings[275], System.StringComparison.OrdinalIgnoreCase))
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today);
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today);
 										result.addColumn(values, newName);
 									}
 									else if (fillValue.Equals(aeCore.AeStrings[276], System.StringComparison.OrdinalIgnoreCase))
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Now);
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Now);
 										result.addColumn(values, newName);
 									}
 									else if (fillValue.Equals(aeCore.AeStrings[277], System.StringComparison.OrdinalIgnoreCase))
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today.AddDays(-1));
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.DateTime.Today.AddDays(-1));
 										result.addColumn(values, newName);
 									}
 									else
 									{
-										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.AeQxxj];
-										for (int r = 0; r < current.AeQxxj; r ++) values[r] = new System.Nullable<System.DateTime>(System.Convert.ToDateTime(fillValue, System.Globalization.CultureInfo.CurrentCulture));
+										System.Nullable<System.DateTime>[] values = new System.Nullable<System.DateTime>[current.RowCount];
+										for (int r = 0; r < current.RowCount; r ++) values[r] = new System.Nullable<System.DateTime>(System.Convert.ToDateTime(fillValue, System.Globalization.CultureInfo.CurrentCulture));
 										result.addColumn(values, newName);
 									}
 								}
 							}
-							else result.AegQ3w(newName);
+							else result.addHeaderColumn(newName);
 						}
 					}
 				}
 			}
-			Ae6qXJV["ᴁ Current Table"] = result;
+			Tables["ᴁ Current Table"] = result;
 		}
 	}
-	else if (Ae8wkG.ContainsKey(aeCore.AeStrings[250]))
+	else if (ParameterData.ContainsKey(aeCore.AeStrings[250]))
 	{
-		if (Ae8wkG.ContainsKey(aeCore.AeStrings[278]))
+		if (ParameterData.ContainsKey(aeCore.AeStrings[278]))
 		{
-			System.Collections.Generic.List<string> renames = Ae8kj7j(aeCore.AeStrings[278]);
+			System.Collections.Generic.List<string> renames = GetStringList(aeCore.AeStrings[278]);
 			foreach (string cmd in renames)
 			{
 				int spc = (cmd ?? string.Empty).IndexOf(' ');
@@ -938,20 +938,20 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 					
 					int target = aeCore.AeColumnToIndex(letter);
 					
-					while (target > current.AeyB4k.Count - 1) current.AegQ3w(string.Empty);
+					while (target > current.ColumnNames.Count - 1) current.addHeaderColumn(string.Empty);
 					
-					current.Ae8qJgv(target, text);
+					current.SetColumnName(target, text);
 				}
 			}
 		}
 		
-		if (Ae8wkG.ContainsKey(aeCore.AeStrings[251]))
+		if (ParameterData.ContainsKey(aeCore.AeStrings[251]))
 		{
 			aeTable result = new aeTable(this);
-			System.Collections.Generic.SortedDictionary<int, string> headers = current.AeyB4k;
-			System.Collections.Generic.SortedDictionary<int, int> types = current.Ae1gwb;
+			System.Collections.Generic.SortedDictionary<int, string> headers = current.ColumnNames;
+			System.Collections.Generic.SortedDictionary<int, int> types = current.ColumnTypes;
 			
-			string cmd = AeK5yy(aeCore.AeStrings[251]);
+			string cmd = GetCsv(aeCore.AeStrings[251]);
 			
 			string[] letterList = (cmd ?? string.Empty).Split(',');
 			
@@ -960,16 +960,16 @@ private async System.Threading.Tasks.Task<string> AewBV(string p,
 				if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 				int index = aeCore.AeColumnToIndex(letter);
 				
-				if (index < current.AeyB4k.Count)
+				if (index < current.ColumnNames.Count)
 				{
-					if (types[index] == 1) result.addColumn(current.AeG0v8v(index), headers[index]);
-					else if (types[index] == 2) result.addColumn(current.Ae7yjx(index), headers[index]);
-					else if (types[index] == 3) result.addColumn(current.AeGVj(index), headers[index]);
-					else result.AegQ3w(headers[index]);
+					if (types[index] == 1) result.addColumn(current.GetStringColumn(index), headers[index]);
+					else if (types[index] == 2) result.addColumn(current.GetNumberColumn(index), headers[index]);
+					else if (types[index] == 3) result.addColumn(current.GetDateColumn(index), headers[index]);
+					else result.addHeaderColumn(headers[index]);
 				}
 				
 			}
-			Ae6qXJV["ᴁ Current Table"] = result;
+			Tables["ᴁ Current Table"] = result;
 		}
 	}
 	return null;

@@ -87,7 +87,7 @@ namespace PririTia
 
 				await AeJB2x();
 				await AeJKX(cts);
-				await AeqYBz.Engine.Aex6q4q(cts);
+				await AeqYBz.Engine.PrepareViewAsync(cts);
 			}
 			catch (Exception ex)
 			{
@@ -109,7 +109,7 @@ namespace PririTia
 		private void Load_Selected2Column_Only(int columnIndex, string current) => Ae0qGx(columnIndex, current);
 		private void Ae0qGx(int columnIndex, string current)
 		{
-			SortedDictionary<int, int> columnTypes = AeqYBz.Engine.Ae6qXJV["ᴁ Current Table"].Ae1gwb;
+			SortedDictionary<int, int> columnTypes = AeqYBz.Engine.Tables["ᴁ Current Table"].ColumnTypes;
 			ObservableCollection<string> functions = new ObservableCollection<string>();
 			string? selected = null;
 			if (columnTypes.ContainsKey(columnIndex))
@@ -233,7 +233,7 @@ namespace PririTia
 		{
 			try
 			{
-				AeK9g2b = AeqYBz.Engine.Ae6qXJV["ᴁ Current Table"].AeyB4k;
+				AeK9g2b = AeqYBz.Engine.Tables["ᴁ Current Table"].ColumnNames;
 				string previous = AeQXv;
 				AeQXv = null;
 				AexBb.Clear();
@@ -306,7 +306,7 @@ namespace PririTia
 			List<string> items = await Ae9qWW();
 			if (items.Count > 0)
 			{
-				err = await AeqYBz.Engine.Ae9jyB(AeJqB4j, false, cts);
+				err = await AeqYBz.Engine.RunScriptAsync(AeJqB4j, false, cts);
 				if (!string.IsNullOrEmpty(err))
 				{
 					return aeCore.AeStrings[1348] + err;
@@ -324,7 +324,7 @@ namespace PririTia
 			{
 				await Aex8bZ();
 				await AeJKX(guard.LinkedSource);
-				await AeqYBz.Engine.Aex6q4q(guard.LinkedSource);
+				await AeqYBz.Engine.PrepareViewAsync(guard.LinkedSource);
 			}
 		}
 
@@ -370,7 +370,7 @@ namespace PririTia
 			string err = null;
 			if (top.Count > 0)
 			{
-				err = await AeqYBz.Engine.Ae9jyB(top, false, cts);
+				err = await AeqYBz.Engine.RunScriptAsync(top, false, cts);
 				if (!string.IsNullOrEmpty(err))
 				{
 					return aeCore.AeStrings[1353] + err;
@@ -481,7 +481,7 @@ namespace PririTia
 			string err = null;
 			if (Aewx2b.Count > 0)
 			{
-				err = await AeqYBz.Engine.Ae9jyB(Aewx2b, false, cts);
+				err = await AeqYBz.Engine.RunScriptAsync(Aewx2b, false, cts);
 				if (!string.IsNullOrEmpty(err))
 				{
 					return aeCore.AeStrings[1361] + err;
@@ -647,8 +647,8 @@ namespace PririTia
 		private async Task AeqGK(CancellationTokenSource cts)
 		{
 			List<string> candidates = new List<string>();
-			SortedDictionary<int, string> names = Aegg0z.AeyB4k;
-			SortedDictionary<int, int> types = Aegg0z.Ae1gwb;
+			SortedDictionary<int, string> names = Aegg0z.ColumnNames;
+			SortedDictionary<int, int> types = Aegg0z.ColumnTypes;
 
 			foreach (int i in names.Keys)
 			{

@@ -11,21 +11,14 @@ namespace PririTia;
 class ColumnTable
 {
     private const int MaxTypeScanRows = 2000; //Any column for which we cannot guess the type based on the top MaxTypeScanRows rows will default to a string type.
-    internal Dictionary<int, List<string>> AeQJzk => StringColumns;
     internal Dictionary<int, List<string>> StringColumns;
-    internal Dictionary<int, List<double?>> Aeg7q8z => NumberColumns;
     internal Dictionary<int, List<double?>> NumberColumns;
-    internal Dictionary<int, List<DateTime?>> Ae4q3q1gb => DateColumns;
     internal Dictionary<int, List<DateTime?>> DateColumns;
-    internal SortedDictionary<int, string> AeyB4k => ColumnNames;
     internal SortedDictionary<int, string> ColumnNames; // int is the column id (key of the other dictionaries), string is the column name
-    internal SortedDictionary<int, int> Ae1gwb => ColumnTypes;
     internal SortedDictionary<int, int> ColumnTypes;  // int is the column id (key of the other dictionaries), value is the data type, 0 undefined (just the header), 1 string, 2 numeric, 3 DateTime
-    internal int AeQxxj { get => RowCount; set => RowCount = value; }
     internal int RowCount = 0;
     internal string Caption = null;
     internal string SourceName = null;
-    internal string Ae1q7b3j1b { get => AeErrorText; set => AeErrorText = value; }
     internal string AeErrorText = null;
 
     internal ColumnTable()
@@ -132,7 +125,6 @@ class ColumnTable
         ColumnTypes.Add(columnIndex, 3);
         if (values.Count > RowCount) RowCount = values.Count;
     }
-    internal void AegQ3w(string name) => addHeaderColumn(name);
     internal void addHeaderColumn(string name)
     {
         int columnIndex = ColumnNames.Count;
@@ -177,14 +169,12 @@ class ColumnTable
 
     #region Column
 
-    internal string Aeq7jvB(int columnIndex) => GetColumnName(columnIndex);
     internal string? GetColumnName(int columnIndex)
     {
         if (ColumnNames.TryGetValue(columnIndex, out var name))
             return name;
         return null;
     }
-    internal int Aeg7v3q(int columnIndex) => GetColumnType(columnIndex);
     internal int GetColumnType(int columnIndex)
     {
         if (ColumnTypes.TryGetValue(columnIndex, out var result))
@@ -192,7 +182,6 @@ class ColumnTable
         else
             return 0;
     }
-    internal List<string> AeG0v8v(int columnIndex) => GetStringColumn(columnIndex);
     internal List<string> GetStringColumn(int columnIndex)
     {
         if (StringColumns.TryGetValue(columnIndex, out var strings))
@@ -207,7 +196,6 @@ class ColumnTable
             return result;
         }
     }
-    internal List<string> AeYgb(int columnIndex, string format) => GetColumnAsStrings(columnIndex, format);
     internal List<string> GetColumnAsStrings(int columnIndex)
     {
         if (ColumnTypes[columnIndex] == 1)
@@ -275,7 +263,6 @@ class ColumnTable
         else result = GetColumnAsStrings(columnIndex);
         return result;
     }
-    internal List<string> AeKqV(int columnIndex, string format) => GetColumnAsDateStrings(columnIndex, format);
     internal List<string> GetColumnAsDateStrings(int columnIndex, string format)
     {
         if (ColumnTypes[columnIndex] == 1)
@@ -331,7 +318,6 @@ class ColumnTable
             return new List<string>(new string[RowCount]);
         }
     }
-    internal string[] AekJq(int columnIndex, List<int> rows) => GetStringValues(columnIndex, rows);
     internal string[] GetStringValues(int columnIndex, List<int> rows)
     {
         if (StringColumns.TryGetValue(columnIndex, out var strings))
@@ -355,7 +341,6 @@ class ColumnTable
             return values.ToArray();
         }
     }
-    internal List<double?> Ae7yjx(int columnIndex) => GetNumberColumn(columnIndex);
     internal List<double?> GetNumberColumn(int columnIndex)
     {
         if (NumberColumns.TryGetValue(columnIndex, out var numbers))
@@ -363,7 +348,6 @@ class ColumnTable
         else
             return new List<double?>(new double?[RowCount]);
     }
-    internal List<double?> AeVgQ(int columnIndex) => GetColumnAsNumbers(columnIndex);
     internal List<double?> GetColumnAsNumbers(int columnIndex)
     {
         var result = new List<double?>();
@@ -425,7 +409,6 @@ class ColumnTable
 
         return result;
     }
-    internal double?[] Ae8jwQ(int columnIndex, List<int> rows) => GetNumberValues(columnIndex, rows);
     internal double?[] GetNumberValues(int columnIndex, List<int> rows)
     {
         if (NumberColumns.TryGetValue(columnIndex, out var numbers))
@@ -440,7 +423,6 @@ class ColumnTable
         }
         return new double?[rows.Count];
     }
-    internal double?[] Aejq2x(int columnIndex, List<int> rows) => GetValuesAsNumbers(columnIndex, rows);
     internal double?[] GetValuesAsNumbers(int columnIndex, List<int> rows)
     {
         double?[] result;
@@ -489,7 +471,6 @@ class ColumnTable
         else result = new double?[rows.Count];
         return result;
     }
-    internal List<DateTime?> AeGVj(int columnIndex) => GetDateColumn(columnIndex);
     internal List<DateTime?> GetDateColumn(int columnIndex)
     {
         if (DateColumns.TryGetValue(columnIndex, out var dates))
@@ -497,7 +478,6 @@ class ColumnTable
         else
             return new List<DateTime?>(new DateTime?[RowCount]);
     }
-    internal List<DateTime?> Aeygv(int columnIndex) => GetColumnAsDates(columnIndex);
     internal List<DateTime?> GetColumnAsDates(int columnIndex)
     {
         if (ColumnTypes[columnIndex] == 1)
@@ -558,7 +538,6 @@ class ColumnTable
 
 
 
-    internal void Aeqz3xw(int columnIndex, List<string> values, string name) => InsertColumn(columnIndex, values, name);
     internal void InsertColumn(int columnIndex, List<string> values, string name)
     {
         int columnCount = ColumnNames.Count;
@@ -771,7 +750,6 @@ class ColumnTable
         return true;
     }
 
-    internal int Aeqgj() => NormalizeRowCount();
     internal int NormalizeRowCount()
     {
         RowCount = 0;
@@ -971,7 +949,6 @@ class ColumnTable
 
 
 
-    internal void Aevz9x(ColumnTable other) => AppendRows(other);
     internal void AppendRows(ColumnTable other)//add rows from given table
     {
 
@@ -1095,7 +1072,6 @@ class ColumnTable
         NormalizeRowCount();
     }
 
-    internal string AeqzZk(ColumnTable other, List<string> keyColumns, string prefix) => MergeByKeys(other, keyColumns, prefix);
     internal string MergeByKeys(ColumnTable other, List<string> keyColumns, string prefix)
     {
         if (RowCount == 0 && ColumnNames.Count == 1 && ColumnNames[0] == string.Empty)

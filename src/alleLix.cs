@@ -42,7 +42,7 @@ namespace PririTia.alleLix
             }
             catch (OperationCanceledException)
             {
-                result.Ae1q7b3j1b = aeCore.AeStrings[0];
+                result.AeErrorText = aeCore.AeStrings[0];
             }
             AeQqZz[index] = result;
         }
@@ -65,34 +65,34 @@ namespace PririTia.alleLix
                 {
                     ColumnTable page = await Ae5k3g(url, token, requestBody, compareMode, cts).ConfigureAwait(false);
 
-                    if (result.AeQxxj == 0)
+                    if (result.RowCount == 0)
                         result = page;
                     else
-                        result.Aevz9x(page);
+                        result.AppendRows(page);
 
-                    if (page.Ae1q7b3j1b != "OK")
+                    if (page.AeErrorText != "OK")
                     {
-                        result.Ae1q7b3j1b = page.Ae1q7b3j1b;
+                        result.AeErrorText = page.AeErrorText;
                         return result;
                     }
-                    if (page.AeQxxj < 24500) url = null;
+                    if (page.RowCount < 24500) url = null;
                     else
                     {
                         string body = requestBody;
                         body = body.Substring(0, body.IndexOf("\"rowLimit\""));
-                        body += "\"rowLimit\":25000,\"startRow\":" + result.AeQxxj.ToString() + aeCore.AeStrings[558];
+                        body += "\"rowLimit\":25000,\"startRow\":" + result.RowCount.ToString() + aeCore.AeStrings[558];
                         requestBody = body;
-                        aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[65] + result.AeQxxj.ToString());
+                        aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[65] + result.RowCount.ToString());
                         await Task.Delay(50);
                         if (cts.IsCancellationRequested)
                         {
-                            result.Ae1q7b3j1b = aeCore.AeStrings[0];
+                            result.AeErrorText = aeCore.AeStrings[0];
                             return result;
                         }
                     }
                 }
 
-                SortedDictionary<int, string> columnNames = result.AeyB4k;
+                SortedDictionary<int, string> columnNames = result.ColumnNames;
 
                 if (columnNames.Count > dimensions.Count)
                 {
@@ -104,8 +104,8 @@ namespace PririTia.alleLix
 
                             if (dimensions[i] == aeCore.AeStrings[494] & translate)
                             {
-                                List<string> values = result.AeQJzk[i];
-                                for (int row = 0; row < result.AeQxxj; row++)
+                                List<string> values = result.StringColumns[i];
+                                for (int row = 0; row < result.RowCount; row++)
                                 {
                                     if (Aeqq4gv.ContainsKey(values[row]))
                                         values[row] = Aeqq4gv[values[row]];
@@ -114,8 +114,8 @@ namespace PririTia.alleLix
 
                             if (dimensions[i] == aeCore.AeStrings[501] & translate)
                             {
-                                List<string> values = result.AeQJzk[i];
-                                for (int row = 0; row < result.AeQxxj; row++)
+                                List<string> values = result.StringColumns[i];
+                                for (int row = 0; row < result.RowCount; row++)
                                 {
                                     if (AeVBX.ContainsKey(values[row]))
                                         values[row] = AeVBX[values[row]];
@@ -124,8 +124,8 @@ namespace PririTia.alleLix
 
                             if (dimensions[i] == aeCore.AeStrings[465] & translate)
                             {
-                                List<string> values = result.AeQJzk[i];
-                                for (int row = 0; row < result.AeQxxj; row++)
+                                List<string> values = result.StringColumns[i];
+                                for (int row = 0; row < result.RowCount; row++)
                                 {
 #pragma warning disable CS0618 // Type or member is obsolete
                                     foreach (Item item in Ae0q8qjk)
@@ -142,8 +142,8 @@ namespace PririTia.alleLix
 
                             if (dimensions[i] == aeCore.AeStrings[539] & translate)
                             {
-                                List<string> values = result.AeQJzk[i];
-                                for (int row = 0; row < result.AeQxxj; row++)
+                                List<string> values = result.StringColumns[i];
+                                for (int row = 0; row < result.RowCount; row++)
                                 {
 #pragma warning disable CS0618 // Type or member is obsolete
                                     foreach (Item item in Ae9qk9b0x)
@@ -161,38 +161,38 @@ namespace PririTia.alleLix
                         }
                     }
                     ColumnTable table = new ColumnTable();
-                    int rowCount = result.AeQxxj;
-                    int columnCount = constantColumns.AeyB4k.Count;
+                    int rowCount = result.RowCount;
+                    int columnCount = constantColumns.ColumnNames.Count;
                     for (int col = 0; col < columnCount; col++)
                     {
-                        if (constantColumns.Ae1gwb[col] == 1)
+                        if (constantColumns.ColumnTypes[col] == 1)
                         {
-                            string name = constantColumns.AeyB4k[col];
-                            string value = constantColumns.AeQJzk[col][0];
+                            string name = constantColumns.ColumnNames[col];
+                            string value = constantColumns.StringColumns[col][0];
                             List<string> column = new List<string>();
                             for (int r = 0; r < rowCount; r++) column.Add(value);
                             table.addColumn(column, name);
                         }
-                        else if (constantColumns.Ae1gwb[col] == 2)
+                        else if (constantColumns.ColumnTypes[col] == 2)
                         {
-                            string name = constantColumns.AeyB4k[col];
-                            double? value = constantColumns.Aeg7q8z[col][0];
+                            string name = constantColumns.ColumnNames[col];
+                            double? value = constantColumns.NumberColumns[col][0];
                             List<double?> column = new List<double?>();
                             for (int r = 0; r < rowCount; r++) column.Add(value);
                             table.addColumn(column, name);
                         }
-                        else if (constantColumns.Ae1gwb[col] == 3)
+                        else if (constantColumns.ColumnTypes[col] == 3)
                         {
-                            string name = constantColumns.AeyB4k[col];
-                            DateTime? value = constantColumns.Ae4q3q1gb[col][0];
+                            string name = constantColumns.ColumnNames[col];
+                            DateTime? value = constantColumns.DateColumns[col][0];
                             List<DateTime?> column = new List<DateTime?>();
                             for (int r = 0; r < rowCount; r++) column.Add(value);
                             table.addColumn(column, name);
                         }
                     }
-                    SortedDictionary<int, int> columnTypes = result.Ae1gwb;
+                    SortedDictionary<int, int> columnTypes = result.ColumnTypes;
                     List<int> positions = new List<int>();
-                    int columnTotal = result.AeyB4k.Count;
+                    int columnTotal = result.ColumnNames.Count;
                     List<string> columnOrder = new List<string>();
                     columnOrder.AddRange(dimensions);
                     columnOrder.AddRange(metrics);
@@ -201,17 +201,17 @@ namespace PririTia.alleLix
                         if (dimensions.Contains(aeCore.AeStrings[519]))
                         {
                             int firstColumn = 0;
-                            if (result.AeyB4k[columnTotal - 1] == aeCore.AeStrings[562])
+                            if (result.ColumnNames[columnTotal - 1] == aeCore.AeStrings[562])
                             {
-                                string threshold = result.AeQJzk[columnTotal - 1][0];
+                                string threshold = result.StringColumns[columnTotal - 1][0];
                                 List<double?> flags = new List<double?>();
-                                for (int row = 0; row < result.AeQxxj; row++)
+                                for (int row = 0; row < result.RowCount; row++)
                                 {
-                                    if (string.IsNullOrEmpty(result.AeQJzk[firstColumn][row]))
+                                    if (string.IsNullOrEmpty(result.StringColumns[firstColumn][row]))
                                         flags.Add(null);
                                     else
                                     {
-                                        if (string.Compare(result.AeQJzk[firstColumn][row], threshold) < 0)
+                                        if (string.Compare(result.StringColumns[firstColumn][row], threshold) < 0)
                                             flags.Add((double?)0);
                                         else
                                             flags.Add((double?)1);
@@ -223,18 +223,18 @@ namespace PririTia.alleLix
                         }
                         else
                         {
-                            if (result.AeyB4k[columnTotal - 1] == aeCore.AeStrings[564])
+                            if (result.ColumnNames[columnTotal - 1] == aeCore.AeStrings[564])
                             {
                                 int firstColumn = 0;
-                                string threshold = result.AeQJzk[columnTotal - 1][0];
+                                string threshold = result.StringColumns[columnTotal - 1][0];
                                 List<double?> flags = new List<double?>();
-                                for (int row = 0; row < result.AeQxxj; row++)
+                                for (int row = 0; row < result.RowCount; row++)
                                 {
-                                    if (string.IsNullOrEmpty(result.AeQJzk[firstColumn][row]))
+                                    if (string.IsNullOrEmpty(result.StringColumns[firstColumn][row]))
                                         flags.Add(null);
                                     else
                                     {
-                                        if (string.Compare(result.AeQJzk[firstColumn][row], threshold) < 0)
+                                        if (string.Compare(result.StringColumns[firstColumn][row], threshold) < 0)
                                             flags.Add((double?)0);
                                         else
                                             flags.Add((double?)1);
@@ -253,19 +253,19 @@ namespace PririTia.alleLix
                             if (columnNames[index] == key)
                             {
                                 found = true;
-                                if (columnTypes[index] == 3) table.addColumn(result.AeGVj(index), key);
-                                else if (columnTypes[index] == 2) table.addColumn(result.Ae7yjx(index), key);
-                                else if (columnTypes[index] == 1) table.addColumn(result.AeG0v8v(index), key);
-                                else table.AegQ3w(key);
+                                if (columnTypes[index] == 3) table.addColumn(result.GetDateColumn(index), key);
+                                else if (columnTypes[index] == 2) table.addColumn(result.GetNumberColumn(index), key);
+                                else if (columnTypes[index] == 1) table.addColumn(result.GetStringColumn(index), key);
+                                else table.addHeaderColumn(key);
                             }
                         }
                         if (!found)
                         {
-                            table.AegQ3w(key);
+                            table.addHeaderColumn(key);
                         }
                     }
-                    table.Aeqgj();
-                    table.Ae1q7b3j1b = result.Ae1q7b3j1b;
+                    table.NormalizeRowCount();
+                    table.AeErrorText = result.AeErrorText;
                     result = table;
                 }
 
@@ -276,9 +276,9 @@ namespace PririTia.alleLix
                 if (sortColumns.Count == 0 && rowLimit > 0)
                 {
                     string columnName = aeCore.AeStrings[560];
-                    for (int index = 0; index < result.AeyB4k.Count(); index++)
+                    for (int index = 0; index < result.ColumnNames.Count(); index++)
                     {
-                        if (result.AeyB4k[index] == columnName)
+                        if (result.ColumnNames[index] == columnName)
                         {
                             sortIndexes.Add(index);
                             descending.Add(index, false);
@@ -291,9 +291,9 @@ namespace PririTia.alleLix
                     foreach (string spec in sortColumns)
                     {
                         string columnName = spec.Substring(spec.IndexOf(aeCore.AeStrings[427]) + 1);
-                        for (int index = 0; index < result.AeyB4k.Count(); index++)
+                        for (int index = 0; index < result.ColumnNames.Count(); index++)
                         {
-                            if (result.AeyB4k[index] == columnName)
+                            if (result.ColumnNames[index] == columnName)
                             {
                                 sortIndexes.Add(index);
                                 descending.Add(index, spec.StartsWith(aeCore.AeStrings[561]));
@@ -310,15 +310,15 @@ namespace PririTia.alleLix
                     if (string.IsNullOrEmpty(error))
                     {
                         ColumnTable sorted = new ColumnTable();
-                        int totalRows = result.AeQxxj;
-                        for (int columnCount = result.AeyB4k.Count(), col = 0; col < columnCount; col++)
+                        int totalRows = result.RowCount;
+                        for (int columnCount = result.ColumnNames.Count(), col = 0; col < columnCount; col++)
                         {
-                            int type = result.Aeg7v3q(col);
+                            int type = result.GetColumnType(col);
                             int max = rowLimit;
                             if (rowLimit == 0 || totalRows < rowLimit) max = totalRows;
                             if (type == 1)
                             {
-                                List<string> source = result.AeG0v8v(col);
+                                List<string> source = result.GetStringColumn(col);
                                 List<string> selected = new List<string>();
                                 int taken = 0;
                                 foreach (int r in order)
@@ -327,11 +327,11 @@ namespace PririTia.alleLix
                                     selected.Add(source[r]);
                                     taken++;
                                 }
-                                sorted.addColumn(selected, result.Aeq7jvB(col));
+                                sorted.addColumn(selected, result.GetColumnName(col));
                             }
                             else if (type == 2)
                             {
-                                List<double?> source = result.Ae7yjx(col);
+                                List<double?> source = result.GetNumberColumn(col);
                                 List<double?> selected = new List<double?>();
                                 int taken = 0;
                                 foreach (int r in order)
@@ -340,11 +340,11 @@ namespace PririTia.alleLix
                                     selected.Add(source[r]);
                                     taken++;
                                 }
-                                sorted.addColumn(selected, result.Aeq7jvB(col));
+                                sorted.addColumn(selected, result.GetColumnName(col));
                             }
                             else if (type == 3)
                             {
-                                List<DateTime?> source = result.AeGVj(col);
+                                List<DateTime?> source = result.GetDateColumn(col);
                                 List<DateTime?> selected = new List<DateTime?>();
                                 int taken = 0;
                                 foreach (int r in order)
@@ -353,21 +353,21 @@ namespace PririTia.alleLix
                                     selected.Add(source[r]);
                                     taken++;
                                 }
-                                sorted.addColumn(selected, result.Aeq7jvB(col));
+                                sorted.addColumn(selected, result.GetColumnName(col));
                             }
                             else
                             {
-                                if (result.AeyB4k[col] == aeCore.AeStrings[560] || result.AeyB4k[col] == aeCore.AeStrings[565] || result.AeyB4k[col] == aeCore.AeStrings[566] || result.AeyB4k[col] == aeCore.AeStrings[567])
+                                if (result.ColumnNames[col] == aeCore.AeStrings[560] || result.ColumnNames[col] == aeCore.AeStrings[565] || result.ColumnNames[col] == aeCore.AeStrings[566] || result.ColumnNames[col] == aeCore.AeStrings[567])
                                 {
                                     List<double?> selected = new List<double?>(new double?[max]);
-                                    sorted.addColumn(selected, result.Aeq7jvB(col));
+                                    sorted.addColumn(selected, result.GetColumnName(col));
                                 }
                                 else
-                                    sorted.AegQ3w(result.Aeq7jvB(col));
+                                    sorted.addHeaderColumn(result.GetColumnName(col));
                             }
                         }
-                        sorted.Aeqgj();
-                        sorted.Ae1q7b3j1b = result.Ae1q7b3j1b;
+                        sorted.NormalizeRowCount();
+                        sorted.AeErrorText = result.AeErrorText;
                         result = sorted;
                     }
                 }
@@ -375,7 +375,7 @@ namespace PririTia.alleLix
                 if (translate)
                 {
                     List<int> keys = new List<int>();
-                    foreach (int index in result.AeyB4k.Keys) keys.Add(index);
+                    foreach (int index in result.ColumnNames.Keys) keys.Add(index);
                     foreach (int index in keys)
                     {
                         try
@@ -384,9 +384,9 @@ namespace PririTia.alleLix
 #pragma warning disable CS0618 // Type or member is obsolete
                             foreach (Item item in connector.Ae7wBK)
                             {
-                                if (result.AeyB4k[index] == item.Key)
+                                if (result.ColumnNames[index] == item.Key)
                                 {
-                                    result.AeyB4k[index] = item.Value;
+                                    result.ColumnNames[index] = item.Value;
                                     renamed = true;
                                     break;
                                 }
@@ -395,10 +395,10 @@ namespace PririTia.alleLix
                             {
                                 foreach (Item item in connector.AeQq9k0y)
                                 {
-                                    string current = result.AeyB4k[index] ?? string.Empty;
+                                    string current = result.ColumnNames[index] ?? string.Empty;
                                     if (current.EndsWith(item.Key))
                                     {
-                                        result.AeyB4k[index] = current.Replace(item.Key, item.Value);
+                                        result.ColumnNames[index] = current.Replace(item.Key, item.Value);
                                         break;
                                     }
                                 }
@@ -412,15 +412,15 @@ namespace PririTia.alleLix
                     }
                 }
 
-                if (string.IsNullOrEmpty(result.Ae1q7b3j1b)) result.Ae1q7b3j1b = "OK";
+                if (string.IsNullOrEmpty(result.AeErrorText)) result.AeErrorText = "OK";
             }
             catch (OperationCanceledException)
             {
-                result.Ae1q7b3j1b = aeCore.AeStrings[0];
+                result.AeErrorText = aeCore.AeStrings[0];
             }
             catch (Exception ex)
             {
-                result.Ae1q7b3j1b = "!Exception " + ex.Message;
+                result.AeErrorText = "!Exception " + ex.Message;
             }
             return result;
         }
@@ -431,8 +431,8 @@ namespace PririTia.alleLix
             int column = sortIndexes[level];
             bool desc = false;
             if (descending.ContainsKey(column)) desc = descending[column];
-            if (column >= table.AeyB4k.Count) return null;
-            int type = table.Aeg7v3q(column);
+            if (column >= table.ColumnNames.Count) return null;
+            int type = table.GetColumnType(column);
             List<int> positions = new List<int>();
             string[] texts = new string[0];
             int[] ints = new int[0];
@@ -444,7 +444,7 @@ namespace PririTia.alleLix
             if (type == 1)
             {
                 kind = 1;
-                if (table.Aeq7jvB(column) == aeCore.AeStrings[568])
+                if (table.GetColumnName(column) == aeCore.AeStrings[568])
                 {
                     Dictionary<string, string> messages = new Dictionary<string, string>();
                     messages.Add(aeCore.AeStrings[569], aeCore.AeStrings[259]);
@@ -456,17 +456,17 @@ namespace PririTia.alleLix
                     messages.Add(aeCore.AeStrings[580], aeCore.AeStrings[581]);
                     if (subset == null)
                     {
-                        texts = new string[table.AeQxxj];
-                        for (int r = 0; r < table.AeQxxj; r++)
+                        texts = new string[table.RowCount];
+                        for (int r = 0; r < table.RowCount; r++)
                         {
-                            string text = table.AeQJzk[column][r];
+                            string text = table.StringColumns[column][r];
                             if (messages.ContainsKey(text)) texts[r] = messages[text];
                             else texts[r] = text;
                         }
                     }
                     else
                     {
-                        texts = table.AekJq(column, subset);
+                        texts = table.GetStringValues(column, subset);
                         for (int k = 0; k < texts.Count(); k++)
                         {
                             string text = texts[k];
@@ -476,8 +476,8 @@ namespace PririTia.alleLix
                 }
                 else
                 {
-                    if (subset == null) texts = (string[])table.AeG0v8v(column).ToArray().Clone();
-                    else texts = table.AekJq(column, subset);
+                    if (subset == null) texts = (string[])table.GetStringColumn(column).ToArray().Clone();
+                    else texts = table.GetStringValues(column, subset);
                 }
 
                 int count = texts.Count();
@@ -486,22 +486,22 @@ namespace PririTia.alleLix
             else if (type == 2)
             {
                 kind = 2;
-                if (subset == null) numbers = (double?[])table.Ae7yjx(column).ToArray().Clone();
-                else numbers = table.Ae8jwQ(column, subset);
+                if (subset == null) numbers = (double?[])table.GetNumberColumn(column).ToArray().Clone();
+                else numbers = table.GetNumberValues(column, subset);
                 positions = Ae9qVK0v<double?>(ref numbers, desc);
             }
             else if (type == 3)
             {
                 kind = 2;
-                if (subset == null) numbers = (double?[])table.AeVgQ(column).ToArray().Clone();
-                else numbers = table.Aejq2x(column, subset);
+                if (subset == null) numbers = (double?[])table.GetColumnAsNumbers(column).ToArray().Clone();
+                else numbers = table.GetValuesAsNumbers(column, subset);
                 positions = Ae9qVK0v<double?>(ref numbers, desc);
             }
             else
             {
                 kind = 1;
-                if (subset == null) texts = (string[])table.AeG0v8v(column).ToArray().Clone();
-                else texts = table.AekJq(column, subset);
+                if (subset == null) texts = (string[])table.GetStringColumn(column).ToArray().Clone();
+                else texts = table.GetStringValues(column, subset);
                 positions = Ae9qVK0v<string>(ref texts, desc);
             }
 

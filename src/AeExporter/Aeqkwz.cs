@@ -6,13 +6,13 @@ using System.Threading.Tasks;
 
 namespace PririTia
 {
-    public partial class Aeqkwz
+    public partial class aeQuery
     {
-        string Ae1qxz6z(List<string> sortSpecs, int level, List<int> rows, aeTable table, ref List<int> result)
+        string SortRows(List<string> sortSpecs, int level, List<int> rows, aeTable table, ref List<int> result)
         {
             if (level >= sortSpecs.Count)
             {
-                rows ??= Enumerable.Range(0, table.AeQxxj).ToList();
+                rows ??= Enumerable.Range(0, table.RowCount).ToList();
                 if (rows is not null && rows.Count > 0)
                 {
                     rows.Sort();
@@ -24,7 +24,7 @@ namespace PririTia
             {
                 string spec = sortSpecs[level] ?? string.Empty;
                 string text = spec;
-                if (string.IsNullOrEmpty(text)) return Ae1qxz6z(sortSpecs, level + 1, rows, table, ref result);
+                if (string.IsNullOrEmpty(text)) return SortRows(sortSpecs, level + 1, rows, table, ref result);
 
                 // Pad a trailing " ♦" marker with one more space
                 if (text.EndsWith(Convert.ToChar(32).ToString() + Convert.ToChar(9830).ToString()))
@@ -32,8 +32,8 @@ namespace PririTia
 
                 bool byColumnIndex = false;
                 bool caseSensitive = false;
-                string jData = string.Empty;
-                string kSelect = string.Empty;
+                string columnText = string.Empty;
+                string sortKind = string.Empty;
                 bool reverseOrder = false;
                 string[] parts = text.Split(new string[] { aeCore.AeContinuation }, StringSplitOptions.None);
                 if (parts.Length > 4)
@@ -59,62 +59,62 @@ namespace PririTia
 
                 if (parts.Length > 2)
                 {
-                    jData = parts[0];
-                    kSelect = parts[1];
+                    columnText = parts[0];
+                    sortKind = parts[1];
                     reverseOrder = parts[2].StartsWith(aeCore.AeStrings[133], StringComparison.OrdinalIgnoreCase);
                 }
 
                 int columnIndex = -1;
                 if (byColumnIndex)
                 {
-                    columnIndex = aeCore.AeColumnToIndex(jData);
+                    columnIndex = aeCore.AeColumnToIndex(columnText);
                 }
                 else
                 {
-                    for (int columnCount = table.AeyB4k.Count, i = 0; i < columnCount; i++)
+                    for (int columnCount = table.ColumnNames.Count, i = 0; i < columnCount; i++)
                     {
-                        if (table.Aeq7jvB(i).Equals(jData, StringComparison.OrdinalIgnoreCase))
+                        if (table.GetColumnName(i).Equals(columnText, StringComparison.OrdinalIgnoreCase))
                         {
                             columnIndex = i;
                             break;
                         }
                     }
                 }
-                if (columnIndex == -1) return aeCore.AeStrings[134] + aeCore.AeContinuation + jData;
+                if (columnIndex == -1) return aeCore.AeStrings[134] + aeCore.AeContinuation + columnText;
 
-                int kType = table.Aeg7v3q(columnIndex);
+                int columnType = table.GetColumnType(columnIndex);
                 var order = new List<int>();
                 string[] data = Array.Empty<string>();
                 int[] dataInt = Array.Empty<int>();
                 double?[] dataDouble = Array.Empty<double?>();
-                int defType = 0; // 1 string, 2 double, 4 int
+                int keyType = 0; // 1 string, 2 double, 4 int
 
-                if (kType == 1)
+                if (columnType == 1)
                 {
-                    if (kSelect.Equals(aeCore.AeStrings[135], StringComparison.OrdinalIgnoreCase))
+                    if (sortKind.Equals(aeCore.AeStrings[135], StringComparison.OrdinalIgnoreCase))
                     {
-                        defType = 1; // string
-                        if (rows is null) data = (string[])table.AeG0v8v(columnIndex).Clone();
-                        else data = table.AekJq(columnIndex, rows);
+                        keyType = 1; // string
+                        if (rows is null) data = (string[])table.GetStringColumn(columnIndex).Clone();
+                        else data = table.GetStringValues(columnIndex, rows);
                         int len = data.Length;
                         if (!caseSensitive)
                         {
                             for (int i = 0; i < len; i++) if (data[i] is not null) data[i] = data[i].ToLowerInvariant();
                         }
-                        order = Ae9qVK0v(ref data, reverseOrder);
+                        order = HeapSort(ref data, reverseOrder);
                     }
-                    else if (kSelect.Equals(aeCore.AeStrings[136], StringComparison.OrdinalIgnoreCase))
+                    else if (sortKind.Equals(aeCore.AeStrings[136], StringComparison.OrdinalIgnoreCase))
                     {
-                        defType = 4; // int
-                        if (rows is null) dataInt = (int[])table.Ae1j8y3g(columnIndex).Clone();
-                        else dataInt = table.Ae1yz(columnIndex, rows);
-                        order = Ae9qVK0v(ref dataInt, reverseOrder);
+                        keyType = 4; // int
+                        if (rows is null) dataInt = (int[])table.GetStringLengths(columnIndex).Clone();
+                        else dataInt = table.GetStringLengths(columnIndex, rows);
+                        order = HeapSort(ref dataInt, reverseOrder);
                     }
-                    else if (kSelect.Equals(aeCore.AeStrings[137], StringComparison.OrdinalIgnoreCase))
+                    else if (sortKind.Equals(aeCore.AeStrings[137], StringComparison.OrdinalIgnoreCase))
                     {
-                        defType = 1; // string domain
-                        if (rows is null) data = (string[])table.AeG0v8v(columnIndex).Clone();
-                        else data = table.AekJq(columnIndex, rows);
+                        keyType = 1; // string domain
+                        if (rows is null) data = (string[])table.GetStringColumn(columnIndex).Clone();
+                        else data = table.GetStringValues(columnIndex, rows);
                         int len = data.Length;
                         for (int i = 0; i < len; i++)
                         {
@@ -133,56 +133,56 @@ namespace PririTia
                                 }
                             }
                         }
-                        order = Ae9qVK0v(ref data, reverseOrder);
+                        order = HeapSort(ref data, reverseOrder);
                     }
-                    else if (kSelect.Equals(aeCore.AeStrings[138], StringComparison.OrdinalIgnoreCase))
+                    else if (sortKind.Equals(aeCore.AeStrings[138], StringComparison.OrdinalIgnoreCase))
                     {
-                        defType = 2; // doubles
-                        if (rows is null) dataDouble = (double?[])table.AeVgQ(columnIndex).Clone();
-                        else dataDouble = table.Aejq2x(columnIndex, rows);
-                        order = Ae9qVK0v(ref dataDouble, reverseOrder);
+                        keyType = 2; // doubles
+                        if (rows is null) dataDouble = (double?[])table.GetColumnAsNumbers(columnIndex).Clone();
+                        else dataDouble = table.GetValuesAsNumbers(columnIndex, rows);
+                        order = HeapSort(ref dataDouble, reverseOrder);
                     }
                 }
-                else if (kType == 2)
+                else if (columnType == 2)
                 {
-                    defType = 2; // doubles
-                    if (rows is null) dataDouble = (double?[])table.Ae7yjx(columnIndex).Clone();
-                    else dataDouble = table.Ae8jwQ(columnIndex, rows);
-                    order = Ae9qVK0v(ref dataDouble, reverseOrder);
+                    keyType = 2; // doubles
+                    if (rows is null) dataDouble = (double?[])table.GetNumberColumn(columnIndex).Clone();
+                    else dataDouble = table.GetNumberValues(columnIndex, rows);
+                    order = HeapSort(ref dataDouble, reverseOrder);
                 }
-                else if (kType == 3)
+                else if (columnType == 3)
                 {
-                    defType = 2;
-                    if (rows is null) dataDouble = (double?[])table.AeVgQ(columnIndex).Clone();
-                    else dataDouble = table.Aejq2x(columnIndex, rows);
-                    order = Ae9qVK0v(ref dataDouble, reverseOrder);
+                    keyType = 2;
+                    if (rows is null) dataDouble = (double?[])table.GetColumnAsNumbers(columnIndex).Clone();
+                    else dataDouble = table.GetValuesAsNumbers(columnIndex, rows);
+                    order = HeapSort(ref dataDouble, reverseOrder);
                 }
                 else 
                 {
-                    defType = 1;
-                    if (rows is null) data = (string[])table.AeG0v8v(columnIndex).Clone();
-                    else data = table.AekJq(columnIndex, rows);
-                    order = Ae9qVK0v(ref data, reverseOrder);
+                    keyType = 1;
+                    if (rows is null) data = (string[])table.GetStringColumn(columnIndex).Clone();
+                    else data = table.GetStringValues(columnIndex, rows);
+                    order = HeapSort(ref data, reverseOrder);
                 }
 
-                if (defType == 0) return Ae1qxz6z(sortSpecs, level + 1, rows, table, ref result);
+                if (keyType == 0) return SortRows(sortSpecs, level + 1, rows, table, ref result);
                 var tied = new List<int>();
                 for (int x = 0; x < order.Count; x++)
                 {
                     bool sameAsNext = false;
                     if (x < order.Count - 1)
                     {
-                        if (defType == 1)
+                        if (keyType == 1)
                         {
                             if (data[x] == data[x + 1]) sameAsNext = true;
                         }
-                        else if (defType == 2)
+                        else if (keyType == 2)
                         {
                             double? current = dataDouble[x];
                             double? next = dataDouble[x + 1];
                             if (current == next) sameAsNext = true;
                         }
-                        else if (defType == 4)
+                        else if (keyType == 4)
                         {
                             if (dataInt[x] == dataInt[x + 1]) sameAsNext = true;
                         }
@@ -197,7 +197,7 @@ namespace PririTia
                     {
                         if (rows is null) tied.Add(order[x]);
                         else tied.Add(rows[order[x]]);
-                        string subError = Ae1qxz6z(sortSpecs, level + 1, tied, table, ref result);
+                        string subError = SortRows(sortSpecs, level + 1, tied, table, ref result);
                         if (!string.IsNullOrEmpty(subError)) return subError;
                         tied = new List<int>();
                     }
@@ -210,7 +210,7 @@ namespace PririTia
                 return null;
             }
         }
-        List<int> Ae9qVK0v<T>(ref T[] values, bool reverse)
+        List<int> HeapSort<T>(ref T[] values, bool reverse)
         {
             int n = values.GetLength(0);
             int[] idx = new int[n];
@@ -218,44 +218,44 @@ namespace PririTia
 
             for (int i = n / 2 - 1; i >= 0; i--)
             {
-                Ae1yj1b(i, n, ref values, ref idx, reverse);
+                SiftDown(i, n, ref values, ref idx, reverse);
             }
             for (int i = n - 1; i >= 1; i--)
             {
-                Aeq7z1x1j(0, i, ref values, ref idx);
-                Ae1yj1b(0, i, ref values, ref idx, reverse);
+                Swap(0, i, ref values, ref idx);
+                SiftDown(0, i, ref values, ref idx, reverse);
             }
             return Enumerable.ToList(idx);
         }
-        void Ae1yj1b<T>(int root, int count, ref T[] values, ref int[] indexes, bool reverse)
+        void SiftDown<T>(int root, int count, ref T[] values, ref int[] indexes, bool reverse)
         {
             int child;
-            int jLeft = root * 2 + 1;
-            int jRight = jLeft + 1;
+            int leftChild = root * 2 + 1;
+            int rightChild = leftChild + 1;
             while (true)
             {
                 try
                 {
-                    if (jLeft >= count) return;
-                    if (jRight >= count) child = jLeft;
+                    if (leftChild >= count) return;
+                    if (rightChild >= count) child = leftChild;
                     else
                     {
-                        if (Ae9qzXQ(values[jRight], values[jLeft], reverse)) child = jRight;
-                        else child = jLeft;
+                        if (Precedes(values[rightChild], values[leftChild], reverse)) child = rightChild;
+                        else child = leftChild;
                     }
-                    if (Ae9qzXQ(values[child], values[root], reverse))
+                    if (Precedes(values[child], values[root], reverse))
                     {
-                        Aeq7z1x1j(root, child, ref values, ref indexes);
+                        Swap(root, child, ref values, ref indexes);
                         root = child;
-                        jLeft = child * 2 + 1;
-                        jRight = jLeft + 1;
+                        leftChild = child * 2 + 1;
+                        rightChild = leftChild + 1;
                     }
                     else return;
                 }
                 catch { }
             }
         }
-        bool Ae9qzXQ<T>(T left, T right, bool reverse)
+        bool Precedes<T>(T left, T right, bool reverse)
         {
             if (left == null) return true;
             if (right == null) return false;
@@ -263,7 +263,7 @@ namespace PririTia
             if (reverse) { if (cmp > 0) return true; else return false; }
             if (cmp < 0) return true; else return false;
         }
-        void Aeq7z1x1j<T>(int x, int y, ref T[] values, ref int[] indexes)
+        void Swap<T>(int x, int y, ref T[] values, ref int[] indexes)
         {
             T temp = values[x];
             values[x] = values[y];
@@ -279,7 +279,7 @@ namespace PririTia
         /// <param name="fileName">File name provided</param>
         /// <param name="cts">Cancellation token.</param>
         /// <returns>The file name, or null when cancelled.</returns>
-        public async Task<string> Ae2xVW(string fileName, CancellationTokenSource cts)
+        public async Task<string> ResolveReferenceAsync(string fileName, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
             await Task.Yield();
@@ -293,7 +293,7 @@ namespace PririTia
         /// <param name="extension">New extension</param>
         /// <param name="cts">Cancellation token</param>
         /// <returns>The file name, or null when cancelled.</returns>
-        public async Task<string> Ae2xVW(string fileName, string extension, CancellationTokenSource cts)
+        public async Task<string> ResolveReferenceAsync(string fileName, string extension, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
             await Task.Yield();
@@ -305,38 +305,38 @@ namespace PririTia
         /// </summary>
         /// <param name="value">String value</param>
         /// <returns>Corresponding enum value</returns>
-        public static AeyJ5z AevJx(string value)
+        public static TextComparison ParseTextComparison(string value)
         {
-            if (string.IsNullOrEmpty(value)) return AeyJ5z.AeqG5ky;
-            else if (value.Equals(aeCore.AeStrings[139], StringComparison.Ordinal)) return AeyJ5z.Ae0qbyZ;
-            else if (value.Equals(aeCore.AeStrings[140], StringComparison.Ordinal)) return AeyJ5z.AeQZq5x;
-            else if (value.Equals(aeCore.AeStrings[141], StringComparison.Ordinal)) return AeyJ5z.Ae3qjxv;
-            else if (value.Equals(aeCore.AeStrings[142], StringComparison.Ordinal)) return AeyJ5z.AeqxYz;
-            else if (value.Equals(aeCore.AeStrings[143], StringComparison.Ordinal)) return AeyJ5z.AeQxyJ;
-            else if (value.Equals(aeCore.AeStrings[144], StringComparison.Ordinal)) return AeyJ5z.AeYwW;
-            else if (value.Equals(aeCore.AeStrings[145], StringComparison.Ordinal)) return AeyJ5z.Ae1k8bg;
-            else if (value.Equals(aeCore.AeStrings[146], StringComparison.Ordinal)) return AeyJ5z.AeQz7qb;
-            else if (value.Equals(aeCore.AeStrings[147], StringComparison.Ordinal)) return AeyJ5z.Ae6bKv;
-            else if (value.Equals(aeCore.AeStrings[148], StringComparison.Ordinal)) return AeyJ5z.Ae2ywY;
-            else if (value.Equals(aeCore.AeStrings[149], StringComparison.Ordinal)) return AeyJ5z.Ae7w0yz;
-            else if (value.Equals(aeCore.AeStrings[150], StringComparison.Ordinal)) return AeyJ5z.Aewy9x;
-            else if (value.Equals(aeCore.AeStrings[151], StringComparison.Ordinal)) return AeyJ5z.AeQQ7jW;
-            else if (value.Equals(aeCore.AeStrings[152], StringComparison.Ordinal)) return AeyJ5z.AeYQ9v;
-            else if (value.Equals(aeCore.AeStrings[153], StringComparison.Ordinal)) return AeyJ5z.Aewy5v;
-            else if (value.Equals(aeCore.AeStrings[154], StringComparison.Ordinal)) return AeyJ5z.AeGkb;
-            else if (value.Equals(aeCore.AeStrings[155], StringComparison.Ordinal)) return AeyJ5z.AeGKY;
-            else if (value.Equals(aeCore.AeStrings[156], StringComparison.Ordinal)) return AeyJ5z.Aey2qB;
-            else if (value.Equals(aeCore.AeStrings[157], StringComparison.Ordinal)) return AeyJ5z.AeKq0k;
-            else if (value.Equals(aeCore.AeStrings[158], StringComparison.Ordinal)) return AeyJ5z.AeV6qK;
-            else if (value.Equals(aeCore.AeStrings[159], StringComparison.Ordinal)) return AeyJ5z.Ae8vwb;
-            else if (value.Equals(aeCore.AeStrings[160], StringComparison.Ordinal)) return AeyJ5z.AeVW7y;
-            else if (value.Equals(aeCore.AeStrings[161], StringComparison.Ordinal)) return AeyJ5z.Aevqv;
-            else if (value.Equals(aeCore.AeStrings[162], StringComparison.Ordinal)) return AeyJ5z.AeJ3yV;
-            else if (value.Equals(aeCore.AeStrings[163], StringComparison.Ordinal)) return AeyJ5z.Ae4wyk;
-            else if (value.Equals(aeCore.AeStrings[164], StringComparison.Ordinal)) return AeyJ5z.Ae2vWW;
-            else if (value.Equals(aeCore.AeStrings[165], StringComparison.Ordinal)) return AeyJ5z.Ae6vQx;
-            else if (value.Equals(aeCore.AeStrings[166], StringComparison.Ordinal)) return AeyJ5z.Ae3xQ3g;
-            else return AeyJ5z.AeqG5ky;
+            if (string.IsNullOrEmpty(value)) return TextComparison.None;
+            else if (value.Equals(aeCore.AeStrings[139], StringComparison.Ordinal)) return TextComparison.IsEqual;
+            else if (value.Equals(aeCore.AeStrings[140], StringComparison.Ordinal)) return TextComparison.StartsWith;
+            else if (value.Equals(aeCore.AeStrings[141], StringComparison.Ordinal)) return TextComparison.EndsWith;
+            else if (value.Equals(aeCore.AeStrings[142], StringComparison.Ordinal)) return TextComparison.Contains;
+            else if (value.Equals(aeCore.AeStrings[143], StringComparison.Ordinal)) return TextComparison.IsEmpty;
+            else if (value.Equals(aeCore.AeStrings[144], StringComparison.Ordinal)) return TextComparison.IsNumeric;
+            else if (value.Equals(aeCore.AeStrings[145], StringComparison.Ordinal)) return TextComparison.IsNumericCaseSensitive;
+            else if (value.Equals(aeCore.AeStrings[146], StringComparison.Ordinal)) return TextComparison.IsEqualCaseSensitive;
+            else if (value.Equals(aeCore.AeStrings[147], StringComparison.Ordinal)) return TextComparison.StartsWithCaseSensitive;
+            else if (value.Equals(aeCore.AeStrings[148], StringComparison.Ordinal)) return TextComparison.EndsWithCaseSensitive;
+            else if (value.Equals(aeCore.AeStrings[149], StringComparison.Ordinal)) return TextComparison.ContainsCaseSensitive;
+            else if (value.Equals(aeCore.AeStrings[150], StringComparison.Ordinal)) return TextComparison.IsEmptyCaseSensitive;
+            else if (value.Equals(aeCore.AeStrings[151], StringComparison.Ordinal)) return TextComparison.IsNotEqual;
+            else if (value.Equals(aeCore.AeStrings[152], StringComparison.Ordinal)) return TextComparison.DoesNotStartWith;
+            else if (value.Equals(aeCore.AeStrings[153], StringComparison.Ordinal)) return TextComparison.DoesNotEndWith;
+            else if (value.Equals(aeCore.AeStrings[154], StringComparison.Ordinal)) return TextComparison.DoesNotContain;
+            else if (value.Equals(aeCore.AeStrings[155], StringComparison.Ordinal)) return TextComparison.IsNotEmpty;
+            else if (value.Equals(aeCore.AeStrings[156], StringComparison.Ordinal)) return TextComparison.IsNotEqualCaseSensitive;
+            else if (value.Equals(aeCore.AeStrings[157], StringComparison.Ordinal)) return TextComparison.DoesNotStartWithCaseSensitive;
+            else if (value.Equals(aeCore.AeStrings[158], StringComparison.Ordinal)) return TextComparison.DoesNotEndWithCaseSensitive;
+            else if (value.Equals(aeCore.AeStrings[159], StringComparison.Ordinal)) return TextComparison.DoesNotContainCaseSensitive;
+            else if (value.Equals(aeCore.AeStrings[160], StringComparison.Ordinal)) return TextComparison.IsNotEmptyCaseSensitive;
+            else if (value.Equals(aeCore.AeStrings[161], StringComparison.Ordinal)) return TextComparison.IsNotNumeric;
+            else if (value.Equals(aeCore.AeStrings[162], StringComparison.Ordinal)) return TextComparison.IsNotNumericCaseSensitive;
+            else if (value.Equals(aeCore.AeStrings[163], StringComparison.Ordinal)) return TextComparison.Matches;
+            else if (value.Equals(aeCore.AeStrings[164], StringComparison.Ordinal)) return TextComparison.DoesNotMatch;
+            else if (value.Equals(aeCore.AeStrings[165], StringComparison.Ordinal)) return TextComparison.MatchesCaseSensitive;
+            else if (value.Equals(aeCore.AeStrings[166], StringComparison.Ordinal)) return TextComparison.DoesNotMatchCaseSensitive;
+            else return TextComparison.None;
         }
 
         /// <summary>
@@ -344,16 +344,16 @@ namespace PririTia
         /// </summary>
         /// <param name="value">String value</param>
         /// <returns>Corresponding enum value</returns>
-        public static AeyQ1g AeVJj(string value)
+        public static NumberComparison ParseNumberComparison(string value)
         {
-            if (string.IsNullOrEmpty(value)) return AeyQ1g.AeqG5ky;
-            else if (value.Equals(aeCore.AeStrings[139], StringComparison.Ordinal)) return AeyQ1g.Ae0qbyZ;
-            else if (value.Equals(aeCore.AeStrings[151], StringComparison.Ordinal)) return AeyQ1g.AeQQ7jW;
-            else if (value.Equals(aeCore.AeStrings[167], StringComparison.Ordinal)) return AeyQ1g.Ae1g1k9x;
-            else if (value.Equals(aeCore.AeStrings[168], StringComparison.Ordinal)) return AeyQ1g.Aexq5w;
-            else if (value.Equals(aeCore.AeStrings[169], StringComparison.Ordinal)) return AeyQ1g.Ae6qJXw;
-            else if (value.Equals(aeCore.AeStrings[170], StringComparison.Ordinal)) return AeyQ1g.AeKYz;
-            else return AeyQ1g.AeqG5ky;
+            if (string.IsNullOrEmpty(value)) return NumberComparison.None;
+            else if (value.Equals(aeCore.AeStrings[139], StringComparison.Ordinal)) return NumberComparison.IsEqual;
+            else if (value.Equals(aeCore.AeStrings[151], StringComparison.Ordinal)) return NumberComparison.IsNotEqual;
+            else if (value.Equals(aeCore.AeStrings[167], StringComparison.Ordinal)) return NumberComparison.IsGreaterThan;
+            else if (value.Equals(aeCore.AeStrings[168], StringComparison.Ordinal)) return NumberComparison.IsGreaterThanOrEqual;
+            else if (value.Equals(aeCore.AeStrings[169], StringComparison.Ordinal)) return NumberComparison.IsLessThan;
+            else if (value.Equals(aeCore.AeStrings[170], StringComparison.Ordinal)) return NumberComparison.IsLessThanOrEqual;
+            else return NumberComparison.None;
         }
 
         /// <summary>
@@ -361,18 +361,18 @@ namespace PririTia
         /// </summary>
         /// <param name="value">String value</param>
         /// <returns>Corresponding enum value</returns>
-        public static AewYy Ae7bV6j(string value)
+        public static DateComparison ParseDateComparison(string value)
         {
-            if (string.IsNullOrEmpty(value)) return AewYy.AeqG5ky;
-            else if (value.Equals(aeCore.AeStrings[139], StringComparison.Ordinal)) return AewYy.Ae0qbyZ;
-            else if (value.Equals(aeCore.AeStrings[151], StringComparison.Ordinal)) return AewYy.AeQQ7jW;
-            else if (value.Equals(aeCore.AeStrings[171], StringComparison.Ordinal)) return AewYy.Aeq1bbW;
-            else if (value.Equals(aeCore.AeStrings[172], StringComparison.Ordinal)) return AewYy.AeqWzj;
-            else if (value.Equals(aeCore.AeStrings[173], StringComparison.Ordinal)) return AewYy.Aebkk;
-            else if (value.Equals(aeCore.AeStrings[174], StringComparison.Ordinal)) return AewYy.AeY5qk;
-            else if (value.Equals(aeCore.AeStrings[175], StringComparison.Ordinal)) return AewYy.Ae3yW8g;
-            else if (value.Equals(aeCore.AeStrings[176], StringComparison.Ordinal)) return AewYy.Ae0q7vJ0q;
-            else return AewYy.AeqG5ky;
+            if (string.IsNullOrEmpty(value)) return DateComparison.None;
+            else if (value.Equals(aeCore.AeStrings[139], StringComparison.Ordinal)) return DateComparison.IsEqual;
+            else if (value.Equals(aeCore.AeStrings[151], StringComparison.Ordinal)) return DateComparison.IsNotEqual;
+            else if (value.Equals(aeCore.AeStrings[171], StringComparison.Ordinal)) return DateComparison.IsBefore;
+            else if (value.Equals(aeCore.AeStrings[172], StringComparison.Ordinal)) return DateComparison.IsAfter;
+            else if (value.Equals(aeCore.AeStrings[173], StringComparison.Ordinal)) return DateComparison.IsOnOrBefore;
+            else if (value.Equals(aeCore.AeStrings[174], StringComparison.Ordinal)) return DateComparison.IsOnOrAfter;
+            else if (value.Equals(aeCore.AeStrings[175], StringComparison.Ordinal)) return DateComparison.Ae3yW8g;
+            else if (value.Equals(aeCore.AeStrings[176], StringComparison.Ordinal)) return DateComparison.Ae0q7vJ0q;
+            else return DateComparison.None;
         }
 
         /// <summary>
@@ -400,16 +400,16 @@ namespace PririTia
         /// </summary>
         /// <param name="value">String value</param>
         /// <returns>Corresponding enum value</returns>
-        public static Ae1qJ6wZ AeGvX(string value)
+        public static PeriodUnit ParsePeriodUnit(string value)
         {
-            if (string.IsNullOrEmpty(value)) return Ae1qJ6wZ.AeqG5ky;
-            else if (value.StartsWith(aeCore.AeStrings[186], StringComparison.Ordinal)) return Ae1qJ6wZ.Ae0j7zW0v;
-            else if (value.StartsWith(aeCore.AeStrings[187], StringComparison.Ordinal)) return Ae1qJ6wZ.Ae5qG7vj;
-            else if (value.StartsWith(aeCore.AeStrings[188], StringComparison.Ordinal)) return Ae1qJ6wZ.AeQ7v9jz;
-            else if (value.StartsWith(aeCore.AeStrings[189], StringComparison.Ordinal)) return Ae1qJ6wZ.AeQwzY;
-            else if (value.StartsWith(aeCore.AeStrings[190], StringComparison.Ordinal)) return Ae1qJ6wZ.Ae1q7v0jW;
-            else if (value.StartsWith(aeCore.AeStrings[191], StringComparison.Ordinal)) return Ae1qJ6wZ.AeQGvx;
-            else return Ae1qJ6wZ.AeqG5ky;
+            if (string.IsNullOrEmpty(value)) return PeriodUnit.None;
+            else if (value.StartsWith(aeCore.AeStrings[186], StringComparison.Ordinal)) return PeriodUnit.Day;
+            else if (value.StartsWith(aeCore.AeStrings[187], StringComparison.Ordinal)) return PeriodUnit.WeekSunday;
+            else if (value.StartsWith(aeCore.AeStrings[188], StringComparison.Ordinal)) return PeriodUnit.WeekMonday;
+            else if (value.StartsWith(aeCore.AeStrings[189], StringComparison.Ordinal)) return PeriodUnit.Month;
+            else if (value.StartsWith(aeCore.AeStrings[190], StringComparison.Ordinal)) return PeriodUnit.Quarter;
+            else if (value.StartsWith(aeCore.AeStrings[191], StringComparison.Ordinal)) return PeriodUnit.Year;
+            else return PeriodUnit.None;
         }
 
         /// <summary>
@@ -417,22 +417,22 @@ namespace PririTia
         /// </summary>
         /// <param name="value">String value</param>
         /// <returns>Corresponding enum value</returns>
-        public static AebQV AekQ5w(string value)
+        public static RelativeDate ParseRelativeDate(string value)
         {
-            if (string.IsNullOrEmpty(value)) return AebQV.AeqG5ky;
-            else if (value.Equals(aeCore.AeStrings[103], StringComparison.Ordinal)) return AebQV.Aeqw3qq;
-            else if (value.Equals(aeCore.AeStrings[104], StringComparison.Ordinal)) return AebQV.AeqjVZ;
-            else if (value.Equals(aeCore.AeStrings[105], StringComparison.Ordinal)) return AebQV.Aeqx7wx;
-            else if (value.Equals(aeCore.AeStrings[106], StringComparison.Ordinal)) return AebQV.AeQzJK;
-            else if (value.StartsWith(aeCore.AeStrings[107], StringComparison.Ordinal)) return AebQV.AeqJkJ;
-            else if (value.Equals(aeCore.AeStrings[108], StringComparison.Ordinal)) return AebQV.AeqZJ2v;
-            else if (value.Equals(aeCore.AeStrings[109], StringComparison.Ordinal)) return AebQV.Ae2qxWk;
-            else if (value.Equals(aeCore.AeStrings[110], StringComparison.Ordinal)) return AebQV.AeqxY2k;
-            else if (value.Equals(aeCore.AeStrings[111], StringComparison.Ordinal)) return AebQV.AeQ6zQy;
-            else if (value.Equals(aeCore.AeStrings[112], StringComparison.Ordinal)) return AebQV.Ae3q9jxy;
-            else if (value.Equals(aeCore.AeStrings[113], StringComparison.Ordinal)) return AebQV.Ae3qz4qG;
-            else if (value.Equals(aeCore.AeStrings[114], StringComparison.Ordinal)) return AebQV.AeqXyV;
-            else return AebQV.AeqG5ky;
+            if (string.IsNullOrEmpty(value)) return RelativeDate.None;
+            else if (value.Equals(aeCore.AeStrings[103], StringComparison.Ordinal)) return RelativeDate.Today;
+            else if (value.Equals(aeCore.AeStrings[104], StringComparison.Ordinal)) return RelativeDate.Yesterday;
+            else if (value.Equals(aeCore.AeStrings[105], StringComparison.Ordinal)) return RelativeDate.ThisWeekSunday;
+            else if (value.Equals(aeCore.AeStrings[106], StringComparison.Ordinal)) return RelativeDate.ThisWeekMonday;
+            else if (value.StartsWith(aeCore.AeStrings[107], StringComparison.Ordinal)) return RelativeDate.ThisMonth;
+            else if (value.Equals(aeCore.AeStrings[108], StringComparison.Ordinal)) return RelativeDate.ThisQuarter;
+            else if (value.Equals(aeCore.AeStrings[109], StringComparison.Ordinal)) return RelativeDate.ThisYear;
+            else if (value.Equals(aeCore.AeStrings[110], StringComparison.Ordinal)) return RelativeDate.LastWeekSunday;
+            else if (value.Equals(aeCore.AeStrings[111], StringComparison.Ordinal)) return RelativeDate.LastWeekMonday;
+            else if (value.Equals(aeCore.AeStrings[112], StringComparison.Ordinal)) return RelativeDate.LastMonth;
+            else if (value.Equals(aeCore.AeStrings[113], StringComparison.Ordinal)) return RelativeDate.LastQuarter;
+            else if (value.Equals(aeCore.AeStrings[114], StringComparison.Ordinal)) return RelativeDate.LastYear;
+            else return RelativeDate.None;
         }
 
         /// <summary>
@@ -440,31 +440,31 @@ namespace PririTia
         /// </summary>
         /// <param name="value">String value</param>
         /// <returns>Corresponding enum value</returns>
-        public static AeY0yw AevgZ(string value)
+        public static Aggregation ParseAggregation(string value)
         {
-            if (string.IsNullOrEmpty(value)) return AeY0yw.AeqG5ky;
-            else if (value.Equals(aeCore.AeStrings[192], StringComparison.Ordinal)) return AeY0yw.AeQwzV;
-            else if (value.Equals(aeCore.AeStrings[193], StringComparison.Ordinal)) return AeY0yw.Aew2yj;
-            else if (value.Equals(aeCore.AeStrings[194], StringComparison.Ordinal)) return AeY0yw.Ae0gk2j;
-            else if (value.Equals(aeCore.AeStrings[195], StringComparison.Ordinal)) return AeY0yw.Aeq8g2k5j;
-            else if (value.Equals(aeCore.AeStrings[196], StringComparison.Ordinal)) return AeY0yw.AegkK;
-            else if (value.Equals(aeCore.AeStrings[197], StringComparison.Ordinal)) return AeY0yw.AeQzqW;
-            else if (value.StartsWith(aeCore.AeStrings[198], StringComparison.Ordinal)) return AeY0yw.AejzwK;
-            else if (value.Equals(aeCore.AeStrings[199], StringComparison.Ordinal)) return AeY0yw.AeqVjj;
-            else if (value.Equals(aeCore.AeStrings[200], StringComparison.Ordinal)) return AeY0yw.Ae5qxWq;
-            else if (value.Equals(aeCore.AeStrings[201], StringComparison.Ordinal)) return AeY0yw.Ae9jzg2q;
-            else if (value.Equals(aeCore.AeStrings[202], StringComparison.Ordinal)) return AeY0yw.Aeq0v3q8g;
-            else if (value.Equals(aeCore.AeStrings[203], StringComparison.Ordinal)) return AeY0yw.Ae2q1w9z4x;
-            else if (value.Equals(aeCore.AeStrings[204], StringComparison.Ordinal)) return AeY0yw.Aew5yq;
-            else if (value.Equals(aeCore.AeStrings[205], StringComparison.Ordinal)) return AeY0yw.Aeq9zQK;
-            else if (value.Equals(aeCore.AeStrings[206], StringComparison.Ordinal)) return AeY0yw.Aeq8b0y4x;
-            else if (value.Equals(aeCore.AeStrings[207], StringComparison.Ordinal)) return AeY0yw.AeJzwW;
-            else if (value.Equals(aeCore.AeStrings[208], StringComparison.Ordinal)) return AeY0yw.AeJzWg;
-            else if (value.Equals(aeCore.AeStrings[209], StringComparison.Ordinal)) return AeY0yw.AeqVJK;
-            else if (value.Equals(aeCore.AeStrings[210], StringComparison.Ordinal)) return AeY0yw.Ae3qv0j0x;
-            else if (value.Equals(aeCore.AeStrings[211], StringComparison.Ordinal)) return AeY0yw.Ae5qX8y2q;
-            else if (value.Equals(aeCore.AeStrings[212], StringComparison.Ordinal)) return AeY0yw.Aeq8bYj;
-            else return AeY0yw.AeqG5ky;
+            if (string.IsNullOrEmpty(value)) return Aggregation.None;
+            else if (value.Equals(aeCore.AeStrings[192], StringComparison.Ordinal)) return Aggregation.First;
+            else if (value.Equals(aeCore.AeStrings[193], StringComparison.Ordinal)) return Aggregation.FirstNonBlank;
+            else if (value.Equals(aeCore.AeStrings[194], StringComparison.Ordinal)) return Aggregation.FirstNonZero;
+            else if (value.Equals(aeCore.AeStrings[195], StringComparison.Ordinal)) return Aggregation.Last;
+            else if (value.Equals(aeCore.AeStrings[196], StringComparison.Ordinal)) return Aggregation.LastNonBlank;
+            else if (value.Equals(aeCore.AeStrings[197], StringComparison.Ordinal)) return Aggregation.LastNonZero;
+            else if (value.StartsWith(aeCore.AeStrings[198], StringComparison.Ordinal)) return Aggregation.Join;
+            else if (value.Equals(aeCore.AeStrings[199], StringComparison.Ordinal)) return Aggregation.Longest;
+            else if (value.Equals(aeCore.AeStrings[200], StringComparison.Ordinal)) return Aggregation.Shortest;
+            else if (value.Equals(aeCore.AeStrings[201], StringComparison.Ordinal)) return Aggregation.Sum;
+            else if (value.Equals(aeCore.AeStrings[202], StringComparison.Ordinal)) return Aggregation.Average;
+            else if (value.Equals(aeCore.AeStrings[203], StringComparison.Ordinal)) return Aggregation.CountValues;
+            else if (value.Equals(aeCore.AeStrings[204], StringComparison.Ordinal)) return Aggregation.Count;
+            else if (value.Equals(aeCore.AeStrings[205], StringComparison.Ordinal)) return Aggregation.CountUnique;
+            else if (value.Equals(aeCore.AeStrings[206], StringComparison.Ordinal)) return Aggregation.Median;
+            else if (value.Equals(aeCore.AeStrings[207], StringComparison.Ordinal)) return Aggregation.FirstQuartile;
+            else if (value.Equals(aeCore.AeStrings[208], StringComparison.Ordinal)) return Aggregation.ThirdQuartile;
+            else if (value.Equals(aeCore.AeStrings[209], StringComparison.Ordinal)) return Aggregation.Minimum;
+            else if (value.Equals(aeCore.AeStrings[210], StringComparison.Ordinal)) return Aggregation.Maximum;
+            else if (value.Equals(aeCore.AeStrings[211], StringComparison.Ordinal)) return Aggregation.Earliest;
+            else if (value.Equals(aeCore.AeStrings[212], StringComparison.Ordinal)) return Aggregation.Latest;
+            else return Aggregation.None;
         }
 
         /// <summary>
@@ -497,22 +497,21 @@ namespace PririTia
         /// </summary>
         /// <param name="value">String value</param>
         /// <returns>Corresponding enum value</returns>
-        public static Aej2k7b AeJw1z(string value)
+        public static DateTruncation ParseDateTruncation(string value)
         {
-            if (string.IsNullOrEmpty(value)) return Aej2k7b.AeqG5ky;
-            else if (value.Equals(aeCore.AeStrings[222], StringComparison.Ordinal)) return Aej2k7b.AeqV6jV;
-            else if (value.Equals(aeCore.AeStrings[223], StringComparison.Ordinal)) return Aej2k7b.AeQwZB;
-            else if (value.Equals(aeCore.AeStrings[224], StringComparison.Ordinal)) return Aej2k7b.AeQgKQ;
-            else if (value.Equals(aeCore.AeStrings[225], StringComparison.Ordinal)) return Aej2k7b.Ae2qWQ4j;
-            else if (value.Equals(aeCore.AeStrings[226], StringComparison.Ordinal)) return Aej2k7b.Ae5qXYX;
-            else if (value.Equals(aeCore.AeStrings[227], StringComparison.Ordinal)) return Aej2k7b.Aeqby1k;
-            else if (value.Equals(aeCore.AeStrings[228], StringComparison.Ordinal)) return Aej2k7b.Aeq0xWZ;
-            else if (value.Equals(aeCore.AeStrings[229], StringComparison.Ordinal)) return Aej2k7b.Ae6qwQy;
-            else return Aej2k7b.AeqG5ky;
+            if (string.IsNullOrEmpty(value)) return DateTruncation.None;
+            else if (value.Equals(aeCore.AeStrings[222], StringComparison.Ordinal)) return DateTruncation.Minute;
+            else if (value.Equals(aeCore.AeStrings[223], StringComparison.Ordinal)) return DateTruncation.Hour;
+            else if (value.Equals(aeCore.AeStrings[224], StringComparison.Ordinal)) return DateTruncation.Day;
+            else if (value.Equals(aeCore.AeStrings[225], StringComparison.Ordinal)) return DateTruncation.WeekSunday;
+            else if (value.Equals(aeCore.AeStrings[226], StringComparison.Ordinal)) return DateTruncation.WeekMonday;
+            else if (value.Equals(aeCore.AeStrings[227], StringComparison.Ordinal)) return DateTruncation.Month;
+            else if (value.Equals(aeCore.AeStrings[228], StringComparison.Ordinal)) return DateTruncation.Quarter;
+            else if (value.Equals(aeCore.AeStrings[229], StringComparison.Ordinal)) return DateTruncation.Year;
+            else return DateTruncation.None;
         }
         // The number of scripts run without error.
-        internal int Ae5q9y9v;
-        internal Task<string> ParseMSCode(List<string> commands, bool stopOnError, CancellationTokenSource cts) => Ae9jyB(commands, stopOnError, cts);
+        internal int SuccessfulRunCount;
         /// <summary>
         /// Executes a list of script commands in order.
         /// </summary>
@@ -520,7 +519,7 @@ namespace PririTia
         /// <param name="stopOnError">Flag passed on to each command's execution</param>
         /// <param name="cts">Cancellation token to stop execution</param>
         /// <returns>Error code. If null or string empty normal execution; otherwise aborted execution</returns>
-        internal async Task<string> Ae9jyB(List<string> commands, bool stopOnError, CancellationTokenSource cts)
+        internal async Task<string> RunScriptAsync(List<string> commands, bool stopOnError, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
             
@@ -535,13 +534,13 @@ namespace PririTia
                 else
                 {
 
-                    if (!Ae6qXJV.ContainsKey("ᴁ Current Table")) Ae6qXJV.Add("ᴁ Current Table", new aeTable(this));
+                    if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
 
                     foreach (string cmd in commands)
                     {
                         if (cts.IsCancellationRequested) 
                         {
-                            Aekw7x();
+                            KeepSystemParameters();
                             err = aeCore.AeStrings[0];
                             break;
                         }
@@ -550,7 +549,7 @@ namespace PririTia
 
                         if (cmd.StartsWith(aeCore.AeStrings[230], StringComparison.OrdinalIgnoreCase))
                         {
-                            err = Ae7qGxW(cmd.Substring(aeCore.AeStrings[230].Length));
+                            err = ParseParameterDeclaration(cmd.Substring(aeCore.AeStrings[230].Length));
                         }
                         else if (cmd.StartsWith(aeCore.AeStrings[87], StringComparison.OrdinalIgnoreCase))
                         {
@@ -562,7 +561,7 @@ namespace PririTia
                             {
                                 err = await Task.Run(async () => 
                                 {
-                                    return await AeKyj(commandText, stopOnError, cts);
+                                    return await RunCommandAsync(commandText, stopOnError, cts);
                                 }); 
                             }
                             catch(Exception ex)
@@ -576,12 +575,12 @@ namespace PririTia
                                 err = aeCore.AeStrings[0];
                             }
 
-                            Aekw7x();
+                            KeepSystemParameters();
                             if (!string.IsNullOrEmpty(err)) break;
                         }
                         else if (cmd.StartsWith("FUNCTION ", StringComparison.OrdinalIgnoreCase))
                         {
-                            Aekw7x();
+                            KeepSystemParameters();
 
                             string commandText = cmd.Substring("FUNCTION ".Length);
                             
@@ -596,11 +595,11 @@ namespace PririTia
 
                     if (string.IsNullOrEmpty(err))
                     {
-                        Ae5q9y9v++;
+                        SuccessfulRunCount++;
                     }
                     else
                     {
-                        Aekw7x();
+                        KeepSystemParameters();
                     }
                 }
             }

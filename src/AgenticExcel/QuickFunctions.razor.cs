@@ -91,7 +91,7 @@ namespace PririTia
                 await Ae6jJ0g();
                 await AeJKX(aegz0.LinkedSource);
 
-                await this.AeqYBz.Engine.Aex6q4q(aegz0.LinkedSource);
+                await this.AeqYBz.Engine.PrepareViewAsync(aegz0.LinkedSource);
             }
             catch (Exception ex)
             {
@@ -133,7 +133,7 @@ namespace PririTia
                 using var aegz0 = new OperationScope(this.AeqYBz.CancellationSource);
                 await Ae6jJ0g();
                 await AeJKX(aegz0.LinkedSource);
-                await this.AeqYBz.Engine.Aex6q4q(aegz0.LinkedSource);
+                await this.AeqYBz.Engine.PrepareViewAsync(aegz0.LinkedSource);
             }
             catch (Exception ex)
             {
@@ -185,7 +185,7 @@ namespace PririTia
                 await Aex8bZ();
                 await AeJKX(aegz0.LinkedSource);
 
-                await this.AeqYBz.Engine.Aex6q4q(aegz0.LinkedSource);
+                await this.AeqYBz.Engine.PrepareViewAsync(aegz0.LinkedSource);
 
             }
         }

@@ -33,7 +33,7 @@ public partial class QuickFunctions: ComponentBase
                 await AeqGK(scope.LinkedSource);
                 await Ae1x5qJ();
                 await AeJKX(scope.LinkedSource);
-                await AeqYBz.Engine.Aex6q4q(scope.LinkedSource);
+                await AeqYBz.Engine.PrepareViewAsync(scope.LinkedSource);
             }
             catch (Exception ex)
             {
@@ -69,8 +69,8 @@ public partial class QuickFunctions: ComponentBase
             {
                 Ae9qzv = args?.ItemData;
                 using var scope = new OperationScope(AeqYBz.CancellationSource);
-                var investigations = Aegg0z.AeyB4k;
-                var ids = Aegg0z.Ae1gwb;
+                var investigations = Aegg0z.ColumnNames;
+                var ids = Aegg0z.ColumnTypes;
                 for (var i = 0; i < ids.Count; i++)
                 {
                     var investigationLabel = $"{aeCore.IndexToLetters(i)} ({investigations[i]})";
@@ -83,7 +83,7 @@ public partial class QuickFunctions: ComponentBase
 
                 await Ae1x5qJ();
                 await AeJKX(scope.LinkedSource);
-                await AeqYBz.Engine.Aex6q4q(scope.LinkedSource);
+                await AeqYBz.Engine.PrepareViewAsync(scope.LinkedSource);
             }
             catch (Exception ex)
             {
@@ -126,7 +126,7 @@ public partial class QuickFunctions: ComponentBase
                 var investigation = Ae3qXK;
                 var administration = AeBg;
 
-                var investigations = Aegg0z.AeyB4k;
+                var investigations = Aegg0z.ColumnNames;
 
                 if (AeJ7zy)
                 {
@@ -245,7 +245,7 @@ public partial class QuickFunctions: ComponentBase
                 var investigation = Ae3qXK;
                 var destination = AeBg;
 
-                var investigations = Aegg0z.AeyB4k;
+                var investigations = Aegg0z.ColumnNames;
 
                 if (AeJ7zy)
                 {

@@ -223,7 +223,7 @@ public class Index : ComponentBase
                     StatusText += Environment.NewLine + "...exporting data";
                     StateHasChanged();
                     await Task.Delay(50);
-                    aeQueryRecord result = await aeCore.AeStaticRef.AeHelper.AevXY(record, cts);
+                    aeQueryRecord result = await aeCore.AeStaticRef.AeHelper.RunPivotAndWriteAsync(record, cts);
                     err = result.Status;
                     await aeCore.AeStaticRef.DatabaseService.UpdateQueryAsync(result);
                     StatusText += Environment.NewLine + err;

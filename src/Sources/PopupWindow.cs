@@ -6,7 +6,7 @@ namespace PririTia
 	/// </summary>
 	public class PopupWindow : Microsoft.Maui.Controls.Page
 	{
-		public PopupWindow(Aeqkwz engine, string url, List<string> items, CancellationTokenSource cts)
+		public PopupWindow(aeQuery engine, string url, List<string> items, CancellationTokenSource cts)
 		{
 			Engine = engine;
 			StartPath = url;
@@ -14,7 +14,7 @@ namespace PririTia
 			CancellationSource = cts;
 		}
 
-		internal Aeqkwz Engine;
+		internal aeQuery Engine;
 		internal List<string> Items;
 		internal CancellationTokenSource CancellationSource;
 		internal List<string> Answers;
@@ -28,7 +28,7 @@ namespace PririTia
 			return Task.CompletedTask;
 		}
 
-		internal Task<string> aeBrowseFolder(CancellationTokenSource cts) => Engine.Ae0Q8q(cts);
+		internal Task<string> aeBrowseFolder(CancellationTokenSource cts) => Engine.PickFolderAsync(cts);
 	}
 
 	/// <summary>

@@ -97,8 +97,8 @@ namespace PririTia
 
 		private static int AeSharedCount { get; set; } = 0;
 
-		internal Aeqkwz AeQX8jK => AeHelper;
-		internal Aeqkwz AeHelper;
+		internal aeQuery AeQX8jK => AeHelper;
+		internal aeQuery AeHelper;
 
 		internal const string AeConnectorPrefix = "aeConnector";
 
@@ -234,7 +234,7 @@ namespace PririTia
 		{
 			// Update singleton.
 			AeStaticRef = this;
-			AeHelper = new Aeqkwz(this);
+			AeHelper = new aeQuery(this);
 
 			// Get reference to executable path
 			try {

@@ -9,22 +9,21 @@ using System.Security.Cryptography;
 
 namespace PririTia
 {
-    public partial class Aeqkwz
+    public partial class aeQuery
     {
-        public enum Ae1qJ6wZ
+        public enum PeriodUnit
         {
-            AeqG5ky, Ae0j7zW0v, Ae5qG7vj, AeQ7v9jz, AeQwzY, Ae1q7v0jW, AeQGvx,
+            None, Day, WeekSunday, WeekMonday, Month, Quarter, Year,
         }
 
-        public enum Aej2k7b
+        public enum DateTruncation
         {
-            AeqG5ky, AeqV6jV, AeQwZB, AeQgKQ, Ae2qWQ4j, Ae5qXYX, Aeqby1k, Aeq0xWZ, Ae6qwQy,
-            AeQwGB = AeqG5ky,
+            None, Minute, Hour, Day, WeekSunday, WeekMonday, Month, Quarter, Year,
         }
 
-        public enum AebQV
+        public enum RelativeDate
         {
-            AeqG5ky, Aeqw3qq, AeqjVZ, Aeqx7wx, AeQzJK, AeqJkJ, AeqZJ2v, Ae2qxWk, AeqxY2k, AeQ6zQy, Ae3q9jxy, Ae3qz4qG, AeqXyV,
+            None, Today, Yesterday, ThisWeekSunday, ThisWeekMonday, ThisMonth, ThisQuarter, ThisYear, LastWeekSunday, LastWeekMonday, LastMonth, LastQuarter, LastYear,
         }
 
         public enum Ae7qVVv
@@ -32,19 +31,19 @@ namespace PririTia
             AeqG5ky, Ae1jZwX, AeQxwj, Aeqz3jJ, AeqX3yb, AeQ1bB7g, AeQJX4k, Ae3qBYQ, AeQ0j0xB, Aeq0v3q8g, Ae2q1w9z4x, AeqVJK, Ae3qv0j0x, Ae9jzg2q, AeQ0xBg,
         }
 
-        public enum AeyJ5z
+        public enum TextComparison
         {
-            AeqG5ky, Ae0qbyZ, AeQZq5x, Ae3qjxv, AeqxYz, AeQxyJ, AeQz7qb, Ae6bKv, Ae2ywY, Ae7w0yz, Aewy9x, AeYwW, Ae1k8bg, AeQQ7jW, AeYQ9v, Aewy5v, AeGkb, AeGKY, Aey2qB, AeKq0k, AeV6qK, Ae8vwb, AeVW7y, Ae4wyk, Ae2vWW, Ae6vQx, Ae3xQ3g, Aevqv, AeJ3yV,
+            None, IsEqual, StartsWith, EndsWith, Contains, IsEmpty, IsEqualCaseSensitive, StartsWithCaseSensitive, EndsWithCaseSensitive, ContainsCaseSensitive, IsEmptyCaseSensitive, IsNumeric, IsNumericCaseSensitive, IsNotEqual, DoesNotStartWith, DoesNotEndWith, DoesNotContain, IsNotEmpty, IsNotEqualCaseSensitive, DoesNotStartWithCaseSensitive, DoesNotEndWithCaseSensitive, DoesNotContainCaseSensitive, IsNotEmptyCaseSensitive, Matches, DoesNotMatch, MatchesCaseSensitive, DoesNotMatchCaseSensitive, IsNotNumeric, IsNotNumericCaseSensitive,
         }
 
-        public enum AewYy
+        public enum DateComparison
         {
-            AeqG5ky, Ae0qbyZ, AeQQ7jW, Aeq1bbW, AeqWzj, Aebkk, AeY5qk, Ae3yW8g, Ae0q7vJ0q,
+            None, IsEqual, IsNotEqual, IsBefore, IsAfter, IsOnOrBefore, IsOnOrAfter, Ae3yW8g, Ae0q7vJ0q,
         }
 
-        public enum AeY0yw
+        public enum Aggregation
         {
-            AeqG5ky, AejzwK, AeQwzV, Aew2yj, Ae0gk2j, Aeq8g2k5j, AegkK, AeQzqW, AeqVjj, Ae5qxWq, Ae9jzg2q, Aeq0v3q8g, Ae2q1w9z4x, Aew5yq, Aeq9zQK, Aeq8b0y4x, AeJzwW, AeJzWg, AeqVJK, Ae3qv0j0x, Ae5qX8y2q, Aeq8bYj,
+            None, Join, First, FirstNonBlank, FirstNonZero, Last, LastNonBlank, LastNonZero, Longest, Shortest, Sum, Average, CountValues, Count, CountUnique, Median, FirstQuartile, ThirdQuartile, Minimum, Maximum, Earliest, Latest,
         }
 
         public enum AeyQQ
@@ -52,12 +51,11 @@ namespace PririTia
             AeqG5ky, AeqjKQ, AeQ2z8jX, Aeqj0kZ, AeQZJq, Aew0yB, AeQZJ4z, AeQ9j1xx, AeQ6zqV, AeQJXj,
         }
 
-        public enum AeyQ1g
+        public enum NumberComparison
         {
-            AeqG5ky, Ae0qbyZ, AeQQ7jW, Ae1g1k9x, Aexq5w, Ae6qJXw, AeKYz,
+            None, IsEqual, IsNotEqual, IsGreaterThan, IsGreaterThanOrEqual, IsLessThan, IsLessThanOrEqual,
         }
 
-        public Task<List<string>> Ae8y7j(string query, List<string> results, CancellationTokenSource cts) => RunConnectorCommandAsync(query, results, cts);
         public async Task<List<string>> RunConnectorCommandAsync(string query, List<string> results, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested)

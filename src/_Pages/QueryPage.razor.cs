@@ -141,7 +141,7 @@ public partial class QueryPage
                         return;
                     }
                     aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1240] + queryName);
-                    aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.AeYx(queryName, guard.LinkedSource);
+                    aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.RunAsync(queryName, guard.LinkedSource);
                     record.Category = aeCore.AeStrings[1241];
                     record.LastRun = DateTime.Now;
                     Ae5g1zB = record.Status;
@@ -287,7 +287,7 @@ public partial class QueryPage
                 foreach (var selected in Grid.SelectedRecords)
                 {
                     aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1244] + selected.Name);
-                    aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.AevXY(selected, guard.LinkedSource);
+                    aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.RunPivotAndWriteAsync(selected, guard.LinkedSource);
 
                     await DatabaseService.UpdateQueryAsync(record);
                     if (record.Status != "ok") { Ae5g1zB = record.Name + " " + record.Status; break; }
@@ -304,7 +304,7 @@ public partial class QueryPage
                 if (selectedRecords.Count > 0)
                 {
                     string originalPath = selectedRecords[0].FilePath;
-                    aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.Aeq7k5k(selectedRecords[0], guard.LinkedSource);
+                    aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.RunAsync(selectedRecords[0], guard.LinkedSource);
                     aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1246] + record.Name);
                     if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
                     if (record.Status != "ok") { Ae5g1zB = record.Status; }
@@ -353,9 +353,9 @@ public partial class QueryPage
                 List<aeQueryRecord> selectedRecords = Grid.SelectedRecords;
                 if (selectedRecords.Count > 0)
                 {
-                    aeCore.AeStaticRef.AeHelper.AegG9q = selectedRecords[0];
+                    aeCore.AeStaticRef.AeHelper.CurrentRecord = selectedRecords[0];
                     List<string> answers = await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1250], null, 700, 800, guard.LinkedSource);
-                    await DatabaseService.UpdateQueryAsync(aeCore.AeStaticRef.AeHelper.AegG9q);
+                    await DatabaseService.UpdateQueryAsync(aeCore.AeStaticRef.AeHelper.CurrentRecord);
                     Queries = await DatabaseService.GetQueriesAsync();
                 }
             }
@@ -397,7 +397,7 @@ public partial class QueryPage
         else
         if (value.Equals(aeCore.AeStrings[1255]))
         {
-            string importPath = await Aeqkwz.Ae1w1g6q(new List<string>() { aeCore.AeStrings[1256] }, guard.LinkedSource);
+            string importPath = await aeQuery.PickFileWithHelperAsync(new List<string>() { aeCore.AeStrings[1256] }, guard.LinkedSource);
             if (string.IsNullOrEmpty(importPath) == false)
             {
                 aeQueryRecord record = new aeQueryRecord();
@@ -444,7 +444,7 @@ public partial class QueryPage
                             }
                         }
                     }
-                    aeQueryRecord imported = await aeCore.AeStaticRef.AeHelper.Aeq7k5k(record, guard.LinkedSource);
+                    aeQueryRecord imported = await aeCore.AeStaticRef.AeHelper.RunAsync(record, guard.LinkedSource);
                     if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
                     if (imported.Status != "ok") { Ae5g1zB = imported.Status; }
                     else
@@ -497,8 +497,8 @@ public partial class QueryPage
         try
         {
             AebW2q = false;
-            aeCore.AeStaticRef.AeHelper.Ae8wkG.Clear();
-            aeCore.AeStaticRef.AeHelper.AeWVQ();
+            aeCore.AeStaticRef.AeHelper.ParameterData.Clear();
+            aeCore.AeStaticRef.AeHelper.ResetTables();
             StateHasChanged();
             return true;
         }
@@ -508,12 +508,12 @@ public partial class QueryPage
 
     private bool BuildSheet()
     {
-        aeTable table = aeCore.AeStaticRef.AeHelper.Ae6qXJV["ᴁ Current Table"];
+        aeTable table = aeCore.AeStaticRef.AeHelper.Tables["ᴁ Current Table"];
         try
         {
             int maxCells = 20000;
-            int dataRows = table.AeQxxj; if (dataRows < 1) dataRows = 1;
-            int dataColumns = table.AeyB4k.Count; if (dataColumns < 1) dataColumns = 1;
+            int dataRows = table.RowCount; if (dataRows < 1) dataRows = 1;
+            int dataColumns = table.ColumnNames.Count; if (dataColumns < 1) dataColumns = 1;
             int rowCount = dataRows + 2; if (rowCount < 50) rowCount = 50;
             int columnCount = dataColumns + 2; if (columnCount < 20) columnCount = 20;
             if (rowCount * columnCount > maxCells)
@@ -540,28 +540,28 @@ public partial class QueryPage
                 for (int column = 0; column < columnCount; column++)
                 {
                     string cellClass = aeCore.AeStrings[1266];
-                    if (row > table.AeQxxj || column + 1 > table.AeyB4k.Count)
+                    if (row > table.RowCount || column + 1 > table.ColumnNames.Count)
                     {
                         SelectedSheetClasses[row, column] = cellClass;
                         continue;
                     }
                     if (row == 0)
                     {
-                        header = table.AeyB4k[column]; if (header != null && header.StartsWith('\'')) header = header.Substring(1);
+                        header = table.ColumnNames[column]; if (header != null && header.StartsWith('\'')) header = header.Substring(1);
                         SelectedSheetValues[row, column] = HttpUtility.HtmlEncode(header);
                         SelectedSheetClasses[row, column] = cellClass;
                         continue;
                     }
-                    if (table.Ae1gwb[column] == 3)
+                    if (table.ColumnTypes[column] == 3)
                     {
-                        DateTime? dateValue = table.AeQZgk[column][row - 1];
+                        DateTime? dateValue = table.DateColumns[column][row - 1];
                         SelectedSheetValues[row, column] = dateValue.HasValue ? dateValue.Value.ToString("yyyy-MM-dd") : null;
                         SelectedSheetClasses[row, column] = cellClass + aeCore.AeStrings[1267];
                         continue;
                     }
-                    if (table.Ae1gwb[column] == 2)
+                    if (table.ColumnTypes[column] == 2)
                     {
-                        double? numberValue = table.AeW3k0z[column][row - 1];
+                        double? numberValue = table.NumberColumns[column][row - 1];
                         if(numberValue == null)
                         {
                             SelectedSheetClasses[row, column] = cellClass;
@@ -579,9 +579,9 @@ public partial class QueryPage
                         }
                         continue;
                     }
-                    if (table.Ae1gwb[column] == 1)
+                    if (table.ColumnTypes[column] == 1)
                     {
-                        string textValue = table.Ae8qQz8q[column][row - 1];
+                        string textValue = table.StringColumns[column][row - 1];
                         if (string.IsNullOrWhiteSpace(textValue))
                         {
                             SelectedSheetClasses[row, column] = cellClass;
@@ -595,7 +595,7 @@ public partial class QueryPage
                         }
                         continue;
                     }
-                    if (table.Ae1gwb[column] == 10)
+                    if (table.ColumnTypes[column] == 10)
                     {
                         SelectedSheetValues[row, column] = table.Ae0y6bb[column];
                         SelectedSheetClasses[row, column] = cellClass + aeCore.AeStrings[1269];

@@ -18,7 +18,7 @@ public partial class QuickFunctions : ComponentBase
     {
         if (tag.Equals("Cancel"))
         {
-            AeqYBz.Engine.Ae7yBw.Status = aeCore.AeStrings[0];
+            AeqYBz.Engine.CurrentRecord.Status = aeCore.AeStrings[0];
             await AeqYBz.Close().ConfigureAwait(true);
             return;
         }
@@ -71,23 +71,23 @@ public partial class QuickFunctions : ComponentBase
                         }
 
                         Ae9qg8kG = await AeQzq(scope.LinkedSource).ConfigureAwait(true) ?? aeCore.AeOk;
-                        AeqYBz.Engine.Ae7yBw.FilePath = filePath;
-                        AeqYBz.Engine.Ae7yBw.Pivot = aeCore.AeJoinLines(Ae6qg3gx);
-                        AeqYBz.Engine.Ae7yBw.Arrange = aeCore.AeJoinLines(AeqBXV);
-                        AeqYBz.Engine.Ae7yBw.Filter = aeCore.AeJoinLines(AeqwJz);
-                        AeqYBz.Engine.Ae7yBw.Sort = aeCore.AeJoinLines(AeJqB4j);
-                        AeqYBz.Engine.Ae7yBw.Top = aeCore.AeJoinLines(top);
-                        AeqYBz.Engine.Ae7yBw.WriteToTextFile = aeCore.AeJoinLines(Aewx2b);
-                        AeqYBz.Engine.Ae7yBw.LastRun = DateTime.Now;
-                        AeqYBz.Engine.Ae7yBw.Aeq6vV4q = aeCore.AeStaticRef.AeHelper.Ae3qXx0z;
-                        AeqYBz.Engine.Ae7yBw.Status = Ae9qg8kG;
+                        AeqYBz.Engine.CurrentRecord.FilePath = filePath;
+                        AeqYBz.Engine.CurrentRecord.Pivot = aeCore.AeJoinLines(Ae6qg3gx);
+                        AeqYBz.Engine.CurrentRecord.Arrange = aeCore.AeJoinLines(AeqBXV);
+                        AeqYBz.Engine.CurrentRecord.Filter = aeCore.AeJoinLines(AeqwJz);
+                        AeqYBz.Engine.CurrentRecord.Sort = aeCore.AeJoinLines(AeJqB4j);
+                        AeqYBz.Engine.CurrentRecord.Top = aeCore.AeJoinLines(top);
+                        AeqYBz.Engine.CurrentRecord.WriteToTextFile = aeCore.AeJoinLines(Aewx2b);
+                        AeqYBz.Engine.CurrentRecord.LastRun = DateTime.Now;
+                        AeqYBz.Engine.CurrentRecord.Aeq6vV4q = aeCore.AeStaticRef.AeHelper.RunMessage;
+                        AeqYBz.Engine.CurrentRecord.Status = Ae9qg8kG;
                         await AeqYBz.Close().ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1296]))
                     {
                         await AeVYj().ConfigureAwait(true);
                         await AeJKX(scope.LinkedSource).ConfigureAwait(true);
-                        await AeqYBz.Engine.Aex6q4q(scope.LinkedSource).ConfigureAwait(true);
+                        await AeqYBz.Engine.PrepareViewAsync(scope.LinkedSource).ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1297]))
                     {

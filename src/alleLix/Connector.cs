@@ -297,7 +297,7 @@ namespace PririTia.alleLix
             if (resolve)
             {
                 if (credential.Contains(aeCore.AeStrings[66]))
-                    credential = await AeQZGx.Ae2xVW(credential, cts);
+                    credential = await AeQZGx.ResolveReferenceAsync(credential, cts);
             }
 
             if (string.IsNullOrEmpty(credential) || credential.StartsWith('*')) credential = await AeqJzB.Ae6qBX();
@@ -306,19 +306,19 @@ namespace PririTia.alleLix
             url.Append(Ae0vyz).Append(aeCore.AeStrings[554]);
             url.Append(aeCore.AeStrings[522]);
 
-            if (!string.IsNullOrEmpty(AeQZGx.Aebgy)) url.Append(aeCore.AeStrings[555]).Append(Uri.EscapeDataString(AeQZGx.Aebgy));
+            if (!string.IsNullOrEmpty(AeQZGx.ApiKey)) url.Append(aeCore.AeStrings[555]).Append(Uri.EscapeDataString(AeQZGx.ApiKey));
 
             ColumnTable sites = await AeX5yJ(aeCore.AeStrings[554], url, credential, cts);
 
-            if (sites.AeyB4k.Count > 0)
+            if (sites.ColumnNames.Count > 0)
             {
-                if (sites.AeyB4k[0] == aeCore.AeStrings[556])
+                if (sites.ColumnNames[0] == aeCore.AeStrings[556])
                 {
-                    return sites.AeQJzk[0];
+                    return sites.StringColumns[0];
                 }
-                if (sites.AeyB4k[0] == aeCore.AeStrings[51])
+                if (sites.ColumnNames[0] == aeCore.AeStrings[51])
                 {
-                    return sites.AeQJzk[0];
+                    return sites.StringColumns[0];
                 }
             }
             return new List<string>();
@@ -369,23 +369,23 @@ namespace PririTia.alleLix
                     else throw new FormatException(response);
                 }
 
-                if (result.AeQxxj == 0)
+                if (result.RowCount == 0)
                     result = pageTable;
                 else
-                    result.Aevz9x(pageTable);
+                    result.AppendRows(pageTable);
 
-                if (pageTable.AeQxxj < 24500)
+                if (pageTable.RowCount < 24500)
                     url.Clear();
                 else
                 {
                     string newBody = body.ToString();
                     newBody = newBody.Substring(0, newBody.IndexOf("\"rowLimit\""));
-                    newBody += "\"rowLimit\":25000,\"startRow\":" + result.AeQxxj.ToString() + aeCore.AeStrings[558];
+                    newBody += "\"rowLimit\":25000,\"startRow\":" + result.RowCount.ToString() + aeCore.AeStrings[558];
                     body = new StringBuilder(newBody);
                 }
             }
 
-            SortedDictionary<int, string> names = result.AeyB4k;
+            SortedDictionary<int, string> names = result.ColumnNames;
             if (names.Count > dimensions.Count)
             {
                 for (int i = 0; i < dimensions.Count; i++)
@@ -394,24 +394,24 @@ namespace PririTia.alleLix
                     {
                         if (dimensions[i] == aeCore.AeStrings[494] & friendlyNames)
                         {
-                            List<string> values = result.AeQJzk[i];
-                            for (int j = 0; j < result.AeQxxj; j++)
+                            List<string> values = result.StringColumns[i];
+                            for (int j = 0; j < result.RowCount; j++)
                             {
                                 if (Aeqq4gv.ContainsKey(values[j])) values[j] = Aeqq4gv[values[j]];
                             }
                         }
                         if (dimensions[i] == aeCore.AeStrings[501] & friendlyNames)
                         {
-                            List<string> values = result.AeQJzk[i];
-                            for (int j = 0; j < result.AeQxxj; j++)
+                            List<string> values = result.StringColumns[i];
+                            for (int j = 0; j < result.RowCount; j++)
                             {
                                 if (AeVBX.ContainsKey(values[j])) values[j] = AeVBX[values[j]];
                             }
                         }
                         if (dimensions[i] == aeCore.AeStrings[465] & friendlyNames)
                         {
-                            List<string> values = result.AeQJzk[i];
-                            for (int j = 0; j < result.AeQxxj; j++)
+                            List<string> values = result.StringColumns[i];
+                            for (int j = 0; j < result.RowCount; j++)
                             {
                                 foreach (Item item in Ae0q8qjk)
                                 {
@@ -425,8 +425,8 @@ namespace PririTia.alleLix
                         }
                         if (dimensions[i] == aeCore.AeStrings[539] & friendlyNames)
                         {
-                            List<string> values = result.AeQJzk[i];
-                            for (int j = 0; j < result.AeQxxj; j++)
+                            List<string> values = result.StringColumns[i];
+                            for (int j = 0; j < result.RowCount; j++)
                             {
                                 foreach (Item item in Ae9qk9b0x)
                                 {
@@ -444,15 +444,15 @@ namespace PririTia.alleLix
                 ColumnTable table = new ColumnTable();
 
                 // Determine the total number of rows for the column length of the new table
-                int rowCount = result.AeQxxj;
+                int rowCount = result.RowCount;
 
                 // Repeat the first value of each template column for every row.
-                for (int columnCount = template.AeyB4k.Count, i=0; i < columnCount; i++)
+                for (int columnCount = template.ColumnNames.Count, i=0; i < columnCount; i++)
                 {
-                    if (template.Ae1gwb[i] == 1)
+                    if (template.ColumnTypes[i] == 1)
                     {
-                        string name = template.AeyB4k[i];
-                        string temp = template.AeQJzk[i][0];
+                        string name = template.ColumnNames[i];
+                        string temp = template.StringColumns[i][0];
                         List<string> column = new List<string>();
                         for (int j = 0; j < rowCount; j++)
                         {
@@ -460,10 +460,10 @@ namespace PririTia.alleLix
                         }
                         table.addColumn(column, name);
                     }
-                    else if (template.Ae1gwb[i] == 2)
+                    else if (template.ColumnTypes[i] == 2)
                     {
-                        string name = template.AeyB4k[i];
-                        double? temp = template.Aeg7q8z[i][0];
+                        string name = template.ColumnNames[i];
+                        double? temp = template.NumberColumns[i][0];
                         List<double?> column = new List<double?>();
                         for (int j = 0; j < rowCount; j++)
                         {
@@ -471,10 +471,10 @@ namespace PririTia.alleLix
                         }
                         table.addColumn(column, name);
                     }
-                    else if (template.Ae1gwb[i] == 3)
+                    else if (template.ColumnTypes[i] == 3)
                     {
-                        string name = template.AeyB4k[i];
-                        DateTime? temp = template.Ae4q3q1gb[i][0];
+                        string name = template.ColumnNames[i];
+                        DateTime? temp = template.DateColumns[i][0];
                         List<DateTime?> column = new List<DateTime?>();
                         for (int j = 0; j < rowCount; j++)
                         {
@@ -484,8 +484,8 @@ namespace PririTia.alleLix
                     }
                 }
 
-                SortedDictionary<int, int> types = result.Ae1gwb;
-                int resultColumnCount = result.AeyB4k.Count;
+                SortedDictionary<int, int> types = result.ColumnTypes;
+                int resultColumnCount = result.ColumnNames.Count;
                 List<string> wanted = new List<string>();
                 wanted.AddRange(dimensions);
                 wanted.AddRange(metrics);
@@ -498,22 +498,22 @@ namespace PririTia.alleLix
                         {
                             found = true;
                             if (types[c] == 3)
-                                table.addColumn(result.AeGVj(c), name);
+                                table.addColumn(result.GetDateColumn(c), name);
                             else if (types[c] == 2)
-                                table.addColumn(result.Ae7yjx(c), name);
+                                table.addColumn(result.GetNumberColumn(c), name);
                             else if (types[c] == 1)
-                                table.addColumn(result.AeG0v8v(c), name);
+                                table.addColumn(result.GetStringColumn(c), name);
                             else
-                                table.AegQ3w(name);
+                                table.addHeaderColumn(name);
                         }
                     }
                     if (!found)
                     {
                         // The column was not returned, so add it empty.
-                        table.AegQ3w(name);
+                        table.addHeaderColumn(name);
                     }
                 }
-                table.Aeqgj();
+                table.NormalizeRowCount();
                 result = table;
             }
 
@@ -522,9 +522,9 @@ namespace PririTia.alleLix
             if (sortColumns.Count == 0 && maxRows > 0)
             {
                 string columnName = aeCore.AeStrings[560];
-                for (int f = 0; f < result.AeyB4k.Count; f++)
+                for (int f = 0; f < result.ColumnNames.Count; f++)
                 {
-                    if (result.AeyB4k[f] == columnName)
+                    if (result.ColumnNames[f] == columnName)
                     {
                         sortIndexes.Add(f);
                         descending.Add(f, false);
@@ -537,9 +537,9 @@ namespace PririTia.alleLix
                 foreach (string sort in sortColumns)
                 {
                     string columnName = sort.Substring(sort.IndexOf(aeCore.AeStrings[427]) + 1);
-                    for (int f = 0; f < result.AeyB4k.Count; f++)
+                    for (int f = 0; f < result.ColumnNames.Count; f++)
                     {
-                        if (result.AeyB4k[f] == columnName)
+                        if (result.ColumnNames[f] == columnName)
                         {
                             sortIndexes.Add(f);
                             descending.Add(f, sort.StartsWith(aeCore.AeStrings[561]));
@@ -557,15 +557,15 @@ namespace PririTia.alleLix
                 {
                     // Rebuild the table in sorted row order
                     ColumnTable sorted = new ColumnTable();
-                    int totalRows = result.AeQxxj;
-                    for (int columnCount = result.AeyB4k.Count, col = 0; col < columnCount; col++)
+                    int totalRows = result.RowCount;
+                    for (int columnCount = result.ColumnNames.Count, col = 0; col < columnCount; col++)
                     {
-                        int t = result.Aeg7v3q(col);
+                        int t = result.GetColumnType(col);
                         int r = maxRows;
                         if (maxRows == 0) r = totalRows;
                         if (t == 1)
                         {
-                            List<string> values = result.AeG0v8v(col);
+                            List<string> values = result.GetStringColumn(col);
                             List<string> picked = new List<string>();
                             int j = 0;
                             foreach (int i in order)
@@ -574,11 +574,11 @@ namespace PririTia.alleLix
                                 picked.Add(values[i]);
                                 j++;
                             }
-                            sorted.addColumn(picked, result.Aeq7jvB(col));
+                            sorted.addColumn(picked, result.GetColumnName(col));
                         }
                         else if (t == 2)
                         {
-                            List<double?> values = result.Ae7yjx(col);
+                            List<double?> values = result.GetNumberColumn(col);
                             List<double?> picked = new List<double?>();
                             int j = 0;
                             foreach (int i in order)
@@ -587,11 +587,11 @@ namespace PririTia.alleLix
                                 picked.Add(values[i]);
                                 j++;
                             }
-                            sorted.addColumn(picked, result.Aeq7jvB(col));
+                            sorted.addColumn(picked, result.GetColumnName(col));
                         }
                         else if (t == 3)
                         {
-                            List<DateTime?> values = result.AeGVj(col);
+                            List<DateTime?> values = result.GetDateColumn(col);
                             List<DateTime?> picked = new List<DateTime?>();
                             int j = 0;
                             foreach (int i in order)
@@ -600,11 +600,11 @@ namespace PririTia.alleLix
                                 picked.Add(values[i]);
                                 j++;
                             }
-                            sorted.addColumn(picked, result.Aeq7jvB(col));
+                            sorted.addColumn(picked, result.GetColumnName(col));
                         }
-                        else sorted.AegQ3w(result.Aeq7jvB(col));
+                        else sorted.addHeaderColumn(result.GetColumnName(col));
                     }
-                    sorted.Aeqgj();
+                    sorted.NormalizeRowCount();
                     result = sorted;
                 }
             }

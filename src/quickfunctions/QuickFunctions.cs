@@ -40,10 +40,10 @@ namespace PririTia
                 Exception exc = null;
                 try
                 {
-                    this.QueryName = AppState.Engine.CurrentQuery.Name;
+                    this.QueryName = AppState.Engine.CurrentRecord.Name;
                     this.CurrentTable = new();
-                    AppState.Engine.LoadTable(AppState.Engine.Tables["ᴁ Current Table"], this.CurrentTable);
-                    aeQueryRecord qr = AppState.Engine.CurrentQuery;
+                    AppState.Engine.CopyTable(AppState.Engine.Tables["ᴁ Current Table"], this.CurrentTable);
+                    aeQueryRecord qr = AppState.Engine.CurrentRecord;
                     FilePath = qr.FilePath;
                     this.Pivot = aeCore.AeSplitLines(qr.Pivot);
                     this.Arrange = aeCore.AeSplitLines(qr.Arrange);
@@ -53,7 +53,7 @@ namespace PririTia
                     this.WriteToTextFile = aeCore.AeSplitLines(qr.WriteToTextFile);
                     this.Status = qr.Status;
                     await this.LoadFieldsAsync(AppState.CancellationSource);
-                    await AppState.Engine.RefreshAsync(AppState.CancellationSource);
+                    await AppState.Engine.PrepareViewAsync(AppState.CancellationSource);
                     IsLoaded = true;
                     qr = null;
                 }

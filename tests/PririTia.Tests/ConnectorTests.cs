@@ -37,16 +37,16 @@ public class ConnectorTests : IAsyncLifetime
 		(string err, aeTable table) = await RunAsync(Query(account, Site, start, end, Set(466, "contains"), Set(486, "\" pizza")));
 
 		Assert.Null(err);
-		Assert.Equal(new[] { "date", "query", "clicks", "impressions", "ctr", "position" }, table.AeyB4k.Values);
+		Assert.Equal(new[] { "date", "query", "clicks", "impressions", "ctr", "position" }, table.ColumnNames.Values);
 		var expected = Expected(start, end, r => r.Query.Contains("\" pizza"));
 		Assert.NotEmpty(expected);
-		Assert.Equal(expected.Count, table.AeQxxj);
-		for (int i = 0; i < table.AeQxxj; i++)
+		Assert.Equal(expected.Count, table.RowCount);
+		for (int i = 0; i < table.RowCount; i++)
 		{
-			var e = expected[(table.Ae8qQz8q[0][i], table.Ae8qQz8q[1][i])];
-			Assert.Equal(e.Clicks, table.AeW3k0z[2][i]);
-			Assert.Equal(e.Impressions, table.AeW3k0z[3][i]);
-			Assert.Equal(e.Clicks / e.Impressions, table.AeW3k0z[4][i].Value, 9);
+			var e = expected[(table.StringColumns[0][i], table.StringColumns[1][i])];
+			Assert.Equal(e.Clicks, table.NumberColumns[2][i]);
+			Assert.Equal(e.Impressions, table.NumberColumns[3][i]);
+			Assert.Equal(e.Clicks / e.Impressions, table.NumberColumns[4][i].Value, 9);
 		}
 	}
 
@@ -58,16 +58,16 @@ public class ConnectorTests : IAsyncLifetime
 		(string err, aeTable table) = await RunAsync(Query(account, Site, start, end, Set(442, aeCore.AeStrings[98]), Set(446, aeCore.AeStrings[98]), Set(447, aeCore.AeStrings[98])));
 
 		Assert.Null(err);
-		int Column(string header) => table.AeyB4k.Single(h => h.Value == header).Key;
+		int Column(string header) => table.ColumnNames.Single(h => h.Value == header).Key;
 		int previous = Column(Label(start.AddDays(-6), start.AddDays(-1)) + "clicks"), current = Column(Label(start, end) + "clicks");
 		int difference = Column(aeCore.AeStrings[551] + Environment.NewLine + "clicks"), change = Column(aeCore.AeStrings[552] + Environment.NewLine + "clicks");
-		double?[] p = table.AeW3k0z[previous], c = table.AeW3k0z[current];
+		double?[] p = table.NumberColumns[previous], c = table.NumberColumns[current];
 		Assert.Equal(Expected(start.AddDays(-6), start.AddDays(-1), r => true).Values.Sum(v => v.Clicks), p.Sum());
 		Assert.Equal(Expected(start, end, r => true).Values.Sum(v => v.Clicks), c.Sum());
-		for (int i = 0; i < table.AeQxxj; i++)
+		for (int i = 0; i < table.RowCount; i++)
 		{
-			Assert.Equal((c[i] ?? 0) - (p[i] ?? 0), table.AeW3k0z[difference][i]);
-			Assert.Equal(p[i] is null or 0 ? null : ((c[i] ?? 0) - p[i]) / p[i], table.AeW3k0z[change][i]);
+			Assert.Equal((c[i] ?? 0) - (p[i] ?? 0), table.NumberColumns[difference][i]);
+			Assert.Equal(p[i] is null or 0 ? null : ((c[i] ?? 0) - p[i]) / p[i], table.NumberColumns[change][i]);
 		}
 	}
 
@@ -82,8 +82,8 @@ public class ConnectorTests : IAsyncLifetime
 		Assert.Null(err);
 		DateTime last = DateTime.Today.AddDays(-2), start = last.AddMonths(-months).AddDays(1);
 		// The stand-in has no rows that old, so the previous period adds no column; a start after the end would add its error.
-		Assert.Equal(new[] { "query", Label(start, last) + "clicks" }, table.AeyB4k.Values);
-		Assert.Equal(google.Data.Rows.Where(r => r.Site == Site && r.SearchType == "web").Sum(r => r.Clicks), table.AeW3k0z[1].Sum());
+		Assert.Equal(new[] { "query", Label(start, last) + "clicks" }, table.ColumnNames.Values);
+		Assert.Equal(google.Data.Rows.Where(r => r.Site == Site && r.SearchType == "web").Sum(r => r.Clicks), table.NumberColumns[1].Sum());
 	}
 
 	[Fact]
@@ -95,8 +95,8 @@ public class ConnectorTests : IAsyncLifetime
 			Set(99, start.ToString("yyyy-MM-dd")), Set(117, end.ToString("yyyy-MM-dd")), Set(473, "image"), Command]);
 
 		Assert.Null(err);
-		Assert.Equal(new[] { "query", aeCore.AeStrings[49] + "web" + aeCore.AeStrings[50] + Environment.NewLine + "clicks", aeCore.AeStrings[49] + "image" + aeCore.AeStrings[50] + Environment.NewLine + "clicks" }, table.AeyB4k.Values);
-		Assert.Equal(google.Data.Rows.Where(r => r.Site == Site && r.SearchType == "image").Sum(r => r.Clicks), table.AeW3k0z[2].Sum());
+		Assert.Equal(new[] { "query", aeCore.AeStrings[49] + "web" + aeCore.AeStrings[50] + Environment.NewLine + "clicks", aeCore.AeStrings[49] + "image" + aeCore.AeStrings[50] + Environment.NewLine + "clicks" }, table.ColumnNames.Values);
+		Assert.Equal(google.Data.Rows.Where(r => r.Site == Site && r.SearchType == "image").Sum(r => r.Clicks), table.NumberColumns[2].Sum());
 	}
 
 	[Fact]
@@ -129,7 +129,7 @@ public class ConnectorTests : IAsyncLifetime
 		(string err, aeTable table) = await RunAsync([Set(413, account), aeCore.AeStrings[87] + "WebmasterTools.Accounts"]);
 
 		Assert.Null(err);
-		Assert.Equal(aeCore.AeStrings[414] + aeCore.AeContinuation + account, table.Ae8qQz8q[0].Single());
+		Assert.Equal(aeCore.AeStrings[414] + aeCore.AeContinuation + account, table.StringColumns[0].Single());
 		var stored = await core.DatabaseService.GetSettingsAsync();
 		Assert.Contains("*" + account, stored.Keys);
 		Assert.DoesNotContain(account, stored.Keys);
@@ -157,9 +157,9 @@ public class ConnectorTests : IAsyncLifetime
 		Assert.Null(err);
 		var top = google.Data.Rows.Where(r => r.Site == Site && r.SearchType == "web" && r.Country == "deu")
 			.GroupBy(r => r.Query).OrderByDescending(g => g.Sum(r => r.Clicks)).Take(2).Select(g => g.Key);
-		Assert.Equal(top.OrderBy(q => q), table.Ae8qQz8q[0].Distinct().OrderBy(q => q));
-		Assert.Equal(aeCore.AeStrings[501], table.AeyB4k[1]);
-		Assert.All(table.Ae8qQz8q[1], a => Assert.NotEmpty(a));
+		Assert.Equal(top.OrderBy(q => q), table.StringColumns[0].Distinct().OrderBy(q => q));
+		Assert.Equal(aeCore.AeStrings[501], table.ColumnNames[1]);
+		Assert.All(table.StringColumns[1], a => Assert.NotEmpty(a));
 	}
 
 	[Fact]
@@ -173,10 +173,10 @@ public class ConnectorTests : IAsyncLifetime
 
 		Assert.Null(err);
 		string[] types = ["image", "video", "news", "web"];
-		Assert.Equal(["query", .. types.Select(t => aeCore.AeStrings[49] + t + aeCore.AeStrings[50] + Environment.NewLine + "clicks")], table.AeyB4k.Values);
+		Assert.Equal(["query", .. types.Select(t => aeCore.AeStrings[49] + t + aeCore.AeStrings[50] + Environment.NewLine + "clicks")], table.ColumnNames.Values);
 		for (int i = 0; i < types.Length; i++)
 			Assert.Equal(google.Data.Rows.Where(r => r.Site == Site && r.SearchType == types[i] && r.Date >= start && r.Date <= end && r.Query.Contains("pizza")).Sum(r => r.Clicks),
-				table.AeW3k0z[i + 1].Sum() ?? 0);
+				table.NumberColumns[i + 1].Sum() ?? 0);
 	}
 
 	// The date helpers the engine gives connectors: on a Sunday the week from Monday is not over, and last week ended seven days before.
@@ -184,12 +184,12 @@ public class ConnectorTests : IAsyncLifetime
 	public async Task LastWeekFromMondayEndsOnTheSundayBeforeThisWeeksMonday()
 	{
 		var cts = new CancellationTokenSource();
-		Assert.Null(await core.AeHelper.Ae9jyB([Set(100, aeCore.AeStrings[111]), Set(118, aeCore.AeStrings[111])], false, cts));
+		Assert.Null(await core.AeHelper.RunScriptAsync([Set(100, aeCore.AeStrings[111]), Set(118, aeCore.AeStrings[111])], false, cts));
 
 		DateTime monday = DateTime.Today.AddDays(-((int)DateTime.Today.DayOfWeek + 6) % 7 - 7);
-		Assert.Equal(monday, await core.AeHelper.AeKqG("yyyy-MM-dd", cts));
-		Assert.Equal(monday.AddDays(6), await core.AeHelper.AeV8jz("yyyy-MM-dd", cts));
-		Assert.Equal(monday.AddDays(6).ToString("yyyy-MM-dd"), await core.AeHelper.Ae0y6g7w("yyyy-MM-dd", cts));
+		Assert.Equal(monday, await core.AeHelper.GetStartDateAsync("yyyy-MM-dd", cts));
+		Assert.Equal(monday.AddDays(6), await core.AeHelper.GetEndDateAsync("yyyy-MM-dd", cts));
+		Assert.Equal(monday.AddDays(6).ToString("yyyy-MM-dd"), await core.AeHelper.GetEndDateTextAsync("yyyy-MM-dd", cts));
 	}
 
 	[Fact]
@@ -215,8 +215,8 @@ public class ConnectorTests : IAsyncLifetime
 
 	private async Task<(string, aeTable)> RunAsync(List<string> lines)
 	{
-		string err = await core.AeHelper.Ae9jyB(lines, false, new CancellationTokenSource());
-		return (err, core.AeHelper.Ae6qXJV["ᴁ Current Table"]);
+		string err = await core.AeHelper.RunScriptAsync(lines, false, new CancellationTokenSource());
+		return (err, core.AeHelper.Tables["ᴁ Current Table"]);
 	}
 
 	// The stand-in's web rows of the site and range that pass the filter, summed by date and query.

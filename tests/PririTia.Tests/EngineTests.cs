@@ -7,7 +7,7 @@ namespace PririTia.Tests;
 public class EngineTests : IDisposable
 {
 	private readonly BunitContext ctx = TestHost.Context();
-	private readonly Aeqkwz q;
+	private readonly aeQuery q;
 
 	public EngineTests()
 	{
@@ -29,15 +29,15 @@ public class EngineTests : IDisposable
 
 	public void Dispose() => ctx.Dispose();
 
-	private Task<string> Run(params string[] lines) => q.Ae9jyB(lines.Where(l => l != "").ToList(), false, new CancellationTokenSource());
+	private Task<string> Run(params string[] lines) => q.RunScriptAsync(lines.Where(l => l != "").ToList(), false, new CancellationTokenSource());
 
 	private aeTable Current => q.Tables["ᴁ Current Table"];
 
-	private static string Headers(aeTable t) => string.Join("|", t.AeyB4k.Values);
+	private static string Headers(aeTable t) => string.Join("|", t.ColumnNames.Values);
 
-	private static string Row(aeTable t, int row) => string.Join("|", t.AeyB4k.Keys.Select(c => t.AeYgb(c)[row]));
+	private static string Row(aeTable t, int row) => string.Join("|", t.ColumnNames.Keys.Select(c => t.GetColumnAsStrings(c)[row]));
 
-	private static string Column(aeTable t, int c) => string.Join(",", t.AeYgb(c));
+	private static string Column(aeTable t, int c) => string.Join(",", t.GetColumnAsStrings(c));
 
 	[Fact]
 	public async Task PivotTurnsTheDatesIntoColumnsOfSummedClicksPerCountry()
@@ -83,7 +83,7 @@ public class EngineTests : IDisposable
 	{
 		Assert.Null(await Run("FUNCTION Top 2", "SET KeepRows=TRUE", "SET FromTop=TRUE", "SET Rows=2", "RUN Top"));
 
-		Assert.Equal(2, Current.AeQxxj);
+		Assert.Equal(2, Current.RowCount);
 		Assert.Equal("DE|10|2024-01-01", Row(Current, 0));
 		Assert.Equal("FR|5|2024-01-01", Row(Current, 1));
 	}
@@ -102,19 +102,19 @@ public class EngineTests : IDisposable
 			WriteToTextFile = string.Join(nl, "FUNCTION WriteToTextFile clicks", "SET Folder=" + folder, "SET DateFormat=yyyy-MM-dd", "SET File=clicks", "SET Delimiter=Comma", "RUN WriteToTextFile"),
 		};
 
-		var result = await q.AevXY(record, new CancellationTokenSource());
+		var result = await q.RunPivotAndWriteAsync(record, new CancellationTokenSource());
 
 		string file = Path.Combine(folder, "clicks.csv");
 		Assert.Equal(aeCore.AeOk, result.Status);
 		Assert.Equal(file, result.Aeq6vV4q);
 		Assert.True(result.LastRun > DateTime.Now.AddMinutes(-1));
 		Assert.Equal(new[] { "Country,2024-01-01,2024-01-02,2024-01-03", "us,,7,", "DE,10,3," }, File.ReadAllLines(file));
-		Assert.Equal(0, Current.AeQxxj);
+		Assert.Equal(0, Current.RowCount);
 
 		record.Filter = record.Filter.Replace("Country ♦", "Land ♦");
 		File.Delete(file);
 		q.Tables["ᴁ Current Table"] = Sample();
-		result = await q.AevXY(record, new CancellationTokenSource());
+		result = await q.RunPivotAndWriteAsync(record, new CancellationTokenSource());
 		Assert.Equal(aeCore.AeStrings[350] + "Land", result.Status);
 		Assert.Null(result.Aeq6vV4q);
 		Assert.False(File.Exists(file));
@@ -152,7 +152,7 @@ public class EngineTests : IDisposable
 	{
 		Assert.Null(await Run("SET ByName=TRUE", "SET PivotColumn=" + pivot, "SET ValueColumn=" + value, "SET Aggregation=" + aggregation, "RUN Pivot"));
 
-		Assert.Equal(1, Current.AeQxxj);
+		Assert.Equal(1, Current.RowCount);
 		Assert.Equal(cells, Row(Current, 0));
 	}
 
@@ -170,7 +170,7 @@ public class EngineTests : IDisposable
 		DateTime last = end.Contains("(Sun)") ? today.AddDays(-dow - 1) : today.AddDays(dow == 0 ? -7 : -dow);
 		var expected = period == "Month" ? Enumerable.Range(-count, count).Select(m => first.AddMonths(m))
 			: Enumerable.Range(-6, 7).Select(d => last.AddDays(d));
-		Assert.Equal(expected.Select(d => d.ToString("yyyy-MM-dd")), Current.AeyB4k.Values.Skip(1).Take(expected.Count()));
+		Assert.Equal(expected.Select(d => d.ToString("yyyy-MM-dd")), Current.ColumnNames.Values.Skip(1).Take(expected.Count()));
 	}
 
 	[Theory]
@@ -185,7 +185,7 @@ public class EngineTests : IDisposable
 	{
 		Assert.Null(await Run(lines.Split('|').Prepend("FUNCTION Sort").Append("RUN Sort").ToArray()));
 
-		Assert.Equal(order, string.Join(",", Enumerable.Range(0, Current.AeQxxj).Select(r => Current.AeYgb(0)[r] + Current.AeYgb(1)[r])));
+		Assert.Equal(order, string.Join(",", Enumerable.Range(0, Current.RowCount).Select(r => Current.GetColumnAsStrings(0)[r] + Current.GetColumnAsStrings(1)[r])));
 	}
 
 	[Theory]
@@ -198,7 +198,7 @@ public class EngineTests : IDisposable
 		Assert.Null(await Run("SET Insert=TRUE", "SET " + target, after ? "SET InsertAfter=TRUE" : "", "SET InsertName=Note", "RUN Arrange"));
 
 		Assert.Equal(headers, Headers(Current));
-		Assert.Equal(5, Current.AeQxxj);
+		Assert.Equal(5, Current.RowCount);
 	}
 
 	[Theory]
@@ -214,7 +214,7 @@ public class EngineTests : IDisposable
 
 		Assert.Equal(aeCore.AeStrings[entry] + detail, err);
 		Assert.Equal("Country|Clicks|Date", Headers(Current));
-		Assert.Equal(5, Current.AeQxxj);
+		Assert.Equal(5, Current.RowCount);
 	}
 
 	[Fact]
@@ -223,7 +223,7 @@ public class EngineTests : IDisposable
 		string err = await Run("SET Matches=Keep", "SET Rule=Country ♦ does not match ♦ [", "RUN Filter");
 
 		Assert.StartsWith(aeCore.AeStrings[352], err);
-		Assert.Equal(5, Current.AeQxxj);
+		Assert.Equal(5, Current.RowCount);
 	}
 
 	[Theory]
@@ -291,7 +291,7 @@ public class EngineTests : IDisposable
 	{
 		var record = new aeQueryRecord { Function = "RUN Nobody.Export" };
 
-		var result = await q.Aeq7k5k(record, new CancellationTokenSource());
+		var result = await q.RunAsync(record, new CancellationTokenSource());
 
 		Assert.Equal(aeCore.AeStrings[91] + "Nobody", result.Status);
 		Assert.Equal("RUN Nobody.Export", result.Function);
@@ -339,7 +339,7 @@ public class EngineTests : IDisposable
 		Assert.Equal(new double?[] { 12.5 }, list.GetValuesAsNumbers(0, new List<int> { 1 }));
 		var table = new aeTable();
 		table.addColumn(prices, "Price");
-		Assert.Equal(new double?[] { -1.5, 12.5, 3 }, table.AeVgQ(0));
-		Assert.Equal(new double?[] { 12.5 }, table.Aejq2x(0, new List<int> { 1 }));
+		Assert.Equal(new double?[] { -1.5, 12.5, 3 }, table.GetColumnAsNumbers(0));
+		Assert.Equal(new double?[] { 12.5 }, table.GetValuesAsNumbers(0, new List<int> { 1 }));
 	}
 }

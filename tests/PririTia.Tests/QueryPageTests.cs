@@ -100,7 +100,7 @@ public class QueryPageTests
 		var table = new aeTable();
 		table.addColumn(["a", "b", "c"], "Page");
 		table.addColumn([3, 2, 1], "Clicks");
-		core.AeHelper.Ae6qXJV["ᴁ Current Table"] = table;
+		core.AeHelper.Tables["ᴁ Current Table"] = table;
 		DateTime before = DateTime.Now;
 
 		await Select(app, "top.csv");
@@ -182,7 +182,7 @@ public class QueryPageTests
 		table.addColumn(["x<y", "b", "c", "d"], "Name");
 		table.addColumn([-1234567, 0.00001234, 3e9, 1234.5678], "Value");
 		table.addColumn([new DateTime(2024, 5, 6), null, null, null], "Day");
-		core.AeHelper.Ae6qXJV["ᴁ Current Table"] = table;
+		core.AeHelper.Tables["ᴁ Current Table"] = table;
 
 		await app.InvokeAsync(() => Page(app).AevBw());
 		Assert.Equal("Value", app.Find("#sheetgrid #B1").TextContent);
@@ -192,7 +192,7 @@ public class QueryPageTests
 		Assert.Equal(51, app.FindAll("#sheetgrid tr").Count);
 		await app.InvokeAsync(() => Page(app).AeyK5b());
 		Assert.Empty(app.FindAll("#sheetgrid"));
-		Assert.Equal(0, core.AeHelper.Ae6qXJV["ᴁ Current Table"].AeQxxj);
+		Assert.Equal(0, core.AeHelper.Tables["ᴁ Current Table"].RowCount);
 
 		await app.InvokeAsync(() => { core.AeReadyFlag(g[66] + "boom"); return core.AeRefreshQueryPage(); });
 		Assert.Contains("background-color:" + g[1291], app.Find("select").GetAttribute("style"));

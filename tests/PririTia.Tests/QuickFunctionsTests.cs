@@ -15,7 +15,7 @@ public class QuickFunctionsTests
 	sealed class Window : IDisposable
 	{
 		public BunitContext Ctx = TestHost.Context();
-		public Aeqkwz Engine;
+		public aeQuery Engine;
 		public PopupWindow Popup;
 		public aeQueryRecord Record;
 		public IRenderedComponent<MainRouter> App;
@@ -57,8 +57,8 @@ public class QuickFunctionsTests
 		public string Column(string header)
 		{
 			var t = Table;
-			int c = t.AeyB4k.First(h => h.Value == header).Key;
-			return t.Ae1gwb[c] == 1 ? string.Join(",", t.Ae8qQz8q[c]) : string.Join(",", t.AeW3k0z[c]);
+			int c = t.ColumnNames.First(h => h.Value == header).Key;
+			return t.ColumnTypes[c] == 1 ? string.Join(",", t.StringColumns[c]) : string.Join(",", t.NumberColumns[c]);
 		}
 
 		// Pivot on Country, keep "Query <> b", sort by "us" descending, top 2: the choices the window offers for each function.
@@ -115,7 +115,7 @@ public class QuickFunctionsTests
 
 		w.Click(w.Page.Find("button.ae-button-refresh"));
 
-		Assert.Equal(new[] { "Query", "us", "uk" }, w.Table.AeyB4k.Values);
+		Assert.Equal(new[] { "Query", "us", "uk" }, w.Table.ColumnNames.Values);
 		Assert.Equal("d,c", w.Column("Query"));
 		Assert.Equal("6,5", w.Column("us"));
 		Assert.Equal(",", w.Column("uk"));
@@ -222,7 +222,7 @@ public class QuickFunctionsTests
 
 		Assert.Empty(w.Items(0));
 		Assert.Equal(new[] { "us" + S + g[135] + S + g[312] }, w.Items(2));
-		Assert.Equal(new[] { "us", "uk" }, w.Table.AeyB4k.Values);
+		Assert.Equal(new[] { "us", "uk" }, w.Table.ColumnNames.Values);
 		Assert.Equal("15", w.Column("us"));
 		Assert.Equal("6", w.Column("uk"));
 	}
@@ -254,7 +254,7 @@ public class QuickFunctionsTests
 		w.Click(w.Page.FindAll("button.ae-button-delete")[0]);
 		Assert.Equal(new[] { "Query", "Clicks" }, w.Items(0));
 		w.Click(w.Page.Find("button.ae-button-refresh"));
-		Assert.Equal(new[] { "Query", "Clicks" }, w.Table.AeyB4k.Values);
+		Assert.Equal(new[] { "Query", "Clicks" }, w.Table.ColumnNames.Values);
 
 		w.Page.Find("input[value=SORT]").Change(true);
 		w.Idle();
@@ -262,7 +262,7 @@ public class QuickFunctionsTests
 		w.Click(w.Item("A (Query)"), false);
 		w.Click(w.Item("C (Clicks)"), false);
 		w.Click(w.Page.Find("button.ae-button-refresh"));
-		Assert.Equal(new[] { "Clicks", "Country", "Query" }, w.Table.AeyB4k.Values);
+		Assert.Equal(new[] { "Clicks", "Country", "Query" }, w.Table.ColumnNames.Values);
 	}
 
 	[Fact]
@@ -292,7 +292,7 @@ public class QuickFunctionsTests
 		w.Idle();
 		Assert.Equal(new[] { "A (Query)" }, w.Items(0));
 		w.Click(w.Page.Find("button.ae-button-refresh"));
-		Assert.Equal(new[] { "Query", "us", "uk" }, w.Table.AeyB4k.Values);
+		Assert.Equal(new[] { "Query", "us", "uk" }, w.Table.ColumnNames.Values);
 
 		w.Page.Find("input[type=checkbox]").Change(true);
 		w.Idle();

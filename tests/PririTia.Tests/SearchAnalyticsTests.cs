@@ -102,7 +102,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	// New Query up to the Quick Functions window: the window opens, the query is chosen and OK runs it.
 	Task<aeQueryRecord> ChosenQuery(DateTime start, DateTime end)
 	{
-		var run = core.AeHelper.AeYx(core.AeMenuItems[0].Id, new CancellationTokenSource());
+		var run = core.AeHelper.RunAsync(core.AeMenuItems[0].Id, new CancellationTokenSource());
 		Opened(g[1162]);
 		ChooseQuery(start, end);
 		Click("OK");
@@ -135,7 +135,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	public async Task NewQueryRunsTheWindowsQueryAndQuickFunctionsWriteItsRowsToTheKeptQuerysFile()
 	{
 		DateTime end = DateTime.Today.AddDays(-3), start = end.AddDays(-6);
-		var run = core.AeHelper.AeYx(core.AeMenuItems[0].Id, new CancellationTokenSource());
+		var run = core.AeHelper.RunAsync(core.AeMenuItems[0].Id, new CancellationTokenSource());
 		Opened(g[1162]);
 
 		var selects = page.FindAll("select");
@@ -145,7 +145,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		ChooseQuery(start, end);
 		Click("OK");
 		Opened(g[88]);
-		Assert.Equal(new[] { "Query", "Device", "Clicks", "Impressions" }, core.AeHelper.Tables["ᴁ Current Table"].AeyB4k.Values);
+		Assert.Equal(new[] { "Query", "Device", "Clicks", "Impressions" }, core.AeHelper.Tables["ᴁ Current Table"].ColumnNames.Values);
 		var record = await ShapeAsync(run);
 
 		Assert.Equal(aeCore.AeOk, record.Status);
@@ -192,7 +192,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	public async Task CancelEndsTheNewQueryWithNothingStored()
 	{
 		int kept = (await core.DatabaseService.GetQueriesAsync()).Count;
-		var run = core.AeHelper.AeYx(core.AeMenuItems[0].Id, new CancellationTokenSource());
+		var run = core.AeHelper.RunAsync(core.AeMenuItems[0].Id, new CancellationTokenSource());
 		Opened(g[1162]);
 		Click("Cancel");
 
@@ -210,7 +210,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		var kept = await ShapeAsync(ChosenQuery(start, end));
 		File.Delete(kept.Aeq6vV4q);
 
-		var run = core.AeHelper.Aeq7k5k(kept, new CancellationTokenSource());
+		var run = core.AeHelper.RunAsync(kept, new CancellationTokenSource());
 		Opened(g[1162]);
 		string Selected(int i) => page.FindAll("select")[i].QuerySelector("option[selected]")?.TextContent;
 		Assert.Equal(account, Selected(0));
@@ -235,7 +235,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	public async Task AnAccountGivenAsValueLoadsItsOwnSitesAndIsTheQuerysAccount()
 	{
 		await StoreAccountAsync("analyst@example.com");
-		var run = core.AeHelper.AeYx(core.AeMenuItems[0].Id, new CancellationTokenSource());
+		var run = core.AeHelper.RunAsync(core.AeMenuItems[0].Id, new CancellationTokenSource());
 		Opened(g[1162]);
 		Assert.Equal(new[] { "sc-domain:example.org" }, page.FindAll("select")[1].QuerySelectorAll("option").Select(o => o.TextContent));
 
@@ -252,7 +252,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	[Fact]
 	public async Task FieldsAreListedOnceAndRemovedAndASortRuleOrdersTheFetchedRows()
 	{
-		var run = core.AeHelper.AeYx(core.AeMenuItems[0].Id, new CancellationTokenSource());
+		var run = core.AeHelper.RunAsync(core.AeMenuItems[0].Id, new CancellationTokenSource());
 		Opened(g[1162]);
 		Pick(Site);
 		foreach (string field in new[] { "Query", "Page", "Query" }) Pick(field);
@@ -268,7 +268,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		Opened(g[88]);
 		Assert.Contains(g[1624] + g[1666] + " clicks", core.AeHelper.CurrentRecord.Function);
 		var table = core.AeHelper.Tables["ᴁ Current Table"];
-		var clicks = table.AeW3k0z[table.AeyB4k.Single(h => h.Value == "Clicks").Key];
+		var clicks = table.NumberColumns[table.ColumnNames.Single(h => h.Value == "Clicks").Key];
 		Assert.True(clicks.Length > 1);
 		Assert.Equal(clicks.Order(), clicks);
 		Click("Cancel");
@@ -278,7 +278,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	[Fact]
 	public async Task CancelLoginStopsTheSignInAndKeepsTheAccounts()
 	{
-		var run = core.AeHelper.AeYx(core.AeMenuItems[0].Id, new CancellationTokenSource());
+		var run = core.AeHelper.RunAsync(core.AeMenuItems[0].Id, new CancellationTokenSource());
 		Opened(g[1162]);
 		page.Find("button[title=add]").Click();
 		page.WaitForAssertion(() => Assert.StartsWith(google.BaseUrl + "/o/oauth2/v2/auth?", page.Find("input.e-input").GetAttribute("value")), TimeSpan.FromSeconds(10));

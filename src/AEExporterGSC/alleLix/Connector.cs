@@ -268,11 +268,11 @@ internal partial class Connector
     private async Task<string> Ae6bvB(string format, DateTime referenceDate, CancellationTokenSource cts)
     {
         if (cts.IsCancellationRequested) return null;
-        var fixedStart = AeQZGx.Ae8qqx0b(aeCore.AeStrings[99]);
-        var relativeStart = AeQZGx.Ae8qqx0b(aeCore.AeStrings[100]);
-        var startSetting = AeQZGx.Ae8qqx0b(aeCore.AeStrings[101], format);
+        var fixedStart = AeQZGx.GetString(aeCore.AeStrings[99]);
+        var relativeStart = AeQZGx.GetString(aeCore.AeStrings[100]);
+        var startSetting = AeQZGx.GetString(aeCore.AeStrings[101], format);
         
-        if(string.IsNullOrEmpty(startSetting)) startSetting = AeQZGx.Ae8qqx0b(aeCore.AeStrings[102], format);
+        if(string.IsNullOrEmpty(startSetting)) startSetting = AeQZGx.GetString(aeCore.AeStrings[102], format);
         if (!string.IsNullOrEmpty(fixedStart)) return fixedStart;
         
         if (!string.IsNullOrEmpty(relativeStart))
@@ -393,7 +393,7 @@ internal partial class Connector
         {
             if (startSetting.Contains(aeCore.AeStrings[66]))
             {
-                return await AeQZGx.Ae2xVW(startSetting, "yyyy-MM-dd", cts);
+                return await AeQZGx.ResolveReferenceAsync(startSetting, "yyyy-MM-dd", cts);
             }
             else return startSetting;
         }
@@ -405,10 +405,10 @@ internal partial class Connector
     {
         if (cts.IsCancellationRequested) return null;
         var today = DateTime.Today;
-        string fixedEnd = AeQZGx.Ae8qqx0b(aeCore.AeStrings[117]);
-        var relativeEnd = AeQZGx.Ae8qqx0b(aeCore.AeStrings[118]); 
-        var endSetting = AeQZGx.Ae8qqx0b(aeCore.AeStrings[119], format);
-        if (string.IsNullOrEmpty(endSetting)) endSetting = AeQZGx.Ae8qqx0b(aeCore.AeStrings[120], format);
+        string fixedEnd = AeQZGx.GetString(aeCore.AeStrings[117]);
+        var relativeEnd = AeQZGx.GetString(aeCore.AeStrings[118]); 
+        var endSetting = AeQZGx.GetString(aeCore.AeStrings[119], format);
+        if (string.IsNullOrEmpty(endSetting)) endSetting = AeQZGx.GetString(aeCore.AeStrings[120], format);
       
         if (!string.IsNullOrEmpty(fixedEnd)) return fixedEnd;
         
@@ -524,7 +524,7 @@ internal partial class Connector
         {
             if (endSetting.Contains(aeCore.AeStrings[66]))
             {
-                return await AeQZGx.Ae2xVW(endSetting, "yyyy-MM-dd", cts);
+                return await AeQZGx.ResolveReferenceAsync(endSetting, "yyyy-MM-dd", cts);
             }
             else return endSetting;
         }

@@ -265,7 +265,7 @@ public partial class QuickFunctions : ComponentBase
 
             await Aex8bZ();
             await AeJKX(cts);
-            await AeqYBz.Engine.Aex6q4q(cts);
+            await AeqYBz.Engine.PrepareViewAsync(cts);
             val = null;
             edited = null;
         }
@@ -294,7 +294,7 @@ public partial class QuickFunctions : ComponentBase
         }
         await Ae1x5qJ();
         await AeJKX(cts);
-        await AeqYBz.Engine.Aex6q4q(cts);
+        await AeqYBz.Engine.PrepareViewAsync(cts);
     }
 
     private Task OnFilterByNameChanged(ChangeEventArgs args) => Ae7x1j0v(args);

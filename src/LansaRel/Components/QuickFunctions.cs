@@ -110,7 +110,7 @@ namespace PririTia
 
             await AeJB2x();
             await AeJKX(dataScope.LinkedSource);
-            await AeqYBz.Engine.Aex6q4q(dataScope.LinkedSource);
+            await AeqYBz.Engine.PrepareViewAsync(dataScope.LinkedSource);
         }
 
         private Task OnPivotAggregationSelected(SelectEventArgs<string>? args) => ListFilterFunctionChanged(args);
@@ -129,7 +129,7 @@ namespace PririTia
                 using var dataScope = new OperationScope(AeqYBz.CancellationSource);
                 await Ae1x5qJ();
                 await AeJKX(dataScope.LinkedSource);
-                await AeqYBz.Engine.Aex6q4q(dataScope.LinkedSource);
+                await AeqYBz.Engine.PrepareViewAsync(dataScope.LinkedSource);
             }
             catch (Exception ex)
             {

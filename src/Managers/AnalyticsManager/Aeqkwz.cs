@@ -6,16 +6,16 @@ using System.Threading.Tasks;
 
 namespace PririTia
 {
-    public partial class Aeqkwz
+    public partial class aeQuery
     {
-        internal async Task<string> Ae0y6g7w(string dateFormat, CancellationTokenSource cts)
+        internal async Task<string> GetEndDateTextAsync(string dateFormat, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
-            string endDate = Ae8qqx0b(aeCore.AeStrings[117]);
-            string endPeriod = Ae8qqx0b(aeCore.AeStrings[118]);
-            string endReference = Ae8qqx0b(aeCore.AeStrings[119], dateFormat);
+            string endDate = GetString(aeCore.AeStrings[117]);
+            string endPeriod = GetString(aeCore.AeStrings[118]);
+            string endReference = GetString(aeCore.AeStrings[119], dateFormat);
             if (string.IsNullOrEmpty(endReference))
-                endReference = Ae8qqx0b(aeCore.AeStrings[120], dateFormat);
+                endReference = GetString(aeCore.AeStrings[120], dateFormat);
 
             if (!string.IsNullOrEmpty(endDate))
             {
@@ -55,20 +55,20 @@ namespace PririTia
             {
                 if (endReference.Contains('!'))
                 {
-                    return await Ae2xVW(endReference, aeCore.AeStrings[115], cts);
+                    return await ResolveReferenceAsync(endReference, aeCore.AeStrings[115], cts);
                 }
                 return endReference;
             }
             return aeCore.AeStrings[116];
         }
-        internal void Ae6wKw(ref string startDate, ref string endDate, string dateFormat)
+        internal void CompleteDateRange(ref string startDate, ref string endDate, string dateFormat)
         {
             try
             {
                 if (dateFormat.Contains(aeCore.AeStrings[121]) && dateFormat.Contains(aeCore.AeStrings[122]) && dateFormat.Contains(aeCore.AeStrings[123]) && (startDate.Length == 0 || dateFormat.Length == startDate.Length) && (endDate.Length == 0 || dateFormat.Length == endDate.Length) && (startDate.Length == 0 || endDate.Length == 0))
                 {
-                    string lengthText = Ae8qqx0b(aeCore.AeStrings[124]);
-                    string lengthUnit = Ae8qqx0b(aeCore.AeStrings[125]);
+                    string lengthText = GetString(aeCore.AeStrings[124]);
+                    string lengthUnit = GetString(aeCore.AeStrings[125]);
                     int parsedYear = 0;
                     int parsedMonth = 0;
                     int parsedDay = 0;
@@ -128,14 +128,14 @@ namespace PririTia
             catch { }
         }
 
-        internal async Task<DateTime?> AeKqG(string dateFormat, CancellationTokenSource cts)
+        internal async Task<DateTime?> GetStartDateAsync(string dateFormat, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
-            string startDate = Ae8qqx0b(aeCore.AeStrings[99]);
-            string startPeriod = Ae8qqx0b(aeCore.AeStrings[100]);
-            string startReference = Ae8qqx0b(aeCore.AeStrings[101], dateFormat);
+            string startDate = GetString(aeCore.AeStrings[99]);
+            string startPeriod = GetString(aeCore.AeStrings[100]);
+            string startReference = GetString(aeCore.AeStrings[101], dateFormat);
             if (string.IsNullOrEmpty(startReference))
-                startReference = Ae8qqx0b(aeCore.AeStrings[102], dateFormat);
+                startReference = GetString(aeCore.AeStrings[102], dateFormat);
 
             if (!string.IsNullOrEmpty(startDate))
             {
@@ -175,21 +175,21 @@ namespace PririTia
             {
                 if (startReference.Contains('!'))
                 {
-                    string resolved = await Ae2xVW(startReference, aeCore.AeStrings[115], cts);
+                    string resolved = await ResolveReferenceAsync(startReference, aeCore.AeStrings[115], cts);
                     return DateTime.TryParseExact(resolved, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime resolvedDate) ? resolvedDate : (DateTime?)null;
                 }
                 return DateTime.TryParseExact(startReference, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime referenceDate) ? referenceDate : (DateTime?)null;
             }
             return null;
         }
-        internal async Task<DateTime?> AeV8jz(string dateFormat, CancellationTokenSource cts)
+        internal async Task<DateTime?> GetEndDateAsync(string dateFormat, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
-            string endDate = Ae8qqx0b(aeCore.AeStrings[117]);
-            string endPeriod = Ae8qqx0b(aeCore.AeStrings[118]);
-            string endReference = Ae8qqx0b(aeCore.AeStrings[119], dateFormat);
+            string endDate = GetString(aeCore.AeStrings[117]);
+            string endPeriod = GetString(aeCore.AeStrings[118]);
+            string endReference = GetString(aeCore.AeStrings[119], dateFormat);
             if (string.IsNullOrEmpty(endReference))
-                endReference = Ae8qqx0b(aeCore.AeStrings[120], dateFormat);
+                endReference = GetString(aeCore.AeStrings[120], dateFormat);
 
             if (!string.IsNullOrEmpty(endDate))
             {
@@ -229,21 +229,21 @@ namespace PririTia
             {
                 if (endReference.Contains('!'))
                 {
-                    string resolved = await Ae2xVW(endReference, aeCore.AeStrings[115], cts);
+                    string resolved = await ResolveReferenceAsync(endReference, aeCore.AeStrings[115], cts);
                     return DateTime.TryParseExact(resolved, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime resolvedDate) ? resolvedDate : (DateTime?)null;
                 }
                 return DateTime.TryParseExact(endReference, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime referenceDate) ? referenceDate : (DateTime?)null;
             }
             return null;
         }
-        internal void AeXV7y(ref DateTime? startDate, ref DateTime? endDate, string dateFormat)
+        internal void CompleteDateRange(ref DateTime? startDate, ref DateTime? endDate, string dateFormat)
         {
             try
             {
                 if (dateFormat.Contains(aeCore.AeStrings[121]) && dateFormat.Contains(aeCore.AeStrings[122]) && dateFormat.Contains(aeCore.AeStrings[123]) && (startDate == null || endDate == null))
                 {
-                    string lengthText = Ae8qqx0b(aeCore.AeStrings[124]);
-                    string lengthUnit = Ae8qqx0b(aeCore.AeStrings[125]);
+                    string lengthText = GetString(aeCore.AeStrings[124]);
+                    string lengthUnit = GetString(aeCore.AeStrings[125]);
                     if (int.TryParse(lengthText, out int length))
                     {
                         if (startDate is DateTime)

@@ -11,14 +11,13 @@ using Microsoft.Maui.Storage;
 
 namespace PririTia
 {
-    public partial class Aeqkwz
+    public partial class aeQuery
     {
         /// <summary>
         /// Runs a "connector.command" string through the named connector and keeps a returned table as the current table.
         /// </summary>
         /// <returns>Error or status message, or null</returns>
-        private Task<string> Ae7jKg(bool flag, string command, CancellationTokenSource cts) => AeVqpa(flag, command, cts);
-        public async Task<string> AeVqpa(bool flag, string command, CancellationTokenSource cts)
+        public async Task<string> RunConnectorMethodAsync(bool stopOnError, string command, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
 
@@ -31,8 +30,8 @@ namespace PririTia
 
             try
             {
-                string[] x = command.Split('.');
-                string connector = x[0];
+                string[] parts = command.Split('.');
+                string connector = parts[0];
                 string connectorName = "aeConnector" + connector;
 
                 if (!aeCore.AeExtensionList.Contains(connectorName))
@@ -41,21 +40,21 @@ namespace PririTia
                 }
                 else
                 { 
-                    if (!x[1].StartsWith("ᴁ"))
+                    if (!parts[1].StartsWith("ᴁ"))
                     {
-                        string method = aeCore.AeStrings[242] + x[1];
-                        Type t = Type.GetType(aeCore.AeStrings[35] + connectorName + aeCore.AeStrings[36]);
+                        string method = aeCore.AeStrings[242] + parts[1];
+                        Type connectorType = Type.GetType(aeCore.AeStrings[35] + connectorName + aeCore.AeStrings[36]);
                         try
                         {
-                            object o = Activator.CreateInstance(t, this);
-                            object r = await ((dynamic)o).AejVz(method, connectorName, cts);
-                            if (r is aeTable)
+                            object connectorInstance = Activator.CreateInstance(connectorType, this);
+                            object answer = await ((dynamic)connectorInstance).AejVz(method, connectorName, cts);
+                            if (answer is aeTable)
                             {
-                                Ae6qXJV["ᴁ Current Table"] = (aeTable)r;
-                                aeTable table = Ae6qXJV["ᴁ Current Table"];
-                                if (table.AeyB4k.Count == 1 && table.Aeg7v3q(0) == 1 && (table.Aeq7jvB(0) == aeCore.AeStrings[243] || table.Aeq7jvB(0) == aeCore.AeStrings[51]))
+                                Tables["ᴁ Current Table"] = (aeTable)answer;
+                                aeTable table = Tables["ᴁ Current Table"];
+                                if (table.ColumnNames.Count == 1 && table.GetColumnType(0) == 1 && (table.GetColumnName(0) == aeCore.AeStrings[243] || table.GetColumnName(0) == aeCore.AeStrings[51]))
                                 {
-                                    string[] row = table.Ae8qQz8q[0];
+                                    string[] row = table.StringColumns[0];
                                     if (row.Length == 1)
                                     {
                                         if ((row[0] != null) && row[0].StartsWith("!"))
@@ -65,13 +64,13 @@ namespace PririTia
                                     }
                                 }
                             }
-                            else if (r is object[])
+                            else if (answer is object[])
                             {
-                                Ae6qXJV["ᴁ Current Table"] = new aeTable(r);
-                                aeTable table = Ae6qXJV["ᴁ Current Table"];
-                                if (table.AeyB4k.Count == 1 && table.Aeg7v3q(0) == 1 && (table.Aeq7jvB(0) == aeCore.AeStrings[243] || table.Aeq7jvB(0) == aeCore.AeStrings[51]))
+                                Tables["ᴁ Current Table"] = new aeTable(answer);
+                                aeTable table = Tables["ᴁ Current Table"];
+                                if (table.ColumnNames.Count == 1 && table.GetColumnType(0) == 1 && (table.GetColumnName(0) == aeCore.AeStrings[243] || table.GetColumnName(0) == aeCore.AeStrings[51]))
                                 {
-                                    string[] row = table.Ae8qQz8q[0];
+                                    string[] row = table.StringColumns[0];
                                     if (row.Length == 1)
                                     {
                                         if ((row[0] != null) && row[0].StartsWith("!"))
@@ -81,15 +80,15 @@ namespace PririTia
                                     }
                                 }
                             }
-                            else if (r is string)
+                            else if (answer is string)
                             {
-                                string text = (string)r;
+                                string text = (string)answer;
                                 if (text.StartsWith("!")) result = text;
                                 else result = "!Error " + aeCore.AeStrings[244] + text;
                             }
                             else
                             {
-                                if (r != null)
+                                if (answer != null)
                                     result = aeCore.AeStrings[245];
                                 else
                                     result = null;
@@ -111,13 +110,13 @@ namespace PririTia
         }
 
         // The answers of the last popup window.
-        private List<string> Ae2yyx;
-        public Task<List<string>> Ae4kV7v(string url, List<string> items, double width, double height, CancellationTokenSource cts) => AejR9n(url, items, width, height, cts);
-        public async Task<List<string>> AejR9n(string url, List<string> items, double width, double height, CancellationTokenSource cts)
+        private List<string> PopupAnswers;
+        public Task<List<string>> Ae4kV7v(string url, List<string> items, double width, double height, CancellationTokenSource cts) => OpenPopupAsync(url, items, width, height, cts);
+        public async Task<List<string>> OpenPopupAsync(string url, List<string> items, double width, double height, CancellationTokenSource cts)
         {
             if (!aeCore.AirEnabled) await AsyncHelpers.GetAwaiter(aeCore.AeSyncContext);
 
-            PopupWindow b = null;
+            PopupWindow popup = null;
             try
             {
                 try
@@ -145,14 +144,14 @@ namespace PririTia
                     }
 
                     if (items == null)
-                        b = new PopupWindow(this, url, new List<string>(), cts);
+                        popup = new PopupWindow(this, url, new List<string>(), cts);
                     else
-                        b = new PopupWindow(this, url, items, cts);
+                        popup = new PopupWindow(this, url, items, cts);
 
 
-                    aeCore.AeWindowQueue.TryAdd(url, b);
-                    var w = new Microsoft.Maui.Controls.Window(b);
-                    w.Destroying += AeBG1z;
+                    aeCore.AeWindowQueue.TryAdd(url, popup);
+                    var w = new Microsoft.Maui.Controls.Window(popup);
+                    w.Destroying += OnPopupWindowDestroying;
                     w.MinimumWidth = width;
                     w.MaximumWidth = width;
                     w.MinimumHeight = height;
@@ -170,9 +169,9 @@ namespace PririTia
                         w.MaximumHeight = double.PositiveInfinity;
                     });
 
-                    await b.ClosedSignal.WaitAsync(cts.Token);
+                    await popup.ClosedSignal.WaitAsync(cts.Token);
                     if (!aeCore.AirEnabled) await AsyncHelpers.GetAwaiter(aeCore.AeSyncContext);
-                    Ae2yyx = b.Answers;
+                    PopupAnswers = popup.Answers;
                 }
                 catch { }
             }
@@ -180,9 +179,9 @@ namespace PririTia
             {
                 if (!aeCore.AirEnabled) await AsyncHelpers.GetAwaiter(aeCore.AeSyncContext);
                 // A later window of the same address (a reloaded page's) has taken this one's place: its entries stay.
-                if (b != null && (!aeCore.AeWindowQueue.TryGetValue(url, out var own) || own == b))
+                if (popup != null && (!aeCore.AeWindowQueue.TryGetValue(url, out var own) || own == popup))
                 {
-                    Ae2yyx = b.Answers;
+                    PopupAnswers = popup.Answers;
                     try
                     {
                         if (aeCore.AeMauiWindowQueue.ContainsKey(url))
@@ -196,10 +195,10 @@ namespace PririTia
                 }
             }
 
-            return Ae2yyx;
+            return PopupAnswers;
         }
 
-        public async Task<string> Ae0Q8q(CancellationTokenSource cts)
+        public async Task<string> PickFolderAsync(CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
             if (!aeCore.AirEnabled) await AsyncHelpers.GetAwaiter(aeCore.AeSyncContext);
@@ -214,23 +213,23 @@ namespace PririTia
             return s;
         }
 
-        public static Task<string> Ae1w1g6q(List<string> filelist, CancellationTokenSource cts) => aeCore.AeStaticRef.AeHelper.AetY2g(filelist, cts);
-        public async Task<string> AetY2g(List<string> filelist, CancellationTokenSource cts)
+        public static Task<string> PickFileWithHelperAsync(List<string> extensions, CancellationTokenSource cts) => aeCore.AeStaticRef.AeHelper.PickFileAsync(extensions, cts);
+        public async Task<string> PickFileAsync(List<string> extensions, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
             if (!aeCore.AirEnabled) await AsyncHelpers.GetAwaiter(aeCore.AeSyncContext);
-            List<string> extP=new List<string>();
-            List<string> extM=new List<string>();
-            foreach (string i in filelist)
+            List<string> windowsExtensions=new List<string>();
+            List<string> macExtensions=new List<string>();
+            foreach (string i in extensions)
             {
-                extP.Add("."+i);
-                extM.Add(i);
+                windowsExtensions.Add("."+i);
+                macExtensions.Add(i);
             }
             var customFileType = new FilePickerFileType(
                 new Dictionary<DevicePlatform, IEnumerable<string>>
                 {
-                    { DevicePlatform.WinUI, extP.ToArray() },
-                    { DevicePlatform.MacCatalyst, extM.ToArray() }
+                    { DevicePlatform.WinUI, windowsExtensions.ToArray() },
+                    { DevicePlatform.MacCatalyst, macExtensions.ToArray() }
                 });
 
             PickOptions options = new()

@@ -10,14 +10,11 @@ namespace PririTia
     /// <summary>
     /// Provides methods for running queries, applying their pivot and output steps, and managing query parameters.
     /// </summary>
-    public partial class Aeqkwz
+    public partial class aeQuery
     {
 
         #region Entry Point
         internal aeQueryRecord QueryRecord;
-        internal aeQueryRecord AegG9q { get => CurrentRecord; set => CurrentRecord = value; }
-        internal aeQueryRecord Ae7yBw { get => CurrentRecord; set => CurrentRecord = value; }
-        internal aeQueryRecord CurrentQuery => CurrentRecord;
         internal aeQueryRecord CurrentRecord { get; set; }
         internal string QueryText { get; set; }
 
@@ -36,7 +33,6 @@ namespace PririTia
         /// <summary>
         /// Gets or sets the dictionary of named tables used for query execution.
         /// </summary>
-        internal Dictionary<string, aeTable> Ae6qXJV => Tables;
         internal Dictionary<string, aeTable> Tables { get; set; } = new Dictionary<string, aeTable>();
 
         internal int TableIndex = -1;
@@ -44,7 +40,6 @@ namespace PririTia
         /// Gets or sets a list of all non fatal warnings.
         /// </summary>
         internal List<string> Warnings = new List<string>();
-        private ICollection<string> AeX4yB => SectionNames;
         private List<string> SectionNames = new List<string>() { "Arrange", "Pivot", "Filter", "Sort", "Top", "WriteToTextFile" };
 
         /// <summary>
@@ -60,18 +55,15 @@ namespace PririTia
         /// <summary>
         /// Gets or sets the parameter values by name.
         /// </summary>
-        public Dictionary<string, object> Ae8wkG => ParameterData;
         public Dictionary<string, object> ParameterData { get; set; } = new Dictionary<string, object>();
 
         internal bool RunRequested = false;
-        internal string Ae3qXx0z { get => RunMessage; set => RunMessage = value; }
         internal string RunMessage = null;
 
-        internal Aeqkwz(aeCore ae)
+        internal aeQuery(aeCore ae)
         {
             Core = ae;
         }
-        internal Task<aeQueryRecord> AeYx(string ImportCmd, CancellationTokenSource cts) => RunAsync(ImportCmd, cts);
         internal async Task<aeQueryRecord> RunAsync(string ImportCmd, CancellationTokenSource cts)
         {
             var target = new aeQueryRecord();
@@ -91,7 +83,7 @@ namespace PririTia
             RunRequested = true;
 
             var cmds = new List<string>();
-            var lines = await Ae8y7j(ImportCmd, cmds, cts);
+            var lines = await RunConnectorCommandAsync(ImportCmd, cmds, cts);
             if (cts.IsCancellationRequested)
             {
                 target.Status = AeStrings[0];
@@ -108,7 +100,7 @@ namespace PririTia
             {
                 ParameterData.Clear();
                 ResetTables();
-                err = await Ae9jyB(lines, false, cts);
+                err = await RunScriptAsync(lines, false, cts);
                 if (cts.IsCancellationRequested)
                 {
                     await RefreshViewAsync(cts);
@@ -145,7 +137,6 @@ namespace PririTia
         /// will be terminated early.</param>
         /// <returns>A <see cref="aeQueryRecord"/> containing the results of the query. If the query is canceled, the
         /// returned record will have its <see cref="aeQueryRecord.Status"/> property set to a cancellation status.</returns>
-        internal Task<aeQueryRecord> Aeq7k5k(aeQueryRecord target, CancellationTokenSource cts) => RunAsync(target, cts);
         internal async Task<aeQueryRecord> RunAsync(aeQueryRecord target, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested)
@@ -174,7 +165,7 @@ namespace PririTia
                 return target;
             }
 
-            var lines = await Ae8y7j(ImportCmd, cmds, cts);
+            var lines = await RunConnectorCommandAsync(ImportCmd, cmds, cts);
             if (cts.IsCancellationRequested)
             {
                 target.Status = AeStrings[0];
@@ -191,7 +182,7 @@ namespace PririTia
             {
                 ParameterData.Clear();
                 ResetTables();
-                err = await Ae9jyB(lines, false, cts);
+                err = await RunScriptAsync(lines, false, cts);
                 if (cts.IsCancellationRequested)
                 {
                     await RefreshViewAsync(cts);
@@ -234,7 +225,6 @@ namespace PririTia
             return CurrentRecord;
         }
 
-        internal Task<aeQueryRecord> AevXY(aeQueryRecord target, CancellationTokenSource cts) => RunPivotAndWriteAsync(target, cts);
         internal async Task<aeQueryRecord> RunPivotAndWriteAsync(aeQueryRecord target, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) { target.Status = AeStrings[0]; return target; }
@@ -254,7 +244,7 @@ namespace PririTia
                 if (!string.IsNullOrEmpty(target.WriteToTextFile)) cmdList.Add(aeCore.AeSplitLines(target.WriteToTextFile));
                 foreach (var cmd in cmdList)
                 {
-                    err = await Ae9jyB(cmd, false, cts);
+                    err = await RunScriptAsync(cmd, false, cts);
                     if (cts.IsCancellationRequested && string.IsNullOrEmpty(err)) err = AeStrings[0];
                     if (!string.IsNullOrEmpty(err))
                     {
@@ -280,8 +270,6 @@ namespace PririTia
             return target;
         }
 
-        internal Task<bool> Aex6q4q(CancellationTokenSource cts) => PrepareViewAsync(cts);
-        internal Task<bool> RefreshAsync(CancellationTokenSource cts) => PrepareViewAsync(cts);
         internal async Task<bool> PrepareViewAsync(CancellationTokenSource cts)
         {
             if (aeCore.AeQueryParent != null)
@@ -304,7 +292,6 @@ namespace PririTia
             return false;
         }
 
-        internal void AeWVQ() => ResetTables();
         internal void ResetTables()
         {
             Tables.Clear();
@@ -313,30 +300,28 @@ namespace PririTia
         #endregion Entry Point
         #region Support
 
-        internal void Clone(aeTable source, aeTable target) => CopyTable(source, target);
-        internal void LoadTable(aeTable source, aeTable target) => CopyTable(source, target);
         internal void CopyTable(aeTable source, aeTable target)
         {
             target.Clear();
-            for (int c = 0, count = source.AeyB4k.Count; c < count; c++)
+            for (int c = 0, count = source.ColumnNames.Count; c < count; c++)
             {
-                if (source.Aeg7v3q(c) == 1)
+                if (source.GetColumnType(c) == 1)
                 {
-                    var strings = (string[])source.AeG0v8v(c).Clone();
-                    target.addColumn(strings, source.Aeq7jvB(c));
+                    var strings = (string[])source.GetStringColumn(c).Clone();
+                    target.addColumn(strings, source.GetColumnName(c));
                 }
-                else if (source.Aeg7v3q(c) == 2)
+                else if (source.GetColumnType(c) == 2)
                 {
-                    var values = (double?[])source.Ae7yjx(c).Clone();
-                    target.addColumn(values, source.Aeq7jvB(c));
+                    var values = (double?[])source.GetNumberColumn(c).Clone();
+                    target.addColumn(values, source.GetColumnName(c));
                 }
-                else if (source.Aeg7v3q(c) == 3)
+                else if (source.GetColumnType(c) == 3)
                 {
-                    var values = (DateTime?[])source.AeGVj(c).Clone();
-                    target.addColumn(values, source.Aeq7jvB(c));
+                    var values = (DateTime?[])source.GetDateColumn(c).Clone();
+                    target.addColumn(values, source.GetColumnName(c));
                 }
                 else
-                    target.AegQ3w(source.Aeq7jvB(c));
+                    target.addHeaderColumn(source.GetColumnName(c));
             }
         }
         #endregion
@@ -347,7 +332,6 @@ namespace PririTia
             return true;
         }
 
-        private void AeBG1z(object sender, EventArgs e) => OnPopupWindowDestroying(sender, e);
         private async void OnPopupWindowDestroying(object sender, EventArgs e)
         {
             try
@@ -365,7 +349,6 @@ namespace PririTia
             get { return aeCore.Ae7qxx7y; }
         }
 
-        private void Aekw7x() => KeepSystemParameters();
         private void KeepSystemParameters()
         {
             if (ParameterData != null)
@@ -386,7 +369,6 @@ namespace PririTia
         /// </summary>
         /// <param name="s">The declaration.</param>
         /// <returns>Always null.</returns>
-        private string Ae7qGxW(string s) => ParseParameterDeclaration(s);
         private string ParseParameterDeclaration(string s)
         {
             int i = s.IndexOf('=');
@@ -442,13 +424,13 @@ namespace PririTia
                         {
                             List<string> buf = new List<string>();
                             var table = Tables["ᴁ Current Table"];
-                            for (int col = 0, m = table.AeyB4k.Count; col < m; col++)
+                            for (int col = 0, m = table.ColumnNames.Count; col < m; col++)
                             {
-                                var txt = "{" + table.Aeq7jvB(col) + "}";
+                                var txt = "{" + table.GetColumnName(col) + "}";
                                 if (v.Contains(txt))
                                 {
                                     gotResult = true;
-                                    var strings = table.AeYgb(col);
+                                    var strings = table.GetColumnAsStrings(col);
                                     buf = strings.ToList();
                                     ParameterData.Remove(k);
                                     ParameterData.Add(k, buf);
@@ -495,7 +477,6 @@ namespace PririTia
         /// </summary>
         /// <param name="name"></param>
         /// <returns></returns>
-        internal string Ae8qqx0b(string name) => GetString(name);
         internal string GetString(string name)
         {
             if (ParameterData.TryGetValue(name, out object vA))
@@ -519,7 +500,6 @@ namespace PririTia
                 return string.Empty;
             }
         }
-        internal string Ae8qqx0b(string name, string format) => GetString(name, format);
         internal string GetString(string name, string format)
         {
             if (ParameterData.TryGetValue(name, out object vA))
@@ -546,7 +526,6 @@ namespace PririTia
             }
         }
 
-        internal bool AejWX(string name) => IsFlagSet(name);
         internal bool IsFlagSet(string name)
         {
             if (ParameterData.TryGetValue(name, out object vA))
@@ -559,13 +538,11 @@ namespace PririTia
             return false;
         }
 
-        internal bool Ae0bV8w(string name) => HasParameter(name);
         internal bool HasParameter(string name)   // Exist
         {
             return ParameterData.ContainsKey(name);
         }
 
-        internal int Aew8w3z(string name) => GetInt(name);
         internal int GetInt(string name)
         {
             if (ParameterData.TryGetValue(name, out object vA))
@@ -636,7 +613,6 @@ namespace PririTia
             }
         }
 
-        internal List<string> Ae8kj7j(string name) => GetStringList(name);
         internal List<string> GetStringList(string name)
         {
             if (ParameterData.TryGetValue(name, out object vA))
@@ -660,7 +636,6 @@ namespace PririTia
             }
         }
 
-        internal string AeK5yy(string name) => GetCsv(name);
         internal string GetCsv(string name)
         {
             if (ParameterData.TryGetValue(name, out object vA))
@@ -811,7 +786,7 @@ namespace PririTia
             {
                 if (dateText.Contains('!'))
                 {
-                    return await Ae2xVW(dateText, AeStrings[115], cts);
+                    return await ResolveReferenceAsync(dateText, AeStrings[115], cts);
                 }
                 return dateText;
             }

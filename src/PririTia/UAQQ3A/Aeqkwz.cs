@@ -7,75 +7,75 @@ using System.Threading.Tasks;
 
 namespace PririTia
 {
-    public partial class Aeqkwz
+    public partial class aeQuery
     {
         // The commands run, in order.
-        internal List<string> Aevv7w = new List<string>();
+        internal List<string> CommandLog = new List<string>();
 
-        private async Task<string> AeKyj(string AeQwGJ, bool Aeq6g4y2y, System.Threading.CancellationTokenSource cts)
+        private async Task<string> RunCommandAsync(string command, bool stopOnError, System.Threading.CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
             await Task.Delay(50);
 
-            Aevv7w.Add(AeQwGJ);
+            CommandLog.Add(command);
 
-            string AeqBXW = AeQwGJ;
-            if (AeqBXW.Contains('.')) AeqBXW = AeqBXW.Substring(0, AeqBXW.IndexOf('.'));
-            if (AeqBXW.Contains(',')) AeqBXW = AeqBXW.Substring(0, AeqBXW.IndexOf(','));
-            if (AeqBXW.Contains(' ')) AeqBXW = AeqBXW.Substring(0, AeqBXW.IndexOf(' '));
+            string functionName = command;
+            if (functionName.Contains('.')) functionName = functionName.Substring(0, functionName.IndexOf('.'));
+            if (functionName.Contains(',')) functionName = functionName.Substring(0, functionName.IndexOf(','));
+            if (functionName.Contains(' ')) functionName = functionName.Substring(0, functionName.IndexOf(' '));
 
             string err;
-            if (!AeX4yB.Contains(AeqBXW)) // plot/summary command
+            if (!SectionNames.Contains(functionName)) // plot/summary command
             {
-                err = await Ae7jKg(Aeq6g4y2y, AeQwGJ, cts);
+                err = await RunConnectorMethodAsync(stopOnError, command, cts);
                 if (cts.IsCancellationRequested && string.IsNullOrEmpty(err)) err = aeCore.AeStrings[0];      // OPERATION CANCELED BY USER.
             }
-            else if (AeqBXW.Equals(aeCore.AeStrings[233], StringComparison.OrdinalIgnoreCase)) err = await AeQzqJ(AeQwGJ, true, cts);                         // Sort
-            else if (AeqBXW.Equals(aeCore.AeStrings[234], StringComparison.OrdinalIgnoreCase)) err = await AewBV(AeQwGJ, true, cts);                     // Reverse
-            else if (AeqBXW.Equals(aeCore.AeStrings[235], StringComparison.OrdinalIgnoreCase)) err = await Ae6gkZ(AeQwGJ, true, cts);                         // Filter
-            else if (AeqBXW.Equals(aeCore.AeStrings[236], StringComparison.OrdinalIgnoreCase)) err = await Aeqq0jv(AeQwGJ, true, cts);        // ChangeType
-            else if (AeqBXW.Equals(aeCore.AeStrings[237], StringComparison.OrdinalIgnoreCase)) err = await Ae5qjXQ(AeQwGJ, true, cts);               // Manipulate
-            else if (AeqBXW.Equals(aeCore.AeStrings[238], StringComparison.OrdinalIgnoreCase)) err = await AeX5bg(AeQwGJ, true, cts);            // Table
+            else if (functionName.Equals(aeCore.AeStrings[233], StringComparison.OrdinalIgnoreCase)) err = await RunPivotAsync(command, true, cts);                         // Sort
+            else if (functionName.Equals(aeCore.AeStrings[234], StringComparison.OrdinalIgnoreCase)) err = await RunArrangeAsync(command, true, cts);                     // Reverse
+            else if (functionName.Equals(aeCore.AeStrings[235], StringComparison.OrdinalIgnoreCase)) err = await RunFilterAsync(command, true, cts);                         // Filter
+            else if (functionName.Equals(aeCore.AeStrings[236], StringComparison.OrdinalIgnoreCase)) err = await RunSortAsync(command, true, cts);        // ChangeType
+            else if (functionName.Equals(aeCore.AeStrings[237], StringComparison.OrdinalIgnoreCase)) err = await RunTopAsync(command, true, cts);               // Manipulate
+            else if (functionName.Equals(aeCore.AeStrings[238], StringComparison.OrdinalIgnoreCase)) err = await RunWriteToTextFileAsync(command, true, cts);            // Table
             else err = aeCore.AeStrings[239];        // This is not a valid command
 
             if (string.IsNullOrEmpty(err))
             {
-                aeTable AeQbxq = Ae6qXJV["ᴁ Current Table"];
-                aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[240] + AeQbxq.AeQxxj.ToString() + "/" + AeQbxq.AeyB4k.Count.ToString());
+                aeTable table = Tables["ᴁ Current Table"];
+                aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[240] + table.RowCount.ToString() + "/" + table.ColumnNames.Count.ToString());
             }
 
             return err;
         }
 
-        private string AeQ4xby(string p)
+        private string Arrange(string command)
         {
-            if (!Ae6qXJV.ContainsKey("ᴁ Current Table")) Ae6qXJV.Add("ᴁ Current Table", new aeTable(this));
+            if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
 
-            aeTable current = Ae6qXJV["ᴁ Current Table"];
+            aeTable current = Tables["ᴁ Current Table"];
 
-            if (Ae8wkG.ContainsKey(aeCore.AeStrings[247]))     // parameter Select
+            if (ParameterData.ContainsKey(aeCore.AeStrings[247]))     // parameter Select
             {
                 aeTable buf = new aeTable(this);
-                var ColumnDescriptions = current.AeyB4k;
-                var ColumnDataTypes = current.Ae1gwb;
+                var ColumnDescriptions = current.ColumnNames;
+                var ColumnDataTypes = current.ColumnTypes;
                 List<int> AeykJ = new List<int>();
-                int AeyUpV = current.AeyB4k.Count;
-                int AeyqR = current.AeQxxj;
+                int columnCount = current.ColumnNames.Count;
+                int rowCount = current.RowCount;
 
-                List<string> AeqbWK = Ae8kj7j(aeCore.AeStrings[248]);
-                bool hasmissed = AejWX(aeCore.AeStrings[260]);
-                foreach (string ii in AeqbWK)
+                List<string> names = GetStringList(aeCore.AeStrings[248]);
+                bool hasmissed = IsFlagSet(aeCore.AeStrings[260]);
+                foreach (string ii in names)
                 {
                     bool found = false;
-                    for (int j = 0; j < AeyUpV; j++)
+                    for (int j = 0; j < columnCount; j++)
                     {
                         if (ColumnDescriptions[j] == ii)
                         {
                             found = true;
-                            if (ColumnDataTypes[j] == 3) buf.addColumn(current.AeGVj(j), ii);
-                            else if (ColumnDataTypes[j] == 2) buf.addColumn(current.Ae7yjx(j), ii);
-                            else if (ColumnDataTypes[j] == 1) buf.addColumn(current.AeG0v8v(j), ii);
-                            else buf.AegQ3w(ii);
+                            if (ColumnDataTypes[j] == 3) buf.addColumn(current.GetDateColumn(j), ii);
+                            else if (ColumnDataTypes[j] == 2) buf.addColumn(current.GetNumberColumn(j), ii);
+                            else if (ColumnDataTypes[j] == 1) buf.addColumn(current.GetStringColumn(j), ii);
+                            else buf.addHeaderColumn(ii);
                         }
                     }
                     if (!found)
@@ -83,74 +83,74 @@ namespace PririTia
                         if (hasmissed) return aeCore.AeStrings[249] + ii;    // The Select index did not exist:
                         else
                         {
-                            buf.AegQ3w(ii);
+                            buf.addHeaderColumn(ii);
                         }
                     }
                 }
-                Ae6qXJV["ᴁ Current Table"] = buf;
+                Tables["ᴁ Current Table"] = buf;
             }
-            else if (Ae8wkG.ContainsKey(aeCore.AeStrings[250]))     // parameter Drop
+            else if (ParameterData.ContainsKey(aeCore.AeStrings[250]))     // parameter Drop
             {
-                if (Ae8wkG.ContainsKey(aeCore.AeStrings[251]))     // parameter Record
+                if (ParameterData.ContainsKey(aeCore.AeStrings[251]))     // parameter Record
                 {
                     aeTable buf = new aeTable(this);
-                    var ColumnDescriptions = current.AeyB4k;
-                    var ColumnDataTypes = current.Ae1gwb;
+                    var ColumnDescriptions = current.ColumnNames;
+                    var ColumnDataTypes = current.ColumnTypes;
 
-                    string AeKQJ = AeK5yy(aeCore.AeStrings[251]);     // parameter record
-                    if (!string.IsNullOrEmpty(AeKQJ))
+                    string letters = GetCsv(aeCore.AeStrings[251]);     // parameter record
+                    if (!string.IsNullOrEmpty(letters))
                     {
-                        string[] AeqMgZ = AeKQJ.Split(',');
-                        foreach (string ii in AeqMgZ)
+                        string[] letterList = letters.Split(',');
+                        foreach (string ii in letterList)
                         {
                             int i = aeCore.AeColumnToIndex(ii);
 
-                            if (i < current.AeyB4k.Count)
+                            if (i < current.ColumnNames.Count)
                             {
-                                if (ColumnDataTypes[i] == 1) buf.addColumn(current.AeG0v8v(i), ColumnDescriptions[i]);
-                                else if (ColumnDataTypes[i] == 2) buf.addColumn(current.Ae7yjx(i), ColumnDescriptions[i]);
-                                else if (ColumnDataTypes[i] == 3) buf.addColumn(current.AeGVj(i), ColumnDescriptions[i]);
-                                else buf.AegQ3w(ColumnDescriptions[i]);
+                                if (ColumnDataTypes[i] == 1) buf.addColumn(current.GetStringColumn(i), ColumnDescriptions[i]);
+                                else if (ColumnDataTypes[i] == 2) buf.addColumn(current.GetNumberColumn(i), ColumnDescriptions[i]);
+                                else if (ColumnDataTypes[i] == 3) buf.addColumn(current.GetDateColumn(i), ColumnDescriptions[i]);
+                                else buf.addHeaderColumn(ColumnDescriptions[i]);
                             }
                         }
                     }
 
-                    Ae6qXJV["ᴁ Current Table"] = buf;
+                    Tables["ᴁ Current Table"] = buf;
                 }
             }
-            else if (Ae8wkG.ContainsKey(aeCore.AeStrings[252]))     // parameter Order
+            else if (ParameterData.ContainsKey(aeCore.AeStrings[252]))     // parameter Order
             {
-                int AeyUpV = current.AeyB4k.Count;
-                var ColumnDescriptions = current.AeyB4k;
-                var ColumnDataTypes = current.Ae1gwb;
+                int columnCount = current.ColumnNames.Count;
+                var ColumnDescriptions = current.ColumnNames;
+                var ColumnDataTypes = current.ColumnTypes;
 
                 List<int> drops = new List<int>();
-                List<string> s = Ae8kj7j(aeCore.AeStrings[253]);
+                List<string> s = GetStringList(aeCore.AeStrings[253]);
                 foreach (string ii in s)
                 {
                     if (ii != "ZZZ")   // all
                     {
                         int i = aeCore.AeColumnToIndex(ii);
-                        if (i < AeyUpV) drops.Add(i);
+                        if (i < columnCount) drops.Add(i);
                     }
                 }
                 if (s.Contains("ZZZ") && drops.Count > 0)    // all
                 {
                     drops.Sort();
                     int i = drops[0];
-                    if (i < AeyUpV)
+                    if (i < columnCount)
                     {
                         drops.Clear();
-                        for (int j = i; j < AeyUpV; j++)
+                        for (int j = i; j < columnCount; j++)
                         {
                             drops.Add(j);
                         }
                     }
                 }
 
-                if (Ae8wkG.ContainsKey(aeCore.AeStrings[254]))     // parameter Lexicographic
+                if (ParameterData.ContainsKey(aeCore.AeStrings[254]))     // parameter Lexicographic
                 {
-                    bool AeXQa = AejWX(aeCore.AeStrings[255]);     // parameter descending or desc.
+                    bool descending = IsFlagSet(aeCore.AeStrings[255]);     // parameter descending or desc.
 
                     Dictionary<string, List<int>> buffer = new Dictionary<string, List<int>>();
                     List<string> keys = new List<string>();
@@ -169,7 +169,7 @@ namespace PririTia
                         }
                     }
                     keys.Sort();
-                    if (AeXQa) keys.Reverse();
+                    if (descending) keys.Reverse();
 
                     aeTable buf = new aeTable(this);
                     IEnumerator keyenum = keys.GetEnumerator();
@@ -180,14 +180,14 @@ namespace PririTia
                         addiis = buffer[key];
                         iienum = addiis.GetEnumerator();
                     }
-                    for (int i = 0; i < AeyUpV; i++)
+                    for (int i = 0; i < columnCount; i++)
                     {
                         if (!drops.Contains(i))
                         {
-                            if (ColumnDataTypes[i] == 1) buf.addColumn(current.AeG0v8v(i), ColumnDescriptions[i]);
-                            else if (ColumnDataTypes[i] == 2) buf.addColumn(current.Ae7yjx(i), ColumnDescriptions[i]);
-                            else if (ColumnDataTypes[i] == 3) buf.addColumn(current.AeGVj(i), ColumnDescriptions[i]);
-                            else buf.AegQ3w(ColumnDescriptions[i]);
+                            if (ColumnDataTypes[i] == 1) buf.addColumn(current.GetStringColumn(i), ColumnDescriptions[i]);
+                            else if (ColumnDataTypes[i] == 2) buf.addColumn(current.GetNumberColumn(i), ColumnDescriptions[i]);
+                            else if (ColumnDataTypes[i] == 3) buf.addColumn(current.GetDateColumn(i), ColumnDescriptions[i]);
+                            else buf.addHeaderColumn(ColumnDescriptions[i]);
                         }
                         else
                         {
@@ -206,17 +206,17 @@ namespace PririTia
                                     ii = iienum.Current;
                                 }
                             }
-                            if (ColumnDataTypes[ii] == 1) buf.addColumn(current.AeG0v8v(ii), ColumnDescriptions[ii]);
-                            else if (ColumnDataTypes[ii] == 2) buf.addColumn(current.Ae7yjx(ii), ColumnDescriptions[ii]);
-                            else if (ColumnDataTypes[ii] == 3) buf.addColumn(current.AeGVj(ii), ColumnDescriptions[ii]);
-                            else buf.AegQ3w(ColumnDescriptions[ii]);
+                            if (ColumnDataTypes[ii] == 1) buf.addColumn(current.GetStringColumn(ii), ColumnDescriptions[ii]);
+                            else if (ColumnDataTypes[ii] == 2) buf.addColumn(current.GetNumberColumn(ii), ColumnDescriptions[ii]);
+                            else if (ColumnDataTypes[ii] == 3) buf.addColumn(current.GetDateColumn(ii), ColumnDescriptions[ii]);
+                            else buf.addHeaderColumn(ColumnDescriptions[ii]);
                         }
                     }
-                    Ae6qXJV["ᴁ Current Table"] = buf;
+                    Tables["ᴁ Current Table"] = buf;
                 }
-                else if (Ae8wkG.ContainsKey(aeCore.AeStrings[256]))     // parameter Quantitative
+                else if (ParameterData.ContainsKey(aeCore.AeStrings[256]))     // parameter Quantitative
                 {
-                    bool AeXQa = AejWX(aeCore.AeStrings[255]);     // parameter descending or desc.
+                    bool descending = IsFlagSet(aeCore.AeStrings[255]);     // parameter descending or desc.
 
                     Dictionary<double, List<int>> buffer = new Dictionary<double, List<int>>();
                     List<double> keys = new List<double>();
@@ -240,7 +240,7 @@ namespace PririTia
                         }
                     }
                     keys.Sort();
-                    if (AeXQa) keys.Reverse();
+                    if (descending) keys.Reverse();
 
                     aeTable buf = new aeTable(this);
                     IEnumerator keyenum = keys.GetEnumerator();
@@ -251,14 +251,14 @@ namespace PririTia
                         addiis = buffer[key];
                         iienum = addiis.GetEnumerator();
                     }
-                    for (int i = 0; i < AeyUpV; i++)
+                    for (int i = 0; i < columnCount; i++)
                     {
                         if (!drops.Contains(i))
                         {
-                            if (ColumnDataTypes[i] == 1) buf.addColumn(current.AeG0v8v(i), ColumnDescriptions[i]);
-                            else if (ColumnDataTypes[i] == 2) buf.addColumn(current.Ae7yjx(i), ColumnDescriptions[i]);
-                            else if (ColumnDataTypes[i] == 3) buf.addColumn(current.AeGVj(i), ColumnDescriptions[i]);
-                            else buf.AegQ3w(ColumnDescriptions[i]);
+                            if (ColumnDataTypes[i] == 1) buf.addColumn(current.GetStringColumn(i), ColumnDescriptions[i]);
+                            else if (ColumnDataTypes[i] == 2) buf.addColumn(current.GetNumberColumn(i), ColumnDescriptions[i]);
+                            else if (ColumnDataTypes[i] == 3) buf.addColumn(current.GetDateColumn(i), ColumnDescriptions[i]);
+                            else buf.addHeaderColumn(ColumnDescriptions[i]);
                         }
                         else
                         {
@@ -278,17 +278,17 @@ namespace PririTia
                                 }
                             }
 
-                            if (ColumnDataTypes[ii] == 1) buf.addColumn(current.AeG0v8v(ii), ColumnDescriptions[ii]);
-                            else if (ColumnDataTypes[ii] == 2) buf.addColumn(current.Ae7yjx(ii), ColumnDescriptions[ii]);
-                            else if (ColumnDataTypes[ii] == 3) buf.addColumn(current.AeGVj(ii), ColumnDescriptions[ii]);
-                            else buf.AegQ3w(ColumnDescriptions[ii]);
+                            if (ColumnDataTypes[ii] == 1) buf.addColumn(current.GetStringColumn(ii), ColumnDescriptions[ii]);
+                            else if (ColumnDataTypes[ii] == 2) buf.addColumn(current.GetNumberColumn(ii), ColumnDescriptions[ii]);
+                            else if (ColumnDataTypes[ii] == 3) buf.addColumn(current.GetDateColumn(ii), ColumnDescriptions[ii]);
+                            else buf.addHeaderColumn(ColumnDescriptions[ii]);
                         }
                     }
-                    Ae6qXJV["ᴁ Current Table"] = buf;
+                    Tables["ᴁ Current Table"] = buf;
                 }
-                else if (Ae8wkG.ContainsKey(aeCore.AeStrings[257]))     // parameter Chronological
+                else if (ParameterData.ContainsKey(aeCore.AeStrings[257]))     // parameter Chronological
                 {
-                    bool AeXQa = AejWX(aeCore.AeStrings[255]);     // parameter descending or desc.
+                    bool descending = IsFlagSet(aeCore.AeStrings[255]);     // parameter descending or desc.
 
                     Dictionary<DateTime, List<int>> buffer = new Dictionary<DateTime, List<int>>();
                     List<DateTime> keys = new List<DateTime>();
@@ -311,7 +311,7 @@ namespace PririTia
                         }
                     }
                     keys.Sort();
-                    if (AeXQa) keys.Reverse();
+                    if (descending) keys.Reverse();
 
                     aeTable buf = new aeTable(this);
                     IEnumerator keyenum = keys.GetEnumerator();
@@ -322,14 +322,14 @@ namespace PririTia
                         addiis = buffer[key];
                         iienum = addiis.GetEnumerator();
                     }
-                    for (int i = 0; i < AeyUpV; i++)
+                    for (int i = 0; i < columnCount; i++)
                     {
                         if (!drops.Contains(i))
                         {
-                            if (ColumnDataTypes[i] == 1) buf.addColumn(current.AeG0v8v(i), ColumnDescriptions[i]);
-                            else if (ColumnDataTypes[i] == 2) buf.addColumn(current.Ae7yjx(i), ColumnDescriptions[i]);
-                            else if (ColumnDataTypes[i] == 3) buf.addColumn(current.AeGVj(i), ColumnDescriptions[i]);
-                            else buf.AegQ3w(ColumnDescriptions[i]);
+                            if (ColumnDataTypes[i] == 1) buf.addColumn(current.GetStringColumn(i), ColumnDescriptions[i]);
+                            else if (ColumnDataTypes[i] == 2) buf.addColumn(current.GetNumberColumn(i), ColumnDescriptions[i]);
+                            else if (ColumnDataTypes[i] == 3) buf.addColumn(current.GetDateColumn(i), ColumnDescriptions[i]);
+                            else buf.addHeaderColumn(ColumnDescriptions[i]);
                         }
                         else
                         {
@@ -348,24 +348,24 @@ namespace PririTia
                                     ii = iienum.Current;
                                 }
                             }
-                            if (ColumnDataTypes[ii] == 1) buf.addColumn(current.AeG0v8v(ii), ColumnDescriptions[ii]);
-                            else if (ColumnDataTypes[ii] == 2) buf.addColumn(current.Ae7yjx(ii), ColumnDescriptions[ii]);
-                            else if (ColumnDataTypes[ii] == 3) buf.addColumn(current.AeGVj(ii), ColumnDescriptions[ii]);
-                            else buf.AegQ3w(ColumnDescriptions[ii]);
+                            if (ColumnDataTypes[ii] == 1) buf.addColumn(current.GetStringColumn(ii), ColumnDescriptions[ii]);
+                            else if (ColumnDataTypes[ii] == 2) buf.addColumn(current.GetNumberColumn(ii), ColumnDescriptions[ii]);
+                            else if (ColumnDataTypes[ii] == 3) buf.addColumn(current.GetDateColumn(ii), ColumnDescriptions[ii]);
+                            else buf.addHeaderColumn(ColumnDescriptions[ii]);
                         }
                     }
-                    Ae6qXJV["ᴁ Current Table"] = buf;
+                    Tables["ᴁ Current Table"] = buf;
                 }
             }
-            else if (Ae8wkG.ContainsKey(aeCore.AeStrings[258]))     // parameter Unite
+            else if (ParameterData.ContainsKey(aeCore.AeStrings[258]))     // parameter Unite
             {
                 {
                     // matrix of numbers (0 = no clue)
                     // 0 means a character field
                     // otherwise the field is numrow
-                    var ColumnDescriptions = current.AeyB4k;
-                    var ColumnDataTypes = current.Ae1gwb;
-                    int npar = current.AeyB4k.Count;
+                    var ColumnDescriptions = current.ColumnNames;
+                    var ColumnDataTypes = current.ColumnTypes;
+                    int npar = current.ColumnNames.Count;
 
                     int maxsplit = 0;
                     for (int j = 0; j < npar; j++)
@@ -531,7 +531,7 @@ namespace PririTia
                     }
 
                     aeTable newtable = new aeTable(this);
-                    int rows0 = current.AeQxxj;
+                    int rows0 = current.RowCount;
                     int cols0 = records.Count;
                     int rowsFinal = rows0 * cols0;
                     int colsFinal = headNames.Count;
@@ -556,7 +556,7 @@ namespace PririTia
                         }
                         else
                         {
-                            newtable.AegQ3w(headNames[k]);
+                            newtable.addHeaderColumn(headNames[k]);
                         }
                     }
 
@@ -567,9 +567,9 @@ namespace PririTia
                         int dt0 = headDataType[dt];
                         if (dt0 != ColumnDataTypes[j])
                         {
-                            if (dt0 == 1) current.Aeggw(j, current.AeYgb(j));
-                            else if (dt0 == 2) current.Aeggw(j, current.AeVgQ(j));
-                            else if (dt0 == 3) current.Aeggw(j, current.Aeygv(j));
+                            if (dt0 == 1) current.ReplaceColumn(j, current.GetColumnAsStrings(j));
+                            else if (dt0 == 2) current.ReplaceColumn(j, current.GetColumnAsNumbers(j));
+                            else if (dt0 == 3) current.ReplaceColumn(j, current.GetColumnAsDates(j));
                         }
                     }
 
@@ -584,10 +584,10 @@ namespace PririTia
 
                             if (dt0 == 1)
                             {
-                                string[] origArr = current.Ae8qQz8q[i];
+                                string[] origArr = current.StringColumns[i];
                                 if (origArr[j] != null)
                                 {
-                                    string[] groupArr = newtable.Ae8qQz8q[dt];
+                                    string[] groupArr = newtable.StringColumns[dt];
                                     int wasMain = indexOrigToNew[i];
                                     if (!VectorCopyHa.Contains(wasMain)) VectorCopyHa.Add(wasMain);
                                     groupArr[j * cols0 + wasMain] = origArr[j];
@@ -595,10 +595,10 @@ namespace PririTia
                             }
                             else if (dt0 == 2)
                             {
-                                double?[] origArr = current.AeW3k0z[i];
+                                double?[] origArr = current.NumberColumns[i];
                                 if (origArr[j].HasValue)
                                 {
-                                    double?[] groupArr = newtable.AeW3k0z[dt];
+                                    double?[] groupArr = newtable.NumberColumns[dt];
                                     int wasMain = indexOrigToNew[i];
                                     if (!VectorCopyHa.Contains(wasMain)) VectorCopyHa.Add(wasMain);
                                     groupArr[j * cols0 + wasMain] = origArr[j];
@@ -606,10 +606,10 @@ namespace PririTia
                             }
                             else if (dt0 == 3)
                             {
-                                DateTime?[] origArr = current.AeQZgk[i];
+                                DateTime?[] origArr = current.DateColumns[i];
                                 if (origArr[j].HasValue)
                                 {
-                                    DateTime?[] groupArr = newtable.AeQZgk[dt];
+                                    DateTime?[] groupArr = newtable.DateColumns[dt];
                                     int wasMain = indexOrigToNew[i];
                                     if (!VectorCopyHa.Contains(wasMain)) VectorCopyHa.Add(wasMain);
                                     groupArr[j * cols0 + wasMain] = origArr[j];
@@ -634,8 +634,8 @@ namespace PririTia
                                 int dt = headDataType[ii];
                                 if (dt == 1)
                                 {
-                                    string[] newArr = current.Ae8qQz8q[mainind];
-                                    string[] groupArr = newtable.Ae8qQz8q[ii];
+                                    string[] newArr = current.StringColumns[mainind];
+                                    string[] groupArr = newtable.StringColumns[ii];
                                     foreach (int jj in VectorCopyHa)
                                     {
                                         groupArr[j * cols0 + jj] = newArr[j];
@@ -643,8 +643,8 @@ namespace PririTia
                                 }
                                 else if (dt == 2)
                                 {
-                                    double?[] newArr = current.AeW3k0z[mainind];
-                                    double?[] groupArr = newtable.AeW3k0z[ii];
+                                    double?[] newArr = current.NumberColumns[mainind];
+                                    double?[] groupArr = newtable.NumberColumns[ii];
                                     foreach (int jj in VectorCopyHa)
                                     {
                                         groupArr[j * cols0 + jj] = newArr[j];
@@ -652,8 +652,8 @@ namespace PririTia
                                 }
                                 else if (dt == 3)
                                 {
-                                    DateTime?[] newArr = current.AeQZgk[mainind];
-                                    DateTime?[] groupArr = newtable.AeQZgk[ii];
+                                    DateTime?[] newArr = current.DateColumns[mainind];
+                                    DateTime?[] groupArr = newtable.DateColumns[ii];
                                     foreach (int jj in VectorCopyHa)
                                     {
                                         groupArr[j * cols0 + jj] = newArr[j];
@@ -663,7 +663,7 @@ namespace PririTia
                         }
                     }
 
-                    Ae6qXJV["ᴁ Current Table"] = newtable.Ae2j8k3w(true, false);
+                    Tables["ᴁ Current Table"] = newtable.CopyWithoutBlanks(true, false);
                 }
             }
 

@@ -48,7 +48,7 @@ namespace PririTia.alleLix
         async Task<object> ApplyCrawlRateAsync(string crawlRate, System.Threading.CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
-            string rate = Connector.AeQZGx.Ae8qqx0b(aeCore.AeStrings[413]);
+            string rate = Connector.AeQZGx.GetString(aeCore.AeStrings[413]);
             if (string.IsNullOrEmpty(rate) || rate.StartsWith('*')) rate = await AeqJzB.Ae6qBX();
             await AeqJzB.AeQB9v(rate);
             if (!aeCore.AirEnabled) await aeCore.AeSyncContext;

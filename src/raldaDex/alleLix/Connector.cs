@@ -12,10 +12,10 @@ namespace PririTia.alleLix {
 		private Task<object> Ae7jGx(string connectorName, CancellationTokenSource cts) => objects(cts);
 		internal async Task<object> objects(CancellationTokenSource cts) {
 			if (cts.IsCancellationRequested) return null;
-			string URL = AeQZGx.Ae8qqx0b(AeStrings[413]);
+			string URL = AeQZGx.GetString(AeStrings[413]);
 			if (string.IsNullOrEmpty(URL)) { return AeErrorTable(AeStrings[415]); }
-			if (AeQZGx.AejWX(AeStrings[416])) {
-				if (URL.Contains(AeStrings[66])) { URL = await AeQZGx.Ae2xVW(URL, cts); }
+			if (AeQZGx.IsFlagSet(AeStrings[416])) {
+				if (URL.Contains(AeStrings[66])) { URL = await AeQZGx.ResolveReferenceAsync(URL, cts); }
 			}
 			if (string.IsNullOrEmpty(URL) || URL.StartsWith('*')) {
 				URL = await AeqJzB.Ae6qBX();
@@ -23,23 +23,23 @@ namespace PririTia.alleLix {
 			if (string.IsNullOrEmpty(URL)) return AeErrorTable(AeStrings[415]);
 			string ATP = await AeqJzB.Ae7qbJ(URL, false, cts);
 			if (string.IsNullOrEmpty(ATP)) return AeErrorTable(AeStrings[417] + aeCore.AeContinuation + URL);
-			string URI = AeQZGx.Ae8qqx0b(AeStrings[418]);
+			string URI = AeQZGx.GetString(AeStrings[418]);
 			if (URI.Contains(AeStrings[66])) {
-				URI = await AeQZGx.Ae2xVW(URI, cts);
+				URI = await AeQZGx.ResolveReferenceAsync(URI, cts);
 			}
-			List<string> dimensions = AeQZGx.Ae8kj7j(AeStrings[419]);
+			List<string> dimensions = AeQZGx.GetStringList(AeStrings[419]);
 			string dimensionList = string.Empty;
 			foreach (string dimension in dimensions) {
 				if (!string.IsNullOrEmpty(dimensionList)) dimensionList += AeStrings[420];
 				dimensionList += "\"" + dimension + "\"";
 			}
-			List<string> sortFields = AeQZGx.Ae8kj7j(AeStrings[421]);
-			bool freshData = AeQZGx.AejWX(AeStrings[422]);
-			bool aggregationOption = AeQZGx.AejWX(AeStrings[423]);
-			List<string> listFilters = AeQZGx.Ae8kj7j(AeStrings[424]);
+			List<string> sortFields = AeQZGx.GetStringList(AeStrings[421]);
+			bool freshData = AeQZGx.IsFlagSet(AeStrings[422]);
+			bool aggregationOption = AeQZGx.IsFlagSet(AeStrings[423]);
+			List<string> listFilters = AeQZGx.GetStringList(AeStrings[424]);
 			List<DateTime> startDates = new List<DateTime>();
 			List<DateTime> endDates = new List<DateTime>();
-			string datePreset = AeQZGx.Ae8qqx0b(AeStrings[425]);
+			string datePreset = AeQZGx.GetString(AeStrings[425]);
 			DateTime lastDate;
 			if (freshData) lastDate = DateTime.Today;
 			else lastDate = await AeJW6j(ATP, URI, freshData, cts);
@@ -97,20 +97,20 @@ namespace PririTia.alleLix {
 				}
 			}
 			string layout = AeStrings[439];
-			if (AeQZGx.AejWX(AeStrings[440])) {
+			if (AeQZGx.IsFlagSet(AeStrings[440])) {
 				layout = AeStrings[440];
 			}
-			if (AeQZGx.AejWX(AeStrings[441])) {
+			if (AeQZGx.IsFlagSet(AeStrings[441])) {
 				layout = AeStrings[441];
 			}
 			bool reverseOrder = false;
 			string splitMode = null;
-			bool comparePrevious = AeQZGx.AejWX(AeStrings[442]);
-			bool compareWeekAgo = AeQZGx.AejWX(AeStrings[443]);
-			bool compareYearAgo = AeQZGx.AejWX(AeStrings[444]);
-			bool compareCustom = AeQZGx.AejWX(AeStrings[445]);
-			bool showDifference = AeQZGx.AejWX(AeStrings[446]);
-			bool showPercentChange = AeQZGx.AejWX(AeStrings[447]);
+			bool comparePrevious = AeQZGx.IsFlagSet(AeStrings[442]);
+			bool compareWeekAgo = AeQZGx.IsFlagSet(AeStrings[443]);
+			bool compareYearAgo = AeQZGx.IsFlagSet(AeStrings[444]);
+			bool compareCustom = AeQZGx.IsFlagSet(AeStrings[445]);
+			bool showDifference = AeQZGx.IsFlagSet(AeStrings[446]);
+			bool showPercentChange = AeQZGx.IsFlagSet(AeStrings[447]);
 			if (comparePrevious) {
 				layout = AeStrings[448];
 				if (end_date > lastDate) end_date = lastDate;
@@ -143,7 +143,7 @@ namespace PririTia.alleLix {
 					}
 					startDates.Add(compareStart);
 					endDates.Add(compareEnd);
-				} else if (!string.IsNullOrEmpty(AeQZGx.Ae8qqx0b(AeStrings[125]))) {
+				} else if (!string.IsNullOrEmpty(AeQZGx.GetString(AeStrings[125]))) {
 					string compareStartValue = AeStrings[116];
 					string compareEndValue = compareStart.AddDays(-1).ToString("yyyy-MM-dd");
 					Ae3w3ky(ref compareStartValue, ref compareEndValue, "yyyy-MM-dd");
@@ -190,15 +190,15 @@ namespace PririTia.alleLix {
 				if (end_date > lastDate) end_date = lastDate;
 				DateTime compareStart = start_date;
 				DateTime compareEnd = end_date;
-				string compareStartText = AeQZGx.Ae8qqx0b(AeStrings[451], "yyyy-MM-dd");
-				string compareStartResolved = await AeQZGx.Ae2xVW(AeQZGx.Ae8qqx0b(AeStrings[452]), "yyyy-MM-dd", cts);
+				string compareStartText = AeQZGx.GetString(AeStrings[451], "yyyy-MM-dd");
+				string compareStartResolved = await AeQZGx.ResolveReferenceAsync(AeQZGx.GetString(AeStrings[452]), "yyyy-MM-dd", cts);
 				if (!string.IsNullOrEmpty(compareStartText)) {
 					DateTime.TryParseExact(compareStartText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
 				} else if (!string.IsNullOrEmpty(compareStartResolved)) {
 					DateTime.TryParseExact(compareStartResolved, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
 				}
-				string compareEndText = AeQZGx.Ae8qqx0b(AeStrings[453], "yyyy-MM-dd");
-				string compareEndResolved = await AeQZGx.Ae2xVW(AeQZGx.Ae8qqx0b(AeStrings[454]), "yyyy-MM-dd", cts);
+				string compareEndText = AeQZGx.GetString(AeStrings[453], "yyyy-MM-dd");
+				string compareEndResolved = await AeQZGx.ResolveReferenceAsync(AeQZGx.GetString(AeStrings[454]), "yyyy-MM-dd", cts);
 				if (!string.IsNullOrEmpty(compareEndText)) {
 					DateTime.TryParseExact(compareEndText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
 				} else if (!string.IsNullOrEmpty(compareEndResolved)) {
@@ -208,9 +208,9 @@ namespace PririTia.alleLix {
 				endDates.Add(compareEnd);
 				startDates.Add(start_date);
 				endDates.Add(end_date);
-			} else if (AeQZGx.AejWX(AeStrings[455])) {
+			} else if (AeQZGx.IsFlagSet(AeStrings[455])) {
 				splitMode = AeStrings[455];
-				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
+				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
 				while (end_date.DayOfWeek != DayOfWeek.Saturday) end_date = end_date.AddDays(-1);
 				DateTime firstStart = end_date.AddDays(-6);
 				while ((firstStart.AddDays(-7) >= start_date)) firstStart = firstStart.AddDays(-7);
@@ -221,9 +221,9 @@ namespace PririTia.alleLix {
 					else endDates.Add(period.AddDays(6));
 					period = period.AddDays(7);
 				}
-			} else if (AeQZGx.AejWX(AeStrings[457])) {
+			} else if (AeQZGx.IsFlagSet(AeStrings[457])) {
 				splitMode = AeStrings[457];
-				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
+				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
 				while (end_date.DayOfWeek != DayOfWeek.Sunday) end_date = end_date.AddDays(-1);
 				DateTime firstStart = end_date.AddDays(-6);
 				while ((firstStart.AddDays(-7) >= start_date)) firstStart = firstStart.AddDays(-7);
@@ -234,9 +234,9 @@ namespace PririTia.alleLix {
 					else endDates.Add(period.AddDays(6));
 					period = period.AddDays(7);
 				}
-			} else if (AeQZGx.AejWX(AeStrings[458])) {
+			} else if (AeQZGx.IsFlagSet(AeStrings[458])) {
 				splitMode = AeStrings[458];
-				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
+				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
 				DateTime firstStart = start_date;
 				DateTime period = firstStart;
 				while (period.Date <= end_date.Date) {
@@ -244,9 +244,9 @@ namespace PririTia.alleLix {
 					endDates.Add(period);
 					period = period.AddDays(1);
 				}
-			} else if (AeQZGx.AejWX(AeStrings[459])) {
+			} else if (AeQZGx.IsFlagSet(AeStrings[459])) {
 				splitMode = AeStrings[459];
-				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
+				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
 				DateTime firstStart = end_date.AddDays(-6);
 				while ((firstStart.AddDays(-7) >= start_date)) firstStart = firstStart.AddDays(-7);
 				DateTime period = firstStart;
@@ -256,9 +256,9 @@ namespace PririTia.alleLix {
 					else endDates.Add(period.AddDays(6));
 					period = period.AddDays(7);
 				}
-			} else if (AeQZGx.AejWX(AeStrings[460])) {
+			} else if (AeQZGx.IsFlagSet(AeStrings[460])) {
 				splitMode = AeStrings[460];
-				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
+				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
 				DateTime firstStart = end_date.AddDays(-13);
 				while ((firstStart.AddDays(-14) >= start_date)) firstStart = firstStart.AddDays(-14);
 				DateTime period = firstStart;
@@ -268,9 +268,9 @@ namespace PririTia.alleLix {
 					else endDates.Add(period.AddDays(13));
 					period = period.AddDays(14);
 				}
-			} else if (AeQZGx.AejWX(AeStrings[461])) {
+			} else if (AeQZGx.IsFlagSet(AeStrings[461])) {
 				splitMode = AeStrings[461];
-				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
+				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
 				DateTime firstStart = end_date.AddDays(-27);
 				while ((firstStart.AddDays(-28) >= start_date)) firstStart = firstStart.AddDays(-28);
 				DateTime period = firstStart;
@@ -280,9 +280,9 @@ namespace PririTia.alleLix {
 					else endDates.Add(period.AddDays(27));
 					period = period.AddDays(28);
 				}
-			} else if (AeQZGx.AejWX(AeStrings[462])) {
+			} else if (AeQZGx.IsFlagSet(AeStrings[462])) {
 				splitMode = AeStrings[462];
-				reverseOrder = AeQZGx.AejWX(AeStrings[456]);
+				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
 				DateTime firstStart = end_date.AddDays(1).AddMonths(-1);
 				while (firstStart.AddDays(1).AddMonths(-1).AddDays(-1) >= start_date) {
 					firstStart = firstStart.AddDays(1).AddMonths(-1).AddDays(-1);
@@ -304,11 +304,11 @@ namespace PririTia.alleLix {
 				endDates.Reverse();
 			}
 			List<string> searchTypes = new List<string>();
-			string searchType = AeQZGx.Ae8qqx0b(AeStrings[463]);
+			string searchType = AeQZGx.GetString(AeStrings[463]);
 			if (searchType.Contains(AeStrings[66])) {
-				searchType = await AeQZGx.Ae2xVW(searchType, cts);
+				searchType = await AeQZGx.ResolveReferenceAsync(searchType, cts);
 			}
-			if (AeQZGx.AejWX(AeStrings[464])) {
+			if (AeQZGx.IsFlagSet(AeStrings[464])) {
 				splitMode = AeStrings[464];
 				if (!(dimensions.Contains(AeStrings[465]) || dimensions.Contains(AeStrings[466]))) searchTypes.Add(AeStrings[467]);
 				if (!dimensions.Contains(AeStrings[466])) searchTypes.Add(AeStrings[468]);
@@ -320,22 +320,22 @@ namespace PririTia.alleLix {
 				if (searchType == AeStrings[467] || searchType == AeStrings[468] || searchType == AeStrings[469] || searchType == AeStrings[470] || searchType == AeStrings[471] || searchType == AeStrings[472]) searchTypes.Add(searchType);
 			}
 			if (searchTypes.Count==0) searchTypes.Add(AeStrings[472]);
-			string compareSearchType = AeQZGx.Ae8qqx0b(AeStrings[473]);
+			string compareSearchType = AeQZGx.GetString(AeStrings[473]);
 			if (compareSearchType.Contains(AeStrings[66])) {
-				compareSearchType = await AeQZGx.Ae2xVW(compareSearchType, cts);
+				compareSearchType = await AeQZGx.ResolveReferenceAsync(compareSearchType, cts);
 			}
 			if (!string.IsNullOrEmpty(compareSearchType)) {
 				if (compareSearchType == AeStrings[467] || compareSearchType == AeStrings[468] || compareSearchType == AeStrings[469] || compareSearchType == AeStrings[470] || compareSearchType == AeStrings[471] || compareSearchType == AeStrings[472]) searchTypes.Add(compareSearchType);
 				if (searchTypes.Count == 1) searchTypes.Add(AeStrings[472]);
 				if (splitMode == null) { splitMode = AeStrings[464]; layout = AeStrings[448]; }
 			}
-			int valueOption = AeQZGx.Aew8w3z(AeStrings[474]);
-			bool nativeDates = AeQZGx.AejWX(AeStrings[475]);
-			string dateFormat = AeQZGx.Ae8qqx0b(AeStrings[330]);
-			string hourFormat = AeQZGx.Ae8qqx0b(AeStrings[476]);
-			bool keepHour = AeQZGx.AejWX(AeStrings[477]);
+			int valueOption = AeQZGx.GetInt(AeStrings[474]);
+			bool nativeDates = AeQZGx.IsFlagSet(AeStrings[475]);
+			string dateFormat = AeQZGx.GetString(AeStrings[330]);
+			string hourFormat = AeQZGx.GetString(AeStrings[476]);
+			bool keepHour = AeQZGx.IsFlagSet(AeStrings[477]);
 			if (layout == AeStrings[448]) keepHour = true;
-			string hourSourceFormat = AeQZGx.Ae8qqx0b(AeStrings[478]);
+			string hourSourceFormat = AeQZGx.GetString(AeStrings[478]);
 			if (layout == AeStrings[448] && string.IsNullOrEmpty(hourSourceFormat)) hourSourceFormat = AeStrings[479];
 			if (string.IsNullOrEmpty(dateFormat) && !nativeDates) {
 				if (dimensions.Contains(AeStrings[274])) {
@@ -350,24 +350,24 @@ namespace PririTia.alleLix {
 			if (string.IsNullOrEmpty(hourFormat)) {
 				hourFormat = "yyyy-MM-dd";
 			}
-			bool singleDate = AeQZGx.AejWX(AeStrings[480]);
-			bool inlineLabels = AeQZGx.AejWX(AeStrings[481]);
-			bool friendlyNames = AeQZGx.AejWX(AeStrings[482]);
+			bool singleDate = AeQZGx.IsFlagSet(AeStrings[480]);
+			bool inlineLabels = AeQZGx.IsFlagSet(AeStrings[481]);
+			bool friendlyNames = AeQZGx.IsFlagSet(AeStrings[482]);
 			List<StringBuilder> filterGroups = new List<StringBuilder>();
 			List<string> filterLabels = new List<string>();
-			string filterLabel = AeQZGx.Ae8qqx0b(AeStrings[483]);
-			bool filterDifference = AeQZGx.AejWX(AeStrings[484]);
-			bool filterPercentChange = AeQZGx.AejWX(AeStrings[485]);
+			string filterLabel = AeQZGx.GetString(AeStrings[483]);
+			bool filterDifference = AeQZGx.IsFlagSet(AeStrings[484]);
+			bool filterPercentChange = AeQZGx.IsFlagSet(AeStrings[485]);
 			List<string> filters = new List<string>();
 			string rangeStart = start_date.ToString("yyyy-MM-dd");
 			string rangeEnd = end_date.ToString("yyyy-MM-dd");
 			List<string> queries = new List<string>();
-			string queryOperator = AeQZGx.Ae8qqx0b(AeStrings[466]);
-			string queryExpression = AeQZGx.Ae8qqx0b(AeStrings[486]);
+			string queryOperator = AeQZGx.GetString(AeStrings[466]);
+			string queryExpression = AeQZGx.GetString(AeStrings[486]);
 			if (queryExpression.Contains(AeStrings[66])) {
-				queryExpression = await AeQZGx.Ae2xVW(queryExpression, cts);
+				queryExpression = await AeQZGx.ResolveReferenceAsync(queryExpression, cts);
 			}
-			if (AeQZGx.Ae0bV8w(AeStrings[487])) {
+			if (AeQZGx.HasParameter(AeStrings[487])) {
 				splitMode = AeStrings[487];
 			} else if (queryOperator != AeStrings[488] && !string.IsNullOrEmpty(queryExpression)) {
 				filters.Add("{\"dimension\":\"query\",\"operator\":\"" + queryOperator + "\",\"expression\":\"" + EncodeJsonValue(queryExpression) + "\"}");
@@ -377,12 +377,12 @@ namespace PririTia.alleLix {
 				}
 			}
 			List<string> pages = new List<string>();
-			string pageOperator = AeQZGx.Ae8qqx0b(AeStrings[490]);
-			string pageExpression = AeQZGx.Ae8qqx0b(AeStrings[491]);
+			string pageOperator = AeQZGx.GetString(AeStrings[490]);
+			string pageExpression = AeQZGx.GetString(AeStrings[491]);
 			if (pageExpression.Contains(AeStrings[66])) {
-				pageExpression = await AeQZGx.Ae2xVW(pageExpression, cts);
+				pageExpression = await AeQZGx.ResolveReferenceAsync(pageExpression, cts);
 			}
-			if (AeQZGx.Ae0bV8w(AeStrings[492])) {
+			if (AeQZGx.HasParameter(AeStrings[492])) {
 				splitMode = AeStrings[492];
 			} else if (pageOperator != AeStrings[488] && !string.IsNullOrEmpty(pageExpression)) {
 				filters.Add("{\"dimension\":\"page\",\"operator\":\"" + pageOperator + "\",\"expression\":\"" + EncodeJsonValue(pageExpression) + "\"}");
@@ -392,13 +392,13 @@ namespace PririTia.alleLix {
 				}
 			}
 			List<string> countries = new List<string>();
-			string country = AeQZGx.Ae8qqx0b(AeStrings[494]);
+			string country = AeQZGx.GetString(AeStrings[494]);
 			if (country == AeStrings[495] || country == AeStrings[488]) {
 				country = string.Empty;
 			}
-			if (AeQZGx.AejWX(AeStrings[496])) {
+			if (AeQZGx.IsFlagSet(AeStrings[496])) {
 				if (country.Contains(AeStrings[66])) {
-					country = await AeQZGx.Ae2xVW(country, cts);
+					country = await AeQZGx.ResolveReferenceAsync(country, cts);
 				}
 			}
 			if (!string.IsNullOrEmpty(country)) {
@@ -410,7 +410,7 @@ namespace PririTia.alleLix {
 					}
 				}
 			}
-			if (AeQZGx.Ae0bV8w(AeStrings[497])) {
+			if (AeQZGx.HasParameter(AeStrings[497])) {
 				splitMode = AeStrings[497];
 			} else if (!string.IsNullOrEmpty(country)) {
 				filters.Add("{\"dimension\":\"country\",\"expression\":\"" + EncodeJsonValue(country) + "\"}");
@@ -420,11 +420,11 @@ namespace PririTia.alleLix {
 				}
 			}
 			List<string> devices = new List<string>();
-			string device = AeQZGx.Ae8qqx0b(AeStrings[465]);
+			string device = AeQZGx.GetString(AeStrings[465]);
 			if (device.Contains(AeStrings[66])) {
-				device = await AeQZGx.Ae2xVW(device, cts);
+				device = await AeQZGx.ResolveReferenceAsync(device, cts);
 			}
-			if (AeQZGx.AejWX(AeStrings[499])) {
+			if (AeQZGx.IsFlagSet(AeStrings[499])) {
 				splitMode = AeStrings[499];
 			} else if (!string.IsNullOrEmpty(device) && device != AeStrings[488]) {
 				filters.Add("{\"dimension\":\"device\",\"expression\":\"" + EncodeJsonValue(device) + "\"}");
@@ -434,10 +434,10 @@ namespace PririTia.alleLix {
 				}
 			}
 			List<string> appearances = new List<string>();
-			string appearance = AeQZGx.Ae8qqx0b(AeStrings[501]);
+			string appearance = AeQZGx.GetString(AeStrings[501]);
 			if (appearance == AeStrings[488]) appearance = string.Empty;
 			if (appearance.Contains(AeStrings[66])) {
-				appearance = await AeQZGx.Ae2xVW(appearance, cts);
+				appearance = await AeQZGx.ResolveReferenceAsync(appearance, cts);
 			}
 			foreach (string key in AeVBX.Keys) {
 				if (appearance.Equals(AeVBX[key], StringComparison.OrdinalIgnoreCase) ||
@@ -446,7 +446,7 @@ namespace PririTia.alleLix {
 					break;
 				}
 			}
-			if (AeQZGx.AejWX(AeStrings[502])) {
+			if (AeQZGx.IsFlagSet(AeStrings[502])) {
 				splitMode = AeStrings[502];
 			} else if (!string.IsNullOrEmpty(appearance)) {
 				filters.Add("{\"dimension\":\"searchAppearance\",\"expression\":\"" + EncodeJsonValue(appearance) + "\"}");
@@ -456,7 +456,7 @@ namespace PririTia.alleLix {
 				}
 			}
 			if (splitMode == AeStrings[487]) {
-				int topQueryOption = AeQZGx.Aew8w3z(AeStrings[487]);
+				int topQueryOption = AeQZGx.GetInt(AeStrings[487]);
 				List<string> topQueries = await AevgJ(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, topQueryOption, cts);
 				foreach (string value in topQueries) {
 					StringBuilder group = new StringBuilder();
@@ -477,7 +477,7 @@ namespace PririTia.alleLix {
 				}
 			}
 			else if (splitMode == AeStrings[492]) {
-				int topPageOption = AeQZGx.Aew8w3z(AeStrings[492]);
+				int topPageOption = AeQZGx.GetInt(AeStrings[492]);
 				List<string> topPages = await AeyJ6k(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, topPageOption, cts);
 				foreach (string value in topPages) {
 					StringBuilder group = new StringBuilder();
@@ -498,7 +498,7 @@ namespace PririTia.alleLix {
 				}
 			}
 			else if (splitMode == AeStrings[497]) {
-				int topCountryOption = AeQZGx.Aew8w3z(AeStrings[497]);
+				int topCountryOption = AeQZGx.GetInt(AeStrings[497]);
 				List<string> topCountries = await AeKYb(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, topCountryOption, cts);
 				foreach (string value in topCountries) {
 					StringBuilder group = new StringBuilder();
@@ -575,8 +575,8 @@ namespace PririTia.alleLix {
 					filterGroups.Add(group);
 				}
 			}
-			bool compareFilters = AeQZGx.AejWX(AeStrings[508]);
-			string secondLabel = AeQZGx.Ae8qqx0b(AeStrings[509]);
+			bool compareFilters = AeQZGx.IsFlagSet(AeStrings[508]);
+			string secondLabel = AeQZGx.GetString(AeStrings[509]);
 			if (compareFilters) {
 				if (string.IsNullOrEmpty(filterLabel)) {
 					filterLabel = AeStrings[510];
@@ -585,10 +585,10 @@ namespace PririTia.alleLix {
 				if (filterGroups.Count==0) filterGroups.Add(new StringBuilder());
 				layout = AeStrings[448];
 				List<string> secondFilters = new List<string>();
-				string secondQueryOperator = AeQZGx.Ae8qqx0b(AeStrings[511]);
-				string secondQueryExpression = AeQZGx.Ae8qqx0b(AeStrings[512]);
+				string secondQueryOperator = AeQZGx.GetString(AeStrings[511]);
+				string secondQueryExpression = AeQZGx.GetString(AeStrings[512]);
 				if (secondQueryExpression.Contains(AeStrings[66])) {
-					secondQueryExpression = await AeQZGx.Ae2xVW(secondQueryExpression, cts);
+					secondQueryExpression = await AeQZGx.ResolveReferenceAsync(secondQueryExpression, cts);
 				}
 				if (secondQueryOperator != AeStrings[488] && !string.IsNullOrEmpty(secondQueryExpression)) {
 					secondFilters.Add("{\"dimension\":\"query\",\"operator\":\"" + secondQueryOperator + "\",\"expression\":\"" + EncodeJsonValue(secondQueryExpression) + "\"}");
@@ -596,10 +596,10 @@ namespace PririTia.alleLix {
 						secondLabel = AeStrings[489] + secondQueryOperator + " " + secondQueryExpression;
 					}
 				}
-				string secondPageOperator = AeQZGx.Ae8qqx0b(AeStrings[513]);
-				string secondPageExpression = AeQZGx.Ae8qqx0b(AeStrings[514]);
+				string secondPageOperator = AeQZGx.GetString(AeStrings[513]);
+				string secondPageExpression = AeQZGx.GetString(AeStrings[514]);
 				if (secondPageExpression.Contains(AeStrings[66])) {
-					secondPageExpression = await AeQZGx.Ae2xVW(secondPageExpression, cts);
+					secondPageExpression = await AeQZGx.ResolveReferenceAsync(secondPageExpression, cts);
 				}
 				if (secondPageOperator != AeStrings[488] && !string.IsNullOrEmpty(secondPageExpression)) {
 					secondFilters.Add("{\"dimension\":\"page\",\"operator\":\"" + secondPageOperator + "\",\"expression\":\"" + EncodeJsonValue(secondPageExpression) + "\"}");
@@ -607,13 +607,13 @@ namespace PririTia.alleLix {
 						secondLabel = AeStrings[493] + secondPageOperator + " " + secondPageExpression;
 					}
 				}
-				string secondCountry = AeQZGx.Ae8qqx0b(AeStrings[515]);
+				string secondCountry = AeQZGx.GetString(AeStrings[515]);
 				if (secondCountry == AeStrings[495] || secondCountry == AeStrings[488]) {
 					secondCountry = string.Empty;
 				}
-				if (AeQZGx.AejWX(AeStrings[516])) {
+				if (AeQZGx.IsFlagSet(AeStrings[516])) {
 					if (secondCountry.Contains(AeStrings[66])) {
-						secondCountry = await AeQZGx.Ae2xVW(secondCountry, cts);
+						secondCountry = await AeQZGx.ResolveReferenceAsync(secondCountry, cts);
 					}
 				}
 				if (!string.IsNullOrEmpty(secondCountry)) {
@@ -629,9 +629,9 @@ namespace PririTia.alleLix {
 						secondLabel = AeStrings[498] + secondCountry;
 					}
 				}
-				string secondDevice = AeQZGx.Ae8qqx0b(AeStrings[517]);
+				string secondDevice = AeQZGx.GetString(AeStrings[517]);
 				if (secondDevice.Contains(AeStrings[66])) {
-					secondDevice = await AeQZGx.Ae2xVW(secondDevice, cts);
+					secondDevice = await AeQZGx.ResolveReferenceAsync(secondDevice, cts);
 				}
 				if (!string.IsNullOrEmpty(secondDevice) && secondDevice != AeStrings[488]) {
 					secondFilters.Add("{\"dimension\":\"device\",\"expression\":\"" + EncodeJsonValue(secondDevice) + "\"}");
@@ -639,10 +639,10 @@ namespace PririTia.alleLix {
 						secondLabel = AeStrings[500] + secondDevice;
 					}
 				}
-				string secondAppearance = AeQZGx.Ae8qqx0b(AeStrings[518]);
+				string secondAppearance = AeQZGx.GetString(AeStrings[518]);
 				if (secondAppearance == AeStrings[488]) secondAppearance = string.Empty;
 				if (secondAppearance.Contains(AeStrings[66])) {
-					secondAppearance = await AeQZGx.Ae2xVW(secondAppearance, cts);
+					secondAppearance = await AeQZGx.ResolveReferenceAsync(secondAppearance, cts);
 				}
 				if (!string.IsNullOrEmpty(secondAppearance)) {
 					foreach (string key in AeVBX.Keys) {
@@ -834,13 +834,13 @@ namespace PririTia.alleLix {
 						if (!cts.IsCancellationRequested) {
 							if (AeQqZz.ContainsKey(j)) {
 								ColumnTable result = AeQqZz[j];
-								string status = result.Ae1q7b3j1b;
-								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
-								for (int p = 0; p < result.AeyB4k.Count; p++) {
+								string status = result.AeErrorText;
+								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
+								for (int p = 0; p < result.ColumnNames.Count; p++) {
 									try {
-										if (result.AeyB4k[p].Equals(AeStrings[274], StringComparison.OrdinalIgnoreCase)) {
+										if (result.ColumnNames[p].Equals(AeStrings[274], StringComparison.OrdinalIgnoreCase)) {
 											try {
-												List<string> dateValues = result.AeKqV(p, dateFormat);
+												List<string> dateValues = result.GetColumnAsDateStrings(p, dateFormat);
 												Dictionary<string, int> distinctDates = new Dictionary<string, int>();
 												List<string> dateIndexes = new List<string>();
 												int next = 0;
@@ -852,8 +852,8 @@ namespace PririTia.alleLix {
 													dateIndexes.Add(distinctDates[dateValue].ToString());
 												}
 												if (friendlyNames) {
-													result.AeyB4k[p] = AeStrings[528];
-													result.AeQJzk[p] = dateIndexes;
+													result.ColumnNames[p] = AeStrings[528];
+													result.StringColumns[p] = dateIndexes;
 													for (int c = 0; c < columns.Count; c++) {
 														if (columns[c] == AeStrings[529]) {
 															columns[c] = AeStrings[528];
@@ -861,8 +861,8 @@ namespace PririTia.alleLix {
 														}
 													}
 												} else {
-													result.AeyB4k[p] = AeStrings[530];
-													result.AeQJzk[p] = dateIndexes;
+													result.ColumnNames[p] = AeStrings[530];
+													result.StringColumns[p] = dateIndexes;
 													for (int c = 0; c < columns.Count; c++) {
 														if (columns[c] == AeStrings[274]) {
 															columns[c] = AeStrings[530];
@@ -875,9 +875,9 @@ namespace PririTia.alleLix {
 											}
 											break;
 										}
-										else if (result.AeyB4k[p].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
+										else if (result.ColumnNames[p].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 											try {
-												List<string> hourValues = result.AeKqV(p, hourFormat);
+												List<string> hourValues = result.GetColumnAsDateStrings(p, hourFormat);
 												Dictionary<string, int> distinctHours = new Dictionary<string, int>();
 												List<string> hourIndexes = new List<string>();
 												int next = 0;
@@ -888,13 +888,13 @@ namespace PririTia.alleLix {
 													}
 													hourIndexes.Add(distinctHours[hourValue].ToString());
 												}
-												List<string> hourSource = result.AeKqV(p, hourSourceFormat);
-												result.AeQJzk[p] = hourSource;
+												List<string> hourSource = result.GetColumnAsDateStrings(p, hourSourceFormat);
+												result.StringColumns[p] = hourSource;
 												if (friendlyNames) {
-													result.Aeqz3xw(p, hourIndexes, AeStrings[528]);
+													result.InsertColumn(p, hourIndexes, AeStrings[528]);
 													if (!columns.Contains(AeStrings[528])) columns.Insert(p, AeStrings[528]);
 												} else {
-													result.Aeqz3xw(p, hourIndexes, AeStrings[530]);
+													result.InsertColumn(p, hourIndexes, AeStrings[530]);
 													if (!columns.Contains(AeStrings[530])) columns.Insert(p, AeStrings[530]);
 												}
 											}
@@ -907,9 +907,9 @@ namespace PririTia.alleLix {
 									}
 								}
 								if (layout == AeStrings[439]) {
-									table.Aevz9x(AeQqZz[j]);
+									table.AppendRows(AeQqZz[j]);
 								} else {
-									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
 								}
 								AeQqZz[j] = null;
 							}
@@ -1005,12 +1005,12 @@ namespace PririTia.alleLix {
 						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
 							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].Ae1q7b3j1b;
-								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								string status = AeQqZz[j].AeErrorText;
+								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.Aevz9x(AeQqZz[j]);
+									table.AppendRows(AeQqZz[j]);
 								} else {
-									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
 								}
 								AeQqZz[j] = null;
 							}
@@ -1019,9 +1019,9 @@ namespace PririTia.alleLix {
 					}
 					if (keepHour) {
 						int hourColumn = -1;
-						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
-								if (table.Ae1gwb[c] == 1) {
+						for (int c = 0; c < table.ColumnNames.Count; c++) {
+							if (table.ColumnNames[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.ColumnTypes[c] == 1) {
 									hourColumn = c;
 									break;
 								}
@@ -1029,11 +1029,11 @@ namespace PririTia.alleLix {
 						}
 						if (hourColumn > -1) {
 							try {
-								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
-								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
-								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
+								List<string> hourSource = table.GetColumnAsDateStrings(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.GetColumnAsDateStrings(hourColumn, hourFormat);
+								table.StringColumns[hourColumn] = hourSource;
+								if (friendlyNames) table.InsertColumn(hourColumn, hourValues, AeStrings[529]);
+								else table.InsertColumn(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
@@ -1077,12 +1077,12 @@ namespace PririTia.alleLix {
 						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
 							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].Ae1q7b3j1b;
-								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								string status = AeQqZz[j].AeErrorText;
+								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.Aevz9x(AeQqZz[j]);
+									table.AppendRows(AeQqZz[j]);
 								} else {
-									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
 								}
 								AeQqZz[j] = null;
 							}
@@ -1091,9 +1091,9 @@ namespace PririTia.alleLix {
 					}
 					if (keepHour) {
 						int hourColumn = -1;
-						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
-								if (table.Ae1gwb[c] == 1) {
+						for (int c = 0; c < table.ColumnNames.Count; c++) {
+							if (table.ColumnNames[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.ColumnTypes[c] == 1) {
 									hourColumn = c;
 									break;
 								}
@@ -1101,11 +1101,11 @@ namespace PririTia.alleLix {
 						}
 						if (hourColumn > -1) {
 							try {
-								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
-								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
-								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
+								List<string> hourSource = table.GetColumnAsDateStrings(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.GetColumnAsDateStrings(hourColumn, hourFormat);
+								table.StringColumns[hourColumn] = hourSource;
+								if (friendlyNames) table.InsertColumn(hourColumn, hourValues, AeStrings[529]);
+								else table.InsertColumn(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
@@ -1187,12 +1187,12 @@ namespace PririTia.alleLix {
 						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
 							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].Ae1q7b3j1b;
-								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								string status = AeQqZz[j].AeErrorText;
+								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.Aevz9x(AeQqZz[j]);
+									table.AppendRows(AeQqZz[j]);
 								} else {
-									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
 								}
 								AeQqZz[j] = null;
 							}
@@ -1201,9 +1201,9 @@ namespace PririTia.alleLix {
 					}
 					if (keepHour) {
 						int hourColumn = -1;
-						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
-								if (table.Ae1gwb[c] == 1) {
+						for (int c = 0; c < table.ColumnNames.Count; c++) {
+							if (table.ColumnNames[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.ColumnTypes[c] == 1) {
 									hourColumn = c;
 									break;
 								}
@@ -1211,11 +1211,11 @@ namespace PririTia.alleLix {
 						}
 						if (hourColumn > -1) {
 							try {
-								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
-								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
-								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
+								List<string> hourSource = table.GetColumnAsDateStrings(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.GetColumnAsDateStrings(hourColumn, hourFormat);
+								table.StringColumns[hourColumn] = hourSource;
+								if (friendlyNames) table.InsertColumn(hourColumn, hourValues, AeStrings[529]);
+								else table.InsertColumn(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
@@ -1297,12 +1297,12 @@ namespace PririTia.alleLix {
 						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
 							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].Ae1q7b3j1b;
-								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								string status = AeQqZz[j].AeErrorText;
+								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.Aevz9x(AeQqZz[j]);
+									table.AppendRows(AeQqZz[j]);
 								} else {
-									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
 								}
 								AeQqZz[j] = null;
 							}
@@ -1311,9 +1311,9 @@ namespace PririTia.alleLix {
 					}
 					if (keepHour) {
 						int hourColumn = -1;
-						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
-								if (table.Ae1gwb[c] == 1) {
+						for (int c = 0; c < table.ColumnNames.Count; c++) {
+							if (table.ColumnNames[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.ColumnTypes[c] == 1) {
 									hourColumn = c;
 									break;
 								}
@@ -1321,11 +1321,11 @@ namespace PririTia.alleLix {
 						}
 						if (hourColumn > -1) {
 							try {
-								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
-								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
-								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
+								List<string> hourSource = table.GetColumnAsDateStrings(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.GetColumnAsDateStrings(hourColumn, hourFormat);
+								table.StringColumns[hourColumn] = hourSource;
+								if (friendlyNames) table.InsertColumn(hourColumn, hourValues, AeStrings[529]);
+								else table.InsertColumn(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
@@ -1399,12 +1399,12 @@ namespace PririTia.alleLix {
 						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
 							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].Ae1q7b3j1b;
-								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								string status = AeQqZz[j].AeErrorText;
+								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.Aevz9x(AeQqZz[j]);
+									table.AppendRows(AeQqZz[j]);
 								} else {
-									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
 								}
 								AeQqZz[j] = null;
 							}
@@ -1413,9 +1413,9 @@ namespace PririTia.alleLix {
 					}
 					if (keepHour) {
 						int hourColumn = -1;
-						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
-								if (table.Ae1gwb[c] == 1) {
+						for (int c = 0; c < table.ColumnNames.Count; c++) {
+							if (table.ColumnNames[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.ColumnTypes[c] == 1) {
 									hourColumn = c;
 									break;
 								}
@@ -1423,11 +1423,11 @@ namespace PririTia.alleLix {
 						}
 						if (hourColumn > -1) {
 							try {
-								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
-								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
-								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
+								List<string> hourSource = table.GetColumnAsDateStrings(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.GetColumnAsDateStrings(hourColumn, hourFormat);
+								table.StringColumns[hourColumn] = hourSource;
+								if (friendlyNames) table.InsertColumn(hourColumn, hourValues, AeStrings[529]);
+								else table.InsertColumn(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
@@ -1501,12 +1501,12 @@ namespace PririTia.alleLix {
 						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
 							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].Ae1q7b3j1b;
-								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								string status = AeQqZz[j].AeErrorText;
+								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.Aevz9x(AeQqZz[j]);
+									table.AppendRows(AeQqZz[j]);
 								} else {
-									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
 								}
 								AeQqZz[j] = null;
 							}
@@ -1515,9 +1515,9 @@ namespace PririTia.alleLix {
 					}
 					if (keepHour) {
 						int hourColumn = -1;
-						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
-								if (table.Ae1gwb[c] == 1) {
+						for (int c = 0; c < table.ColumnNames.Count; c++) {
+							if (table.ColumnNames[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.ColumnTypes[c] == 1) {
 									hourColumn = c;
 									break;
 								}
@@ -1525,11 +1525,11 @@ namespace PririTia.alleLix {
 						}
 						if (hourColumn > -1) {
 							try {
-								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
-								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
-								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
+								List<string> hourSource = table.GetColumnAsDateStrings(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.GetColumnAsDateStrings(hourColumn, hourFormat);
+								table.StringColumns[hourColumn] = hourSource;
+								if (friendlyNames) table.InsertColumn(hourColumn, hourValues, AeStrings[529]);
+								else table.InsertColumn(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
@@ -1587,12 +1587,12 @@ namespace PririTia.alleLix {
 						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
 							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].Ae1q7b3j1b;
-								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								string status = AeQqZz[j].AeErrorText;
+								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.Aevz9x(AeQqZz[j]);
+									table.AppendRows(AeQqZz[j]);
 								} else {
-									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
 								}
 								AeQqZz[j] = null;
 							}
@@ -1601,9 +1601,9 @@ namespace PririTia.alleLix {
 					}
 					if (keepHour) {
 						int hourColumn = -1;
-						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
-								if (table.Ae1gwb[c] == 1) {
+						for (int c = 0; c < table.ColumnNames.Count; c++) {
+							if (table.ColumnNames[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.ColumnTypes[c] == 1) {
 									hourColumn = c;
 									break;
 								}
@@ -1611,11 +1611,11 @@ namespace PririTia.alleLix {
 						}
 						if (hourColumn > -1) {
 							try {
-								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
-								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
-								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
+								List<string> hourSource = table.GetColumnAsDateStrings(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.GetColumnAsDateStrings(hourColumn, hourFormat);
+								table.StringColumns[hourColumn] = hourSource;
+								if (friendlyNames) table.InsertColumn(hourColumn, hourValues, AeStrings[529]);
+								else table.InsertColumn(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
@@ -1673,12 +1673,12 @@ namespace PririTia.alleLix {
 						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
 							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].Ae1q7b3j1b;
-								if (!string.IsNullOrEmpty(status)) table.Ae1q7b3j1b = status;
+								string status = AeQqZz[j].AeErrorText;
+								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.Aevz9x(AeQqZz[j]);
+									table.AppendRows(AeQqZz[j]);
 								} else {
-									table.AeqzZk(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
 								}
 								AeQqZz[j] = null;
 							}
@@ -1687,9 +1687,9 @@ namespace PririTia.alleLix {
 					}
 					if (keepHour) {
 						int hourColumn = -1;
-						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
-								if (table.Ae1gwb[c] == 1) {
+						for (int c = 0; c < table.ColumnNames.Count; c++) {
+							if (table.ColumnNames[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.ColumnTypes[c] == 1) {
 									hourColumn = c;
 									break;
 								}
@@ -1697,11 +1697,11 @@ namespace PririTia.alleLix {
 						}
 						if (hourColumn > -1) {
 							try {
-								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
-								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
-								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
+								List<string> hourSource = table.GetColumnAsDateStrings(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.GetColumnAsDateStrings(hourColumn, hourFormat);
+								table.StringColumns[hourColumn] = hourSource;
+								if (friendlyNames) table.InsertColumn(hourColumn, hourValues, AeStrings[529]);
+								else table.InsertColumn(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
@@ -1721,9 +1721,9 @@ namespace PririTia.alleLix {
 					if (!cts.IsCancellationRequested) table = AeQqZz[0];
 					if (keepHour) {
 						int hourColumn = -1;
-						for (int c = 0; c < table.AeyB4k.Count; c++) {
-							if (table.AeyB4k[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
-								if (table.Ae1gwb[c] == 1) {
+						for (int c = 0; c < table.ColumnNames.Count; c++) {
+							if (table.ColumnNames[c].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
+								if (table.ColumnTypes[c] == 1) {
 									hourColumn = c;
 									break;
 								}
@@ -1731,63 +1731,63 @@ namespace PririTia.alleLix {
 						}
 						if (hourColumn > -1) {
 							try {
-								List<string> hourSource = table.AeKqV(hourColumn, hourSourceFormat);
-								List<string> hourValues = table.AeKqV(hourColumn, hourFormat);
-								table.AeQJzk[hourColumn] = hourSource;
-								if (friendlyNames) table.Aeqz3xw(hourColumn, hourValues, AeStrings[529]);
-								else table.Aeqz3xw(hourColumn, hourValues, AeStrings[274]);
+								List<string> hourSource = table.GetColumnAsDateStrings(hourColumn, hourSourceFormat);
+								List<string> hourValues = table.GetColumnAsDateStrings(hourColumn, hourFormat);
+								table.StringColumns[hourColumn] = hourSource;
+								if (friendlyNames) table.InsertColumn(hourColumn, hourValues, AeStrings[529]);
+								else table.InsertColumn(hourColumn, hourValues, AeStrings[274]);
 							} catch {
 							}
 						}
 					}
 				}
 			} catch (Exception ex) {
-				table.Ae1q7b3j1b = "!Exception " + ex.Message;
+				table.AeErrorText = "!Exception " + ex.Message;
 			}
-			if (table.Ae1q7b3j1b == "OK" && !cts.IsCancellationRequested) {
+			if (table.AeErrorText == "OK" && !cts.IsCancellationRequested) {
 				bool anyCompare = comparePrevious | compareWeekAgo | compareYearAgo | compareCustom;
 				if ((anyCompare && (showDifference | showPercentChange)) || (compareFilters && (filterDifference | filterPercentChange))) {
 					ColumnTable regrouped = new ColumnTable();
-					regrouped.Ae1q7b3j1b = table.Ae1q7b3j1b;
+					regrouped.AeErrorText = table.AeErrorText;
 					List<int> metricColumns = new List<int>();
-					for (int i = 0; i < table.AeyB4k.Count; i++) {
-						if (table.Ae1gwb[i] == 1) {
-							regrouped.addColumn(table.AeQJzk[i], table.AeyB4k[i]);
-						} else if (table.Ae1gwb[i] == 2) {
+					for (int i = 0; i < table.ColumnNames.Count; i++) {
+						if (table.ColumnTypes[i] == 1) {
+							regrouped.addColumn(table.StringColumns[i], table.ColumnNames[i]);
+						} else if (table.ColumnTypes[i] == 2) {
 							metricColumns.Add(i);
-						} else if (table.Ae1gwb[i] == 3) {
-							regrouped.addColumn(table.Ae4q3q1gb[i], table.AeyB4k[i]);
-						} else if (table.Ae1gwb[i] == 0) {
-							regrouped.AegQ3w(table.AeyB4k[i]);
+						} else if (table.ColumnTypes[i] == 3) {
+							regrouped.addColumn(table.DateColumns[i], table.ColumnNames[i]);
+						} else if (table.ColumnTypes[i] == 0) {
+							regrouped.addHeaderColumn(table.ColumnNames[i]);
 						}
 					}
 					List<string> handled = new List<string>();
 					for (int i = 0; i < (metricColumns.Count); i++) {
 						int column = metricColumns[i];
-						string name = table.AeyB4k[column];
+						string name = table.ColumnNames[column];
 						if (inlineLabels && name.Contains(' ')) {
 							string metric = name.Substring(name.LastIndexOf(' ') + 1);
 							if (!handled.Contains(metric)) {
-								regrouped.addColumn(table.Aeg7q8z[column], table.AeyB4k[column]);
+								regrouped.addColumn(table.NumberColumns[column], table.ColumnNames[column]);
 								for (int k = i + 1; k < metricColumns.Count; k++) {
 									int otherColumn = metricColumns[k];
-									string otherName = table.AeyB4k[otherColumn];
+									string otherName = table.ColumnNames[otherColumn];
 									if (otherName.Contains(' ')) {
 										string otherMetric = otherName.Substring(otherName.LastIndexOf(' ') + 1);
 										if (otherMetric == metric) {
-											regrouped.addColumn(table.Aeg7q8z[otherColumn], table.AeyB4k[otherColumn]);
+											regrouped.addColumn(table.NumberColumns[otherColumn], table.ColumnNames[otherColumn]);
 											if ((anyCompare & showDifference) || (compareFilters & filterDifference)) {
 												List<double?> differences = new List<double?>();
-												for (int r = 0; r < table.Aeg7q8z[column].Count; r++) {
-													differences.Add(table.Aeg7q8z[otherColumn][r].GetValueOrDefault() - table.Aeg7q8z[column][r].GetValueOrDefault());
+												for (int r = 0; r < table.NumberColumns[column].Count; r++) {
+													differences.Add(table.NumberColumns[otherColumn][r].GetValueOrDefault() - table.NumberColumns[column][r].GetValueOrDefault());
 												}
 												regrouped.addColumn(differences, AeStrings[551] + " " + metric);
 											}
 											if ((anyCompare & showPercentChange) || (compareFilters & filterPercentChange)) {
 												List<double?> changes = new List<double?>();
-												for (int r = 0; r < table.AeQxxj; r++) {
-													double? previous = table.Aeg7q8z[column][r];
-													double? current = table.Aeg7q8z[otherColumn][r];
+												for (int r = 0; r < table.RowCount; r++) {
+													double? previous = table.NumberColumns[column][r];
+													double? current = table.NumberColumns[otherColumn][r];
 													if ((previous == 0d) || (previous == null)) {
 														changes.Add(null);
 													} else {
@@ -1804,26 +1804,26 @@ namespace PririTia.alleLix {
 						} else if (name.Contains(Environment.NewLine)) {
 							string metric = name.Substring(name.IndexOf(Environment.NewLine) + Environment.NewLine.Length);
 							if (!handled.Contains(metric)) {
-								regrouped.addColumn(table.Aeg7q8z[column], table.AeyB4k[column]);
+								regrouped.addColumn(table.NumberColumns[column], table.ColumnNames[column]);
 								for (int k = i + 1; k < metricColumns.Count; k++) {
 									int otherColumn = metricColumns[k];
-									string otherName = table.AeyB4k[otherColumn];
+									string otherName = table.ColumnNames[otherColumn];
 									if (otherName.Contains(Environment.NewLine)) {
 										string otherMetric = otherName.Substring(otherName.IndexOf(Environment.NewLine) + Environment.NewLine.Length);
 										if (otherMetric == metric) {
-											regrouped.addColumn(table.Aeg7q8z[otherColumn], table.AeyB4k[otherColumn]);
+											regrouped.addColumn(table.NumberColumns[otherColumn], table.ColumnNames[otherColumn]);
 											if ((anyCompare & showDifference) || (compareFilters & filterDifference)) {
 												List<double?> differences = new List<double?>();
-												for (int r = 0; r < table.Aeg7q8z[column].Count; r++) {
-													differences.Add(table.Aeg7q8z[otherColumn][r].GetValueOrDefault() - table.Aeg7q8z[column][r].GetValueOrDefault());
+												for (int r = 0; r < table.NumberColumns[column].Count; r++) {
+													differences.Add(table.NumberColumns[otherColumn][r].GetValueOrDefault() - table.NumberColumns[column][r].GetValueOrDefault());
 												}
 												regrouped.addColumn(differences, AeStrings[551] + Environment.NewLine + metric);
 											}
 											if ((anyCompare & showPercentChange) || (compareFilters & filterPercentChange)) {
 												List<double?> changes = new List<double?>();
-												for (int r = 0; r < table.AeQxxj; r++) {
-													double? previous = table.Aeg7q8z[column][r];
-													double? current = table.Aeg7q8z[otherColumn][r];
+												for (int r = 0; r < table.RowCount; r++) {
+													double? previous = table.NumberColumns[column][r];
+													double? current = table.NumberColumns[otherColumn][r];
 													if ((previous == 0d) || (previous == null)) {
 														changes.Add(null);
 													} else {
@@ -1839,38 +1839,38 @@ namespace PririTia.alleLix {
 							}
 						}
 					}
-					regrouped.Aeqgj();
+					regrouped.NormalizeRowCount();
 					table = regrouped;
 				} else if (layout == AeStrings[441] || layout == AeStrings[448]) {
 					ColumnTable regrouped = new ColumnTable();
-					regrouped.Ae1q7b3j1b = table.Ae1q7b3j1b;
+					regrouped.AeErrorText = table.AeErrorText;
 					List<int> metricColumns = new List<int>();
-					for (int i = 0; i < table.AeyB4k.Count; i++) {
-						if (table.Ae1gwb[i] == 1) {
-							regrouped.addColumn(table.AeQJzk[i], table.AeyB4k[i]);
-						} else if (table.Ae1gwb[i] == 2) {
+					for (int i = 0; i < table.ColumnNames.Count; i++) {
+						if (table.ColumnTypes[i] == 1) {
+							regrouped.addColumn(table.StringColumns[i], table.ColumnNames[i]);
+						} else if (table.ColumnTypes[i] == 2) {
 							metricColumns.Add(i);
-						} else if (table.Ae1gwb[i] == 3) {
-							regrouped.addColumn(table.Ae4q3q1gb[i], table.AeyB4k[i]);
-						} else if (table.Ae1gwb[i] == 0) {
-							regrouped.AegQ3w(table.AeyB4k[i]);
+						} else if (table.ColumnTypes[i] == 3) {
+							regrouped.addColumn(table.DateColumns[i], table.ColumnNames[i]);
+						} else if (table.ColumnTypes[i] == 0) {
+							regrouped.addHeaderColumn(table.ColumnNames[i]);
 						}
 					}
 					List<string> handled = new List<string>();
 					for (int i = 0; i < (metricColumns.Count); i++) {
 						int column = metricColumns[i];
-						string name = table.AeyB4k[column];
+						string name = table.ColumnNames[column];
 						if (inlineLabels && name.Contains(' ')) {
 							string metric = name.Substring(name.LastIndexOf(' ') + 1);
 							if (!handled.Contains(metric)) {
-								regrouped.addColumn(table.Aeg7q8z[column], table.AeyB4k[column]);
+								regrouped.addColumn(table.NumberColumns[column], table.ColumnNames[column]);
 								for (int k = i + 1; k < metricColumns.Count; k++) {
 									int otherColumn = metricColumns[k];
-									string otherName = table.AeyB4k[otherColumn];
+									string otherName = table.ColumnNames[otherColumn];
 									if (otherName.Contains(' ')) {
 										string otherMetric = otherName.Substring(otherName.LastIndexOf(' ') + 1);
 										if (otherMetric == metric) {
-											regrouped.addColumn(table.Aeg7q8z[otherColumn], otherName);
+											regrouped.addColumn(table.NumberColumns[otherColumn], otherName);
 										}
 									}
 								}
@@ -1879,14 +1879,14 @@ namespace PririTia.alleLix {
 						} else if (name.Contains(Environment.NewLine)) {
 							string metric = name.Substring(name.LastIndexOf(Environment.NewLine) + Environment.NewLine.Length);
 							if (!handled.Contains(metric)) {
-								regrouped.addColumn(table.Aeg7q8z[column], table.AeyB4k[column]);
+								regrouped.addColumn(table.NumberColumns[column], table.ColumnNames[column]);
 								for (int k = i + 1; k < metricColumns.Count; k++) {
 									int otherColumn = metricColumns[k];
-									string otherName = table.AeyB4k[otherColumn];
+									string otherName = table.ColumnNames[otherColumn];
 									if (otherName.Contains(Environment.NewLine)) {
 										string otherMetric = otherName.Substring(otherName.LastIndexOf(Environment.NewLine) + Environment.NewLine.Length);
 										if (otherMetric == metric) {
-											regrouped.addColumn(table.Aeg7q8z[otherColumn], otherName);
+											regrouped.addColumn(table.NumberColumns[otherColumn], otherName);
 										}
 									}
 								}
@@ -1894,19 +1894,19 @@ namespace PririTia.alleLix {
 							}
 						}
 					}
-					regrouped.Aeqgj();
+					regrouped.NormalizeRowCount();
 					table = regrouped;
 				}
 			}
 			if (nativeDates) {
-				for (int i = 0; i < table.AeyB4k.Count; i++) {
-					if (table.AeyB4k[i].Equals(AeStrings[274], StringComparison.OrdinalIgnoreCase) ||
-						table.AeyB4k[i].Equals(AeStrings[533], StringComparison.OrdinalIgnoreCase)) {
-						if (table.Ae1gwb[i] == 1) {
+				for (int i = 0; i < table.ColumnNames.Count; i++) {
+					if (table.ColumnNames[i].Equals(AeStrings[274], StringComparison.OrdinalIgnoreCase) ||
+						table.ColumnNames[i].Equals(AeStrings[533], StringComparison.OrdinalIgnoreCase)) {
+						if (table.ColumnTypes[i] == 1) {
 							try {
-								table.Ae4q3q1gb.Add(i, table.Aeygv(i));
-								table.Ae1gwb[i] = 3;
-								table.AeQJzk.Remove(i);
+								table.DateColumns.Add(i, table.GetColumnAsDates(i));
+								table.ColumnTypes[i] = 3;
+								table.StringColumns.Remove(i);
 							} catch {
 							}
 						}
@@ -1915,13 +1915,13 @@ namespace PririTia.alleLix {
 				}
 			} else {
 				if (singleDate) {
-					for (int i = 0; i < table.AeyB4k.Count; i++) {
-						if (table.AeyB4k[i].Equals(AeStrings[533], StringComparison.OrdinalIgnoreCase)) {
-							if (table.Ae1gwb[i] == 3) {
+					for (int i = 0; i < table.ColumnNames.Count; i++) {
+						if (table.ColumnNames[i].Equals(AeStrings[533], StringComparison.OrdinalIgnoreCase)) {
+							if (table.ColumnTypes[i] == 3) {
 								try {
-									table.AeQJzk.Add(i, table.AeYgb(i, dateFormat));
-									table.Ae1gwb[i] = 1;
-									table.Ae4q3q1gb.Remove(i);
+									table.StringColumns.Add(i, table.GetColumnAsStrings(i, dateFormat));
+									table.ColumnTypes[i] = 1;
+									table.DateColumns.Remove(i);
 								} catch {
 								}
 							}
@@ -1930,10 +1930,10 @@ namespace PririTia.alleLix {
 					}
 				}
 				if (dateFormat != "yyyy-MM-dd") {
-					for (int i = 0; i < table.AeyB4k.Count; i++) {
-						if (table.AeyB4k[i].Equals(AeStrings[274], StringComparison.OrdinalIgnoreCase)) {
-							if (table.Ae1gwb[i] == 1) {
-								List<string> dateValues = table.AeQJzk[i];
+					for (int i = 0; i < table.ColumnNames.Count; i++) {
+						if (table.ColumnNames[i].Equals(AeStrings[274], StringComparison.OrdinalIgnoreCase)) {
+							if (table.ColumnTypes[i] == 1) {
+								List<string> dateValues = table.StringColumns[i];
 								int valueCount = dateValues.Count;
 								for (int k = 0; k < valueCount; k++) {
 									try {
@@ -1955,13 +1955,13 @@ namespace PririTia.alleLix {
 				}
 			}
 			if (!keepHour) {
-				for (int i = 0; i < table.AeyB4k.Count; i++) {
-					if (layout != AeStrings[448] && table.AeyB4k[i].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
-						if (table.Ae1gwb[i] == 1) {
+				for (int i = 0; i < table.ColumnNames.Count; i++) {
+					if (layout != AeStrings[448] && table.ColumnNames[i].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
+						if (table.ColumnTypes[i] == 1) {
 							try {
-								table.Ae4q3q1gb.Add(i, table.Aeygv(i));
-								table.Ae1gwb[i] = 3;
-								table.AeQJzk.Remove(i);
+								table.DateColumns.Add(i, table.GetColumnAsDates(i));
+								table.ColumnTypes[i] = 3;
+								table.StringColumns.Remove(i);
 							} catch {
 							}
 						}
@@ -1970,13 +1970,13 @@ namespace PririTia.alleLix {
 				}
 			} else if (layout != AeStrings[439]) {
 				if (singleDate) {
-					for (int i = 0; i < table.AeyB4k.Count; i++) {
-						if (table.AeyB4k[i].Equals(AeStrings[533], StringComparison.OrdinalIgnoreCase)) {
-							if (table.Ae1gwb[i] == 3) {
+					for (int i = 0; i < table.ColumnNames.Count; i++) {
+						if (table.ColumnNames[i].Equals(AeStrings[533], StringComparison.OrdinalIgnoreCase)) {
+							if (table.ColumnTypes[i] == 3) {
 								try {
-									table.AeQJzk.Add(i, table.AeYgb(i, dateFormat));
-									table.Ae1gwb[i] = 1;
-									table.Ae4q3q1gb.Remove(i);
+									table.StringColumns.Add(i, table.GetColumnAsStrings(i, dateFormat));
+									table.ColumnTypes[i] = 1;
+									table.DateColumns.Remove(i);
 								} catch {
 								}
 							}
@@ -1985,10 +1985,10 @@ namespace PririTia.alleLix {
 					}
 				}
 				if (hourFormat != "yyyy-MM-dd") {
-					for (int i = 0; i < table.AeyB4k.Count; i++) {
-						if (table.AeyB4k[i].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
-							if (table.Ae1gwb[i] == 1) {
-								List<string> hourValues = table.AeQJzk[i];
+					for (int i = 0; i < table.ColumnNames.Count; i++) {
+						if (table.ColumnNames[i].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
+							if (table.ColumnTypes[i] == 1) {
+								List<string> hourValues = table.StringColumns[i];
 								int valueCount = hourValues.Count;
 								for (int k = 0; k < valueCount; k++) {
 									try {

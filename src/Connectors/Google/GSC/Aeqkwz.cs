@@ -1,8 +1,8 @@
 namespace PririTia
 {
-    public partial class Aeqkwz
+    public partial class aeQuery
     {
         // The key the connector adds to its list requests: the one the account store keeps (AeqJzB.AeQjZg).
-        internal string Aebgy => alleLix.AeqJzB.AeQjZg;
+        internal string ApiKey => alleLix.AeqJzB.AeQjZg;
     }
 }

@@ -16,8 +16,8 @@ namespace PririTia.alleLix
             {
                 if ((dateFormat.Contains(aeCore.AeStrings[121]) == true) && (dateFormat.Contains(aeCore.AeStrings[122]) == true) && (dateFormat.Contains(aeCore.AeStrings[123]) == true) && ((String.IsNullOrEmpty(startDate) == true) || (dateFormat.Length == startDate.Length)) && ((String.IsNullOrEmpty(endDate) == true) || (dateFormat.Length == endDate.Length)) && ((String.IsNullOrEmpty(startDate) == true) || (String.IsNullOrEmpty(endDate) == true)))
                 {
-                    string periodCountText = AeQZGx.Ae8qqx0b(aeCore.AeStrings[124]);
-                    string periodUnit = AeQZGx.Ae8qqx0b(aeCore.AeStrings[125]);
+                    string periodCountText = AeQZGx.GetString(aeCore.AeStrings[124]);
+                    string periodUnit = AeQZGx.GetString(aeCore.AeStrings[125]);
                     int periodCount = 0, year = 0, month = 0, day = 0;
                     int yearIndex = dateFormat.IndexOf(aeCore.AeStrings[409]), monthIndex = dateFormat.IndexOf(aeCore.AeStrings[410]), dayIndex = dateFormat.IndexOf(aeCore.AeStrings[411]);
                     bool parsed = Int32.TryParse(periodCountText, out periodCount);
@@ -153,30 +153,30 @@ namespace PririTia.alleLix
                 if (response[0] == '!')
                 {
                     result = aeCore.AeErrorListTable(response);
-                    result.Ae1q7b3j1b = response;
+                    result.AeErrorText = response;
                     return result;
                 }
                 JsonTableReader parser = new JsonTableReader();
                 result = parser.Read(response, aeCore.AeStrings[474]);
-                result.Ae1q7b3j1b = "OK";
+                result.AeErrorText = "OK";
                 if (includeTotals == true)
                 {
                     ColumnTable totals = new ColumnTable();
                     totals = parser.Read(response, aeCore.AeStrings[1160]);
-                    if (totals.AeQJzk.ContainsKey(0))
+                    if (totals.StringColumns.ContainsKey(0))
                     {
-                        result.addColumn(totals.AeQJzk[0], totals.AeyB4k[0]);
-                        result.Aeqgj();
+                        result.addColumn(totals.StringColumns[0], totals.ColumnNames[0]);
+                        result.NormalizeRowCount();
                     }
                 }
             }
             catch (OperationCanceledException)
             {
-                result.Ae1q7b3j1b = aeCore.AeStrings[0];
+                result.AeErrorText = aeCore.AeStrings[0];
             }
             catch (Exception ex)
             {
-                result.Ae1q7b3j1b = "!Exception " + ex.Message;
+                result.AeErrorText = "!Exception " + ex.Message;
             }
             return result;
         }
@@ -189,7 +189,7 @@ namespace PririTia.alleLix
         internal List<PririTia.alleLix.Item> AeQq9k0y { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[560], aeCore.AeStrings[583]), new Item(aeCore.AeStrings[565], aeCore.AeStrings[584]), new Item(aeCore.AeStrings[566], aeCore.AeStrings[585]), new Item(aeCore.AeStrings[567], aeCore.AeStrings[586]) };
         internal static List<PririTia.alleLix.Item> Ae9qk9b0x { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[467], aeCore.AeStrings[587]), new Item(aeCore.AeStrings[468], aeCore.AeStrings[588]), new Item(aeCore.AeStrings[469], aeCore.AeStrings[589]), new Item(aeCore.AeStrings[470], aeCore.AeStrings[590]), new Item(aeCore.AeStrings[471], aeCore.AeStrings[591]), new Item(aeCore.AeStrings[472], aeCore.AeStrings[592]) };
         internal static List<PririTia.alleLix.Item> Ae0q8qjk { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[505], aeCore.AeStrings[593]), new Item(aeCore.AeStrings[506], aeCore.AeStrings[594]), new Item(aeCore.AeStrings[507], aeCore.AeStrings[595]) };
-        public static Aeqkwz AeQZGx { get; set; } = null;
+        public static aeQuery AeQZGx { get; set; } = null;
         string Ae8k2vx = String.Empty;
         internal static List<string> AeV2vY { get; set; } = new List<string>();
         bool Aeg0gx { get; set; } = false;
@@ -197,7 +197,7 @@ namespace PririTia.alleLix
         public Connector()
         {
         }
-        public Connector(Aeqkwz Aeqgqk)
+        public Connector(aeQuery Aeqgqk)
         {
             AeQ5gQZ = this;
             AeQZGx = Aeqgqk;
@@ -389,7 +389,7 @@ namespace PririTia.alleLix
             await Ae3v2qj(accessToken, method, url, body, -1, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
             if (AeQqZz.Count != 1) return countries;
             ColumnTable table = AeQqZz[-1];
-            return table.AeQJzk[0];
+            return table.StringColumns[0];
         }
         async Task<List<string>> Aej5kq(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
         {
@@ -416,7 +416,7 @@ namespace PririTia.alleLix
             await Ae3v2qj(accessToken, method, url, body, -2, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
             if (AeQqZz.Count != 1) return appearances;
             ColumnTable table = AeQqZz[-2];
-            return table.AeQJzk[0];
+            return table.StringColumns[0];
         }
         async Task<List<string>> AeyJ6k(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
         {
@@ -444,7 +444,7 @@ namespace PririTia.alleLix
             await Ae3v2qj(accessToken, method, url, body, -2, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
             if (AeQqZz.Count != 1) return pages;
             ColumnTable table = AeQqZz[-2];
-            return table.AeQJzk[0];
+            return table.StringColumns[0];
         }
         async Task<List<string>> AevgJ(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
         {
@@ -472,7 +472,7 @@ namespace PririTia.alleLix
             await Ae3v2qj(accessToken, method, url, body, -3, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
             if (AeQqZz.Count != 1) return queries;
             ColumnTable table = AeQqZz[-3];
-            return table.AeQJzk[0];
+            return table.StringColumns[0];
         }
         private static async Task Ae8qK2jB()
         {

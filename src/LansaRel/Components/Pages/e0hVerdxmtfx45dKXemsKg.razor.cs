@@ -38,7 +38,7 @@ namespace PririTia
             {
                 await Ae6jJ0g();
                 await AeJKX(scope.LinkedSource);
-                await AeqYBz.Engine.Aex6q4q(scope.LinkedSource);
+                await AeqYBz.Engine.PrepareViewAsync(scope.LinkedSource);
             }
         }
 
@@ -116,7 +116,7 @@ namespace PririTia
                         {
                             await Ae6jJ0g();
                             await AeJKX(scope.LinkedSource);
-                            await AeqYBz.Engine.Aex6q4q(scope.LinkedSource);
+                            await AeqYBz.Engine.PrepareViewAsync(scope.LinkedSource);
                         }
                     }
                     catch (Exception ex)

@@ -54,7 +54,7 @@ namespace PririTia
             {
                 // Copy the table assigned to the output window as the current table
                 var T = new aeTable();
-                PW!.Engine.Clone(OutputTable, T);
+                PW!.Engine.CopyTable(OutputTable, T);
                 PW.Engine.Tables["ᴁ Current Table"] = T;
 
                 if ( await Get_Functions_Info() )
@@ -488,7 +488,7 @@ namespace PririTia
             string? Error = null;
             if ( AeBg != Aeq9qw1j )
             {
-                Error = await PW!.Engine.ParseMSCode(Ae6qg3gx, false, cts);
+                Error = await PW!.Engine.RunScriptAsync(Ae6qg3gx, false, cts);
                 if ( !String.IsNullOrEmpty(Error) )
                 {
                     return aeCore.AeStrings[1319] + Error;
@@ -792,7 +792,7 @@ namespace PririTia
             string? Error = null;
             if ( AeQzBX != aeCore.AeStrings[1321] )
             {
-                Error = await PW!.Engine.ParseMSCode(AeqBXV, false, cts);
+                Error = await PW!.Engine.RunScriptAsync(AeqBXV, false, cts);
                 if ( !String.IsNullOrEmpty(Error) )
                 {
                     return aeCore.AeStrings[1340] + Error;
@@ -901,7 +901,7 @@ namespace PririTia
             List<string> joins = await Get_Join();
             if ( joins.Count > 0 )
             {
-                Error = await PW!.Engine.ParseMSCode(AeqwJz, false, cts);
+                Error = await PW!.Engine.RunScriptAsync(AeqwJz, false, cts);
                 if ( !String.IsNullOrEmpty(Error) )
                 {
                     return aeCore.AeStrings[1346] + Error;
