@@ -24,7 +24,7 @@ namespace PririTia.alleLix
     internal partial class Connector
     {
         // Runs request 'index' of 'count' through Aeqgv within the throttle and always leaves its table in AeQqZz[index].
-        private async Task AeDZ3P(System.Text.StringBuilder url, string requestBody, int index, ColumnTable constantColumns, string token, List<string> dimensions, List<string> metrics,
+        private async Task RunRequestAsync(System.Text.StringBuilder url, string requestBody, int index, ColumnTable constantColumns, string token, List<string> dimensions, List<string> metrics,
             bool compareMode, List<string> sortColumns, int rowLimit, bool translate, SemaphoreSlim throttle, int count, CancellationTokenSource cts)
         {
             ColumnTable result = new ColumnTable();
@@ -33,7 +33,7 @@ namespace PririTia.alleLix
                 await throttle.WaitAsync(cts.Token).ConfigureAwait(false);
                 try
                 {
-                    result = await Aeqgv(this, index, count, url.ToString(), token, requestBody, compareMode, constantColumns, dimensions, metrics, translate, sortColumns, rowLimit, cts).ConfigureAwait(false);
+                    result = await QueryAllPagesAsync(this, index, count, url.ToString(), token, requestBody, compareMode, constantColumns, dimensions, metrics, translate, sortColumns, rowLimit, cts).ConfigureAwait(false);
                 }
                 finally
                 {
@@ -44,18 +44,15 @@ namespace PririTia.alleLix
             {
                 result.AeErrorText = aeCore.AeStrings[0];
             }
-            AeQqZz[index] = result;
+            RequestResults[index] = result;
         }
         // The same for one period of a date comparison.
-        private Task AeJiYr(System.Text.StringBuilder url, string requestBody, int index, ColumnTable constantColumns, string token, List<string> dimensions, List<string> metrics,
-            bool compareMode, List<string> sortColumns, int rowLimit, bool translate, SemaphoreSlim throttle, int count, CancellationTokenSource cts)
-            => AeDZ3P(url, requestBody, index, constantColumns, token, dimensions, metrics, compareMode, sortColumns, rowLimit, translate, throttle, count, cts);
         // Called while waiting for the requests; nothing to pump here.
-        private void Aegvz()
+        private void DoEvents()
         {
         }
 
-        private static async Task<ColumnTable> Aeqgv(Connector connector, int q, int n, string url, string token, string requestBody, bool compareMode,
+        private static async Task<ColumnTable> QueryAllPagesAsync(Connector connector, int requestIndex, int requestCount, string url, string token, string requestBody, bool compareMode,
             ColumnTable constantColumns, List<string> dimensions, List<string> metrics, bool translate, List<string> sortColumns, int rowLimit, CancellationTokenSource cts)
         {
             ColumnTable result = new ColumnTable();
@@ -63,7 +60,7 @@ namespace PririTia.alleLix
             {
                 while (!string.IsNullOrEmpty(url))
                 {
-                    ColumnTable page = await Ae5k3g(url, token, requestBody, compareMode, cts).ConfigureAwait(false);
+                    ColumnTable page = await PostQueryAsync(url, token, requestBody, compareMode, cts).ConfigureAwait(false);
 
                     if (result.RowCount == 0)
                         result = page;
@@ -107,8 +104,8 @@ namespace PririTia.alleLix
                                 List<string> values = result.StringColumns[i];
                                 for (int row = 0; row < result.RowCount; row++)
                                 {
-                                    if (Aeqq4gv.ContainsKey(values[row]))
-                                        values[row] = Aeqq4gv[values[row]];
+                                    if (CountryNames.ContainsKey(values[row]))
+                                        values[row] = CountryNames[values[row]];
                                 }
                             }
 
@@ -117,8 +114,8 @@ namespace PririTia.alleLix
                                 List<string> values = result.StringColumns[i];
                                 for (int row = 0; row < result.RowCount; row++)
                                 {
-                                    if (AeVBX.ContainsKey(values[row]))
-                                        values[row] = AeVBX[values[row]];
+                                    if (SearchAppearanceNames.ContainsKey(values[row]))
+                                        values[row] = SearchAppearanceNames[values[row]];
                                 }
                             }
 
@@ -128,7 +125,7 @@ namespace PririTia.alleLix
                                 for (int row = 0; row < result.RowCount; row++)
                                 {
 #pragma warning disable CS0618 // Type or member is obsolete
-                                    foreach (Item item in Ae0q8qjk)
+                                    foreach (Item item in DeviceNames)
                                     {
                                         if (item.Key == values[row])
                                         {
@@ -146,7 +143,7 @@ namespace PririTia.alleLix
                                 for (int row = 0; row < result.RowCount; row++)
                                 {
 #pragma warning disable CS0618 // Type or member is obsolete
-                                    foreach (Item item in Ae9qk9b0x)
+                                    foreach (Item item in SearchTypeNames)
                                     {
                                         if (item.Key == values[row])
                                         {
@@ -305,7 +302,7 @@ namespace PririTia.alleLix
                 if (sortIndexes.Count > 0)
                 {
                     List<int> order = new List<int>();
-                    string error = AeYvK(null, result, ref order, 0, sortIndexes, descending);
+                    string error = BuildSortOrder(null, result, ref order, 0, sortIndexes, descending);
 
                     if (string.IsNullOrEmpty(error))
                     {
@@ -382,7 +379,7 @@ namespace PririTia.alleLix
                         {
                             bool renamed = false;
 #pragma warning disable CS0618 // Type or member is obsolete
-                            foreach (Item item in connector.Ae7wBK)
+                            foreach (Item item in connector.DimensionNames)
                             {
                                 if (result.ColumnNames[index] == item.Key)
                                 {
@@ -393,7 +390,7 @@ namespace PririTia.alleLix
                             }
                             if (!renamed)
                             {
-                                foreach (Item item in connector.AeQq9k0y)
+                                foreach (Item item in connector.MetricNames)
                                 {
                                     string current = result.ColumnNames[index] ?? string.Empty;
                                     if (current.EndsWith(item.Key))
@@ -425,7 +422,7 @@ namespace PririTia.alleLix
             return result;
         }
 
-        private static string AeYvK(List<int> subset, ColumnTable table, ref List<int> order, int level, List<int> sortIndexes, Dictionary<int, bool> descending)
+        private static string BuildSortOrder(List<int> subset, ColumnTable table, ref List<int> order, int level, List<int> sortIndexes, Dictionary<int, bool> descending)
         {
             if (level > sortIndexes.Count - 1) return null;
             int column = sortIndexes[level];
@@ -481,28 +478,28 @@ namespace PririTia.alleLix
                 }
 
                 int count = texts.Count();
-                positions = Ae9qVK0v<string>(ref texts, desc);
+                positions = HeapSort<string>(ref texts, desc);
             }
             else if (type == 2)
             {
                 kind = 2;
                 if (subset == null) numbers = (double?[])table.GetNumberColumn(column).ToArray().Clone();
                 else numbers = table.GetNumberValues(column, subset);
-                positions = Ae9qVK0v<double?>(ref numbers, desc);
+                positions = HeapSort<double?>(ref numbers, desc);
             }
             else if (type == 3)
             {
                 kind = 2;
                 if (subset == null) numbers = (double?[])table.GetColumnAsNumbers(column).ToArray().Clone();
                 else numbers = table.GetValuesAsNumbers(column, subset);
-                positions = Ae9qVK0v<double?>(ref numbers, desc);
+                positions = HeapSort<double?>(ref numbers, desc);
             }
             else
             {
                 kind = 1;
                 if (subset == null) texts = (string[])table.GetStringColumn(column).ToArray().Clone();
                 else texts = table.GetStringValues(column, subset);
-                positions = Ae9qVK0v<string>(ref texts, desc);
+                positions = HeapSort<string>(ref texts, desc);
             }
 
 
@@ -539,7 +536,7 @@ namespace PririTia.alleLix
                     else group.Add(subset[positions[i]]);
                     if (level < sortIndexes.Count - 1)
                     {
-                        string result = AeYvK(group, table, ref order, level + 1, sortIndexes, descending);
+                        string result = BuildSortOrder(group, table, ref order, level + 1, sortIndexes, descending);
                         if (!string.IsNullOrEmpty(result))
                         {
                             return result;
@@ -566,24 +563,24 @@ namespace PririTia.alleLix
             return null;
         }
 
-        private static List<int> Ae9qVK0v<T>(ref T[] values, bool descending)
+        private static List<int> HeapSort<T>(ref T[] values, bool descending)
         {
             int length = values.GetLength(0);
             int[] indexes = new int[length];
             for (int i = 0; i < length; i++) indexes[i] = i;
             for (int start = length / 2 - 1; start >= 0; start--)
             {
-                Ae1yj1b(start, length, ref values, ref indexes, descending);
+                SiftDown(start, length, ref values, ref indexes, descending);
             }
             for (int end = length - 1; end >= 1; end--)
             {
-                Aeq7z1x1j<T>(0, end, ref values, ref indexes);
-                Ae1yj1b(0, end, ref values, ref indexes, descending);
+                Swap<T>(0, end, ref values, ref indexes);
+                SiftDown(0, end, ref values, ref indexes, descending);
             }
             return indexes.ToList();
         }
 
-        private static void Ae1yj1b<T>(int root, int end, ref T[] values, ref int[] indexes, bool descending)
+        private static void SiftDown<T>(int root, int end, ref T[] values, ref int[] indexes, bool descending)
         {
             while (true)
             {
@@ -594,12 +591,12 @@ namespace PririTia.alleLix
                     if (left >= end) return;
                     right = left + 1;
                     if (right >= end) child = left;
-                    else if (Ae9qzXQ<T>(values[right], values[left], descending)) child = right;
+                    else if (Precedes<T>(values[right], values[left], descending)) child = right;
                     else child = left;
-                    if (Ae9qzXQ<T>(values[child], values[root], descending))
+                    if (Precedes<T>(values[child], values[root], descending))
                     {
                         // swap
-                        Aeq7z1x1j<T>(root, child, ref values, ref indexes);
+                        Swap<T>(root, child, ref values, ref indexes);
                         root = child;
                     }
                     else return;
@@ -611,7 +608,7 @@ namespace PririTia.alleLix
             }
         }
 
-        private static bool Ae9qzXQ<T>(T first, T second, bool descending)
+        private static bool Precedes<T>(T first, T second, bool descending)
         {
             if (first is null) return true;
             if (second is null) return false;
@@ -628,7 +625,7 @@ namespace PririTia.alleLix
             }
         }
 
-        private static void Aeq7z1x1j<T>(int x, int y, ref T[] values, ref int[] indexes)
+        private static void Swap<T>(int x, int y, ref T[] values, ref int[] indexes)
         {
             var other = values[y];
             var temp = values[x];
@@ -639,7 +636,7 @@ namespace PririTia.alleLix
             indexes[y] = tempIndex;
         }
 
-        internal Dictionary<string, string> Aejk9y()
+        internal Dictionary<string, string> GetSearchAppearanceNames()
         {
             Dictionary<string, string> names = new Dictionary<string, string>();
             names.Add(aeCore.AeStrings[596], aeCore.AeStrings[597]);

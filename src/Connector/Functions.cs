@@ -6,8 +6,6 @@ namespace PririTia.alleLix
     internal partial class Connector
     {
         internal static Connector Instance;
-        internal static Connector AeQ5gQZ { get => Instance; set => Instance = value; }
-        internal static Connector SearchConsoleApi => Instance;
 
         internal static string ToString(object o)
         {
@@ -140,11 +138,11 @@ namespace PririTia.alleLix
 
         internal static string GetStartDate(Dictionary<string, object> parameters, string dateFormat)
         {
-            string startDate = Ae8qqx0b(parameters, aeCore.AeStrings[99]);
-            string startPeriod = Ae8qqx0b(parameters, aeCore.AeStrings[100]);
-            string startDefault = Ae8qqx0b(parameters, aeCore.AeStrings[101], dateFormat);
+            string startDate = GetString(parameters, aeCore.AeStrings[99]);
+            string startPeriod = GetString(parameters, aeCore.AeStrings[100]);
+            string startDefault = GetString(parameters, aeCore.AeStrings[101], dateFormat);
             if (string.IsNullOrEmpty(startDefault))
-                startDefault = Ae8qqx0b(parameters, aeCore.AeStrings[102], dateFormat);
+                startDefault = GetString(parameters, aeCore.AeStrings[102], dateFormat);
             return GetStartDate(startDate, startPeriod, startDefault, dateFormat);
         }
 
@@ -244,11 +242,11 @@ namespace PririTia.alleLix
 
         internal static string GetEndDate(Dictionary<string, object> parameters, string dateFormat)
         {
-            string endDate = Ae8qqx0b(parameters, aeCore.AeStrings[117]);
-            string endPeriod = Ae8qqx0b(parameters, aeCore.AeStrings[118]);
-            string endDefault = Ae8qqx0b(parameters, aeCore.AeStrings[119], dateFormat);
+            string endDate = GetString(parameters, aeCore.AeStrings[117]);
+            string endPeriod = GetString(parameters, aeCore.AeStrings[118]);
+            string endDefault = GetString(parameters, aeCore.AeStrings[119], dateFormat);
             if (string.IsNullOrEmpty(endDefault))
-                endDefault = Ae8qqx0b(parameters, aeCore.AeStrings[120], dateFormat);
+                endDefault = GetString(parameters, aeCore.AeStrings[120], dateFormat);
             return GetEndDate(endDate, endPeriod, endDefault, dateFormat);
         }
 
@@ -365,8 +363,8 @@ namespace PririTia.alleLix
 
         internal static void ApplyDuration(Dictionary<string, object> parameters, ref string startDate, ref string endDate, string dateFormat)
         {
-            string duration = Ae8qqx0b(parameters, aeCore.AeStrings[124]);
-            string durationUnit = Ae8qqx0b(parameters, aeCore.AeStrings[125]);
+            string duration = GetString(parameters, aeCore.AeStrings[124]);
+            string durationUnit = GetString(parameters, aeCore.AeStrings[125]);
             ApplyDuration(duration, durationUnit, ref startDate, ref endDate, dateFormat);
         }
 

@@ -28,7 +28,6 @@ namespace PririTia.alleLix
         {
             if (values.ContainsKey(name)) values[name] = value; else values.Add(name, value);
         }//SetValue
-        internal static string Ae8qqx0b(Dictionary<string, object> values, string name) => GetString(values, name);
         internal static string GetString(Dictionary<string, object> values, string name)
         {
             if (values.ContainsKey(name) && values[name] != null)
@@ -40,7 +39,6 @@ namespace PririTia.alleLix
             }
             return string.Empty;
         }//GetString
-        internal static string Ae8qqx0b(Dictionary<string, object> values, string name, string dateFormat) => GetString(values, name, dateFormat);
         internal static string GetString(Dictionary<string, object> values, string name, string dateFormat)
         {
             if (values.ContainsKey(name) && values[name] != null)
@@ -96,7 +94,6 @@ namespace PririTia.alleLix
             }
             return 0;
         }//GetInt
-        internal static bool AeB3vG(string expiryText) => IsExpired(expiryText);
         internal static bool IsExpired(string expiryText)
         {
             if (!string.IsNullOrEmpty(expiryText))
@@ -290,25 +287,24 @@ namespace PririTia.alleLix
         {
         }
 
-        internal Task<List<string>> GetSites(string credential, bool resolve, CancellationTokenSource cts) => GetSitesAsync(credential, resolve, cts);
         internal async Task<List<string>> GetSitesAsync(string credential, bool resolve, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return new List<string>();
             if (resolve)
             {
                 if (credential.Contains(aeCore.AeStrings[66]))
-                    credential = await AeQZGx.ResolveReferenceAsync(credential, cts);
+                    credential = await Query.ResolveReferenceAsync(credential, cts);
             }
 
-            if (string.IsNullOrEmpty(credential) || credential.StartsWith('*')) credential = await AeqJzB.Ae6qBX();
+            if (string.IsNullOrEmpty(credential) || credential.StartsWith('*')) credential = await GoogleAccounts.GetDefaultAccount();
 
             StringBuilder url = new StringBuilder();
-            url.Append(Ae0vyz).Append(aeCore.AeStrings[554]);
+            url.Append(ApiBaseUrl).Append(aeCore.AeStrings[554]);
             url.Append(aeCore.AeStrings[522]);
 
-            if (!string.IsNullOrEmpty(AeQZGx.ApiKey)) url.Append(aeCore.AeStrings[555]).Append(Uri.EscapeDataString(AeQZGx.ApiKey));
+            if (!string.IsNullOrEmpty(Query.ApiKey)) url.Append(aeCore.AeStrings[555]).Append(Uri.EscapeDataString(Query.ApiKey));
 
-            ColumnTable sites = await AeX5yJ(aeCore.AeStrings[554], url, credential, cts);
+            ColumnTable sites = await GetListAsync(aeCore.AeStrings[554], url, credential, cts);
 
             if (sites.ColumnNames.Count > 0)
             {
@@ -324,8 +320,6 @@ namespace PririTia.alleLix
             return new List<string>();
         }//GetSitesAsync
 
-        private Task Ae3v2qj(string accessToken, string method, StringBuilder url, StringBuilder body, int requestIndex, ColumnTable template, List<string> dimensions, List<string> metrics, bool friendlyNames, List<string> sortColumns, int maxRows, CancellationTokenSource cts)
-            => FetchReportAsync(accessToken, method, url, body, requestIndex, template, dimensions, metrics, friendlyNames, sortColumns, maxRows, cts);
         private async Task FetchReportAsync(string accessToken, string method, StringBuilder url, StringBuilder body, int requestIndex, ColumnTable template, List<string> dimensions, List<string> metrics, bool friendlyNames, List<string> sortColumns, int maxRows, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return;
@@ -343,7 +337,7 @@ namespace PririTia.alleLix
                     return;
                 }
 
-                await Ae8qK2jB();
+                await ThrottleAsync();
                 string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.AeStrings[557] + requestIndex.ToString() + "-" + page++.ToString(), cts).ConfigureAwait(false);
 
                 if (String.IsNullOrEmpty(response))
@@ -397,7 +391,7 @@ namespace PririTia.alleLix
                             List<string> values = result.StringColumns[i];
                             for (int j = 0; j < result.RowCount; j++)
                             {
-                                if (Aeqq4gv.ContainsKey(values[j])) values[j] = Aeqq4gv[values[j]];
+                                if (CountryNames.ContainsKey(values[j])) values[j] = CountryNames[values[j]];
                             }
                         }
                         if (dimensions[i] == aeCore.AeStrings[501] & friendlyNames)
@@ -405,7 +399,7 @@ namespace PririTia.alleLix
                             List<string> values = result.StringColumns[i];
                             for (int j = 0; j < result.RowCount; j++)
                             {
-                                if (AeVBX.ContainsKey(values[j])) values[j] = AeVBX[values[j]];
+                                if (SearchAppearanceNames.ContainsKey(values[j])) values[j] = SearchAppearanceNames[values[j]];
                             }
                         }
                         if (dimensions[i] == aeCore.AeStrings[465] & friendlyNames)
@@ -413,7 +407,7 @@ namespace PririTia.alleLix
                             List<string> values = result.StringColumns[i];
                             for (int j = 0; j < result.RowCount; j++)
                             {
-                                foreach (Item item in Ae0q8qjk)
+                                foreach (Item item in DeviceNames)
                                 {
                                     if (item.Key == values[j])
                                     {
@@ -428,7 +422,7 @@ namespace PririTia.alleLix
                             List<string> values = result.StringColumns[i];
                             for (int j = 0; j < result.RowCount; j++)
                             {
-                                foreach (Item item in Ae9qk9b0x)
+                                foreach (Item item in SearchTypeNames)
                                 {
                                     if (item.Key == values[j])
                                     {
@@ -552,7 +546,7 @@ namespace PririTia.alleLix
             if (sortIndexes.Count > 0)
             {
                 List<int> order = new List<int>();
-                string error = AeYvK(null, result, ref order, 0, sortIndexes, descending);
+                string error = BuildSortOrder(null, result, ref order, 0, sortIndexes, descending);
                 if (string.IsNullOrEmpty(error))
                 {
                     // Rebuild the table in sorted row order
@@ -608,7 +602,7 @@ namespace PririTia.alleLix
                     result = sorted;
                 }
             }
-            AeQqZz.TryAdd(requestIndex, result);
+            RequestResults.TryAdd(requestIndex, result);
 
         }
 

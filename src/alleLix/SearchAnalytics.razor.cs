@@ -65,7 +65,7 @@ public partial class SearchAnalytics : ComponentBase
                         if (string.IsNullOrEmpty(Ae2qKy5j)) AeY3vW = aeCore.AeStrings[1494];
                         else
                         {
-                            await AeqJzB.AeXgV(Ae2qKy5j, lmDic);
+                            await GoogleAccounts.SaveTokens(Ae2qKy5j, lmDic);
                             await AejG7z();
                             Ae1kZV = Ae2qKy5j;
                             await Ae3xWx(CTS.LinkedSource);
@@ -81,7 +81,7 @@ public partial class SearchAnalytics : ComponentBase
                         return;
                     }
                     string strFilename = Ae1kZV;
-                    string stID = aeCore.AeDecrypt(await AeqJzB.Aeqb3k(strFilename + aeCore.AeStrings[357]));
+                    string stID = aeCore.AeDecrypt(await GoogleAccounts.GetValue(strFilename + aeCore.AeStrings[357]));
 
                     Dictionary<string, string> loadDic = await Ae5x9v7b(strFilename, stID, CTS.LinkedSource);
                     if (loadDic.ContainsKey(aeCore.AeStrings[391])) AeY3vW = loadDic[aeCore.AeStrings[391]];
@@ -90,7 +90,7 @@ public partial class SearchAnalytics : ComponentBase
                         if (string.IsNullOrEmpty(strFilename)) AeY3vW = aeCore.AeStrings[1494];
                         else
                         {
-                            await AeqJzB.AeXgV(strFilename, loadDic);
+                            await GoogleAccounts.SaveTokens(strFilename, loadDic);
                             await AejG7z();
                             Ae1kZV = strFilename;
                             await Ae3xWx(CTS.LinkedSource);
@@ -105,7 +105,7 @@ public partial class SearchAnalytics : ComponentBase
                         AeY3vW = aeCore.AeStrings[1497];
                         return;
                     }
-                    await AeqJzB.Aejgy(Ae1kZV);
+                    await GoogleAccounts.RemoveAccount(Ae1kZV);
                     Ae2qKy5j = await AejG7z();
                     Ae1kZV = Ae2qKy5j;
                     await Ae3xWx(CTS.LinkedSource);

@@ -28,8 +28,8 @@ namespace PririTia.alleLix
                         Ae6xWj();
 
                         AexXk();
-                        if (Connector.AeV2vY.Count > 0)
-                            await AeKwZ(Connector.AeV2vY, busyScope.LinkedSource);
+                        if (Connector.EditedQueryArguments.Count > 0)
+                            await AeKwZ(Connector.EditedQueryArguments, busyScope.LinkedSource);
                         else if (AeWKv.Count > 0)
                         {
                             Ae1kZV = AeWKv[0];
@@ -91,8 +91,8 @@ namespace PririTia.alleLix
         }
 
         // The country filters' choices, and the search appearance filters' choices, from the connector.
-        private void Ae6xWj() => FillFilterChoices(Connector.Aeqq4gv, AeJq8z, Ae6qWx);
-        private void AexXk() => FillFilterChoices(Connector.AeVBX, AeQXj, Aeq2qb);
+        private void Ae6xWj() => FillFilterChoices(Connector.CountryNames, AeJq8z, Ae6qWx);
+        private void AexXk() => FillFilterChoices(Connector.SearchAppearanceNames, AeQXj, Aeq2qb);
 
         // A filter's choices: no filter, a value, or one of the keys (shown by their names).
         private static void FillFilterChoices(Dictionary<string, string> choices, params System.Collections.ObjectModel.ObservableCollection<Item>[] lists)

@@ -29,8 +29,8 @@ namespace PririTia.alleLix
             builder.AddAttribute(3, "class", "aewiz-header");
             builder.AddMarkupContent(4, "<div style=\"align-self:center;\"><b>Google Search Account</b></div>");
             builder.OpenElement(5, "div");
-            builder.AddAttribute(6, "style", "align-self:center; " + prompt_style);
-            builder.AddContent(7, prompt);
+            builder.AddAttribute(6, "style", "align-self:center; " + StatusStyle);
+            builder.AddContent(7, Status);
             builder.CloseElement();
             builder.CloseElement();
 
@@ -42,7 +42,7 @@ namespace PririTia.alleLix
             builder.AddMarkupContent(14, "<div style=\"grid-row:1;\">A browser window should open automatically for you to log in. After login, you can change the reference name.</div>");
 
             builder.OpenElement(15, "fieldset");
-            builder.AddAttribute(16, "style", "grid-row:2;grid-column:1;background-color:" + prompt_color);
+            builder.AddAttribute(16, "style", "grid-row:2;grid-column:1;background-color:" + browserStepColor);
             builder.AddMarkupContent(17, "<legend>1. Opening a Browser Window</legend>");
             builder.OpenElement(18, "div");
             builder.AddAttribute(19, "class", "ae-grid");
@@ -51,23 +51,23 @@ namespace PririTia.alleLix
             builder.OpenElement(22, "div");
             builder.AddAttribute(23, "style", "grid-row:2;");
             builder.OpenComponent<SfTextBox>(24);
-            builder.AddComponentParameter(25, "Enabled", reference_enabled);
-            builder.AddComponentParameter(26, "Value", login_url);
-            builder.AddComponentParameter(27, "ValueChanged", EventCallback.Factory.Create<string>(this, new Action<string>(value => login_url = value)));
-            builder.AddComponentParameter(28, "ValueExpression", (Expression<Func<string>>)(() => login_url));
+            builder.AddComponentParameter(25, "Enabled", loginUrlEnabled);
+            builder.AddComponentParameter(26, "Value", loginUrl);
+            builder.AddComponentParameter(27, "ValueChanged", EventCallback.Factory.Create<string>(this, new Action<string>(value => loginUrl = value)));
+            builder.AddComponentParameter(28, "ValueExpression", (Expression<Func<string>>)(() => loginUrl));
             builder.CloseComponent();
             builder.CloseElement();
             builder.OpenElement(30, "button");
             builder.AddAttribute(31, "class", "btn btn-secondary ae-green");
             builder.AddAttribute(32, "style", "grid-column:2;grid-row:2;");
-            builder.AddAttribute(33, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => ButtonClick("AccountLogin_CopyUrl"))));
+            builder.AddAttribute(33, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => OnLoginButton("AccountLogin_CopyUrl"))));
             builder.AddMarkupContent(34, "Copy");
             builder.CloseElement();
             builder.CloseElement();
             builder.CloseElement();
 
             builder.OpenElement(36, "fieldset");
-            builder.AddAttribute(37, "style", "grid-row:3;grid-column:1;background-color:" + login_button_background_color);
+            builder.AddAttribute(37, "style", "grid-row:3;grid-column:1;background-color:" + referenceStepColor);
             builder.AddMarkupContent(38, "<legend>2. Assigning a Reference Name</legend>");
             builder.OpenElement(39, "div");
             builder.AddAttribute(40, "class", "ae-grid");
@@ -77,16 +77,16 @@ namespace PririTia.alleLix
             builder.OpenElement(44, "div");
             builder.AddAttribute(45, "style", "grid-row:2;grid-column:2;");
             builder.OpenComponent<SfTextBox>(46);
-            builder.AddComponentParameter(47, "Enabled", reference_visible);
-            builder.AddComponentParameter(48, "Value", reference_name);
-            builder.AddComponentParameter(49, "ValueChanged", EventCallback.Factory.Create<string>(this, new Action<string>(value => reference_name = value)));
-            builder.AddComponentParameter(50, "ValueExpression", (Expression<Func<string>>)(() => reference_name));
+            builder.AddComponentParameter(47, "Enabled", referenceNameEnabled);
+            builder.AddComponentParameter(48, "Value", referenceName);
+            builder.AddComponentParameter(49, "ValueChanged", EventCallback.Factory.Create<string>(this, new Action<string>(value => referenceName = value)));
+            builder.AddComponentParameter(50, "ValueExpression", (Expression<Func<string>>)(() => referenceName));
             builder.CloseComponent();
             builder.CloseElement();
             builder.OpenElement(52, "button");
             builder.AddAttribute(53, "class", "btn btn-secondary ae-green");
             builder.AddAttribute(54, "style", "grid-column:3; grid-row:2;");
-            builder.AddAttribute(55, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => ButtonClick("AccountLogin_LoginOK"))));
+            builder.AddAttribute(55, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => OnLoginButton("AccountLogin_LoginOK"))));
             builder.AddMarkupContent(56, "OK");
             builder.CloseElement();
             builder.CloseElement();
@@ -95,7 +95,7 @@ namespace PririTia.alleLix
             builder.OpenElement(58, "button");
             builder.AddAttribute(59, "class", "btn btn-secondary ae-red");
             builder.AddAttribute(60, "style", "grid-row:4;grid-column:1;justify-self:start;");
-            builder.AddAttribute(61, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => ButtonClick("AccountLogin_LoginCancel"))));
+            builder.AddAttribute(61, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => OnLoginButton("AccountLogin_LoginCancel"))));
             builder.AddMarkupContent(62, "Cancel Login");
             builder.CloseElement();
             builder.CloseElement();
@@ -105,7 +105,7 @@ namespace PririTia.alleLix
             builder.AddAttribute(65, "class", "aewiz-footer");
             builder.OpenElement(66, "button");
             builder.AddAttribute(67, "class", "btn btn-secondary");
-            builder.AddAttribute(68, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => Button_click("Help"))));
+            builder.AddAttribute(68, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => OnFooterButton("Help"))));
             builder.AddContent(69, "Help");
             builder.CloseElement();
             builder.AddMarkupContent(70, "<div></div>");
@@ -117,19 +117,19 @@ namespace PririTia.alleLix
         #region PageCode
 
 
-        private PopupWindow? popup_window;
+        private PopupWindow? popupWindow;
 
-        CancellationTokenSource? cts_initialize = null;
+        CancellationTokenSource? loginCancellation = null;
 
         internal Dictionary<string, string> results { get; set; } = new Dictionary<string, string>();
 
         private bool IsBusy { get; set; } = false;
 
-        private string initial_call_cs = null;
+        private string pagePath = null;
 
 
         private List<string>? popup_cs_login = new List<string>();
-        private List<string> popup_cs = new List<string>();
+        private List<string> windowArguments = new List<string>();
 
         private int _index = 0;
 
@@ -143,22 +143,22 @@ namespace PririTia.alleLix
             }
         }
 
-        public string prompt { get; set; } = description;
-        private string prompt_color { get; set; } = AeStrings[1502];
+        public string Status { get; set; } = description;
+        private string browserStepColor { get; set; } = AeStrings[1502];
 
-        private string login_url { get; set; } = null;
+        private string loginUrl { get; set; } = null;
 
-        private bool reference_enabled { get; set; } = true;
+        private bool loginUrlEnabled { get; set; } = true;
 
-        private string login_button_background_color { get; set; } = AeStrings[1670];
+        private string referenceStepColor { get; set; } = AeStrings[1670];
 
         private static string description = "Login to the account you use for Google Search Console";
 
-        private string reference_name { get; set; } = null;
+        private string referenceName { get; set; } = null;
 
-        private bool reference_visible { get; set; } = false;
+        private bool referenceNameEnabled { get; set; } = false;
 
-        private SemaphoreSlim? popup_complete_signal = new SemaphoreSlim(0, 1);
+        private SemaphoreSlim? loginSignal = new SemaphoreSlim(0, 1);
 
         private string GetHint
         {
@@ -175,12 +175,12 @@ namespace PririTia.alleLix
 
         protected override void OnInitialized()
         {
-            initial_call_cs = nm.Uri.Replace(nm.BaseUri, char.ToString('/'));
+            pagePath = nm.Uri.Replace(nm.BaseUri, char.ToString('/'));
 
-            if (aeCore.AeWindowQueue.ContainsKey(initial_call_cs))
+            if (aeCore.AeWindowQueue.ContainsKey(pagePath))
             {
-                popup_window = aeCore.AeWindowQueue[initial_call_cs];
-                popup_cs = popup_window.Items;
+                popupWindow = aeCore.AeWindowQueue[pagePath];
+                windowArguments = popupWindow.Items;
             };
         }
 
@@ -195,13 +195,13 @@ namespace PririTia.alleLix
                 {
                     try
                     {
-                        using (var cts_ui_block = new OperationScope(popup_window.CancellationSource))
-                            await Initialize(cts_ui_block.LinkedSource);
+                        using (var cancellation = new OperationScope(popupWindow.CancellationSource))
+                            await Initialize(cancellation.LinkedSource);
                     }
                     catch (Exception ex)
                     {
-                        if (prompt != null)
-                            prompt = "!Exception " + ex?.Message;
+                        if (Status != null)
+                            Status = "!Exception " + ex?.Message;
                     }
                 }
                 finally
@@ -217,42 +217,42 @@ namespace PririTia.alleLix
 
         private async Task Initialize(CancellationTokenSource? cts)
         {
-            string code = null;
+            string accountId = null;
 
-            var resultsSetIndex = await Login(null, null, cts);
+            var result = await RequestLoginAsync(null, null, cts);
 
-            if (resultsSetIndex.ContainsKey(AeStrings[413]))
-                code = resultsSetIndex[AeStrings[413]];
+            if (result.ContainsKey(AeStrings[413]))
+                accountId = result[AeStrings[413]];
 
-            if (resultsSetIndex.ContainsKey(AeStrings[391]))
+            if (result.ContainsKey(AeStrings[391]))
             {
-                popup_window.Answers = new() { resultsSetIndex[AeStrings[391]] };
+                popupWindow.Answers = new() { result[AeStrings[391]] };
 
-                if (popup_window.CancellationSource != null && !popup_window.CancellationSource.IsCancellationRequested)
-                    popup_window.CancellationSource.Cancel();
-                await popup_window.Close();
+                if (popupWindow.CancellationSource != null && !popupWindow.CancellationSource.IsCancellationRequested)
+                    popupWindow.CancellationSource.Cancel();
+                await popupWindow.Close();
             }
-            else if (string.IsNullOrEmpty(code))
+            else if (string.IsNullOrEmpty(accountId))
             {
-                prompt = AeStrings[1494];
-                popup_window.Answers = new() { AeStrings[1397] + prompt };
+                Status = AeStrings[1494];
+                popupWindow.Answers = new() { AeStrings[1397] + Status };
 
-                if (popup_window.CancellationSource != null && !popup_window.CancellationSource.IsCancellationRequested)
-                    popup_window.CancellationSource.Cancel();
-                await popup_window.Close();
+                if (popupWindow.CancellationSource != null && !popupWindow.CancellationSource.IsCancellationRequested)
+                    popupWindow.CancellationSource.Cancel();
+                await popupWindow.Close();
             }
             else
             {
-                await AeqJzB.ProcessToken(code, resultsSetIndex);
-                popup_window.Answers = new() { code };
+                await GoogleAccounts.SaveTokens(accountId, result);
+                popupWindow.Answers = new() { accountId };
 
-                if (popup_window.CancellationSource != null && !popup_window.CancellationSource.IsCancellationRequested)
-                    popup_window.CancellationSource.Cancel();
-                await popup_window.Close();
+                if (popupWindow.CancellationSource != null && !popupWindow.CancellationSource.IsCancellationRequested)
+                    popupWindow.CancellationSource.Cancel();
+                await popupWindow.Close();
             }
         }
 
-        public async Task Button_click(object tag)
+        public async Task OnFooterButton(object tag)
         {
             if (tag.Equals("Help"))
             {
@@ -263,37 +263,37 @@ namespace PririTia.alleLix
             await Task.Yield();
         }
 
-        public string prompt_style
+        public string StatusStyle
         {
             get
             {
-                if (prompt == description) return AeStrings[1181];
+                if (Status == description) return AeStrings[1181];
 
-                else if (prompt == "...WAITING FOR MAIN WINDOW ACTION...") return AeStrings[1182];
+                else if (Status == "...WAITING FOR MAIN WINDOW ACTION...") return AeStrings[1182];
 
                 else return AeStrings[1183];
             }
         }
 
-        private async Task ButtonClick(object tag)
+        private async Task OnLoginButton(object tag)
         {
-            prompt = description;
+            Status = description;
             if (tag.Equals(AeStrings[1507]))
             {
                 if (results.ContainsKey(aeCore.AeStrings[391])) results[aeCore.AeStrings[391]] = AeStrings[0]; else results.Add(aeCore.AeStrings[391], AeStrings[0]);
 
-                if (cts_initialize != null && !cts_initialize.IsCancellationRequested)
-                    cts_initialize.Cancel();
+                if (loginCancellation != null && !loginCancellation.IsCancellationRequested)
+                    loginCancellation.Cancel();
 
-                if (popup_window.CancellationSource != null && !popup_window.CancellationSource.IsCancellationRequested)
-                    popup_window.CancellationSource.Cancel();
-                await popup_window.Close();
+                if (popupWindow.CancellationSource != null && !popupWindow.CancellationSource.IsCancellationRequested)
+                    popupWindow.CancellationSource.Cancel();
+                await popupWindow.Close();
                 return;
             }
             else if (tag.Equals(AeStrings[1671]))
             {
-                using (var cts_ui_block = new OperationScope(popup_window.CancellationSource))
-                    await aeCore.AeClipboardCopy(login_url, cts_ui_block.LinkedSource);
+                using (var cancellation = new OperationScope(popupWindow.CancellationSource))
+                    await aeCore.AeClipboardCopy(loginUrl, cancellation.LinkedSource);
             }
 
             if (IsBusy)
@@ -301,12 +301,12 @@ namespace PririTia.alleLix
 
             if (tag.Equals(AeStrings[1508]))
             {
-                if (!string.IsNullOrEmpty(reference_name))
+                if (!string.IsNullOrEmpty(referenceName))
                 {
-                    if (results.ContainsKey(aeCore.AeStrings[413])) results[aeCore.AeStrings[413]] = reference_name; else results.Add(aeCore.AeStrings[413], reference_name);
+                    if (results.ContainsKey(aeCore.AeStrings[413])) results[aeCore.AeStrings[413]] = referenceName; else results.Add(aeCore.AeStrings[413], referenceName);
 
-                    if (popup_complete_signal != null && popup_complete_signal.CurrentCount == 0)
-                        popup_complete_signal.Release();
+                    if (loginSignal != null && loginSignal.CurrentCount == 0)
+                        loginSignal.Release();
                 }
             }
 
@@ -314,17 +314,17 @@ namespace PririTia.alleLix
                 await aeCore.AeSyncContext;
         }
 
-        private async Task<Dictionary<string, string>> Login(string reference, string hint, CancellationTokenSource? cts)
+        private async Task<Dictionary<string, string>> RequestLoginAsync(string reference, string hint, CancellationTokenSource? cts)
         {
             results.Clear();
 
             if (cts == null || cts.IsCancellationRequested) return results;
 
-            cts_initialize = cts;
+            loginCancellation = cts;
 
-            var dictionaryindex = AeqJzB.authDictionaryIndex();
+            var options = GoogleAccounts.CreateAuthorizationRequest();
 
-            if (!dictionaryindex.ContainsKey(aeCore.AeStrings[390]) || !dictionaryindex.ContainsKey(aeCore.AeStrings[383]))
+            if (!options.ContainsKey(aeCore.AeStrings[390]) || !options.ContainsKey(aeCore.AeStrings[383]))
             {
                 results.Add(AeStrings[391], AeStrings[1503]);
                 return results;
@@ -334,12 +334,12 @@ namespace PririTia.alleLix
 
             if (!string.IsNullOrEmpty(hint))
             {
-                dictionaryindex[aeCore.AeStrings[390]] = dictionaryindex[aeCore.AeStrings[390]] + AeStrings[1504] + aeCore.UrlEncode(hint, AeqJzB.url_encoding);
+                options[aeCore.AeStrings[390]] = options[aeCore.AeStrings[390]] + AeStrings[1504] + aeCore.UrlEncode(hint, GoogleAccounts.UrlSafe);
             }
 
             try
             {
-                await RunLogin(dictionaryindex, reference, hint, cts).ConfigureAwait(false);
+                await WaitForLoginAsync(options, reference, hint, cts).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -355,36 +355,36 @@ namespace PririTia.alleLix
             return results;
         }
 
-        private async Task RunLogin(Dictionary<string, string> auth, string reference, string hint, CancellationTokenSource? cts)
+        private async Task WaitForLoginAsync(Dictionary<string, string> options, string reference, string hint, CancellationTokenSource? cts)
         {
             if (cts == null || cts.IsCancellationRequested) return;
 
-            string url = auth[AeStrings[390]];
+            string url = options[AeStrings[390]];
 
-            prompt_color = AeStrings[1502];
-            reference_enabled = true;
-            login_url = url;
-            login_button_background_color = AeStrings[1288];
-            reference_visible = false;
+            browserStepColor = AeStrings[1502];
+            loginUrlEnabled = true;
+            loginUrl = url;
+            referenceStepColor = AeStrings[1288];
+            referenceNameEnabled = false;
 
             if (!string.IsNullOrEmpty(reference))
-                reference_name = reference;
+                referenceName = reference;
             else
-                reference_name = null;
+                referenceName = null;
 
             aeCore.AeOpenBrowser(url);
             await InvokeAsync(StateHasChanged);
 
-            results = await AeqJzB.Authorize(auth, cts);
+            results = await GoogleAccounts.CompleteAuthorization(options, cts);
 
             if (results.ContainsKey(AeStrings[391]))
                 return;
 
-            prompt_color = AeStrings[1288];
-            reference_enabled = false;
-            login_url = AeStrings[1506];
-            login_button_background_color = AeStrings[1502];
-            reference_visible = true;
+            browserStepColor = AeStrings[1288];
+            loginUrlEnabled = false;
+            loginUrl = AeStrings[1506];
+            referenceStepColor = AeStrings[1502];
+            referenceNameEnabled = true;
 
             if (!string.IsNullOrEmpty(reference))
             {
@@ -397,23 +397,23 @@ namespace PririTia.alleLix
                 return;
             }
 
-            hint = await AeqJzB.GetAccountName(results, cts);
+            hint = await GoogleAccounts.GetAccountEmail(results, cts);
 
             if (!string.IsNullOrEmpty(hint))
             {
                 if (results.ContainsKey(AeStrings[8])) results[AeStrings[8]] = hint; else results.Add(AeStrings[8], hint);
-                reference_name = hint;
+                referenceName = hint;
             }
 
-            if (string.IsNullOrEmpty(reference_name))
-                reference_name = AeStrings[53];
+            if (string.IsNullOrEmpty(referenceName))
+                referenceName = AeStrings[53];
 
             try
             {
                 try
                 {
-                    if (popup_complete_signal != null && popup_complete_signal.CurrentCount == 1)
-                        popup_complete_signal = new SemaphoreSlim(0, 1);
+                    if (loginSignal != null && loginSignal.CurrentCount == 1)
+                        loginSignal = new SemaphoreSlim(0, 1);
 
                     if (!aeCore.AirEnabled)
                         await aeCore.AeSyncContext;
@@ -421,8 +421,8 @@ namespace PririTia.alleLix
                     IsBusy = false;
                     StateHasChanged();
 
-                    if (popup_complete_signal != null)
-                        await popup_complete_signal.WaitAsync(cts.Token);
+                    if (loginSignal != null)
+                        await loginSignal.WaitAsync(cts.Token);
                 }
                 catch
                 {
@@ -436,7 +436,7 @@ namespace PririTia.alleLix
 
             if (!results.ContainsKey(AeStrings[391]))
             {
-                reference = reference_name?.Trim();
+                reference = referenceName?.Trim();
                 if (string.IsNullOrWhiteSpace(reference)) reference = AeStrings[53];
 
                 if (results.ContainsKey(AeStrings[413])) results[AeStrings[413]] = reference; else results.Add(AeStrings[413], reference);

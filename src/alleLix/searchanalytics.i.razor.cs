@@ -205,7 +205,7 @@ namespace PririTia.alleLix
             }
             else if (AeKy != AeQVBb)
             {
-                foreach (var key in Connector.Aeqq4gv.Keys)
+                foreach (var key in Connector.CountryNames.Keys)
                 {
                     if (key == AeKy)
                     {
@@ -244,7 +244,7 @@ namespace PririTia.alleLix
             }
             else if (Ae8q9j != AeQVBb)
             {
-                foreach (var key in Connector.AeVBX.Keys)
+                foreach (var key in Connector.SearchAppearanceNames.Keys)
                 {
                     if (key == Ae8q9j)
                     {
@@ -293,7 +293,7 @@ namespace PririTia.alleLix
                 }
                 else if (AeJ1b != AeQVBb)
                 {
-                    foreach (var key in Connector.Aeqq4gv.Keys)
+                    foreach (var key in Connector.CountryNames.Keys)
                     {
                         if (key == AeJ1b)
                         {
@@ -343,7 +343,7 @@ namespace PririTia.alleLix
                 }
                 else if (AeQZ != AeQVBb)
                 {
-                    foreach (var key in Connector.AeVBX.Keys)
+                    foreach (var key in Connector.SearchAppearanceNames.Keys)
                     {
                         if (key == AeQZ)
                         {

@@ -28,9 +28,9 @@ public partial class SearchAnalytics : ComponentBase
     {
         AeJbq = new Dictionary<string, string>();
         if (cts is null || cts.IsCancellationRequested) return AeJbq;
-        Dictionary<string, string> job = AeqJzB.AeQV5w();
+        Dictionary<string, string> job = GoogleAccounts.CreateAuthorizationRequest();
         if (account is not null && account.StartsWith('*')) account = account.Substring(1);
-        if (!string.IsNullOrEmpty(hint)) job[aeCore.AeStrings[390]] = job[aeCore.AeStrings[390]] + aeCore.AeStrings[1504] + aeCore.UrlEncode(hint, AeqJzB.AeJwy);
+        if (!string.IsNullOrEmpty(hint)) job[aeCore.AeStrings[390]] = job[aeCore.AeStrings[390]] + aeCore.AeStrings[1504] + aeCore.UrlEncode(hint, GoogleAccounts.UrlSafe);
         try
         {
             Ae8xv1v = true;
@@ -56,7 +56,7 @@ public partial class SearchAnalytics : ComponentBase
         if (!string.IsNullOrEmpty(value)) Aew6k = value; else Aew6k = null;
         aeCore.AeOpenBrowser(title.ToString());
         await InvokeAsync(StateHasChanged);
-        AeJbq = await AeqJzB.Ae7v2q(job, cts);
+        AeJbq = await GoogleAccounts.CompleteAuthorization(job, cts);
         if (AeJbq.ContainsKey(aeCore.AeStrings[391])) return;
         Aeb = aeCore.AeStrings[1288];
         AeBX = false;
@@ -72,7 +72,7 @@ public partial class SearchAnalytics : ComponentBase
             }
             return;
         }
-        if (string.IsNullOrEmpty(suggestion)) suggestion = await AeqJzB.Aej1k2v(AeJbq, cts);
+        if (string.IsNullOrEmpty(suggestion)) suggestion = await GoogleAccounts.GetAccountEmail(AeJbq, cts);
         if (!string.IsNullOrEmpty(suggestion))
         {
             if (AeJbq.ContainsKey(aeCore.AeStrings[8])) AeJbq[aeCore.AeStrings[8]] = suggestion; else AeJbq.Add(aeCore.AeStrings[8], suggestion);

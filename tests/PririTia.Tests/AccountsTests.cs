@@ -21,7 +21,7 @@ public class AccountsTests : IAsyncLifetime
 		app = TestHost.Page(ctx);
 		db = ctx.Services.GetRequiredService<aeDatabaseService>();
 		foreach (string key in (await db.GetSettingsAsync()).Keys) await db.DeleteSettingAsync(key);
-		AeqJzB.Ae3bGq.Clear();
+		GoogleAccounts.Store.Clear();
 	}
 
 	public async Task DisposeAsync()
@@ -118,7 +118,7 @@ public class AccountsTests : IAsyncLifetime
 		Select(page, Analyst);
 		await Press(page, "favorite");
 		Assert.Equal(["*" + Analyst, Owner], Listed(page));
-		Assert.Equal(Analyst, await AeqJzB.Ae6qBX());
+		Assert.Equal(Analyst, await GoogleAccounts.GetDefaultAccount());
 
 		// The refresh signs the account in again with its e-mail as the hint and one state.
 		string before = await Stored("*" + Analyst);

@@ -104,7 +104,7 @@ public class ConnectorTests : IAsyncLifetime
 	{
 		string account = await SignInAsync("owner@example.com", DateTime.Now.AddMinutes(-1));
 		await core.DatabaseService.SaveSettingAsync(account, aeCore.AeEncrypt("ya29.expired"));
-		AeqJzB.Ae3bGq.Clear();
+		GoogleAccounts.Store.Clear();
 
 		List<string> sites = await new Connector(core.AeHelper).GetSitesAsync(account, false, new CancellationTokenSource());
 
@@ -133,7 +133,7 @@ public class ConnectorTests : IAsyncLifetime
 		var stored = await core.DatabaseService.GetSettingsAsync();
 		Assert.Contains("*" + account, stored.Keys);
 		Assert.DoesNotContain(account, stored.Keys);
-		Assert.Equal(account, await AeqJzB.Ae6qBX());
+		Assert.Equal(account, await GoogleAccounts.GetDefaultAccount());
 	}
 
 	[Fact]
@@ -239,7 +239,7 @@ public class ConnectorTests : IAsyncLifetime
 		await core.DatabaseService.SaveSettingAsync(account, aeCore.AeEncrypt(tokens["access_token"].ToString()));
 		await core.DatabaseService.SaveSettingAsync(account + aeCore.AeStrings[354], aeCore.AeEncrypt(expiry.ToString(aeCore.AeStrings[81])));
 		await core.DatabaseService.SaveSettingAsync(account + aeCore.AeStrings[355], aeCore.AeEncrypt(tokens["refresh_token"].ToString()));
-		AeqJzB.Ae3bGq.Clear();
+		GoogleAccounts.Store.Clear();
 		return account;
 	}
 }

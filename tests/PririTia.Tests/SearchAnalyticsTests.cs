@@ -51,7 +51,7 @@ public class SearchAnalyticsTests : IAsyncLifetime
 		await core.DatabaseService.SaveSettingAsync(name, aeCore.AeEncrypt(tokens["access_token"].ToString()));
 		await core.DatabaseService.SaveSettingAsync(name + g[354], aeCore.AeEncrypt(DateTime.Now.AddHours(1).ToString(g[81])));
 		await core.DatabaseService.SaveSettingAsync(name + g[355], aeCore.AeEncrypt(tokens["refresh_token"].ToString()));
-		AeqJzB.Ae3bGq.Clear();
+		GoogleAccounts.Store.Clear();
 		return name;
 	}
 
@@ -295,16 +295,16 @@ public class SearchAnalyticsTests : IAsyncLifetime
 	[Fact]
 	public void AClearedDataSourceCollectionNoLongerReportsItsFormerItems()
 	{
-		var item = new AeQKbG();
-		var list = new PririTia.aeConnector.Aex7k<AeQKbG> { item };
+		var item = new WebmasterToolsDataSource();
+		var list = new PririTia.aeConnector.ObservableItemCollection<WebmasterToolsDataSource> { item };
 		int changes = 0;
 		list.CollectionChanged += (s, e) => changes++;
-		item.AeGwJ = "a";
+		item.Text = "a";
 		Assert.Equal(1, changes);
 
 		list.Clear();
 		changes = 0;
-		item.AeGwJ = "b";
+		item.Text = "b";
 		Assert.Equal(0, changes);
 	}
 }

@@ -2,7 +2,7 @@ namespace PririTia.alleLix;
 
 internal partial class Connector
 {
-    internal Dictionary<string, string> Ae6xx9v()
+    internal Dictionary<string, string> GetCountryNames()
     {
         Dictionary<string, string> col = new Dictionary<string, string>();
         col.Add(aeCore.AeStrings[654], aeCore.AeStrings[655]);
@@ -265,14 +265,14 @@ internal partial class Connector
         
     }
 
-    private async Task<string> Ae6bvB(string format, DateTime referenceDate, CancellationTokenSource cts)
+    private async Task<string> GetStartDateAsync(string format, DateTime referenceDate, CancellationTokenSource cts)
     {
         if (cts.IsCancellationRequested) return null;
-        var fixedStart = AeQZGx.GetString(aeCore.AeStrings[99]);
-        var relativeStart = AeQZGx.GetString(aeCore.AeStrings[100]);
-        var startSetting = AeQZGx.GetString(aeCore.AeStrings[101], format);
+        var fixedStart = Query.GetString(aeCore.AeStrings[99]);
+        var relativeStart = Query.GetString(aeCore.AeStrings[100]);
+        var startSetting = Query.GetString(aeCore.AeStrings[101], format);
         
-        if(string.IsNullOrEmpty(startSetting)) startSetting = AeQZGx.GetString(aeCore.AeStrings[102], format);
+        if(string.IsNullOrEmpty(startSetting)) startSetting = Query.GetString(aeCore.AeStrings[102], format);
         if (!string.IsNullOrEmpty(fixedStart)) return fixedStart;
         
         if (!string.IsNullOrEmpty(relativeStart))
@@ -393,7 +393,7 @@ internal partial class Connector
         {
             if (startSetting.Contains(aeCore.AeStrings[66]))
             {
-                return await AeQZGx.ResolveReferenceAsync(startSetting, "yyyy-MM-dd", cts);
+                return await Query.ResolveReferenceAsync(startSetting, "yyyy-MM-dd", cts);
             }
             else return startSetting;
         }
@@ -401,14 +401,14 @@ internal partial class Connector
         return aeCore.AeStrings[116];
     }
 
-    private async Task<string> Aeyg0y(string format, DateTime referenceDate, CancellationTokenSource cts)
+    private async Task<string> GetEndDateAsync(string format, DateTime referenceDate, CancellationTokenSource cts)
     {
         if (cts.IsCancellationRequested) return null;
         var today = DateTime.Today;
-        string fixedEnd = AeQZGx.GetString(aeCore.AeStrings[117]);
-        var relativeEnd = AeQZGx.GetString(aeCore.AeStrings[118]); 
-        var endSetting = AeQZGx.GetString(aeCore.AeStrings[119], format);
-        if (string.IsNullOrEmpty(endSetting)) endSetting = AeQZGx.GetString(aeCore.AeStrings[120], format);
+        string fixedEnd = Query.GetString(aeCore.AeStrings[117]);
+        var relativeEnd = Query.GetString(aeCore.AeStrings[118]); 
+        var endSetting = Query.GetString(aeCore.AeStrings[119], format);
+        if (string.IsNullOrEmpty(endSetting)) endSetting = Query.GetString(aeCore.AeStrings[120], format);
       
         if (!string.IsNullOrEmpty(fixedEnd)) return fixedEnd;
         
@@ -524,7 +524,7 @@ internal partial class Connector
         {
             if (endSetting.Contains(aeCore.AeStrings[66]))
             {
-                return await AeQZGx.ResolveReferenceAsync(endSetting, "yyyy-MM-dd", cts);
+                return await Query.ResolveReferenceAsync(endSetting, "yyyy-MM-dd", cts);
             }
             else return endSetting;
         }

@@ -755,7 +755,7 @@ namespace PririTia.alleLix
 
             if (SelectedAccount.StartsWith('*')) SelectedAccount = SelectedAccount.Substring(1);
 
-            List<string> results = await Connector.SearchConsoleApi.GetSites(SelectedAccount, false, cts);
+            List<string> results = await Connector.Instance.GetSitesAsync(SelectedAccount, false, cts);
 
             results.Sort();
 
@@ -995,7 +995,7 @@ namespace PririTia.alleLix
     /// </summary>
     internal static class AccountStore
     {
-        internal static Task<List<string>> GetAccounts() => AeqJzB.AeXGk();
-        internal static Task<string> GetDefaultAccount() => AeqJzB.Ae6qBX();
+        internal static Task<List<string>> GetAccounts() => GoogleAccounts.GetAccounts();
+        internal static Task<string> GetDefaultAccount() => GoogleAccounts.GetDefaultAccount();
     }
 }

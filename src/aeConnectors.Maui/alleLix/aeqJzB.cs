@@ -6,11 +6,11 @@ using System.Threading.Tasks;
 using PririTia;
 namespace PririTia.alleLix
 {
-    class AeqJzB
+    class GoogleAccounts
     {
         // *** all methods in this class are static this is to allow all connectors to use the same secret key
 
-        internal static Dictionary<string, string> Ae3bGq = new Dictionary<string, string>();
+        internal static Dictionary<string, string> Store = new Dictionary<string, string>();
 
         static List<string> AccountExtensions { get; set; } //valid extensions of an account alias
         static string AuthorizationUrl { get; set; }//google oauth2 authourization url
@@ -19,12 +19,11 @@ namespace PririTia.alleLix
         static string ClientId { get; set; }//oauth2 client id
         static string ClientSecret { get; set; }//oauth2 client secret
         static string Scopes { get; set; }//google oauth2 scopes
-        internal static string AeQjZg { get; set; }
+        internal static string ApiKey { get; set; }
 
         private static bool UseState = true;
         private static bool UsePkce = true;
-        internal static bool AeJwy = false;
-        internal static bool url_encoding => AeJwy;
+        internal static bool UrlSafe = false;
 
         private static void Initialize()
         {
@@ -35,17 +34,17 @@ namespace PririTia.alleLix
             AuthorizationUrl = aeCore.AeStrings[367];
             TokenUrl = aeCore.AeStrings[368];
             UserInfoUrl = aeCore.AeStrings[369];
-            AeQjZg = aeCore.AeStrings[370] + aeCore.AeStrings[371];
+            ApiKey = aeCore.AeStrings[370] + aeCore.AeStrings[371];
         }
-        internal async static Task<List<string>> AeXGk()
+        internal async static Task<List<string>> GetAccounts()
         {
             if (AccountExtensions == null) Initialize();
-            if (Ae3bGq.Count == 0)
+            if (Store.Count == 0)
             {
-                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+                Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             List<string> accounts = new List<string>();
-            foreach (string key in Ae3bGq.Keys)
+            foreach (string key in Store.Keys)
             {
                 bool isExtension = false;
                 foreach (string extension in AccountExtensions)
@@ -64,72 +63,72 @@ namespace PririTia.alleLix
             accounts.Sort();
             return accounts;
         }
-        internal async static Task<bool> AeqjJ(string account)
+        internal async static Task<bool> HasAccessToken(string account)
         {
             if (AccountExtensions == null) Initialize();
-            if (Ae3bGq.Count == 0)
+            if (Store.Count == 0)
             {
-                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+                Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             if (string.IsNullOrEmpty(account)) return false;
             string acc = account;
             if (acc.StartsWith('*')) acc = acc.Substring(1);
             string token = null;
-            if (Ae3bGq.ContainsKey(acc)) token = Ae3bGq[acc];
-            else if (Ae3bGq.ContainsKey("*" + acc)) token = Ae3bGq["*" + acc];
+            if (Store.ContainsKey(acc)) token = Store[acc];
+            else if (Store.ContainsKey("*" + acc)) token = Store["*" + acc];
             if (string.IsNullOrEmpty(token)) return false;
             return true;
         }
-        internal async static Task<string> Ae7qbJ(string account)
+        internal async static Task<string> GetAccessToken(string account)
         {
             if (AccountExtensions == null) Initialize();
-            if (Ae3bGq.Count == 0)
+            if (Store.Count == 0)
             {
-                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+                Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             if (string.IsNullOrEmpty(account)) return null;
             string acc = account;
             if (acc.StartsWith('*')) acc = acc.Substring(1);
             string token = null;
-            if (Ae3bGq.ContainsKey(acc)) token = Ae3bGq[acc];
-            else if (Ae3bGq.ContainsKey("*" + acc)) token = Ae3bGq["*" + acc];
+            if (Store.ContainsKey(acc)) token = Store[acc];
+            else if (Store.ContainsKey("*" + acc)) token = Store["*" + acc];
             string expiry = null;
-            if (Ae3bGq.ContainsKey(acc + aeCore.AeStrings[354])) expiry = aeCore.AeDecrypt(Ae3bGq[acc + aeCore.AeStrings[354]]);
+            if (Store.ContainsKey(acc + aeCore.AeStrings[354])) expiry = aeCore.AeDecrypt(Store[acc + aeCore.AeStrings[354]]);
             string refreshToken = null;
-            if (Ae3bGq.ContainsKey(acc + aeCore.AeStrings[355])) refreshToken = aeCore.AeDecrypt(Ae3bGq[acc + aeCore.AeStrings[355]]);
+            if (Store.ContainsKey(acc + aeCore.AeStrings[355])) refreshToken = aeCore.AeDecrypt(Store[acc + aeCore.AeStrings[355]]);
             if (string.IsNullOrEmpty(expiry))
             {
                 if (!string.IsNullOrEmpty(refreshToken)) token = null;
             }
-            else if (Connector.AeB3vG(expiry))
+            else if (Connector.IsExpired(expiry))
             {
                 token = null;
             }
             return token; //could be null
         }
-        internal async static Task<string> Ae7qbJ(string account, bool forceRefresh, System.Threading.CancellationTokenSource cts)
+        internal async static Task<string> GetAccessToken(string account, bool forceRefresh, System.Threading.CancellationTokenSource cts)
         {
             if (AccountExtensions == null) Initialize();
             if (cts.IsCancellationRequested) return null;
-            if (Ae3bGq.Count == 0)
+            if (Store.Count == 0)
             {
-                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+                Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             if (string.IsNullOrEmpty(account)) return null;
             string acc = account;
             if (acc.StartsWith('*')) acc = acc.Substring(1);
             string token = null;
-            if (Ae3bGq.ContainsKey(acc)) token = Ae3bGq[acc];
-            else if (Ae3bGq.ContainsKey("*" + acc)) token = Ae3bGq["*" + acc];
+            if (Store.ContainsKey(acc)) token = Store[acc];
+            else if (Store.ContainsKey("*" + acc)) token = Store["*" + acc];
             string expiry = null;
-            if (Ae3bGq.ContainsKey(acc + aeCore.AeStrings[354])) expiry = aeCore.AeDecrypt(Ae3bGq[acc + aeCore.AeStrings[354]]);
+            if (Store.ContainsKey(acc + aeCore.AeStrings[354])) expiry = aeCore.AeDecrypt(Store[acc + aeCore.AeStrings[354]]);
             string refreshToken = null;
-            if (Ae3bGq.ContainsKey(acc + aeCore.AeStrings[355])) refreshToken = aeCore.AeDecrypt(Ae3bGq[acc + aeCore.AeStrings[355]]);
+            if (Store.ContainsKey(acc + aeCore.AeStrings[355])) refreshToken = aeCore.AeDecrypt(Store[acc + aeCore.AeStrings[355]]);
             if (string.IsNullOrEmpty(expiry))
             {
                 if (!string.IsNullOrEmpty(refreshToken)) token = null;
             }
-            else if (Connector.AeB3vG(expiry))
+            else if (Connector.IsExpired(expiry))
             {
                 token = null;
             }
@@ -137,7 +136,7 @@ namespace PririTia.alleLix
             if (string.IsNullOrEmpty(token))
             {
                 string storedRefreshToken = null;
-                if (Ae3bGq.ContainsKey(acc + aeCore.AeStrings[355])) storedRefreshToken = Ae3bGq[acc + aeCore.AeStrings[355]];
+                if (Store.ContainsKey(acc + aeCore.AeStrings[355])) storedRefreshToken = Store[acc + aeCore.AeStrings[355]];
 
                 if (!string.IsNullOrEmpty(storedRefreshToken))
                 {
@@ -146,54 +145,53 @@ namespace PririTia.alleLix
                     parameters.Add(aeCore.AeStrings[373], aeCore.AeDecrypt(storedRefreshToken));
                     parameters.Add(aeCore.AeStrings[374], aeCore.AeDecrypt(ClientId));
                     if (!string.IsNullOrEmpty(ClientSecret)) parameters.Add(aeCore.AeStrings[375], aeCore.AeDecrypt(ClientSecret));
-                    Dictionary<string, string> response = await AeQ7vG(Connector.AeGoogle(TokenUrl), parameters, cts).ConfigureAwait(false);
+                    Dictionary<string, string> response = await PostTokenRequest(Connector.GoogleUrl(TokenUrl), parameters, cts).ConfigureAwait(false);
                     if (response.ContainsKey(aeCore.AeStrings[376]))
                     {
                         token = aeCore.AeEncrypt(response[aeCore.AeStrings[376]]);
-                        if (Ae3bGq.ContainsKey(acc)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(acc, token);
-                        else if (Ae3bGq.ContainsKey("*" + acc)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync("*" + acc, token);
+                        if (Store.ContainsKey(acc)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(acc, token);
+                        else if (Store.ContainsKey("*" + acc)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync("*" + acc, token);
                     }
                     if (response.ContainsKey(aeCore.AeStrings[377]))
                     {
                         await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(acc + aeCore.AeStrings[354], aeCore.AeEncrypt(response[aeCore.AeStrings[377]]));
                     }
-                    Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+                    Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
                 }
             }
             return token; //could be null
         }
-        internal async static Task<string> Aeqb3k(string key)
+        internal async static Task<string> GetValue(string key)
         {
             //get account returns a valid account or null
             if (AccountExtensions == null) Initialize();
-            if (Ae3bGq.Count == 0)
+            if (Store.Count == 0)
             {
-                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+                Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
-            if (Ae3bGq.ContainsKey(key)) return Ae3bGq[key];
-            if (Ae3bGq.ContainsKey("*" + key)) return Ae3bGq["*" + key];
+            if (Store.ContainsKey(key)) return Store[key];
+            if (Store.ContainsKey("*" + key)) return Store["*" + key];
             return null;
         }
-        internal async static Task<bool> Ae7q2bb(string key, string value)
+        internal async static Task<bool> SetValue(string key, string value)
         {
             if (AccountExtensions == null) Initialize();
-            if (Ae3bGq.Count == 0)
+            if (Store.Count == 0)
             {
-                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+                Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
-            if (Ae3bGq.ContainsKey(key)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(key, value);
-            else if (Ae3bGq.ContainsKey("*" + key)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync("*" + key, value);
+            if (Store.ContainsKey(key)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(key, value);
+            else if (Store.ContainsKey("*" + key)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync("*" + key, value);
             else await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(key, value);
-            Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+            Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             return true;
         }
-        internal static Task<string> ProcessToken(string account, Dictionary<string, string> tokens) => AeXgV(account, tokens);
-        internal async static Task<string> AeXgV(string account, Dictionary<string, string> tokens)
+        internal async static Task<string> SaveTokens(string account, Dictionary<string, string> tokens)
         {
             if (AccountExtensions == null) Initialize();
-            if (Ae3bGq.Count == 0)
+            if (Store.Count == 0)
             {
-                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+                Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             string acc = account;
             if (acc.StartsWith('*')) acc = acc.Substring(1);
@@ -201,8 +199,8 @@ namespace PririTia.alleLix
             if (tokens.ContainsKey(aeCore.AeStrings[376]))
             {
                 token = aeCore.AeEncrypt(tokens[aeCore.AeStrings[376]]);
-                if (Ae3bGq.ContainsKey(acc)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(acc, token);
-                else if (Ae3bGq.ContainsKey("*" + acc)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync("*" + acc, token);
+                if (Store.ContainsKey(acc)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(acc, token);
+                else if (Store.ContainsKey("*" + acc)) await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync("*" + acc, token);
                 else await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(account, token);
             }
 
@@ -220,21 +218,21 @@ namespace PririTia.alleLix
             {
                 await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(acc + aeCore.AeStrings[357], aeCore.AeEncrypt(tokens[aeCore.AeStrings[8]]));
             }
-            Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
-            if (account.StartsWith('*')) await AeQB9v(account);
+            Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+            if (account.StartsWith('*')) await SetDefaultAccount(account);
             return token;
         }
-        internal async static Task<bool> Aejgy(string account)
+        internal async static Task<bool> RemoveAccount(string account)
         {
             if (AccountExtensions == null) Initialize();
-            if (Ae3bGq.Count == 0)
+            if (Store.Count == 0)
             {
-                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+                Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             string acc = account;
             if (acc.StartsWith('*')) acc = acc.Substring(1);
             bool found = false;
-            foreach (string key in Ae3bGq.Keys)
+            foreach (string key in Store.Keys)
             {
                 if (string.IsNullOrWhiteSpace(key))
                 {
@@ -262,40 +260,40 @@ namespace PririTia.alleLix
                     }
                 }
             }
-            Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+            Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             return found;
         }
-        internal async static Task<string> Ae6qBX()
+        internal async static Task<string> GetDefaultAccount()
         {
             if (AccountExtensions == null) Initialize();
-            if (Ae3bGq.Count == 0)
+            if (Store.Count == 0)
             {
-                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+                Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
-            foreach (string key in Ae3bGq.Keys)
+            foreach (string key in Store.Keys)
             {
                 if (key.StartsWith('*')) return key.Substring(1);
             }
-            List<string> accounts = await AeXGk();
+            List<string> accounts = await GetAccounts();
             if (accounts.Count > 0)
             {
-                await AeQB9v(accounts[0]);
+                await SetDefaultAccount(accounts[0]);
                 return accounts[0];
             }
             return null;
         }
-        internal async static Task<bool> AeQB9v(string account)
+        internal async static Task<bool> SetDefaultAccount(string account)
         {
             //set account returns true/false - set account and clear other accounts or sets account active
             if (AccountExtensions == null) Initialize();
-            if (Ae3bGq.Count == 0)
+            if (Store.Count == 0)
             {
-                Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+                Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             }
             string acc = account;
             if (acc.StartsWith('*')) acc = acc.Substring(1);
             bool found = false;
-            foreach (string key in Ae3bGq.Keys)
+            foreach (string key in Store.Keys)
             {
                 if (string.IsNullOrWhiteSpace(key))
                 {
@@ -307,7 +305,7 @@ namespace PririTia.alleLix
                 }
                 else if (key == acc)
                 {
-                    await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync("*" + acc, Ae3bGq[key]);
+                    await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync("*" + acc, Store[key]);
                     await aeCore.AeStaticRef.DatabaseService.DeleteSettingAsync(acc);
                     found = true;
                 }
@@ -316,16 +314,15 @@ namespace PririTia.alleLix
                     //we will need to delete all existing accounts that begin with *
                     if (key.StartsWith('*'))
                     {
-                        await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(key.Substring(1), Ae3bGq[key]);
+                        await aeCore.AeStaticRef.DatabaseService.SaveSettingAsync(key.Substring(1), Store[key]);
                         await aeCore.AeStaticRef.DatabaseService.DeleteSettingAsync(key);
                     }
                 }
             }
-            Ae3bGq = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
+            Store = await aeCore.AeStaticRef.DatabaseService.GetSettingsAsync();
             return found;
         }
-        internal static Dictionary<string, string> authDictionaryIndex() => AeQV5w();
-        internal static Dictionary<string, string> AeQV5w()
+        internal static Dictionary<string, string> CreateAuthorizationRequest()
         {
             if (string.IsNullOrEmpty(ClientId)) Initialize();
             Dictionary<string, string> query = new Dictionary<string, string> { { aeCore.AeStrings[374], aeCore.AeDecrypt(ClientId) }, { aeCore.AeStrings[378], Scopes }, { aeCore.AeStrings[379], aeCore.AeStrings[380] }, { aeCore.AeStrings[381], aeCore.AeStrings[382] } };
@@ -338,30 +335,29 @@ namespace PririTia.alleLix
             else
             {
                 result.Add(aeCore.AeStrings[383], redirectUrl);
-                StringBuilder url = new StringBuilder(Connector.AeGoogle(AuthorizationUrl));
+                StringBuilder url = new StringBuilder(Connector.GoogleUrl(AuthorizationUrl));
                 url.Append(aeCore.AeStrings[384]);
-                url.Append(aeCore.AeStrings[385]).Append(aeCore.UrlEncode(redirectUrl, AeJwy));
+                url.Append(aeCore.AeStrings[385]).Append(aeCore.UrlEncode(redirectUrl, UrlSafe));
                 foreach (string key in query.Keys)
                 {
                     url.Append('&').Append(key);
-                    url.Append('=').Append(aeCore.UrlEncode(query[key], AeJwy));
+                    url.Append('=').Append(aeCore.UrlEncode(query[key], UrlSafe));
                 }
                 if (UseState)
                 {
-                    url.Append(aeCore.AeStrings[386]).Append(aeCore.UrlEncode(state, AeJwy));
+                    url.Append(aeCore.AeStrings[386]).Append(aeCore.UrlEncode(state, UrlSafe));
                     result.Add(aeCore.AeStrings[387], state);
                 }
                 if (UsePkce)
                 {
-                    url.Append(aeCore.AeStrings[388]).Append(aeCore.UrlEncode(codeChallenge, AeJwy));
+                    url.Append(aeCore.AeStrings[388]).Append(aeCore.UrlEncode(codeChallenge, UrlSafe));
                     result.Add(aeCore.AeStrings[389], codeVerifier);
                 }
                 result.Add(aeCore.AeStrings[390], url.ToString());
                 return result;
             }
         }
-        internal static Task<Dictionary<string, string>> Authorize(Dictionary<string, string> request, System.Threading.CancellationTokenSource cts) => Ae7v2q(request, cts);
-        internal async static Task<Dictionary<string, string>> Ae7v2q(Dictionary<string, string> request, System.Threading.CancellationTokenSource cts)
+        internal async static Task<Dictionary<string, string>> CompleteAuthorization(Dictionary<string, string> request, System.Threading.CancellationTokenSource cts)
         {
             Dictionary<string, string> result = new Dictionary<string, string>();
             if (cts.IsCancellationRequested) return result;
@@ -413,7 +409,7 @@ namespace PririTia.alleLix
                 }
                 else
                 {
-                    result = await AejWW(code, redirectUrl, codeVerifier, Connector.AeGoogle(TokenUrl), clientParameters, AeJwy, cts).ConfigureAwait(false);
+                    result = await ExchangeCode(code, redirectUrl, codeVerifier, Connector.GoogleUrl(TokenUrl), clientParameters, UrlSafe, cts).ConfigureAwait(false);
                     if (cts.IsCancellationRequested) err = aeCore.AeStrings[0];
                 }
                 aeCore.AeStopListener();
@@ -443,7 +439,7 @@ namespace PririTia.alleLix
             Dictionary<string, string> tokenInfo = new Dictionary<string, string>();
             try
             {
-                string url = Connector.AeGoogle(aeCore.AeStrings[399]) + accessToken;
+                string url = Connector.GoogleUrl(aeCore.AeStrings[399]) + accessToken;
                 string token = aeCore.AeEncrypt(result[aeCore.AeStrings[376]]);
                 string response = await aeCore.AeHttpRequestWithDefaults("GET", url, token, null, null, null, false, 100, cts);
                 if (!cts.IsCancellationRequested)
@@ -486,8 +482,7 @@ namespace PririTia.alleLix
             return result;
         }
 
-        internal static Task<string> GetAccountName(Dictionary<string, string> tokens, System.Threading.CancellationTokenSource cts) => Aej1k2v(tokens, cts);
-        internal async static Task<string> Aej1k2v(Dictionary<string, string> tokens, System.Threading.CancellationTokenSource cts)
+        internal async static Task<string> GetAccountEmail(Dictionary<string, string> tokens, System.Threading.CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
             string email = null;
@@ -498,7 +493,7 @@ namespace PririTia.alleLix
 
                 try
                 {
-                    string response = await aeCore.AeHttpRequestWithDefaults("GET", Connector.AeGoogle(UserInfoUrl), token, null, null, null, false, 100, cts).ConfigureAwait(false);
+                    string response = await aeCore.AeHttpRequestWithDefaults("GET", Connector.GoogleUrl(UserInfoUrl), token, null, null, null, false, 100, cts).ConfigureAwait(false);
                     if (!cts.IsCancellationRequested)
                     {
                         if (!string.IsNullOrEmpty(response) && !response.StartsWith('!'))
@@ -523,7 +518,7 @@ namespace PririTia.alleLix
             return email; //the email address - to be used as key in key store
         }
 
-        internal async static Task<Dictionary<string, string>> AeQ7vG(string url, Dictionary<string, string> parameters, System.Threading.CancellationTokenSource cts)
+        internal async static Task<Dictionary<string, string>> PostTokenRequest(string url, Dictionary<string, string> parameters, System.Threading.CancellationTokenSource cts)
         {
             Dictionary<string, string> result = new Dictionary<string, string>();
             if (cts.IsCancellationRequested) return result;
@@ -571,7 +566,7 @@ namespace PririTia.alleLix
             catch { }
             return result;
         }
-        internal async static Task<Dictionary<string, string>> AeK9x4z(string url, string token, System.Threading.CancellationTokenSource cts)
+        internal async static Task<Dictionary<string, string>> GetJson(string url, string token, System.Threading.CancellationTokenSource cts)
         {
             Dictionary<string, string> result = new Dictionary<string, string>();
             try
@@ -593,7 +588,7 @@ namespace PririTia.alleLix
             catch { }
             return result;
         }
-        internal async static Task<Dictionary<string, string>> AejWW(string code, string redirectUrl, string codeVerifier, string tokenUrl, Dictionary<string, string> clientParameters, bool encodeOption, System.Threading.CancellationTokenSource cts)
+        internal async static Task<Dictionary<string, string>> ExchangeCode(string code, string redirectUrl, string codeVerifier, string tokenUrl, Dictionary<string, string> clientParameters, bool urlSafe, System.Threading.CancellationTokenSource cts)
         {
             Dictionary<string, string> result = new Dictionary<string, string>();
             string err = null;
@@ -606,11 +601,11 @@ namespace PririTia.alleLix
                 {
                     body.Append('&');
                     body.Append(key).Append('=');
-                    body.Append(aeCore.UrlEncode(clientParameters[key], encodeOption));
+                    body.Append(aeCore.UrlEncode(clientParameters[key], urlSafe));
                 }
                 if (!string.IsNullOrEmpty(redirectUrl))
                 {
-                    body.Append(aeCore.AeStrings[385]).Append(aeCore.UrlEncode(redirectUrl, encodeOption));
+                    body.Append(aeCore.AeStrings[385]).Append(aeCore.UrlEncode(redirectUrl, urlSafe));
                 }
                 if (!string.IsNullOrEmpty(codeVerifier))
                 {

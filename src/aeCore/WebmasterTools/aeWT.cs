@@ -27,32 +27,31 @@ namespace PririTia.alleLix
         {
             if (cts.IsCancellationRequested) return items;
             if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
-            Connector.AeV2vY = items;
-            Aeg0gx = false;
+            Connector.EditedQueryArguments = items;
+            IsRunning = false;
             if (selection == aeCore.AeStrings[1161])
             {
-                string title = aeCore.AeStrings[1162];
-                return await Connector.AeQZGx.Ae4kV7v(title, items, 700d, 800d, cts);
+                string url = aeCore.AeStrings[1162];
+                return await Connector.Query.Ae4kV7v(url, items, 700d, 800d, cts);
             }
             if (selection == aeCore.AeStrings[1163])
             {
-                string title = aeCore.AeStrings[1164];
-                return await Connector.AeQZGx.Ae4kV7v(title, items, 700d, 800d, cts);
+                string url = aeCore.AeStrings[1164];
+                return await Connector.Query.Ae4kV7v(url, items, 700d, 800d, cts);
             }
             return items;
         }        //SelectListAsync
-        Task<object> Ae1qzZ(string crawlRate, System.Threading.CancellationTokenSource cts) => ApplyCrawlRateAsync(crawlRate, cts);
         /// <summary>
         /// Get crawl rate entered by user
         /// </summary>
-        async Task<object> ApplyCrawlRateAsync(string crawlRate, System.Threading.CancellationTokenSource cts)
+        async Task<object> RunAccountsAsync(string connectorName, System.Threading.CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return null;
-            string rate = Connector.AeQZGx.GetString(aeCore.AeStrings[413]);
-            if (string.IsNullOrEmpty(rate) || rate.StartsWith('*')) rate = await AeqJzB.Ae6qBX();
-            await AeqJzB.AeQB9v(rate);
+            string account = Connector.Query.GetString(aeCore.AeStrings[413]);
+            if (string.IsNullOrEmpty(account) || account.StartsWith('*')) account = await GoogleAccounts.GetDefaultAccount();
+            await GoogleAccounts.SetDefaultAccount(account);
             if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
-            return aeCore.AeErrorTable(aeCore.AeStrings[414] + aeCore.AeContinuation + rate);
+            return aeCore.AeErrorTable(aeCore.AeStrings[414] + aeCore.AeContinuation + account);
         }        //ApplyCrawlRateAsync
         #endregion
     }        //Connector

@@ -5,12 +5,12 @@ namespace PririTia.alleLix
     /// <summary>
     /// Data structure for a Webmastertools data source.
     /// </summary>
-    public class AeQKbG : System.ComponentModel.INotifyPropertyChanged
+    public class WebmasterToolsDataSource : System.ComponentModel.INotifyPropertyChanged
     {
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
         protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = null) { if (name != null) PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(name)); }
 
-        public string AeGwJ
+        public string Text
         {
             get { return text; }
             set
@@ -40,10 +40,10 @@ namespace PririTia.alleLix
 namespace PririTia.aeConnector
 {
 
-    public class Aex7k<T> : System.Collections.ObjectModel.ObservableCollection<T> where T : System.ComponentModel.INotifyPropertyChanged
+    public class ObservableItemCollection<T> : System.Collections.ObjectModel.ObservableCollection<T> where T : System.ComponentModel.INotifyPropertyChanged
     {
-        public Aex7k() : base() { base.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(OnItemsChanged); }
-        public Aex7k(IEnumerable<T> items) : base(items)
+        public ObservableItemCollection() : base() { base.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(OnItemsChanged); }
+        public ObservableItemCollection(IEnumerable<T> items) : base(items)
         {
             base.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(OnItemsChanged);
             foreach (T i in items) { System.ComponentModel.INotifyPropertyChanged item = (System.ComponentModel.INotifyPropertyChanged)i; item.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(OnItemPropertyChanged); }

@@ -9,48 +9,48 @@ using static PririTia.aeCore;
 
 namespace PririTia.alleLix {
 	internal partial class Connector {
-		private Task<object> Ae7jGx(string connectorName, CancellationTokenSource cts) => objects(cts);
-		internal async Task<object> objects(CancellationTokenSource cts) {
+		private Task<object> RunSearchAnalyticsAsync(string connectorName, CancellationTokenSource cts) => QuerySearchAnalyticsAsync(cts);
+		internal async Task<object> QuerySearchAnalyticsAsync(CancellationTokenSource cts) {
 			if (cts.IsCancellationRequested) return null;
-			string URL = AeQZGx.GetString(AeStrings[413]);
-			if (string.IsNullOrEmpty(URL)) { return AeErrorTable(AeStrings[415]); }
-			if (AeQZGx.IsFlagSet(AeStrings[416])) {
-				if (URL.Contains(AeStrings[66])) { URL = await AeQZGx.ResolveReferenceAsync(URL, cts); }
+			string account = Query.GetString(AeStrings[413]);
+			if (string.IsNullOrEmpty(account)) { return AeErrorTable(AeStrings[415]); }
+			if (Query.IsFlagSet(AeStrings[416])) {
+				if (account.Contains(AeStrings[66])) { account = await Query.ResolveReferenceAsync(account, cts); }
 			}
-			if (string.IsNullOrEmpty(URL) || URL.StartsWith('*')) {
-				URL = await AeqJzB.Ae6qBX();
+			if (string.IsNullOrEmpty(account) || account.StartsWith('*')) {
+				account = await GoogleAccounts.GetDefaultAccount();
 			}
-			if (string.IsNullOrEmpty(URL)) return AeErrorTable(AeStrings[415]);
-			string ATP = await AeqJzB.Ae7qbJ(URL, false, cts);
-			if (string.IsNullOrEmpty(ATP)) return AeErrorTable(AeStrings[417] + aeCore.AeContinuation + URL);
-			string URI = AeQZGx.GetString(AeStrings[418]);
-			if (URI.Contains(AeStrings[66])) {
-				URI = await AeQZGx.ResolveReferenceAsync(URI, cts);
+			if (string.IsNullOrEmpty(account)) return AeErrorTable(AeStrings[415]);
+			string accessToken = await GoogleAccounts.GetAccessToken(account, false, cts);
+			if (string.IsNullOrEmpty(accessToken)) return AeErrorTable(AeStrings[417] + aeCore.AeContinuation + account);
+			string siteUrl = Query.GetString(AeStrings[418]);
+			if (siteUrl.Contains(AeStrings[66])) {
+				siteUrl = await Query.ResolveReferenceAsync(siteUrl, cts);
 			}
-			List<string> dimensions = AeQZGx.GetStringList(AeStrings[419]);
+			List<string> dimensions = Query.GetStringList(AeStrings[419]);
 			string dimensionList = string.Empty;
 			foreach (string dimension in dimensions) {
 				if (!string.IsNullOrEmpty(dimensionList)) dimensionList += AeStrings[420];
 				dimensionList += "\"" + dimension + "\"";
 			}
-			List<string> sortFields = AeQZGx.GetStringList(AeStrings[421]);
-			bool freshData = AeQZGx.IsFlagSet(AeStrings[422]);
-			bool aggregationOption = AeQZGx.IsFlagSet(AeStrings[423]);
-			List<string> listFilters = AeQZGx.GetStringList(AeStrings[424]);
+			List<string> metrics = Query.GetStringList(AeStrings[421]);
+			bool freshData = Query.IsFlagSet(AeStrings[422]);
+			bool markIncomplete = Query.IsFlagSet(AeStrings[423]);
+			List<string> sortColumns = Query.GetStringList(AeStrings[424]);
 			List<DateTime> startDates = new List<DateTime>();
 			List<DateTime> endDates = new List<DateTime>();
-			string datePreset = AeQZGx.GetString(AeStrings[425]);
+			string datePreset = Query.GetString(AeStrings[425]);
 			DateTime lastDate;
 			if (freshData) lastDate = DateTime.Today;
-			else lastDate = await AeJW6j(ATP, URI, freshData, cts);
-			DateTime start_date = lastDate;
-			DateTime end_date = lastDate;
+			else lastDate = await GetLastDateAsync(accessToken, siteUrl, freshData, cts);
+			DateTime startDate = lastDate;
+			DateTime endDate = lastDate;
 			if (string.IsNullOrEmpty(datePreset)) {
-				string startValue = await Ae6bvB("yyyy-MM-dd", lastDate, cts);
-				string endValue = await Aeyg0y("yyyy-MM-dd", lastDate, cts);
-				Ae3w3ky(ref startValue, ref endValue, "yyyy-MM-dd");
-				bool startParsed = DateTime.TryParseExact(startValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out start_date);
-				bool endParsed = DateTime.TryParseExact(endValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out end_date);
+				string startValue = await GetStartDateAsync("yyyy-MM-dd", lastDate, cts);
+				string endValue = await GetEndDateAsync("yyyy-MM-dd", lastDate, cts);
+				ApplyQueryDuration(ref startValue, ref endValue, "yyyy-MM-dd");
+				bool startParsed = DateTime.TryParseExact(startValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out startDate);
+				bool endParsed = DateTime.TryParseExact(endValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out endDate);
 				if (!startParsed && !endParsed) {
 					return AeErrorTable(AeStrings[426] + startValue + AeStrings[427] + endValue);
 				} else if (!startParsed) {
@@ -60,64 +60,64 @@ namespace PririTia.alleLix {
 				}
 			} else {
 				if (datePreset == AeStrings[103]) {
-					start_date = lastDate;
-					end_date = start_date;
+					startDate = lastDate;
+					endDate = startDate;
 				} else if (datePreset == AeStrings[104]) {
-					start_date = lastDate.AddDays(-1);
-					end_date = start_date;
+					startDate = lastDate.AddDays(-1);
+					endDate = startDate;
 				} else if (datePreset == AeStrings[430]) {
-					start_date = lastDate.AddDays(-6);
-					end_date = lastDate;
+					startDate = lastDate.AddDays(-6);
+					endDate = lastDate;
 				} else if (datePreset == AeStrings[431]) {
-					start_date = lastDate.AddDays(-9);
-					end_date = lastDate;
+					startDate = lastDate.AddDays(-9);
+					endDate = lastDate;
 				} else if (datePreset == AeStrings[432]) {
-					start_date = lastDate.AddDays(-27);
-					end_date = lastDate;
+					startDate = lastDate.AddDays(-27);
+					endDate = lastDate;
 				} else if (datePreset == AeStrings[433]) {
-					start_date = lastDate.AddDays(-89);
-					end_date = lastDate;
+					startDate = lastDate.AddDays(-89);
+					endDate = lastDate;
 				} else if (datePreset == AeStrings[434]) {
 					DateTime monthStart = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
-					start_date = monthStart.AddMonths(-1);
-					end_date = monthStart.AddDays(-1);
-					if (end_date > lastDate) end_date = lastDate;
+					startDate = monthStart.AddMonths(-1);
+					endDate = monthStart.AddDays(-1);
+					if (endDate > lastDate) endDate = lastDate;
 				} else if (datePreset == AeStrings[435]) {
-					start_date = lastDate.AddMonths(-3).AddDays(1);
-					end_date = lastDate;
+					startDate = lastDate.AddMonths(-3).AddDays(1);
+					endDate = lastDate;
 				} else if (datePreset == AeStrings[436]) {
-					start_date = lastDate.AddMonths(-6).AddDays(1);
-					end_date = lastDate;
+					startDate = lastDate.AddMonths(-6).AddDays(1);
+					endDate = lastDate;
 				} else if (datePreset == AeStrings[437]) {
-					start_date = lastDate.AddMonths(-12).AddDays(1);
-					end_date = lastDate;
+					startDate = lastDate.AddMonths(-12).AddDays(1);
+					endDate = lastDate;
 				} else if (datePreset == AeStrings[438]) {
-					start_date = lastDate.AddMonths(-16).AddDays(1);
-					end_date = lastDate;
+					startDate = lastDate.AddMonths(-16).AddDays(1);
+					endDate = lastDate;
 				}
 			}
 			string layout = AeStrings[439];
-			if (AeQZGx.IsFlagSet(AeStrings[440])) {
+			if (Query.IsFlagSet(AeStrings[440])) {
 				layout = AeStrings[440];
 			}
-			if (AeQZGx.IsFlagSet(AeStrings[441])) {
+			if (Query.IsFlagSet(AeStrings[441])) {
 				layout = AeStrings[441];
 			}
 			bool reverseOrder = false;
 			string splitMode = null;
-			bool comparePrevious = AeQZGx.IsFlagSet(AeStrings[442]);
-			bool compareWeekAgo = AeQZGx.IsFlagSet(AeStrings[443]);
-			bool compareYearAgo = AeQZGx.IsFlagSet(AeStrings[444]);
-			bool compareCustom = AeQZGx.IsFlagSet(AeStrings[445]);
-			bool showDifference = AeQZGx.IsFlagSet(AeStrings[446]);
-			bool showPercentChange = AeQZGx.IsFlagSet(AeStrings[447]);
+			bool comparePrevious = Query.IsFlagSet(AeStrings[442]);
+			bool compareWeekAgo = Query.IsFlagSet(AeStrings[443]);
+			bool compareYearAgo = Query.IsFlagSet(AeStrings[444]);
+			bool compareCustom = Query.IsFlagSet(AeStrings[445]);
+			bool showDifference = Query.IsFlagSet(AeStrings[446]);
+			bool showPercentChange = Query.IsFlagSet(AeStrings[447]);
 			if (comparePrevious) {
 				layout = AeStrings[448];
-				if (end_date > lastDate) end_date = lastDate;
-				DateTime compareStart = start_date;
-				DateTime compareEnd = end_date;
+				if (endDate > lastDate) endDate = lastDate;
+				DateTime compareStart = startDate;
+				DateTime compareEnd = endDate;
 				if (!string.IsNullOrEmpty(datePreset)) {
-					compareEnd = start_date.AddDays(-1);
+					compareEnd = startDate.AddDays(-1);
 					if (datePreset == AeStrings[103]) {
 						compareStart = compareEnd;
 					} else if (datePreset == AeStrings[104]) {
@@ -143,10 +143,10 @@ namespace PririTia.alleLix {
 					}
 					startDates.Add(compareStart);
 					endDates.Add(compareEnd);
-				} else if (!string.IsNullOrEmpty(AeQZGx.GetString(AeStrings[125]))) {
+				} else if (!string.IsNullOrEmpty(Query.GetString(AeStrings[125]))) {
 					string compareStartValue = AeStrings[116];
 					string compareEndValue = compareStart.AddDays(-1).ToString("yyyy-MM-dd");
-					Ae3w3ky(ref compareStartValue, ref compareEndValue, "yyyy-MM-dd");
+					ApplyQueryDuration(ref compareStartValue, ref compareEndValue, "yyyy-MM-dd");
 					bool compareStartParsed = DateTime.TryParseExact(compareStartValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
 					bool compareEndParsed = DateTime.TryParseExact(compareEndValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
 					if (!compareStartParsed || !compareEndParsed) {
@@ -156,49 +156,49 @@ namespace PririTia.alleLix {
 					endDates.Add(compareEnd);
 				} else {
 					var span = (compareEnd - compareStart);
-					compareEnd = start_date.AddDays(-1);
+					compareEnd = startDate.AddDays(-1);
 					compareStart = compareEnd.AddDays(-span.TotalDays);
 					startDates.Add(compareStart);
 					endDates.Add(compareEnd);
 				}
-				startDates.Add(start_date);
-				endDates.Add(end_date);
+				startDates.Add(startDate);
+				endDates.Add(endDate);
 			} else if (compareWeekAgo) {
 				layout = AeStrings[448];
-				if (end_date > lastDate) end_date = lastDate;
-				DateTime compareStart = start_date;
-				DateTime compareEnd = end_date;
+				if (endDate > lastDate) endDate = lastDate;
+				DateTime compareStart = startDate;
+				DateTime compareEnd = endDate;
 				compareStart = compareStart.AddDays(-7);
 				compareEnd = compareEnd.AddDays(-7);
 				startDates.Add(compareStart);
 				endDates.Add(compareEnd);
-				startDates.Add(start_date);
-				endDates.Add(end_date);
+				startDates.Add(startDate);
+				endDates.Add(endDate);
 			} else if (compareYearAgo) {
 				layout = AeStrings[448];
-				if (end_date > lastDate) end_date = lastDate;
-				DateTime compareStart = start_date;
-				DateTime compareEnd = end_date;
+				if (endDate > lastDate) endDate = lastDate;
+				DateTime compareStart = startDate;
+				DateTime compareEnd = endDate;
 				compareStart = compareStart.AddYears(-1);
 				compareEnd = compareEnd.AddYears(-1);
 				startDates.Add(compareStart);
 				endDates.Add(compareEnd);
-				startDates.Add(start_date);
-				endDates.Add(end_date);
+				startDates.Add(startDate);
+				endDates.Add(endDate);
 			} else if (compareCustom) {
 				layout = AeStrings[448];
-				if (end_date > lastDate) end_date = lastDate;
-				DateTime compareStart = start_date;
-				DateTime compareEnd = end_date;
-				string compareStartText = AeQZGx.GetString(AeStrings[451], "yyyy-MM-dd");
-				string compareStartResolved = await AeQZGx.ResolveReferenceAsync(AeQZGx.GetString(AeStrings[452]), "yyyy-MM-dd", cts);
+				if (endDate > lastDate) endDate = lastDate;
+				DateTime compareStart = startDate;
+				DateTime compareEnd = endDate;
+				string compareStartText = Query.GetString(AeStrings[451], "yyyy-MM-dd");
+				string compareStartResolved = await Query.ResolveReferenceAsync(Query.GetString(AeStrings[452]), "yyyy-MM-dd", cts);
 				if (!string.IsNullOrEmpty(compareStartText)) {
 					DateTime.TryParseExact(compareStartText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
 				} else if (!string.IsNullOrEmpty(compareStartResolved)) {
 					DateTime.TryParseExact(compareStartResolved, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
 				}
-				string compareEndText = AeQZGx.GetString(AeStrings[453], "yyyy-MM-dd");
-				string compareEndResolved = await AeQZGx.ResolveReferenceAsync(AeQZGx.GetString(AeStrings[454]), "yyyy-MM-dd", cts);
+				string compareEndText = Query.GetString(AeStrings[453], "yyyy-MM-dd");
+				string compareEndResolved = await Query.ResolveReferenceAsync(Query.GetString(AeStrings[454]), "yyyy-MM-dd", cts);
 				if (!string.IsNullOrEmpty(compareEndText)) {
 					DateTime.TryParseExact(compareEndText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
 				} else if (!string.IsNullOrEmpty(compareEndResolved)) {
@@ -206,109 +206,109 @@ namespace PririTia.alleLix {
 				}
 				startDates.Add(compareStart);
 				endDates.Add(compareEnd);
-				startDates.Add(start_date);
-				endDates.Add(end_date);
-			} else if (AeQZGx.IsFlagSet(AeStrings[455])) {
+				startDates.Add(startDate);
+				endDates.Add(endDate);
+			} else if (Query.IsFlagSet(AeStrings[455])) {
 				splitMode = AeStrings[455];
-				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
-				while (end_date.DayOfWeek != DayOfWeek.Saturday) end_date = end_date.AddDays(-1);
-				DateTime firstStart = end_date.AddDays(-6);
-				while ((firstStart.AddDays(-7) >= start_date)) firstStart = firstStart.AddDays(-7);
+				reverseOrder = Query.IsFlagSet(AeStrings[456]);
+				while (endDate.DayOfWeek != DayOfWeek.Saturday) endDate = endDate.AddDays(-1);
+				DateTime firstStart = endDate.AddDays(-6);
+				while ((firstStart.AddDays(-7) >= startDate)) firstStart = firstStart.AddDays(-7);
 				DateTime period = firstStart;
-				while (period.Date < end_date.Date) {
+				while (period.Date < endDate.Date) {
 					startDates.Add(period);
 					if (period.AddDays(6) > lastDate) endDates.Add(lastDate);
 					else endDates.Add(period.AddDays(6));
 					period = period.AddDays(7);
 				}
-			} else if (AeQZGx.IsFlagSet(AeStrings[457])) {
+			} else if (Query.IsFlagSet(AeStrings[457])) {
 				splitMode = AeStrings[457];
-				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
-				while (end_date.DayOfWeek != DayOfWeek.Sunday) end_date = end_date.AddDays(-1);
-				DateTime firstStart = end_date.AddDays(-6);
-				while ((firstStart.AddDays(-7) >= start_date)) firstStart = firstStart.AddDays(-7);
+				reverseOrder = Query.IsFlagSet(AeStrings[456]);
+				while (endDate.DayOfWeek != DayOfWeek.Sunday) endDate = endDate.AddDays(-1);
+				DateTime firstStart = endDate.AddDays(-6);
+				while ((firstStart.AddDays(-7) >= startDate)) firstStart = firstStart.AddDays(-7);
 				DateTime period = firstStart;
-				while (period.Date < end_date.Date) {
+				while (period.Date < endDate.Date) {
 					startDates.Add(period);
 					if (period.AddDays(6) > lastDate) endDates.Add(lastDate);
 					else endDates.Add(period.AddDays(6));
 					period = period.AddDays(7);
 				}
-			} else if (AeQZGx.IsFlagSet(AeStrings[458])) {
+			} else if (Query.IsFlagSet(AeStrings[458])) {
 				splitMode = AeStrings[458];
-				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
-				DateTime firstStart = start_date;
+				reverseOrder = Query.IsFlagSet(AeStrings[456]);
+				DateTime firstStart = startDate;
 				DateTime period = firstStart;
-				while (period.Date <= end_date.Date) {
+				while (period.Date <= endDate.Date) {
 					startDates.Add(period);
 					endDates.Add(period);
 					period = period.AddDays(1);
 				}
-			} else if (AeQZGx.IsFlagSet(AeStrings[459])) {
+			} else if (Query.IsFlagSet(AeStrings[459])) {
 				splitMode = AeStrings[459];
-				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
-				DateTime firstStart = end_date.AddDays(-6);
-				while ((firstStart.AddDays(-7) >= start_date)) firstStart = firstStart.AddDays(-7);
+				reverseOrder = Query.IsFlagSet(AeStrings[456]);
+				DateTime firstStart = endDate.AddDays(-6);
+				while ((firstStart.AddDays(-7) >= startDate)) firstStart = firstStart.AddDays(-7);
 				DateTime period = firstStart;
-				while (period.Date < end_date.Date) {
+				while (period.Date < endDate.Date) {
 					startDates.Add(period);
 					if (period.AddDays(6) > lastDate) endDates.Add(lastDate);
 					else endDates.Add(period.AddDays(6));
 					period = period.AddDays(7);
 				}
-			} else if (AeQZGx.IsFlagSet(AeStrings[460])) {
+			} else if (Query.IsFlagSet(AeStrings[460])) {
 				splitMode = AeStrings[460];
-				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
-				DateTime firstStart = end_date.AddDays(-13);
-				while ((firstStart.AddDays(-14) >= start_date)) firstStart = firstStart.AddDays(-14);
+				reverseOrder = Query.IsFlagSet(AeStrings[456]);
+				DateTime firstStart = endDate.AddDays(-13);
+				while ((firstStart.AddDays(-14) >= startDate)) firstStart = firstStart.AddDays(-14);
 				DateTime period = firstStart;
-				while (period.Date < end_date.Date) {
+				while (period.Date < endDate.Date) {
 					startDates.Add(period);
 					if (period.AddDays(13) > lastDate) endDates.Add(lastDate);
 					else endDates.Add(period.AddDays(13));
 					period = period.AddDays(14);
 				}
-			} else if (AeQZGx.IsFlagSet(AeStrings[461])) {
+			} else if (Query.IsFlagSet(AeStrings[461])) {
 				splitMode = AeStrings[461];
-				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
-				DateTime firstStart = end_date.AddDays(-27);
-				while ((firstStart.AddDays(-28) >= start_date)) firstStart = firstStart.AddDays(-28);
+				reverseOrder = Query.IsFlagSet(AeStrings[456]);
+				DateTime firstStart = endDate.AddDays(-27);
+				while ((firstStart.AddDays(-28) >= startDate)) firstStart = firstStart.AddDays(-28);
 				DateTime period = firstStart;
-				while (period.Date < end_date.Date) {
+				while (period.Date < endDate.Date) {
 					startDates.Add(period);
 					if (period.AddDays(27) > lastDate) endDates.Add(lastDate);
 					else endDates.Add(period.AddDays(27));
 					period = period.AddDays(28);
 				}
-			} else if (AeQZGx.IsFlagSet(AeStrings[462])) {
+			} else if (Query.IsFlagSet(AeStrings[462])) {
 				splitMode = AeStrings[462];
-				reverseOrder = AeQZGx.IsFlagSet(AeStrings[456]);
-				DateTime firstStart = end_date.AddDays(1).AddMonths(-1);
-				while (firstStart.AddDays(1).AddMonths(-1).AddDays(-1) >= start_date) {
+				reverseOrder = Query.IsFlagSet(AeStrings[456]);
+				DateTime firstStart = endDate.AddDays(1).AddMonths(-1);
+				while (firstStart.AddDays(1).AddMonths(-1).AddDays(-1) >= startDate) {
 					firstStart = firstStart.AddDays(1).AddMonths(-1).AddDays(-1);
 				}
 				DateTime period = firstStart;
-				while (period.Date < end_date.Date) {
+				while (period.Date < endDate.Date) {
 					startDates.Add(period);
 					if (period.AddMonths(1).AddDays(-1) > lastDate) endDates.Add(lastDate);
 					else endDates.Add(period.AddMonths(1).AddDays(-1));
 					period = period.AddMonths(1);
 				}
 			} else {
-				if (end_date > lastDate) end_date = lastDate;
-				startDates.Add(start_date);
-				endDates.Add(end_date);
+				if (endDate > lastDate) endDate = lastDate;
+				startDates.Add(startDate);
+				endDates.Add(endDate);
 			}
 			if (reverseOrder) {
 				startDates.Reverse();
 				endDates.Reverse();
 			}
 			List<string> searchTypes = new List<string>();
-			string searchType = AeQZGx.GetString(AeStrings[463]);
+			string searchType = Query.GetString(AeStrings[463]);
 			if (searchType.Contains(AeStrings[66])) {
-				searchType = await AeQZGx.ResolveReferenceAsync(searchType, cts);
+				searchType = await Query.ResolveReferenceAsync(searchType, cts);
 			}
-			if (AeQZGx.IsFlagSet(AeStrings[464])) {
+			if (Query.IsFlagSet(AeStrings[464])) {
 				splitMode = AeStrings[464];
 				if (!(dimensions.Contains(AeStrings[465]) || dimensions.Contains(AeStrings[466]))) searchTypes.Add(AeStrings[467]);
 				if (!dimensions.Contains(AeStrings[466])) searchTypes.Add(AeStrings[468]);
@@ -320,22 +320,22 @@ namespace PririTia.alleLix {
 				if (searchType == AeStrings[467] || searchType == AeStrings[468] || searchType == AeStrings[469] || searchType == AeStrings[470] || searchType == AeStrings[471] || searchType == AeStrings[472]) searchTypes.Add(searchType);
 			}
 			if (searchTypes.Count==0) searchTypes.Add(AeStrings[472]);
-			string compareSearchType = AeQZGx.GetString(AeStrings[473]);
+			string compareSearchType = Query.GetString(AeStrings[473]);
 			if (compareSearchType.Contains(AeStrings[66])) {
-				compareSearchType = await AeQZGx.ResolveReferenceAsync(compareSearchType, cts);
+				compareSearchType = await Query.ResolveReferenceAsync(compareSearchType, cts);
 			}
 			if (!string.IsNullOrEmpty(compareSearchType)) {
 				if (compareSearchType == AeStrings[467] || compareSearchType == AeStrings[468] || compareSearchType == AeStrings[469] || compareSearchType == AeStrings[470] || compareSearchType == AeStrings[471] || compareSearchType == AeStrings[472]) searchTypes.Add(compareSearchType);
 				if (searchTypes.Count == 1) searchTypes.Add(AeStrings[472]);
 				if (splitMode == null) { splitMode = AeStrings[464]; layout = AeStrings[448]; }
 			}
-			int valueOption = AeQZGx.GetInt(AeStrings[474]);
-			bool nativeDates = AeQZGx.IsFlagSet(AeStrings[475]);
-			string dateFormat = AeQZGx.GetString(AeStrings[330]);
-			string hourFormat = AeQZGx.GetString(AeStrings[476]);
-			bool keepHour = AeQZGx.IsFlagSet(AeStrings[477]);
+			int rowLimit = Query.GetInt(AeStrings[474]);
+			bool nativeDates = Query.IsFlagSet(AeStrings[475]);
+			string dateFormat = Query.GetString(AeStrings[330]);
+			string hourFormat = Query.GetString(AeStrings[476]);
+			bool keepHour = Query.IsFlagSet(AeStrings[477]);
 			if (layout == AeStrings[448]) keepHour = true;
-			string hourSourceFormat = AeQZGx.GetString(AeStrings[478]);
+			string hourSourceFormat = Query.GetString(AeStrings[478]);
 			if (layout == AeStrings[448] && string.IsNullOrEmpty(hourSourceFormat)) hourSourceFormat = AeStrings[479];
 			if (string.IsNullOrEmpty(dateFormat) && !nativeDates) {
 				if (dimensions.Contains(AeStrings[274])) {
@@ -350,24 +350,24 @@ namespace PririTia.alleLix {
 			if (string.IsNullOrEmpty(hourFormat)) {
 				hourFormat = "yyyy-MM-dd";
 			}
-			bool singleDate = AeQZGx.IsFlagSet(AeStrings[480]);
-			bool inlineLabels = AeQZGx.IsFlagSet(AeStrings[481]);
-			bool friendlyNames = AeQZGx.IsFlagSet(AeStrings[482]);
+			bool singleDate = Query.IsFlagSet(AeStrings[480]);
+			bool inlineLabels = Query.IsFlagSet(AeStrings[481]);
+			bool friendlyNames = Query.IsFlagSet(AeStrings[482]);
 			List<StringBuilder> filterGroups = new List<StringBuilder>();
 			List<string> filterLabels = new List<string>();
-			string filterLabel = AeQZGx.GetString(AeStrings[483]);
-			bool filterDifference = AeQZGx.IsFlagSet(AeStrings[484]);
-			bool filterPercentChange = AeQZGx.IsFlagSet(AeStrings[485]);
+			string filterLabel = Query.GetString(AeStrings[483]);
+			bool filterDifference = Query.IsFlagSet(AeStrings[484]);
+			bool filterPercentChange = Query.IsFlagSet(AeStrings[485]);
 			List<string> filters = new List<string>();
-			string rangeStart = start_date.ToString("yyyy-MM-dd");
-			string rangeEnd = end_date.ToString("yyyy-MM-dd");
+			string rangeStart = startDate.ToString("yyyy-MM-dd");
+			string rangeEnd = endDate.ToString("yyyy-MM-dd");
 			List<string> queries = new List<string>();
-			string queryOperator = AeQZGx.GetString(AeStrings[466]);
-			string queryExpression = AeQZGx.GetString(AeStrings[486]);
+			string queryOperator = Query.GetString(AeStrings[466]);
+			string queryExpression = Query.GetString(AeStrings[486]);
 			if (queryExpression.Contains(AeStrings[66])) {
-				queryExpression = await AeQZGx.ResolveReferenceAsync(queryExpression, cts);
+				queryExpression = await Query.ResolveReferenceAsync(queryExpression, cts);
 			}
-			if (AeQZGx.HasParameter(AeStrings[487])) {
+			if (Query.HasParameter(AeStrings[487])) {
 				splitMode = AeStrings[487];
 			} else if (queryOperator != AeStrings[488] && !string.IsNullOrEmpty(queryExpression)) {
 				filters.Add("{\"dimension\":\"query\",\"operator\":\"" + queryOperator + "\",\"expression\":\"" + EncodeJsonValue(queryExpression) + "\"}");
@@ -377,12 +377,12 @@ namespace PririTia.alleLix {
 				}
 			}
 			List<string> pages = new List<string>();
-			string pageOperator = AeQZGx.GetString(AeStrings[490]);
-			string pageExpression = AeQZGx.GetString(AeStrings[491]);
+			string pageOperator = Query.GetString(AeStrings[490]);
+			string pageExpression = Query.GetString(AeStrings[491]);
 			if (pageExpression.Contains(AeStrings[66])) {
-				pageExpression = await AeQZGx.ResolveReferenceAsync(pageExpression, cts);
+				pageExpression = await Query.ResolveReferenceAsync(pageExpression, cts);
 			}
-			if (AeQZGx.HasParameter(AeStrings[492])) {
+			if (Query.HasParameter(AeStrings[492])) {
 				splitMode = AeStrings[492];
 			} else if (pageOperator != AeStrings[488] && !string.IsNullOrEmpty(pageExpression)) {
 				filters.Add("{\"dimension\":\"page\",\"operator\":\"" + pageOperator + "\",\"expression\":\"" + EncodeJsonValue(pageExpression) + "\"}");
@@ -392,25 +392,25 @@ namespace PririTia.alleLix {
 				}
 			}
 			List<string> countries = new List<string>();
-			string country = AeQZGx.GetString(AeStrings[494]);
+			string country = Query.GetString(AeStrings[494]);
 			if (country == AeStrings[495] || country == AeStrings[488]) {
 				country = string.Empty;
 			}
-			if (AeQZGx.IsFlagSet(AeStrings[496])) {
+			if (Query.IsFlagSet(AeStrings[496])) {
 				if (country.Contains(AeStrings[66])) {
-					country = await AeQZGx.ResolveReferenceAsync(country, cts);
+					country = await Query.ResolveReferenceAsync(country, cts);
 				}
 			}
 			if (!string.IsNullOrEmpty(country)) {
-				foreach (string key in Aeqq4gv.Keys) {
-					if (country.Equals(Aeqq4gv[key], StringComparison.OrdinalIgnoreCase) ||
+				foreach (string key in CountryNames.Keys) {
+					if (country.Equals(CountryNames[key], StringComparison.OrdinalIgnoreCase) ||
 						country.Equals(key, StringComparison.OrdinalIgnoreCase)) {
 						country = key;
 						break;
 					}
 				}
 			}
-			if (AeQZGx.HasParameter(AeStrings[497])) {
+			if (Query.HasParameter(AeStrings[497])) {
 				splitMode = AeStrings[497];
 			} else if (!string.IsNullOrEmpty(country)) {
 				filters.Add("{\"dimension\":\"country\",\"expression\":\"" + EncodeJsonValue(country) + "\"}");
@@ -420,11 +420,11 @@ namespace PririTia.alleLix {
 				}
 			}
 			List<string> devices = new List<string>();
-			string device = AeQZGx.GetString(AeStrings[465]);
+			string device = Query.GetString(AeStrings[465]);
 			if (device.Contains(AeStrings[66])) {
-				device = await AeQZGx.ResolveReferenceAsync(device, cts);
+				device = await Query.ResolveReferenceAsync(device, cts);
 			}
-			if (AeQZGx.IsFlagSet(AeStrings[499])) {
+			if (Query.IsFlagSet(AeStrings[499])) {
 				splitMode = AeStrings[499];
 			} else if (!string.IsNullOrEmpty(device) && device != AeStrings[488]) {
 				filters.Add("{\"dimension\":\"device\",\"expression\":\"" + EncodeJsonValue(device) + "\"}");
@@ -434,19 +434,19 @@ namespace PririTia.alleLix {
 				}
 			}
 			List<string> appearances = new List<string>();
-			string appearance = AeQZGx.GetString(AeStrings[501]);
+			string appearance = Query.GetString(AeStrings[501]);
 			if (appearance == AeStrings[488]) appearance = string.Empty;
 			if (appearance.Contains(AeStrings[66])) {
-				appearance = await AeQZGx.ResolveReferenceAsync(appearance, cts);
+				appearance = await Query.ResolveReferenceAsync(appearance, cts);
 			}
-			foreach (string key in AeVBX.Keys) {
-				if (appearance.Equals(AeVBX[key], StringComparison.OrdinalIgnoreCase) ||
+			foreach (string key in SearchAppearanceNames.Keys) {
+				if (appearance.Equals(SearchAppearanceNames[key], StringComparison.OrdinalIgnoreCase) ||
 						appearance.Equals(key, StringComparison.OrdinalIgnoreCase)) {
 					appearance = key;
 					break;
 				}
 			}
-			if (AeQZGx.IsFlagSet(AeStrings[502])) {
+			if (Query.IsFlagSet(AeStrings[502])) {
 				splitMode = AeStrings[502];
 			} else if (!string.IsNullOrEmpty(appearance)) {
 				filters.Add("{\"dimension\":\"searchAppearance\",\"expression\":\"" + EncodeJsonValue(appearance) + "\"}");
@@ -456,8 +456,8 @@ namespace PririTia.alleLix {
 				}
 			}
 			if (splitMode == AeStrings[487]) {
-				int topQueryOption = AeQZGx.GetInt(AeStrings[487]);
-				List<string> topQueries = await AevgJ(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, topQueryOption, cts);
+				int topQueryOption = Query.GetInt(AeStrings[487]);
+				List<string> topQueries = await GetTopQueriesAsync(accessToken, siteUrl, rangeStart, rangeEnd, filters, false, sortColumns, topQueryOption, cts);
 				foreach (string value in topQueries) {
 					StringBuilder group = new StringBuilder();
 					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
@@ -477,8 +477,8 @@ namespace PririTia.alleLix {
 				}
 			}
 			else if (splitMode == AeStrings[492]) {
-				int topPageOption = AeQZGx.GetInt(AeStrings[492]);
-				List<string> topPages = await AeyJ6k(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, topPageOption, cts);
+				int topPageOption = Query.GetInt(AeStrings[492]);
+				List<string> topPages = await GetTopPagesAsync(accessToken, siteUrl, rangeStart, rangeEnd, filters, false, sortColumns, topPageOption, cts);
 				foreach (string value in topPages) {
 					StringBuilder group = new StringBuilder();
 					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
@@ -498,8 +498,8 @@ namespace PririTia.alleLix {
 				}
 			}
 			else if (splitMode == AeStrings[497]) {
-				int topCountryOption = AeQZGx.GetInt(AeStrings[497]);
-				List<string> topCountries = await AeKYb(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, topCountryOption, cts);
+				int topCountryOption = Query.GetInt(AeStrings[497]);
+				List<string> topCountries = await GetTopCountriesAsync(accessToken, siteUrl, rangeStart, rangeEnd, filters, false, sortColumns, topCountryOption, cts);
 				foreach (string value in topCountries) {
 					StringBuilder group = new StringBuilder();
 					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
@@ -542,7 +542,7 @@ namespace PririTia.alleLix {
 				}
 			}
 			else if (splitMode == AeStrings[502]) {
-				List<string> topAppearances = await Aej5kq(ATP, URI, rangeStart, rangeEnd, filters, false, listFilters, 0, cts);
+				List<string> topAppearances = await GetTopAppearancesAsync(accessToken, siteUrl, rangeStart, rangeEnd, filters, false, sortColumns, 0, cts);
 				foreach (string value in topAppearances) {
 					StringBuilder group = new StringBuilder();
 					group.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[");
@@ -575,8 +575,8 @@ namespace PririTia.alleLix {
 					filterGroups.Add(group);
 				}
 			}
-			bool compareFilters = AeQZGx.IsFlagSet(AeStrings[508]);
-			string secondLabel = AeQZGx.GetString(AeStrings[509]);
+			bool compareFilters = Query.IsFlagSet(AeStrings[508]);
+			string secondLabel = Query.GetString(AeStrings[509]);
 			if (compareFilters) {
 				if (string.IsNullOrEmpty(filterLabel)) {
 					filterLabel = AeStrings[510];
@@ -585,10 +585,10 @@ namespace PririTia.alleLix {
 				if (filterGroups.Count==0) filterGroups.Add(new StringBuilder());
 				layout = AeStrings[448];
 				List<string> secondFilters = new List<string>();
-				string secondQueryOperator = AeQZGx.GetString(AeStrings[511]);
-				string secondQueryExpression = AeQZGx.GetString(AeStrings[512]);
+				string secondQueryOperator = Query.GetString(AeStrings[511]);
+				string secondQueryExpression = Query.GetString(AeStrings[512]);
 				if (secondQueryExpression.Contains(AeStrings[66])) {
-					secondQueryExpression = await AeQZGx.ResolveReferenceAsync(secondQueryExpression, cts);
+					secondQueryExpression = await Query.ResolveReferenceAsync(secondQueryExpression, cts);
 				}
 				if (secondQueryOperator != AeStrings[488] && !string.IsNullOrEmpty(secondQueryExpression)) {
 					secondFilters.Add("{\"dimension\":\"query\",\"operator\":\"" + secondQueryOperator + "\",\"expression\":\"" + EncodeJsonValue(secondQueryExpression) + "\"}");
@@ -596,10 +596,10 @@ namespace PririTia.alleLix {
 						secondLabel = AeStrings[489] + secondQueryOperator + " " + secondQueryExpression;
 					}
 				}
-				string secondPageOperator = AeQZGx.GetString(AeStrings[513]);
-				string secondPageExpression = AeQZGx.GetString(AeStrings[514]);
+				string secondPageOperator = Query.GetString(AeStrings[513]);
+				string secondPageExpression = Query.GetString(AeStrings[514]);
 				if (secondPageExpression.Contains(AeStrings[66])) {
-					secondPageExpression = await AeQZGx.ResolveReferenceAsync(secondPageExpression, cts);
+					secondPageExpression = await Query.ResolveReferenceAsync(secondPageExpression, cts);
 				}
 				if (secondPageOperator != AeStrings[488] && !string.IsNullOrEmpty(secondPageExpression)) {
 					secondFilters.Add("{\"dimension\":\"page\",\"operator\":\"" + secondPageOperator + "\",\"expression\":\"" + EncodeJsonValue(secondPageExpression) + "\"}");
@@ -607,18 +607,18 @@ namespace PririTia.alleLix {
 						secondLabel = AeStrings[493] + secondPageOperator + " " + secondPageExpression;
 					}
 				}
-				string secondCountry = AeQZGx.GetString(AeStrings[515]);
+				string secondCountry = Query.GetString(AeStrings[515]);
 				if (secondCountry == AeStrings[495] || secondCountry == AeStrings[488]) {
 					secondCountry = string.Empty;
 				}
-				if (AeQZGx.IsFlagSet(AeStrings[516])) {
+				if (Query.IsFlagSet(AeStrings[516])) {
 					if (secondCountry.Contains(AeStrings[66])) {
-						secondCountry = await AeQZGx.ResolveReferenceAsync(secondCountry, cts);
+						secondCountry = await Query.ResolveReferenceAsync(secondCountry, cts);
 					}
 				}
 				if (!string.IsNullOrEmpty(secondCountry)) {
-					foreach (string key in Aeqq4gv.Keys) {
-						if (secondCountry.Equals(Aeqq4gv[key], StringComparison.OrdinalIgnoreCase) ||
+					foreach (string key in CountryNames.Keys) {
+						if (secondCountry.Equals(CountryNames[key], StringComparison.OrdinalIgnoreCase) ||
 							secondCountry.Equals(key, StringComparison.OrdinalIgnoreCase)) {
 							secondCountry = key;
 							break;
@@ -629,9 +629,9 @@ namespace PririTia.alleLix {
 						secondLabel = AeStrings[498] + secondCountry;
 					}
 				}
-				string secondDevice = AeQZGx.GetString(AeStrings[517]);
+				string secondDevice = Query.GetString(AeStrings[517]);
 				if (secondDevice.Contains(AeStrings[66])) {
-					secondDevice = await AeQZGx.ResolveReferenceAsync(secondDevice, cts);
+					secondDevice = await Query.ResolveReferenceAsync(secondDevice, cts);
 				}
 				if (!string.IsNullOrEmpty(secondDevice) && secondDevice != AeStrings[488]) {
 					secondFilters.Add("{\"dimension\":\"device\",\"expression\":\"" + EncodeJsonValue(secondDevice) + "\"}");
@@ -639,14 +639,14 @@ namespace PririTia.alleLix {
 						secondLabel = AeStrings[500] + secondDevice;
 					}
 				}
-				string secondAppearance = AeQZGx.GetString(AeStrings[518]);
+				string secondAppearance = Query.GetString(AeStrings[518]);
 				if (secondAppearance == AeStrings[488]) secondAppearance = string.Empty;
 				if (secondAppearance.Contains(AeStrings[66])) {
-					secondAppearance = await AeQZGx.ResolveReferenceAsync(secondAppearance, cts);
+					secondAppearance = await Query.ResolveReferenceAsync(secondAppearance, cts);
 				}
 				if (!string.IsNullOrEmpty(secondAppearance)) {
-					foreach (string key in AeVBX.Keys) {
-						if (secondAppearance.Equals(AeVBX[key], StringComparison.OrdinalIgnoreCase) ||
+					foreach (string key in SearchAppearanceNames.Keys) {
+						if (secondAppearance.Equals(SearchAppearanceNames[key], StringComparison.OrdinalIgnoreCase) ||
 								secondAppearance.Equals(key, StringComparison.OrdinalIgnoreCase)) {
 							secondAppearance = key;
 							break;
@@ -778,20 +778,20 @@ namespace PririTia.alleLix {
 				requests.Add(request.ToString());
 			}
 			SemaphoreSlim throttle = new SemaphoreSlim(16);
-			AeQqZz.Clear();
+			RequestResults.Clear();
 			List<string> labels = new List<string>();
 			List<string> columns = new List<string>();
 			ColumnTable table = new ColumnTable();
-			StringBuilder query_string = new StringBuilder();
-			query_string.Append(Ae0vyz + AeStrings[520]);
-			query_string.Append(Uri.EscapeDataString(URI));//site_url
-			query_string.Append(AeStrings[521]);
-			query_string.Append(AeStrings[522]);
+			StringBuilder queryUrl = new StringBuilder();
+			queryUrl.Append(ApiBaseUrl + AeStrings[520]);
+			queryUrl.Append(Uri.EscapeDataString(siteUrl));//site_url
+			queryUrl.Append(AeStrings[521]);
+			queryUrl.Append(AeStrings[522]);
 			try {
 				if (layout == AeStrings[448] && startDates.Count == requests.Count) {
 					if (friendlyNames) {
 						foreach (string dimension in dimensions) {
-							foreach (var item in Ae7wBK) {
+							foreach (var item in DimensionNames) {
 								if (dimension == item.Key) {
 									columns.Add(item.Value);
 									break;
@@ -816,11 +816,11 @@ namespace PririTia.alleLix {
 							label += AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
-						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						StringBuilder requestUrl = new StringBuilder(queryUrl.ToString());
 						string payload = requests[i];
 						int index = i;
-						ColumnTable rows = new ColumnTable();
-						await Task.Run(() => AeJiYr(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						ColumnTable constantColumns = new ColumnTable();
+						await Task.Run(() => RunRequestAsync(requestUrl, payload, index, constantColumns, accessToken, dimensions, metrics, markIncomplete, sortColumns, rowLimit, friendlyNames, throttle, loopTo, cts));
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
@@ -828,12 +828,12 @@ namespace PririTia.alleLix {
 						if (cts.IsCancellationRequested) break;
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
-							Aegvz();
+							DoEvents();
 							await Task.Delay(85, cts.Token);
-						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						} while (!RequestResults.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
-							if (AeQqZz.ContainsKey(j)) {
-								ColumnTable result = AeQqZz[j];
+							if (RequestResults.ContainsKey(j)) {
+								ColumnTable result = RequestResults[j];
 								string status = result.AeErrorText;
 								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								for (int p = 0; p < result.ColumnNames.Count; p++) {
@@ -907,11 +907,11 @@ namespace PririTia.alleLix {
 									}
 								}
 								if (layout == AeStrings[439]) {
-									table.AppendRows(AeQqZz[j]);
+									table.AppendRows(RequestResults[j]);
 								} else {
-									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(RequestResults[j], columns, labels[j]);
 								}
-								AeQqZz[j] = null;
+								RequestResults[j] = null;
 							}
 						}
 						j++;
@@ -933,7 +933,7 @@ namespace PririTia.alleLix {
 					}
 					if (friendlyNames) {
 						foreach (string dimension in dimensions) {
-							foreach (var item in Ae7wBK) {
+							foreach (var item in DimensionNames) {
 								if (dimension == item.Key) {
 									columns.Add(item.Value);
 									break;
@@ -958,10 +958,10 @@ namespace PririTia.alleLix {
 							label += AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
-						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						StringBuilder requestUrl = new StringBuilder(queryUrl.ToString());
 						string payload = requests[i];
 						int index = i;
-						ColumnTable rows = new ColumnTable();
+						ColumnTable constantColumns = new ColumnTable();
 						if (layout == AeStrings[439])
 						{
 							DateTime? periodStart = new DateTime?(startDates[i]);
@@ -970,28 +970,28 @@ namespace PririTia.alleLix {
 							{
 								if (friendlyNames)
 								{
-									rows.addColumn(new List<DateTime?>() { periodStart }, AeStrings[532]);
+									constantColumns.addColumn(new List<DateTime?>() { periodStart }, AeStrings[532]);
 								}
 								else
 								{
-									rows.addColumn(new List<DateTime?>() { periodStart }, AeStrings[533]);
+									constantColumns.addColumn(new List<DateTime?>() { periodStart }, AeStrings[533]);
 								}
 							}
 							else
 							{
 								if (friendlyNames)
 								{
-									rows.addColumn(new List<DateTime?>() { periodStart }, AeStrings[532]);
-									rows.addColumn(new List<DateTime?>() { periodEnd }, AeStrings[534]);
+									constantColumns.addColumn(new List<DateTime?>() { periodStart }, AeStrings[532]);
+									constantColumns.addColumn(new List<DateTime?>() { periodEnd }, AeStrings[534]);
 								}
 								else
 								{
-									rows.addColumn(new List<DateTime?>() { periodStart }, AeStrings[533]);
-									rows.addColumn(new List<DateTime?>() { periodEnd }, AeStrings[535]);
+									constantColumns.addColumn(new List<DateTime?>() { periodStart }, AeStrings[533]);
+									constantColumns.addColumn(new List<DateTime?>() { periodEnd }, AeStrings[535]);
 								}
 							}
 						}
-						Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						Task.Run(() => RunRequestAsync(requestUrl, payload, index, constantColumns, accessToken, dimensions, metrics, markIncomplete, sortColumns, rowLimit, friendlyNames, throttle, loopTo, cts));
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 						await Task.Delay(50);
 					}
@@ -1000,19 +1000,19 @@ namespace PririTia.alleLix {
 						if (cts.IsCancellationRequested) break;
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
-							Aegvz();
+							DoEvents();
 							await Task.Delay(85, cts.Token);
-						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						} while (!RequestResults.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
-							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].AeErrorText;
+							if (RequestResults.ContainsKey(j)) {
+								string status = RequestResults[j].AeErrorText;
 								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.AppendRows(AeQqZz[j]);
+									table.AppendRows(RequestResults[j]);
 								} else {
-									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(RequestResults[j], columns, labels[j]);
 								}
-								AeQqZz[j] = null;
+								RequestResults[j] = null;
 							}
 						}
 						j++;
@@ -1041,7 +1041,7 @@ namespace PririTia.alleLix {
 				} else if (layout == AeStrings[448] && filterGroups.Count == requests.Count) {
 					if (friendlyNames) {
 						foreach (string dimension in dimensions) {
-							foreach (var item in Ae7wBK) {
+							foreach (var item in DimensionNames) {
 								if (dimension == item.Key) {
 									columns.Add(item.Value);
 									break;
@@ -1060,11 +1060,11 @@ namespace PririTia.alleLix {
 							label = filterLabels[i] + Environment.NewLine;
 						}
 						labels.Add(label);
-						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						StringBuilder requestUrl = new StringBuilder(queryUrl.ToString());
 						string payload = requests[i];
 						int index = i;
-						ColumnTable rows = new ColumnTable();
-						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						ColumnTable constantColumns = new ColumnTable();
+						await Task.Run(() => RunRequestAsync(requestUrl, payload, index, constantColumns, accessToken, dimensions, metrics, markIncomplete, sortColumns, rowLimit, friendlyNames, throttle, loopTo, cts));
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
@@ -1072,19 +1072,19 @@ namespace PririTia.alleLix {
 						if (cts.IsCancellationRequested) break;
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
-							Aegvz();
+							DoEvents();
 							await Task.Delay(85, cts.Token);
-						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						} while (!RequestResults.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
-							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].AeErrorText;
+							if (RequestResults.ContainsKey(j)) {
+								string status = RequestResults[j].AeErrorText;
 								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.AppendRows(AeQqZz[j]);
+									table.AppendRows(RequestResults[j]);
 								} else {
-									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(RequestResults[j], columns, labels[j]);
 								}
-								AeQqZz[j] = null;
+								RequestResults[j] = null;
 							}
 						}
 						j++;
@@ -1124,7 +1124,7 @@ namespace PririTia.alleLix {
 					}
 					if (friendlyNames) {
 						foreach (string dimension in dimensions) {
-							foreach (var item in Ae7wBK) {
+							foreach (var item in DimensionNames) {
 								if (dimension == item.Key) {
 									columns.Add(item.Value);
 									break;
@@ -1139,7 +1139,7 @@ namespace PririTia.alleLix {
 						string label = string.Empty;
 						string deviceName = devices[i];
 						if (friendlyNames) {
-							foreach (var item in Ae0q8qjk) {
+							foreach (var item in DeviceNames) {
 								if (item.Key == deviceName) {
 									deviceName = item.Value;
 									break;
@@ -1152,29 +1152,29 @@ namespace PririTia.alleLix {
 							label = AeStrings[49] + deviceName + AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
-						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						StringBuilder requestUrl = new StringBuilder(queryUrl.ToString());
 						string payload = requests[i];
 						int index = i;
-						ColumnTable rows = new ColumnTable();
+						ColumnTable constantColumns = new ColumnTable();
 						if (layout == AeStrings[439]) {
 							string deviceValue = devices[i];
 							if (friendlyNames) {
 								bool found = false;
-								foreach (var item in Ae0q8qjk) {
+								foreach (var item in DeviceNames) {
 									if (item.Key == deviceValue) {
 										found = true;
-										rows.addColumn(new List<string>() { item.Value }, deviceColumn);
+										constantColumns.addColumn(new List<string>() { item.Value }, deviceColumn);
 										break;
 									}
 								}
 								if (!found) {
-									rows.addColumn(new List<string>() { deviceValue }, deviceColumn);
+									constantColumns.addColumn(new List<string>() { deviceValue }, deviceColumn);
 								}
 							} else {
-								rows.addColumn(new List<string>() { deviceValue }, deviceColumn);
+								constantColumns.addColumn(new List<string>() { deviceValue }, deviceColumn);
 							}
 						}
-						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						await Task.Run(() => RunRequestAsync(requestUrl, payload, index, constantColumns, accessToken, dimensions, metrics, markIncomplete, sortColumns, rowLimit, friendlyNames, throttle, loopTo, cts));
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
@@ -1182,19 +1182,19 @@ namespace PririTia.alleLix {
 						if (cts.IsCancellationRequested) break;
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
-							Aegvz();
+							DoEvents();
 							await Task.Delay(85, cts.Token);
-						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						} while (!RequestResults.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
-							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].AeErrorText;
+							if (RequestResults.ContainsKey(j)) {
+								string status = RequestResults[j].AeErrorText;
 								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.AppendRows(AeQqZz[j]);
+									table.AppendRows(RequestResults[j]);
 								} else {
-									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(RequestResults[j], columns, labels[j]);
 								}
-								AeQqZz[j] = null;
+								RequestResults[j] = null;
 							}
 						}
 						j++;
@@ -1234,7 +1234,7 @@ namespace PririTia.alleLix {
 					}
 					if (friendlyNames) {
 						foreach (string dimension in dimensions) {
-							foreach (var item in Ae7wBK) {
+							foreach (var item in DimensionNames) {
 								if (dimension == item.Key) {
 									columns.Add(item.Value);
 									break;
@@ -1249,7 +1249,7 @@ namespace PririTia.alleLix {
 						string label = string.Empty;
 						string searchTypeName = searchTypes[i];
 						if (friendlyNames) {
-							foreach (var item in Ae9qk9b0x) {
+							foreach (var item in SearchTypeNames) {
 								if (item.Key == searchTypeName) {
 									searchTypeName = item.Value;
 									break;
@@ -1262,29 +1262,29 @@ namespace PririTia.alleLix {
 							label = AeStrings[49] + searchTypeName + AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
-						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						StringBuilder requestUrl = new StringBuilder(queryUrl.ToString());
 						string payload = requests[i];
 						int index = i;
-						ColumnTable rows = new ColumnTable();
+						ColumnTable constantColumns = new ColumnTable();
 						if (layout == AeStrings[439]) {
 							string searchTypeValue = searchTypes[i];
 							if (friendlyNames) {
 								bool found = false;
-								foreach (var item in Ae9qk9b0x) {
+								foreach (var item in SearchTypeNames) {
 									if (item.Key == searchTypeValue) {
 										found = true;
-										rows.addColumn(new List<string>() { item.Value }, searchTypeColumn);
+										constantColumns.addColumn(new List<string>() { item.Value }, searchTypeColumn);
 										break;
 									}
 								}
 								if (!found) {
-									rows.addColumn(new List<string>() { searchTypeValue }, searchTypeColumn);
+									constantColumns.addColumn(new List<string>() { searchTypeValue }, searchTypeColumn);
 								}
 							} else {
-								rows.addColumn(new List<string>() { searchTypeValue }, searchTypeColumn);
+								constantColumns.addColumn(new List<string>() { searchTypeValue }, searchTypeColumn);
 							}
 						}
-						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						await Task.Run(() => RunRequestAsync(requestUrl, payload, index, constantColumns, accessToken, dimensions, metrics, markIncomplete, sortColumns, rowLimit, friendlyNames, throttle, loopTo, cts));
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
@@ -1292,19 +1292,19 @@ namespace PririTia.alleLix {
 						if (cts.IsCancellationRequested) break;
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
-							Aegvz();
+							DoEvents();
 							await Task.Delay(85, cts.Token);
-						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						} while (!RequestResults.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
-							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].AeErrorText;
+							if (RequestResults.ContainsKey(j)) {
+								string status = RequestResults[j].AeErrorText;
 								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.AppendRows(AeQqZz[j]);
+									table.AppendRows(RequestResults[j]);
 								} else {
-									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(RequestResults[j], columns, labels[j]);
 								}
-								AeQqZz[j] = null;
+								RequestResults[j] = null;
 							}
 						}
 						j++;
@@ -1344,7 +1344,7 @@ namespace PririTia.alleLix {
 					}
 					if (friendlyNames) {
 						foreach (string dimension in dimensions) {
-							foreach (var item in Ae7wBK) {
+							foreach (var item in DimensionNames) {
 								if (dimension == item.Key) {
 									columns.Add(item.Value);
 									break;
@@ -1357,8 +1357,8 @@ namespace PririTia.alleLix {
 					int loopTo = requests.Count;
 					for (int i = 0; i < loopTo; i++) {
 						string appearanceKey = appearances[i];
-						foreach (string key in AeVBX.Keys) {
-							if (appearanceKey.Equals(AeVBX[key], StringComparison.OrdinalIgnoreCase) ||
+						foreach (string key in SearchAppearanceNames.Keys) {
+							if (appearanceKey.Equals(SearchAppearanceNames[key], StringComparison.OrdinalIgnoreCase) ||
 									appearanceKey.Equals(key, StringComparison.OrdinalIgnoreCase)) {
 								appearanceKey = key;
 								break;
@@ -1367,7 +1367,7 @@ namespace PririTia.alleLix {
 						string label = string.Empty;
 						string appearanceName = appearanceKey;
 						if (friendlyNames) {
-							if (AeVBX.ContainsKey(appearanceName)) appearanceName = AeVBX[appearanceName];
+							if (SearchAppearanceNames.ContainsKey(appearanceName)) appearanceName = SearchAppearanceNames[appearanceName];
 						}
 						if (inlineLabels) {
 							label = appearanceName + " ";
@@ -1375,18 +1375,18 @@ namespace PririTia.alleLix {
 							label = AeStrings[49] + appearanceName + AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
-						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						StringBuilder requestUrl = new StringBuilder(queryUrl.ToString());
 						string payload = requests[i];
 						int index = i;
-						ColumnTable rows = new ColumnTable();
+						ColumnTable constantColumns = new ColumnTable();
 						if (layout == AeStrings[439]) {
 							if (friendlyNames) {
-								rows.addColumn(new List<string>() { appearanceName }, appearanceColumn);
+								constantColumns.addColumn(new List<string>() { appearanceName }, appearanceColumn);
 							} else {
-								rows.addColumn(new List<string>() { appearanceKey }, appearanceColumn);
+								constantColumns.addColumn(new List<string>() { appearanceKey }, appearanceColumn);
 							}
 						}
-						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						await Task.Run(() => RunRequestAsync(requestUrl, payload, index, constantColumns, accessToken, dimensions, metrics, markIncomplete, sortColumns, rowLimit, friendlyNames, throttle, loopTo, cts));
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
@@ -1394,19 +1394,19 @@ namespace PririTia.alleLix {
 						if (cts.IsCancellationRequested) break;
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
-							Aegvz();
+							DoEvents();
 							await Task.Delay(85, cts.Token);
-						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						} while (!RequestResults.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
-							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].AeErrorText;
+							if (RequestResults.ContainsKey(j)) {
+								string status = RequestResults[j].AeErrorText;
 								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.AppendRows(AeQqZz[j]);
+									table.AppendRows(RequestResults[j]);
 								} else {
-									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(RequestResults[j], columns, labels[j]);
 								}
-								AeQqZz[j] = null;
+								RequestResults[j] = null;
 							}
 						}
 						j++;
@@ -1446,7 +1446,7 @@ namespace PririTia.alleLix {
 					}
 					if (friendlyNames) {
 						foreach (string dimension in dimensions) {
-							foreach (var item in Ae7wBK) {
+							foreach (var item in DimensionNames) {
 								if (dimension == item.Key) {
 									columns.Add(item.Value);
 									break;
@@ -1459,8 +1459,8 @@ namespace PririTia.alleLix {
 					int loopTo = countries.Count;
 					for (int i = 0; i < loopTo; i++) {
 						string countryCode = countries[i];
-						foreach (string key in Aeqq4gv.Keys) {
-							if (countryCode.Equals(Aeqq4gv[key], StringComparison.OrdinalIgnoreCase) ||
+						foreach (string key in CountryNames.Keys) {
+							if (countryCode.Equals(CountryNames[key], StringComparison.OrdinalIgnoreCase) ||
 									countryCode.Equals(key, StringComparison.OrdinalIgnoreCase)) {
 								countryCode = key;
 								break;
@@ -1469,7 +1469,7 @@ namespace PririTia.alleLix {
 						string label = string.Empty;
 						string countryName = countryCode;
 						if (friendlyNames) {
-							if (Aeqq4gv.ContainsKey(countryName)) countryName = Aeqq4gv[countryName];
+							if (CountryNames.ContainsKey(countryName)) countryName = CountryNames[countryName];
 						}
 						if (inlineLabels) {
 							label = countryName + " ";
@@ -1477,18 +1477,18 @@ namespace PririTia.alleLix {
 							label = AeStrings[49] + countryName + AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
-						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						StringBuilder requestUrl = new StringBuilder(queryUrl.ToString());
 						string payload = requests[i];
 						int index = i;
-						ColumnTable rows = new ColumnTable();
+						ColumnTable constantColumns = new ColumnTable();
 						if (layout == AeStrings[439]) {
 							if (friendlyNames) {
-								rows.addColumn(new List<string>() { countryName }, countryColumn);
+								constantColumns.addColumn(new List<string>() { countryName }, countryColumn);
 							} else {
-								rows.addColumn(new List<string>() { countryCode }, countryColumn);
+								constantColumns.addColumn(new List<string>() { countryCode }, countryColumn);
 							}
 						}
-						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						await Task.Run(() => RunRequestAsync(requestUrl, payload, index, constantColumns, accessToken, dimensions, metrics, markIncomplete, sortColumns, rowLimit, friendlyNames, throttle, loopTo, cts));
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
@@ -1496,19 +1496,19 @@ namespace PririTia.alleLix {
 						if (cts.IsCancellationRequested) break;
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
-							Aegvz();
+							DoEvents();
 							await Task.Delay(85, cts.Token);
-						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						} while (!RequestResults.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
-							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].AeErrorText;
+							if (RequestResults.ContainsKey(j)) {
+								string status = RequestResults[j].AeErrorText;
 								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.AppendRows(AeQqZz[j]);
+									table.AppendRows(RequestResults[j]);
 								} else {
-									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(RequestResults[j], columns, labels[j]);
 								}
-								AeQqZz[j] = null;
+								RequestResults[j] = null;
 							}
 						}
 						j++;
@@ -1544,7 +1544,7 @@ namespace PririTia.alleLix {
 					}
 					if (friendlyNames) {
 						foreach (string dimension in dimensions) {
-							foreach (var item in Ae7wBK) {
+							foreach (var item in DimensionNames) {
 								if (dimension == item.Key) {
 									columns.Add(item.Value);
 									break;
@@ -1563,18 +1563,18 @@ namespace PririTia.alleLix {
 							label = AeStrings[49] + pages[i] + AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
-						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						StringBuilder requestUrl = new StringBuilder(queryUrl.ToString());
 						string payload = requests[i];
 						int index = i;
-						ColumnTable rows = new ColumnTable();
+						ColumnTable constantColumns = new ColumnTable();
 						if (layout == AeStrings[439]) {
 							if (friendlyNames) {
-								rows.addColumn(new List<string>() { pages[i] }, AeStrings[549]);
+								constantColumns.addColumn(new List<string>() { pages[i] }, AeStrings[549]);
 							} else {
-								rows.addColumn(new List<string>() { pages[i] }, AeStrings[490]);
+								constantColumns.addColumn(new List<string>() { pages[i] }, AeStrings[490]);
 							}
 						}
-						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						await Task.Run(() => RunRequestAsync(requestUrl, payload, index, constantColumns, accessToken, dimensions, metrics, markIncomplete, sortColumns, rowLimit, friendlyNames, throttle, loopTo, cts));
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
@@ -1582,19 +1582,19 @@ namespace PririTia.alleLix {
 						if (cts.IsCancellationRequested) break;
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
-							Aegvz();
+							DoEvents();
 							await Task.Delay(85, cts.Token);
-						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						} while (!RequestResults.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
-							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].AeErrorText;
+							if (RequestResults.ContainsKey(j)) {
+								string status = RequestResults[j].AeErrorText;
 								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.AppendRows(AeQqZz[j]);
+									table.AppendRows(RequestResults[j]);
 								} else {
-									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(RequestResults[j], columns, labels[j]);
 								}
-								AeQqZz[j] = null;
+								RequestResults[j] = null;
 							}
 						}
 						j++;
@@ -1630,7 +1630,7 @@ namespace PririTia.alleLix {
 					}
 					if (friendlyNames) {
 						foreach (string dimension in dimensions) {
-							foreach (var item in Ae7wBK) {
+							foreach (var item in DimensionNames) {
 								if (dimension == item.Key) {
 									columns.Add(item.Value);
 									break;
@@ -1649,18 +1649,18 @@ namespace PririTia.alleLix {
 							label = AeStrings[49] + queries[i] + AeStrings[50] + Environment.NewLine;
 						}
 						labels.Add(label);
-						StringBuilder query_payload = new StringBuilder(query_string.ToString());
+						StringBuilder requestUrl = new StringBuilder(queryUrl.ToString());
 						string payload = requests[i];
 						int index = i;
-						ColumnTable rows = new ColumnTable();
+						ColumnTable constantColumns = new ColumnTable();
 						if (layout == AeStrings[439]) {
 							if (friendlyNames) {
-								rows.addColumn(new List<string>() { queries[i] }, AeStrings[550]);
+								constantColumns.addColumn(new List<string>() { queries[i] }, AeStrings[550]);
 							} else {
-								rows.addColumn(new List<string>() { queries[i] }, AeStrings[466]);
+								constantColumns.addColumn(new List<string>() { queries[i] }, AeStrings[466]);
 							}
 						}
-						await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+						await Task.Run(() => RunRequestAsync(requestUrl, payload, index, constantColumns, accessToken, dimensions, metrics, markIncomplete, sortColumns, rowLimit, friendlyNames, throttle, loopTo, cts));
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[525] + (i + 1) + AeStrings[526] + loopTo);
 					}
 					int j = 0;
@@ -1668,19 +1668,19 @@ namespace PririTia.alleLix {
 						if (cts.IsCancellationRequested) break;
 						aeCore.AeStaticRef.AeReadyFlag(AeStrings[527] + (j + 1) + AeStrings[526] + loopTo);
 						do {
-							Aegvz();
+							DoEvents();
 							await Task.Delay(85, cts.Token);
-						} while (!AeQqZz.ContainsKey(j) && !cts.IsCancellationRequested);
+						} while (!RequestResults.ContainsKey(j) && !cts.IsCancellationRequested);
 						if (!cts.IsCancellationRequested) {
-							if (AeQqZz.ContainsKey(j)) {
-								string status = AeQqZz[j].AeErrorText;
+							if (RequestResults.ContainsKey(j)) {
+								string status = RequestResults[j].AeErrorText;
 								if (!string.IsNullOrEmpty(status)) table.AeErrorText = status;
 								if (layout==AeStrings[439]) {
-									table.AppendRows(AeQqZz[j]);
+									table.AppendRows(RequestResults[j]);
 								} else {
-									table.MergeByKeys(AeQqZz[j], columns, labels[j]);
+									table.MergeByKeys(RequestResults[j], columns, labels[j]);
 								}
-								AeQqZz[j] = null;
+								RequestResults[j] = null;
 							}
 						}
 						j++;
@@ -1709,16 +1709,16 @@ namespace PririTia.alleLix {
 				} else {
 					int loopTo = 1;
 					labels.Add(string.Empty);
-					StringBuilder query_payload = new StringBuilder(query_string.ToString());
+					StringBuilder requestUrl = new StringBuilder(queryUrl.ToString());
 					string payload = requests[0];
 					int index = 0;
-					ColumnTable rows = new ColumnTable();
-					await Task.Run(() => AeDZ3P(query_payload, payload, index, rows, ATP, dimensions, sortFields, aggregationOption, listFilters, valueOption, friendlyNames, throttle, loopTo, cts));
+					ColumnTable constantColumns = new ColumnTable();
+					await Task.Run(() => RunRequestAsync(requestUrl, payload, index, constantColumns, accessToken, dimensions, metrics, markIncomplete, sortColumns, rowLimit, friendlyNames, throttle, loopTo, cts));
 					do {
-						Aegvz();
+						DoEvents();
 						await Task.Delay(85, cts.Token);
-					} while (!AeQqZz.ContainsKey(0) && !cts.IsCancellationRequested);
-					if (!cts.IsCancellationRequested) table = AeQqZz[0];
+					} while (!RequestResults.ContainsKey(0) && !cts.IsCancellationRequested);
+					if (!cts.IsCancellationRequested) table = RequestResults[0];
 					if (keepHour) {
 						int hourColumn = -1;
 						for (int c = 0; c < table.ColumnNames.Count; c++) {

@@ -10,14 +10,14 @@ namespace PririTia.alleLix
 {
     internal partial class Connector
     {
-        void Ae3w3ky(ref string startDate, ref string endDate, string dateFormat)
+        void ApplyQueryDuration(ref string startDate, ref string endDate, string dateFormat)
         {
             try
             {
                 if ((dateFormat.Contains(aeCore.AeStrings[121]) == true) && (dateFormat.Contains(aeCore.AeStrings[122]) == true) && (dateFormat.Contains(aeCore.AeStrings[123]) == true) && ((String.IsNullOrEmpty(startDate) == true) || (dateFormat.Length == startDate.Length)) && ((String.IsNullOrEmpty(endDate) == true) || (dateFormat.Length == endDate.Length)) && ((String.IsNullOrEmpty(startDate) == true) || (String.IsNullOrEmpty(endDate) == true)))
                 {
-                    string periodCountText = AeQZGx.GetString(aeCore.AeStrings[124]);
-                    string periodUnit = AeQZGx.GetString(aeCore.AeStrings[125]);
+                    string periodCountText = Query.GetString(aeCore.AeStrings[124]);
+                    string periodUnit = Query.GetString(aeCore.AeStrings[125]);
                     int periodCount = 0, year = 0, month = 0, day = 0;
                     int yearIndex = dateFormat.IndexOf(aeCore.AeStrings[409]), monthIndex = dateFormat.IndexOf(aeCore.AeStrings[410]), dayIndex = dateFormat.IndexOf(aeCore.AeStrings[411]);
                     bool parsed = Int32.TryParse(periodCountText, out periodCount);
@@ -134,7 +134,7 @@ namespace PririTia.alleLix
             {
             }
         }
-        internal static async Task<ColumnTable> Ae5k3g(string url, string accessToken, string requestBody, bool includeTotals, CancellationTokenSource cts)
+        internal static async Task<ColumnTable> PostQueryAsync(string url, string accessToken, string requestBody, bool includeTotals, CancellationTokenSource cts)
         {
             ColumnTable result = new ColumnTable();
             if (cts.IsCancellationRequested == true) return result;
@@ -144,7 +144,7 @@ namespace PririTia.alleLix
                 {
                     return result;
                 }
-                await Ae8qK2jB();
+                await ThrottleAsync();
                 string response = await aeCore.AeHttpRequest("POST", url, accessToken, null, "application/json", requestBody, false, 100, aeCore.AeStrings[1158], cts).ConfigureAwait(false);
                 if (String.IsNullOrEmpty(response))
                 {
@@ -180,31 +180,31 @@ namespace PririTia.alleLix
             }
             return result;
         }
-        public static Dictionary<string, string> Aeqq4gv { get; set; } = new Dictionary<string, string>();
-        internal ConcurrentDictionary<int, ColumnTable> AeQqZz = new ConcurrentDictionary<int, ColumnTable>();
-        public static Dictionary<string, string> AeVBX { get; set; } = new Dictionary<string, string>();
-        AeJsonDecoder AeqbJ9z = new AeJsonDecoder();
+        public static Dictionary<string, string> CountryNames { get; set; } = new Dictionary<string, string>();
+        internal ConcurrentDictionary<int, ColumnTable> RequestResults = new ConcurrentDictionary<int, ColumnTable>();
+        public static Dictionary<string, string> SearchAppearanceNames { get; set; } = new Dictionary<string, string>();
+        AeJsonDecoder jsonDecoder = new AeJsonDecoder();
         private static DateTime AeQ7qGY { get; set; } = DateTime.Now;
-        internal List<PririTia.alleLix.Item> Ae7wBK { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[274], aeCore.AeStrings[529]), new Item(aeCore.AeStrings[519], aeCore.AeStrings[582]), new Item(aeCore.AeStrings[465], aeCore.AeStrings[537]), new Item(aeCore.AeStrings[494], aeCore.AeStrings[547]), new Item(aeCore.AeStrings[490], aeCore.AeStrings[549]), new Item(aeCore.AeStrings[466], aeCore.AeStrings[550]), new Item(aeCore.AeStrings[501], aeCore.AeStrings[544]) };
-        internal List<PririTia.alleLix.Item> AeQq9k0y { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[560], aeCore.AeStrings[583]), new Item(aeCore.AeStrings[565], aeCore.AeStrings[584]), new Item(aeCore.AeStrings[566], aeCore.AeStrings[585]), new Item(aeCore.AeStrings[567], aeCore.AeStrings[586]) };
-        internal static List<PririTia.alleLix.Item> Ae9qk9b0x { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[467], aeCore.AeStrings[587]), new Item(aeCore.AeStrings[468], aeCore.AeStrings[588]), new Item(aeCore.AeStrings[469], aeCore.AeStrings[589]), new Item(aeCore.AeStrings[470], aeCore.AeStrings[590]), new Item(aeCore.AeStrings[471], aeCore.AeStrings[591]), new Item(aeCore.AeStrings[472], aeCore.AeStrings[592]) };
-        internal static List<PririTia.alleLix.Item> Ae0q8qjk { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[505], aeCore.AeStrings[593]), new Item(aeCore.AeStrings[506], aeCore.AeStrings[594]), new Item(aeCore.AeStrings[507], aeCore.AeStrings[595]) };
-        public static aeQuery AeQZGx { get; set; } = null;
+        internal List<PririTia.alleLix.Item> DimensionNames { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[274], aeCore.AeStrings[529]), new Item(aeCore.AeStrings[519], aeCore.AeStrings[582]), new Item(aeCore.AeStrings[465], aeCore.AeStrings[537]), new Item(aeCore.AeStrings[494], aeCore.AeStrings[547]), new Item(aeCore.AeStrings[490], aeCore.AeStrings[549]), new Item(aeCore.AeStrings[466], aeCore.AeStrings[550]), new Item(aeCore.AeStrings[501], aeCore.AeStrings[544]) };
+        internal List<PririTia.alleLix.Item> MetricNames { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[560], aeCore.AeStrings[583]), new Item(aeCore.AeStrings[565], aeCore.AeStrings[584]), new Item(aeCore.AeStrings[566], aeCore.AeStrings[585]), new Item(aeCore.AeStrings[567], aeCore.AeStrings[586]) };
+        internal static List<PririTia.alleLix.Item> SearchTypeNames { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[467], aeCore.AeStrings[587]), new Item(aeCore.AeStrings[468], aeCore.AeStrings[588]), new Item(aeCore.AeStrings[469], aeCore.AeStrings[589]), new Item(aeCore.AeStrings[470], aeCore.AeStrings[590]), new Item(aeCore.AeStrings[471], aeCore.AeStrings[591]), new Item(aeCore.AeStrings[472], aeCore.AeStrings[592]) };
+        internal static List<PririTia.alleLix.Item> DeviceNames { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[505], aeCore.AeStrings[593]), new Item(aeCore.AeStrings[506], aeCore.AeStrings[594]), new Item(aeCore.AeStrings[507], aeCore.AeStrings[595]) };
+        public static aeQuery Query { get; set; } = null;
         string Ae8k2vx = String.Empty;
-        internal static List<string> AeV2vY { get; set; } = new List<string>();
-        bool Aeg0gx { get; set; } = false;
+        internal static List<string> EditedQueryArguments { get; set; } = new List<string>();
+        bool IsRunning { get; set; } = false;
         internal string AexbJ { get; set; }
         public Connector()
         {
         }
-        public Connector(aeQuery Aeqgqk)
+        public Connector(aeQuery query)
         {
-            AeQ5gQZ = this;
-            AeQZGx = Aeqgqk;
-            Aeqq4gv = Ae6xx9v();
-            AeVBX = Aejk9y();
+            Instance = this;
+            Query = query;
+            CountryNames = GetCountryNames();
+            SearchAppearanceNames = GetSearchAppearanceNames();
         }
-        public static string Ae6wXg
+        public static string ProductName
         {
             get
             {
@@ -212,38 +212,38 @@ namespace PririTia.alleLix
                 return type.Namespace.Replace(aeCore.AeStrings[35], String.Empty);
             }
         }
-        public static string AeXgg { get; } = "Google Search";
+        public static string Description { get; } = "Google Search";
         internal static CancellationTokenSource cts { get; set; }
         public string AeGX8v()
         {
-            return Ae6wXg;
+            return ProductName;
         }
         public string AeKBb()
         {
-            return AeXgg;
+            return Description;
         }
         public NameValueCollection AeVyG()
         {
-            return AeK2gY;
+            return MenuItems;
         }
-        public async Task<object> AejVz(string Ae8qWkK, string Aeq8bK7y, CancellationTokenSource cts)
+        public async Task<object> AejVz(string command, string connectorName, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested == true) return null;
-            Aeg0gx = true;
+            IsRunning = true;
             object result = null;
-            if (Ae8qWkK == aeCore.AeStrings[1165]) result = await Ae7jGx(Aeq8bK7y, cts);
-            else if (Ae8qWkK == aeCore.AeStrings[1166]) result = await Ae1qzZ(Aeq8bK7y, cts);
+            if (command == aeCore.AeStrings[1165]) result = await RunSearchAnalyticsAsync(connectorName, cts);
+            else if (command == aeCore.AeStrings[1166]) result = await RunAccountsAsync(connectorName, cts);
             return result;
         }
-        internal static string Ae0vyz => AeGoogle("https://www.googleapis.com/webmasters/v3/");
+        internal static string ApiBaseUrl => GoogleUrl("https://www.googleapis.com/webmasters/v3/");
         // A Google address, or the same path on the stand-in that PRIRITIA_GOOGLE_BASE_URL names (runs and tests here).
-        internal static string AeGoogle(string url)
+        internal static string GoogleUrl(string url)
         {
             string standIn = Environment.GetEnvironmentVariable("PRIRITIA_GOOGLE_BASE_URL");
             if (String.IsNullOrEmpty(standIn) || String.IsNullOrEmpty(url)) return url;
             return standIn.TrimEnd('/') + new Uri(url).PathAndQuery;
         }
-        public static NameValueCollection AeK2gY
+        public static NameValueCollection MenuItems
         {
             get
             {
@@ -252,7 +252,7 @@ namespace PririTia.alleLix
                 return headers;
             }
         }
-        internal async Task<ColumnTable> AeX5yJ(string listType, StringBuilder url, string account, CancellationTokenSource cts)
+        internal async Task<ColumnTable> GetListAsync(string listType, StringBuilder url, string account, CancellationTokenSource cts)
         {
             ColumnTable result = new ColumnTable();
             if (cts.IsCancellationRequested == true) return result;
@@ -262,9 +262,9 @@ namespace PririTia.alleLix
             {
                 AeJsonDecoder json = new AeJsonDecoder();
                 aeTable table = new aeTable();
-                string accessToken = await AeqJzB.Ae7qbJ(account, false, cts);
+                string accessToken = await GoogleAccounts.GetAccessToken(account, false, cts);
                 if (String.IsNullOrEmpty(accessToken)) return aeCore.AeErrorListTable(aeCore.AeStrings[417] + aeCore.AeContinuation + account);
-                await Ae8qK2jB();
+                await ThrottleAsync();
                 string response = await aeCore.AeHttpRequest("GET", url.ToString(), accessToken, null, "application/json", null, false, 100, aeCore.AeStrings[1169] + listType, cts).ConfigureAwait(false);
                 if (String.IsNullOrEmpty(response))
                 {
@@ -305,7 +305,7 @@ namespace PririTia.alleLix
             }
             return result;
         }
-        async Task<DateTime> AeJW6j(string accessToken, string siteUrl, bool freshData, CancellationTokenSource cts)
+        async Task<DateTime> GetLastDateAsync(string accessToken, string siteUrl, bool freshData, CancellationTokenSource cts)
         {
             DateTime lastDate = DateTime.Today.AddDays(-1);
             if (cts.IsCancellationRequested == true) return lastDate;
@@ -317,7 +317,7 @@ namespace PririTia.alleLix
                 StringBuilder url = new StringBuilder();
                 string text = String.Empty;
                 string method = "POST";
-                url.Append(Ae0vyz).Append(aeCore.AeStrings[520]);
+                url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
                 url.Append(Uri.EscapeDataString(siteUrl));
                 url.Append(aeCore.AeStrings[521]);
                 url.Append(aeCore.AeStrings[522]);
@@ -329,7 +329,7 @@ namespace PririTia.alleLix
                 if (freshData) body.Append(",\"dataState\":\"all\"");
                 body.Append(aeCore.AeStrings[558]);
                 AeJsonDecoder json = new AeJsonDecoder();
-                await Ae8qK2jB();
+                await ThrottleAsync();
                 string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.AeStrings[1174], cts).ConfigureAwait(false);
                 if (String.IsNullOrEmpty(response) || response[0] == '!')
                 {
@@ -363,13 +363,13 @@ namespace PririTia.alleLix
             }
             return lastDate;
         }
-        async Task<List<string>> AeKYb(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
+        async Task<List<string>> GetTopCountriesAsync(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> sortColumns, int rowLimit, CancellationTokenSource cts)
         {
             List<string> countries = new List<string>();
             if (cts.IsCancellationRequested == true) return countries;
             string method = "POST";
             StringBuilder url = new StringBuilder();
-            url.Append(Ae0vyz).Append(aeCore.AeStrings[520]);
+            url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
             url.Append(aeCore.AeStrings[521]);
             url.Append(aeCore.AeStrings[522]);
@@ -385,19 +385,19 @@ namespace PririTia.alleLix
             List<string> dimensions = new List<string>();
             dimensions.Add(aeCore.AeStrings[494]);
             ColumnTable template = new ColumnTable();
-            AeQqZz.Clear();
-            await Ae3v2qj(accessToken, method, url, body, -1, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
-            if (AeQqZz.Count != 1) return countries;
-            ColumnTable table = AeQqZz[-1];
+            RequestResults.Clear();
+            await FetchReportAsync(accessToken, method, url, body, -1, template, dimensions, filters, freshData, sortColumns, rowLimit, cts);
+            if (RequestResults.Count != 1) return countries;
+            ColumnTable table = RequestResults[-1];
             return table.StringColumns[0];
         }
-        async Task<List<string>> Aej5kq(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
+        async Task<List<string>> GetTopAppearancesAsync(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> sortColumns, int rowLimit, CancellationTokenSource cts)
         {
             List<string> appearances = new List<string>();
             if (cts.IsCancellationRequested == true) return appearances;
             string method = "POST";
             StringBuilder url = new StringBuilder();
-            url.Append(Ae0vyz).Append(aeCore.AeStrings[520]);
+            url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
             url.Append(aeCore.AeStrings[521]);
             url.Append(aeCore.AeStrings[522]);
@@ -412,19 +412,19 @@ namespace PririTia.alleLix
             List<string> dimensions = new List<string>();
             dimensions.Add(aeCore.AeStrings[501]);
             ColumnTable template = new ColumnTable();
-            AeQqZz.Clear();
-            await Ae3v2qj(accessToken, method, url, body, -2, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
-            if (AeQqZz.Count != 1) return appearances;
-            ColumnTable table = AeQqZz[-2];
+            RequestResults.Clear();
+            await FetchReportAsync(accessToken, method, url, body, -2, template, dimensions, filters, freshData, sortColumns, rowLimit, cts);
+            if (RequestResults.Count != 1) return appearances;
+            ColumnTable table = RequestResults[-2];
             return table.StringColumns[0];
         }
-        async Task<List<string>> AeyJ6k(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
+        async Task<List<string>> GetTopPagesAsync(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> sortColumns, int rowLimit, CancellationTokenSource cts)
         {
             List<string> pages = new List<string>();
             if (cts.IsCancellationRequested == true) return pages;
             string method = "POST";
             StringBuilder url = new StringBuilder();
-            url.Append(Ae0vyz).Append(aeCore.AeStrings[520]);
+            url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
             url.Append(aeCore.AeStrings[521]);
             url.Append(aeCore.AeStrings[522]);
@@ -440,19 +440,19 @@ namespace PririTia.alleLix
             List<string> dimensions = new List<string>();
             dimensions.Add(aeCore.AeStrings[490]);
             ColumnTable template = new ColumnTable();
-            AeQqZz.Clear();
-            await Ae3v2qj(accessToken, method, url, body, -2, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
-            if (AeQqZz.Count != 1) return pages;
-            ColumnTable table = AeQqZz[-2];
+            RequestResults.Clear();
+            await FetchReportAsync(accessToken, method, url, body, -2, template, dimensions, filters, freshData, sortColumns, rowLimit, cts);
+            if (RequestResults.Count != 1) return pages;
+            ColumnTable table = RequestResults[-2];
             return table.StringColumns[0];
         }
-        async Task<List<string>> AevgJ(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> existingValues, int rowLimit, CancellationTokenSource cts)
+        async Task<List<string>> GetTopQueriesAsync(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> sortColumns, int rowLimit, CancellationTokenSource cts)
         {
             List<string> queries = new List<string>();
             if (cts.IsCancellationRequested == true) return queries;
             string method = "POST";
             StringBuilder url = new StringBuilder();
-            url.Append(Ae0vyz).Append(aeCore.AeStrings[520]);
+            url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
             url.Append(aeCore.AeStrings[521]);
             url.Append(aeCore.AeStrings[522]);
@@ -468,24 +468,24 @@ namespace PririTia.alleLix
             List<string> dimensions = new List<string>();
             dimensions.Add(aeCore.AeStrings[466]);
             ColumnTable template = new ColumnTable();
-            AeQqZz.Clear();
-            await Ae3v2qj(accessToken, method, url, body, -3, template, dimensions, filters, freshData, existingValues, rowLimit, cts);
-            if (AeQqZz.Count != 1) return queries;
-            ColumnTable table = AeQqZz[-3];
+            RequestResults.Clear();
+            await FetchReportAsync(accessToken, method, url, body, -3, template, dimensions, filters, freshData, sortColumns, rowLimit, cts);
+            if (RequestResults.Count != 1) return queries;
+            ColumnTable table = RequestResults[-3];
             return table.StringColumns[0];
         }
-        private static async Task Ae8qK2jB()
+        private static async Task ThrottleAsync()
         {
             const long minimumInterval = 50L * TimeSpan.TicksPerSecond / 1000;
-            long wait = Interlocked.Read(ref AeyyZ) + minimumInterval - DateTime.UtcNow.Ticks;
+            long wait = Interlocked.Read(ref lastRequestTicks) + minimumInterval - DateTime.UtcNow.Ticks;
             while (wait > 0)
             {
                 TimeSpan delay = new TimeSpan(wait);
                 await Task.Delay(delay);
-                wait = Interlocked.Read(ref AeyyZ) + minimumInterval - DateTime.UtcNow.Ticks;
+                wait = Interlocked.Read(ref lastRequestTicks) + minimumInterval - DateTime.UtcNow.Ticks;
             }
-            Interlocked.Exchange(ref AeyyZ, DateTimeOffset.UtcNow.Ticks);
+            Interlocked.Exchange(ref lastRequestTicks, DateTimeOffset.UtcNow.Ticks);
         }
-        private static long AeyyZ = 0;
+        private static long lastRequestTicks = 0;
     }
 }

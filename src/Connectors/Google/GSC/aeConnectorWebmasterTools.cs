@@ -8,7 +8,7 @@ namespace PririTia.aeConnectorWebmasterTools
         public Connector()
         {
         }
-        public Connector(aeQuery Aeqgqk) : base(Aeqgqk)
+        public Connector(aeQuery query) : base(query)
         {
         }
     }

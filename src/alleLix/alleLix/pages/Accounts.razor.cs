@@ -16,7 +16,7 @@ namespace PririTia.alleLix
     public partial class Accounts : ComponentBase
     {
         private static string description = "Accounts available in this connector";
-        public string AeY3vW { get; set; } = description; // Initialize the status property
+        public string Status { get; set; } = description; // Initialize the status property
         private string helpTopic = "APIs-Webmaster-Tools/webmaster-tools-connector#webmaster-tools-connector-usage";
         private PopupWindow popupWindow;
         private bool isBusy = true;
@@ -34,7 +34,7 @@ namespace PririTia.alleLix
         private string pagePath = null;
         private List<string> windowArguments = new List<string>();
         private string notes = null;
-        private string AeGwJ
+        private string Notes
         {
             get { return notes; }
             set { if (value != notes) { notes = value; OnPropertyChanged("AeGwJ"); } }
@@ -42,7 +42,7 @@ namespace PririTia.alleLix
 
         private ObservableCollection<string> listItems { get; set; } = new ObservableCollection<string>();
         private string[] profile = null;
-        private string[] AejqV
+        private string[] Profile
         {
             get { return profile; }
             set { if (value != profile) { profile = value; OnPropertyChanged("AejqV"); } }
@@ -76,11 +76,11 @@ namespace PririTia.alleLix
         private CancellationTokenSource loginCancellation;
         [Inject]
         private NavigationManager nm { get; set; } = null;
-        public async Task Aew1bb(object tag)
+        public async Task OnFooterButton(object tag)
         {
             if (tag.Equals("Cancel"))
             {
-                if (Ae8xv1v)
+                if (IsLoggingIn)
                 {
                     if (loginValues.ContainsKey("Status")) loginValues["Status"] = "Ok"; else loginValues.Add("Status", "Ok");
                     if (loginCancellation != null && !loginCancellation.IsCancellationRequested) loginCancellation.Cancel();
@@ -93,24 +93,24 @@ namespace PririTia.alleLix
             }
             else if (!IsBusy)
             {
-                AeY3vW = description;
+                Status = description;
                 if (tag.Equals("Help"))
                 {
                     AeOpenBrowser(string.Concat("https://help.priritia.com/function/", helpTopic, AeHelpTracking));
                 }
                 else if (tag.Equals("OK"))
                 {
-                    if (!string.IsNullOrEmpty(Ae1kZV)) popupWindow.Answers = windowArguments.Where(a => !a.StartsWith(AeStrings[230] + AeStrings[413] + AeStrings[412])).Prepend(AeStrings[230] + AeStrings[413] + AeStrings[412] + Ae1kZV.TrimStart('*')).ToList();
+                    if (!string.IsNullOrEmpty(SelectedAccount)) popupWindow.Answers = windowArguments.Where(a => !a.StartsWith(AeStrings[230] + AeStrings[413] + AeStrings[412])).Prepend(AeStrings[230] + AeStrings[413] + AeStrings[412] + SelectedAccount.TrimStart('*')).ToList();
                     await popupWindow.Close();
                 }
                 if (!AirEnabled) await AeSyncContext;
             }
         }
 
-        public async Task AeXbw(object tag)
+        public async Task OnAccountButton(object tag)
         {
             if (IsBusy) return;
-            AeY3vW = description;
+            Status = description;
             IsBusy = true; await InvokeAsync(StateHasChanged);
             await Task.Delay(50);
             try
@@ -124,11 +124,11 @@ namespace PririTia.alleLix
                         string accountId = null;
                         Dictionary<string, string> result = await RequestLoginAsync(accountId, null, cancellation.LinkedSource);
                         if (result.ContainsKey("ID")) accountId = result["ID"];
-                        if (result.ContainsKey("Status")) AeY3vW = result["Status"];
-                        else if (string.IsNullOrEmpty(accountId)) AeY3vW = "...No ID to add to the register...";
+                        if (result.ContainsKey("Status")) Status = result["Status"];
+                        else if (string.IsNullOrEmpty(accountId)) Status = "...No ID to add to the register...";
                         else
                         {
-                            await AeqJzB.AeXgV(accountId, result);
+                            await GoogleAccounts.SaveTokens(accountId, result);
                             await LoadAccountsAsync();
                         }
                         accountId = null;
@@ -137,20 +137,20 @@ namespace PririTia.alleLix
                     else if (tag.Equals("AccountRefresh"))
                     {
                         AeStaticRef.AeReadyFlag("Refresh the connection.");
-                        if (string.IsNullOrEmpty(Ae1kZV))
+                        if (string.IsNullOrEmpty(SelectedAccount))
                         {
-                            AeY3vW = "...No ID to add to the register...";
+                            Status = "...No ID to add to the register...";
                         }
                         else
                         {
-                            string accountId = Ae1kZV;
-                            string loginState = aeCore.AeDecrypt(await AeqJzB.Aeqb3k(accountId.TrimStart('*') + aeCore.AeStrings[357]));
+                            string accountId = SelectedAccount;
+                            string loginState = aeCore.AeDecrypt(await GoogleAccounts.GetValue(accountId.TrimStart('*') + aeCore.AeStrings[357]));
                             Dictionary<string, string> result = await RequestLoginAsync(accountId, loginState, cancellation.LinkedSource);
-                            if (result.ContainsKey("Status")) AeY3vW = result["Status"];
-                            else if (string.IsNullOrEmpty(accountId)) AeY3vW = "...No ID to add to the register...";
+                            if (result.ContainsKey("Status")) Status = result["Status"];
+                            else if (string.IsNullOrEmpty(accountId)) Status = "...No ID to add to the register...";
                             else
                             {
-                                await AeqJzB.AeXgV(accountId, result);
+                                await GoogleAccounts.SaveTokens(accountId, result);
                                 await LoadAccountsAsync();
                             }
                             accountId = null; loginState = null; result = null;
@@ -159,27 +159,27 @@ namespace PririTia.alleLix
                     else if (tag.Equals("AccountDelete"))
                     {
                         AeStaticRef.AeReadyFlag("Delete the account.");
-                        if (string.IsNullOrEmpty(Ae1kZV))
+                        if (string.IsNullOrEmpty(SelectedAccount))
                         {
-                            AeY3vW = "...No ID to add to the register...";
+                            Status = "...No ID to add to the register...";
                         }
                         else
                         {
-                            await AeqJzB.Aejgy(Ae1kZV);
+                            await GoogleAccounts.RemoveAccount(SelectedAccount);
                             await LoadAccountsAsync();
-                            Ae1kZV = null;
+                            SelectedAccount = null;
                         }
                     }
                     else if (tag.Equals("AccountDefault"))
                     {
                         AeStaticRef.AeReadyFlag("Set as default.");
-                        if (string.IsNullOrEmpty(Ae1kZV))
+                        if (string.IsNullOrEmpty(SelectedAccount))
                         {
-                            AeY3vW = "...No ID to add to the register...";
+                            Status = "...No ID to add to the register...";
                         }
                         else
                         {
-                            await AeqJzB.AeQB9v(Ae1kZV);
+                            await GoogleAccounts.SetDefaultAccount(SelectedAccount);
                             await LoadAccountsAsync();
                         }
                     }
@@ -187,7 +187,7 @@ namespace PririTia.alleLix
             }
             catch (Exception e)
             {
-                if (AeY3vW != null) AeY3vW = "!Exception " + e?.Message;
+                if (Status != null) Status = "!Exception " + e?.Message;
             }
             finally
             {
@@ -197,18 +197,18 @@ namespace PririTia.alleLix
             }
         }
 
-        public string Ae8qX6q7q
+        public string StatusStyle
         {
             get
             {
-                if (AeY3vW == description) return "color:grey; font-weight:100;"; //Gray
-                else if (AeY3vW == "...WAITING FOR MAIN WINDOW ACTION...") return "color:black; background-color:#FFFF80; font-weight:400;"; // Yellow
+                if (Status == description) return "color:grey; font-weight:100;"; //Gray
+                else if (Status == "...WAITING FOR MAIN WINDOW ACTION...") return "color:black; background-color:#FFFF80; font-weight:400;"; // Yellow
                 else return "color:white; background-color:#DE1B1B; font-weight:800;"; //Red
             }
         }
 
         private string selectedAccount = null;
-        private string Ae1kZV
+        private string SelectedAccount
         {
             get { return selectedAccount; }
             set { if (value != selectedAccount) { selectedAccount = value; OnPropertyChanged("Ae1kZV"); } }
@@ -218,7 +218,7 @@ namespace PririTia.alleLix
         private async Task<string> LoadAccountsAsync()
         {
             savedAccounts.Clear();
-            var accounts = await AeqJzB.AeXGk();
+            var accounts = await GoogleAccounts.GetAccounts();
             foreach (string account in accounts)
             {
                 savedAccounts.Add(account);
@@ -238,46 +238,46 @@ namespace PririTia.alleLix
         }
 
         private bool isLoggingIn = false;
-        private bool Ae8xv1v
+        private bool IsLoggingIn
         {
             get { return isLoggingIn; }
             set { if (value != isLoggingIn) { isLoggingIn = value; OnPropertyChanged("Ae8xv1v"); } }
         }
         private string browserStepStyle = "background-color:yellow;";
-        private string Aeb
+        private string BrowserStepStyle
         {
             get { return browserStepStyle; }
             set { if (value != browserStepStyle) { browserStepStyle = value; OnPropertyChanged("Aeb"); } }
         }
 
         private string loginUrl = null;
-        private string Ae3b1jW
+        private string LoginUrl
         {
             get { return loginUrl; }
             set { if (value != loginUrl) { loginUrl = value; OnPropertyChanged("Ae3b1jW"); } }
         }
 
         private bool loginUrlEnabled = true;
-        private bool AeBX
+        private bool LoginUrlEnabled
         {
             get { return loginUrlEnabled; }
             set { if (value != loginUrlEnabled) { loginUrlEnabled = value; OnPropertyChanged("AeBX"); } }
         }
         private string referenceName = null;
-        private string Aew6k
+        private string ReferenceName
         {
             get { return referenceName; }
             set { if (value != referenceName) { referenceName = value; OnPropertyChanged("Aew6k"); } }
         }
         private string referenceStepStyle = "background-color:white;";
 
-        private string AeY
+        private string ReferenceStepStyle
         {
             get { return referenceStepStyle; }
             set { if (value != referenceStepStyle) { referenceStepStyle = value; OnPropertyChanged("AeY"); } }
         }
         private bool referenceNameEnabled = false;
-        private bool Aeb2k
+        private bool ReferenceNameEnabled
         {
             get { return referenceNameEnabled; }
             set { if (value != referenceNameEnabled) { referenceNameEnabled = value; OnPropertyChanged("Aeb2k"); } }
@@ -289,11 +289,11 @@ namespace PririTia.alleLix
         {
             loginValues.Clear();
             if (cts == null || cts.IsCancellationRequested) return loginValues;
-            Dictionary<string, string> options = AeqJzB.AeQV5w();
+            Dictionary<string, string> options = GoogleAccounts.CreateAuthorizationRequest();
             if (!options.ContainsKey("Action") || !options.ContainsKey("SecretKey"))
             {
                 loginValues.Add("Status", "Invalid script options.");
-                Ae8xv1v = false;
+                IsLoggingIn = false;
                 return loginValues;
             }
             if (accountId != null && accountId.StartsWith('*')) accountId = accountId.Substring(1); // Remove the first character
@@ -301,11 +301,11 @@ namespace PririTia.alleLix
             // https://developers.google.com/identity/protocols/oauth2/native-app#step-5:-process-the-in-app-browser's-response
             if (!string.IsNullOrEmpty(loginState))
             {
-                options["Action"] = options["Action"] + aeCore.AeStrings[1504] + aeCore.UrlEncode(loginState, AeqJzB.AeJwy);
+                options["Action"] = options["Action"] + aeCore.AeStrings[1504] + aeCore.UrlEncode(loginState, GoogleAccounts.UrlSafe);
             }
             try
             {
-                Ae8xv1v = true;
+                IsLoggingIn = true;
                 await WaitForLoginAsync(options, accountId, loginState, cts);
             }
             catch (Exception e)
@@ -317,7 +317,7 @@ namespace PririTia.alleLix
             {
                 loginValues.Add("Status", "Ok");
             }
-            Ae8xv1v = false;
+            IsLoggingIn = false;
             return loginValues;
         }
 
@@ -325,28 +325,28 @@ namespace PririTia.alleLix
         {
             if (cts == null || cts.IsCancellationRequested) return;
             string actionUrl = options["Action"];
-            Aeb = "background-color:yellow;";
-            AeBX = true;
-            Ae3b1jW = actionUrl.ToString();
-            AeY = "background-color:white;";
-            Aeb2k = false;
+            BrowserStepStyle = "background-color:yellow;";
+            LoginUrlEnabled = true;
+            LoginUrl = actionUrl.ToString();
+            ReferenceStepStyle = "background-color:white;";
+            ReferenceNameEnabled = false;
             if (!string.IsNullOrEmpty(accountId))
             {
-                Aew6k = accountId;
+                ReferenceName = accountId;
             }
             else
             {
-                Aew6k = null;
+                ReferenceName = null;
             }
             AeOpenBrowser(actionUrl.ToString());
             await InvokeAsync(StateHasChanged);
-            loginValues = await AeqJzB.Ae7v2q(options, cts);
+            loginValues = await GoogleAccounts.CompleteAuthorization(options, cts);
             if (loginValues.ContainsKey("Status")) return;
-            Aeb = "background-color:white;";
-            AeBX = false;
-            Ae3b1jW = "https://localhost/?code=...&state=... ('https://localhost' component is case sensitive)\r\nExample: https://localhost/?state=20240422234955657ZItL51Cz4Qizc2POH3D&code=4/0AdLIrYdFYqCal52-u3na9fbb56yjLJ8MZskvWcASa0ROez2i14x4Ag_ZXuZXnYeUKzOdMw&scope=https://www.googleapis.com/auth/webmasters.readonly";
-            AeY = "background-color:yellow;";
-            Aeb2k = true;
+            BrowserStepStyle = "background-color:white;";
+            LoginUrlEnabled = false;
+            LoginUrl = "https://localhost/?code=...&state=... ('https://localhost' component is case sensitive)\r\nExample: https://localhost/?state=20240422234955657ZItL51Cz4Qizc2POH3D&code=4/0AdLIrYdFYqCal52-u3na9fbb56yjLJ8MZskvWcASa0ROez2i14x4Ag_ZXuZXnYeUKzOdMw&scope=https://www.googleapis.com/auth/webmasters.readonly";
+            ReferenceStepStyle = "background-color:yellow;";
+            ReferenceNameEnabled = true;
             if (!string.IsNullOrEmpty(accountId))
             {
                 if (loginValues.ContainsKey("ID")) loginValues["ID"] = accountId; else loginValues.Add("ID", accountId);
@@ -359,20 +359,20 @@ namespace PririTia.alleLix
             if (!string.IsNullOrEmpty(loginState))
             {
                 if (loginValues.ContainsKey(aeCore.AeStrings[8])) loginValues[aeCore.AeStrings[8]] = loginState; else loginValues.Add(aeCore.AeStrings[8], loginState);
-                Aew6k = loginState;
+                ReferenceName = loginState;
             }
             else
             {
-                loginState = await AeqJzB.Aej1k2v(loginValues, cts);
+                loginState = await GoogleAccounts.GetAccountEmail(loginValues, cts);
                 if (!string.IsNullOrEmpty(loginState))
                 {
                     if (loginValues.ContainsKey(aeCore.AeStrings[8])) loginValues[aeCore.AeStrings[8]] = loginState; else loginValues.Add(aeCore.AeStrings[8], loginState);
-                    Aew6k = loginState;
+                    ReferenceName = loginState;
                 }
             }
-            if (string.IsNullOrEmpty(Aew6k))
+            if (string.IsNullOrEmpty(ReferenceName))
             {
-                Aew6k = "default";
+                ReferenceName = "default";
             }
             try
             {
@@ -392,7 +392,7 @@ namespace PririTia.alleLix
             }
             else if (!loginValues.ContainsKey("Status"))
             {
-                accountId = Aew6k?.Trim();
+                accountId = ReferenceName?.Trim();
                 if (string.IsNullOrWhiteSpace(accountId)) accountId = "default";
                 if (loginValues.ContainsKey("ID")) loginValues["ID"] = accountId; else loginValues.Add("ID", accountId);
             }
@@ -400,7 +400,7 @@ namespace PririTia.alleLix
 
         private async Task OnLoginButton(object tag)
         {
-            AeY3vW = description;
+            Status = description;
             if (tag.Equals("AccountLogin_LoginCancel"))
             {
                 if (loginValues.ContainsKey("Status")) loginValues["Status"] = "Ok"; else loginValues.Add("Status", "Ok");
@@ -410,9 +410,9 @@ namespace PririTia.alleLix
             {
                 if (tag.Equals("AccountLogin_LoginOK"))
                 {
-                    if (!string.IsNullOrEmpty(Aew6k))
+                    if (!string.IsNullOrEmpty(ReferenceName))
                     {
-                        if (loginValues.ContainsKey("ID")) loginValues["ID"] = Aew6k; else loginValues.Add("ID", Aew6k);
+                        if (loginValues.ContainsKey("ID")) loginValues["ID"] = ReferenceName; else loginValues.Add("ID", ReferenceName);
                         if (loginSignal != null && loginSignal.CurrentCount == 0) loginSignal.Release();
                         return;
                     }
