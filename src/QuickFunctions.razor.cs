@@ -14,102 +14,97 @@ namespace PririTia
 {
 	public partial class QuickFunctions : ComponentBase
 	{
-		private PopupWindow AeqYBz;
-		private aeTable Aegg0z;
-		protected bool AeK5kx = false;
-		private SfListBox<string[], string> Ae8xk3g;
-		private SfListBox<string[], string> AeQY8x, Ae5vbz, Ae3k3kk;
-		private SfListBox<string[], string> ListFilter { get => Ae8xk3g; set => Ae8xk3g = value; }
-		private SfListBox<string[], string> ListPivotKeepColumns { get => AeQY8x; set => AeQY8x = value; }
-		private SfListBox<string[], string> ListArrange { get => Ae5vbz; set => Ae5vbz = value; }
-		private SfListBox<string[], string> ListSort { get => Ae3k3kk; set => Ae3k3kk = value; }
+		private PopupWindow window;
+		private aeTable currentTable;
+		protected bool showPivotOptions = false;
+		private SfListBox<string[], string> listFilter;
+		private SfListBox<string[], string> listPivotKeepColumns, listArrange, listSort;
 
-		private async Task AejZV(CancellationTokenSource cts)
+		private async Task AddFilterRuleAsync(CancellationTokenSource cts)
 		{
 			if (cts.IsCancellationRequested)
 				return;
 
-			string functionName = Ae9bY;
-			string argument = Ae0k7ww;
+			string criteria = FilterCriteria;
+			string value = FilterValue;
 
 			try
 			{
 				StringBuilder sb = new StringBuilder(); // start creating function here
-				if (Ae2ww != null)
+				if (FilterColumn != null)
 				{
-					if (AeQY3g)
+					if (FilterByName)
 					{
-						sb.Append(Ae2ww);
-						sb.Append(aeCore.AeContinuation).Append(functionName);
-						sb.Append(aeCore.AeContinuation).Append(argument);
+						sb.Append(FilterColumn);
+						sb.Append(aeCore.AeContinuation).Append(criteria);
+						sb.Append(aeCore.AeContinuation).Append(value);
 					}
 					else
 					{
-						string prefix = Ae2ww;
-						if (prefix != null && prefix.Contains(aeCore.AeStrings[427]))
-							prefix = prefix.Substring(0, prefix.IndexOf(aeCore.AeStrings[427]));
-						sb.Append(prefix);
-						sb.Append(aeCore.AeContinuation).Append(functionName);
-						sb.Append(aeCore.AeContinuation).Append(argument);
+						string column = FilterColumn;
+						if (column != null && column.Contains(aeCore.AeStrings[427]))
+							column = column.Substring(0, column.IndexOf(aeCore.AeStrings[427]));
+						sb.Append(column);
+						sb.Append(aeCore.AeContinuation).Append(criteria);
+						sb.Append(aeCore.AeContinuation).Append(value);
 						sb.Append(aeCore.AeContinuation).Append(aeCore.AeStrings[131]);
 					}
 
-					List<string> existing = await Ae2qxy();
+					List<string> existing = await GetFilterRulesAsync();
 					if (existing.Count > 0)
 					{
-						await Ae8xk3g.AddItemsAsync(
+						await listFilter.AddItemsAsync(
 							new string[] { aeCore.AeStrings[348] + sb.ToString() });
-						IEnumerable<string> mod = await Ae2qxy();
-						if (mod != null)
+						IEnumerable<string> rules = await GetFilterRulesAsync();
+						if (rules != null)
 						{
-							AeKjv.Clear();
-							foreach (string s in mod)
+							FilterRuleList.Clear();
+							foreach (string s in rules)
 							{
-								AeKjv.Add(s);
+								FilterRuleList.Add(s);
 							}
 						}
 					}
 					else
 					{
-						await Ae8xk3g.AddItemsAsync(
+						await listFilter.AddItemsAsync(
 							new string[] { sb.ToString() });
-						IEnumerable<string> mod = await Ae2qxy();
-						if (mod != null)
+						IEnumerable<string> rules = await GetFilterRulesAsync();
+						if (rules != null)
 						{
-							AeKjv.Clear();
-							foreach (string s in mod)
+							FilterRuleList.Clear();
+							foreach (string s in rules)
 							{
-								AeKjv.Add(s);
+								FilterRuleList.Add(s);
 							}
 						}
 					}
 				}
 
-				await AeJB2x();
-				await AeJKX(cts);
-				await AeqYBz.Engine.PrepareViewAsync(cts);
+				await BuildFilterScriptAsync();
+				await LoadPageAsync(cts);
+				await window.Engine.PrepareViewAsync(cts);
 			}
 			catch (Exception ex)
 			{
-				if (AeY3vW != null)
-					AeY3vW = "!Exception " + ex?.Message;
+				if (StatusMessage != null)
+					StatusMessage = "!Exception " + ex?.Message;
 			}
 		}
 
-		private async Task Ae0qYY()
+		private async Task ClearFilterRulesAsync()
 		{
-			AeqwJz.Clear();
-			using (OperationScope guard = new OperationScope(AeqYBz.CancellationSource))
+			filter.Clear();
+			using (OperationScope guard = new OperationScope(window.CancellationSource))
 			{
-				await AeJB2x();
-				await AeJKX(guard.LinkedSource);
+				await BuildFilterScriptAsync();
+				await LoadPageAsync(guard.LinkedSource);
 			}
 		}
 
-		private void Load_Selected2Column_Only(int columnIndex, string current) => Ae0qGx(columnIndex, current);
-		private void Ae0qGx(int columnIndex, string current)
+		private void LoadFilterCriteria(int columnIndex, string current)
 		{
-			SortedDictionary<int, int> columnTypes = AeqYBz.Engine.Tables["ᴁ Current Table"].ColumnTypes;
+			SortedDictionary<int, int> columnTypes = window.Engine.Tables["ᴁ Current Table"].ColumnTypes;
 			ObservableCollection<string> functions = new ObservableCollection<string>();
 			string? selected = null;
 			if (columnTypes.ContainsKey(columnIndex))
@@ -219,51 +214,50 @@ namespace PririTia
 					selected = functions[0]; // select first function
 			}
 
-			if (functions != AeJxv)
+			if (functions != FilterCriteriaList)
 			{
-				AeJxv.Clear();
+				FilterCriteriaList.Clear();
 				foreach (string value in functions)
-					AeJxv.Add(value);
-				Ae9bY = selected;
+					FilterCriteriaList.Add(value);
+				FilterCriteria = selected;
 			}
 		}
 
-		private bool ProcessGUI2() => Ae9yXj();
-		private bool Ae9yXj()
+		private bool ReadSortScript()
 		{
 			try
 			{
-				AeK9g2b = AeqYBz.Engine.Tables["ᴁ Current Table"].ColumnNames;
-				string previous = AeQXv;
-				AeQXv = null;
-				AexBb.Clear();
-				if (Ae4j1x5x)
+				sortColumnNames = window.Engine.Tables["ᴁ Current Table"].ColumnNames;
+				string previous = SortColumn;
+				SortColumn = null;
+				SortColumnList.Clear();
+				if (SortByName)
 				{
 					// Don't show column letters when using column headers
-					for (int i = 0; i < AeK9g2b.Count; i++)
+					for (int i = 0; i < sortColumnNames.Count; i++)
 					{
-						AexBb.Add(AeK9g2b[i]);
-						if (AeK9g2b[i] == previous)
-							AeQXv = AeK9g2b[i];
+						SortColumnList.Add(sortColumnNames[i]);
+						if (sortColumnNames[i] == previous)
+							SortColumn = sortColumnNames[i];
 					}
 				}
 				else
 				{
 					// Show column letters when not using column headers
-					for (int i = 0; i < AeK9g2b.Count; i++)
+					for (int i = 0; i < sortColumnNames.Count; i++)
 					{
-						string item = aeCore.IndexToLetters(i) + " (" + AeK9g2b[i] + ")";
-						AexBb.Add(item);
-						if (item == previous || AeK9g2b[i] == previous)
-							AeQXv = item;
+						string item = aeCore.IndexToLetters(i) + " (" + sortColumnNames[i] + ")";
+						SortColumnList.Add(item);
+						if (item == previous || sortColumnNames[i] == previous)
+							SortColumn = item;
 					}
 				}
 
-				if (AeQXv == null && AexBb.Count > 0)
-					AeQXv = AexBb[0]; // select first column
+				if (SortColumn == null && SortColumnList.Count > 0)
+					SortColumn = SortColumnList[0]; // select first column
 
-				Ae4vXx.Clear();
-				foreach (string line in AeJqB4j)
+				SortRuleList.Clear();
+				foreach (string line in sort)
 				{
 					if (line.StartsWith(aeCore.AeStrings[1347], StringComparison.OrdinalIgnoreCase))
 					{
@@ -271,7 +265,7 @@ namespace PririTia
 						if (entry != null && entry.EndsWith(char.ToString(' ') + "♦"))
 							entry += " ";
 						string item = entry;
-						Ae4vXx.Add(item);
+						SortRuleList.Add(item);
 					}
 				}
 			}
@@ -283,30 +277,28 @@ namespace PririTia
 			return true;
 		}
 
-		private Task Load_Selected4Column() => Aex8bZ();
-		private async Task Aex8bZ()
+		private async Task BuildSortScriptAsync()
 		{
-			AeJqB4j.Clear();
-			List<string> items = await Ae9qWW();
+			sort.Clear();
+			List<string> items = await GetSortRulesAsync();
 			if (items.Count > 0)
 			{
-				AeJqB4j.Add("FUNCTION " + aeCore.AeStrings[236]);
+				sort.Add("FUNCTION " + aeCore.AeStrings[236]);
 				foreach (string item in items)
 				{
-					AeJqB4j.Add(aeCore.AeStrings[1347] + item);
+					sort.Add(aeCore.AeStrings[1347] + item);
 				}
-				AeJqB4j.Add(aeCore.AeStrings[1261]);
+				sort.Add(aeCore.AeStrings[1261]);
 			}
 		}
 
-		private Task<string> Recompile2_Function(CancellationTokenSource cts) => AeK5wK(cts);
-		private async Task<string> AeK5wK(CancellationTokenSource cts)
+		private async Task<string> RunSortScriptAsync(CancellationTokenSource cts)
 		{
 			string err = null;
-			List<string> items = await Ae9qWW();
+			List<string> items = await GetSortRulesAsync();
 			if (items.Count > 0)
 			{
-				err = await AeqYBz.Engine.RunScriptAsync(AeJqB4j, false, cts);
+				err = await window.Engine.RunScriptAsync(sort, false, cts);
 				if (!string.IsNullOrEmpty(err))
 				{
 					return aeCore.AeStrings[1348] + err;
@@ -315,30 +307,29 @@ namespace PririTia
 			return err;
 		}
 
-		private async Task AeJX2z()
+		private async Task ClearSortRulesAsync()
 		{
-			AeJqB4j.Clear();
-			Ae4vXx.Clear();
+			sort.Clear();
+			SortRuleList.Clear();
 
-			using (OperationScope guard = new OperationScope(AeqYBz.CancellationSource))
+			using (OperationScope guard = new OperationScope(window.CancellationSource))
 			{
-				await Aex8bZ();
-				await AeJKX(guard.LinkedSource);
-				await AeqYBz.Engine.PrepareViewAsync(guard.LinkedSource);
+				await BuildSortScriptAsync();
+				await LoadPageAsync(guard.LinkedSource);
+				await window.Engine.PrepareViewAsync(guard.LinkedSource);
 			}
 		}
 
-		private bool ProcessGUI3() => AeWq2v();
-		private bool AeWq2v()
+		private bool ReadTopScript()
 		{
 			try
 			{
-				AeV7kg = null;
+				MaxRows = null;
 				foreach (string line in top)
 				{
 					if (line.StartsWith(aeCore.AeStrings[1349], StringComparison.OrdinalIgnoreCase))
 					{
-						AeV7kg = line.Substring(line.IndexOf('=') + 1);
+						MaxRows = line.Substring(line.IndexOf('=') + 1);
 					}
 				}
 			}
@@ -350,27 +341,25 @@ namespace PririTia
 			return true;
 		}
 
-		private void Load_Selected1Joiner() => AeYZK();
-		private void AeYZK()
+		private void BuildTopScript()
 		{
 			top.Clear();
-			if (!string.IsNullOrEmpty(AeV7kg) && AeV7kg != aeCore.AeStrings[259])
+			if (!string.IsNullOrEmpty(MaxRows) && MaxRows != aeCore.AeStrings[259])
 			{
-				top.Add(aeCore.AeStrings[1350] + AeV7kg);
+				top.Add(aeCore.AeStrings[1350] + MaxRows);
 				top.Add(aeCore.AeStrings[1351]);
 				top.Add(aeCore.AeStrings[1352]);
-				top.Add(aeCore.AeStrings[1349] + AeV7kg);
+				top.Add(aeCore.AeStrings[1349] + MaxRows);
 				top.Add(aeCore.AeStrings[1262]);
 			}
 		}
 
-		private Task<string> Recompile3_Function(CancellationTokenSource cts) => AevkX(cts);
-		private async Task<string> AevkX(CancellationTokenSource cts)
+		private async Task<string> RunTopScriptAsync(CancellationTokenSource cts)
 		{
 			string err = null;
 			if (top.Count > 0)
 			{
-				err = await AeqYBz.Engine.RunScriptAsync(top, false, cts);
+				err = await window.Engine.RunScriptAsync(top, false, cts);
 				if (!string.IsNullOrEmpty(err))
 				{
 					return aeCore.AeStrings[1353] + err;
@@ -381,14 +370,13 @@ namespace PririTia
 
 		#region 0.............1.............2.............3.............4
 
-		private bool ProcessGUI4() => Ae5qgq();
-		private bool Ae5qgq()
+		private bool ReadWriteToTextFileScript()
 		{
 			try
 			{
-				if (Aewx2b.Count > 0)
+				if (writeToTextFile.Count > 0)
 				{
-					foreach (string line in Aewx2b)
+					foreach (string line in writeToTextFile)
 					{
 						if (line.Contains(aeCore.AeStrings[1263]))
 						{
@@ -396,38 +384,38 @@ namespace PririTia
 						else if (line.StartsWith(aeCore.AeStrings[1264], StringComparison.OrdinalIgnoreCase))
 						{
 							string value = line.Substring(line.IndexOf('=') + 1);
-							Aevvq = value;
+							OutputFolder = value;
 						}
 						else if (line.StartsWith(aeCore.AeStrings[1265], StringComparison.OrdinalIgnoreCase))
 						{
 							string value = line.Substring(line.IndexOf('=') + 1);
-							Ae1bW5b = value;
+							BaseFileName = value;
 						}
 						else if (line.StartsWith(aeCore.AeStrings[1354], StringComparison.OrdinalIgnoreCase))
 						{
 							string value = line.Substring(line.IndexOf('=') + 1);
 							if (value == aeCore.AeStrings[325])
-								Ae2q0wQ = aeCore.AeStrings[326];
+								FileType = aeCore.AeStrings[326];
 							else
-								Ae2q0wQ = aeCore.AeStrings[73];
+								FileType = aeCore.AeStrings[73];
 						}
 						else if (line.StartsWith(aeCore.AeStrings[1355], StringComparison.OrdinalIgnoreCase))
 						{
 							string value = line.Substring(line.IndexOf('=') + 1);
-							AevVZ = value;
+							DateFormat = value;
 						}
 						else if (line.StartsWith(aeCore.AeStrings[1356], StringComparison.OrdinalIgnoreCase))
 						{
 							string value = line.Substring(line.IndexOf('=') + 1);
-							Ae4k2gZ = value;
+							TimestampFormat = value;
 						}
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				if (AeY3vW != null)
-					AeY3vW = "!Exception " + ex?.Message;
+				if (StatusMessage != null)
+					StatusMessage = "!Exception " + ex?.Message;
 
 				return false;
 			}
@@ -435,53 +423,52 @@ namespace PririTia
 			return true;
 		}
 
-		private void Load_Selected2Joiner() => Aeq0v8j();
-		private void Aeq0v8j()
+		private void BuildWriteToTextFileScript()
 		{
-			AeY3vW = description;
-			Aewx2b.Clear();
-			string fileName = Path.GetFileName(Ae1bW5b);
-			string? folder = Path.GetDirectoryName(Ae1bW5b);
+			StatusMessage = description;
+			writeToTextFile.Clear();
+			string fileName = Path.GetFileName(BaseFileName);
+			string? folder = Path.GetDirectoryName(BaseFileName);
 			if (string.IsNullOrEmpty(fileName))
 			{
-				AeY3vW = aeCore.AeStrings[1357];
+				StatusMessage = aeCore.AeStrings[1357];
 			}
 			else
 			{
 				if (!string.IsNullOrEmpty(folder))
 				{
-					Aevvq = folder;
-					Ae1bW5b = fileName;
+					OutputFolder = folder;
+					BaseFileName = fileName;
 				}
 
-				if (string.IsNullOrEmpty(Aevvq))
+				if (string.IsNullOrEmpty(OutputFolder))
 				{
-					Aevvq = aeCore.AeDocumentsFolder;
+					OutputFolder = aeCore.AeDocumentsFolder;
 				}
 
-				Aewx2b.Add("FUNCTION " + aeCore.AeStrings[1358] + Ae1bW5b);
-				Aewx2b.Add(aeCore.AeStrings[1264] + Aevvq);
-				Aewx2b.Add(aeCore.AeStrings[1355] + AevVZ);
-				Aewx2b.Add(aeCore.AeStrings[1265] + Ae1bW5b);
+				writeToTextFile.Add("FUNCTION " + aeCore.AeStrings[1358] + BaseFileName);
+				writeToTextFile.Add(aeCore.AeStrings[1264] + OutputFolder);
+				writeToTextFile.Add(aeCore.AeStrings[1355] + DateFormat);
+				writeToTextFile.Add(aeCore.AeStrings[1265] + BaseFileName);
 
-				if (Ae2q0wQ == aeCore.AeStrings[326])
-					Aewx2b.Add(aeCore.AeStrings[1359]);
+				if (FileType == aeCore.AeStrings[326])
+					writeToTextFile.Add(aeCore.AeStrings[1359]);
 				else
-					Aewx2b.Add(aeCore.AeStrings[1360]);
+					writeToTextFile.Add(aeCore.AeStrings[1360]);
 
-				if (!string.IsNullOrEmpty(Ae4k2gZ))
-					Aewx2b.Add(aeCore.AeStrings[1356] + Ae4k2gZ);
+				if (!string.IsNullOrEmpty(TimestampFormat))
+					writeToTextFile.Add(aeCore.AeStrings[1356] + TimestampFormat);
 
-				Aewx2b.Add(aeCore.AeStrings[1263]);
+				writeToTextFile.Add(aeCore.AeStrings[1263]);
 			}
 		}
 
-		private async Task<string> AeQzq(CancellationTokenSource cts)
+		private async Task<string> RunWriteToTextFileScriptAsync(CancellationTokenSource cts)
 		{
 			string err = null;
-			if (Aewx2b.Count > 0)
+			if (writeToTextFile.Count > 0)
 			{
-				err = await AeqYBz.Engine.RunScriptAsync(Aewx2b, false, cts);
+				err = await window.Engine.RunScriptAsync(writeToTextFile, false, cts);
 				if (!string.IsNullOrEmpty(err))
 				{
 					return aeCore.AeStrings[1361] + err;
@@ -492,27 +479,25 @@ namespace PririTia
 		#endregion 0.............1.............2.............3.............4
 
 		#region Fields
-		private string StatusMessage => AeY3vW;
-		public string AeY3vW
+		public string StatusMessage
 		{
 			get
 			{
-				return Aeb7j6b;
+				return statusMessage;
 			}
 			set
 			{
-				Aeb7j6b = value;
+				statusMessage = value;
 			}
 		}
 
-		private string helpButtonStyle => Ae8qX6q7q;
-		public string? Ae8qX6q7q
+		public string? StatusStyle
 		{
 			get
 			{
-				if (Aeb7j6b == description)
+				if (statusMessage == description)
 					return aeCore.AeStrings[1181];
-				else if (AeY3vW == "...WAITING FOR MAIN WINDOW ACTION...")
+				else if (StatusMessage == "...WAITING FOR MAIN WINDOW ACTION...")
 					return aeCore.AeStrings[1182];
 				return aeCore.AeStrings[1183];
 			}
@@ -596,69 +581,66 @@ namespace PririTia
 			}
 		}
 
-		private bool ShowPivotOptions => Ae2vx4q;
-		public bool Ae2vx4q
+		public bool ShowPivotOptions
 		{
 			get
 			{
-				return AeK5kx;
+				return showPivotOptions;
 			}
 			set
 			{
-				AeK5kx = value;
+				showPivotOptions = value;
 				OnPropertyChanged("Ae2vx4q");
 			}
 		}
 
-		private bool PivotByName { get => AeJ7zy; set => AeJ7zy = value; }
-		public bool AeJ7zy
+		public bool PivotByName
 		{
 			get
 			{
-				return AeQBg;
+				return pivotByName;
 			}
 			set
 			{
-				if (AeQBg != value)
+				if (pivotByName != value)
 				{
-					AeQBg = value;
+					pivotByName = value;
 					OnPropertyChanged("AeJ7zy");
 				}
 			}
 		}
 
-		private string PivotColumn => AeBg;
-		public string AeBg
+		public string PivotColumn
 		{
 			get
 			{
-				return AeKx;
+				return pivotColumn;
 			}
 			set
 			{
-				if (AeKx != value)
+				if (pivotColumn != value)
 				{
-					AeKx = value;
+					pivotColumn = value;
 					OnPropertyChanged("AeBg");
 				}
 			}
 		}
 
-		private async Task AeqGK(CancellationTokenSource cts)
+		private async Task LoadPivotKeepColumnsAsync(CancellationTokenSource cts)
 		{
 			List<string> candidates = new List<string>();
-			SortedDictionary<int, string> names = Aegg0z.ColumnNames;
-			SortedDictionary<int, int> types = Aegg0z.ColumnTypes;
+			SortedDictionary<int, string> names = currentTable.ColumnNames;
+			SortedDictionary<int, int> types = currentTable.ColumnTypes;
 
 			foreach (int i in names.Keys)
 			{
 				if (types[i] != 2)
 				{
 					string name = names[i];
-					if (!AeJ7zy)
+					if (!PivotByName)
 						name = aeCore.IndexToLetters(i) + " (" + names[i] + ")";
 
-					if (name != AeKx && name != Ae9qzv)
+					if (name != pivotColumn && name != pivotValueColumn)
 					{
 						candidates.Add(name);
 					}
@@ -671,10 +653,10 @@ namespace PririTia
 				foreach (int i in names.Keys)
 				{
 					string name = names[i];
-					if (!AeJ7zy)
+					if (!PivotByName)
 						name = aeCore.IndexToLetters(i) + " (" + names[i] + ")";
 
-					if (name != AeKx && name != Ae9qzv)
+					if (name != pivotColumn && name != pivotValueColumn)
 					{
 						candidates.Add(name);
 					}
@@ -682,7 +664,7 @@ namespace PririTia
 			}
 
 			bool same = true;
-			List<string> current = await AeXQ();
+			List<string> current = await GetPivotKeepColumnsAsync();
 			if (current.Count != candidates.Count)
 			{
 				same = false;
@@ -701,264 +683,247 @@ namespace PririTia
 
 			if (!same)
 			{
-				Ae8jQ0w.Clear();
+				PivotKeepColumnList.Clear();
 				foreach (string item in candidates)
-					Ae8jQ0w.Add(item);
+					PivotKeepColumnList.Add(item);
 			}
 
-			if (AeKx == Aeq9qw1j)
+			if (pivotColumn == noPivot)
 			{
-				Ae2vx4q = false;
+				ShowPivotOptions = false;
 			}
 			else
 			{
-				Ae2vx4q = true;
+				ShowPivotOptions = true;
 			}
 		}
 
-		private string[] PivotKeepColumnsSelected { get => AeXx; set => AeXx = value; }
-		public string[] AeXx
+		public string[] PivotKeepColumnsSelected
 		{
 			get
 			{
-				return Aeqw;
+				return pivotKeepColumnsSelected;
 			}
 			set
 			{
-				Aeqw = value;
+				pivotKeepColumnsSelected = value;
 				OnPropertyChanged("AeXx");
 			}
 		}
 
-		private string PivotValueColumn => Ae3qXK;
-		public string Ae3qXK
+		public string PivotValueColumn
 		{
 			get
 			{
-				return Ae9qzv;
+				return pivotValueColumn;
 			}
 			set
 			{
-				if (Ae9qzv != value)
+				if (pivotValueColumn != value)
 				{
-					Ae9qzv = value;
+					pivotValueColumn = value;
 					OnPropertyChanged("Ae3qXK");
 				}
 			}
 		}
 
-		private string PivotAggregation => AeJw;
-		public string AeJw
+		public string PivotAggregation
 		{
 			get
 			{
-				return Ae5q6b;
+				return pivotAggregation;
 			}
 			set
 			{
-				if (Ae5q6b != value)
+				if (pivotAggregation != value)
 				{
-					Ae5q6b = value;
+					pivotAggregation = value;
 					OnPropertyChanged("AeJw");
 				}
 			}
 		}
 
-		private string[] ArrangeColumnsSelected { get => AeJKJ; set => AeJKJ = value; }
-		public string[]? AeJKJ
+		public string[]? ArrangeColumnsSelected
 		{
 			get
 			{
-				return Ae9j7z3z;
+				return arrangeColumnsSelected;
 			}
 			set
 			{
-				if (Ae9j7z3z != value)
+				if (arrangeColumnsSelected != value)
 				{
-					Ae9j7z3z = value;
+					arrangeColumnsSelected = value;
 					OnPropertyChanged("AeJKJ");
 				}
 			}
 		}
 
-		private string ArrangeMode { get => AeQzBX; set => AeQzBX = value; }
-		public string? AeQzBX
+		public string? ArrangeMode
 		{
 			get
 			{
-				return AegQk;
+				return arrangeMode;
 			}
 			set
 			{
-				AegQk = value;
+				arrangeMode = value;
 				OnPropertyChanged("AeQzBX");
 			}
 		}
 
-		private string ArrangeSortFirst { get => Ae5w5v; set => Ae5w5v = value; }
-		public string Ae5w5v
+		public string ArrangeSortFirst
 		{
 			get
 			{
-				return Aevk;
+				return arrangeSortFirst;
 			}
 			set
 			{
-				Aevk = value;
+				arrangeSortFirst = value;
 				OnPropertyChanged("Ae5w5v");
 			}
 		}
 
-		private string ArrangeSortSecond { get => AeJ5v; set => AeJ5v = value; }
-		public string AeJ5v
+		public string ArrangeSortSecond
 		{
 			get
 			{
-				return Ae7q7x;
+				return arrangeSortSecond;
 			}
 			set
 			{
-				Ae7q7x = value;
+				arrangeSortSecond = value;
 				OnPropertyChanged("AeJ5v");
 			}
 		}
 
-		private string FilterColumn { get => Ae2ww; set => Ae2ww = value; }
-		public string Ae2ww
+		public string FilterColumn
 		{
 			get
 			{
-				return Ae8vB;
+				return filterColumn;
 			}
 			set
 			{
-				Ae8vB = value;
+				filterColumn = value;
 				OnPropertyChanged("Ae2ww");
 			}
 		}
 
-		private string[] FilterRulesSelected { get => AeQxW; set => AeQxW = value; }
-		public string[] AeQxW
+		public string[] FilterRulesSelected
 		{
 			get
 			{
-				return Ae0qzY;
+				return filterRulesSelected;
 			}
 			set
 			{
-				Ae0qzY = value;
+				filterRulesSelected = value;
 				OnPropertyChanged("AeQxW");
 			}
 		}
 
-		private string FilterCriteria { get => Ae9bY; set => Ae9bY = value; }
-		public string Ae9bY
+		public string FilterCriteria
 		{
 			get
 			{
-				return AeKq;
+				return filterCriteria;
 			}
 			set
 			{
-				AeKq = value;
+				filterCriteria = value;
 				OnPropertyChanged("Ae9bY");
 			}
 		}
 
-		private string FilterValue { get => Ae0k7ww; set => Ae0k7ww = value; }
-		public string Ae0k7ww
+		public string FilterValue
 		{
 			get
 			{
-				return Ae9kzz;
+				return filterValue;
 			}
 			set
 			{
-				Ae9kzz = value;
+				filterValue = value;
 				OnPropertyChanged("Ae0k7ww");
 			}
 		}
 
-		private bool FilterByName { get => AeQY3g; set => AeQY3g = value; }
-		public bool AeQY3g
+		public bool FilterByName
 		{
 			get
 			{
-				return AeQ5k9b;
+				return filterByName;
 			}
 			set
 			{
-				AeQ5k9b = value;
+				filterByName = value;
 				OnPropertyChanged("AeQY3g");
 			}
 		}
 
-		private string FilterMode { get => Ae9qq3b1v; set => Ae9qq3b1v = value; }
-		public string Ae9qq3b1v
+		public string FilterMode
 		{
 			get
 			{
-				return AegG5j;
+				return filterMode;
 			}
 			set
 			{
-				AegG5j = value;
+				filterMode = value;
 				OnPropertyChanged("Ae9qq3b1v");
 			}
 		}
 
-		private bool SortByName { get => Ae4j1x5x; set => Ae4j1x5x = value; }
-		public bool Ae4j1x5x
+		public bool SortByName
 		{
 			get
 			{
-				return Aeqgg;
+				return sortByName;
 			}
 			set
 			{
-				Aeqgg = value;
+				sortByName = value;
 				OnPropertyChanged("Ae4j1x5x");
 			}
 		}
 
-		private string[] SortRulesSelected { get => AeQg8z; set => AeQg8z = value; }
-		public string[] AeQg8z
+		public string[] SortRulesSelected
 		{
 			get
 			{
-				return Aeq7kg;
+				return sortRulesSelected;
 			}
 			set
 			{
-				Aeq7kg = value;
+				sortRulesSelected = value;
 				OnPropertyChanged("AeQg8z");
 			}
 		}
 
-		private string SortColumn { get => AeQXv; set => AeQXv = value; }
-		public string AeQXv
+		public string SortColumn
 		{
 			get
 			{
-				return AeqZ1b;
+				return sortColumn;
 			}
 			set
 			{
-				AeqZ1b = value;
+				sortColumn = value;
 				OnPropertyChanged("AeQXv");
 			}
 		}
 
-		private string MaxRows { get => AeV7kg; set => AeV7kg = value; }
-		public string AeV7kg
+		public string MaxRows
 		{
 			get
 			{
-				return AekkY;
+				return maxRows;
 			}
 			set
 			{
-				AekkY = value;
+				maxRows = value;
 				OnPropertyChanged("AeV7kg");
 			}
 		}

@@ -5,15 +5,14 @@ namespace PririTia
 {
     public partial class QuickFunctions
     {
-        Task OnArrangeChanged(ChangeEventArgs args) => valueChange(args);
-        async Task valueChange(ChangeEventArgs args)
+        async Task OnArrangeChanged(ChangeEventArgs args)
         {
             if (this.IsBusy || args == null)
             {
                 return;
             }
 
-            AeY3vW = description;
+            StatusMessage = description;
             IsBusy = true;
             await this.InvokeAsync(StateHasChanged);
             // Draw the busy indicator for smooth UI
@@ -21,83 +20,83 @@ namespace PririTia
 
             try
             {
-                AegQk = (string)args.Value;
+                arrangeMode = (string)args.Value;
 
-                using var aegz0 = new OperationScope(this.AeqYBz.CancellationSource);
+                using var scope = new OperationScope(this.window.CancellationSource);
 
                 //Select Columns UI
-                if (this.Ae5vbz != null)
+                if (this.listArrange != null)
                 {
-                    var values = this.Ae5vbz.GetDataList();
+                    var values = this.listArrange.GetDataList();
                     if (values != null)
                     {
 
                         var valuesList = values.ToList();
-                        await this.Ae5vbz.RemoveItemAsync(valuesList);
-                        this.Ae5vbz.GetDataList();
+                        await this.listArrange.RemoveItemAsync(valuesList);
+                        this.listArrange.GetDataList();
                     }
 
                     var items = new List<string>();
 
-                    if (AegQk == aeCore.AeStrings[1321])
+                    if (arrangeMode == aeCore.AeStrings[1321])
                     {
-                        AeqBXV.Clear();
+                        arrange.Clear();
                     }
                     else
-                    if (AegQk == aeCore.AeStrings[1324]) //All Column Names
+                    if (arrangeMode == aeCore.AeStrings[1324]) //All Column Names
                     {
-                        for (int i = 0; i < AeXk4w.Count; i++)
+                        for (int i = 0; i < arrangeColumnNames.Count; i++)
                         {
-                            items.Add(AeXk4w[i]);
+                            items.Add(arrangeColumnNames[i]);
                         }
                     }
                     else
-                    if (AegQk == aeCore.AeStrings[1322]) //Column Names with Letters
+                    if (arrangeMode == aeCore.AeStrings[1322]) //Column Names with Letters
                     {
-                        for (int i = 0; i < AeXk4w.Count; i++)
+                        for (int i = 0; i < arrangeColumnNames.Count; i++)
                         {
-                            items.Add(aeCore.IndexToLetters(i) + " (" + AeXk4w[i] + ")");
+                            items.Add(aeCore.IndexToLetters(i) + " (" + arrangeColumnNames[i] + ")");
                         }
                     }
                     else
-                    if (AegQk == aeCore.AeStrings[1327]) //Column Names with Letters Add ZZZ (LastColumn)
+                    if (arrangeMode == aeCore.AeStrings[1327]) //Column Names with Letters Add ZZZ (LastColumn)
                     {
-                        for (int i = 0; i < AeXk4w.Count; i++)
+                        for (int i = 0; i < arrangeColumnNames.Count; i++)
                         {
-                            items.Add(aeCore.IndexToLetters(i) + " (" + AeXk4w[i] + ")");
+                            items.Add(aeCore.IndexToLetters(i) + " (" + arrangeColumnNames[i] + ")");
                         }
                         items.Add("ZZZ (LastColumn)");
                     }
                     else
-                    if (AegQk == aeCore.AeStrings[1336]) //Nothing
+                    if (arrangeMode == aeCore.AeStrings[1336]) //Nothing
                     {
                     }
 
-                    await this.Ae5vbz.AddItemsAsync(items);
+                    await this.listArrange.AddItemsAsync(items);
 
                     //Update list
-                    var scList = await Ae0jKZ();
+                    var scList = await GetArrangeColumnsAsync();
                     if (scList != null)
                     {
-                        AeB7b5j.Clear();
+                        ArrangeColumnList.Clear();
 
                         foreach (var val in scList)
                         {
-                            AeB7b5j.Add(val);
+                            ArrangeColumnList.Add(val);
                         }
                     }
                 }
 
-                await Ae6jJ0g();
-                await AeJKX(aegz0.LinkedSource);
+                await BuildArrangeScriptAsync();
+                await LoadPageAsync(scope.LinkedSource);
 
-                await this.AeqYBz.Engine.PrepareViewAsync(aegz0.LinkedSource);
+                await this.window.Engine.PrepareViewAsync(scope.LinkedSource);
             }
             catch (Exception ex)
             {
-                if (AeY3vW != null)
+                if (StatusMessage != null)
                 {
-                    AeY3vW = "!Exception " + ex?.Message;
+                    StatusMessage = "!Exception " + ex?.Message;
                 }
             }
             finally
@@ -112,15 +111,14 @@ namespace PririTia
             }
 
         }
-        Task OnArrangeSortSecondSelected(SelectEventArgs<string> args) => valueChangeQuickTable(args);
-        async Task valueChangeQuickTable(SelectEventArgs<string> args)
+        async Task OnArrangeSortSecondSelected(SelectEventArgs<string> args)
         {
             if (this.IsBusy || args == null)
             {
                 return;
             }
 
-            AeY3vW = description;
+            StatusMessage = description;
             IsBusy = true;
             await this.InvokeAsync(StateHasChanged);
             // Draw the busy indicator for smooth UI
@@ -128,18 +126,18 @@ namespace PririTia
 
             try
             {
-                Ae7q7x = args.ItemData;
+                arrangeSortSecond = args.ItemData;
 
-                using var aegz0 = new OperationScope(this.AeqYBz.CancellationSource);
-                await Ae6jJ0g();
-                await AeJKX(aegz0.LinkedSource);
-                await this.AeqYBz.Engine.PrepareViewAsync(aegz0.LinkedSource);
+                using var scope = new OperationScope(this.window.CancellationSource);
+                await BuildArrangeScriptAsync();
+                await LoadPageAsync(scope.LinkedSource);
+                await this.window.Engine.PrepareViewAsync(scope.LinkedSource);
             }
             catch (Exception ex)
             {
-                if (AeY3vW != null)
+                if (StatusMessage != null)
                 {
-                    AeY3vW = "!Exception " + ex?.Message;
+                    StatusMessage = "!Exception " + ex?.Message;
                 }
             }
             finally
@@ -155,50 +153,49 @@ namespace PririTia
 
         }
 
-        Task AeqYW() => AtR(null);
-        public async Task AtR(List<aeQueryRecord>? queryRecords)
+        Task DeleteSortRulesAsync() => RemoveSelectedSortRulesAsync(null);
+        public async Task RemoveSelectedSortRulesAsync(List<aeQueryRecord>? queryRecords)
         {
-            if (AeQg8z != null)
+            if (SortRulesSelected != null)
             {
                 if (aeCore.AirEnabled == false)
                 {
                     await aeCore.AeSyncContext;
                 }
 
-                var valuesList = AeQg8z.ToList();
-                await Ae3k3kk.RemoveItemAsync(valuesList);
+                var valuesList = SortRulesSelected.ToList();
+                await listSort.RemoveItemAsync(valuesList);
 
-                var items = await Ae9qWW();
+                var items = await GetSortRulesAsync();
 
                 if (items != null)
                 {
-                    this.Ae4vXx.Clear();
+                    this.SortRuleList.Clear();
 
                     foreach (var val in items)
                     {
-                        Ae4vXx.Add(val);
+                        SortRuleList.Add(val);
                     }
                 }
 
-                using var aegz0 = new OperationScope(this.AeqYBz.CancellationSource);
+                using var scope = new OperationScope(this.window.CancellationSource);
 
-                await Aex8bZ();
-                await AeJKX(aegz0.LinkedSource);
+                await BuildSortScriptAsync();
+                await LoadPageAsync(scope.LinkedSource);
 
-                await this.AeqYBz.Engine.PrepareViewAsync(aegz0.LinkedSource);
+                await this.window.Engine.PrepareViewAsync(scope.LinkedSource);
 
             }
         }
 
-        Task OnFilterModeChanged(ChangeEventArgs args) => valueChangeSelection(args);
-        async Task valueChangeSelection(ChangeEventArgs args)
+        async Task OnFilterModeChanged(ChangeEventArgs args)
         {
             if (this.IsBusy || args == null)
             {
                 return;
             }
 
-            AeY3vW = description;
+            StatusMessage = description;
             IsBusy = true;
             await this.InvokeAsync(StateHasChanged);
             // Draw the busy indicator for smooth UI
@@ -206,16 +203,16 @@ namespace PririTia
 
             try
             {
-                AegG5j = (string)args.Value;
+                filterMode = (string)args.Value;
 
-                using var aegz0 = new OperationScope(this.AeqYBz.CancellationSource);
-                await AeJB2x();
+                using var scope = new OperationScope(this.window.CancellationSource);
+                await BuildFilterScriptAsync();
             }
             catch (Exception ex)
             {
-                if (AeY3vW != null)
+                if (StatusMessage != null)
                 {
-                    AeY3vW = "!Exception " + ex?.Message;
+                    StatusMessage = "!Exception " + ex?.Message;
                 }
             }
             finally

@@ -13,13 +13,12 @@ namespace PririTia;
 
 public partial class QuickFunctions: ComponentBase
 {
-    private Task OnPivotColumnSelected(SelectEventArgs<string> args) => DropDownList_ValueChange(args);
-    private async Task DropDownList_ValueChange(SelectEventArgs<string> args)
+    private async Task OnPivotColumnSelected(SelectEventArgs<string> args)
     {
         if (IsBusy || args == null)
             return;
 
-        AeY3vW = description;
+        StatusMessage = description;
         IsBusy = true;
         await InvokeAsync(StateHasChanged);
         await Task.Delay(50);
@@ -28,17 +27,17 @@ public partial class QuickFunctions: ComponentBase
         {
             try
             {
-                AeKx = args?.ItemData;
-                using var scope = new OperationScope(AeqYBz.CancellationSource);
-                await AeqGK(scope.LinkedSource);
-                await Ae1x5qJ();
-                await AeJKX(scope.LinkedSource);
-                await AeqYBz.Engine.PrepareViewAsync(scope.LinkedSource);
+                pivotColumn = args?.ItemData;
+                using var scope = new OperationScope(window.CancellationSource);
+                await LoadPivotKeepColumnsAsync(scope.LinkedSource);
+                await BuildPivotScriptAsync();
+                await LoadPageAsync(scope.LinkedSource);
+                await window.Engine.PrepareViewAsync(scope.LinkedSource);
             }
             catch (Exception ex)
             {
-                if (AeY3vW != null)
-                    AeY3vW = "!Exception " + ex?.Message;
+                if (StatusMessage != null)
+                    StatusMessage = "!Exception " + ex?.Message;
             }
         }
         finally
@@ -52,13 +51,12 @@ public partial class QuickFunctions: ComponentBase
             StateHasChanged();
         }
     }
-    private Task OnPivotValueColumnSelected(SelectEventArgs<string> args) => InvestigationDropDownList_ValueChange(args);
-    private async Task InvestigationDropDownList_ValueChange(SelectEventArgs<string> args)
+    private async Task OnPivotValueColumnSelected(SelectEventArgs<string> args)
     {
         if (IsBusy || args == null)
             return;
 
-        AeY3vW = description;
+        StatusMessage = description;
         IsBusy = true;
         await InvokeAsync(StateHasChanged);
         await Task.Delay(50);
@@ -67,28 +65,28 @@ public partial class QuickFunctions: ComponentBase
         {
             try
             {
-                Ae9qzv = args?.ItemData;
-                using var scope = new OperationScope(AeqYBz.CancellationSource);
-                var investigations = Aegg0z.ColumnNames;
-                var ids = Aegg0z.ColumnTypes;
-                for (var i = 0; i < ids.Count; i++)
+                pivotValueColumn = args?.ItemData;
+                using var scope = new OperationScope(window.CancellationSource);
+                var columnNames = currentTable.ColumnNames;
+                var columnTypes = currentTable.ColumnTypes;
+                for (var i = 0; i < columnTypes.Count; i++)
                 {
-                    var investigationLabel = $"{aeCore.IndexToLetters(i)} ({investigations[i]})";
-                    if (Ae3qXK == investigations[i] || Ae3qXK == investigationLabel)
+                    var label = $"{aeCore.IndexToLetters(i)} ({columnNames[i]})";
+                    if (PivotValueColumn == columnNames[i] || PivotValueColumn == label)
                     {
-                        AeQk6j(i);
+                        SuggestAggregations(i);
                         break;
                     }
                 }
 
-                await Ae1x5qJ();
-                await AeJKX(scope.LinkedSource);
-                await AeqYBz.Engine.PrepareViewAsync(scope.LinkedSource);
+                await BuildPivotScriptAsync();
+                await LoadPageAsync(scope.LinkedSource);
+                await window.Engine.PrepareViewAsync(scope.LinkedSource);
             }
             catch (Exception ex)
             {
-                if (AeY3vW != null)
-                    AeY3vW = "!Exception " + ex?.Message;
+                if (StatusMessage != null)
+                    StatusMessage = "!Exception " + ex?.Message;
             }
         }
         finally
@@ -102,13 +100,12 @@ public partial class QuickFunctions: ComponentBase
             StateHasChanged();
         }
     }
-    private Task OnPivotByNameChanged(ChangeEventArgs args) => InterventionRadioButton_ValueChange(args);
-    private async Task InterventionRadioButton_ValueChange(ChangeEventArgs args)
+    private async Task OnPivotByNameChanged(ChangeEventArgs args)
     {
         if (IsBusy || args == null)
             return;
 
-        AeY3vW = description;
+        StatusMessage = description;
         IsBusy = true;
         await InvokeAsync(StateHasChanged);
         await Task.Delay(50);
@@ -117,38 +114,38 @@ public partial class QuickFunctions: ComponentBase
         {
             try
             {
-                AeQBg = (bool)args.Value;
-                using var scope = new OperationScope(AeqYBz.CancellationSource);
-                List<string> mergeInvestigations = new();
-                List<string> possibleInvestigations = new();
+                pivotByName = (bool)args.Value;
+                using var scope = new OperationScope(window.CancellationSource);
+                List<string> valueColumns = new();
+                List<string> pivotColumns = new();
 
-                List<string> usersInvestigationList = new();
-                var investigation = Ae3qXK;
-                var administration = AeBg;
+                List<string> keepColumns = new();
+                var selectedValueColumn = PivotValueColumn;
+                var selectedPivotColumn = PivotColumn;
 
-                var investigations = Aegg0z.ColumnNames;
+                var columnNames = currentTable.ColumnNames;
 
-                if (AeJ7zy)
+                if (PivotByName)
                 {
-                    possibleInvestigations.Add(Aeq9qw1j);
-                    for (var i = 0; i < investigations.Count; i++)
+                    pivotColumns.Add(noPivot);
+                    for (var i = 0; i < columnNames.Count; i++)
                     {
-                        possibleInvestigations.Add($"{investigations[i]}");
-                        if (administration.StartsWith( aeCore.IndexToLetters(i) + " "))
-                            administration = $"{investigations[i]}";
-                        mergeInvestigations.Add($"{investigations[i]}");
-                        if (investigation != null && investigation.StartsWith( aeCore.IndexToLetters(i) + " "))
-                            investigation = $"{investigations[i]}";
+                        pivotColumns.Add($"{columnNames[i]}");
+                        if (selectedPivotColumn.StartsWith( aeCore.IndexToLetters(i) + " "))
+                            selectedPivotColumn = $"{columnNames[i]}";
+                        valueColumns.Add($"{columnNames[i]}");
+                        if (selectedValueColumn != null && selectedValueColumn.StartsWith( aeCore.IndexToLetters(i) + " "))
+                            selectedValueColumn = $"{columnNames[i]}";
                     }
 
-                    var list = await AeXQ();
-                    foreach (var user in list)
+                    var list = await GetPivotKeepColumnsAsync();
+                    foreach (var keepColumn in list)
                     {
-                        for (var i = 0; i < investigations.Count; i++)
+                        for (var i = 0; i < columnNames.Count; i++)
                         {
-                            if (user.StartsWith(aeCore.IndexToLetters(i) + " "))
+                            if (keepColumn.StartsWith(aeCore.IndexToLetters(i) + " "))
                             {
-                                usersInvestigationList.Add($"{investigations[i]}");
+                                keepColumns.Add($"{columnNames[i]}");
                                 break;
                             }
                         }
@@ -156,57 +153,57 @@ public partial class QuickFunctions: ComponentBase
                 }
                 else
                 {
-                    possibleInvestigations.Add(Aeq9qw1j);
-                    for (var i = 0; i < investigations.Count; i++)
+                    pivotColumns.Add(noPivot);
+                    for (var i = 0; i < columnNames.Count; i++)
                     {
-                        string item = $"{aeCore.IndexToLetters(i)} ({investigations[i]})";
-                        possibleInvestigations.Add(item);
-                        if (administration == investigations[i])
-                            administration = item;
-                        mergeInvestigations.Add(item);
-                        if (investigation != null && investigation == investigations[i])
-                            investigation = item;
+                        string item = $"{aeCore.IndexToLetters(i)} ({columnNames[i]})";
+                        pivotColumns.Add(item);
+                        if (selectedPivotColumn == columnNames[i])
+                            selectedPivotColumn = item;
+                        valueColumns.Add(item);
+                        if (selectedValueColumn != null && selectedValueColumn == columnNames[i])
+                            selectedValueColumn = item;
                     }
-                    var list = await AeXQ();
-                    foreach (var user in list)
+                    var list = await GetPivotKeepColumnsAsync();
+                    foreach (var keepColumn in list)
                     {
-                        for (var i = 0; i < investigations.Count; i++)
+                        for (var i = 0; i < columnNames.Count; i++)
                         {
-                            if (user == investigations[i])
+                            if (keepColumn == columnNames[i])
                             {
-                                string item = $"{aeCore.IndexToLetters(i)} ({investigations[i]})";
-                                usersInvestigationList.Add(item);
+                                string item = $"{aeCore.IndexToLetters(i)} ({columnNames[i]})";
+                                keepColumns.Add(item);
                                 break;
                             }
                         }
                     }
                 }
 
-                Aejx8b.Clear();
-                foreach (var possibleinvestigation in possibleInvestigations)
+                PivotColumnList.Clear();
+                foreach (var column in pivotColumns)
                 { 
-                    Aejx8b.Add(possibleinvestigation); 
+                    PivotColumnList.Add(column); 
                 }
 
-                AeBg = administration;
+                PivotColumn = selectedPivotColumn;
 
-                Ae9x8b3v.Clear();
-                foreach (var mergeInvestigation in mergeInvestigations)
+                PivotValueColumnList.Clear();
+                foreach (var column in valueColumns)
                 {
-                    Ae9x8b3v.Add(mergeInvestigation);
+                    PivotValueColumnList.Add(column);
                 }
 
-                Ae3qXK = investigation;
-                Ae8jQ0w.Clear();
-                foreach(var usersInvestigation in usersInvestigationList)
+                PivotValueColumn = selectedValueColumn;
+                PivotKeepColumnList.Clear();
+                foreach(var column in keepColumns)
                 {
-                    Ae8jQ0w.Add(usersInvestigation);
+                    PivotKeepColumnList.Add(column);
                 }
             }
             catch (Exception ex)
             {
-                if (AeY3vW != null)
-                    AeY3vW = "!Exception " + ex?.Message;
+                if (StatusMessage != null)
+                    StatusMessage = "!Exception " + ex?.Message;
             }
         }
         finally
@@ -227,7 +224,7 @@ public partial class QuickFunctions: ComponentBase
         if (IsBusy || args == null)
             return;
 
-        AeY3vW = description;
+        StatusMessage = description;
         IsBusy = true;
         await InvokeAsync(StateHasChanged);
         await Task.Delay(50);
@@ -236,38 +233,38 @@ public partial class QuickFunctions: ComponentBase
         {
             try
             {
-                AeQBg = (bool)args.Value;
-                using var scope = new OperationScope(AeqYBz.CancellationSource);
-                List<string> mergeInvestigations = new();
-                List<string> possibleInvestigations = new();
+                pivotByName = (bool)args.Value;
+                using var scope = new OperationScope(window.CancellationSource);
+                List<string> valueColumns = new();
+                List<string> pivotColumns = new();
 
-                List<string> usersInvestigationList = new();
-                var investigation = Ae3qXK;
-                var destination = AeBg;
+                List<string> keepColumns = new();
+                var selectedValueColumn = PivotValueColumn;
+                var selectedPivotColumn = PivotColumn;
 
-                var investigations = Aegg0z.ColumnNames;
+                var columnNames = currentTable.ColumnNames;
 
-                if (AeJ7zy)
+                if (PivotByName)
                 {
-                    possibleInvestigations.Add(Aeq9qw1j);
-                    for (var i = 0; i < investigations.Count; i++)
+                    pivotColumns.Add(noPivot);
+                    for (var i = 0; i < columnNames.Count; i++)
                     {
-                        possibleInvestigations.Add($"{investigations[i]}");
-                        if (destination.StartsWith(aeCore.IndexToLetters(i) + " "))
-                            destination = $"{investigations[i]}";
-                        mergeInvestigations.Add($"{investigations[i]}");
-                        if (investigation != null && investigation.StartsWith(aeCore.IndexToLetters(i) + " "))
-                            investigation = $"{investigations[i]}";
+                        pivotColumns.Add($"{columnNames[i]}");
+                        if (selectedPivotColumn.StartsWith(aeCore.IndexToLetters(i) + " "))
+                            selectedPivotColumn = $"{columnNames[i]}";
+                        valueColumns.Add($"{columnNames[i]}");
+                        if (selectedValueColumn != null && selectedValueColumn.StartsWith(aeCore.IndexToLetters(i) + " "))
+                            selectedValueColumn = $"{columnNames[i]}";
                     }
 
-                    var list = await AeXQ();
-                    foreach (var user in list)
+                    var list = await GetPivotKeepColumnsAsync();
+                    foreach (var keepColumn in list)
                     {
-                        for (var i = 0; i < investigations.Count; i++)
+                        for (var i = 0; i < columnNames.Count; i++)
                         {
-                            if (user.StartsWith(aeCore.IndexToLetters(i) + " "))
+                            if (keepColumn.StartsWith(aeCore.IndexToLetters(i) + " "))
                             {
-                                usersInvestigationList.Add($"{investigations[i]}");
+                                keepColumns.Add($"{columnNames[i]}");
                                 break;
                             }
                         }
@@ -275,57 +272,57 @@ public partial class QuickFunctions: ComponentBase
                 }
                 else
                 {
-                    possibleInvestigations.Add(Aeq9qw1j);
-                    for (var i = 0; i < investigations.Count; i++)
+                    pivotColumns.Add(noPivot);
+                    for (var i = 0; i < columnNames.Count; i++)
                     {
-                        string item = $"{aeCore.IndexToLetters(i)} ({investigations[i]})";
-                        possibleInvestigations.Add(item);
-                        if (destination == investigations[i])
-                            destination = item;
-                        mergeInvestigations.Add(item);
-                        if (investigation != null && investigation == investigations[i])
-                            investigation = item;
+                        string item = $"{aeCore.IndexToLetters(i)} ({columnNames[i]})";
+                        pivotColumns.Add(item);
+                        if (selectedPivotColumn == columnNames[i])
+                            selectedPivotColumn = item;
+                        valueColumns.Add(item);
+                        if (selectedValueColumn != null && selectedValueColumn == columnNames[i])
+                            selectedValueColumn = item;
                     }
-                    var list = await AeXQ();
-                    foreach (var user in list)
+                    var list = await GetPivotKeepColumnsAsync();
+                    foreach (var keepColumn in list)
                     {
-                        for (var i = 0; i < investigations.Count; i++)
+                        for (var i = 0; i < columnNames.Count; i++)
                         {
-                            if (user == investigations[i])
+                            if (keepColumn == columnNames[i])
                             {
-                                string item = $"{aeCore.IndexToLetters(i)} ({investigations[i]})";
-                                usersInvestigationList.Add(item);
+                                string item = $"{aeCore.IndexToLetters(i)} ({columnNames[i]})";
+                                keepColumns.Add(item);
                                 break;
                             }
                         }
                     }
                 }
 
-                Aejx8b.Clear();
-                foreach (var possibleinvestigation in possibleInvestigations)
+                PivotColumnList.Clear();
+                foreach (var column in pivotColumns)
                 {
-                    Aejx8b.Add(possibleinvestigation);
+                    PivotColumnList.Add(column);
                 }
 
-                AeBg = destination;
+                PivotColumn = selectedPivotColumn;
 
-                Ae9x8b3v.Clear();
-                foreach (var mergeInvestigation in mergeInvestigations)
+                PivotValueColumnList.Clear();
+                foreach (var column in valueColumns)
                 {
-                    Ae9x8b3v.Add(mergeInvestigation);
+                    PivotValueColumnList.Add(column);
                 }
 
-                Ae3qXK = investigation;
-                Ae8jQ0w.Clear();
-                foreach (var usersInvestigation in usersInvestigationList)
+                PivotValueColumn = selectedValueColumn;
+                PivotKeepColumnList.Clear();
+                foreach (var column in keepColumns)
                 {
-                    Ae8jQ0w.Add(usersInvestigation);
+                    PivotKeepColumnList.Add(column);
                 }
             }
             catch (Exception ex)
             {
-                if (AeY3vW != null)
-                    AeY3vW = "!Exception " + ex?.Message;
+                if (StatusMessage != null)
+                    StatusMessage = "!Exception " + ex?.Message;
             }
         }
         finally
@@ -340,22 +337,21 @@ public partial class QuickFunctions: ComponentBase
         }
     }
 
-    Task<List<string>> AeXQ() => GetFunctionNameListAsync();
-    async Task<List<string>> Ae9qWW()
+    async Task<List<string>> GetSortRulesAsync()
     {
         if (aeCore.AirEnabled is  false)
         {
             await aeCore.AeSyncContext;
         }
 
-        var result = Ae4vXx.ToList();
-        if (Ae3k3kk != null)
+        var result = SortRuleList.ToList();
+        if (listSort != null)
         {
-            var usersInvestigations = Ae3k3kk.GetDataList();
-            if (usersInvestigations == null)
+            var items = listSort.GetDataList();
+            if (items == null)
                 result = new();
             else
-                result = usersInvestigations.ToList();
+                result = items.ToList();
         }
 
         return result;

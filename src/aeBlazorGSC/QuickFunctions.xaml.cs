@@ -18,15 +18,15 @@ public partial class QuickFunctions : ComponentBase
     {
         if (tag.Equals("Cancel"))
         {
-            AeqYBz.Engine.CurrentRecord.Status = aeCore.AeStrings[0];
-            await AeqYBz.Close().ConfigureAwait(true);
+            window.Engine.CurrentRecord.Status = aeCore.AeStrings[0];
+            await window.Close().ConfigureAwait(true);
             return;
         }
 
         if (IsBusy) return;
 
         // Update Status immediately (before await)
-        AeY3vW = description;
+        StatusMessage = description;
         IsBusy = true;
         await InvokeAsync(StateHasChanged).ConfigureAwait(true);
         await Task.Delay(50).ConfigureAwait(true);
@@ -35,7 +35,7 @@ public partial class QuickFunctions : ComponentBase
         {
             try
             {
-                using (var scope = new OperationScope(AeqYBz.CancellationSource))
+                using (var scope = new OperationScope(window.CancellationSource))
                 {
                     string? command = tag as string;
 
@@ -46,13 +46,13 @@ public partial class QuickFunctions : ComponentBase
                     }
                     else if (command.Equals("OK"))
                     {
-                        await AeVYj().ConfigureAwait(true);
-                        if (Aewx2b.Count == 0 || string.IsNullOrWhiteSpace(Ae1bW5b)) return;
+                        await BuildScriptsAsync().ConfigureAwait(true);
+                        if (writeToTextFile.Count == 0 || string.IsNullOrWhiteSpace(BaseFileName)) return;
 
-                        await AeJKX(scope.LinkedSource).ConfigureAwait(true);
-                        string filePath = Path.Combine(Aevvq, Ae1bW5b);
+                        await LoadPageAsync(scope.LinkedSource).ConfigureAwait(true);
+                        string filePath = Path.Combine(OutputFolder, BaseFileName);
 
-                        if (filePath != AeQx0gZ)
+                        if (filePath != queryFilePath)
                         {
                             List<aeQueryRecord> records = await DatabaseService.GetQueriesAsync().ConfigureAwait(true);
                             foreach (aeQueryRecord record in records)
@@ -70,71 +70,71 @@ public partial class QuickFunctions : ComponentBase
                             }
                         }
 
-                        Ae9qg8kG = await AeQzq(scope.LinkedSource).ConfigureAwait(true) ?? aeCore.AeOk;
-                        AeqYBz.Engine.CurrentRecord.FilePath = filePath;
-                        AeqYBz.Engine.CurrentRecord.Pivot = aeCore.AeJoinLines(Ae6qg3gx);
-                        AeqYBz.Engine.CurrentRecord.Arrange = aeCore.AeJoinLines(AeqBXV);
-                        AeqYBz.Engine.CurrentRecord.Filter = aeCore.AeJoinLines(AeqwJz);
-                        AeqYBz.Engine.CurrentRecord.Sort = aeCore.AeJoinLines(AeJqB4j);
-                        AeqYBz.Engine.CurrentRecord.Top = aeCore.AeJoinLines(top);
-                        AeqYBz.Engine.CurrentRecord.WriteToTextFile = aeCore.AeJoinLines(Aewx2b);
-                        AeqYBz.Engine.CurrentRecord.LastRun = DateTime.Now;
-                        AeqYBz.Engine.CurrentRecord.Aeq6vV4q = aeCore.AeStaticRef.AeHelper.RunMessage;
-                        AeqYBz.Engine.CurrentRecord.Status = Ae9qg8kG;
-                        await AeqYBz.Close().ConfigureAwait(true);
+                        status = await RunWriteToTextFileScriptAsync(scope.LinkedSource).ConfigureAwait(true) ?? aeCore.AeOk;
+                        window.Engine.CurrentRecord.FilePath = filePath;
+                        window.Engine.CurrentRecord.Pivot = aeCore.AeJoinLines(pivot);
+                        window.Engine.CurrentRecord.Arrange = aeCore.AeJoinLines(arrange);
+                        window.Engine.CurrentRecord.Filter = aeCore.AeJoinLines(filter);
+                        window.Engine.CurrentRecord.Sort = aeCore.AeJoinLines(sort);
+                        window.Engine.CurrentRecord.Top = aeCore.AeJoinLines(top);
+                        window.Engine.CurrentRecord.WriteToTextFile = aeCore.AeJoinLines(writeToTextFile);
+                        window.Engine.CurrentRecord.LastRun = DateTime.Now;
+                        window.Engine.CurrentRecord.Aeq6vV4q = aeCore.AeStaticRef.AeHelper.RunMessage;
+                        window.Engine.CurrentRecord.Status = status;
+                        await window.Close().ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1296]))
                     {
-                        await AeVYj().ConfigureAwait(true);
-                        await AeJKX(scope.LinkedSource).ConfigureAwait(true);
-                        await AeqYBz.Engine.PrepareViewAsync(scope.LinkedSource).ConfigureAwait(true);
+                        await BuildScriptsAsync().ConfigureAwait(true);
+                        await LoadPageAsync(scope.LinkedSource).ConfigureAwait(true);
+                        await window.Engine.PrepareViewAsync(scope.LinkedSource).ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1297]))
                     {
-                        await Ae3qg(scope.LinkedSource).ConfigureAwait(true);
+                        await DeletePivotKeepColumnsAsync(scope.LinkedSource).ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1298]))
                     {
-                        await AeXq9x().ConfigureAwait(true);
+                        await ResetArrangeColumnsAsync().ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1299]))
                     {
-                        await AeQ9qq().ConfigureAwait(true);
+                        await DeleteArrangeColumnsAsync().ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1300]))
                     {
-                        await AejZV(scope.LinkedSource).ConfigureAwait(true);
+                        await AddFilterRuleAsync(scope.LinkedSource).ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1301]))
                     {
-                        await Ae0qYY().ConfigureAwait(true);
+                        await ClearFilterRulesAsync().ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1302]))
                     {
-                        await AeQJy().ConfigureAwait(true);
+                        await DeleteFilterRulesAsync().ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1303]))
                     {
-                        await Ae1jb8v(true, scope.LinkedSource).ConfigureAwait(true);
+                        await AddSortRuleAsync(true, scope.LinkedSource).ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1304]))
                     {
-                        await Ae1jb8v(false, scope.LinkedSource).ConfigureAwait(true);
+                        await AddSortRuleAsync(false, scope.LinkedSource).ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1305]))
                     {
-                        await AeJX2z().ConfigureAwait(true);
+                        await ClearSortRulesAsync().ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1306]))
                     {
-                        await AeqYW().ConfigureAwait(true);
+                        await DeleteSortRulesAsync().ConfigureAwait(true);
                     }
                     else if (command.Equals(aeCore.AeStrings[1307]))
                     {
-                        string folder = await AeqYBz.aeBrowseFolder(scope.LinkedSource).ConfigureAwait(true);
+                        string folder = await window.aeBrowseFolder(scope.LinkedSource).ConfigureAwait(true);
                         if (!string.IsNullOrEmpty(folder))
                         {
-                            Aevvq = folder;
+                            OutputFolder = folder;
                         }
                     }
                     else if (command.Equals(aeCore.AeStrings[1308]))
@@ -146,7 +146,7 @@ public partial class QuickFunctions : ComponentBase
             }
             catch (Exception ex)
             {
-                if (AeY3vW is not null) AeY3vW = "!Exception " + ex?.Message;
+                if (StatusMessage is not null) StatusMessage = "!Exception " + ex?.Message;
             }
         }
         finally
@@ -162,13 +162,12 @@ public partial class QuickFunctions : ComponentBase
         }
     }
 
-    private Task OnFilterRulesChanged(ListBoxChangeEventArgs<string[], string> args) => OnFunctionChange(args);
-    private async Task OnFunctionChange(ListBoxChangeEventArgs<string[], string> args)
+    private async Task OnFilterRulesChanged(ListBoxChangeEventArgs<string[], string> args)
     {
         if (IsBusy || args is null) return;
 
         // Update Status immediately (before await)
-        AeY3vW = description;
+        StatusMessage = description;
         IsBusy = true;
         await InvokeAsync(StateHasChanged).ConfigureAwait(true);
         await Task.Delay(50).ConfigureAwait(true);
@@ -178,51 +177,51 @@ public partial class QuickFunctions : ComponentBase
             try
             {
                 IEnumerable<string> selectedValues = args.Value;
-                Ae0qzY = selectedValues.ToArray();
+                filterRulesSelected = selectedValues.ToArray();
 
-                if (Ae0qzY.Length != 0)
+                if (filterRulesSelected.Length != 0)
                 {
-                    using (new OperationScope(AeqYBz.CancellationSource))
+                    using (new OperationScope(window.CancellationSource))
                     {
-                        if (AeQxW[0].EndsWith(aeCore.AeStrings[131])) AeQY3g = false; else AeQY3g = true;
-                        string[] parts = AeQxW[0].Split(new[] { aeCore.AeContinuation }, StringSplitOptions.None);
+                        if (FilterRulesSelected[0].EndsWith(aeCore.AeStrings[131])) FilterByName = false; else FilterByName = true;
+                        string[] parts = FilterRulesSelected[0].Split(new[] { aeCore.AeContinuation }, StringSplitOptions.None);
 
                         if (parts.Length > 2)
                         {
-                            if (AeQY3g)
+                            if (FilterByName)
                             {
-                                foreach (string name in Aej1y5z)
+                                foreach (string name in FilterColumnList)
                                 {
                                     if (parts[0] == name)
                                     {
-                                        Ae2ww = name;
+                                        FilterColumn = name;
                                         break;
                                     }
                                 }
                             }
                             else
                             {
-                                foreach (string name in Aej1y5z)
+                                foreach (string name in FilterColumnList)
                                 {
                                     string baseName = name;
                                     if (baseName is not null && baseName.Contains(aeCore.AeStrings[427])) baseName = baseName.Substring(0, baseName.IndexOf(aeCore.AeStrings[427]));
                                     if (parts[0] == baseName)
                                     {
-                                        Ae2ww = name;
+                                        FilterColumn = name;
                                         break;
                                     }
                                 }
                             }
 
-                            Ae9bY = parts[1];
-                            Ae0k7ww = parts[2];
+                            FilterCriteria = parts[1];
+                            FilterValue = parts[2];
                         }
                     }
                 }
             }
             catch (Exception ex)
             {
-                if (AeY3vW is not null) AeY3vW = "!Exception " + ex?.Message;
+                if (StatusMessage is not null) StatusMessage = "!Exception " + ex?.Message;
             }
         }
         finally

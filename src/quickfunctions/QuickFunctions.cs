@@ -14,19 +14,9 @@ namespace PririTia
 {
     public partial class QuickFunctions
     {
-        private PopupWindow AppState => AeqYBz;
         private string QueryName;
         private bool IsLoaded;
-        private aeTable CurrentTable { get => Aegg0z; set => Aegg0z = OutputTable = value; }
-        private string FilePath { get => AeQx0gZ; set => AeQx0gZ = value; }
-        private List<string> Pivot { get => Ae6qg3gx; set => Ae6qg3gx = value; }
-        private List<string> Arrange { get => AeqBXV; set => AeqBXV = value; }
-        private List<string> Filter { get => AeqwJz; set => AeqwJz = value; }
-        private List<string> Sort { get => AeJqB4j; set => AeJqB4j = value; }
-        private List<string> WriteToTextFile { get => Aewx2b; set => Aewx2b = value; }
-        private string Status { get => Ae9qg8kG; set => Ae9qg8kG = value; }
-        private string Message { get => AeY3vW; set => AeY3vW = value; }
-        private Task LoadFieldsAsync(System.Threading.CancellationTokenSource cts) => LoadPageAsync(cts);
+        private aeTable CurrentTable { get => currentTable; set => currentTable = OutputTable = value; }
 
         protected override Task OnAfterRenderAsync(bool firstRender) => LoadCurrentQueryAsync(firstRender);
 
@@ -40,28 +30,28 @@ namespace PririTia
                 Exception exc = null;
                 try
                 {
-                    this.QueryName = AppState.Engine.CurrentRecord.Name;
+                    this.QueryName = window.Engine.CurrentRecord.Name;
                     this.CurrentTable = new();
-                    AppState.Engine.CopyTable(AppState.Engine.Tables["ᴁ Current Table"], this.CurrentTable);
-                    aeQueryRecord qr = AppState.Engine.CurrentRecord;
-                    FilePath = qr.FilePath;
-                    this.Pivot = aeCore.AeSplitLines(qr.Pivot);
-                    this.Arrange = aeCore.AeSplitLines(qr.Arrange);
-                    this.Filter = aeCore.AeSplitLines(qr.Filter);
-                    this.Sort = aeCore.AeSplitLines(qr.Sort);
+                    window.Engine.CopyTable(window.Engine.Tables["ᴁ Current Table"], this.CurrentTable);
+                    aeQueryRecord qr = window.Engine.CurrentRecord;
+                    queryFilePath = qr.FilePath;
+                    this.pivot = aeCore.AeSplitLines(qr.Pivot);
+                    this.arrange = aeCore.AeSplitLines(qr.Arrange);
+                    this.filter = aeCore.AeSplitLines(qr.Filter);
+                    this.sort = aeCore.AeSplitLines(qr.Sort);
                     this.top = aeCore.AeSplitLines(qr.Top);
-                    this.WriteToTextFile = aeCore.AeSplitLines(qr.WriteToTextFile);
-                    this.Status = qr.Status;
-                    await this.LoadFieldsAsync(AppState.CancellationSource);
-                    await AppState.Engine.PrepareViewAsync(AppState.CancellationSource);
+                    this.writeToTextFile = aeCore.AeSplitLines(qr.WriteToTextFile);
+                    this.status = qr.Status;
+                    await this.LoadPageAsync(window.CancellationSource);
+                    await window.Engine.PrepareViewAsync(window.CancellationSource);
                     IsLoaded = true;
                     qr = null;
                 }
                 catch (Exception ex)
                 {
                     exc = ex;
-                    if (Message != null)
-                        Message = "!Exception " + exc?.Message;
+                    if (StatusMessage != null)
+                        StatusMessage = "!Exception " + exc?.Message;
                 }
             }
             finally

@@ -13,338 +13,306 @@ public partial class QuickFunctions : ComponentBase
     private static string description = "Common functions that can modify the results before writing";
 
     public bool AeGq9b = true;
-    private bool AeQ3bjX = true;
-    private string Ae7jz9kB = null;
-    private List<string> Ae5qXj1g = new List<string>();
-    private string AeQx0gZ = null;
-    private List<string> Ae6qg3gx = new List<string>();
-    private List<string> AeqBXV = new List<string>();
-    private List<string> AeqwJz = new List<string>();
-    private List<string> AeJqB4j = new List<string>();
+    private bool isBusy = true;
+    private string pageUrl = null;
+    private List<string> windowItems = new List<string>();
+    private string queryFilePath = null;
+    private List<string> pivot = new List<string>();
+    private List<string> arrange = new List<string>();
+    private List<string> filter = new List<string>();
+    private List<string> sort = new List<string>();
     private List<string> top = new List<string>();
-    private List<string> Aewx2b = new List<string>();
-    private string Ae9qg8kG = aeCore.AeStrings[0];
-    private string Aeq9qw1j = aeCore.AeStrings[1292];
-    private SortedDictionary<int, string> AeXk4w = new SortedDictionary<int, string>();
-    private SortedDictionary<int, string> Ae4xG4w = new SortedDictionary<int, string>();
-    private SortedDictionary<int, string> AeK9g2b = new SortedDictionary<int, string>();
-    private string Aeb7j6b = description;
+    private List<string> writeToTextFile = new List<string>();
+    private string status = aeCore.AeStrings[0];
+    private string noPivot = aeCore.AeStrings[1292];
+    private SortedDictionary<int, string> arrangeColumnNames = new SortedDictionary<int, string>();
+    private SortedDictionary<int, string> filterColumnNames = new SortedDictionary<int, string>();
+    private SortedDictionary<int, string> sortColumnNames = new SortedDictionary<int, string>();
+    private string statusMessage = description;
     public bool AeqxxB = false;
     public bool AeQZG2g = false;
     public bool AeQkYy = false;
     public bool AeqJz9j = false;
     public bool AeKKV = false;
-    protected bool AeQBg = true;
+    protected bool pivotByName = true;
 
-    public ObservableCollection<string> Aejx8b { get; set; } = new ObservableCollection<string>();
-    private ObservableCollection<string> PivotColumnList => Aejx8b;
-    private ObservableCollection<string> Columns => Aejx8b;
-    private string AeKx = null;
-    public ObservableCollection<string> Ae8jQ0w { get; set; } = new ObservableCollection<string>();
-    private ObservableCollection<string> PivotKeepColumnList => Ae8jQ0w;
-    private ObservableCollection<string> ArgumentColumnNames => Ae8jQ0w;
-    private string[] Aeqw = null;
-    public ObservableCollection<string> Ae9x8b3v { get; set; } = new ObservableCollection<string>();
-    private ObservableCollection<string> PivotValueColumnList => Ae9x8b3v;
-    private ObservableCollection<string> ColumnNames => Ae9x8b3v;
-    private string Ae9qzv = null;
-    public ObservableCollection<string> Ae2qWk { get; set; } = new ObservableCollection<string>();
-    private ObservableCollection<string> PivotAggregationList => Ae2qWk;
-    private ObservableCollection<string> Selected3ColumnNamesS => Ae2qWk;
-    protected string Ae5q6b = null;
-    public ObservableCollection<string> AeB7b5j { get; set; } = new ObservableCollection<string>();
-    private ObservableCollection<string> ArrangeColumnList => AeB7b5j;
-    private ObservableCollection<string> RangeColumnNames => AeB7b5j;
-    private string[] Ae9j7z3z = null;
-    private string AegQk = aeCore.AeStrings[1321];
+    public ObservableCollection<string> PivotColumnList { get; set; } = new ObservableCollection<string>();
+    private string pivotColumn = null;
+    public ObservableCollection<string> PivotKeepColumnList { get; set; } = new ObservableCollection<string>();
+    private string[] pivotKeepColumnsSelected = null;
+    public ObservableCollection<string> PivotValueColumnList { get; set; } = new ObservableCollection<string>();
+    private string pivotValueColumn = null;
+    public ObservableCollection<string> PivotAggregationList { get; set; } = new ObservableCollection<string>();
+    protected string pivotAggregation = null;
+    public ObservableCollection<string> ArrangeColumnList { get; set; } = new ObservableCollection<string>();
+    private string[] arrangeColumnsSelected = null;
+    private string arrangeMode = aeCore.AeStrings[1321];
 
-    public ObservableCollection<string> Ae3jB0w { get; set; } = new ObservableCollection<string>() { aeCore.AeStrings[1329], aeCore.AeStrings[1331], aeCore.AeStrings[529] };
-    private ObservableCollection<string> ArrangeSortFirstList => Ae3jB0w;
-    protected string Aevk = aeCore.AeStrings[1329];
+    public ObservableCollection<string> ArrangeSortFirstList { get; set; } = new ObservableCollection<string>() { aeCore.AeStrings[1329], aeCore.AeStrings[1331], aeCore.AeStrings[529] };
+    protected string arrangeSortFirst = aeCore.AeStrings[1329];
 
-    public ObservableCollection<string> AeQ4wz { get; set; } = new ObservableCollection<string>() { aeCore.AeStrings[312], aeCore.AeStrings[313] };
-    private ObservableCollection<string> ArrangeSortSecondList => AeQ4wz;
-    protected string Ae7q7x = aeCore.AeStrings[312];
-    public ObservableCollection<string> Aej1y5z { get; set; } = new ObservableCollection<string>();
-    private ObservableCollection<string> FilterColumnList => Aej1y5z;
-    private ObservableCollection<string> Selected2ColumnNamesS => Aej1y5z;
-    protected string Ae8vB = null;
-    public ObservableCollection<string> AeKjv { get; set; } = new ObservableCollection<string>();
-    private ObservableCollection<string> FilterRuleList => AeKjv;
-    private ObservableCollection<string> JoinList => AeKjv;
-    protected string[] Ae0qzY = null;
-    public ObservableCollection<string> AeJxv { get; set; } = new ObservableCollection<string>();
-    private ObservableCollection<string> FilterCriteriaList => AeJxv;
-    protected string AeKq = null;
-    protected string Ae9kzz = null;
-    protected bool AeQ5k9b = true;
-    private string AegG5j = aeCore.AeStrings[1344];
-    protected bool Aeqgg = true;
-    public ObservableCollection<string> Ae4vXx { get; set; } = new ObservableCollection<string>();
-    private ObservableCollection<string> SortRuleList => Ae4vXx;
-    protected string[] Aeq7kg = null;
-    public ObservableCollection<string> AexBb { get; set; } = new ObservableCollection<string>();
-    private ObservableCollection<string> SortColumnList => AexBb;
-    protected string AeqZ1b = null;
-    protected string AekkY = null;
-    private string AeK6kW = "yyyy-MM-dd";
-    private string AeKkG = aeCore.AeDocumentsFolder;
-    private string Ae2vBk = null;
-    public ObservableCollection<string> AeKBj { get; set; } = new ObservableCollection<string>() { aeCore.AeStrings[73], aeCore.AeStrings[326] };
-    private ObservableCollection<string> FileTypeList => AeKBj;
-    private string AeQky = aeCore.AeStrings[73];
-    private string Ae8kz6j = null;
+    public ObservableCollection<string> ArrangeSortSecondList { get; set; } = new ObservableCollection<string>() { aeCore.AeStrings[312], aeCore.AeStrings[313] };
+    protected string arrangeSortSecond = aeCore.AeStrings[312];
+    public ObservableCollection<string> FilterColumnList { get; set; } = new ObservableCollection<string>();
+    protected string filterColumn = null;
+    public ObservableCollection<string> FilterRuleList { get; set; } = new ObservableCollection<string>();
+    protected string[] filterRulesSelected = null;
+    public ObservableCollection<string> FilterCriteriaList { get; set; } = new ObservableCollection<string>();
+    protected string filterCriteria = null;
+    protected string filterValue = null;
+    protected bool filterByName = true;
+    private string filterMode = aeCore.AeStrings[1344];
+    protected bool sortByName = true;
+    public ObservableCollection<string> SortRuleList { get; set; } = new ObservableCollection<string>();
+    protected string[] sortRulesSelected = null;
+    public ObservableCollection<string> SortColumnList { get; set; } = new ObservableCollection<string>();
+    protected string sortColumn = null;
+    protected string maxRows = null;
+    private string dateFormat = "yyyy-MM-dd";
+    private string outputFolder = aeCore.AeDocumentsFolder;
+    private string baseFileName = null;
+    public ObservableCollection<string> FileTypeList { get; set; } = new ObservableCollection<string>() { aeCore.AeStrings[73], aeCore.AeStrings[326] };
+    private string fileType = aeCore.AeStrings[73];
+    private string timestampFormat = null;
 
     [Inject]
-    private NavigationManager nm { get; set; } = null;
+    private NavigationManager NavigationManager { get; set; } = null;
     [Inject]
     private SfDialogService DialogService { get; set; } = null;
     [Inject]
     private aeDatabaseService DatabaseService { get; set; } = null;
 
-    private string DateFormat { get => AevVZ; set => AevVZ = value; }
-    public string AevVZ
+    public string DateFormat
     {
-        get => AeK6kW;
+        get => dateFormat;
         set
         {
-            if (AeK6kW != value)
+            if (dateFormat != value)
             {
-                AeK6kW = value;
-                OnPropertyChanged(nameof(AevVZ));
+                dateFormat = value;
+                OnPropertyChanged(nameof(DateFormat));
             }
         }
     }
 
-    private string OutputFolder { get => Aevvq; set => Aevvq = value; }
-    public string Aevvq
+    public string OutputFolder
     {
-        get => AeKkG;
+        get => outputFolder;
         set
         {
-            if (AeKkG != value)
+            if (outputFolder != value)
             {
-                AeKkG = value;
-                OnPropertyChanged(nameof(Aevvq));
+                outputFolder = value;
+                OnPropertyChanged(nameof(OutputFolder));
             }
         }
     }
 
-    private string BaseFileName { get => Ae1bW5b; set => Ae1bW5b = value; }
-    public string Ae1bW5b
+    public string BaseFileName
     {
-        get => Ae2vBk;
+        get => baseFileName;
         set
         {
-            if (Ae2vBk != value)
+            if (baseFileName != value)
             {
-                Ae2vBk = value?.Trim();
-                OnPropertyChanged(nameof(Ae1bW5b));
+                baseFileName = value?.Trim();
+                OnPropertyChanged(nameof(BaseFileName));
             }
         }
     }
 
-    private string FileType { get => Ae2q0wQ; set => Ae2q0wQ = value; }
-    public string Ae2q0wQ
+    public string FileType
     {
-        get => AeQky;
+        get => fileType;
         set
         {
-            if (AeQky != value)
+            if (fileType != value)
             {
-                AeQky = value;
-                OnPropertyChanged(nameof(Ae2q0wQ));
+                fileType = value;
+                OnPropertyChanged(nameof(FileType));
             }
         }
     }
 
-    private string TimestampFormat { get => Ae4k2gZ; set => Ae4k2gZ = value; }
-    public string Ae4k2gZ
+    public string TimestampFormat
     {
-        get => Ae8kz6j;
+        get => timestampFormat;
         set
         {
-            if (Ae8kz6j != value)
+            if (timestampFormat != value)
             {
-                Ae8kz6j = value;
-                OnPropertyChanged(nameof(Ae4k2gZ));
+                timestampFormat = value;
+                OnPropertyChanged(nameof(TimestampFormat));
             }
         }
     }
 
-    private string ExampleFileName => Ae5kYQ;
-    public string Ae5kYQ
+    public string ExampleFileName
     {
         get
         {
-            string file = Path.GetFileNameWithoutExtension(Ae1bW5b);
-            string extension = Path.GetExtension(Ae1bW5b);
+            string file = Path.GetFileNameWithoutExtension(BaseFileName);
+            string extension = Path.GetExtension(BaseFileName);
             if (string.IsNullOrEmpty(extension))
-                extension = Ae2q0wQ;
-            if (string.IsNullOrEmpty(Ae4k2gZ))
+                extension = FileType;
+            if (string.IsNullOrEmpty(TimestampFormat))
                 return file + extension;
-            return file + DateTime.Now.ToString(Ae4k2gZ) + extension;
+            return file + DateTime.Now.ToString(TimestampFormat) + extension;
         }
     }
 
-    private Task<List<string>> Get_Range_Columns() => Ae0jKZ();
-    private async Task<List<string>> Ae0jKZ()
+    private async Task<List<string>> GetArrangeColumnsAsync()
     {
         if (!aeCore.AirEnabled)
             await aeCore.AeSyncContext;
-        var list = AeB7b5j.ToList();
-        if (Ae5vbz != null)
+        var list = ArrangeColumnList.ToList();
+        if (listArrange != null)
         {
-            var annotations = Ae5vbz.GetDataList();
-            if (annotations == null)
+            var items = listArrange.GetDataList();
+            if (items == null)
                 list = new List<string>();
-            else list = annotations.ToList();
+            else list = items.ToList();
         }
         return list;
     }
 
-    private Task<List<string>> Ae2qxy() => Ae9qZB();
-    private Task<List<string>> Get_Join() => Ae9qZB();
-    private async Task<List<string>> Ae9qZB()
+    private async Task<List<string>> GetFilterRulesAsync()
     {
         if (!aeCore.AirEnabled)
             await aeCore.AeSyncContext;
-        var list = AeKjv.ToList();
-        if (Ae8xk3g != null)
+        var list = FilterRuleList.ToList();
+        if (listFilter != null)
         {
-            var annotations = Ae8xk3g.GetDataList();
-            if (annotations == null)
+            var items = listFilter.GetDataList();
+            if (items == null)
                 list = new List<string>();
-            else list = annotations.ToList();
+            else list = items.ToList();
         }
         return list;
     }
 
-    private Task Ae1jb8v(bool isFirstOption, CancellationTokenSource cts) => Ae6vqx4x(isFirstOption, cts);
-    private async Task Ae6vqx4x(bool isFirstOption, CancellationTokenSource cts)
+    private async Task AddSortRuleAsync(bool ascending, CancellationTokenSource cts)
     {
         if (cts.IsCancellationRequested)
             return;
         try
         {
-            string val = aeCore.AeStrings[313];
-            if (isFirstOption) val = aeCore.AeStrings[312];
-            StringBuilder edited = new StringBuilder();
-            if (AeQXv != null)
+            string direction = aeCore.AeStrings[313];
+            if (ascending) direction = aeCore.AeStrings[312];
+            StringBuilder rule = new StringBuilder();
+            if (SortColumn != null)
             {
-                if (Ae4j1x5x)
+                if (SortByName)
                 {
-                    edited.Append(AeQXv);
-                    edited.Append(aeCore.AeContinuation).Append(aeCore.AeStrings[135]);
-                    edited.Append(aeCore.AeContinuation).Append(val);
+                    rule.Append(SortColumn);
+                    rule.Append(aeCore.AeContinuation).Append(aeCore.AeStrings[135]);
+                    rule.Append(aeCore.AeContinuation).Append(direction);
                 }
                 else
                 { 
-                    string tmp = AeQXv;
-                    if (tmp?.Contains(aeCore.AeStrings[427]) == true)
-                        tmp = tmp.Substring(0, tmp.IndexOf(aeCore.AeStrings[427]));
-                    edited.Append(tmp);
-                    edited.Append(aeCore.AeContinuation).Append(aeCore.AeStrings[135]);
-                    edited.Append(aeCore.AeContinuation).Append(val);
-                    edited.Append(aeCore.AeContinuation).Append(aeCore.AeStrings[131]);
-                    tmp = null;
+                    string column = SortColumn;
+                    if (column?.Contains(aeCore.AeStrings[427]) == true)
+                        column = column.Substring(0, column.IndexOf(aeCore.AeStrings[427]));
+                    rule.Append(column);
+                    rule.Append(aeCore.AeContinuation).Append(aeCore.AeStrings[135]);
+                    rule.Append(aeCore.AeContinuation).Append(direction);
+                    rule.Append(aeCore.AeContinuation).Append(aeCore.AeStrings[131]);
+                    column = null;
                 }
 
                 if (!aeCore.AirEnabled)
                     await aeCore.AeSyncContext;
-                await Ae3k3kk.AddItemsAsync(new string[] { edited.ToString() });
+                await listSort.AddItemsAsync(new string[] { rule.ToString() });
 
-                var list = await Ae9qWW();
+                var list = await GetSortRulesAsync();
                 if (list != null)
                 {
-                    Ae4vXx.Clear();
-                    foreach (string anno in list)
-                        Ae4vXx.Add(anno);
+                    SortRuleList.Clear();
+                    foreach (string item in list)
+                        SortRuleList.Add(item);
                 }
             }
 
-            await Aex8bZ();
-            await AeJKX(cts);
-            await AeqYBz.Engine.PrepareViewAsync(cts);
-            val = null;
-            edited = null;
+            await BuildSortScriptAsync();
+            await LoadPageAsync(cts);
+            await window.Engine.PrepareViewAsync(cts);
+            direction = null;
+            rule = null;
         }
         catch (Exception exc)
         {
-            if (AeY3vW != null)
-                AeY3vW = "!Exception " + exc?.Message;
+            if (StatusMessage != null)
+                StatusMessage = "!Exception " + exc?.Message;
         }
     }
 
-    private Task Ae3qg(CancellationTokenSource cts) => Ae5wG0t(cts);
-    private async Task Ae5wG0t(CancellationTokenSource cts)
+    private async Task DeletePivotKeepColumnsAsync(CancellationTokenSource cts)
     {
-        if (Aeqw == null)
+        if (pivotKeepColumnsSelected == null)
             return;
         if (!aeCore.AirEnabled)
             await aeCore.AeSyncContext;
-        var annos = Aeqw.ToList();
-        await AeQY8x.RemoveItemAsync(annos);
-        var list = await AeXQ();
+        var items = pivotKeepColumnsSelected.ToList();
+        await listPivotKeepColumns.RemoveItemAsync(items);
+        var list = await GetPivotKeepColumnsAsync();
         if (list != null)
         {
-            Ae8jQ0w.Clear();
-            foreach (string anno in list)
-                Ae8jQ0w.Add(anno);
+            PivotKeepColumnList.Clear();
+            foreach (string item in list)
+                PivotKeepColumnList.Add(item);
         }
-        await Ae1x5qJ();
-        await AeJKX(cts);
-        await AeqYBz.Engine.PrepareViewAsync(cts);
+        await BuildPivotScriptAsync();
+        await LoadPageAsync(cts);
+        await window.Engine.PrepareViewAsync(cts);
     }
 
-    private Task OnFilterByNameChanged(ChangeEventArgs args) => Ae7x1j0v(args);
-    private async Task Ae7x1j0v(ChangeEventArgs args)
+    private async Task OnFilterByNameChanged(ChangeEventArgs args)
     {
         if (IsBusy == true || args == null) return;
 
-        AeY3vW = description;
+        StatusMessage = description;
         IsBusy = true;
         await InvokeAsync(StateHasChanged);
         await Task.Delay(50);
 
         try
         {
-            AeQ5k9b = (bool)args.Value;
-            using (var awaiter = new OperationScope(AeqYBz.CancellationSource))
+            filterByName = (bool)args.Value;
+            using (var scope = new OperationScope(window.CancellationSource))
             {
                 var list = new List<string>();
-                string tmp = Ae2ww;
-                if (AeQY3g)
+                string column = FilterColumn;
+                if (FilterByName)
                 {
-                    for (int i = 0; i < Ae4xG4w.Count; i++)
+                    for (int i = 0; i < filterColumnNames.Count; i++)
                     {
-                        list.Add(Ae4xG4w[i]);
-                        if (tmp == (aeCore.IndexToLetters(i) + " (" + Ae4xG4w[i] + ")"))
-                            tmp = Ae4xG4w[i];
+                        list.Add(filterColumnNames[i]);
+                        if (column == (aeCore.IndexToLetters(i) + " (" + filterColumnNames[i] + ")"))
+                            column = filterColumnNames[i];
                     }
                 }
                 else
                 {
-                    for (int i = 0; i < Ae4xG4w.Count; i++)
+                    for (int i = 0; i < filterColumnNames.Count; i++)
                     {
-                        list.Add(aeCore.IndexToLetters(i) + " (" + Ae4xG4w[i] + ")");
-                        if (tmp == Ae4xG4w[i])
-                            tmp = aeCore.IndexToLetters(i) + " (" + Ae4xG4w[i] + ")";
+                        list.Add(aeCore.IndexToLetters(i) + " (" + filterColumnNames[i] + ")");
+                        if (column == filterColumnNames[i])
+                            column = aeCore.IndexToLetters(i) + " (" + filterColumnNames[i] + ")";
                     }
                 }
-                Aej1y5z.Clear();
+                FilterColumnList.Clear();
                 foreach (var item in list)
-                    Aej1y5z.Add(item);
-                Ae2ww = tmp;
-                Ae2ww = tmp;
+                    FilterColumnList.Add(item);
+                FilterColumn = column;
+                FilterColumn = column;
                 list = null;
-                tmp = null;
+                column = null;
             }
         }
         catch (Exception exc)
         {
-            if (AeY3vW != null)
-                AeY3vW = "!Exception " + exc?.Message;
+            if (StatusMessage != null)
+                StatusMessage = "!Exception " + exc?.Message;
         }
         finally
         {

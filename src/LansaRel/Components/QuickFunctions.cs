@@ -9,11 +9,10 @@ namespace PririTia
 {
     public partial class QuickFunctions : ComponentBase
     {
-        private Task OnFilterColumnSelected(SelectEventArgs<string>? args) => ListFilterChanged(args);
-        private async Task ListFilterChanged(SelectEventArgs<string>? args)
+        private async Task OnFilterColumnSelected(SelectEventArgs<string>? args)
         {
             if (IsBusy || args == null) return;
-            AeY3vW = description;
+            StatusMessage = description;
 
             IsBusy = true;
             await InvokeAsync(StateHasChanged);
@@ -22,35 +21,35 @@ namespace PririTia
             try
             {
 #pragma warning disable UnhandledExceptionError
-                Ae8vB = args?.ItemData;
-                using var dataScope = new OperationScope(AeqYBz.CancellationSource);
-                var status = Ae9bY;
+                filterColumn = args?.ItemData;
+                using var dataScope = new OperationScope(window.CancellationSource);
+                var criteria = FilterCriteria;
                 
-                if (AeQY3g)
+                if (FilterByName)
                 {
-                    for (var i = 0; i < Aej1y5z.Count; i++)
+                    for (var i = 0; i < FilterColumnList.Count; i++)
                     {
-                        if (Ae2ww == Aej1y5z[i])
+                        if (FilterColumn == FilterColumnList[i])
                         {
-                            Ae0qGx(i, status);
+                            LoadFilterCriteria(i, criteria);
                         }
                     }
                 }
                 else
                 {
-                    string? autoFunctionName = Ae2ww;
-                    if (autoFunctionName != null && autoFunctionName.Contains(aeCore.AeStrings[427]))
+                    string? letters = FilterColumn;
+                    if (letters != null && letters.Contains(aeCore.AeStrings[427]))
                     {
-                        autoFunctionName = autoFunctionName.Substring(0, autoFunctionName.IndexOf(aeCore.AeStrings[427]));
-                        Ae0qGx(aeCore.AeColumnToIndex(autoFunctionName), status);
+                        letters = letters.Substring(0, letters.IndexOf(aeCore.AeStrings[427]));
+                        LoadFilterCriteria(aeCore.AeColumnToIndex(letters), criteria);
                     }
                 }
 #pragma warning restore UnhandledExceptionError
             }
             catch (Exception ex)
             {
-                if (AeY3vW != null)
-                    AeY3vW = "!Exception " + ex?.Message;
+                if (StatusMessage != null)
+                    StatusMessage = "!Exception " + ex?.Message;
             }
             finally
             {
@@ -60,24 +59,24 @@ namespace PririTia
             }
         }
 
-        private Task AeQ9qq() => ListFilterDeleteChanged(null);
-        private async Task ListFilterDeleteChanged(SelectEventArgs<string>? args)
+        private Task DeleteArrangeColumnsAsync() => RemoveSelectedArrangeColumnsAsync(null);
+        private async Task RemoveSelectedArrangeColumnsAsync(SelectEventArgs<string>? args)
         {
-            if (AeJKJ != null)
+            if (ArrangeColumnsSelected != null)
             {
-                var listUpdate = AeJKJ.ToList();
+                var listUpdate = ArrangeColumnsSelected.ToList();
                 
                 if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
-                await Ae5vbz.RemoveItemAsync(listUpdate);
+                await listArrange.RemoveItemAsync(listUpdate);
                 
-                var listFromDatabase = await Ae0jKZ();
+                var items = await GetArrangeColumnsAsync();
 
-                if (listFromDatabase != null)
+                if (items != null)
                 {
-                    AeB7b5j.Clear();
-                    foreach (var item in listFromDatabase)
+                    ArrangeColumnList.Clear();
+                    foreach (var item in items)
                     {
-                        AeB7b5j.Add(item);
+                        ArrangeColumnList.Add(item);
                     }
                 }
             }
@@ -86,38 +85,37 @@ namespace PririTia
         /// <summary>
         /// Delete all quick function table items in list.
         /// </summary>
-        private Task AeQJy() => ListFilterAeQxWDeleteChanged(null);
-        private async Task ListFilterAeQxWDeleteChanged(SelectEventArgs<string>? args)
+        private Task DeleteFilterRulesAsync() => RemoveSelectedFilterRulesAsync(null);
+        private async Task RemoveSelectedFilterRulesAsync(SelectEventArgs<string>? args)
         {
-            if (AeQxW == null) return;
+            if (FilterRulesSelected == null) return;
             
             if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
-            var listUpdate = AeQxW.ToList();
-            await Ae8xk3g.RemoveItemAsync(listUpdate);
+            var listUpdate = FilterRulesSelected.ToList();
+            await listFilter.RemoveItemAsync(listUpdate);
             
-            var listFromDatabase = await Ae2qxy(); 
+            var items = await GetFilterRulesAsync(); 
 
-            if (listFromDatabase != null)
+            if (items != null)
             {
-                AeKjv.Clear();
-                foreach (var item in listFromDatabase)
+                FilterRuleList.Clear();
+                foreach (var item in items)
                 {
-                    AeKjv.Add(item);
+                    FilterRuleList.Add(item);
                 }
             }
 
-            using var dataScope = new OperationScope(AeqYBz.CancellationSource);
+            using var dataScope = new OperationScope(window.CancellationSource);
 
-            await AeJB2x();
-            await AeJKX(dataScope.LinkedSource);
-            await AeqYBz.Engine.PrepareViewAsync(dataScope.LinkedSource);
+            await BuildFilterScriptAsync();
+            await LoadPageAsync(dataScope.LinkedSource);
+            await window.Engine.PrepareViewAsync(dataScope.LinkedSource);
         }
 
-        private Task OnPivotAggregationSelected(SelectEventArgs<string>? args) => ListFilterFunctionChanged(args);
-        private async Task ListFilterFunctionChanged(SelectEventArgs<string>? args)
+        private async Task OnPivotAggregationSelected(SelectEventArgs<string>? args)
         {
             if (IsBusy || args == null) return;
-            AeY3vW = description;
+            StatusMessage = description;
 
             IsBusy = true;
             await InvokeAsync(StateHasChanged);
@@ -125,16 +123,16 @@ namespace PririTia
 
             try
             {
-                Ae5q6b = args?.ItemData;
-                using var dataScope = new OperationScope(AeqYBz.CancellationSource);
-                await Ae1x5qJ();
-                await AeJKX(dataScope.LinkedSource);
-                await AeqYBz.Engine.PrepareViewAsync(dataScope.LinkedSource);
+                pivotAggregation = args?.ItemData;
+                using var dataScope = new OperationScope(window.CancellationSource);
+                await BuildPivotScriptAsync();
+                await LoadPageAsync(dataScope.LinkedSource);
+                await window.Engine.PrepareViewAsync(dataScope.LinkedSource);
             }
             catch (Exception ex)
             {
-                if (AeY3vW != null)
-                    AeY3vW = "!Exception " + ex?.Message;
+                if (StatusMessage != null)
+                    StatusMessage = "!Exception " + ex?.Message;
             }
             finally
             {
@@ -147,19 +145,18 @@ namespace PririTia
         /// <summary>
         /// Returns the function names, taken from the combo box data when the combo box is available.
         /// </summary>
-        private Task<List<string>?> Get_Arguments() => GetFunctionNameListAsync();
-        private async Task<List<string>?> GetFunctionNameListAsync()
+        private async Task<List<string>?> GetPivotKeepColumnsAsync()
         {
             if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
-            List<string> functionNames = Ae8jQ0w.ToList();
+            List<string> columns = PivotKeepColumnList.ToList();
 
-            if (AeQY8x != null)
+            if (listPivotKeepColumns != null)
             {
-                var list2 = AeQY8x.GetDataList();
-                functionNames = list2 != null ? list2.ToList() : new List<string>();
+                var items = listPivotKeepColumns.GetDataList();
+                columns = items != null ? items.ToList() : new List<string>();
             }
 
-            return functionNames;
+            return columns;
         }
 
     }

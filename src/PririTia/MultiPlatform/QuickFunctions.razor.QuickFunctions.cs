@@ -12,7 +12,7 @@ namespace PririTia
             __builder.AddAttribute(3, "class", "aewiz-header");
             __builder.AddMarkupContent(4, "<div style=\"align-self:center;\"><b>Quick Functions</b></div>\r\n        ");
             __builder.OpenElement(5, "div");
-            __builder.AddAttribute(6, "style", "align-self:center; " + (helpButtonStyle));
+            __builder.AddAttribute(6, "style", "align-self:center; " + (StatusStyle));
             __builder.AddContent(7, StatusMessage);
             __builder.CloseElement();
             __builder.AddMarkupContent(8, "\r\n        ");
@@ -112,7 +112,7 @@ namespace PririTia
                             }
                             ));
                             __builder4.AddComponentReferenceCapture(78, (__value) => {
-                                ListPivotKeepColumns = (SfListBox<string[], string>)__value;
+                                listPivotKeepColumns = (SfListBox<string[], string>)__value;
                             }
                             );
                             __builder4.CloseComponent();
@@ -259,7 +259,7 @@ namespace PririTia
                             }
                             ));
                             __builder4.AddComponentReferenceCapture(186, (__value) => {
-                                ListArrange = (SfListBox<string[], string>)__value;
+                                listArrange = (SfListBox<string[], string>)__value;
                             }
                             );
                             __builder4.CloseComponent();
@@ -322,7 +322,7 @@ namespace PririTia
                             }
                             ));
                             __builder4.AddComponentReferenceCapture(226, (__value) => {
-                                ListArrange = (SfListBox<string[], string>)__value;
+                                listArrange = (SfListBox<string[], string>)__value;
                             }
                             );
                             __builder4.CloseComponent();
@@ -479,7 +479,7 @@ namespace PririTia
                         }
                         ));
                         __builder4.AddComponentReferenceCapture(344, (__value) => {
-                            ListFilter = (SfListBox<string[], string>)__value;
+                            listFilter = (SfListBox<string[], string>)__value;
                         }
                         );
                         __builder4.CloseComponent();
@@ -584,7 +584,7 @@ namespace PririTia
                         }
                         ));
                         __builder4.AddComponentReferenceCapture(422, (__value) => {
-                            ListSort = (SfListBox<string[], string>)__value;
+                            listSort = (SfListBox<string[], string>)__value;
                         }
                         );
                         __builder4.CloseComponent();

@@ -9,45 +9,44 @@ namespace PririTia
 {
     public partial class QuickFunctions : ComponentBase
     {
-        private async Task AeXq9x()
+        private async Task ResetArrangeColumnsAsync()
         {
             if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
-            if (Ae5vbz != null)
+            if (listArrange != null)
             {
-                var dataList = Ae5vbz.GetDataList();
-                if (dataList != null) await Ae5vbz.RemoveItemAsync(dataList);
+                var dataList = listArrange.GetDataList();
+                if (dataList != null) await listArrange.RemoveItemAsync(dataList);
                 List<string> list = new List<string>();
-                for (int i = 0; i < AeXk4w.Count; i++)
+                for (int i = 0; i < arrangeColumnNames.Count; i++)
                 {
-                    if (AeQzBX == aeCore.AeStrings[1324]) list.Add((AeXk4w[i]));
-                    else list.Add(aeCore.IndexToLetters(i) + " (" + AeXk4w[i] + ")");
+                    if (ArrangeMode == aeCore.AeStrings[1324]) list.Add((arrangeColumnNames[i]));
+                    else list.Add(aeCore.IndexToLetters(i) + " (" + arrangeColumnNames[i] + ")");
                 }
-                if (AeQzBX == aeCore.AeStrings[1327]) list.Add("ZZZ (LastColumn)");
-                await ((SfDropDownBase<string>)Ae5vbz).AddItemsAsync(list);
-                var ret1 = await Ae0jKZ();
-                if (ret1 != null)
+                if (ArrangeMode == aeCore.AeStrings[1327]) list.Add("ZZZ (LastColumn)");
+                await ((SfDropDownBase<string>)listArrange).AddItemsAsync(list);
+                var items = await GetArrangeColumnsAsync();
+                if (items != null)
                 {
-                    AeB7b5j.Clear();
-                    foreach (var item in ret1)
+                    ArrangeColumnList.Clear();
+                    foreach (var item in items)
                     {
-                        AeB7b5j.Add(item);
+                        ArrangeColumnList.Add(item);
                     }
                 }
             }
-            using (OperationScope scope = new(AeqYBz.CancellationSource))
+            using (OperationScope scope = new(window.CancellationSource))
             {
-                await Ae6jJ0g();
-                await AeJKX(scope.LinkedSource);
-                await AeqYBz.Engine.PrepareViewAsync(scope.LinkedSource);
+                await BuildArrangeScriptAsync();
+                await LoadPageAsync(scope.LinkedSource);
+                await window.Engine.PrepareViewAsync(scope.LinkedSource);
             }
         }
 
-        private Task OnSortByNameChanged(ChangeEventArgs args) => AeqakH(args);
-        public async Task AeqakH(ChangeEventArgs args)
+        public async Task OnSortByNameChanged(ChangeEventArgs args)
         {
             if(!IsBusy && args != null)
             {
-                AeY3vW = description;
+                StatusMessage = description;
                 IsBusy = true;
                 await this.InvokeAsync(StateHasChanged);
                 await Task.Delay(50);
@@ -55,39 +54,39 @@ namespace PririTia
                 {
                     try
                     {
-                        Aeqgg = (bool)args.Value;
-                        using (OperationScope scope = new(AeqYBz.CancellationSource))
+                        sortByName = (bool)args.Value;
+                        using (OperationScope scope = new(window.CancellationSource))
                         {
-                            List<string> menu = new();
-                            string oldvalue = AeQXv;
-                            if (Ae4j1x5x)
+                            List<string> columns = new();
+                            string oldvalue = SortColumn;
+                            if (SortByName)
                             {
-                                for (int i = 0; i < AeK9g2b.Count; i++)
+                                for (int i = 0; i < sortColumnNames.Count; i++)
                                 {
-                                    menu.Add(AeK9g2b[i]);
-                                    if (oldvalue == aeCore.IndexToLetters(i) + " (" + AeK9g2b[i] + ")") oldvalue = AeK9g2b[i];
+                                    columns.Add(sortColumnNames[i]);
+                                    if (oldvalue == aeCore.IndexToLetters(i) + " (" + sortColumnNames[i] + ")") oldvalue = sortColumnNames[i];
                                 }
                             }
                             else
                             {
-                                for (int i = 0; i < AeK9g2b.Count; i++)
+                                for (int i = 0; i < sortColumnNames.Count; i++)
                                 {
-                                    menu.Add(aeCore.IndexToLetters(i) + " (" + AeK9g2b[i] + ")");
-                                    if (oldvalue == AeK9g2b[i]) oldvalue = aeCore.IndexToLetters(i) + " (" + AeK9g2b[i] + ")";
+                                    columns.Add(aeCore.IndexToLetters(i) + " (" + sortColumnNames[i] + ")");
+                                    if (oldvalue == sortColumnNames[i]) oldvalue = aeCore.IndexToLetters(i) + " (" + sortColumnNames[i] + ")";
                                 }
                             }
-                            AexBb.Clear();
-                            foreach (var item in menu)
+                            SortColumnList.Clear();
+                            foreach (var item in columns)
                             {
-                                AexBb.Add(item);
+                                SortColumnList.Add(item);
                             }
-                            AeQXv = oldvalue;
-                            AeQXv = oldvalue;
+                            SortColumn = oldvalue;
+                            SortColumn = oldvalue;
                         }
                     }
                     catch (Exception ex)
                     {
-                        if(AeY3vW != null) AeY3vW = "!Exception " + ex?.Message;
+                        if(StatusMessage != null) StatusMessage = "!Exception " + ex?.Message;
                     }
                 }
                 finally
@@ -98,12 +97,11 @@ namespace PririTia
                 }
             }
         }
-        private Task OnArrangeSortFirstSelected(SelectEventArgs<string> args) => AeOk9D(args);
-        public async Task AeOk9D(SelectEventArgs<string> args)
+        public async Task OnArrangeSortFirstSelected(SelectEventArgs<string> args)
         {
             if(!IsBusy && args != null)
             {
-                AeY3vW = description;
+                StatusMessage = description;
                 IsBusy = true;
                 await this.InvokeAsync(StateHasChanged);
                 await Task.Delay(50);
@@ -111,17 +109,17 @@ namespace PririTia
                 {
                     try
                     {
-                        Aevk = args?.ItemData;
-                        using (OperationScope scope = new(AeqYBz.CancellationSource))
+                        arrangeSortFirst = args?.ItemData;
+                        using (OperationScope scope = new(window.CancellationSource))
                         {
-                            await Ae6jJ0g();
-                            await AeJKX(scope.LinkedSource);
-                            await AeqYBz.Engine.PrepareViewAsync(scope.LinkedSource);
+                            await BuildArrangeScriptAsync();
+                            await LoadPageAsync(scope.LinkedSource);
+                            await window.Engine.PrepareViewAsync(scope.LinkedSource);
                         }
                     }
                     catch (Exception ex)
                     {
-                        if(AeY3vW != null) AeY3vW = "!Exception " + ex?.Message;
+                        if(StatusMessage != null) StatusMessage = "!Exception " + ex?.Message;
                     }
                 }
                 finally
@@ -132,12 +130,11 @@ namespace PririTia
                 }
             }
         }
-        private Task OnSortRulesChanged(ListBoxChangeEventArgs<string[], string> args) => AeqdkG(args);
-        public async Task AeqdkG(ListBoxChangeEventArgs<string[], string> args)
+        public async Task OnSortRulesChanged(ListBoxChangeEventArgs<string[], string> args)
         {
             if(!IsBusy && args != null)
             {
-                AeY3vW = description;
+                StatusMessage = description;
                 IsBusy = true;
                 await this.InvokeAsync(StateHasChanged);
                 await Task.Delay(50);
@@ -145,33 +142,33 @@ namespace PririTia
                 {
                     try
                     {
-                        IEnumerable<string> menu = args.Value;
-                        Aeq7kg = menu.ToArray();
-                        if (Aeq7kg.Length != 0) using (OperationScope scope = new(AeqYBz.CancellationSource))
+                        IEnumerable<string> selectedValues = args.Value;
+                        sortRulesSelected = selectedValues.ToArray();
+                        if (sortRulesSelected.Length != 0) using (OperationScope scope = new(window.CancellationSource))
                         {
-                            if(AeQg8z[0].EndsWith(aeCore.AeStrings[131])) Ae4j1x5x = false; else Ae4j1x5x = true;
+                            if(SortRulesSelected[0].EndsWith(aeCore.AeStrings[131])) SortByName = false; else SortByName = true;
 
-                            string[] parts = AeQg8z[0].Split(new[] { aeCore.AeContinuation }, StringSplitOptions.None);
+                            string[] parts = SortRulesSelected[0].Split(new[] { aeCore.AeContinuation }, StringSplitOptions.None);
                             if(parts.Length > 2)
                             {
-                                if(Ae4j1x5x) { 
-                                    foreach(string i in AexBb)
+                                if(SortByName) { 
+                                    foreach(string column in SortColumnList)
                                     {
-                                        if(parts[0] == i)
+                                        if(parts[0] == column)
                                         {
-                                            AeQXv = i;
+                                            SortColumn = column;
                                             break;
                                         }
                                     }
                                 } else
                                 {
-                                    foreach(string i in AexBb)
+                                    foreach(string column in SortColumnList)
                                     {
-                                        string i1 = i;
-                                        if(i1 != null && i1.Contains(aeCore.AeStrings[427])) i1 = i1.Substring(0, i1.IndexOf(aeCore.AeStrings[427]));
-                                        if(parts[0] == i1)
+                                        string baseName = column;
+                                        if(baseName != null && baseName.Contains(aeCore.AeStrings[427])) baseName = baseName.Substring(0, baseName.IndexOf(aeCore.AeStrings[427]));
+                                        if(parts[0] == baseName)
                                         {
-                                            AeQXv = i;
+                                            SortColumn = column;
                                             break;
                                         }
                                     }
@@ -181,7 +178,7 @@ namespace PririTia
                     }
                     catch (Exception ex)
                     {
-                        if(AeY3vW != null) AeY3vW = "!Exception " + ex?.Message;
+                        if(StatusMessage != null) StatusMessage = "!Exception " + ex?.Message;
                     }
                 }
                 finally

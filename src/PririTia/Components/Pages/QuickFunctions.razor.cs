@@ -9,8 +9,8 @@ namespace PririTia
     {
         internal bool IsBusy
         {
-            get { return AeQ3bjX; }
-            set { AeQ3bjX = value; OnPropertyChanged("IsBusy"); }
+            get { return isBusy; }
+            set { isBusy = value; OnPropertyChanged("IsBusy"); }
         }
         private   PopupWindow?                     PW;
         private   aeTable?                         OutputTable;
@@ -35,54 +35,53 @@ namespace PririTia
         /// </summary>
         protected override void OnInitialized()
         {
-            Ae7jz9kB = nm.Uri.Replace(nm.BaseUri, @"/");
-            if ( aeCore.AeWindowQueue.ContainsKey(Ae7jz9kB) )
+            pageUrl = NavigationManager.Uri.Replace(NavigationManager.BaseUri, @"/");
+            if ( aeCore.AeWindowQueue.ContainsKey(pageUrl) )
             {
-                PW = aeCore.AeWindowQueue[Ae7jz9kB];
-                AeqYBz = PW;
-                Ae5qXj1g = PW.Items;
+                PW = aeCore.AeWindowQueue[pageUrl];
+                window = PW;
+                windowItems = PW.Items;
             }
         }
 
-        private Task AeJKX(System.Threading.CancellationTokenSource cts) => LoadPageAsync(cts);
         private async Task LoadPageAsync(System.Threading.CancellationTokenSource cts)
         {
-            AeY3vW = description;
+            StatusMessage = description;
 
-            string? Error = null;
+            string? error = null;
             try
             {
                 // Copy the table assigned to the output window as the current table
-                var T = new aeTable();
-                PW!.Engine.CopyTable(OutputTable, T);
-                PW.Engine.Tables["ᴁ Current Table"] = T;
+                var table = new aeTable();
+                PW!.Engine.CopyTable(OutputTable, table);
+                PW.Engine.Tables["ᴁ Current Table"] = table;
 
-                if ( await Get_Functions_Info() )
+                if ( await ReadPivotScriptAsync() )
                 {
-                    Error = await Make_Function_Template(cts);
-                    if ( String.IsNullOrEmpty(Error) )
+                    error = await RunPivotScriptAsync(cts);
+                    if ( String.IsNullOrEmpty(error) )
                     {
-                        if ( await Get_Range_Info() )
+                        if ( await ReadArrangeScriptAsync() )
                         {
-                            Error = await Remake_Function(cts);
-                            if ( String.IsNullOrEmpty(Error) )
+                            error = await RunArrangeScriptAsync(cts);
+                            if ( String.IsNullOrEmpty(error) )
                             {
-                                if ( ProcessGUI() )
+                                if ( ReadFilterScript() )
                                 {
-                                    Error = await Recompile_Function(cts);
-                                    if ( String.IsNullOrEmpty(Error) )
+                                    error = await RunFilterScriptAsync(cts);
+                                    if ( String.IsNullOrEmpty(error) )
                                     {
-                                        if ( ProcessGUI2() )
+                                        if ( ReadSortScript() )
                                         {
-                                            Error = await Recompile2_Function(cts);
-                                            if ( String.IsNullOrEmpty(Error) )
+                                            error = await RunSortScriptAsync(cts);
+                                            if ( String.IsNullOrEmpty(error) )
                                             {
-                                                if ( ProcessGUI3() )
+                                                if ( ReadTopScript() )
                                                 {
-                                                    Error = await Recompile3_Function(cts);
-                                                    if ( String.IsNullOrEmpty(Error) )
+                                                    error = await RunTopScriptAsync(cts);
+                                                    if ( String.IsNullOrEmpty(error) )
                                                     {
-                                                        ProcessGUI4();
+                                                        ReadWriteToTextFileScript();
                                                     }
                                                 }
                                             }
@@ -96,62 +95,61 @@ namespace PririTia
             }
             catch ( Exception e )
             {
-                Error = e?.Message;
+                error = e?.Message;
             }
-            if ( !String.IsNullOrEmpty(Error) )
-                AeY3vW = Error;
+            if ( !String.IsNullOrEmpty(error) )
+                StatusMessage = error;
 
-            Ae9qg8kG = Error;
+            status = error;
         }
 
-        private Task AeVYj() => Update_GUI();
-        private async Task Update_GUI()
+        private async Task BuildScriptsAsync()
         {
-            await Clean_GUI();
-            await Make_Range_Section();
-            await ProcessList();
-            await Load_Selected4Column();
-            Load_Selected1Joiner();
-            Load_Selected2Joiner();
-            Ae9qg8kG = null;
+            await BuildPivotScriptAsync();
+            await BuildArrangeScriptAsync();
+            await BuildFilterScriptAsync();
+            await BuildSortScriptAsync();
+            BuildTopScript();
+            BuildWriteToTextFileScript();
+            status = null;
         }
 
-        private async Task<bool> Get_Functions_Info()
+        private async Task<bool> ReadPivotScriptAsync()
         {
             var argumentList = new List<string>();
             var columnList = new List<string>();
             var columnNameList = new List<string>();
-            string selectedColumn = Aeq9qw1j;
+            string selectedColumn = noPivot;
             string? defaultColumn = null;
 
             // Is there an existing compiled version?
-            if ( Ae6qg3gx.Count > 0 )
+            if ( pivot.Count > 0 )
             {
                 // Existing compiled function
-                if ( Ae6qg3gx.Contains(aeCore.AeStrings[1310]) )
+                if ( pivot.Contains(aeCore.AeStrings[1310]) )
                 {
-                    AeJ7zy = false;
+                    PivotByName = false;
                 }
-                else if ( Ae6qg3gx.Contains(aeCore.AeStrings[1311]) )
+                else if ( pivot.Contains(aeCore.AeStrings[1311]) )
                 {
-                    AeJ7zy = true;
+                    PivotByName = true;
                 }
-                else if ( Ae6qg3gx.Contains(aeCore.AeStrings[1312]) )
+                else if ( pivot.Contains(aeCore.AeStrings[1312]) )
                 {
-                    AeJ7zy = true;
+                    PivotByName = true;
                 }
                 else
                 {
-                    AeJ7zy = false;
+                    PivotByName = false;
                 }
             }
             else
             {
                 // New suggested function
-                AeJ7zy = true;
+                PivotByName = true;
             }
 
-            columnList.Add(Aeq9qw1j);
+            columnList.Add(noPivot);
 
             var tableColumns = PW!.Engine.Tables["ᴁ Current Table"].ColumnNames;
             foreach ( int i in tableColumns.Keys )
@@ -160,7 +158,7 @@ namespace PririTia
                 if ( String.IsNullOrEmpty(columnName) )
                     columnName = "~";
                 string label = aeCore.IndexToLetters(i) + " (" + columnName + ")";
-                if ( AeJ7zy )
+                if ( PivotByName )
                 {
                     columnList.Add(columnName);
                     columnNameList.Add(columnName);
@@ -174,18 +172,18 @@ namespace PririTia
             }
 
 
-            if ( Ae6qg3gx.Count > 0 )
+            if ( pivot.Count > 0 )
             {
                 try
                 {
-                    foreach ( string tempStr in Ae6qg3gx )
+                    foreach ( string tempStr in pivot )
                     {
                         // Get the column selected as function argument
                         if ( tempStr.StartsWith(aeCore.AeStrings[1313], StringComparison.OrdinalIgnoreCase) )
                         {
                             string value    = tempStr.Substring(tempStr.IndexOf('=') + 1);
                             bool wasFound = false;
-                            if ( AeJ7zy )
+                            if ( PivotByName )
                             {
                                 // With zero-based input, the column names should exactly match
                                 for ( int i = 0; i < tableColumns.Count; i++ )
@@ -200,7 +198,7 @@ namespace PririTia
                                 if ( !wasFound )
                                 {
                                     argumentList.Add(value);
-                                    AeY3vW = aeCore.AeStrings[1314] + value;
+                                    StatusMessage = aeCore.AeStrings[1314] + value;
                                 }
                             }
                             else
@@ -220,7 +218,7 @@ namespace PririTia
                                 {
                                     string label = value + " (~)";
                                     argumentList.Add(label);
-                                    AeY3vW = aeCore.AeStrings[1314] + value;
+                                    StatusMessage = aeCore.AeStrings[1314] + value;
                                 }
                             }
                         }
@@ -229,7 +227,7 @@ namespace PririTia
                         {
                             string value    = tempStr.Substring(tempStr.IndexOf('=') + 1);
                             bool wasFound = false;
-                            if ( AeJ7zy )
+                            if ( PivotByName )
                             {
                                 for ( int i = 0; i < tableColumns.Count; i++ )
                                 {
@@ -244,7 +242,7 @@ namespace PririTia
                                 {
                                     columnList.Add(value);
                                     selectedColumn = value;
-                                    AeY3vW = aeCore.AeStrings[1314] + value;
+                                    StatusMessage = aeCore.AeStrings[1314] + value;
                                 }
                             }
                             else
@@ -263,7 +261,7 @@ namespace PririTia
                                     string label = value + " (~)";
                                     columnList.Add(label);
                                     selectedColumn = label;
-                                    AeY3vW = aeCore.AeStrings[1314] + value;
+                                    StatusMessage = aeCore.AeStrings[1314] + value;
                                 }
                             }
                         }
@@ -273,7 +271,7 @@ namespace PririTia
                             string value    = tempStr.Substring(tempStr.IndexOf('=') + 1);
                             bool wasFound = false;
                             int foundCol = -1;
-                            if ( AeJ7zy ){
+                            if ( PivotByName ){
                                 // With zero-based input, the column names should exactly match
                                 for ( int i = 0; i < tableColumns.Count; i++ )
                                 {
@@ -289,7 +287,7 @@ namespace PririTia
                                 {
                                     columnNameList.Add(value);
                                     defaultColumn = value;
-                                    AeY3vW = aeCore.AeStrings[1314] + value;
+                                    StatusMessage = aeCore.AeStrings[1314] + value;
                                 }
                             }
                             else
@@ -311,16 +309,16 @@ namespace PririTia
                                     string label = value + " (~)";
                                     columnNameList.Add(label);
                                     defaultColumn = label;
-                                    AeY3vW = aeCore.AeStrings[1314] + value;
+                                    StatusMessage = aeCore.AeStrings[1314] + value;
                                 }
                             }
-                            Suggest_Type(foundCol);
+                            SuggestAggregations(foundCol);
                         }
                         else if (tempStr.StartsWith(aeCore.AeStrings[1317], StringComparison.OrdinalIgnoreCase) )
                         {
                             string value    = tempStr.Substring(tempStr.IndexOf('=') + 1);
-                            AeJw    = value;
-                            Ae2vx4q = true;
+                            PivotAggregation    = value;
+                            ShowPivotOptions = true;
                         }
                     }
                 }
@@ -338,7 +336,7 @@ namespace PririTia
                     if ( columnTypes[i] == 2 )
                     {
                         defaultColumn = tableColumns[i];
-                        Suggest_Type(i);
+                        SuggestAggregations(i);
                         break;
                     }
                 }
@@ -355,14 +353,14 @@ namespace PririTia
 
 
             bool ok = true;
-            if ( Columns.Count != columnList.Count )
+            if ( PivotColumnList.Count != columnList.Count )
             {
                 ok = false;
             }
             else
             {
                 for ( int i = 0; i < columnList.Count; i++ ){
-                    if ( Columns[i] != columnList[i] )
+                    if ( PivotColumnList[i] != columnList[i] )
                     {
                         ok = false;
                         break;
@@ -371,24 +369,24 @@ namespace PririTia
             }
             if ( !ok )
             {
-                Columns.Clear();
+                PivotColumnList.Clear();
                 foreach ( string item in columnList )
                 {
-                    Columns.Add(item);
+                    PivotColumnList.Add(item);
                 }
             }
-            if ( AeBg != selectedColumn )
-                AeKx = selectedColumn;
+            if ( PivotColumn != selectedColumn )
+                pivotColumn = selectedColumn;
 
             ok = true;
-            if ( ColumnNames.Count != columnNameList.Count )
+            if ( PivotValueColumnList.Count != columnNameList.Count )
             {
                 ok = false;
             }
             else
             {
                 for ( int i = 0; i < columnNameList.Count; i++ ){
-                    if ( ColumnNames[i] != columnNameList[i] )
+                    if ( PivotValueColumnList[i] != columnNameList[i] )
                     {
                         ok = false;
                         break;
@@ -397,15 +395,15 @@ namespace PririTia
             }
             if ( !ok )
             {
-                ColumnNames.Clear();
+                PivotValueColumnList.Clear();
                 foreach ( string item in columnNameList ) {
-                    ColumnNames.Add(item);
+                    PivotValueColumnList.Add(item);
                 }
             }
 
-            Ae3qXK         = defaultColumn;
+            PivotValueColumn         = defaultColumn;
             ok = true;
-            List<string> arguments = await Get_Arguments();
+            List<string> arguments = await GetPivotKeepColumnsAsync();
             if ( arguments.Count != argumentList.Count )
             {
                 ok = false;
@@ -422,90 +420,88 @@ namespace PririTia
             }
             if ( !ok )
             {
-                ArgumentColumnNames.Clear();
+                PivotKeepColumnList.Clear();
                 foreach ( string item in argumentList )
-                    ArgumentColumnNames.Add(item);
+                    PivotKeepColumnList.Add(item);
             }
             return true;
         }
 
-        private Task Ae1x5qJ() => Clean_GUI();
-        private async Task Clean_GUI()
+        private async Task BuildPivotScriptAsync()
         {
             try
             {
-                Ae6qg3gx.Clear();
+                pivot.Clear();
                 // have to write the fx section every time
-                if ( !String.IsNullOrEmpty(AeBg) && AeBg != Aeq9qw1j )
+                if ( !String.IsNullOrEmpty(PivotColumn) && PivotColumn != noPivot )
                 {
-                    List<string> arguments = await Get_Arguments();
-                    if ( AeJ7zy )
+                    List<string> arguments = await GetPivotKeepColumnsAsync();
+                    if ( PivotByName )
                     {
-                        Ae6qg3gx.Add("FUNCTION " + aeCore.AeStrings[1318] + AeBg);
-                        Ae6qg3gx.Add(aeCore.AeStrings[1312]);
+                        pivot.Add("FUNCTION " + aeCore.AeStrings[1318] + PivotColumn);
+                        pivot.Add(aeCore.AeStrings[1312]);
                         foreach (string item in arguments) {
-                            Ae6qg3gx.Add(aeCore.AeStrings[1313] + item);
+                            pivot.Add(aeCore.AeStrings[1313] + item);
                         }
-                        if ( AeBg != null )
-                            Ae6qg3gx.Add(aeCore.AeStrings[1315] + AeBg);
-                        if ( Ae3qXK != null )
-                            Ae6qg3gx.Add(aeCore.AeStrings[1316] + Ae3qXK);
+                        if ( PivotColumn != null )
+                            pivot.Add(aeCore.AeStrings[1315] + PivotColumn);
+                        if ( PivotValueColumn != null )
+                            pivot.Add(aeCore.AeStrings[1316] + PivotValueColumn);
                     }
                     else
                     {
-                        string column = AeBg;
+                        string column = PivotColumn;
                         if ( column.Contains(aeCore.AeStrings[427]) )
                             column = column.Substring(0, column.IndexOf(aeCore.AeStrings[427]));
-                        string? selected    = Ae3qXK;
+                        string? selected    = PivotValueColumn;
                         if ( selected != null && selected.Contains(aeCore.AeStrings[427]) )
                             selected = selected.Substring(0, selected.IndexOf(aeCore.AeStrings[427]));
-                        Ae6qg3gx.Add("FUNCTION " + aeCore.AeStrings[1318] + column);
+                        pivot.Add("FUNCTION " + aeCore.AeStrings[1318] + column);
                         for ( int i = 0; i < arguments.Count; i++ ) {
                             string argument = arguments[i];
                             if ( argument.Contains(aeCore.AeStrings[427]) )
                                 argument = argument.Substring(0, argument.IndexOf(aeCore.AeStrings[427]));
                             
-                            Ae6qg3gx.Add(aeCore.AeStrings[1313] + argument);
+                            pivot.Add(aeCore.AeStrings[1313] + argument);
                         }
                         if ( !String.IsNullOrEmpty( column ) )
-                            Ae6qg3gx.Add(aeCore.AeStrings[1315] + column);
+                            pivot.Add(aeCore.AeStrings[1315] + column);
                         if ( !String.IsNullOrEmpty( selected ) )
-                            Ae6qg3gx.Add(aeCore.AeStrings[1316] + selected);
+                            pivot.Add(aeCore.AeStrings[1316] + selected);
                     }
-                    Ae6qg3gx.Add(aeCore.AeStrings[1317] + AeJw);
-                    Ae6qg3gx.Add(aeCore.AeStrings[1258]);
+                    pivot.Add(aeCore.AeStrings[1317] + PivotAggregation);
+                    pivot.Add(aeCore.AeStrings[1258]);
                 }
             }
             catch (Exception ex)
             {
-                if ( AeY3vW != null)
-                    AeY3vW = "!Exception " + ex?.Message;
+                if ( StatusMessage != null)
+                    StatusMessage = "!Exception " + ex?.Message;
             }
         }
 
-        private async Task<string?> Make_Function_Template(System.Threading.CancellationTokenSource cts)
+        private async Task<string?> RunPivotScriptAsync(System.Threading.CancellationTokenSource cts)
         {
-            string? Error = null;
-            if ( AeBg != Aeq9qw1j )
+            string? error = null;
+            if ( PivotColumn != noPivot )
             {
-                Error = await PW!.Engine.RunScriptAsync(Ae6qg3gx, false, cts);
-                if ( !String.IsNullOrEmpty(Error) )
+                error = await PW!.Engine.RunScriptAsync(pivot, false, cts);
+                if ( !String.IsNullOrEmpty(error) )
                 {
-                    return aeCore.AeStrings[1319] + Error;
+                    return aeCore.AeStrings[1319] + error;
                 }
             }
-            return Error;
+            return error;
         }
 
-        private void AeQk6j(int columnIndex) => Suggest_Type(columnIndex);
-        private void Suggest_Type(int columnIndex)
+        private void SuggestAggregations(int columnIndex)
         {
             // Make a suggestion as to what function we should create
-            var ColTypes = PW!.Engine.Tables["ᴁ Current Table"].ColumnTypes;
-            Selected3ColumnNamesS.Clear();
-            if ( ColTypes.ContainsKey(columnIndex) )
+            var columnTypes = PW!.Engine.Tables["ᴁ Current Table"].ColumnTypes;
+            PivotAggregationList.Clear();
+            if ( columnTypes.ContainsKey(columnIndex) )
             {
-                if ( ColTypes[columnIndex] == 1 )
+                if ( columnTypes[columnIndex] == 1 )
                 {
                     string[] options =
                     {
@@ -518,10 +514,10 @@ namespace PririTia
                         aeCore.AeStrings[205]
                     };
                     foreach ( string option in options)   
-                        Selected3ColumnNamesS.Add(option);
-                    AeJw = aeCore.AeStrings[193];
+                        PivotAggregationList.Add(option);
+                    PivotAggregation = aeCore.AeStrings[193];
                 }
-                else if ( ColTypes[columnIndex] == 2 )
+                else if ( columnTypes[columnIndex] == 2 )
                 {
                     string[] options =
                     {
@@ -540,10 +536,10 @@ namespace PririTia
                         aeCore.AeStrings[205]
                     };
                     foreach ( string option in options)   
-                        Selected3ColumnNamesS.Add(option);
-                    AeJw = aeCore.AeStrings[201];
+                        PivotAggregationList.Add(option);
+                    PivotAggregation = aeCore.AeStrings[201];
                 }
-                else if ( ColTypes[columnIndex] == 3 )
+                else if ( columnTypes[columnIndex] == 3 )
                 {
                     string[] options =
                     {
@@ -555,8 +551,8 @@ namespace PririTia
                         aeCore.AeStrings[205]
                     };
                     foreach ( string option in options)   
-                        Selected3ColumnNamesS.Add(option);
-                    AeJw = aeCore.AeStrings[193];
+                        PivotAggregationList.Add(option);
+                    PivotAggregation = aeCore.AeStrings[193];
                 }
                 else
                 {
@@ -583,32 +579,32 @@ namespace PririTia
                         aeCore.AeStrings[212]
                     };
                     foreach ( string option in options)   
-                        Selected3ColumnNamesS.Add(option);
-                    AeJw = aeCore.AeStrings[193];
+                        PivotAggregationList.Add(option);
+                    PivotAggregation = aeCore.AeStrings[193];
                 }
             }
         }
 
-        private async Task<bool> Get_Range_Info()
+        private async Task<bool> ReadArrangeScriptAsync()
         {
             try
             {
-                AeXk4w = PW!.Engine.Tables["ᴁ Current Table"].ColumnNames;
-                RangeColumnNames.Clear();
-                if ( AeqBXV.Count == 0 )
+                arrangeColumnNames = PW!.Engine.Tables["ᴁ Current Table"].ColumnNames;
+                ArrangeColumnList.Clear();
+                if ( arrange.Count == 0 )
                 {
-                    AeQzBX = aeCore.AeStrings[1321];
-                    for ( int i = 0; i < AeXk4w.Count; i++ )
+                    ArrangeMode = aeCore.AeStrings[1321];
+                    for ( int i = 0; i < arrangeColumnNames.Count; i++ )
                     {
-                        RangeColumnNames.Add(AeXk4w[i]);
+                        ArrangeColumnList.Add(arrangeColumnNames[i]);
                     }
                 }
                 var excluded = new List<string>();
-                foreach ( string tempStr in AeqBXV )
+                foreach ( string tempStr in arrange )
                 {
                     if ( tempStr.StartsWith(aeCore.AeStrings[1310], StringComparison.OrdinalIgnoreCase) )
                     {
-                        AeQzBX = aeCore.AeStrings[1322];
+                        ArrangeMode = aeCore.AeStrings[1322];
                     }
                     else if ( tempStr.StartsWith(aeCore.AeStrings[1323], StringComparison.OrdinalIgnoreCase) )
                     {
@@ -617,62 +613,62 @@ namespace PririTia
                         foreach ( string col in letters )
                         {
                             int i = aeCore.AeColumnToIndex(col);
-                            if ( i < AeXk4w.Count )
-                                RangeColumnNames.Add(col + " (" + AeXk4w[i] + ")");
+                            if ( i < arrangeColumnNames.Count )
+                                ArrangeColumnList.Add(col + " (" + arrangeColumnNames[i] + ")");
                             else
-                                RangeColumnNames.Add(col + " (~)");
+                                ArrangeColumnList.Add(col + " (~)");
                         }
                     }
                     else if ( tempStr.StartsWith(aeCore.AeStrings[1312], StringComparison.OrdinalIgnoreCase) )
                     {
-                        AeQzBX = aeCore.AeStrings[1324];
+                        ArrangeMode = aeCore.AeStrings[1324];
                     }
                     else if ( tempStr.StartsWith(aeCore.AeStrings[1325], StringComparison.OrdinalIgnoreCase) )
                     {
                         string value = tempStr.Substring(tempStr.IndexOf('=') + 1);
                         bool wasFound = false;
-                        for ( int i = AeXk4w.Count - 1; i >= 0; i-- )
+                        for ( int i = arrangeColumnNames.Count - 1; i >= 0; i-- )
                         {
-                            if ( AeXk4w[i] == value )
+                            if ( arrangeColumnNames[i] == value )
                             {
-                                RangeColumnNames.Add(AeXk4w[i]);
+                                ArrangeColumnList.Add(arrangeColumnNames[i]);
                                 wasFound = true;
                                 break;
                             }
                         }
                         if ( !wasFound )
-                            RangeColumnNames.Add(value);
+                            ArrangeColumnList.Add(value);
                     }
                     else if ( tempStr.StartsWith(aeCore.AeStrings[1326], StringComparison.OrdinalIgnoreCase) )
                     {
-                        AeQzBX = aeCore.AeStrings[1327];
-                        for ( int i = 0; i < AeXk4w.Count; i++ )
+                        ArrangeMode = aeCore.AeStrings[1327];
+                        for ( int i = 0; i < arrangeColumnNames.Count; i++ )
                         {
-                            RangeColumnNames.Add(aeCore.IndexToLetters(i) + " (" + AeXk4w[i] + ")");
+                            ArrangeColumnList.Add(aeCore.IndexToLetters(i) + " (" + arrangeColumnNames[i] + ")");
                         }
-                        RangeColumnNames.Add("ZZZ (LastColumn)");
+                        ArrangeColumnList.Add("ZZZ (LastColumn)");
                     }
                     else if ( tempStr.StartsWith(aeCore.AeStrings[1328], StringComparison.OrdinalIgnoreCase) )
                     {
-                        Ae5w5v = aeCore.AeStrings[1329];
+                        ArrangeSortFirst = aeCore.AeStrings[1329];
                     }
                     else if ( tempStr.StartsWith(aeCore.AeStrings[1330], StringComparison.OrdinalIgnoreCase) )
                     {
-                        Ae5w5v = aeCore.AeStrings[1331];
+                        ArrangeSortFirst = aeCore.AeStrings[1331];
                     }
                     else if ( tempStr.StartsWith(aeCore.AeStrings[1332], StringComparison.OrdinalIgnoreCase) )
                     {
-                        Ae5w5v = aeCore.AeStrings[529];
+                        ArrangeSortFirst = aeCore.AeStrings[529];
                     }
                     else if ( tempStr.StartsWith(aeCore.AeStrings[1333], StringComparison.OrdinalIgnoreCase) )
                     {
-                        AeJ5v = aeCore.AeStrings[313];
+                        ArrangeSortSecond = aeCore.AeStrings[313];
                     }
                     else if ( tempStr.StartsWith(aeCore.AeStrings[1334], StringComparison.OrdinalIgnoreCase) )
                     {
                         string value = tempStr.Substring(tempStr.IndexOf('=') + 1);
                         bool wasFound = false;
-                        List<string> rangeColumns = await Get_Range_Columns();
+                        List<string> rangeColumns = await GetArrangeColumnsAsync();
                         foreach ( string item in rangeColumns )
                         {
                             string? letters = item;
@@ -689,49 +685,48 @@ namespace PririTia
                         }
                         if ( !wasFound )
                         {
-                            RangeColumnNames.Add(value);
+                            ArrangeColumnList.Add(value);
                         }
                     }
                     else if ( tempStr.StartsWith(aeCore.AeStrings[1335], StringComparison.OrdinalIgnoreCase) )
                     {
-                        AeQzBX = aeCore.AeStrings[1336];
+                        ArrangeMode = aeCore.AeStrings[1336];
                     }
                 }
                 if ( excluded.Count > 0 )
-                    AeJKJ = excluded.ToArray();
+                    ArrangeColumnsSelected = excluded.ToArray();
                 else
-                    AeJKJ = null;
+                    ArrangeColumnsSelected = null;
             }
             catch (Exception ex)
             {
-                if ( AeY3vW != null)
-                    AeY3vW = "!Exception " + ex?.Message;
+                if ( StatusMessage != null)
+                    StatusMessage = "!Exception " + ex?.Message;
                 return false;
             }
             return true;
         }
 
-        private Task Ae6jJ0g() => Make_Range_Section();
-        private async Task Make_Range_Section()
+        private async Task BuildArrangeScriptAsync()
         {
-            AeqBXV.Clear();
-            if ( AeQzBX == aeCore.AeStrings[1324] )
+            arrange.Clear();
+            if ( ArrangeMode == aeCore.AeStrings[1324] )
             {
-                AeqBXV.Add("FUNCTION " + aeCore.AeStrings[1337]);
-                AeqBXV.Add(aeCore.AeStrings[1312]);
-                List<string> rangeColumns = await Get_Range_Columns();
+                arrange.Add("FUNCTION " + aeCore.AeStrings[1337]);
+                arrange.Add(aeCore.AeStrings[1312]);
+                List<string> rangeColumns = await GetArrangeColumnsAsync();
                 foreach ( string item in rangeColumns )
                 {
                     if ( !String.IsNullOrEmpty(item) )
-                        AeqBXV.Add(aeCore.AeStrings[1325] + item);
+                        arrange.Add(aeCore.AeStrings[1325] + item);
                 }
-                AeqBXV.Add(aeCore.AeStrings[1259]);
+                arrange.Add(aeCore.AeStrings[1259]);
             }
-            else if ( AeQzBX == aeCore.AeStrings[1322] )
+            else if ( ArrangeMode == aeCore.AeStrings[1322] )
             {
-                AeqBXV.Add("FUNCTION " + aeCore.AeStrings[1338]);
-                AeqBXV.Add(aeCore.AeStrings[1310]);
-                List<string> rangeColumns = await Get_Range_Columns();
+                arrange.Add("FUNCTION " + aeCore.AeStrings[1338]);
+                arrange.Add(aeCore.AeStrings[1310]);
+                List<string> rangeColumns = await GetArrangeColumnsAsync();
                 var sb = new System.Text.StringBuilder();
                 foreach ( string item in rangeColumns )
                 {
@@ -747,167 +742,166 @@ namespace PririTia
                         }
                     }
                 }
-                AeqBXV.Add(aeCore.AeStrings[1323] + sb.ToString());
-                AeqBXV.Add(aeCore.AeStrings[1259]);
+                arrange.Add(aeCore.AeStrings[1323] + sb.ToString());
+                arrange.Add(aeCore.AeStrings[1259]);
             }
-            else if ( AeQzBX == aeCore.AeStrings[1327] )
+            else if ( ArrangeMode == aeCore.AeStrings[1327] )
             {
-                AeqBXV.Add("FUNCTION " + aeCore.AeStrings[1339]);
-                AeqBXV.Add(aeCore.AeStrings[1326]);
-                if ( Ae5w5v == aeCore.AeStrings[1331] )
-                    AeqBXV.Add(aeCore.AeStrings[1330]);
-                else if ( Ae5w5v == aeCore.AeStrings[529] )
-                    AeqBXV.Add(aeCore.AeStrings[1332]);
+                arrange.Add("FUNCTION " + aeCore.AeStrings[1339]);
+                arrange.Add(aeCore.AeStrings[1326]);
+                if ( ArrangeSortFirst == aeCore.AeStrings[1331] )
+                    arrange.Add(aeCore.AeStrings[1330]);
+                else if ( ArrangeSortFirst == aeCore.AeStrings[529] )
+                    arrange.Add(aeCore.AeStrings[1332]);
                 else
-                    AeqBXV.Add(aeCore.AeStrings[1328]);
-                if ( AeJ5v == aeCore.AeStrings[313] )
-                    AeqBXV.Add(aeCore.AeStrings[1333]);
-                if ( AeJKJ != null )
+                    arrange.Add(aeCore.AeStrings[1328]);
+                if ( ArrangeSortSecond == aeCore.AeStrings[313] )
+                    arrange.Add(aeCore.AeStrings[1333]);
+                if ( ArrangeColumnsSelected != null )
                 {
-                    List<string> rangeColumns = await Get_Range_Columns();
+                    List<string> rangeColumns = await GetArrangeColumnsAsync();
                     foreach ( string item in rangeColumns )
                     {
-                        if ( AeJKJ.Contains(item) )
+                        if ( ArrangeColumnsSelected.Contains(item) )
                         {
                             string? letters = item;
                             if ( letters != null && letters.Contains(aeCore.AeStrings[427]) )
                             {
                                 letters = letters.Substring(0, letters.IndexOf(aeCore.AeStrings[427]));
-                                AeqBXV.Add(aeCore.AeStrings[1334] + letters);
+                                arrange.Add(aeCore.AeStrings[1334] + letters);
                             }
                         }
                     }
                 }
-                AeqBXV.Add(aeCore.AeStrings[1259]);
+                arrange.Add(aeCore.AeStrings[1259]);
             }
-            else if ( AeQzBX == aeCore.AeStrings[1336] )
+            else if ( ArrangeMode == aeCore.AeStrings[1336] )
             {
-                AeqBXV.Add(aeCore.AeStrings[1335]);
-                AeqBXV.Add(aeCore.AeStrings[1259]);
+                arrange.Add(aeCore.AeStrings[1335]);
+                arrange.Add(aeCore.AeStrings[1259]);
             }
         }
 
-        private async Task<string?> Remake_Function(System.Threading.CancellationTokenSource cts)
+        private async Task<string?> RunArrangeScriptAsync(System.Threading.CancellationTokenSource cts)
         {
-            string? Error = null;
-            if ( AeQzBX != aeCore.AeStrings[1321] )
+            string? error = null;
+            if ( ArrangeMode != aeCore.AeStrings[1321] )
             {
-                Error = await PW!.Engine.RunScriptAsync(AeqBXV, false, cts);
-                if ( !String.IsNullOrEmpty(Error) )
+                error = await PW!.Engine.RunScriptAsync(arrange, false, cts);
+                if ( !String.IsNullOrEmpty(error) )
                 {
-                    return aeCore.AeStrings[1340] + Error;
+                    return aeCore.AeStrings[1340] + error;
                 }
             }
-            return Error;
+            return error;
         }
 
-        private bool ProcessGUI()
+        private bool ReadFilterScript()
         {
             try
             {
-                Ae4xG4w = PW!.Engine.Tables["ᴁ Current Table"].ColumnNames;
-                string? previousSelection    = Ae2ww;
-                Ae2ww    = null;
-                Selected2ColumnNamesS.Clear();
-                if ( AeQY3g )
+                filterColumnNames = PW!.Engine.Tables["ᴁ Current Table"].ColumnNames;
+                string? previousSelection    = FilterColumn;
+                FilterColumn    = null;
+                FilterColumnList.Clear();
+                if ( FilterByName )
                 {
-                    for ( int i = 0; i < Ae4xG4w.Count; i++ )
+                    for ( int i = 0; i < filterColumnNames.Count; i++ )
                     {
-                        Selected2ColumnNamesS.Add(Ae4xG4w[i]);
-                        if ( Ae4xG4w[i] == previousSelection )
+                        FilterColumnList.Add(filterColumnNames[i]);
+                        if ( filterColumnNames[i] == previousSelection )
                         {
-                            Ae2ww    = Ae4xG4w[i];
-                            Load_Selected2Column_Only(i, null);
+                            FilterColumn    = filterColumnNames[i];
+                            LoadFilterCriteria(i, null);
                         }
                     }
                 }
                 else
                 {
-                    for ( int i = 0; i < Ae4xG4w.Count; i++ )
+                    for ( int i = 0; i < filterColumnNames.Count; i++ )
                     {
-                        string item = aeCore.IndexToLetters(i) + " (" + Ae4xG4w[i] + ")";
-                        Selected2ColumnNamesS.Add(item);
-                        if ( item == previousSelection || Ae4xG4w[i] == previousSelection )
+                        string item = aeCore.IndexToLetters(i) + " (" + filterColumnNames[i] + ")";
+                        FilterColumnList.Add(item);
+                        if ( item == previousSelection || filterColumnNames[i] == previousSelection )
                         {
-                            Ae2ww = item;
-                            Load_Selected2Column_Only(i, null);
+                            FilterColumn = item;
+                            LoadFilterCriteria(i, null);
                         }
                     }
                 }
-                if ( Ae2ww == null && Selected2ColumnNamesS.Count > 0 )
+                if ( FilterColumn == null && FilterColumnList.Count > 0 )
                 {
-                    Ae2ww    = Selected2ColumnNamesS[0];
-                    Load_Selected2Column_Only(0, null);
+                    FilterColumn    = FilterColumnList[0];
+                    LoadFilterCriteria(0, null);
                 }
 
-                Ae0k7ww    = null;
-                bool isMax = true;
-                JoinList.Clear();
-                foreach ( string option in AeqwJz )
+                FilterValue    = null;
+                bool keepMatches = true;
+                FilterRuleList.Clear();
+                foreach ( string option in filter )
                 {
                     if ( option.StartsWith(aeCore.AeStrings[1341], StringComparison.OrdinalIgnoreCase) )
                     {
-                        string? join    = option.Substring(option.IndexOf('=') + 1);
-                        if (join != null && join.EndsWith(char.ToString(' ') + "♦")) {
-                            join += " ";
+                        string? rule    = option.Substring(option.IndexOf('=') + 1);
+                        if (rule != null && rule.EndsWith(char.ToString(' ') + "♦")) {
+                            rule += " ";
                         }
-                        JoinList.Add(join);
+                        FilterRuleList.Add(rule);
                     }
                     else if (option.StartsWith(aeCore.AeStrings[1342], StringComparison.OrdinalIgnoreCase) )
                     {
-                        isMax = true;
+                        keepMatches = true;
                     }
                     else if (option.StartsWith(aeCore.AeStrings[1343], StringComparison.OrdinalIgnoreCase) )
                     {
-                        isMax = false;
+                        keepMatches = false;
                     }
                 }
-                if ( isMax )
-                    Ae9qq3b1v    = aeCore.AeStrings[1344];
+                if ( keepMatches )
+                    FilterMode    = aeCore.AeStrings[1344];
                 else
-                    Ae9qq3b1v    = aeCore.AeStrings[1345];
+                    FilterMode    = aeCore.AeStrings[1345];
             }
             catch (Exception ex)
             {
-                if ( AeY3vW != null)
-                    AeY3vW = "!Exception " + ex?.Message;
+                if ( StatusMessage != null)
+                    StatusMessage = "!Exception " + ex?.Message;
                 return false;
             }
             return true;
         }
-        private Task AeJB2x() => ProcessList();
-        private async Task ProcessList(){
-            AeqwJz.Clear();
-            List<string> joins = await Get_Join();
-            if ( joins.Count > 0 )
+        private async Task BuildFilterScriptAsync(){
+            filter.Clear();
+            List<string> rules = await GetFilterRulesAsync();
+            if ( rules.Count > 0 )
             {
-                AeqwJz.Add("FUNCTION " + aeCore.AeStrings[235]);
-                if ( Ae9qq3b1v == aeCore.AeStrings[1344])
-                    AeqwJz.Add(aeCore.AeStrings[1342]);
-                else if ( Ae9qq3b1v == aeCore.AeStrings[1345])
-                    AeqwJz.Add(aeCore.AeStrings[1343]);
-                foreach (string option in joins)
+                filter.Add("FUNCTION " + aeCore.AeStrings[235]);
+                if ( FilterMode == aeCore.AeStrings[1344])
+                    filter.Add(aeCore.AeStrings[1342]);
+                else if ( FilterMode == aeCore.AeStrings[1345])
+                    filter.Add(aeCore.AeStrings[1343]);
+                foreach (string option in rules)
                 {
-                    AeqwJz.Add(aeCore.AeStrings[1341] + option);
+                    filter.Add(aeCore.AeStrings[1341] + option);
                 }
-                AeqwJz.Add(aeCore.AeStrings[1260]);
+                filter.Add(aeCore.AeStrings[1260]);
             }
         }
 
-        private async Task<string?> Recompile_Function(System.Threading.CancellationTokenSource cts)
+        private async Task<string?> RunFilterScriptAsync(System.Threading.CancellationTokenSource cts)
         {
-            string? Error = null;
+            string? error = null;
             // Get join
-            List<string> joins = await Get_Join();
-            if ( joins.Count > 0 )
+            List<string> rules = await GetFilterRulesAsync();
+            if ( rules.Count > 0 )
             {
-                Error = await PW!.Engine.RunScriptAsync(AeqwJz, false, cts);
-                if ( !String.IsNullOrEmpty(Error) )
+                error = await PW!.Engine.RunScriptAsync(filter, false, cts);
+                if ( !String.IsNullOrEmpty(error) )
                 {
-                    return aeCore.AeStrings[1346] + Error;
+                    return aeCore.AeStrings[1346] + error;
                 }
             }
-            return Error;
+            return error;
         }
     }
 }
