@@ -6,11 +6,10 @@ namespace PririTia.alleLix;
 
 public partial class SearchAnalytics : ComponentBase
 {
-   private Task OnAccountSelect(SelectEventArgs<string> args) => OnFilterSelected(args);
-   private async Task OnFilterSelected(SelectEventArgs<string> args)
+   private async Task OnAccountSelect(SelectEventArgs<string> args)
    {
       if (args == null) return;
-      this.statusMessage = description;
+      this.StatusText = description;
       this.IsBusy = true;
       await this.InvokeAsync(this.StateHasChanged);
       await Task.Delay(50);
@@ -19,17 +18,17 @@ public partial class SearchAnalytics : ComponentBase
       {
          try
          {
-            using (OperationScope filterDb = new OperationScope(this.aeConnWebmasterTools.CancellationSource))
+            using (OperationScope scope = new OperationScope(this.popupWindow.CancellationSource))
             {
-               string? xqFilterTag = args.ItemData;
-               this.selectedFilterName = xqFilterTag;
-               this.soGroupBy = xqFilterTag;
-               this.selectedFilterResult = null;
-               if (this.selectedFilterName.StartsWith('*')) this.selectedFilterName = this.selectedFilterName.Substring(1);
-               await this.doDatabaseFilter(filterDb.LinkedSource);
+               string? account = args.ItemData;
+               this.selectedAccount = account;
+               this._selectedAccountEntry = account;
+               this._accountValue = null;
+               if (this.selectedAccount.StartsWith('*')) this.selectedAccount = this.selectedAccount.Substring(1);
+               await this.LoadWebmasterProperties(scope.LinkedSource);
             }
          }
-         catch (Exception ex) { if (this.statusMessage != null) this.statusMessage="!Exception "+ex?.Message;}
+         catch (Exception ex) { if (this.StatusText != null) this.StatusText="!Exception "+ex?.Message;}
       }
       catch (Exception ex) { exception = ex; }
       if (!aeCore.AirEnabled) await aeCore.AeSyncContext; 
@@ -42,11 +41,10 @@ public partial class SearchAnalytics : ComponentBase
       }
    }
 
-   private Task FieldsClick(object tag) => RemoveUnselectedItems(tag);
-   private async Task RemoveUnselectedItems(object tag)
+   private async Task FieldsClick(object tag)
    {
       if (this.IsBusy) return;
-      this.statusMessage = description;
+      this.StatusText = description;
       this.IsBusy = true;
       await this.InvokeAsync(this.StateHasChanged);
       await Task.Delay(50);
@@ -56,74 +54,74 @@ public partial class SearchAnalytics : ComponentBase
       {
          try
          {
-            using (OperationScope filterDb = new OperationScope(this.aeConnWebmasterTools.CancellationSource))
+            using (OperationScope scope = new OperationScope(this.popupWindow.CancellationSource))
             {
                if (tag.Equals(aeCore.AeStrings[1655]))
                {
-                  if (this.unselectedFilters != null)
+                  if (this.SelectedDimensions != null)
                   {
-                     List<string> unselectedItemToRemove = (new List<string>(this.unselectedFilters));
-                     if (unselectedItemToRemove.Count>0)
+                     List<string> keysToRemove = (new List<string>(this.SelectedDimensions));
+                     if (keysToRemove.Count>0)
                      {
-                     IEnumerable<Item>? _resultsSelectedItems = this.resultsSelectable.GetDataList();
-                     List<Item> _resultsItems = new List<Item>();
-                     if (_resultsSelectedItems != null) { _resultsItems = (new List<Item>(_resultsSelectedItems)); }
-                     List<Item> resultsItemsToDelete = new List<Item>();
-                     foreach (Item item in _resultsItems)
+                     IEnumerable<Item>? dataList = this.dimensionListBox.GetDataList();
+                     List<Item> items = new List<Item>();
+                     if (dataList != null) { items = (new List<Item>(dataList)); }
+                     List<Item> itemsToRemove = new List<Item>();
+                     foreach (Item item in items)
                      {
-                        if (unselectedItemToRemove.Contains(item.Key)) resultsItemsToDelete.Add(item);
+                        if (keysToRemove.Contains(item.Key)) itemsToRemove.Add(item);
                      }
-                     if (resultsItemsToDelete.Count > 0)
+                     if (itemsToRemove.Count > 0)
                      {
-                        await this.resultsSelectable.RemoveItemAsync(resultsItemsToDelete);
-                        IEnumerable<Item>? _updatedResultsFilters =  await this.getDbContextFilters();
-                        if (_updatedResultsFilters != null)
+                        await this.dimensionListBox.RemoveItemAsync(itemsToRemove);
+                        IEnumerable<Item>? refreshed =  await this.GetDimensionItemsAsync();
+                        if (refreshed != null)
                         {
-                           this.resultsFilters.Clear();
-                           foreach (Item item in _updatedResultsFilters)
+                           this.Dimensions.Clear();
+                           foreach (Item item in refreshed)
                            {
-                              this.resultsFilters.Add(item);
+                              this.Dimensions.Add(item);
                            }
                         }
                      }
-                     await this.RefreshResults();
+                     await this.RebuildSortColumns();
                      }
                   }
                }else if (tag.Equals(aeCore.AeStrings[1656]))
                {
-                  if (this.unselectedSaved != null)
+                  if (this.SelectedMetrics != null)
                   {
-                     List<string> unselectedItemToRemove = (new List<string>(this.unselectedSaved));
-                     if (unselectedItemToRemove.Count>0)
+                     List<string> keysToRemove = (new List<string>(this.SelectedMetrics));
+                     if (keysToRemove.Count>0)
                      {
-                     IEnumerable<Item>? _resultsSelectedItems = this.resultsSelectableSaved.GetDataList();
-                     List<Item> _resultsItems = new List<Item>();
-                     if (_resultsSelectedItems != null) { _resultsItems = (new List<Item>(_resultsSelectedItems)); }
-                     List<Item> resultsItemsToDelete = new List<Item>();
-                     foreach (Item item in _resultsItems)
+                     IEnumerable<Item>? dataList = this.metricListBox.GetDataList();
+                     List<Item> items = new List<Item>();
+                     if (dataList != null) { items = (new List<Item>(dataList)); }
+                     List<Item> itemsToRemove = new List<Item>();
+                     foreach (Item item in items)
                      {
-                        if (unselectedItemToRemove.Contains(item.Key)) resultsItemsToDelete.Add(item);
+                        if (keysToRemove.Contains(item.Key)) itemsToRemove.Add(item);
                      }
-                     if (resultsItemsToDelete.Count > 0)
+                     if (itemsToRemove.Count > 0)
                      {
-                        await this.resultsSelectableSaved.RemoveItemAsync(resultsItemsToDelete);
-                        IEnumerable<Item>? _updatedResultsSaved =  await this.getDbContextSaved();
-                        if (_updatedResultsSaved != null)
+                        await this.metricListBox.RemoveItemAsync(itemsToRemove);
+                        IEnumerable<Item>? refreshed =  await this.GetMetricItemsAsync();
+                        if (refreshed != null)
                         {
-                           this.resultsSaved.Clear();
-                           foreach (Item item in _updatedResultsSaved)
+                           this.Metrics.Clear();
+                           foreach (Item item in refreshed)
                            {
-                              this.resultsSaved.Add(item);
+                              this.Metrics.Add(item);
                            }
                         }
                      }
-                     await this.RefreshResults();
+                     await this.RebuildSortColumns();
                      }
                   }
                }
             }
          }
-         catch (Exception ex) { if (this.statusMessage != null) this.statusMessage="!Exception "+ex?.Message;}
+         catch (Exception ex) { if (this.StatusText != null) this.StatusText="!Exception "+ex?.Message;}
       }
       catch (Exception ex) { exception = ex; }
       if (!aeCore.AirEnabled) await aeCore.AeSyncContext; 

@@ -10,25 +10,24 @@ namespace PririTia.alleLix;
 
 public partial class SearchAnalytics : ComponentBase
 {
-    private Task ButtonClick(object tag) => HandleAction(tag);
     private async Task HandleAction(object tag)
     {
         if (tag.Equals("Cancel"))
         {
-            if (Ae8xv1v)
+            if (isLoggingIn)
             {
-                if (AeJbq.ContainsKey(aeCore.AeStrings[391])) AeJbq[aeCore.AeStrings[391]] = aeCore.AeStrings[0];
-                else AeJbq.Add(aeCore.AeStrings[391], aeCore.AeStrings[0]);
-                if (AeQ8qGJ != null && !AeQ8qGJ.IsCancellationRequested) AeQ8qGJ.Cancel();
+                if (LoginResult.ContainsKey(aeCore.AeStrings[391])) LoginResult[aeCore.AeStrings[391]] = aeCore.AeStrings[0];
+                else LoginResult.Add(aeCore.AeStrings[391], aeCore.AeStrings[0]);
+                if (actionCts != null && !actionCts.IsCancellationRequested) actionCts.Cancel();
                 return;
             }
-            if (AeqYBz.CancellationSource != null && !AeqYBz.CancellationSource.IsCancellationRequested) AeqYBz.CancellationSource.Cancel();
-            await AeqYBz.Close();
+            if (popupWindow.CancellationSource != null && !popupWindow.CancellationSource.IsCancellationRequested) popupWindow.CancellationSource.Cancel();
+            await popupWindow.Close();
             return;
         }
 
         if (IsBusy) return;
-        AeY3vW = description;
+        StatusText = description;
         IsBusy = true;
         await InvokeAsync(StateHasChanged);
         await Task.Delay(50);
@@ -38,83 +37,83 @@ public partial class SearchAnalytics : ComponentBase
         {
             try
             {
-                using OperationScope CTS = new OperationScope(AeqYBz.CancellationSource);
-                AeQ8qGJ = CTS.LinkedSource;
+                using OperationScope scope = new OperationScope(popupWindow.CancellationSource);
+                actionCts = scope.LinkedSource;
                 if (tag.Equals("Help"))
                 {
-                    string strFN = aeCore.AeStrings[1633];
-                    aeCore.AeOpenBrowser("https://help.priritia.com/function/" + strFN + aeCore.AeHelpTracking);
+                    string helpPage = aeCore.AeStrings[1633];
+                    aeCore.AeOpenBrowser("https://help.priritia.com/function/" + helpPage + aeCore.AeHelpTracking);
                 }
                 else if (tag.Equals("OK"))
                 {
-                    if (await AeVYj())
+                    if (await BuildCommandArguments())
                     {
-                        AeqYBz.Answers = Ae5qXj1g;
-                        await AeqYBz.Close();
+                        popupWindow.Answers = commandLines;
+                        await popupWindow.Close();
                     }
                 }
                 else if ((string)tag == aeCore.AeStrings[1634])
                 {
                     aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1493]);
-                    Ae2qKy5j = null;
-                    Dictionary<string, string> lmDic = await Ae5x9v7b(null, null, CTS.LinkedSource);
-                    if (lmDic.ContainsKey(aeCore.AeStrings[413])) Ae2qKy5j = lmDic[aeCore.AeStrings[413]];
-                    if (lmDic.ContainsKey(aeCore.AeStrings[391])) AeY3vW = lmDic[aeCore.AeStrings[391]];
+                    selectedAccount = null;
+                    Dictionary<string, string> result = await LoginAsync(null, null, scope.LinkedSource);
+                    if (result.ContainsKey(aeCore.AeStrings[413])) selectedAccount = result[aeCore.AeStrings[413]];
+                    if (result.ContainsKey(aeCore.AeStrings[391])) StatusText = result[aeCore.AeStrings[391]];
                     else
                     {
-                        if (string.IsNullOrEmpty(Ae2qKy5j)) AeY3vW = aeCore.AeStrings[1494];
+                        if (string.IsNullOrEmpty(selectedAccount)) StatusText = aeCore.AeStrings[1494];
                         else
                         {
-                            await GoogleAccounts.SaveTokens(Ae2qKy5j, lmDic);
-                            await AejG7z();
-                            Ae1kZV = Ae2qKy5j;
-                            await Ae3xWx(CTS.LinkedSource);
+                            await GoogleAccounts.SaveTokens(selectedAccount, result);
+                            await LoadAccounts();
+                            _selectedAccountEntry = selectedAccount;
+                            await LoadWebmasterProperties(scope.LinkedSource);
                         }
                     }
                 }
                 else if ((string)tag == aeCore.AeStrings[1635])
                 {
                     aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1496]);
-                    if (Ae1kZV == null)
+                    if (_selectedAccountEntry == null)
                     {
-                        AeY3vW = aeCore.AeStrings[1497];
+                        StatusText = aeCore.AeStrings[1497];
                         return;
                     }
-                    string strFilename = Ae1kZV;
-                    string stID = aeCore.AeDecrypt(await GoogleAccounts.GetValue(strFilename + aeCore.AeStrings[357]));
+                    string account = _selectedAccountEntry;
+                    string email = aeCore.AeDecrypt(await GoogleAccounts.GetValue(account + aeCore.AeStrings[357]));
 
-                    Dictionary<string, string> loadDic = await Ae5x9v7b(strFilename, stID, CTS.LinkedSource);
-                    if (loadDic.ContainsKey(aeCore.AeStrings[391])) AeY3vW = loadDic[aeCore.AeStrings[391]];
+                    Dictionary<string, string> result = await LoginAsync(account, email, scope.LinkedSource);
+                    if (result.ContainsKey(aeCore.AeStrings[391])) StatusText = result[aeCore.AeStrings[391]];
                     else
                     {
-                        if (string.IsNullOrEmpty(strFilename)) AeY3vW = aeCore.AeStrings[1494];
+                        if (string.IsNullOrEmpty(account)) StatusText = aeCore.AeStrings[1494];
                         else
                         {
-                            await GoogleAccounts.SaveTokens(strFilename, loadDic);
-                            await AejG7z();
-                            Ae1kZV = strFilename;
-                            await Ae3xWx(CTS.LinkedSource);
+                            await GoogleAccounts.SaveTokens(account, result);
+                            await LoadAccounts();
+                            _selectedAccountEntry = account;
+                            await LoadWebmasterProperties(scope.LinkedSource);
                         }
                     }
                 }
                 else if ((string)tag == aeCore.AeStrings[1636])
                 {
                     aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1499]);
-                    if (Ae1kZV == null)
+                    if (_selectedAccountEntry == null)
                     {
-                        AeY3vW = aeCore.AeStrings[1497];
+                        StatusText = aeCore.AeStrings[1497];
                         return;
                     }
-                    await GoogleAccounts.RemoveAccount(Ae1kZV);
-                    Ae2qKy5j = await AejG7z();
-                    Ae1kZV = Ae2qKy5j;
-                    await Ae3xWx(CTS.LinkedSource);
+                    await GoogleAccounts.RemoveAccount(_selectedAccountEntry);
+                    selectedAccount = await LoadAccounts();
+                    _selectedAccountEntry = selectedAccount;
+                    await LoadWebmasterProperties(scope.LinkedSource);
                 }
                 // Help
                 else if ((string)tag == aeCore.AeStrings[1637])
                 {
-                    string sFunctionName = aeCore.AeStrings[1309];
-                    aeCore.AeOpenBrowser("https://help.priritia.com/function/" + sFunctionName + aeCore.AeHelpTracking);
+                    string helpPage = aeCore.AeStrings[1309];
+                    aeCore.AeOpenBrowser("https://help.priritia.com/function/" + helpPage + aeCore.AeHelpTracking);
                 }
                 else if (tag.Equals(aeCore.AeStrings[1638]))
                 {
@@ -124,20 +123,19 @@ public partial class SearchAnalytics : ComponentBase
             }
             catch (Exception ex)
             {
-                if (AeY3vW != null) AeY3vW = "!Exception " + ex?.Message;
+                if (StatusText != null) StatusText = "!Exception " + ex?.Message;
             }
         }
         finally
         {
-            AeQ8qGJ = null;
+            actionCts = null;
             if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
             IsBusy = false;
             StateHasChanged();
         }
     }
 
-    private Task OnDimensionClosed(Syncfusion.Blazor.DropDowns.ClosedEventArgs args) => OnSelectionClosed(args);
-    private async Task OnSelectionClosed(Syncfusion.Blazor.DropDowns.ClosedEventArgs args)
+    private async Task OnDimensionClosed(Syncfusion.Blazor.DropDowns.ClosedEventArgs args)
     {
         IsBusy = true;
         await InvokeAsync(StateHasChanged);
@@ -145,10 +143,10 @@ public partial class SearchAnalytics : ComponentBase
         if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
         try
         {
-            Item current = Ae5k;
+            Item current = selectedDimension;
             if (current != null)
             {
-                List<Item> items = await Ae1x0z();
+                List<Item> items = await GetDimensionItemsAsync();
                 bool found = false;
                 foreach (Item it in items)
                 {
@@ -160,21 +158,21 @@ public partial class SearchAnalytics : ComponentBase
                 }
                 if (!found)
                 {
-                    await Ae9qYQ.AddItemsAsync([current]);
-                    IEnumerable<Item> refreshed = await Ae1x0z();
+                    await dimensionListBox.AddItemsAsync([current]);
+                    IEnumerable<Item> refreshed = await GetDimensionItemsAsync();
                     if (refreshed != null)
                     {
-                        AejqB.Clear();
-                        foreach (Item ki in refreshed) AejqB.Add(ki);
+                        Dimensions.Clear();
+                        foreach (Item ki in refreshed) Dimensions.Add(ki);
                     }
                 }
-                await AeXW0k();
-                if (AeYG != null) await AeYG.ClearAsync();
+                await RebuildSortColumns();
+                if (dimensionDropDown != null) await dimensionDropDown.ClearAsync();
             }
         }
         catch (Exception e)
         {
-            if (AeY3vW != null) AeY3vW = "!Exception " + e?.Message;
+            if (StatusText != null) StatusText = "!Exception " + e?.Message;
         }
         finally
         {

@@ -11,11 +11,11 @@ namespace PririTia.alleLix
     #nullable disable
     public partial class SearchAnalytics : ComponentBase
     {
-        protected override Task OnAfterRenderAsync(bool firstRender) => AeVGgStartBusy(firstRender);
-        private async Task AeVGgStartBusy(bool load)
+        protected override Task OnAfterRenderAsync(bool firstRender) => LoadFormAsync(firstRender);
+        private async Task LoadFormAsync(bool firstRender)
         {
-            if (!load) return;
-            using (var busyScope = new OperationScope(AeqYBz.CancellationSource))
+            if (!firstRender) return;
+            using (var busyScope = new OperationScope(popupWindow.CancellationSource))
             {
                 IsBusy = true;
                 await InvokeAsync(StateHasChanged);
@@ -23,60 +23,60 @@ namespace PririTia.alleLix
                 {
                     try
                     {
-                        await AejG7z();
+                        await LoadAccounts();
 
-                        Ae6xWj();
+                        FillCountryChoices();
 
-                        AexXk();
+                        FillAppearanceChoices();
                         if (Connector.EditedQueryArguments.Count > 0)
-                            await AeKwZ(Connector.EditedQueryArguments, busyScope.LinkedSource);
-                        else if (AeWKv.Count > 0)
+                            await ApplyParameters(Connector.EditedQueryArguments, busyScope.LinkedSource);
+                        else if (Accounts.Count > 0)
                         {
-                            Ae1kZV = AeWKv[0];
+                            _selectedAccountEntry = Accounts[0];
                             //Remove * at the start if there is one.
-                            Ae2qKy5j = Ae1kZV;
-                            if (Ae2qKy5j.StartsWith('*')) Ae2qKy5j = Ae2qKy5j.Substring(1);
-                            await Ae3xWx(busyScope.LinkedSource);
+                            selectedAccount = _selectedAccountEntry;
+                            if (selectedAccount.StartsWith('*')) selectedAccount = selectedAccount.Substring(1);
+                            await LoadWebmasterProperties(busyScope.LinkedSource);
 
-                            if (AeXJ6y.Count > 0) Ae1qqG = AeXJ6y[0];
+                            if (Sites.Count > 0) SelectedSite = Sites[0];
 
                             // Initialize to date
-                            AeXjW.Add(new Item(aeCore.AeStrings[560], aeCore.AeStrings[583]));
-                            AeXjW.Add(new Item(aeCore.AeStrings[565], aeCore.AeStrings[584]));
-                            AeQ8wB.Add(new Item(aeCore.AeStrings[560], aeCore.AeStrings[583]));
-                            AeQ8wB.Add(new Item(aeCore.AeStrings[565], aeCore.AeStrings[584]));
+                            Metrics.Add(new Item(aeCore.AeStrings[560], aeCore.AeStrings[583]));
+                            Metrics.Add(new Item(aeCore.AeStrings[565], aeCore.AeStrings[584]));
+                            SortColumns.Add(new Item(aeCore.AeStrings[560], aeCore.AeStrings[583]));
+                            SortColumns.Add(new Item(aeCore.AeStrings[565], aeCore.AeStrings[584]));
 
-                            if (AeJq8z.Count > 0)
+                            if (CountryFilterOptions.Count > 0)
                             {
-                                AeKy = AeJq8z[0]?.Key;
+                                countryFilter = CountryFilterOptions[0]?.Key;
                             }
 
-                            if (AeQXj.Count > 0)
+                            if (AppearanceFilterOptions.Count > 0)
                             {
-                                Ae8q9j = AeQXj[0]?.Key;
+                                appearanceFilter = AppearanceFilterOptions[0]?.Key;
                             }
 
-                            if (Ae6qWx.Count > 0)
+                            if (CompareCountryFilterOptions.Count > 0)
                             {
-                                AeJ1b = Ae6qWx[0]?.Key;
+                                compareCountryFilter = CompareCountryFilterOptions[0]?.Key;
                             }
 
-                            if (Aeq2qb.Count > 0)
+                            if (CompareAppearanceFilterOptions.Count > 0)
                             {
-                                AeQZ = Aeq2qb[0]?.Key;
+                                compareAppearanceFilter = CompareAppearanceFilterOptions[0]?.Key;
                             }
 
-                            AeK5xY = 0;
+                            SelectedDateTab = 0;
 
-                            AekBq = true;
-                            AeJ6xq = false;
-                            Ae6gb = aeCore.AeStrings[1509];
+                            IncludeFreshData = true;
+                            AddIncompleteColumn = false;
+                            MultiQueryType = aeCore.AeStrings[1509];
                         }
 
                     }
                     catch (Exception ex)
                     {
-                        if (AeY3vW != null) AeY3vW = "!Exception " + ex?.Message;
+                        if (StatusText != null) StatusText = "!Exception " + ex?.Message;
                     }
                 }
                 finally
@@ -91,8 +91,8 @@ namespace PririTia.alleLix
         }
 
         // The country filters' choices, and the search appearance filters' choices, from the connector.
-        private void Ae6xWj() => FillFilterChoices(Connector.CountryNames, AeJq8z, Ae6qWx);
-        private void AexXk() => FillFilterChoices(Connector.SearchAppearanceNames, AeQXj, Aeq2qb);
+        private void FillCountryChoices() => FillFilterChoices(Connector.CountryNames, CountryFilterOptions, CompareCountryFilterOptions);
+        private void FillAppearanceChoices() => FillFilterChoices(Connector.SearchAppearanceNames, AppearanceFilterOptions, CompareAppearanceFilterOptions);
 
         // A filter's choices: no filter, a value, or one of the keys (shown by their names).
         private static void FillFilterChoices(Dictionary<string, string> choices, params System.Collections.ObjectModel.ObservableCollection<Item>[] lists)
@@ -100,8 +100,8 @@ namespace PririTia.alleLix
             foreach (System.Collections.ObjectModel.ObservableCollection<Item> list in lists)
             {
                 list.Clear();
-                list.Add(new Item(AeQVBb, AeQVBb));
-                list.Add(new Item(Ae0q2xJZ, Ae0q2xJZ));
+                list.Add(new Item(noFilterChoice, noFilterChoice));
+                list.Add(new Item(valueChoice, valueChoice));
                 foreach (KeyValuePair<string, string> choice in choices) list.Add(new Item(choice.Key, choice.Value));
             }
         }

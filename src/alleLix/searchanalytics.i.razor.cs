@@ -9,7 +9,7 @@ namespace PririTia.alleLix
     public partial class SearchAnalytics
     {
         // Opens the address asked for in the browser.
-        private Task Aev6by(string url, CancellationTokenSource cts)
+        private Task OpenUrlAsync(string url, CancellationTokenSource cts)
         {
             if (!cts.IsCancellationRequested) aeCore.AeOpenBrowser(url);
             return Task.CompletedTask;
@@ -21,16 +21,16 @@ namespace PririTia.alleLix
             {
                 try
                 {
-                    using OperationScope aeSQL = new OperationScope(AeqYBz.CancellationSource);
+                    using OperationScope scope = new OperationScope(popupWindow.CancellationSource);
 
                     string request_url = args;
 
-                    await Aev6by(request_url, aeSQL.LinkedSource);
+                    await OpenUrlAsync(request_url, scope.LinkedSource);
                 }
                 catch (Exception ex)
                 {
-                    if (AeY3vW is not null)
-                        AeY3vW = "!Exception " + ex?.Message;
+                    if (StatusText is not null)
+                        StatusText = "!Exception " + ex?.Message;
                 }
             }
             finally
@@ -44,312 +44,311 @@ namespace PririTia.alleLix
             }
         }
 
-        private Task<bool> AeVYj() => BuildCommandArguments();
         private async Task<bool> BuildCommandArguments()
         {
             while (!aeCore.AirEnabled)
                 await aeCore.AeSyncContext;
 
 
-            Ae5qXj1g = new List<string>();
+            commandLines = new List<string>();
 
-            if (!string.IsNullOrEmpty(AeGwJ))
+            if (!string.IsNullOrEmpty(Notes))
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1547] + AeGwJ);
+                commandLines.Add(aeCore.AeStrings[1547] + Notes);
 
-                Ae5qXj1g.Add(aeCore.AeStrings[1548] + AeGwJ);
+                commandLines.Add(aeCore.AeStrings[1548] + Notes);
             }
             else
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1549]);
+                commandLines.Add(aeCore.AeStrings[1549]);
 
             }
 
-            if (!string.IsNullOrEmpty(AeG3qY))
+            if (!string.IsNullOrEmpty(_accountValue))
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1550]);
+                commandLines.Add(aeCore.AeStrings[1550]);
 
-                Ae5qXj1g.Add(aeCore.AeStrings[1551] + AeG3qY);
+                commandLines.Add(aeCore.AeStrings[1551] + _accountValue);
             }
-            else if (!string.IsNullOrEmpty(Ae2qKy5j))
+            else if (!string.IsNullOrEmpty(selectedAccount))
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1551] + Ae2qKy5j);
+                commandLines.Add(aeCore.AeStrings[1551] + selectedAccount);
             }
             else
             {
-                AeY3vW = aeCore.AeStrings[1497];
+                StatusText = aeCore.AeStrings[1497];
 
                 return false;
             }
 
-            if (!string.IsNullOrEmpty(Aev1b9b?.Trim()))
+            if (!string.IsNullOrEmpty(SiteValue?.Trim()))
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1552]);
+                commandLines.Add(aeCore.AeStrings[1552]);
 
-                Ae5qXj1g.Add(aeCore.AeStrings[1553] + Aev1b9b?.Trim());
+                commandLines.Add(aeCore.AeStrings[1553] + SiteValue?.Trim());
             }
-            else if (Ae1qqG is not null)
+            else if (SelectedSite is not null)
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1553] + Ae1qqG);
+                commandLines.Add(aeCore.AeStrings[1553] + SelectedSite);
             }
             else
             {
                 return false;
             }
 
-            if (Ae6gb != aeCore.AeStrings[1509])
+            if (MultiQueryType != aeCore.AeStrings[1509])
             {
-                if (Ae6gb == aeCore.AeStrings[1512]) // day
+                if (MultiQueryType == aeCore.AeStrings[1512]) // day
                 {
-                    Ae5qXj1g.Add(aeCore.AeStrings[1554]);
+                    commandLines.Add(aeCore.AeStrings[1554]);
 
-                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
+                    if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
+                        commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.AeStrings[1513]) // week
+                else if (MultiQueryType == aeCore.AeStrings[1513]) // week
                 {
-                    Ae5qXj1g.Add(aeCore.AeStrings[1556]);
+                    commandLines.Add(aeCore.AeStrings[1556]);
 
-                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
+                    if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
+                        commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.AeStrings[1514]) // month
+                else if (MultiQueryType == aeCore.AeStrings[1514]) // month
                 {
-                    Ae5qXj1g.Add(aeCore.AeStrings[1557]);
+                    commandLines.Add(aeCore.AeStrings[1557]);
 
-                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
+                    if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
+                        commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.AeStrings[1515]) // quarter
+                else if (MultiQueryType == aeCore.AeStrings[1515]) // quarter
                 {
-                    Ae5qXj1g.Add(aeCore.AeStrings[1558]);
+                    commandLines.Add(aeCore.AeStrings[1558]);
 
-                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
+                    if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
+                        commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.AeStrings[1516]) // year
+                else if (MultiQueryType == aeCore.AeStrings[1516]) // year
                 {
-                    Ae5qXj1g.Add(aeCore.AeStrings[1559]);
+                    commandLines.Add(aeCore.AeStrings[1559]);
 
-                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
+                    if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
+                        commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.AeStrings[1517]) // multiple_days
+                else if (MultiQueryType == aeCore.AeStrings[1517]) // multiple_days
                 {
-                    Ae5qXj1g.Add(aeCore.AeStrings[1560]);
+                    commandLines.Add(aeCore.AeStrings[1560]);
 
-                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
+                    if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
+                        commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.AeStrings[189]) // hour
+                else if (MultiQueryType == aeCore.AeStrings[189]) // hour
                 {
-                    Ae5qXj1g.Add(aeCore.AeStrings[1561]);
+                    commandLines.Add(aeCore.AeStrings[1561]);
 
-                    if (AeJ6qy == aeCore.AeStrings[1522]) // totals_only
-                        Ae5qXj1g.Add(aeCore.AeStrings[1555]);
+                    if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
+                        commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (Ae6gb == aeCore.AeStrings[537]) // site
-                    Ae5qXj1g.Add(aeCore.AeStrings[1562]);
-                else if (Ae6gb == aeCore.AeStrings[541]) // url
-                    Ae5qXj1g.Add(aeCore.AeStrings[1563]);
-                else if (Ae6gb == aeCore.AeStrings[1518]) // dow
-                    Ae5qXj1g.Add(aeCore.AeStrings[1564]);
-                else if (Ae6gb == aeCore.AeStrings[1519]) // prev N days
-                    Ae5qXj1g.Add(aeCore.AeStrings[1565] + Ae3bw6y);
-                else if (Ae6gb == aeCore.AeStrings[1520]) // last N days
-                    Ae5qXj1g.Add(aeCore.AeStrings[1566] + Ae3bw6y);
-                else if (Ae6gb == aeCore.AeStrings[1521]) // next N days
-                    Ae5qXj1g.Add(aeCore.AeStrings[1567] + Ae3bw6y);
+                else if (MultiQueryType == aeCore.AeStrings[537]) // site
+                    commandLines.Add(aeCore.AeStrings[1562]);
+                else if (MultiQueryType == aeCore.AeStrings[541]) // url
+                    commandLines.Add(aeCore.AeStrings[1563]);
+                else if (MultiQueryType == aeCore.AeStrings[1518]) // dow
+                    commandLines.Add(aeCore.AeStrings[1564]);
+                else if (MultiQueryType == aeCore.AeStrings[1519]) // prev N days
+                    commandLines.Add(aeCore.AeStrings[1565] + MultiQueryCount);
+                else if (MultiQueryType == aeCore.AeStrings[1520]) // last N days
+                    commandLines.Add(aeCore.AeStrings[1566] + MultiQueryCount);
+                else if (MultiQueryType == aeCore.AeStrings[1521]) // next N days
+                    commandLines.Add(aeCore.AeStrings[1567] + MultiQueryCount);
 
-                if (AexyW == aeCore.AeStrings[1523]) // all
-                    Ae5qXj1g.Add(aeCore.AeStrings[1568]);
-                else if (AexyW == aeCore.AeStrings[1524]) // asc
-                    Ae5qXj1g.Add(aeCore.AeStrings[1569]);
-                else if (AexyW == aeCore.AeStrings[1525]) // desc
-                    Ae5qXj1g.Add(aeCore.AeStrings[1570]);
+                if (MultiQueryField == aeCore.AeStrings[1523]) // all
+                    commandLines.Add(aeCore.AeStrings[1568]);
+                else if (MultiQueryField == aeCore.AeStrings[1524]) // asc
+                    commandLines.Add(aeCore.AeStrings[1569]);
+                else if (MultiQueryField == aeCore.AeStrings[1525]) // desc
+                    commandLines.Add(aeCore.AeStrings[1570]);
 
 
             }
 
-            var output = await Ae1x0z();
+            var dimensionItems = await GetDimensionItemsAsync();
 
-            foreach (var node in output)
+            foreach (var node in dimensionItems)
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1571] + node.Key);
+                commandLines.Add(aeCore.AeStrings[1571] + node.Key);
 
                 if (node.Key == aeCore.AeStrings[519])
-                    AekBq = true; // excludeTotal
+                    IncludeFreshData = true; // excludeTotal
             }
 
-            var output2 = await Ae6gJ();
+            var metricItems = await GetMetricItemsAsync();
 
-            foreach (var node in output2)
-                Ae5qXj1g.Add(aeCore.AeStrings[1572] + node.Key);
+            foreach (var node in metricItems)
+                commandLines.Add(aeCore.AeStrings[1572] + node.Key);
 
-            if (AeW2g != AeQVBb)
+            if (queryFilter != noFilterChoice)
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1573] + AeW2g);
-                Ae5qXj1g.Add(aeCore.AeStrings[1574] + AexGZ);
+                commandLines.Add(aeCore.AeStrings[1573] + queryFilter);
+                commandLines.Add(aeCore.AeStrings[1574] + queryFilterValue);
             }
 
-            if (AeQqK != AeQVBb && AeQqK != Ae0q2xJZ)
+            if (pageFilter != noFilterChoice && pageFilter != valueChoice)
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1575] + AeQqK);
-                Ae5qXj1g.Add(aeCore.AeStrings[1576] + Ae9k1xG);
+                commandLines.Add(aeCore.AeStrings[1575] + pageFilter);
+                commandLines.Add(aeCore.AeStrings[1576] + pageFilterValue);
             }
 
-            if (!string.IsNullOrEmpty(Aej7gv))
+            if (!string.IsNullOrEmpty(countryFilterValue))
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1577]);
-                Ae5qXj1g.Add(aeCore.AeStrings[1578] + Aej7gv);
+                commandLines.Add(aeCore.AeStrings[1577]);
+                commandLines.Add(aeCore.AeStrings[1578] + countryFilterValue);
             }
-            else if (AeKy != AeQVBb)
+            else if (countryFilter != noFilterChoice)
             {
                 foreach (var key in Connector.CountryNames.Keys)
                 {
-                    if (key == AeKy)
+                    if (key == countryFilter)
                     {
-                        Ae5qXj1g.Add(aeCore.AeStrings[1578] + key);
+                        commandLines.Add(aeCore.AeStrings[1578] + key);
 
                         break;
                     }
                 }
             }
 
-            if (!string.IsNullOrEmpty(Aejgb))
+            if (!string.IsNullOrEmpty(deviceFilterValue))
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1579]);
-                Ae5qXj1g.Add(aeCore.AeStrings[1580] + Aejgb);
+                commandLines.Add(aeCore.AeStrings[1579]);
+                commandLines.Add(aeCore.AeStrings[1580] + deviceFilterValue);
             }
 
-            else if (Ae4kW != AeQVBb && Ae4kW != Ae0q2xJZ)
+            else if (deviceFilter != noFilterChoice && deviceFilter != valueChoice)
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1580] + Ae4kW);
+                commandLines.Add(aeCore.AeStrings[1580] + deviceFilter);
             }
 
-            if (!string.IsNullOrEmpty(AeKKz))
+            if (!string.IsNullOrEmpty(typeFilterValue))
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1581]);
-                Ae5qXj1g.Add(aeCore.AeStrings[1582] + AeKKz);
+                commandLines.Add(aeCore.AeStrings[1581]);
+                commandLines.Add(aeCore.AeStrings[1582] + typeFilterValue);
             }
-            else if (AeQqv != AeQVBb && AeQqv != Ae0q2xJZ)
+            else if (typeFilter != noFilterChoice && typeFilter != valueChoice)
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1582] + AeQqv);
+                commandLines.Add(aeCore.AeStrings[1582] + typeFilter);
             }
 
-            if (!string.IsNullOrEmpty(AeQG9y))
+            if (!string.IsNullOrEmpty(appearanceFilterValue))
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1583]);
-                Ae5qXj1g.Add(aeCore.AeStrings[1584] + AeQG9y);
+                commandLines.Add(aeCore.AeStrings[1583]);
+                commandLines.Add(aeCore.AeStrings[1584] + appearanceFilterValue);
             }
-            else if (Ae8q9j != AeQVBb)
+            else if (appearanceFilter != noFilterChoice)
             {
                 foreach (var key in Connector.SearchAppearanceNames.Keys)
                 {
-                    if (key == Ae8q9j)
+                    if (key == appearanceFilter)
                     {
-                        Ae5qXj1g.Add(aeCore.AeStrings[1584] + key);
+                        commandLines.Add(aeCore.AeStrings[1584] + key);
 
                         break;
                     }
                 }
             }
 
-            if (Aebzb == aeCore.AeStrings[1529]) // regex
+            if (FilterComparison == aeCore.AeStrings[1529]) // regex
             {
-                if (Ae7qjg)
-                    Ae5qXj1g.Add(aeCore.AeStrings[1585]); // nat filter
+                if (filterCompareDifference)
+                    commandLines.Add(aeCore.AeStrings[1585]); // nat filter
 
-                if (Ae9kb)
-                    Ae5qXj1g.Add(aeCore.AeStrings[1586]); // anon filter
+                if (filterComparePercentChange)
+                    commandLines.Add(aeCore.AeStrings[1586]); // anon filter
 
                 bool addTotal = false;
 
-                Ae5qXj1g.Add(aeCore.AeStrings[1587] + AeYB); // dim filter
-                Ae5qXj1g.Add(aeCore.AeStrings[1588] + Ae3yy); //val filter 
+                commandLines.Add(aeCore.AeStrings[1587] + BaseFilterName); // dim filter
+                commandLines.Add(aeCore.AeStrings[1588] + ThisFilterName); //val filter 
 
-                if (Aeb5w != AeQVBb) // dom
+                if (compareQueryFilter != noFilterChoice) // dom
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.AeStrings[1589] + Aeb5w); //DIM
-                    Ae5qXj1g.Add(aeCore.AeStrings[1590] + AeX2kJ); //LOGIC 
+                    commandLines.Add(aeCore.AeStrings[1589] + compareQueryFilter); //DIM
+                    commandLines.Add(aeCore.AeStrings[1590] + compareQueryFilterValue); //LOGIC 
                 }
 
-                if (Aegz != AeQVBb && Aegz != Ae0q2xJZ) // ctry
+                if (comparePageFilter != noFilterChoice && comparePageFilter != valueChoice) // ctry
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.AeStrings[1591] + Aegz); //DIM
-                    Ae5qXj1g.Add(aeCore.AeStrings[1592] + AexGQ); //LOGIC 
+                    commandLines.Add(aeCore.AeStrings[1591] + comparePageFilter); //DIM
+                    commandLines.Add(aeCore.AeStrings[1592] + comparePageFilterValue); //LOGIC 
                 }
 
-                if (!string.IsNullOrEmpty(Ae7jvj))
+                if (!string.IsNullOrEmpty(compareCountryFilterValue))
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.AeStrings[1593]);
-                    Ae5qXj1g.Add(aeCore.AeStrings[1594] + Ae7jvj);
+                    commandLines.Add(aeCore.AeStrings[1593]);
+                    commandLines.Add(aeCore.AeStrings[1594] + compareCountryFilterValue);
                 }
-                else if (AeJ1b != AeQVBb)
+                else if (compareCountryFilter != noFilterChoice)
                 {
                     foreach (var key in Connector.CountryNames.Keys)
                     {
-                        if (key == AeJ1b)
+                        if (key == compareCountryFilter)
                         {
                             addTotal = true;
 
-                            Ae5qXj1g.Add(aeCore.AeStrings[1594] + key);
+                            commandLines.Add(aeCore.AeStrings[1594] + key);
 
                             break;
                         }
                     }
                 }
 
-                if (!string.IsNullOrEmpty(AeJVX))
+                if (!string.IsNullOrEmpty(compareDeviceFilterValue))
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.AeStrings[1595]); //page filter
-                    Ae5qXj1g.Add(aeCore.AeStrings[1596] + AeJVX); //operator
+                    commandLines.Add(aeCore.AeStrings[1595]); //page filter
+                    commandLines.Add(aeCore.AeStrings[1596] + compareDeviceFilterValue); //operator
                 }
-                else if (Ae4jy != AeQVBb && Ae4jy != Ae0q2xJZ)
+                else if (compareDeviceFilter != noFilterChoice && compareDeviceFilter != valueChoice)
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.AeStrings[1596] + Ae4jy); //operator
+                    commandLines.Add(aeCore.AeStrings[1596] + compareDeviceFilter); //operator
                 }
 
-                if (!string.IsNullOrEmpty(Ae7xGj))
+                if (!string.IsNullOrEmpty(compareTypeFilterValue))
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.AeStrings[1597]); //q filter
-                    Ae5qXj1g.Add(aeCore.AeStrings[1598] + Ae7xGj); //operator
+                    commandLines.Add(aeCore.AeStrings[1597]); //q filter
+                    commandLines.Add(aeCore.AeStrings[1598] + compareTypeFilterValue); //operator
                 }
-                else if (Ae9gQ != AeQVBb && Ae9gQ != Ae0q2xJZ)
+                else if (compareTypeFilter != noFilterChoice && compareTypeFilter != valueChoice)
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.AeStrings[1598] + Ae9gQ); //operator
+                    commandLines.Add(aeCore.AeStrings[1598] + compareTypeFilter); //operator
                 }
 
-                if (!string.IsNullOrEmpty(Ae3q2bQ))
+                if (!string.IsNullOrEmpty(compareAppearanceFilterValue))
                 {
                     addTotal = true;
 
-                    Ae5qXj1g.Add(aeCore.AeStrings[1599]); //searchAppearance filter
-                    Ae5qXj1g.Add(aeCore.AeStrings[1600] + Ae3q2bQ); //operator
+                    commandLines.Add(aeCore.AeStrings[1599]); //searchAppearance filter
+                    commandLines.Add(aeCore.AeStrings[1600] + compareAppearanceFilterValue); //operator
                 }
-                else if (AeQZ != AeQVBb)
+                else if (compareAppearanceFilter != noFilterChoice)
                 {
                     foreach (var key in Connector.SearchAppearanceNames.Keys)
                     {
-                        if (key == AeQZ)
+                        if (key == compareAppearanceFilter)
                         {
                             addTotal = true;
 
-                            Ae5qXj1g.Add(aeCore.AeStrings[1600] + key);
+                            commandLines.Add(aeCore.AeStrings[1600] + key);
 
                             break;
                         }
@@ -358,130 +357,130 @@ namespace PririTia.alleLix
 
                 if (addTotal)
                 {
-                    Ae5qXj1g.Add(aeCore.AeStrings[1601]); //TOTAL
+                    commandLines.Add(aeCore.AeStrings[1601]); //TOTAL
                 }
             }
 
-            if (AekBq)
-                Ae5qXj1g.Add(aeCore.AeStrings[1602]);
+            if (IncludeFreshData)
+                commandLines.Add(aeCore.AeStrings[1602]);
 
-            if (AeJ6xq)
-                Ae5qXj1g.Add(aeCore.AeStrings[1603]); //aggregationType
+            if (AddIncompleteColumn)
+                commandLines.Add(aeCore.AeStrings[1603]); //aggregationType
 
-            if (AeK5xY == 0)
+            if (SelectedDateTab == 0)
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1604] + Ae0qQJ); // min imp 
+                commandLines.Add(aeCore.AeStrings[1604] + datePreset); // min imp 
             }
             else
             {
-                if (Aejz4b) // custom time span
+                if (UseStartDate) // custom time span
                 {
-                    if (AeyKk == aeCore.AeStrings[99]) // day 
-                        Ae5qXj1g.Add(aeCore.AeStrings[1605] + Aej6jz.ToString("yyyy-MM-dd"));
-                    else if (AeyKk == aeCore.AeStrings[100]) // time 
-                        Ae5qXj1g.Add(aeCore.AeStrings[1606] + Ae1w7b.Replace(aeCore.AeStrings[1533], aeCore.AeStrings[116]));
-                    else if (AeyKk == aeCore.AeStrings[101]) // name 
-                        Ae5qXj1g.Add(aeCore.AeStrings[1607] + AejV2q);
+                    if (startDateMode == aeCore.AeStrings[99]) // day 
+                        commandLines.Add(aeCore.AeStrings[1605] + startDate.ToString("yyyy-MM-dd"));
+                    else if (startDateMode == aeCore.AeStrings[100]) // time 
+                        commandLines.Add(aeCore.AeStrings[1606] + startPeriod.Replace(aeCore.AeStrings[1533], aeCore.AeStrings[116]));
+                    else if (startDateMode == aeCore.AeStrings[101]) // name 
+                        commandLines.Add(aeCore.AeStrings[1607] + startValue);
                 }
 
-                if (Ae1qj2w) // CompareWithPreviousTimePeriod
+                if (useDuration) // CompareWithPreviousTimePeriod
                 {
-                    Ae5qXj1g.Add(aeCore.AeStrings[1608] + AeQ3b2z);
-                    Ae5qXj1g.Add(aeCore.AeStrings[1609] + AeBb);
+                    commandLines.Add(aeCore.AeStrings[1608] + durationCount);
+                    commandLines.Add(aeCore.AeStrings[1609] + durationUnit);
                 }
 
-                if (Ae1j3bb) // SetResultCustomTimeSpan
+                if (useEndDate) // SetResultCustomTimeSpan
                 {
-                    if (Ae1wg9x == aeCore.AeStrings[117]) // day 
-                        Ae5qXj1g.Add(aeCore.AeStrings[1610] + Ae4jWG.ToString("yyyy-MM-dd"));
-                    else if (Ae1wg9x == aeCore.AeStrings[118]) // time 
-                        Ae5qXj1g.Add(aeCore.AeStrings[1611] + Aeq5xq.Replace(aeCore.AeStrings[1533], aeCore.AeStrings[116]));
-                    else if (Ae1wg9x == aeCore.AeStrings[119]) // name 
-                        Ae5qXj1g.Add(aeCore.AeStrings[1612] + Ae8xK0q);
-                }
-            }
-
-            if (Ae6gb == aeCore.AeStrings[1509]) //if not multiplescenariosprev
-            {
-                if (Ae1b1yX != aeCore.AeStrings[1523]) //major and minor
-                {
-                    if (Ae1b1yX == aeCore.AeStrings[1534]) //major only
-                    {
-                        Ae5qXj1g.Add(aeCore.AeStrings[1613]);
-                    }
-                    else if (Ae1b1yX == aeCore.AeStrings[1535]) //minor only
-                    {
-                        Ae5qXj1g.Add(aeCore.AeStrings[1614]);
-                    }
-                    else if (Ae1b1yX == aeCore.AeStrings[1536]) //custom
-                    {
-                        Ae5qXj1g.Add(aeCore.AeStrings[1615]);
-                    }
-                    else if (Ae1b1yX == aeCore.AeStrings[1537]) //manual 
-                    {
-                        Ae5qXj1g.Add(aeCore.AeStrings[1616]);
-
-                        if (AeX9x2w == aeCore.AeStrings[274]) // day
-                            Ae5qXj1g.Add(aeCore.AeStrings[1617] + Ae3v2j.ToString("yyyy-MM-dd"));
-                        else if (AeX9x2w == aeCore.AeStrings[83]) // name
-                            Ae5qXj1g.Add(aeCore.AeStrings[1618] + AeYv);
-
-                        if (Ae5k4xx == aeCore.AeStrings[274]) // day 
-                            Ae5qXj1g.Add(aeCore.AeStrings[1619] + AeGG.ToString("yyyy-MM-dd"));
-                        else if (Ae5k4xx == aeCore.AeStrings[83]) // name
-                            Ae5qXj1g.Add(aeCore.AeStrings[1620] + Aeq6jQ);
-                    }
-
-                    if (AeQV8x) //include multiple
-                        Ae5qXj1g.Add(aeCore.AeStrings[1621]);
-
-                    if (Ae6bV) //MaxProp
-                        Ae5qXj1g.Add(aeCore.AeStrings[1622]);
-
+                    if (endDateMode == aeCore.AeStrings[117]) // day 
+                        commandLines.Add(aeCore.AeStrings[1610] + endDate.ToString("yyyy-MM-dd"));
+                    else if (endDateMode == aeCore.AeStrings[118]) // time 
+                        commandLines.Add(aeCore.AeStrings[1611] + endPeriod.Replace(aeCore.AeStrings[1533], aeCore.AeStrings[116]));
+                    else if (endDateMode == aeCore.AeStrings[119]) // name 
+                        commandLines.Add(aeCore.AeStrings[1612] + endValue);
                 }
             }
 
-            if (!string.IsNullOrEmpty(AekkQ)) //user ID
-                Ae5qXj1g.Add(aeCore.AeStrings[1623] + AekkQ);
-
-            var output3 = await Ae9qWW();
-
-            foreach (var node in output3)
-                Ae5qXj1g.Add(aeCore.AeStrings[1624] + node);
-
-            if (Aebyk == aeCore.AeStrings[1542]) // csv
+            if (MultiQueryType == aeCore.AeStrings[1509]) //if not multiplescenariosprev
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1625]);
+                if (DateComparison != aeCore.AeStrings[1523]) //major and minor
+                {
+                    if (DateComparison == aeCore.AeStrings[1534]) //major only
+                    {
+                        commandLines.Add(aeCore.AeStrings[1613]);
+                    }
+                    else if (DateComparison == aeCore.AeStrings[1535]) //minor only
+                    {
+                        commandLines.Add(aeCore.AeStrings[1614]);
+                    }
+                    else if (DateComparison == aeCore.AeStrings[1536]) //custom
+                    {
+                        commandLines.Add(aeCore.AeStrings[1615]);
+                    }
+                    else if (DateComparison == aeCore.AeStrings[1537]) //manual 
+                    {
+                        commandLines.Add(aeCore.AeStrings[1616]);
+
+                        if (compareStartMode == aeCore.AeStrings[274]) // day
+                            commandLines.Add(aeCore.AeStrings[1617] + compareStartDate.ToString("yyyy-MM-dd"));
+                        else if (compareStartMode == aeCore.AeStrings[83]) // name
+                            commandLines.Add(aeCore.AeStrings[1618] + compareStartValue);
+
+                        if (compareEndMode == aeCore.AeStrings[274]) // day 
+                            commandLines.Add(aeCore.AeStrings[1619] + compareEndDate.ToString("yyyy-MM-dd"));
+                        else if (compareEndMode == aeCore.AeStrings[83]) // name
+                            commandLines.Add(aeCore.AeStrings[1620] + compareEndValue);
+                    }
+
+                    if (dateCompareDifference) //include multiple
+                        commandLines.Add(aeCore.AeStrings[1621]);
+
+                    if (dateComparePercentChange) //MaxProp
+                        commandLines.Add(aeCore.AeStrings[1622]);
+
+                }
+            }
+
+            if (!string.IsNullOrEmpty(maxRows)) //user ID
+                commandLines.Add(aeCore.AeStrings[1623] + maxRows);
+
+            var sortRuleItems = await GetSortRulesAsync();
+
+            foreach (var node in sortRuleItems)
+                commandLines.Add(aeCore.AeStrings[1624] + node);
+
+            if (DateOutput == aeCore.AeStrings[1542]) // csv
+            {
+                commandLines.Add(aeCore.AeStrings[1625]);
             }
             else
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1355] + AevVZ);
+                commandLines.Add(aeCore.AeStrings[1355] + dateTextFormat);
             }
 
 
-            if (Ae2yK3v == aeCore.AeStrings[270]) // overwrite file
+            if (HourOutput == aeCore.AeStrings[270]) // overwrite file
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1626]);
-                Ae5qXj1g.Add(aeCore.AeStrings[1627] + AeXkX);
-                Ae5qXj1g.Add(aeCore.AeStrings[1628] + AevvJ);
+                commandLines.Add(aeCore.AeStrings[1626]);
+                commandLines.Add(aeCore.AeStrings[1627] + hourDateFormat);
+                commandLines.Add(aeCore.AeStrings[1628] + hourTextFormat);
             }
 
-            if (Ae9x3wV == aeCore.AeStrings[274]) // open file when complete
+            if (DateRangeOutput == aeCore.AeStrings[274]) // open file when complete
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1629]);
+                commandLines.Add(aeCore.AeStrings[1629]);
             }
 
-            if (Ae3bzY == aeCore.AeStrings[1544]) // header 
+            if (MultiQueryHeaders == aeCore.AeStrings[1544]) // header 
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1630]);
+                commandLines.Add(aeCore.AeStrings[1630]);
             }
 
-            if (Ae9xWb == aeCore.AeStrings[482]) // CSV + Raw Data
+            if (FieldNames == aeCore.AeStrings[482]) // CSV + Raw Data
             {
-                Ae5qXj1g.Add(aeCore.AeStrings[1631]);
+                commandLines.Add(aeCore.AeStrings[1631]);
             }
 
-            Ae5qXj1g.Add(aeCore.AeStrings[1632]);
+            commandLines.Add(aeCore.AeStrings[1632]);
 
             return true;
         }

@@ -24,68 +24,68 @@ namespace PririTia.alleLix;
 public partial class SearchAnalytics : ComponentBase
 {
     // Signs in at Google in the browser (for the account given, or a new one) and waits for the reference name: the tokens, or the error under g[391].
-    private async Task<Dictionary<string, string>> Ae5x9v7b(string account, string hint, CancellationTokenSource cts)
+    private async Task<Dictionary<string, string>> LoginAsync(string account, string hint, CancellationTokenSource cts)
     {
-        AeJbq = new Dictionary<string, string>();
-        if (cts is null || cts.IsCancellationRequested) return AeJbq;
+        LoginResult = new Dictionary<string, string>();
+        if (cts is null || cts.IsCancellationRequested) return LoginResult;
         Dictionary<string, string> job = GoogleAccounts.CreateAuthorizationRequest();
         if (account is not null && account.StartsWith('*')) account = account.Substring(1);
         if (!string.IsNullOrEmpty(hint)) job[aeCore.AeStrings[390]] = job[aeCore.AeStrings[390]] + aeCore.AeStrings[1504] + aeCore.UrlEncode(hint, GoogleAccounts.UrlSafe);
         try
         {
-            Ae8xv1v = true;
-            await PromptForValueAsync(job, account, hint, cts);
+            isLoggingIn = true;
+            await WaitForLoginAsync(job, account, hint, cts);
         }
         catch (Exception e)
         {
-            AeJbq[aeCore.AeStrings[391]] = "!Exception " + e?.Message;
+            LoginResult[aeCore.AeStrings[391]] = "!Exception " + e?.Message;
         }
-        Ae8xv1v = false;
-        return AeJbq;
+        isLoggingIn = false;
+        return LoginResult;
     }
 
-    public async Task PromptForValueAsync(Dictionary<string, string> job, string value, string suggestion, CancellationTokenSource cts)
+    public async Task WaitForLoginAsync(Dictionary<string, string> job, string account, string email, CancellationTokenSource cts)
     {
         if (cts is null || cts.IsCancellationRequested) return;
-        string title = job[aeCore.AeStrings[390]];
-        Aeb = aeCore.AeStrings[1502];
-        AeBX = true;
-        Ae3b1jW = title.ToString();
-        AeY = aeCore.AeStrings[1288];
-        Aeb2k = false;
-        if (!string.IsNullOrEmpty(value)) Aew6k = value; else Aew6k = null;
-        aeCore.AeOpenBrowser(title.ToString());
+        string url = job[aeCore.AeStrings[390]];
+        loginUrlBackground = aeCore.AeStrings[1502];
+        loginUrlEnabled = true;
+        loginUrl = url.ToString();
+        referenceNameBackground = aeCore.AeStrings[1288];
+        referenceNameEnabled = false;
+        if (!string.IsNullOrEmpty(account)) referenceName = account; else referenceName = null;
+        aeCore.AeOpenBrowser(url.ToString());
         await InvokeAsync(StateHasChanged);
-        AeJbq = await GoogleAccounts.CompleteAuthorization(job, cts);
-        if (AeJbq.ContainsKey(aeCore.AeStrings[391])) return;
-        Aeb = aeCore.AeStrings[1288];
-        AeBX = false;
-        Ae3b1jW = aeCore.AeStrings[1506];
-        AeY = aeCore.AeStrings[1502];
-        Aeb2k = true;
-        if (!string.IsNullOrEmpty(value))
+        LoginResult = await GoogleAccounts.CompleteAuthorization(job, cts);
+        if (LoginResult.ContainsKey(aeCore.AeStrings[391])) return;
+        loginUrlBackground = aeCore.AeStrings[1288];
+        loginUrlEnabled = false;
+        loginUrl = aeCore.AeStrings[1506];
+        referenceNameBackground = aeCore.AeStrings[1502];
+        referenceNameEnabled = true;
+        if (!string.IsNullOrEmpty(account))
         {
-            if (AeJbq.ContainsKey(aeCore.AeStrings[413])) AeJbq[aeCore.AeStrings[413]] = value; else AeJbq.Add(aeCore.AeStrings[413], value);
-            if (!string.IsNullOrEmpty(suggestion))
+            if (LoginResult.ContainsKey(aeCore.AeStrings[413])) LoginResult[aeCore.AeStrings[413]] = account; else LoginResult.Add(aeCore.AeStrings[413], account);
+            if (!string.IsNullOrEmpty(email))
             {
-                if (AeJbq.ContainsKey(aeCore.AeStrings[8])) AeJbq[aeCore.AeStrings[8]] = suggestion; else AeJbq.Add(aeCore.AeStrings[8], suggestion);
+                if (LoginResult.ContainsKey(aeCore.AeStrings[8])) LoginResult[aeCore.AeStrings[8]] = email; else LoginResult.Add(aeCore.AeStrings[8], email);
             }
             return;
         }
-        if (string.IsNullOrEmpty(suggestion)) suggestion = await GoogleAccounts.GetAccountEmail(AeJbq, cts);
-        if (!string.IsNullOrEmpty(suggestion))
+        if (string.IsNullOrEmpty(email)) email = await GoogleAccounts.GetAccountEmail(LoginResult, cts);
+        if (!string.IsNullOrEmpty(email))
         {
-            if (AeJbq.ContainsKey(aeCore.AeStrings[8])) AeJbq[aeCore.AeStrings[8]] = suggestion; else AeJbq.Add(aeCore.AeStrings[8], suggestion);
-            Aew6k = suggestion;
+            if (LoginResult.ContainsKey(aeCore.AeStrings[8])) LoginResult[aeCore.AeStrings[8]] = email; else LoginResult.Add(aeCore.AeStrings[8], email);
+            referenceName = email;
         }
-        if (string.IsNullOrEmpty(Aew6k)) Aew6k = aeCore.AeStrings[53];
+        if (string.IsNullOrEmpty(referenceName)) referenceName = aeCore.AeStrings[53];
         try
         {
-            if (AeJzK is not null && AeJzK.CurrentCount == 1) AeJzK = new SemaphoreSlim(0, 1);
+            if (loginSignal is not null && loginSignal.CurrentCount == 1) loginSignal = new SemaphoreSlim(0, 1);
             if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
             IsBusy = false;
             StateHasChanged();
-            if (AeJzK is not null) await AeJzK.WaitAsync(cts.Token);
+            if (loginSignal is not null) await loginSignal.WaitAsync(cts.Token);
         }
         catch { }
         finally
@@ -95,69 +95,63 @@ public partial class SearchAnalytics : ComponentBase
         }
         if (cts is null || cts.IsCancellationRequested)
         {
-            if (AeJbq.ContainsKey(aeCore.AeStrings[391])) AeJbq[aeCore.AeStrings[391]] = aeCore.AeStrings[0]; else AeJbq.Add(aeCore.AeStrings[391], aeCore.AeStrings[0]);
+            if (LoginResult.ContainsKey(aeCore.AeStrings[391])) LoginResult[aeCore.AeStrings[391]] = aeCore.AeStrings[0]; else LoginResult.Add(aeCore.AeStrings[391], aeCore.AeStrings[0]);
         }
-        else if (!AeJbq.ContainsKey(aeCore.AeStrings[391]))
+        else if (!LoginResult.ContainsKey(aeCore.AeStrings[391]))
         {
-            value = Aew6k?.Trim();
-            if (string.IsNullOrWhiteSpace(value)) value = aeCore.AeStrings[53];
-            if (AeJbq.ContainsKey(aeCore.AeStrings[413])) AeJbq[aeCore.AeStrings[413]] = value; else AeJbq.Add(aeCore.AeStrings[413], value);
+            account = referenceName?.Trim();
+            if (string.IsNullOrWhiteSpace(account)) account = aeCore.AeStrings[53];
+            if (LoginResult.ContainsKey(aeCore.AeStrings[413])) LoginResult[aeCore.AeStrings[413]] = account; else LoginResult.Add(aeCore.AeStrings[413], account);
         }
     }
 
-    private Task<List<Item>> Ae6gJ() => GetDataSourceItemsAsync();
-    private Task<List<Item>> GetSourceItems() => GetDataSourceItemsAsync();
-    private Task<List<Item>> getDbContextSaved() => GetDataSourceItemsAsync();
-    public async Task<List<Item>> GetDataSourceItemsAsync()
+    public async Task<List<Item>> GetMetricItemsAsync()
     {
         if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
-        List<Item> items = AeXjW.ToList();
-        if (Ae7j6vv is not null)
+        List<Item> items = Metrics.ToList();
+        if (metricListBox is not null)
         {
-            var dataList = Ae7j6vv.GetDataList();
+            var dataList = metricListBox.GetDataList();
             if (dataList is null) items = [];
             else items = dataList.ToList();
         }
         return items;
     }
 
-    private Task<List<string>> Ae9qWW() => GetValueItemsAsync();
-    public async Task<List<string>> GetValueItemsAsync()
+    public async Task<List<string>> GetSortRulesAsync()
     {
         if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
-        List<string> items = Ae4vXx.ToList();
-        if (Ae3k3kk is not null)
+        List<string> items = SortRules.ToList();
+        if (sortRuleListBox is not null)
         {
-            var dataList = Ae3k3kk.GetDataList();
+            var dataList = sortRuleListBox.GetDataList();
             if (dataList is null) items = [];
             else items = dataList.ToList();
         }
         return items;
     }
 
-    private Task AccountLoginClick(object tag) => OnDialogButtonClick(tag);
     public async Task OnDialogButtonClick(object tag)
     {
-        AeY3vW = description;
+        StatusText = description;
         if (tag.Equals(aeCore.AeStrings[1507]))
         {
-            if (AeJbq.ContainsKey(aeCore.AeStrings[391])) AeJbq[aeCore.AeStrings[391]] = aeCore.AeStrings[0]; else AeJbq.Add(aeCore.AeStrings[391], aeCore.AeStrings[0]);
-            if (AeQ8qGJ is not null && !AeQ8qGJ.IsCancellationRequested) AeQ8qGJ.Cancel();
+            if (LoginResult.ContainsKey(aeCore.AeStrings[391])) LoginResult[aeCore.AeStrings[391]] = aeCore.AeStrings[0]; else LoginResult.Add(aeCore.AeStrings[391], aeCore.AeStrings[0]);
+            if (actionCts is not null && !actionCts.IsCancellationRequested) actionCts.Cancel();
         }
         if (IsBusy) return;
-        if (tag.Equals(aeCore.AeStrings[1508])) if (!string.IsNullOrEmpty(Aew6k))
+        if (tag.Equals(aeCore.AeStrings[1508])) if (!string.IsNullOrEmpty(referenceName))
             {
-                if (AeJbq.ContainsKey(aeCore.AeStrings[413])) AeJbq[aeCore.AeStrings[413]] = Aew6k; else AeJbq.Add(aeCore.AeStrings[413], Aew6k);
-                if (AeJzK is not null && AeJzK.CurrentCount == 0) AeJzK.Release();
-                Ae8xv1v = false;
+                if (LoginResult.ContainsKey(aeCore.AeStrings[413])) LoginResult[aeCore.AeStrings[413]] = referenceName; else LoginResult.Add(aeCore.AeStrings[413], referenceName);
+                if (loginSignal is not null && loginSignal.CurrentCount == 0) loginSignal.Release();
+                isLoggingIn = false;
             }
         if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
         IsBusy = false;
         StateHasChanged();
     }
 
-    private Task OnMetricClosed(Syncfusion.Blazor.DropDowns.ClosedEventArgs args) => OnDataSourceClosed(args);
-    public async Task OnDataSourceClosed(Syncfusion.Blazor.DropDowns.ClosedEventArgs? args)
+    public async Task OnMetricClosed(Syncfusion.Blazor.DropDowns.ClosedEventArgs? args)
     {
         IsBusy = true;
         await InvokeAsync(StateHasChanged);
@@ -165,39 +159,39 @@ public partial class SearchAnalytics : ComponentBase
         if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
         try
         {
-            var dataSourceItem = Ae9q5q;
-            if (dataSourceItem is not null)
+            var metric = selectedMetric;
+            if (metric is not null)
             {
-                var items = await GetDataSourceItemsAsync();
-                var run = false;
+                var items = await GetMetricItemsAsync();
+                var found = false;
                 foreach (var item in items)
                 {
-                    if (item.Key == dataSourceItem.Key)
+                    if (item.Key == metric.Key)
                     {
-                        run = true;
+                        found = true;
                         break;
                     }
                 }
-                if (!run)
+                if (!found)
                 {
-                    await Ae7j6vv.AddItemsAsync(new[] { dataSourceItem });
-                    var array = await GetDataSourceItemsAsync();
-                    if (array is not null)
+                    await metricListBox.AddItemsAsync(new[] { metric });
+                    var refreshed = await GetMetricItemsAsync();
+                    if (refreshed is not null)
                     {
-                        AeXjW.Clear();
-                        foreach (var item in array)
+                        Metrics.Clear();
+                        foreach (var item in refreshed)
                         {
-                            AeXjW.Add(item);
+                            Metrics.Add(item);
                         }
                     }
                 }
-                await AeXW0k();
-                if (Ae0qkW is not null) await Ae0qkW.ClearAsync();
+                await RebuildSortColumns();
+                if (metricDropDown is not null) await metricDropDown.ClearAsync();
             }
         }
         catch (Exception e)
         {
-            if (AeY3vW is not null) AeY3vW = $"!Exception {e?.Message}";
+            if (StatusText is not null) StatusText = $"!Exception {e?.Message}";
         }
         finally
         {

@@ -46,13 +46,13 @@ namespace PririTia.alleLix
 
             builder.OpenElement(1222, "div");
             builder.AddAttribute(1223, "class", "aewiz-footer");
-            AddButton(builder, 1224, "btn btn-secondary", null, () => ButtonClick("Help"), "Help");
+            AddButton(builder, 1224, "btn btn-secondary", null, () => HandleAction("Help"), "Help");
             AddTextBox(builder, 1229, Notes, value => Notes = value, () => Notes, placeholder: "notes");
             builder.AddMarkupContent(1235, "<div style>* required</div>");
-            if (!IsLoggingIn)
+            if (!isLoggingIn)
             {
-                AddButton(builder, 1236, "btn btn-success", null, () => ButtonClick("OK"), "OK");
-                AddButton(builder, 1241, "btn btn-secondary", null, () => ButtonClick("Cancel"), "Cancel");
+                AddButton(builder, 1236, "btn btn-success", null, () => HandleAction("OK"), "OK");
+                AddButton(builder, 1241, "btn btn-secondary", null, () => HandleAction("Cancel"), "Cancel");
             }
             builder.CloseElement();
 
@@ -61,7 +61,7 @@ namespace PririTia.alleLix
 
         private void RenderAccordionItems(RenderTreeBuilder builder)
         {
-            if (IsLoggingIn)
+            if (isLoggingIn)
             {
                 AddAccordionItem(builder, 18, "Google Account Login", RenderAccountLogin, true);
             }
@@ -83,27 +83,27 @@ namespace PririTia.alleLix
             OpenGrid(builder, 23, "ae-grid0", "grid-template-rows:auto auto auto auto 1fr;");
             builder.AddMarkupContent(26, "<div style=\"grid-row:1;\">A browser window should open automatically for you to log in. After login, you can change the reference name.</div>");
 
-            OpenFieldset(builder, 27, "grid-row:2;grid-column:1;background-color:" + LoginUrlBackground, "<legend>1. Opening a Browser Window</legend>");
+            OpenFieldset(builder, 27, "grid-row:2;grid-column:1;background-color:" + loginUrlBackground, "<legend>1. Opening a Browser Window</legend>");
             OpenGrid(builder, 30, "ae-grid", "grid-template-rows:auto auto;");
             builder.AddMarkupContent(33, "<div style=\"grid-row:1;\">WAITING for you to login. If a browser window does not appear, open one to this URL:</div>");
             OpenCell(builder, 34, "grid-row:2;");
-            AddTextBox(builder, 36, LoginUrl, value => LoginUrl = value, () => LoginUrl, enabled: LoginUrlEnabled);
+            AddTextBox(builder, 36, loginUrl, value => loginUrl = value, () => loginUrl, enabled: loginUrlEnabled);
             builder.CloseElement();
             builder.CloseElement();
             builder.CloseElement();
 
-            OpenFieldset(builder, 42, "grid-row:3;grid-column:1;background-color:" + ReferenceNameBackground, "<legend>2. Assigning a Reference Name</legend>");
+            OpenFieldset(builder, 42, "grid-row:3;grid-column:1;background-color:" + referenceNameBackground, "<legend>2. Assigning a Reference Name</legend>");
             OpenGrid(builder, 45, "ae-grid", "grid-template-columns:auto 1fr; grid-template-rows:auto auto;");
             builder.AddMarkupContent(48, "<div style=\"grid-row:1;grid-column:1 / span 2;\">For privacy reasons, you can change the way you refer to this account by assigning a 'reference name'. The reference name will be visible in query wizards and saved queries in the workbook. You can use a descriptive name such as 'Acme Company'.</div>");
             builder.AddMarkupContent(49, "<div style=\"grid-row:2;grid-column:1;\">Reference name:</div>");
             OpenCell(builder, 50, "grid-row:2;grid-column:2;");
-            AddTextBox(builder, 52, ReferenceName, value => ReferenceName = value, () => ReferenceName, enabled: ReferenceNameEnabled);
+            AddTextBox(builder, 52, referenceName, value => referenceName = value, () => referenceName, enabled: referenceNameEnabled);
             builder.CloseElement();
-            AddButton(builder, 58, "btn btn-secondary ae-green", "grid-column:3; grid-row:2;", () => AccountLoginClick("AccountLogin_LoginOK"), "OK");
+            AddButton(builder, 58, "btn btn-secondary ae-green", "grid-column:3; grid-row:2;", () => OnDialogButtonClick("AccountLogin_LoginOK"), "OK");
             builder.CloseElement();
             builder.CloseElement();
 
-            AddButton(builder, 64, "btn btn-secondary ae-red", "grid-row:4;grid-column:1;justify-self:start;", () => AccountLoginClick("AccountLogin_LoginCancel"), "Cancel Login");
+            AddButton(builder, 64, "btn btn-secondary ae-red", "grid-row:4;grid-column:1;justify-self:start;", () => OnDialogButtonClick("AccountLogin_LoginCancel"), "Cancel Login");
             builder.CloseElement();
         }
 
@@ -114,7 +114,7 @@ namespace PririTia.alleLix
             OpenFieldset(builder, 77, "grid-row:1;background-color:whitesmoke;", "<legend><b>Login Account</b></legend>");
             OpenGrid(builder, 80, "ae-grid", "grid-template-columns:auto auto 1fr auto auto;");
             OpenGrid(builder, 83, "ae-grid0", "grid-column:1/span 5;grid-template-columns:auto 1fr;");
-            AddButton(builder, 86, "ae-button-googlelogin", "grid-row:1;grid-column:1;", () => ButtonClick("Accounts_AddAccount"), title: "add");
+            AddButton(builder, 86, "ae-button-googlelogin", "grid-row:1;grid-column:1;", () => HandleAction("Accounts_AddAccount"), title: "add");
             builder.AddMarkupContent(92, "<div style=\"grid-column:2;align-self:center;\">to add an account</div>");
             builder.CloseElement();
 
@@ -125,9 +125,9 @@ namespace PririTia.alleLix
             builder.AddComponentParameter(99, "AllowFiltering", true);
             builder.AddComponentParameter(100, "FilterType", Syncfusion.Blazor.DropDowns.FilterType.Contains);
             builder.AddComponentParameter(101, "PopupHeight", "250px");
-            builder.AddComponentParameter(102, "Value", SelectedAccount);
-            builder.AddComponentParameter(103, "ValueChanged", EventCallback.Factory.Create<string>(this, value => SelectedAccount = value));
-            builder.AddComponentParameter(104, "ValueExpression", (Expression<Func<string>>)(() => SelectedAccount));
+            builder.AddComponentParameter(102, "Value", selectedAccount);
+            builder.AddComponentParameter(103, "ValueChanged", EventCallback.Factory.Create<string>(this, value => selectedAccount = value));
+            builder.AddComponentParameter(104, "ValueExpression", (Expression<Func<string>>)(() => selectedAccount));
             builder.AddAttribute(105, "ChildContent", (RenderFragment)(content =>
             {
                 content.OpenComponent<DropDownListEvents<string, string>>(106);
@@ -136,8 +136,8 @@ namespace PririTia.alleLix
             }));
             builder.CloseComponent();
             builder.CloseElement();
-            AddButton(builder, 109, "ae-button-delete", "grid-row:2;grid-column:5;align-self: center;", () => ButtonClick("Accounts_DeleteAccount"), title: "delete");
-            AddButton(builder, 115, "ae-button-refresh", "grid-row:2;grid-column:6;align-self: center;", () => ButtonClick("Accounts_RefreshAccount"), title: "refresh");
+            AddButton(builder, 109, "ae-button-delete", "grid-row:2;grid-column:5;align-self: center;", () => HandleAction("Accounts_DeleteAccount"), title: "delete");
+            AddButton(builder, 115, "ae-button-refresh", "grid-row:2;grid-column:6;align-self: center;", () => HandleAction("Accounts_RefreshAccount"), title: "refresh");
 
             builder.AddMarkupContent(121, "<div style=\"grid-row:3;grid-column:2;align-self:center;\">or value</div>");
             OpenCell(builder, 122, "grid-row:3;grid-column:3/span 4;");
@@ -203,23 +203,23 @@ namespace PririTia.alleLix
             builder.CloseElement();
 
             OpenCell(builder, 208, "grid-row:2; grid-column:1/span 3;");
-            AddFieldPicker(builder, 210, AvailableDimensions, "add dimension", OnDimensionSelect, OnDimensionClosed, dropDown => DimensionDropDown = dropDown);
+            AddFieldPicker(builder, 210, AvailableDimensions, "add dimension", OnDimensionSelect, OnDimensionClosed, dropDown => dimensionDropDown = dropDown);
             builder.CloseElement();
             builder.AddMarkupContent(226, "<div style=\"grid-row:3;grid-column:1;\"><b>Dimensions</b></div>");
             builder.AddMarkupContent(227, "<div style=\"grid-row:3;grid-column:2;justify-self:end; color:forestgreen;\">drag and drop to reorder</div>");
             AddButton(builder, 228, "ae-button-delete", "grid-row:3;grid-column:3; align-self: center;", () => FieldsClick("FieldsDimensions_Delete"), title: "delete");
             OpenCell(builder, 234, "grid-row:4;grid-column:1/span 3");
-            AddListBox(builder, 236, Dimensions, "200px", SelectedDimensions, value => SelectedDimensions = value, () => SelectedDimensions, true, listBox => DimensionListBox = listBox);
+            AddListBox(builder, 236, Dimensions, "200px", SelectedDimensions, value => SelectedDimensions = value, () => SelectedDimensions, true, listBox => dimensionListBox = listBox);
             builder.CloseElement();
 
             OpenCell(builder, 252, "grid-row:2;grid-column:4/span 3;");
-            AddFieldPicker(builder, 254, AvailableMetrics, "add metric", OnMetricSelect, OnMetricClosed, dropDown => MetricDropDown = dropDown);
+            AddFieldPicker(builder, 254, AvailableMetrics, "add metric", OnMetricSelect, OnMetricClosed, dropDown => metricDropDown = dropDown);
             builder.CloseElement();
             builder.AddMarkupContent(270, "<div style=\"grid-row:3;grid-column:4;\"><b>Metrics *</b></div>");
             builder.AddMarkupContent(271, "<div style=\"grid-row:3;grid-column:5;justify-self:end; color:forestgreen;\">drag and drop to reorder</div>");
             AddButton(builder, 272, "ae-button-delete", "grid-row:3;grid-column:6; align-self: center;", () => FieldsClick("FieldsMetrics_Delete"), title: "delete");
             OpenCell(builder, 278, "grid-row:4;grid-column:4/span 3;");
-            AddListBox(builder, 280, Metrics, "200px", SelectedMetrics, value => SelectedMetrics = value, () => SelectedMetrics, true, listBox => MetricListBox = listBox);
+            AddListBox(builder, 280, Metrics, "200px", SelectedMetrics, value => SelectedMetrics = value, () => SelectedMetrics, true, listBox => metricListBox = listBox);
             builder.CloseElement();
 
             builder.AddMarkupContent(296, "<div style=\"grid-row:5;grid-column:1/span 6;color:forestgreen;\">Hour cannot be used with Date; Search appearance cannot be used with other dimensions.</div>");
@@ -251,7 +251,7 @@ namespace PririTia.alleLix
             OpenGrid(builder, 328, "ae-grid0", "grid-row:2;grid-column:1/span 2;grid-template-columns:auto 1fr;");
             builder.AddMarkupContent(331, "<div style=\"grid-column:1;align-self:center;\">Preset</div>");
             OpenCell(builder, 332, "grid-column: 2;");
-            AddDropDownList(builder, 334, DatePresets, DatePreset, value => DatePreset = value, () => DatePreset, "300px");
+            AddDropDownList(builder, 334, DatePresets, datePreset, value => datePreset = value, () => datePreset, "300px");
             builder.CloseElement();
             builder.CloseElement();
             builder.AddMarkupContent(341, "<div style=\"grid-row:3;grid-column:1/span 2;color:forestgreen;\">Today and Yesterday may only be available with Fresh Data</div>");
@@ -270,58 +270,58 @@ namespace PririTia.alleLix
             OpenFieldset(builder, 375, "grid-row:1; grid-column: 2 / span 2;background-color:whitesmoke;", null);
             OpenGrid(builder, 377, "ae-grid", "grid-template-columns:auto 1fr; grid-template-rows:auto auto auto;");
             OpenCell(builder, 380, "grid-row:1; grid-column: 1; align-self:center;");
-            AddRadioButton(builder, 382, "Start on", "rbDateStart", aeCore.AeStrings[99], StartDateMode, value => StartDateMode = value, () => StartDateMode);
+            AddRadioButton(builder, 382, "Start on", "rbDateStart", aeCore.AeStrings[99], startDateMode, value => startDateMode = value, () => startDateMode);
             builder.CloseElement();
             OpenCell(builder, 390, "grid-row:1; grid-column: 2/span 2;");
-            AddDateTimePicker(builder, 392, StartDate, value => StartDate = value, () => StartDate);
+            AddDateTimePicker(builder, 392, startDate, value => startDate = value, () => startDate);
             builder.CloseElement();
             OpenCell(builder, 398, "grid-row:2; grid-column: 1; align-self:center;");
-            AddRadioButton(builder, 400, "Start of", "rbDateStart", aeCore.AeStrings[100], StartDateMode, value => StartDateMode = value, () => StartDateMode);
+            AddRadioButton(builder, 400, "Start of", "rbDateStart", aeCore.AeStrings[100], startDateMode, value => startDateMode = value, () => startDateMode);
             builder.CloseElement();
             OpenCell(builder, 408, "grid-row:2; grid-column: 2/span 2;");
-            AddDropDownList(builder, 410, StartPeriods, StartPeriod, value => StartPeriod = value, () => StartPeriod);
+            AddDropDownList(builder, 410, StartPeriods, startPeriod, value => startPeriod = value, () => startPeriod);
             builder.CloseElement();
             OpenCell(builder, 416, "grid-row:3; grid-column: 1; align-self:center;");
-            AddRadioButton(builder, 418, "Value", "rbDateStart", aeCore.AeStrings[101], StartDateMode, value => StartDateMode = value, () => StartDateMode);
+            AddRadioButton(builder, 418, "Value", "rbDateStart", aeCore.AeStrings[101], startDateMode, value => startDateMode = value, () => startDateMode);
             builder.CloseElement();
             OpenCell(builder, 426, "grid-row:3; grid-column: 2;");
-            AddTextBox(builder, 428, StartValue, value => StartValue = value, () => StartValue);
+            AddTextBox(builder, 428, startValue, value => startValue = value, () => startValue);
             builder.CloseElement();
             builder.CloseElement();
             builder.CloseElement();
 
             OpenCell(builder, 433, "grid-row:2; grid-column:1;");
-            AddCheckBox(builder, 435, "Duration", UseDuration, value => UseDuration = value, () => UseDuration);
+            AddCheckBox(builder, 435, "Duration", useDuration, value => useDuration = value, () => useDuration);
             builder.CloseElement();
             OpenCell(builder, 441, "grid-row:2; grid-column: 2;");
-            AddTextBox(builder, 443, DurationCount, value => DurationCount = value, () => DurationCount);
+            AddTextBox(builder, 443, durationCount, value => durationCount = value, () => durationCount);
             builder.CloseElement();
             OpenCell(builder, 448, "grid-row:2; grid-column: 3;");
-            AddDropDownList(builder, 450, DurationUnits, DurationUnit, value => DurationUnit = value, () => DurationUnit);
+            AddDropDownList(builder, 450, DurationUnits, durationUnit, value => durationUnit = value, () => durationUnit);
             builder.CloseElement();
 
             OpenCell(builder, 456, "grid-row:3; grid-column:1;");
-            AddCheckBox(builder, 458, "End", UseEndDate, value => UseEndDate = value, () => UseEndDate);
+            AddCheckBox(builder, 458, "End", useEndDate, value => useEndDate = value, () => useEndDate);
             builder.CloseElement();
             OpenFieldset(builder, 464, "grid-row:3; grid-column: 2 / span 2;background-color:whitesmoke;", null);
             OpenGrid(builder, 466, "ae-grid", "grid-template-columns:auto 1fr; grid-template-rows:auto auto auto;");
             OpenCell(builder, 469, "grid-row:1; grid-column: 1; align-self:center;");
-            AddRadioButton(builder, 471, "End on", "rbDateEnd", aeCore.AeStrings[117], EndDateMode, value => EndDateMode = value, () => EndDateMode);
+            AddRadioButton(builder, 471, "End on", "rbDateEnd", aeCore.AeStrings[117], endDateMode, value => endDateMode = value, () => endDateMode);
             builder.CloseElement();
             OpenCell(builder, 479, "grid-row:1; grid-column: 2/span 2;");
-            AddDateTimePicker(builder, 481, EndDate, value => EndDate = value, () => EndDate);
+            AddDateTimePicker(builder, 481, endDate, value => endDate = value, () => endDate);
             builder.CloseElement();
             OpenCell(builder, 487, "grid-row:2; grid-column: 1; align-self:center;");
-            AddRadioButton(builder, 489, "End of", "rbDateEnd", aeCore.AeStrings[118], EndDateMode, value => EndDateMode = value, () => EndDateMode);
+            AddRadioButton(builder, 489, "End of", "rbDateEnd", aeCore.AeStrings[118], endDateMode, value => endDateMode = value, () => endDateMode);
             builder.CloseElement();
             OpenCell(builder, 497, "grid-row:2; grid-column: 2/span 2;");
-            AddDropDownList(builder, 499, EndPeriods, EndPeriod, value => EndPeriod = value, () => EndPeriod);
+            AddDropDownList(builder, 499, EndPeriods, endPeriod, value => endPeriod = value, () => endPeriod);
             builder.CloseElement();
             OpenCell(builder, 505, "grid-row:3; grid-column: 1; align-self:center;");
-            AddRadioButton(builder, 507, "Value", "rbDateEnd", aeCore.AeStrings[119], EndDateMode, value => EndDateMode = value, () => EndDateMode);
+            AddRadioButton(builder, 507, "Value", "rbDateEnd", aeCore.AeStrings[119], endDateMode, value => endDateMode = value, () => endDateMode);
             builder.CloseElement();
             OpenCell(builder, 515, "grid-row:3; grid-column: 2;");
-            AddTextBox(builder, 517, EndValue, value => EndValue = value, () => EndValue);
+            AddTextBox(builder, 517, endValue, value => endValue = value, () => endValue);
             builder.CloseElement();
             builder.CloseElement();
             builder.CloseElement();
@@ -373,10 +373,10 @@ namespace PririTia.alleLix
                 {
                     builder.AddMarkupContent(582, "<div style=\"grid-row:2; grid-column: 1; align-self:center;\">Add column</div>");
                     OpenCell(builder, 583, "grid-row:2; grid-column:2;");
-                    AddCheckBox(builder, 585, "Difference", DateCompareDifference, value => DateCompareDifference = value, () => DateCompareDifference);
+                    AddCheckBox(builder, 585, "Difference", dateCompareDifference, value => dateCompareDifference = value, () => dateCompareDifference);
                     builder.CloseElement();
                     OpenCell(builder, 591, "grid-row:2; grid-column:3;");
-                    AddCheckBox(builder, 593, "% Changed", DateComparePercentChange, value => DateComparePercentChange = value, () => DateComparePercentChange);
+                    AddCheckBox(builder, 593, "% Changed", dateComparePercentChange, value => dateComparePercentChange = value, () => dateComparePercentChange);
                     builder.CloseElement();
                 }
                 if (DateComparison == "custom")
@@ -384,16 +384,16 @@ namespace PririTia.alleLix
                     OpenFieldset(builder, 598, "grid-row:3;grid-column:1/span 3;background-color:whitesmoke;", "<legend>Compare Start Date</legend>");
                     OpenGrid(builder, 601, "ae-grid", "grid-template-columns:auto 1fr auto; grid-template-rows:auto auto;");
                     OpenCell(builder, 604, "grid-row:1; grid-column: 1; align-self:center;");
-                    AddRadioButton(builder, 606, "Start date", "rbCompareStart", "date", CompareStartMode, value => CompareStartMode = value, () => CompareStartMode);
+                    AddRadioButton(builder, 606, "Start date", "rbCompareStart", "date", compareStartMode, value => compareStartMode = value, () => compareStartMode);
                     builder.CloseElement();
                     OpenCell(builder, 614, "grid-row:1; grid-column: 2/span 2;");
-                    AddDateTimePicker(builder, 616, CompareStartDate, value => CompareStartDate = value, () => CompareStartDate);
+                    AddDateTimePicker(builder, 616, compareStartDate, value => compareStartDate = value, () => compareStartDate);
                     builder.CloseElement();
                     OpenCell(builder, 622, "grid-row:2; grid-column: 1; align-self:center;");
-                    AddRadioButton(builder, 624, "Start value", "rbCompareStart", "value", CompareStartMode, value => CompareStartMode = value, () => CompareStartMode);
+                    AddRadioButton(builder, 624, "Start value", "rbCompareStart", "value", compareStartMode, value => compareStartMode = value, () => compareStartMode);
                     builder.CloseElement();
                     OpenCell(builder, 632, "grid-row:2; grid-column:2;");
-                    AddTextBox(builder, 634, CompareStartValue, value => CompareStartValue = value, () => CompareStartValue);
+                    AddTextBox(builder, 634, compareStartValue, value => compareStartValue = value, () => compareStartValue);
                     builder.CloseElement();
                     builder.CloseElement();
                     builder.CloseElement();
@@ -401,16 +401,16 @@ namespace PririTia.alleLix
                     OpenFieldset(builder, 638, "grid-row:4;grid-column:1/span 3;background-color:whitesmoke;", "<legend>Compare End Date</legend>");
                     OpenGrid(builder, 641, "ae-grid", "grid-template-columns:auto 1fr auto; grid-template-rows:auto auto;");
                     OpenCell(builder, 644, "grid-row:1; grid-column: 1; align-self:center;");
-                    AddRadioButton(builder, 646, "End date", "rbCompareEnd", "date", CompareEndMode, value => CompareEndMode = value, () => CompareEndMode);
+                    AddRadioButton(builder, 646, "End date", "rbCompareEnd", "date", compareEndMode, value => compareEndMode = value, () => compareEndMode);
                     builder.CloseElement();
                     OpenCell(builder, 654, "grid-row:1; grid-column: 2/span 2;");
-                    AddDateTimePicker(builder, 656, CompareEndDate, value => CompareEndDate = value, () => CompareEndDate);
+                    AddDateTimePicker(builder, 656, compareEndDate, value => compareEndDate = value, () => compareEndDate);
                     builder.CloseElement();
                     OpenCell(builder, 662, "grid-row:2; grid-column: 1; align-self:center;");
-                    AddRadioButton(builder, 664, "End value", "rbCompareEnd", "value", CompareEndMode, value => CompareEndMode = value, () => CompareEndMode);
+                    AddRadioButton(builder, 664, "End value", "rbCompareEnd", "value", compareEndMode, value => compareEndMode = value, () => compareEndMode);
                     builder.CloseElement();
                     OpenCell(builder, 672, "grid-row:2; grid-column:2;");
-                    AddTextBox(builder, 674, CompareEndValue, value => CompareEndValue = value, () => CompareEndValue);
+                    AddTextBox(builder, 674, compareEndValue, value => compareEndValue = value, () => compareEndValue);
                     builder.CloseElement();
                     builder.CloseElement();
                     builder.CloseElement();
@@ -427,23 +427,23 @@ namespace PririTia.alleLix
         {
             OpenGrid(builder, 683, "ae-grid0", "grid-template-columns:auto auto 1fr auto;grid-template-rows:auto auto auto auto auto auto; ");
             AddFilterRow(builder, 686, 1, "Query", QueryFilterOptions, true, false,
-                QueryFilter, value => QueryFilter = value, () => QueryFilter,
-                QueryFilterValue, value => QueryFilterValue = value, () => QueryFilterValue);
+                queryFilter, value => queryFilter = value, () => queryFilter,
+                queryFilterValue, value => queryFilterValue = value, () => queryFilterValue);
             AddFilterRow(builder, 705, 2, "Page", PageFilterOptions, true, false,
-                PageFilter, value => PageFilter = value, () => PageFilter,
-                PageFilterValue, value => PageFilterValue = value, () => PageFilterValue);
+                pageFilter, value => pageFilter = value, () => pageFilter,
+                pageFilterValue, value => pageFilterValue = value, () => pageFilterValue);
             AddFilterRow(builder, 724, 3, "Country", CountryFilterOptions, true, true,
-                CountryFilter, value => CountryFilter = value, () => CountryFilter,
-                CountryFilterValue, value => CountryFilterValue = value, () => CountryFilterValue);
+                countryFilter, value => countryFilter = value, () => countryFilter,
+                countryFilterValue, value => countryFilterValue = value, () => countryFilterValue);
             AddFilterRow(builder, 747, 4, "Devices", DeviceFilterOptions, false, false,
-                DeviceFilter, value => DeviceFilter = value, () => DeviceFilter,
-                DeviceFilterValue, value => DeviceFilterValue = value, () => DeviceFilterValue);
+                deviceFilter, value => deviceFilter = value, () => deviceFilter,
+                deviceFilterValue, value => deviceFilterValue = value, () => deviceFilterValue);
             AddFilterRow(builder, 764, 5, "Type", TypeFilterOptions, false, false,
-                TypeFilter, value => TypeFilter = value, () => TypeFilter,
-                TypeFilterValue, value => TypeFilterValue = value, () => TypeFilterValue);
+                typeFilter, value => typeFilter = value, () => typeFilter,
+                typeFilterValue, value => typeFilterValue = value, () => typeFilterValue);
             AddFilterRow(builder, 781, 6, "Appearance", AppearanceFilterOptions, true, true,
-                AppearanceFilter, value => AppearanceFilter = value, () => AppearanceFilter,
-                AppearanceFilterValue, value => AppearanceFilterValue = value, () => AppearanceFilterValue);
+                appearanceFilter, value => appearanceFilter = value, () => appearanceFilter,
+                appearanceFilterValue, value => appearanceFilterValue = value, () => appearanceFilterValue);
             builder.CloseElement();
         }
 
@@ -465,10 +465,10 @@ namespace PririTia.alleLix
                 {
                     builder.AddMarkupContent(832, "<div style=\"grid-row:2; grid-column: 1; align-self:center;\">Add column</div>");
                     OpenCell(builder, 833, "grid-row:2; grid-column:2;");
-                    AddCheckBox(builder, 835, "Difference", FilterCompareDifference, value => FilterCompareDifference = value, () => FilterCompareDifference);
+                    AddCheckBox(builder, 835, "Difference", filterCompareDifference, value => filterCompareDifference = value, () => filterCompareDifference);
                     builder.CloseElement();
                     OpenCell(builder, 841, "grid-row:2; grid-column:3;");
-                    AddCheckBox(builder, 843, "% Changed", FilterComparePercentChange, value => FilterComparePercentChange = value, () => FilterComparePercentChange);
+                    AddCheckBox(builder, 843, "% Changed", filterComparePercentChange, value => filterComparePercentChange = value, () => filterComparePercentChange);
                     builder.CloseElement();
 
                     OpenGrid(builder, 848, "ae-grid0", "grid-row:3;grid-column:1/span 3;grid-template-columns:auto 1fr auto 1fr;");
@@ -484,23 +484,23 @@ namespace PririTia.alleLix
 
                     OpenGrid(builder, 866, "ae-grid0", "grid-row:4;grid-column:1/span 3;grid-template-columns:auto auto 1fr auto;grid-template-rows:auto auto auto auto auto auto; ");
                     AddFilterRow(builder, 869, 1, "Query", CompareQueryFilterOptions, true, false,
-                        CompareQueryFilter, value => CompareQueryFilter = value, () => CompareQueryFilter,
-                        CompareQueryFilterValue, value => CompareQueryFilterValue = value, () => CompareQueryFilterValue);
+                        compareQueryFilter, value => compareQueryFilter = value, () => compareQueryFilter,
+                        compareQueryFilterValue, value => compareQueryFilterValue = value, () => compareQueryFilterValue);
                     AddFilterRow(builder, 888, 2, "Page", ComparePageFilterOptions, true, false,
-                        ComparePageFilter, value => ComparePageFilter = value, () => ComparePageFilter,
-                        ComparePageFilterValue, value => ComparePageFilterValue = value, () => ComparePageFilterValue);
+                        comparePageFilter, value => comparePageFilter = value, () => comparePageFilter,
+                        comparePageFilterValue, value => comparePageFilterValue = value, () => comparePageFilterValue);
                     AddFilterRow(builder, 907, 3, "Country", CompareCountryFilterOptions, true, true,
-                        CompareCountryFilter, value => CompareCountryFilter = value, () => CompareCountryFilter,
-                        CompareCountryFilterValue, value => CompareCountryFilterValue = value, () => CompareCountryFilterValue);
+                        compareCountryFilter, value => compareCountryFilter = value, () => compareCountryFilter,
+                        compareCountryFilterValue, value => compareCountryFilterValue = value, () => compareCountryFilterValue);
                     AddFilterRow(builder, 930, 4, "Devices", CompareDeviceFilterOptions, false, false,
-                        CompareDeviceFilter, value => CompareDeviceFilter = value, () => CompareDeviceFilter,
-                        CompareDeviceFilterValue, value => CompareDeviceFilterValue = value, () => CompareDeviceFilterValue);
+                        compareDeviceFilter, value => compareDeviceFilter = value, () => compareDeviceFilter,
+                        compareDeviceFilterValue, value => compareDeviceFilterValue = value, () => compareDeviceFilterValue);
                     AddFilterRow(builder, 947, 5, "Type", CompareTypeFilterOptions, false, false,
-                        CompareTypeFilter, value => CompareTypeFilter = value, () => CompareTypeFilter,
-                        CompareTypeFilterValue, value => CompareTypeFilterValue = value, () => CompareTypeFilterValue);
+                        compareTypeFilter, value => compareTypeFilter = value, () => compareTypeFilter,
+                        compareTypeFilterValue, value => compareTypeFilterValue = value, () => compareTypeFilterValue);
                     AddFilterRow(builder, 964, 6, "Appearance", CompareAppearanceFilterOptions, true, true,
-                        CompareAppearanceFilter, value => CompareAppearanceFilter = value, () => CompareAppearanceFilter,
-                        CompareAppearanceFilterValue, value => CompareAppearanceFilterValue = value, () => CompareAppearanceFilterValue);
+                        compareAppearanceFilter, value => compareAppearanceFilter = value, () => compareAppearanceFilter,
+                        compareAppearanceFilterValue, value => compareAppearanceFilterValue = value, () => compareAppearanceFilterValue);
                     builder.CloseElement();
                 }
             }
@@ -520,7 +520,7 @@ namespace PririTia.alleLix
             OpenGrid(builder, 1000, "ae-grid0", "grid-row:1;grid-template-columns:auto 1fr;");
             builder.AddMarkupContent(1003, "<div style=\"grid-column:1;align-self:center;\">Column</div>");
             OpenCell(builder, 1004, "grid-column:2;");
-            AddDropDownList(builder, 1006, SortColumns, SortColumn, value => SortColumn = value, () => SortColumn, "300px", true, true);
+            AddDropDownList(builder, 1006, SortColumns, sortColumn, value => sortColumn = value, () => sortColumn, "300px", true, true);
             builder.CloseElement();
             builder.CloseElement();
             OpenGrid(builder, 1019, "ae-grid0", "grid-row:2;grid-template-columns:1fr auto auto;");
@@ -537,14 +537,14 @@ namespace PririTia.alleLix
             builder.CloseElement();
 
             OpenCell(builder, 1045, "grid-row:3;grid-column:1/span 3;");
-            AddListBox(builder, 1047, SortRules, "150px", SelectedSortRules, value => SelectedSortRules = value, () => SelectedSortRules, false, listBox => SortRuleListBox = listBox);
+            AddListBox(builder, 1047, SortRules, "150px", selectedSortRules, value => selectedSortRules = value, () => selectedSortRules, false, listBox => sortRuleListBox = listBox);
             builder.CloseElement();
 
             OpenFieldset(builder, 1059, "grid-row:4;grid-column:1/span 3;background-color:whitesmoke;", "<legend><b>Count</b></legend>");
             OpenGrid(builder, 1062, "ae-grid", "grid-template-columns:auto 1fr auto;");
             builder.AddMarkupContent(1065, "<div style=\"grid-row:1; grid-column:1; align-self: center;\">Maximum Number Of Rows</div>");
             OpenCell(builder, 1066, "grid-row:1; grid-column:2;");
-            AddTextBox(builder, 1068, MaxRows, value => MaxRows = value, () => MaxRows);
+            AddTextBox(builder, 1068, maxRows, value => maxRows = value, () => maxRows);
             builder.CloseElement();
             builder.AddMarkupContent(1073, "<div style=\"grid-row:1; grid-column:3; align-self: center;\" class=\"ae-green-text\">0 for no limit</div>");
             builder.CloseElement();
@@ -565,9 +565,9 @@ namespace PririTia.alleLix
             AddRadioButton(builder, 1094, "Text", nameof(DateOutput), "text", DateOutput, value => DateOutput = value, () => DateOutput);
             builder.CloseElement();
             OpenCell(builder, 1102, "grid-row:1;grid-column:4;align-self:center;");
-            AddTextBox(builder, 1104, DateTextFormat, value => DateTextFormat = value, () => DateTextFormat);
+            AddTextBox(builder, 1104, dateTextFormat, value => dateTextFormat = value, () => dateTextFormat);
             builder.CloseElement();
-            AddButton(builder, 1109, "btn btn-secondary", "grid-row:1;grid-column:5;align-self:center;", () => ButtonClick("ButtonDateCodes"), "See Codes");
+            AddButton(builder, 1109, "btn btn-secondary", "grid-row:1;grid-column:5;align-self:center;", () => HandleAction("ButtonDateCodes"), "See Codes");
             builder.AddMarkupContent(1115, "<div style=\"grid-row:2;grid-column:2/span 4;\" class=\"ae-text-green\">Date column as an Excel date or as a text string.</div>");
 
             builder.AddMarkupContent(1116, "<div style=\"grid-row:3;grid-column:1;align-self:center;\"><b>Hour</b></div>");
@@ -579,10 +579,10 @@ namespace PririTia.alleLix
             AddRadioButton(builder, 1132, "Date/Hour Text", nameof(HourOutput), "text", HourOutput, value => HourOutput = value, () => HourOutput);
             builder.CloseElement();
             OpenCell(builder, 1140, "grid-column:3;align-self:center;");
-            AddTextBox(builder, 1142, HourDateFormat, value => HourDateFormat = value, () => HourDateFormat);
+            AddTextBox(builder, 1142, hourDateFormat, value => hourDateFormat = value, () => hourDateFormat);
             builder.CloseElement();
             OpenCell(builder, 1147, "grid-column:4;align-self:center;");
-            AddTextBox(builder, 1149, HourTextFormat, value => HourTextFormat = value, () => HourTextFormat);
+            AddTextBox(builder, 1149, hourTextFormat, value => hourTextFormat = value, () => hourTextFormat);
             builder.CloseElement();
             builder.CloseElement();
             builder.AddMarkupContent(1154, "<div style=\"grid-row:4;grid-column:2/span 4;\" class=\"ae-text-green\">Hour column as an Excel date or as date and hour text strings.</div>");

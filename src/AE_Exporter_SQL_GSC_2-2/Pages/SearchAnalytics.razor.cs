@@ -35,12 +35,11 @@ namespace PririTia.alleLix
             Component_Url = NavigationManager!.Uri.Replace(NavigationManager.BaseUri, Char.ToString('/'));
             if (ConnectorsByUrl.ContainsKey(Component_Url))
             {
-                aeConnector_Connector = ConnectorsByUrl[Component_Url];
-                connectionsParameters = aeConnector_Connector.Items;
+                popupWindow = ConnectorsByUrl[Component_Url];
+                connectionsParameters = popupWindow.Items;
             }
         }
 
-        private Task AeKwZ(List<string> data, CancellationTokenSource cts) => ApplyParameters(data, cts);
         internal async Task ApplyParameters(List<string> data, CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return;
@@ -48,548 +47,548 @@ namespace PririTia.alleLix
             if (data == null) connectionsParameters = new List<string>();
             else connectionsParameters = data;
 
-            ScheduleCommand = GetDefaultString(AeStrings[1510]);
+            Notes = GetDefaultString(AeStrings[1510]);
             try
             {
-                SelectedAccount = GetDefaultString(AeStrings[413]);
-                if (!String.IsNullOrEmpty(SelectedAccount))
+                selectedAccount = GetDefaultString(AeStrings[413]);
+                if (!String.IsNullOrEmpty(selectedAccount))
                 {
-                    if (SelectedAccount.StartsWith('*'))
+                    if (selectedAccount.StartsWith('*'))
                     {
-                        _seletedURL = null;
-                        GSC_URL = "* Default Account";
-                        SelectedAccount = await AccountStore.GetDefaultAccount();
+                        _selectedAccountEntry = null;
+                        _accountValue = "* Default Account";
+                        selectedAccount = await AccountStore.GetDefaultAccount();
                     }
                     else if (ContainsParameter(AeStrings[416]))
                     {
-                        _seletedURL = null;
-                        WebmasterSiteNameOrUrlPrefix = SelectedAccount;
+                        _selectedAccountEntry = null;
+                        AccountValue = selectedAccount;
                     }
-                    else if (GSC_URLS.Contains(SelectedAccount))
+                    else if (Accounts.Contains(selectedAccount))
                     {
-                        SeletedUrl = SelectedAccount;
+                        SelectedAccountEntry = selectedAccount;
                     }
-                    else if (GSC_URLS.Contains("*" + SelectedAccount))
+                    else if (Accounts.Contains("*" + selectedAccount))
                     {
-                        SeletedUrl = "*" + SelectedAccount;
+                        SelectedAccountEntry = "*" + selectedAccount;
                     }
                     else
                     {
-                        _seletedURL = null;
-                        WebmasterSiteNameOrUrlPrefix = SelectedAccount;
+                        _selectedAccountEntry = null;
+                        AccountValue = selectedAccount;
                     }
                     await LoadWebmasterProperties(cts);
                 }
 
-                string p_Property = GetDefaultString(AeStrings[418]);
-                if (!String.IsNullOrEmpty(p_Property))
+                string site = GetDefaultString(AeStrings[418]);
+                if (!String.IsNullOrEmpty(site))
                 {
-                    if (ContainsGalleryItem(AeStrings[1511]))
+                    if (ContainsParameter(AeStrings[1511]))
                     {
-                        Embedded_Site_URL = p_Property;
+                        SiteValue = site;
                     }
-                    SelectedProperty = p_Property;
+                    SelectedSite = site;
                 }
 
-                if (ContainsGalleryItem(AeStrings[455])) TableName = AeStrings[1512];
-                else if (ContainsGalleryItem(AeStrings[457])) TableName = AeStrings[1513];
-                else if (ContainsGalleryItem(AeStrings[458])) TableName = AeStrings[1514];
-                else if (ContainsGalleryItem(AeStrings[459])) TableName = AeStrings[1515];
-                else if (ContainsGalleryItem(AeStrings[460])) TableName = AeStrings[1516];
-                else if (ContainsGalleryItem(AeStrings[461])) TableName = AeStrings[1517];
-                else if (ContainsGalleryItem(AeStrings[462])) TableName = AeStrings[189];
-                else if (ContainsGalleryItem(AeStrings[499])) TableName = AeStrings[537];
-                else if (ContainsGalleryItem(AeStrings[464])) TableName = AeStrings[541];
-                else if (ContainsGalleryItem(AeStrings[502])) TableName = AeStrings[1518];
-                else if (ContainsGalleryItem(AeStrings[492]))
+                if (ContainsParameter(AeStrings[455])) MultiQueryType = AeStrings[1512];
+                else if (ContainsParameter(AeStrings[457])) MultiQueryType = AeStrings[1513];
+                else if (ContainsParameter(AeStrings[458])) MultiQueryType = AeStrings[1514];
+                else if (ContainsParameter(AeStrings[459])) MultiQueryType = AeStrings[1515];
+                else if (ContainsParameter(AeStrings[460])) MultiQueryType = AeStrings[1516];
+                else if (ContainsParameter(AeStrings[461])) MultiQueryType = AeStrings[1517];
+                else if (ContainsParameter(AeStrings[462])) MultiQueryType = AeStrings[189];
+                else if (ContainsParameter(AeStrings[499])) MultiQueryType = AeStrings[537];
+                else if (ContainsParameter(AeStrings[464])) MultiQueryType = AeStrings[541];
+                else if (ContainsParameter(AeStrings[502])) MultiQueryType = AeStrings[1518];
+                else if (ContainsParameter(AeStrings[492]))
                 {
-                    DampingFactor = GetDefaultString(AeStrings[492]);
-                    TableName = AeStrings[1519];
+                    MultiQueryCount = GetDefaultString(AeStrings[492]);
+                    MultiQueryType = AeStrings[1519];
                 }
-                else if (ContainsGalleryItem(AeStrings[487]))
+                else if (ContainsParameter(AeStrings[487]))
                 {
-                    DampingFactor = GetDefaultString(AeStrings[487]);
-                    TableName = AeStrings[1520];
+                    MultiQueryCount = GetDefaultString(AeStrings[487]);
+                    MultiQueryType = AeStrings[1520];
                 }
-                else if (ContainsGalleryItem(AeStrings[497]))
+                else if (ContainsParameter(AeStrings[497]))
                 {
-                    DampingFactor = GetDefaultString(AeStrings[497]);
-                    TableName = AeStrings[1521];
+                    MultiQueryCount = GetDefaultString(AeStrings[497]);
+                    MultiQueryType = AeStrings[1521];
                 }
                 else
                 {
-                    TableName = AeStrings[1509];
+                    MultiQueryType = AeStrings[1509];
                 }
 
-                if (ContainsParameter(AeStrings[456])) OutputModeResult = AeStrings[1522];
+                if (ContainsParameter(AeStrings[456])) MultiQueryPeriod = AeStrings[1522];
 
-                if (ContainsGalleryItem(AeStrings[439])) ConflictResolution = AeStrings[1523];
-                else if (ContainsGalleryItem(AeStrings[440])) ConflictResolution = AeStrings[1524];
-                else if (ContainsGalleryItem(AeStrings[441])) ConflictResolution = AeStrings[1525];
+                if (ContainsParameter(AeStrings[439])) MultiQueryField = AeStrings[1523];
+                else if (ContainsParameter(AeStrings[440])) MultiQueryField = AeStrings[1524];
+                else if (ContainsParameter(AeStrings[441])) MultiQueryField = AeStrings[1525];
 
-                List<string> metricsList = GetDefaultStringList(AeStrings[419]);
-                MetricsListBoxValue.Clear();
-                MetricsSourcesValue.Clear();
-                ListBoxDataList.Clear();
-                foreach (string metric in metricsList)
+                List<string> dimensionList = GetDefaultStringList(AeStrings[419]);
+                Dimensions.Clear();
+                Metrics.Clear();
+                SortColumns.Clear();
+                foreach (string dimension in dimensionList)
                 {
-                    foreach (Item d in ListBoxData)
+                    foreach (Item d in AvailableDimensions)
+                    {
+                        if (d.Key == dimension)
+                        {
+                            Dimensions.Add(d);
+                            SortColumns.Add(d);
+                        }
+                    }
+                }
+
+                List<string> metricList = GetDefaultStringList(AeStrings[421]);
+                foreach (string metric in metricList)
+                {
+                    foreach (Item d in AvailableMetrics)
                     {
                         if (d.Key == metric)
                         {
-                            MetricsListBoxValue.Add(d);
-                            ListBoxDataList.Add(d);
+                            Metrics.Add(d);
+                            SortColumns.Add(d);
                         }
                     }
                 }
 
-                List<string> sourcesList = GetDefaultStringList(AeStrings[421]);
-                foreach (string source in sourcesList)
+                string? query = GetDefaultString(AeStrings[466]);
+                if (!String.IsNullOrEmpty(query)) queryFilter = query;
+
+                string? queryExpression = GetDefaultString(AeStrings[486]);
+                if (!String.IsNullOrEmpty(queryExpression)) queryFilterValue = queryExpression;
+
+                string? page = GetDefaultString(AeStrings[490]);
+                if (!String.IsNullOrEmpty(page)) pageFilter = page;
+
+                string? pageExpression = GetDefaultString(AeStrings[491]);
+                if (!String.IsNullOrEmpty(pageExpression)) pageFilterValue = pageExpression;
+
+                string? country = GetDefaultString(AeStrings[494]);
+                if (!String.IsNullOrEmpty(country))
                 {
-                    foreach (Item d in ListBoxDataSources)
+                    if (ContainsParameter(AeStrings[496]))
                     {
-                        if (d.Key == source)
-                        {
-                            MetricsSourcesValue.Add(d);
-                            ListBoxDataList.Add(d);
-                        }
-                    }
-                }
-
-                string? p_DayOffset = GetDefaultString(AeStrings[466]);
-                if (!String.IsNullOrEmpty(p_DayOffset)) DayOffsetValue = p_DayOffset;
-
-                string? p_FriendlyCategory = GetDefaultString(AeStrings[486]);
-                if (!String.IsNullOrEmpty(p_FriendlyCategory)) FriendlyCategory = p_FriendlyCategory;
-
-                string? p_FromDate = GetDefaultString(AeStrings[490]);
-                if (!String.IsNullOrEmpty(p_FromDate)) FromDate = p_FromDate;
-
-                string? p_FromDateBQ = GetDefaultString(AeStrings[491]);
-                if (!String.IsNullOrEmpty(p_FromDateBQ)) FromDateBQ = p_FromDateBQ;
-
-                string? p_link = GetDefaultString(AeStrings[494]);
-                if (!String.IsNullOrEmpty(p_link))
-                {
-                    if (ContainsGalleryItem(AeStrings[496]))
-                    {
-                        Link = MakeTableName;
-                        ManualLink = p_link;
+                        countryFilter = ValueChoice;
+                        countryFilterValue = country;
                     }
                     else
                     {
-                        Link = p_link;
+                        countryFilter = country;
                     }
                 }
-                else if (LinkList.Count > 0)
+                else if (CountryFilterOptions.Count > 0)
                 {
-                    Link = LinkList[0]?.Key;
+                    countryFilter = CountryFilterOptions[0]?.Key;
                 }
 
-                string? p_notifyBy = GetDefaultString(AeStrings[465]);
-                if (!String.IsNullOrEmpty(p_notifyBy))
+                string? device = GetDefaultString(AeStrings[465]);
+                if (!String.IsNullOrEmpty(device))
                 {
-                    if (ContainsGalleryItem(AeStrings[1526]))
+                    if (ContainsParameter(AeStrings[1526]))
                     {
-                        NotifyBy = p_notifyBy;
+                        deviceFilterValue = device;
                     }
                     else
                     {
-                        NotificationTopics = p_notifyBy;
+                        deviceFilter = device;
                     }
                 }
 
-                string? p_NotificationContent = GetDefaultString(AeStrings[463]);
-                if (!String.IsNullOrEmpty(p_NotificationContent))
+                string? searchType = GetDefaultString(AeStrings[463]);
+                if (!String.IsNullOrEmpty(searchType))
                 {
-                    if (ContainsGalleryItem(AeStrings[1527]))
+                    if (ContainsParameter(AeStrings[1527]))
                     {
-                        NotificationContent = p_NotificationContent;
+                        typeFilterValue = searchType;
                     }
                     else
                     {
-                        NotificationLine = p_NotificationContent;
+                        typeFilter = searchType;
                     }
                 }
 
-                NotifyBySelection = GetDefaultString(AeStrings[501]);
-                string? p_NotifyBySelectionCsv = GetDefaultString(AeStrings[501]);
-                if (!String.IsNullOrEmpty(p_NotifyBySelectionCsv))
+                appearanceFilter = GetDefaultString(AeStrings[501]);
+                string? searchAppearance = GetDefaultString(AeStrings[501]);
+                if (!String.IsNullOrEmpty(searchAppearance))
                 {
-                    if (ContainsGalleryItem(AeStrings[1528]))
+                    if (ContainsParameter(AeStrings[1528]))
                     {
-                        NotifyBySelection = MakeTableName;
-                        NotificationTopicsCsv = p_NotifyBySelectionCsv;
+                        appearanceFilter = ValueChoice;
+                        appearanceFilterValue = searchAppearance;
                     }
                     else
                     {
-                        NotifyBySelection = p_NotifyBySelectionCsv;
+                        appearanceFilter = searchAppearance;
                     }
                 }
-                else if (SelectorList.Count > 0)
+                else if (AppearanceFilterOptions.Count > 0)
                 {
-                    NotifyBySelection = SelectorList[0]?.Key;
+                    appearanceFilter = AppearanceFilterOptions[0]?.Key;
                 }
 
-                RowID = GetDefaultString(AeStrings[483]);
+                BaseFilterName = GetDefaultString(AeStrings[483]);
 
-                EmailFrom = GetDefaultString(AeStrings[509]);
+                ThisFilterName = GetDefaultString(AeStrings[509]);
 
-                if (ContainsGalleryItem(AeStrings[484]))
+                if (ContainsParameter(AeStrings[484]))
                 {
-                    NewRow = true;
+                    filterCompareDifference = true;
                 }
 
-                if (ContainsGalleryItem(AeStrings[485]))
+                if (ContainsParameter(AeStrings[485]))
                 {
-                    NewTable = true;
+                    filterComparePercentChange = true;
                 }
 
-                string? p_SQLInsert = GetDefaultString(AeStrings[511]);
-                if (!String.IsNullOrEmpty(p_SQLInsert))
+                string? secondQuery = GetDefaultString(AeStrings[511]);
+                if (!String.IsNullOrEmpty(secondQuery))
                 {
-                    QueryFormat = AeStrings[1529];
-                    ManualQuery = p_SQLInsert;
+                    FilterComparison = AeStrings[1529];
+                    compareQueryFilter = secondQuery;
                 }
 
-                string? p_SQLInsertPSDash = GetDefaultString(AeStrings[512]);
-                if (!String.IsNullOrEmpty(p_SQLInsertPSDash))
+                string? secondQueryExpression = GetDefaultString(AeStrings[512]);
+                if (!String.IsNullOrEmpty(secondQueryExpression))
                 {
-                    QueryFormat = AeStrings[1529];
-                    Query = p_SQLInsertPSDash;
+                    FilterComparison = AeStrings[1529];
+                    compareQueryFilterValue = secondQueryExpression;
                 }
 
-                string? p_SQLQuery = GetDefaultString(AeStrings[513]);
-                if (!String.IsNullOrEmpty(p_SQLQuery))
+                string? secondPage = GetDefaultString(AeStrings[513]);
+                if (!String.IsNullOrEmpty(secondPage))
                 {
-                    QueryFormat = AeStrings[1529];
-                    GetQuery = p_SQLQuery;
+                    FilterComparison = AeStrings[1529];
+                    comparePageFilter = secondPage;
                 }
 
-                string? p_SQLQueryPSDash = GetDefaultString(AeStrings[514]);
-                if (!String.IsNullOrEmpty(p_SQLQueryPSDash))
+                string? secondPageExpression = GetDefaultString(AeStrings[514]);
+                if (!String.IsNullOrEmpty(secondPageExpression))
                 {
-                    QueryFormat = AeStrings[1529];
-                    GetMetrics = p_SQLQueryPSDash;
+                    FilterComparison = AeStrings[1529];
+                    comparePageFilterValue = secondPageExpression;
                 }
 
-                string? p_sqlQueryGoogleBQ = GetDefaultString(AeStrings[515]);
-                if (!String.IsNullOrEmpty(p_sqlQueryGoogleBQ))
+                string? secondCountry = GetDefaultString(AeStrings[515]);
+                if (!String.IsNullOrEmpty(secondCountry))
                 {
-                    QueryFormat = AeStrings[1529];
-                    if (ContainsGalleryItem(AeStrings[516]))
+                    FilterComparison = AeStrings[1529];
+                    if (ContainsParameter(AeStrings[516]))
                     {
-                        CloudStorageShare = MakeTableName;
-                        CloudStorageShareMode = p_sqlQueryGoogleBQ;
+                        compareCountryFilter = ValueChoice;
+                        compareCountryFilterValue = secondCountry;
                     }
                     else
                     {
-                        CloudStorageShare = p_sqlQueryGoogleBQ;
+                        compareCountryFilter = secondCountry;
                     }
                 }
-                else if (CloudStorageShareList.Count > 0)
+                else if (CompareCountryFilterOptions.Count > 0)
                 {
-                    CloudStorageShare = CloudStorageShareList[0]?.Key;
+                    compareCountryFilter = CompareCountryFilterOptions[0]?.Key;
                 }
 
-                string? p_SQL = GetDefaultString(AeStrings[517]);
-                if (!String.IsNullOrEmpty(p_SQL))
+                string? secondDevice = GetDefaultString(AeStrings[517]);
+                if (!String.IsNullOrEmpty(secondDevice))
                 {
-                    QueryFormat = AeStrings[1529];
-                    if (ContainsGalleryItem(AeStrings[1530]))
+                    FilterComparison = AeStrings[1529];
+                    if (ContainsParameter(AeStrings[1530]))
                     {
-                        PreSQLManualCode = p_SQL;
+                        compareDeviceFilterValue = secondDevice;
                     }
                     else
                     {
-                        PreSQL = p_SQL;
+                        compareDeviceFilter = secondDevice;
                     }
                 }
 
-                string? p_PreSql_Native = GetDefaultString(AeStrings[473]);
-                if (!String.IsNullOrEmpty(p_PreSql_Native))
+                string? compareSearchType = GetDefaultString(AeStrings[473]);
+                if (!String.IsNullOrEmpty(compareSearchType))
                 {
-                    QueryFormat = AeStrings[1529];
-                    if (ContainsGalleryItem(AeStrings[1531]))
+                    FilterComparison = AeStrings[1529];
+                    if (ContainsParameter(AeStrings[1531]))
                     {
-                        PreSQLFile = p_PreSql_Native;
+                        compareTypeFilterValue = compareSearchType;
                     }
                     else
                     {
-                        PreSQLDatabase = p_PreSql_Native;
+                        compareTypeFilter = compareSearchType;
                     }
                 }
 
-                PreSQLType = GetDefaultString(AeStrings[518]);
-                string? p_PreSQLType = GetDefaultString(AeStrings[518]);
-                if (!String.IsNullOrEmpty(p_PreSQLType))
+                compareAppearanceFilter = GetDefaultString(AeStrings[518]);
+                string? secondSearchAppearance = GetDefaultString(AeStrings[518]);
+                if (!String.IsNullOrEmpty(secondSearchAppearance))
                 {
-                    QueryFormat = AeStrings[1529];
-                    if (ContainsGalleryItem(AeStrings[1532]))
+                    FilterComparison = AeStrings[1529];
+                    if (ContainsParameter(AeStrings[1532]))
                     {
-                        PreSQLType = MakeTableName;
-                        PreSQLPath = p_PreSQLType;
+                        compareAppearanceFilter = ValueChoice;
+                        compareAppearanceFilterValue = secondSearchAppearance;
                     }
                     else
                     {
-                        PreSQLType = p_PreSQLType;
+                        compareAppearanceFilter = secondSearchAppearance;
                     }
                 }
-                else if (PreSQLTypeList.Count > 0)
+                else if (CompareAppearanceFilterOptions.Count > 0)
                 {
-                    PreSQLType = PreSQLTypeList[0]?.Key;
+                    compareAppearanceFilter = CompareAppearanceFilterOptions[0]?.Key;
                 }
 
-                bool p_AutomaticTablesCreation = ContainsParameter(AeStrings[422]);
-                AutomaticTablesCreation = p_AutomaticTablesCreation;
+                bool freshData = ContainsParameter(AeStrings[422]);
+                IncludeFreshData = freshData;
 
-                bool p_DeleteOldRows = ContainsParameter(AeStrings[423]);
-                DeleteOldRows = p_DeleteOldRows;
+                bool markIncomplete = ContainsParameter(AeStrings[423]);
+                AddIncompleteColumn = markIncomplete;
 
-                string? p_LimitConnectionChar = GetDefaultString(AeStrings[474]);
-                if (!String.IsNullOrEmpty(p_LimitConnectionChar)) LimitConnectionChar = p_LimitConnectionChar;
+                string? rows = GetDefaultString(AeStrings[474]);
+                if (!String.IsNullOrEmpty(rows)) maxRows = rows;
 
-                string? p_DateOffset = GetDefaultString(AeStrings[425]);
-                if (!String.IsNullOrEmpty(p_DateOffset))
+                string? preset = GetDefaultString(AeStrings[425]);
+                if (!String.IsNullOrEmpty(preset))
                 {
-                    DateOffsetBehavior = 0;
-                    DaysValue = p_DateOffset;
+                    SelectedDateTab = 0;
+                    datePreset = preset;
 
                 }
                 else
                 {
-                    DateOffsetBehavior = 1;
+                    SelectedDateTab = 1;
 
                     if (!String.IsNullOrEmpty(GetDefaultString(AeStrings[99])))
                     {
-                        ChangeDateSelector = true;
-                        ChangeType = AeStrings[99];
+                        UseStartDate = true;
+                        startDateMode = AeStrings[99];
 
-                        DateTime p_p_DateValue1 = ConvertToDateTime(AeStrings[99]);
-                        FromDateValue = p_p_DateValue1;
+                        DateTime start = ConvertToDateTime(AeStrings[99]);
+                        startDate = start;
                     }
 
                     if (!String.IsNullOrEmpty(GetDefaultString(AeStrings[100])))
                     {
-                        ChangeDateSelector = true;
-                        ChangeType = AeStrings[100];
-                        string p_DateMath = GetDefaultString(AeStrings[100])!;
-                        if (DateMathList.Contains(p_DateMath)) fromDateMath = p_DateMath;
-                        else if (DateMathList.Contains(p_DateMath + AeStrings[1533])) fromDateMath = p_DateMath + AeStrings[1533];
+                        UseStartDate = true;
+                        startDateMode = AeStrings[100];
+                        string period = GetDefaultString(AeStrings[100])!;
+                        if (StartPeriods.Contains(period)) startPeriod = period;
+                        else if (StartPeriods.Contains(period + AeStrings[1533])) startPeriod = period + AeStrings[1533];
                     }
 
-                    string? p_fromDateMathFilter = GetDefaultString(AeStrings[101]);
-                    if (String.IsNullOrEmpty(p_fromDateMathFilter)) p_fromDateMathFilter = GetDefaultString(AeStrings[102]);
-                    if (!String.IsNullOrEmpty(p_fromDateMathFilter))
+                    string? startExpression = GetDefaultString(AeStrings[101]);
+                    if (String.IsNullOrEmpty(startExpression)) startExpression = GetDefaultString(AeStrings[102]);
+                    if (!String.IsNullOrEmpty(startExpression))
                     {
-                        ChangeDateSelector = true;
-                        ChangeType = AeStrings[101];
-                        fromDateMathFilter = p_fromDateMathFilter;
+                        UseStartDate = true;
+                        startDateMode = AeStrings[101];
+                        startValue = startExpression;
                     }
 
-                    string? p_ToDateSelector = GetDefaultString(AeStrings[125]);
-                    if (!String.IsNullOrEmpty(p_ToDateSelector))
+                    string? unit = GetDefaultString(AeStrings[125]);
+                    if (!String.IsNullOrEmpty(unit))
                     {
-                        ToDateSelector = true;
-                        ToDateStaticDynamic = GetDefaultString(AeStrings[124])!;
-                        ToDateValue = p_ToDateSelector;
+                        useDuration = true;
+                        durationCount = GetDefaultString(AeStrings[124])!;
+                        durationUnit = unit;
                     }
 
                     if (!String.IsNullOrEmpty(GetDefaultString(AeStrings[117])))
                     {
-                        ChangeToDateSelector = true;
-                        ToDateSelectorType = AeStrings[117];
+                        useEndDate = true;
+                        endDateMode = AeStrings[117];
 
-                        DateTime p_DateValue2 = ConvertToDateTime(AeStrings[117]);
-                        ToDateValueDate = p_DateValue2;
+                        DateTime end = ConvertToDateTime(AeStrings[117]);
+                        endDate = end;
                     }
 
                     if (!String.IsNullOrEmpty(GetDefaultString(AeStrings[118])))
                     {
-                        ChangeToDateSelector = true;
-                        ToDateSelectorType = AeStrings[118];
-                        string p_DateMath = GetDefaultString(AeStrings[118])!;
-                        if (ToDateMathList.Contains(p_DateMath)) ToDateMath = p_DateMath;
-                        else if (ToDateMathList.Contains(p_DateMath + AeStrings[1533])) ToDateMath = p_DateMath + AeStrings[1533];
+                        useEndDate = true;
+                        endDateMode = AeStrings[118];
+                        string period = GetDefaultString(AeStrings[118])!;
+                        if (EndPeriods.Contains(period)) endPeriod = period;
+                        else if (EndPeriods.Contains(period + AeStrings[1533])) endPeriod = period + AeStrings[1533];
 
                     }
 
-                    string? p_ToDateMathFilter = GetDefaultString(AeStrings[119]);
-                    if (String.IsNullOrEmpty(p_ToDateMathFilter)) p_ToDateMathFilter = GetDefaultString(AeStrings[120]);
-                    if (!String.IsNullOrEmpty(p_ToDateMathFilter))
+                    string? endExpression = GetDefaultString(AeStrings[119]);
+                    if (String.IsNullOrEmpty(endExpression)) endExpression = GetDefaultString(AeStrings[120]);
+                    if (!String.IsNullOrEmpty(endExpression))
                     {
-                        ChangeToDateSelector = true;
-                        ToDateSelectorType = AeStrings[119];
-                        ToDateMathFilter = p_ToDateMathFilter;
+                        useEndDate = true;
+                        endDateMode = AeStrings[119];
+                        endValue = endExpression;
                     }
                 }
 
-                if (TableName == AeStrings[1509])
+                if (MultiQueryType == AeStrings[1509])
                 {
-                    if (ContainsGalleryItem(AeStrings[442]))
+                    if (ContainsParameter(AeStrings[442]))
                     {
-                        DataSource = AeStrings[1534];
-                        if (ContainsGalleryItem(AeStrings[446]))
+                        DateComparison = AeStrings[1534];
+                        if (ContainsParameter(AeStrings[446]))
                         {
-                            SitemapsOnly = true;
+                            dateCompareDifference = true;
                         }
-                        if (ContainsGalleryItem(AeStrings[447]))
+                        if (ContainsParameter(AeStrings[447]))
                         {
-                            IndexInspect = true;
+                            dateComparePercentChange = true;
                         }
                     }
-                    else if (ContainsGalleryItem(AeStrings[444]))
+                    else if (ContainsParameter(AeStrings[444]))
                     {
-                        DataSource = AeStrings[1535];
-                        if (ContainsGalleryItem(AeStrings[446]))
+                        DateComparison = AeStrings[1535];
+                        if (ContainsParameter(AeStrings[446]))
                         {
-                            SitemapsOnly = true;
+                            dateCompareDifference = true;
                         }
-                        if (ContainsGalleryItem(AeStrings[447]))
+                        if (ContainsParameter(AeStrings[447]))
                         {
-                            IndexInspect = true;
+                            dateComparePercentChange = true;
                         }
                     }
-                    else if (ContainsGalleryItem(AeStrings[443]))
+                    else if (ContainsParameter(AeStrings[443]))
                     {
-                        DataSource = AeStrings[1536];
-                        if (ContainsGalleryItem(AeStrings[446]))
+                        DateComparison = AeStrings[1536];
+                        if (ContainsParameter(AeStrings[446]))
                         {
-                            SitemapsOnly = true;
+                            dateCompareDifference = true;
                         }
-                        if (ContainsGalleryItem(AeStrings[447]))
+                        if (ContainsParameter(AeStrings[447]))
                         {
-                            IndexInspect = true;
+                            dateComparePercentChange = true;
                         }
                     }
-                    else if (ContainsGalleryItem(AeStrings[445]))
+                    else if (ContainsParameter(AeStrings[445]))
                     {
-                        DataSource = AeStrings[1537];
-                        if (ContainsGalleryItem(AeStrings[446]))
+                        DateComparison = AeStrings[1537];
+                        if (ContainsParameter(AeStrings[446]))
                         {
-                            SitemapsOnly = true;
+                            dateCompareDifference = true;
                         }
-                        if (ContainsGalleryItem(AeStrings[447]))
+                        if (ContainsParameter(AeStrings[447]))
                         {
-                            IndexInspect = true;
+                            dateComparePercentChange = true;
                         }
-                        if (ContainsGalleryItem(AeStrings[451]))
+                        if (ContainsParameter(AeStrings[451]))
                         {
-                            SitemapsHistoryMode = AeStrings[274];
+                            compareStartMode = AeStrings[274];
 
-                            DateTime p_DateValue3 = ConvertToDateTime(AeStrings[451]);
-                            SitemapsHistoryAbsolute = p_DateValue3;
+                            DateTime compareStart = ConvertToDateTime(AeStrings[451]);
+                            compareStartDate = compareStart;
                         }
-                        if (ContainsGalleryItem(AeStrings[452]))
+                        if (ContainsParameter(AeStrings[452]))
                         {
-                            SitemapsHistoryMode = AeStrings[83];
-                            SitemapsHistoryRelative = GetDefaultString(AeStrings[452])!;
+                            compareStartMode = AeStrings[83];
+                            compareStartValue = GetDefaultString(AeStrings[452])!;
                         }
-                        if (ContainsGalleryItem(AeStrings[453]))
+                        if (ContainsParameter(AeStrings[453]))
                         {
-                            InspectHistoryMode = AeStrings[274];
+                            compareEndMode = AeStrings[274];
 
-                            DateTime p_DateValue4 = ConvertToDateTime(AeStrings[453]);
-                            InspectHistoryAbsolute = p_DateValue4;
+                            DateTime compareEnd = ConvertToDateTime(AeStrings[453]);
+                            compareEndDate = compareEnd;
                         }
-                        if (ContainsGalleryItem(AeStrings[454]))
+                        if (ContainsParameter(AeStrings[454]))
                         {
-                            InspectHistoryMode = AeStrings[83];
-                            InspectHistoryRelative = GetDefaultString(AeStrings[454])!;
+                            compareEndMode = AeStrings[83];
+                            compareEndValue = GetDefaultString(AeStrings[454])!;
                         }
                     }
                 }
 
-                if (ContainsGalleryItem(AeStrings[1538]))
+                if (ContainsParameter(AeStrings[1538]))
                 {
                     List<string> permissions = GetDefaultStringList(AeStrings[1538]);
-                    if (metricsList.Count == 1 && metricsList[0] == AeStrings[274]) sharedPermissions.Add(AeStrings[1539]);
+                    if (dimensionList.Count == 1 && dimensionList[0] == AeStrings[274]) SortRules.Add(AeStrings[1539]);
                     foreach (string perm in permissions)
                     {
-                        if (perm == AeStrings[567]) sharedPermissions.Add(AeStrings[1540]);
-                        else sharedPermissions.Add(AeStrings[1541] + perm);
+                        if (perm == AeStrings[567]) SortRules.Add(AeStrings[1540]);
+                        else SortRules.Add(AeStrings[1541] + perm);
                     }
                 }
 
-                List<string> dsList = GetDefaultStringList(AeStrings[424]);
-                foreach (string ds in dsList) sharedPermissions.Add(ds);
+                List<string> sortRules = GetDefaultStringList(AeStrings[424]);
+                foreach (string rule in sortRules) SortRules.Add(rule);
 
-                DStartDelimiter = AeStrings[1542];
+                HourOutput = AeStrings[1542];
                 if (ContainsParameter(AeStrings[475]))
                 {
-                    DEndDelimiter = AeStrings[1542];
+                    DateOutput = AeStrings[1542];
                 }
                 else
                 {
-                    DEndDelimiter = AeStrings[270];
+                    DateOutput = AeStrings[270];
                 }
 
-                if (ContainsGalleryItem(AeStrings[330]))
+                if (ContainsParameter(AeStrings[330]))
                 {
-                    DTimeFormat = GetDefaultString(AeStrings[330])!;
+                    dateTextFormat = GetDefaultString(AeStrings[330])!;
                 }
                 else
                 {
-                    DTimeFormat = "yyyy-MM-dd";
+                    dateTextFormat = "yyyy-MM-dd";
                 }
 
                 if (ContainsParameter(AeStrings[477]))
                 {
-                    DStartDelimiter = AeStrings[270];
+                    HourOutput = AeStrings[270];
                 }
                 else
                 {
-                    DStartDelimiter = AeStrings[1542];
+                    HourOutput = AeStrings[1542];
                 }
 
-                if (ContainsGalleryItem(AeStrings[476]))
+                if (ContainsParameter(AeStrings[476]))
                 {
-                    DTimeFormatBQ = GetDefaultString(AeStrings[476])!;
+                    hourDateFormat = GetDefaultString(AeStrings[476])!;
                 }
                 else
                 {
-                    DTimeFormatBQ = "yyyy-MM-dd";
+                    hourDateFormat = "yyyy-MM-dd";
                 }
 
-                if (ContainsGalleryItem(AeStrings[478]))
+                if (ContainsParameter(AeStrings[478]))
                 {
-                    TimeFormatMs = GetDefaultString(AeStrings[478])!;
+                    hourTextFormat = GetDefaultString(AeStrings[478])!;
                 }
                 else
                 {
-                    TimeFormatMs = AeStrings[479];
+                    hourTextFormat = AeStrings[479];
                 }
 
                 if (ContainsParameter(AeStrings[480]))
                 {
-                    SStartDelimiter = AeStrings[274];
+                    DateRangeOutput = AeStrings[274];
                 }
                 else
                 {
-                    SStartDelimiter = AeStrings[1543];
+                    DateRangeOutput = AeStrings[1543];
                 }
 
                 if (ContainsParameter(AeStrings[481]))
                 {
-                    SEndDelimiter = AeStrings[1544];
+                    MultiQueryHeaders = AeStrings[1544];
                 }
                 else
                 {
-                    SEndDelimiter = AeStrings[1545];
+                    MultiQueryHeaders = AeStrings[1545];
                 }
 
                 if (ContainsParameter(AeStrings[482]))
                 {
-                    EmailSubjectLine = AeStrings[482];
+                    FieldNames = AeStrings[482];
                 }
                 else
                 {
-                    EmailSubjectLine = AeStrings[1546];
+                    FieldNames = AeStrings[1546];
                 }
             }
             catch (Exception ex)
             {
-                if (_autoTestResult is not null) _autoTestResult = "!Exception " + ex?.Message;
+                if (StatusText is not null) StatusText = "!Exception " + ex?.Message;
             }
         }
 
@@ -613,7 +612,6 @@ namespace PririTia.alleLix
         }
 
         private bool ContainsParameter(string name) => GetDefaultString(name) != null;
-        private bool ContainsGalleryItem(string name) => ContainsParameter(name);
 
         // The kept query's date value "yyyy-MM-dd", or today.
         private DateTime ConvertToDateTime(string name)
@@ -622,58 +620,56 @@ namespace PririTia.alleLix
             return DateTime.Today;
         }
 
-        public string AutoTestStatus
+        public string StatusStyle
         {
             get
             {
-                if (_autoTestResult == description) return AeStrings[1181];
-                else if (_autoTestResult == "...WAITING FOR MAIN WINDOW ACTION...") return AeStrings[1182];
+                if (StatusText == description) return AeStrings[1181];
+                else if (StatusText == "...WAITING FOR MAIN WINDOW ACTION...") return AeStrings[1182];
                 else return AeStrings[1183];
             }
         }
-        private string StatusStyle => AutoTestStatus;
 
-        private Task<string> AejG7z() => LoadAccounts();
         private async Task<string> LoadAccounts()
         {
-            GSC_URLS.Clear();
-            List<string> mylist = await AccountStore.GetAccounts();
-            foreach (string d in mylist)
+            Accounts.Clear();
+            List<string> accounts = await AccountStore.GetAccounts();
+            foreach (string d in accounts)
             {
-                GSC_URLS.Add(d);
+                Accounts.Add(d);
             }
-            if (mylist.Count > 0)
+            if (accounts.Count > 0)
             {
-                if (mylist[0].StartsWith('*'))
+                if (accounts[0].StartsWith('*'))
                 {
-                    return mylist[0].Substring(1);
+                    return accounts[0].Substring(1);
                 }
-                return mylist[0];
+                return accounts[0];
             }
             return null;
         }
 
-        public string? SeletedUrl
+        public string? SelectedAccountEntry
         {
-            get => _seletedURL;
+            get => _selectedAccountEntry;
             set
             {
-                if (_seletedURL != value)
+                if (_selectedAccountEntry != value)
                 {
-                    _seletedURL = value;
+                    _selectedAccountEntry = value;
                     OnPropertyChanged("SeletedUrl");
                 }
             }
         }
 
-        public string? WebmasterSiteNameOrUrlPrefix
+        public string? AccountValue
         {
-            get => GSC_URL;
+            get => _accountValue;
             set
             {
-                if (GSC_URL != value)
+                if (_accountValue != value)
                 {
-                    GSC_URL = value;
+                    _accountValue = value;
                     OnPropertyChanged("WebmasterSiteNameOrUrlPrefix");
                 }
             }
@@ -681,8 +677,8 @@ namespace PririTia.alleLix
 
         private async Task OnAccountValueChanged(string value)
         {
-            WebmasterSiteNameOrUrlPrefix = value;
-            await SelectAccount(value, AeqYBz.CancellationSource);
+            AccountValue = value;
+            await SelectAccount(value, popupWindow.CancellationSource);
         }
         private async Task SelectAccount(string value, CancellationTokenSource cts)
         {
@@ -692,18 +688,18 @@ namespace PririTia.alleLix
             {
                 if (!String.IsNullOrEmpty(value))
                 {
-                    _seletedURL = null;
+                    _selectedAccountEntry = null;
                     if (value.StartsWith('*'))
                     {
-                        GSC_URL = "* Default Account";
-                        SelectedAccount = await AccountStore.GetDefaultAccount();
+                        _accountValue = "* Default Account";
+                        selectedAccount = await AccountStore.GetDefaultAccount();
                     }
                     else
                     {
-                        GSC_URL = value;
-                        SelectedAccount = value;
+                        _accountValue = value;
+                        selectedAccount = value;
                     }
-                    if (!String.IsNullOrEmpty(SelectedAccount))
+                    if (!String.IsNullOrEmpty(selectedAccount))
                     {
                         await LoadWebmasterProperties(cts);
                     }
@@ -711,283 +707,257 @@ namespace PririTia.alleLix
             }
             catch (Exception ex)
             {
-                if (_autoTestResult is not null) _autoTestResult = "!Exception " + ex?.Message;
+                if (StatusText is not null) StatusText = "!Exception " + ex?.Message;
             }
         }
 
-        public string? SelectedProperty
+        public string? SelectedSite
         {
-            get => _selectedProperty;
+            get => _selectedSite;
             set
             {
-                _selectedProperty = value;
+                _selectedSite = value;
                 OnPropertyChanged("SelectedProperty");
             }
         }
-        private string _selectedProperty;
-        private string Ae1qqG { get => SelectedProperty; set => SelectedProperty = value; }
-        public string SelectedSite { get => SelectedProperty; set => SelectedProperty = value; }
+        private string _selectedSite;
 
-        public string? Embedded_Site_URL
+        public string? SiteValue
         {
-            get => _embedded_Site_URL;
+            get => _siteValue;
             set
             {
-                if (_embedded_Site_URL != value)
+                if (_siteValue != value)
                 {
-                    _embedded_Site_URL = value;
+                    _siteValue = value;
                     OnPropertyChanged("Embedded_Site_URL");
                 }
             }
         }
-        private string _embedded_Site_URL;
-        private string Aev1b9b { get => Embedded_Site_URL; set => Embedded_Site_URL = value; }
-        public string SiteValue { get => Embedded_Site_URL; set => Embedded_Site_URL = value; }
+        private string _siteValue;
 
-        private Task Ae3xWx(CancellationTokenSource cts) => LoadWebmasterProperties(cts);
-        private Task doDatabaseFilter(CancellationTokenSource cts) => LoadWebmasterProperties(cts);
         internal async Task LoadWebmasterProperties(CancellationTokenSource cts)
         {
             if (cts.IsCancellationRequested) return;
 
-            WebmasterPropertiesValues.Clear();
-            if (String.IsNullOrEmpty(SelectedAccount)) return;
+            Sites.Clear();
+            if (String.IsNullOrEmpty(selectedAccount)) return;
 
-            if (SelectedAccount.StartsWith('*')) SelectedAccount = SelectedAccount.Substring(1);
+            if (selectedAccount.StartsWith('*')) selectedAccount = selectedAccount.Substring(1);
 
-            List<string> results = await Connector.Instance.GetSitesAsync(SelectedAccount, false, cts);
+            List<string> results = await Connector.Instance.GetSitesAsync(selectedAccount, false, cts);
 
             results.Sort();
 
             // Entries with the prefix come first, the rest keep their sorted order
             foreach (var item in results)
             {
-                if (item.StartsWith(AeStrings[1640])) WebmasterPropertiesValues.Add(item);
+                if (item.StartsWith(AeStrings[1640])) Sites.Add(item);
             }
             foreach (var item in results)
             {
-                if (!item.StartsWith(AeStrings[1640])) WebmasterPropertiesValues.Add(item);
+                if (!item.StartsWith(AeStrings[1640])) Sites.Add(item);
             }
-            SelectProperty(SelectedProperty);
+            SelectProperty(SelectedSite);
 
         }
 
-        internal void SelectProperty(string targetGSC_URL)
+        internal void SelectProperty(string site)
         {
             // If the previously selected property still exists, select it again
             // Otherwise, select the first property in the list (if not empty)
             bool found = false;
-            foreach (var item in WebmasterPropertiesValues)
+            foreach (var item in Sites)
             {
-                if (item == targetGSC_URL)
+                if (item == site)
                 {
-                    SelectedProperty = targetGSC_URL;
+                    SelectedSite = site;
                     found = true;
                 }
             }
 
-            if (!found && WebmasterPropertiesValues.Count > 0) SelectedProperty = WebmasterPropertiesValues[0];
+            if (!found && Sites.Count > 0) SelectedSite = Sites[0];
         }
 
-        public string TableName
+        public string MultiQueryType
         {
-            get => _tableName;
+            get => _multiQueryType;
             set
             {
-                _tableName = value;
+                _multiQueryType = value;
                 OnPropertyChanged("TableName");
                 if (value == AeStrings[1509])
                 {
-                    OutputModeSettings = false;
-                    ConflictResolutionSettings = false;
-                    UrlDataSourcesSettings = false;
+                    ShowMultiQueryField = false;
+                    ShowMultiQueryPeriod = false;
+                    ShowMultiQueryCount = false;
                 }
                 else if (value == AeStrings[1514] || value == AeStrings[1515] || value == AeStrings[1516] || value == AeStrings[1517] || value == AeStrings[1512] || value == AeStrings[1513] || value == AeStrings[189])
                 {
-                    OutputModeSettings = true;
-                    ConflictResolutionSettings = true;
-                    UrlDataSourcesSettings = false;
+                    ShowMultiQueryField = true;
+                    ShowMultiQueryPeriod = true;
+                    ShowMultiQueryCount = false;
                 }
                 else if (value == AeStrings[1519] || value == AeStrings[1520] || value == AeStrings[1521])
                 {
-                    OutputModeSettings = true;
-                    ConflictResolutionSettings = false;
-                    UrlDataSourcesSettings = true;
+                    ShowMultiQueryField = true;
+                    ShowMultiQueryPeriod = false;
+                    ShowMultiQueryCount = true;
                 }
                 else
                 {
-                    OutputModeSettings = true;
-                    ConflictResolutionSettings = false;
-                    UrlDataSourcesSettings = false;
+                    ShowMultiQueryField = true;
+                    ShowMultiQueryPeriod = false;
+                    ShowMultiQueryCount = false;
                 }
             }
         }
-        private string Ae6gb { get => TableName; set => TableName = value; }
-        public string MultiQueryType { get => TableName; set => TableName = value; }
 
-        public bool OutputModeSettings
+        public bool ShowMultiQueryField
         {
-            get => _outputModeSettings;
+            get => _showMultiQueryField;
             set
             {
-                if (_outputModeSettings != value)
+                if (_showMultiQueryField != value)
                 {
-                    _outputModeSettings = value;
+                    _showMultiQueryField = value;
                     OnPropertyChanged("OutputModeSettings");
                 }
             }
         }
-        private bool _outputModeSettings;
+        private bool _showMultiQueryField;
 
-        public bool ConflictResolutionSettings
+        public bool ShowMultiQueryPeriod
         {
-            get => _conflictResolutionSettings;
+            get => _showMultiQueryPeriod;
             set
             {
-                if (_conflictResolutionSettings != value)
+                if (_showMultiQueryPeriod != value)
                 {
-                    _conflictResolutionSettings = value;
+                    _showMultiQueryPeriod = value;
                     OnPropertyChanged("ConflictResolutionSettings");
                 }
             }
         }
-        private bool _conflictResolutionSettings;
-        private bool ShowMultiQueryPeriod => ConflictResolutionSettings;
+        private bool _showMultiQueryPeriod;
 
-        public bool UrlDataSourcesSettings
+        public bool ShowMultiQueryCount
         {
-            get => _urlDataSourcesSettings;
+            get => _showMultiQueryCount;
             set
             {
-                if (_urlDataSourcesSettings != value)
+                if (_showMultiQueryCount != value)
                 {
-                    _urlDataSourcesSettings = value;
+                    _showMultiQueryCount = value;
                     OnPropertyChanged("UrlDataSourcesSettings");
                 }
             }
         }
-        private bool _urlDataSourcesSettings;
-        private bool ShowMultiQueryCount => UrlDataSourcesSettings;
+        private bool _showMultiQueryCount;
 
-        public string? DampingFactor
+        public string? MultiQueryCount
         {
-            get => _dampingFactor;
+            get => _multiQueryCount;
             set
             {
-                if (_dampingFactor != value)
+                if (_multiQueryCount != value)
                 {
-                    _dampingFactor = value;
+                    _multiQueryCount = value;
                     OnPropertyChanged("DampingFactor");
                 }
             }
         }
-        private string _dampingFactor;
-        private string Ae3bw6y { get => DampingFactor; set => DampingFactor = value; }
-        public string MultiQueryCount { get => DampingFactor; set => DampingFactor = value; }
+        private string _multiQueryCount;
 
-        public string OutputModeResult
+        public string MultiQueryPeriod
         {
-            get => _OutputModeResult;
+            get => _multiQueryPeriod;
             set
             {
-                _OutputModeResult = value;
+                _multiQueryPeriod = value;
                 OnPropertyChanged("OutputModeResult");
             }
         }
-        private string AeJ6qy { get => OutputModeResult; set => OutputModeResult = value; }
-        public string MultiQueryPeriod { get => OutputModeResult; set => OutputModeResult = value; }
 
-        public string? ConflictResolution
+        public string? MultiQueryField
         {
-            get => _ConflictResolution;
+            get => _multiQueryField;
             set
             {
-                _ConflictResolution = value;
+                _multiQueryField = value;
                 OnPropertyChanged("ConflictResolution");
             }
         }
-        private string AexyW { get => ConflictResolution; set => ConflictResolution = value; }
-        public string MultiQueryField { get => ConflictResolution; set => ConflictResolution = value; }
 
-        private void OnDimensionSelect(SelectEventArgs<Item> args) => onSelectedMetric(args);
-        private void onSelectedMetric(SelectEventArgs<Item> args)
+        private void OnDimensionSelect(SelectEventArgs<Item> args)
         {
             if (args == null) return;
-            MetricSelectedOption = args.ItemData;
+            selectedDimension = args.ItemData;
         }
 
         public string[] MetricsArray { get; set; } = null!;
 
-        private void OnMetricSelect(SelectEventArgs<Item> args) => TableListSelectedOnDrop(args);
-        private void TableListSelectedOnDrop(SelectEventArgs<Item> args)
+        private void OnMetricSelect(SelectEventArgs<Item> args)
         {
             if (args == null) return;
-            SourceSelectedOption = args.ItemData;
+            selectedMetric = args.ItemData;
         }
 
         public string[] Resources { get; set; } = null!;
 
-        private Task AeXW0k() => RebuildListBoxDataList();
-        private Task RefreshResults() => RebuildListBoxDataList();
-        private async Task RebuildListBoxDataList()
+        private async Task RebuildSortColumns()
         {
-            List<Item> MetricsArray = await GetMetricItems();
-            List<Item> ResourcessArray = await GetSourceItems();
-            ListBoxDataList.Clear();
+            List<Item> dimensionItems = await GetDimensionItemsAsync();
+            List<Item> metricItems = await GetMetricItemsAsync();
+            SortColumns.Clear();
 
-            foreach (Item value in MetricsArray)
+            foreach (Item value in dimensionItems)
             {
-                ListBoxDataList.Add(value);
+                SortColumns.Add(value);
             }
 
-            foreach (Item value in ResourcessArray)
+            foreach (Item value in metricItems)
             {
-                ListBoxDataList.Add(value);
+                SortColumns.Add(value);
             }
         }
 
-        public bool AutomaticTablesCreation
+        public bool IncludeFreshData
         {
-            get => _automaticTablesCreation;
+            get => _includeFreshData;
             set
             {
-                _automaticTablesCreation = value;
+                _includeFreshData = value;
                 OnPropertyChanged("AutomaticTablesCreation");
             }
         }
-        private bool _automaticTablesCreation;
-        private bool AekBq { get => AutomaticTablesCreation; set => AutomaticTablesCreation = value; }
-        public bool IncludeFreshData { get => AutomaticTablesCreation; set => AutomaticTablesCreation = value; }
+        private bool _includeFreshData;
 
-        public bool DeleteOldRows
+        public bool AddIncompleteColumn
         {
-            get => _deleteOldRows;
+            get => _addIncompleteColumn;
             set
             {
-                _deleteOldRows = value;
+                _addIncompleteColumn = value;
                 OnPropertyChanged("DeleteOldRows");
             }
         }
-        private bool _deleteOldRows;
-        private bool AeJ6xq { get => DeleteOldRows; set => DeleteOldRows = value; }
-        public bool AddIncompleteColumn { get => DeleteOldRows; set => DeleteOldRows = value; }
+        private bool _addIncompleteColumn;
 
-        public bool ChangeDateSelector
+        public bool UseStartDate
         {
-            get => _changeDateSelector;
+            get => _useStartDate;
             set
             {
-                _changeDateSelector = value;
+                _useStartDate = value;
                 OnPropertyChanged("ChangeDateSelector");
                 if (value)
                 {
-                    if (ToDateSelector && ChangeToDateSelector) ToDateSelector = false;
+                    if (useDuration && useEndDate) useDuration = false;
                 }
             }
         }
-        private bool _changeDateSelector;
-        private bool Aejz4b { get => ChangeDateSelector; set => ChangeDateSelector = value; }
-        public bool UseStartDate { get => ChangeDateSelector; set => ChangeDateSelector = value; }
+        private bool _useStartDate;
     }
 
     /// <summary>
