@@ -1279,7 +1279,7 @@ namespace PririTia
 			{
 				if (AeQueryParent != null)
 				{
-					await AeQueryParent.AeRefreshAsync();
+					await AeQueryParent.RefreshAsync();
 					await Task.Delay(45);
 				}
 			}
@@ -1295,8 +1295,8 @@ namespace PririTia
 			{
 				if (AeQueryParent != null)
 				{
-					AeQueryParent.AeStatusQueue.Enqueue(msg);
-					AeQueryParent.AeStatusMessage = msg;
+					AeQueryParent.StatusQueue.Enqueue(msg);
+					AeQueryParent.StatusMessage = msg;
 				}
 			}
 			return true;
@@ -1304,7 +1304,7 @@ namespace PririTia
 
 		internal void AeSetQueryState(bool value)
 		{
-			if (AeQueryParent != null) AeQueryParent.AeSetState(value);
+			if (AeQueryParent != null) AeQueryParent.SetBusy(value);
 		}
 
 		internal static Dictionary<string, object> AeJsonToDictionary(string json)

@@ -39,17 +39,17 @@ public partial class QueryPage
     // A window's return shows a new page: the list that this page reads after storing goes to the page that is shown.
     private List<aeQueryRecord> Queries { get => queries; set { queries = value; if (aeCore.AeQueryParent is QueryPage shown && shown != this) { shown.queries = value; _ = shown.InvokeAsync(shown.StateHasChanged); } } }
     private List<aeQueryRecord> queries = new();
-    public string Aej8xY { get; set; } = null;
-    public string Ae3bKw { get; set; } = null;
-    public bool AeqkV { get; set; } = false;
+    public string NewQueryLabel { get; set; } = null;
+    public string FilePreview { get; set; } = null;
+    public bool UpdateAvailable { get; set; } = false;
     public string AeY3vW { get; set; } = description;
-    public bool AeXwY { get; set; } = false;
-    public string Ae5g1zB { get; set; } = null;
+    public bool HasSelection { get; set; } = false;
+    public string ResultMessage { get; set; } = null;
 
     public int Width { get; set; }
     public double Ae5j4zz4g { get; set; }
 
-    public bool AebW2q { get; set; } = false;
+    public bool SheetVisible { get; set; } = false;
     private string[,] SelectedSheetClasses { get; set; } = new string[,] { { aeCore.AeStrings[1266], aeCore.AeStrings[1266], aeCore.AeStrings[1266] }, { aeCore.AeStrings[1266], aeCore.AeStrings[1266], aeCore.AeStrings[1266] }, { aeCore.AeStrings[1266], aeCore.AeStrings[1266], aeCore.AeStrings[1266] } };
     private string[,] SelectedSheetValues { get; set; } = new string[3, 3];
     private int SelectedSheetMore { get; set; } = 0;
@@ -63,7 +63,7 @@ public partial class QueryPage
             pageItems = pageState.Items;
         }
         aeCore.AeQueryParent = this;
-        if (aeCore.AeStaticRef.AeMenuItems.Count > 0) { Aej8xY = aeCore.AeStaticRef.AeMenuItems[0].Text; }
+        if (aeCore.AeStaticRef.AeMenuItems.Count > 0) { NewQueryLabel = aeCore.AeStaticRef.AeMenuItems[0].Text; }
     }
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -114,16 +114,16 @@ public partial class QueryPage
         await aeCore.AeStaticRef.AeCheckLatestVersion(false, cts);
 
         if (aeCore.AeIsNewerVersion(aeCore.AeStaticRef.AeLatestVersion, aeCore.AeCoreVersion) == true)
-        { AeqkV = true; }
-        else { AeqkV = false; }
+        { UpdateAvailable = true; }
+        else { UpdateAvailable = false; }
     }
 
     private async Task RunNewQuery()
     {
         if (IsBusy == true) return;
         string queryName = aeCore.AeStaticRef.AeMenuItems.FirstOrDefault()?.Id;
-        Ae5g1zB = null;
-        Ae3bKw = null;
+        ResultMessage = null;
+        FilePreview = null;
         if (string.IsNullOrEmpty(queryName) || queryName.StartsWith("ᴁ")) return;
         if (aeCore.AeStaticRef.AeLinkedCanceller.IsCancellationRequested == true) return;
         if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
@@ -144,7 +144,7 @@ public partial class QueryPage
                     aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.RunAsync(queryName, guard.LinkedSource);
                     record.Category = aeCore.AeStrings[1241];
                     record.LastRun = DateTime.Now;
-                    Ae5g1zB = record.Status;
+                    ResultMessage = record.Status;
                     if (record.Status == "ok")
                     {
                         Queries = await DatabaseService.GetQueriesAsync();
@@ -161,18 +161,18 @@ public partial class QueryPage
                     }
                 }
             }
-            catch (Exception ex) { Ae5g1zB = ex.Message; }
+            catch (Exception ex) { ResultMessage = ex.Message; }
         }
         finally
         {
             if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
-            AeyK5b();
+            ClearSheet();
             IsBusy = false;
             StateHasChanged();
         }
     }
 
-    public string Ae8qX6q7q
+    public string HeaderStyle
     {
         get
         {
@@ -195,10 +195,10 @@ public partial class QueryPage
     #region Grid
     private Syncfusion.Blazor.Grids.SfGrid<aeQueryRecord> Grid;
 
-    public void Ae9jGJ(Syncfusion.Blazor.Grids.RowSelectEventArgs<aeQueryRecord> args)
+    public void OnRowSelected(Syncfusion.Blazor.Grids.RowSelectEventArgs<aeQueryRecord> args)
     {
-        AeXwY = true;
-        Ae3bKw = null;
+        HasSelection = true;
+        FilePreview = null;
 
         if (args != null)
         {
@@ -229,15 +229,15 @@ public partial class QueryPage
                 }
                 catch (Exception ex) { var message = ex?.Message; }
             }
-            Ae3bKw = preview.ToString();
+            FilePreview = preview.ToString();
         }
         StateHasChanged();
     }
 
-    public void Aej2jQ(Syncfusion.Blazor.Grids.RowDeselectEventArgs<aeQueryRecord> args)
+    public void OnRowDeselected(Syncfusion.Blazor.Grids.RowDeselectEventArgs<aeQueryRecord> args)
     {
-        Ae3bKw = null;
-        AeXwY = false;
+        FilePreview = null;
+        HasSelection = false;
         StateHasChanged();
     }
 
@@ -249,8 +249,8 @@ public partial class QueryPage
         if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
         IsBusy = true;
         StateHasChanged();
-        Ae5g1zB = null;
-        Ae3bKw = null;
+        ResultMessage = null;
+        FilePreview = null;
         try
         {
             try
@@ -265,12 +265,12 @@ public partial class QueryPage
                     await RunQueryAction(value, guard);
                 }
             }
-            catch (Exception ex) { Ae5g1zB = ex.Message; }
+            catch (Exception ex) { ResultMessage = ex.Message; }
         }
         finally
         {
             if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
-            AeyK5b();
+            ClearSheet();
             IsBusy = false;
             StateHasChanged();
         }
@@ -290,7 +290,7 @@ public partial class QueryPage
                     aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.RunPivotAndWriteAsync(selected, guard.LinkedSource);
 
                     await DatabaseService.UpdateQueryAsync(record);
-                    if (record.Status != "ok") { Ae5g1zB = record.Name + " " + record.Status; break; }
+                    if (record.Status != "ok") { ResultMessage = record.Name + " " + record.Status; break; }
                 }
                 Queries = await DatabaseService.GetQueriesAsync();
             }
@@ -307,7 +307,7 @@ public partial class QueryPage
                     aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.RunAsync(selectedRecords[0], guard.LinkedSource);
                     aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1246] + record.Name);
                     if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
-                    if (record.Status != "ok") { Ae5g1zB = record.Status; }
+                    if (record.Status != "ok") { ResultMessage = record.Status; }
                     else
                     {
                         if (record.FilePath == originalPath)
@@ -446,7 +446,7 @@ public partial class QueryPage
                     }
                     aeQueryRecord imported = await aeCore.AeStaticRef.AeHelper.RunAsync(record, guard.LinkedSource);
                     if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
-                    if (imported.Status != "ok") { Ae5g1zB = imported.Status; }
+                    if (imported.Status != "ok") { ResultMessage = imported.Status; }
                     else
                     {
                         if (imported.FilePath == importPath)
@@ -471,7 +471,7 @@ public partial class QueryPage
                 }
             }
         }
-        AeXwY = false;
+        HasSelection = false;
         await Grid.ClearSelectionAsync();
     }
     #endregion
@@ -479,11 +479,11 @@ public partial class QueryPage
 
     #region Sheet
 
-    internal bool AevBw()
+    internal bool ShowSheet()
     {
         try
         {
-            AebW2q = true;
+            SheetVisible = true;
             BuildSheet();
             StateHasChanged();
             return true;
@@ -492,11 +492,11 @@ public partial class QueryPage
         return false;
     }
 
-    internal bool AeyK5b()
+    internal bool ClearSheet()
     {
         try
         {
-            AebW2q = false;
+            SheetVisible = false;
             aeCore.AeStaticRef.AeHelper.ParameterData.Clear();
             aeCore.AeStaticRef.AeHelper.ResetTables();
             StateHasChanged();
@@ -662,20 +662,19 @@ public partial class QueryPage
     #endregion
 
     #region Checkpoint
-    public ObservableCollection<string> AebYQ { get; set; } = new() { aeCore.AeStrings[1230] };
+    public ObservableCollection<string> StatusLog { get; set; } = new() { aeCore.AeStrings[1230] };
     #endregion
 
     #region ReadLine AbleModify
 
-    public Task AeRefreshAsync() => Ae5vkb();
-    public async Task Ae5vkb()
+    public async Task RefreshAsync()
     {
         try
         {
             bool added = false;
-            while (AeXX1y.TryDequeue(out var value))
+            while (StatusQueue.TryDequeue(out var value))
             {
-                AebYQ.Add(value);
+                StatusLog.Add(value);
                 added = true;
             }
             if (added == true)
@@ -686,26 +685,25 @@ public partial class QueryPage
         catch (Exception ex) { var message = ex.Message; }
     }
 
-    public void AeSetState(bool value) => AeB8wx(value);
-    public void AeB8wx(bool value)
+    public void SetBusy(bool value)
     {
         try
         {
             if (value == true)
             {
-                AebYQ.Clear();
-                AeXX1y.Clear();
-                AeXX1y.Enqueue(aeCore.AeStrings[1285]);
-                Aev7xW = value;
+                StatusLog.Clear();
+                StatusQueue.Clear();
+                StatusQueue.Enqueue(aeCore.AeStrings[1285]);
+                OperationBusy = value;
             }
             else
-            if (Aev7xW == true)
+            if (OperationBusy == true)
             {
                 string lastLine = null;
-                if (AebYQ.Count > 0) lastLine = AebYQ[AebYQ.Count - 1];
-                if (AeXX1y.Count > 0) lastLine = AeYk;
-                if (lastLine != null && lastLine.StartsWith(aeCore.AeStrings[66]) == false) AeXX1y.Enqueue(aeCore.AeStrings[1286] + DateTime.Now.ToString(aeCore.AeStrings[1287]));
-                Aev7xW = value; Ae5vkb();
+                if (StatusLog.Count > 0) lastLine = StatusLog[StatusLog.Count - 1];
+                if (StatusQueue.Count > 0) lastLine = StatusMessage;
+                if (lastLine != null && lastLine.StartsWith(aeCore.AeStrings[66]) == false) StatusQueue.Enqueue(aeCore.AeStrings[1286] + DateTime.Now.ToString(aeCore.AeStrings[1287]));
+                OperationBusy = value; RefreshAsync();
             }
         }
         catch (Exception ex) { String message = ex.Message; }
@@ -733,11 +731,11 @@ public partial class QueryPage
             {
                 try
                 {
-                    if (AebYQ.Count == 0)
+                    if (StatusLog.Count == 0)
                     {
                         return aeCore.AeStrings[1290];
                     }
-                    string lastLine = AebYQ[AebYQ.Count - 1];
+                    string lastLine = StatusLog[StatusLog.Count - 1];
                     if (lastLine != null && lastLine.StartsWith(aeCore.AeStrings[66]) == true)
                     {
                         return aeCore.AeStrings[1291];
@@ -749,23 +747,21 @@ public partial class QueryPage
         }
     }
 
-    public ConcurrentQueue<string> AeXX1y { get; set; } = new ConcurrentQueue<string>();
-    public ConcurrentQueue<string> AeStatusQueue => AeXX1y;
-    public string AeYk { get; set; } = null;
-    public string AeStatusMessage { get => AeYk; set => AeYk = value; }
-    public bool Aev7xW { get; set; } = false;
+    public ConcurrentQueue<string> StatusQueue { get; set; } = new ConcurrentQueue<string>();
+    public string StatusMessage { get; set; } = null;
+    public bool OperationBusy { get; set; } = false;
     #endregion ReadLine AbleModify
 
 
     #region License/Help
-    public async Task Ae7x9x4b(ChangeEventArgs args)
+    public async Task CopyStatusLog(ChangeEventArgs args)
     {
         if (pageState?.AeJzkX != null && pageState.AeJzkX.IsCancellationRequested == false)
         {
             using (var linkedSource = CancellationTokenSource.CreateLinkedTokenSource(pageState.AeJzkX.Token))
             {
                 string consoleText = null;
-                foreach (string line in AebYQ)
+                foreach (string line in StatusLog)
                 {
                     consoleText = consoleText + line + System.Environment.NewLine;
                 }
@@ -775,7 +771,7 @@ public partial class QueryPage
         }
     }
 
-    public string AeVyQ
+    public string FriendlyName
     {
         get
         {
@@ -783,11 +779,11 @@ public partial class QueryPage
         }
     }
 
-    public async Task Aew1bb(object tag)
+    public async Task OnFooterClick(object tag)
     {
         if (tag.Equals("Cancel"))
         {
-            aeCore.AeStaticRef.AeCancel(); IsBusy = false; AeyK5b();
+            aeCore.AeStaticRef.AeCancel(); IsBusy = false; ClearSheet();
             StateHasChanged();
             return;
         }
@@ -819,7 +815,7 @@ public partial class QueryPage
         }
     }
 
-    public async Task AewB5y(object tag)
+    public async Task OnHeaderClick(object tag)
     {
         string action = tag?.ToString();
         if (action == aeCore.AeStrings[1232])
@@ -835,7 +831,7 @@ public partial class QueryPage
             finally
             {
                 if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
-                AeyK5b();
+                ClearSheet();
                 IsBusy = false;
                 StateHasChanged();
             }
@@ -880,7 +876,7 @@ public partial class QueryPage
         finally
         {
             if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
-            AeyK5b();
+            ClearSheet();
             IsBusy = false;
             StateHasChanged();
         }

@@ -33,7 +33,7 @@ public class QueryPageTests
 	{
 		using var guard = new OperationScope(core.AeLinkedCanceller);
 		await Page(app).RunQueryAction(button, guard);
-		Page(app).AeyK5b();
+		Page(app).ClearSheet();
 	});
 
 	static Task Select(IRenderedComponent<MainRouter> app, string name) =>
@@ -184,13 +184,13 @@ public class QueryPageTests
 		table.addColumn([new DateTime(2024, 5, 6), null, null, null], "Day");
 		core.AeHelper.Tables["ᴁ Current Table"] = table;
 
-		await app.InvokeAsync(() => Page(app).AevBw());
+		await app.InvokeAsync(() => Page(app).ShowSheet());
 		Assert.Equal("Value", app.Find("#sheetgrid #B1").TextContent);
 		Assert.Equal(["-1234567", "1.234E-05", "3000000000", "1234.57"], app.FindAll("#sheetgrid div.ae-cell-number").Select(c => c.TextContent));
 		Assert.Equal("x<y", app.Find("#sheetgrid #A2").TextContent);
 		Assert.Equal("2024-05-06", app.Find("#sheetgrid #C2.ae-cell-date").TextContent);
 		Assert.Equal(51, app.FindAll("#sheetgrid tr").Count);
-		await app.InvokeAsync(() => Page(app).AeyK5b());
+		await app.InvokeAsync(() => Page(app).ClearSheet());
 		Assert.Empty(app.FindAll("#sheetgrid"));
 		Assert.Equal(0, core.AeHelper.Tables["ᴁ Current Table"].RowCount);
 

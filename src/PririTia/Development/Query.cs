@@ -274,7 +274,7 @@ namespace PririTia
         {
             if (aeCore.AeQueryParent != null)
             {
-                var res = aeCore.AeQueryParent.AevBw();
+                var res = aeCore.AeQueryParent.ShowSheet();
                 await Task.Delay(50); // Give extra time some extre time after navigation
                 return res;
             }
@@ -286,7 +286,7 @@ namespace PririTia
         {
             if (aeCore.AeQueryParent != null)
             {
-                return aeCore.AeQueryParent.AeyK5b();
+                return aeCore.AeQueryParent.ClearSheet();
             }
             await Task.Yield(); // Free thread time
             return false;

@@ -54,7 +54,7 @@ namespace PririTia
             builder.AddAttribute(3, "class", "aewiz-header");
             builder.AddMarkupContent(4, "<div style=\"align-self:center;\"><b>License and Configuration</b></div>");
             builder.OpenElement(5, "div");
-            builder.AddAttribute(6, "style", "align-self:center; " + ShowConfiguration);
+            builder.AddAttribute(6, "style", "align-self:center; " + HeaderStyle);
             builder.AddContent(7, description_);
             builder.CloseElement();
             builder.CloseElement();
@@ -279,7 +279,7 @@ namespace PririTia
 
         private bool IsBusy { get; set; } = false;
 
-        private string name = null;
+        private string pageKey = null;
 
         private PopupWindow _popupWindow;
 
@@ -287,11 +287,11 @@ namespace PririTia
 
         protected override void OnInitialized()
         {
-            name = nm.Uri.Replace(nm.BaseUri, "/");
+            pageKey = nm.Uri.Replace(nm.BaseUri, "/");
      
-            if (AeWindowQueue.ContainsKey(name))
+            if (AeWindowQueue.ContainsKey(pageKey))
             {
-                _popupWindow = AeWindowQueue[name];
+                _popupWindow = AeWindowQueue[pageKey];
                 _aeLicenses = _popupWindow.Items;
             }
         }
@@ -344,17 +344,17 @@ namespace PririTia
             {
                 using (var cts = new OperationScope(_popupWindow.CancellationSource))
                 {
-                    string tag_ = tag as string;
-                    if (tag_.Equals("Cancel"))
+                    string command = tag as string;
+                    if (command.Equals("Cancel"))
                     {
                         await _popupWindow.Close();
                     }
-                    else if (tag_.Equals("Help"))
+                    else if (command.Equals("Help"))
                     {
-                        string function_ = AeStrings[1218];
-                        AeOpenBrowser("https://help.vendor.example/function/" + function_ + AeHelpTracking);
+                        string topic = AeStrings[1218];
+                        AeOpenBrowser("https://help.vendor.example/function/" + topic + AeHelpTracking);
                     }
-                    else if (tag_.Equals("OK"))
+                    else if (command.Equals("OK"))
                     {
                         if (UserConfigurationFolder != AeTemplatesFolder && !string.IsNullOrEmpty(UserConfigurationFolder))
                         {
@@ -480,7 +480,7 @@ namespace PririTia
 
         #region [Computed Properties]
 
-        public string ShowConfiguration
+        public string HeaderStyle
         {
             get
             {
