@@ -2,609 +2,490 @@ using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics.CodeAnalysis;
-using System.Globalization;
-using System.IO.Compression;
-using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Runtime.InteropServices;
-using System.Security.Cryptography.X509Certificates;
+using System.Collections.Specialized;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Web;
-
 namespace PririTia.alleLix
 {
-    partial class Connector
+    internal partial class Connector
     {
-        internal static void SetValue(Dictionary<string, object> values, string name, string value)
+        void ApplyQueryDuration(ref string startDate, ref string endDate, string dateFormat)
         {
-            if (values.ContainsKey(name)) values[name] = value; else values.Add(name, value);
-        }//SetValue
-        internal static void SetValue(Dictionary<string, object> values, string name, List<string> value)
-        {
-            if (values.ContainsKey(name)) values[name] = value; else values.Add(name, value);
-        }//SetValue
-        internal static string GetString(Dictionary<string, object> values, string name)
-        {
-            if (values.ContainsKey(name) && values[name] != null)
+            try
             {
-                object v = values[name];
-                if (v.GetType() == typeof(string)) return (string)v;
-                if (v.GetType() == typeof(List<string>)) { if (((List<string>)v).Count > 0) return ((List<string>)v)[0]; else return string.Empty; }
-                return v.ToString();
-            }
-            return string.Empty;
-        }//GetString
-        internal static string GetString(Dictionary<string, object> values, string name, string dateFormat)
-        {
-            if (values.ContainsKey(name) && values[name] != null)
-            {
-                object v = values[name];
-                if (v.GetType() == typeof(string)) return (string)v;
-                if (v.GetType() == typeof(List<string>)) { if (((List<string>)v).Count > 0) return ((List<string>)v)[0]; else return string.Empty; }
-                if (v.GetType() == typeof(DateTime)) return ((DateTime)v).ToString(dateFormat);
-                return v.ToString();
-            }
-            return string.Empty;
-        }//GetString
-        internal static List<string> GetList(Dictionary<string, object> values, string name)
-        {
-            if (values.ContainsKey(name) && values[name] != null)
-            {
-                object v = values[name];
-                if (v.GetType() == typeof(string)) return new List<string>() { (string)v };
-                if (v.GetType() == typeof(List<string>)) return (List<string>)v;
-                return new List<string>() { v.ToString() };
-            }
-            return new List<string>();
-        }//GetList
-
-        internal static bool HasValue(Dictionary<string, object> values, string name)
-        {
-            if (values.ContainsKey(name) && values[name] != null)
-            {
-                return true;
-            }
-            return false;
-        }//HasValue
-
-        internal static bool IsFlagSet(Dictionary<string, object> values, string name)
-        {
-            if (values.ContainsKey(name) && values[name] != null)
-            {
-                if ((values[name] as string)?.Equals(aeCore.AeStrings[98], StringComparison.InvariantCultureIgnoreCase) == true)
+                if ((dateFormat.Contains(aeCore.AeStrings[121]) == true) && (dateFormat.Contains(aeCore.AeStrings[122]) == true) && (dateFormat.Contains(aeCore.AeStrings[123]) == true) && ((String.IsNullOrEmpty(startDate) == true) || (dateFormat.Length == startDate.Length)) && ((String.IsNullOrEmpty(endDate) == true) || (dateFormat.Length == endDate.Length)) && ((String.IsNullOrEmpty(startDate) == true) || (String.IsNullOrEmpty(endDate) == true)))
                 {
-                    return true;
-                }
-            }
-            return false;
-        }//IsFlagSet
-        internal static int GetInt(Dictionary<string, object> values, string name)
-        {
-            if (values.ContainsKey(name) && values[name] != null)
-            {
-                object v = values[name];
-                if (v.GetType() == typeof(string)) { int number = 0; bool parsed = Int32.TryParse((string)v, out number); if (parsed) return number; return 0; }
-                if (v.GetType() == typeof(List<string>)) { foreach (string s in (List<string>)v) { int number = 0; bool parsed = Int32.TryParse(s, out number); if (parsed) return number; } return 0; }
-                if (v.GetType() == typeof(int)) { return (int)v; }
-            }
-            return 0;
-        }//GetInt
-        internal static bool IsExpired(string expiryText)
-        {
-            if (!string.IsNullOrEmpty(expiryText))
-            {
-                try
-                {
-                    DateTime expiry = DateTime.MinValue;
-                    expiry = DateTime.ParseExact(expiryText, aeCore.AeStrings[81], CultureInfo.InvariantCulture);
-                    if (expiry >= DateTime.Now)
+                    string periodCountText = Query.GetString(aeCore.AeStrings[124]);
+                    string periodUnit = Query.GetString(aeCore.AeStrings[125]);
+                    int periodCount = 0, year = 0, month = 0, day = 0;
+                    int yearIndex = dateFormat.IndexOf(aeCore.AeStrings[409]), monthIndex = dateFormat.IndexOf(aeCore.AeStrings[410]), dayIndex = dateFormat.IndexOf(aeCore.AeStrings[411]);
+                    bool parsed = Int32.TryParse(periodCountText, out periodCount);
+                    if (parsed == false) return;
+                    if (!String.IsNullOrEmpty(startDate))
                     {
-                        return false;
+                        parsed = Int32.TryParse(startDate.Substring(yearIndex, 4), out year);
+                        parsed = Int32.TryParse(startDate.Substring(monthIndex, 2), out month);
+                        parsed = Int32.TryParse(startDate.Substring(dayIndex, 2), out day);
+                        DateTime start = new DateTime(year, month, day);
+                        if (periodUnit == aeCore.AeStrings[126])
+                        {
+                            endDate = start.AddDays(periodCount - 1).ToString(dateFormat);
+                        }
+                        else if (periodUnit == aeCore.AeStrings[127])
+                        {
+                            endDate = start.AddDays((periodCount * 7) - 1).ToString(dateFormat);
+                        }
+                        else if (periodUnit == aeCore.AeStrings[128])
+                        {
+                            endDate = start.AddMonths(periodCount).AddDays(-1).ToString(dateFormat);
+                        }
+                        else if (periodUnit == aeCore.AeStrings[129])
+                        {
+                            int quarterYear = start.Year, startMonth = start.Month, quarter = 0;
+                            if (startMonth < 4) quarter = 1; else if (startMonth < 7) quarter = 2; else if (startMonth < 10) quarter = 3; else quarter = 4;
+                            for (int i = 2; i <= periodCount; i++)
+                            {
+                                quarter = quarter + 1;
+                                if (quarter > 4)
+                                {
+                                    quarter = 1;
+                                    quarterYear = quarterYear + 1;
+                                }
+                            }
+                            if (quarter == 1)
+                            {
+                                endDate = new DateTime(quarterYear, 3, 31).ToString(dateFormat);
+                            }
+                            else if (quarter == 2)
+                            {
+                                endDate = new DateTime(quarterYear, 6, 30).ToString(dateFormat);
+                            }
+                            else if (quarter == 3)
+                            {
+                                endDate = new DateTime(quarterYear, 9, 30).ToString(dateFormat);
+                            }
+                            else
+                            {
+                                endDate = new DateTime(quarterYear, 12, 31).ToString(dateFormat);
+                            }
+                        }
+                        else if (periodUnit == aeCore.AeStrings[130])
+                        {
+                            endDate = start.AddYears(periodCount).AddDays(-1).ToString(dateFormat);
+                        }
+                    }
+                    else if (!String.IsNullOrEmpty(endDate))
+                    {
+                        parsed = Int32.TryParse(endDate.Substring(yearIndex, 4), out year);
+                        parsed = Int32.TryParse(endDate.Substring(monthIndex, 2), out month);
+                        parsed = Int32.TryParse(endDate.Substring(dayIndex, 2), out day);
+                        DateTime end = new DateTime(year, month, day);
+                        if (periodUnit == aeCore.AeStrings[126])
+                        {
+                            startDate = end.AddDays(-(periodCount - 1)).ToString(dateFormat);
+                        }
+                        else if (periodUnit == aeCore.AeStrings[127])
+                        {
+                            startDate = end.AddDays(-((periodCount * 7) - 1)).ToString(dateFormat);
+                        }
+                        else if (periodUnit == aeCore.AeStrings[128])
+                        {
+                            startDate = end.AddDays(1).AddMonths(-periodCount).ToString(dateFormat);
+                        }
+                        else if (periodUnit == aeCore.AeStrings[129])
+                        {
+                            int quarterYear = end.Year, endMonth = end.Month, quarter = 0;
+                            if (endMonth < 4) quarter = 1; else if (endMonth < 7) quarter = 2; else if (endMonth < 10) quarter = 3; else quarter = 4;
+                            for (int i = 2; i <= periodCount; i++)
+                            {
+                                quarter = quarter - 1;
+                                if (quarter < 1)
+                                {
+                                    quarter = 4;
+                                    quarterYear = quarterYear - 1;
+                                }
+                            }
+                            if (quarter == 1)
+                            {
+                                startDate = new DateTime(quarterYear, 1, 1).ToString(dateFormat);
+                            }
+                            else if (quarter == 2)
+                            {
+                                startDate = new DateTime(quarterYear, 4, 1).ToString(dateFormat);
+                            }
+                            else if (quarter == 3)
+                            {
+                                startDate = new DateTime(quarterYear, 7, 1).ToString(dateFormat);
+                            }
+                            else
+                            {
+                                startDate = new DateTime(quarterYear, 10, 1).ToString(dateFormat);
+                            }
+                        }
+                        else if (periodUnit == aeCore.AeStrings[130])
+                        {
+                            startDate = end.AddDays(1).AddYears(-periodCount).ToString(dateFormat);
+                        }
                     }
                 }
-                catch { }
-
             }
-            return true;
-        }
-        internal static string MatchJsonValue(string key, string json)
-        {
-            Match match = Regex.Match(json, string.Format(aeCore.AeStrings[82], key));
-            return match.Success ? match.Groups[aeCore.AeStrings[83]].Value : string.Empty;
-        }
-        internal static string DecodeJsonValue(string key, string json)
-        {
-
-            AeJsonDecoder decoder = new AeJsonDecoder();
-            object[,] res = decoder.JsonDecode(json, string.Empty, key);
-            if (res != null && res.GetLength(0) == 2)
+            catch
             {
-                for (int i = 0; i < res.GetLength(1); i++)
+            }
+        }
+        internal static async Task<ColumnTable> PostQueryAsync(string url, string accessToken, string requestBody, bool includeTotals, CancellationTokenSource cts)
+        {
+            ColumnTable result = new ColumnTable();
+            if (cts.IsCancellationRequested == true) return result;
+            try
+            {
+                if (String.IsNullOrEmpty(accessToken))
                 {
-                    if (res[0, i].ToString() == key) return res[1, i].ToString();
+                    return result;
+                }
+                await ThrottleAsync();
+                string response = await aeCore.AeHttpRequest("POST", url, accessToken, null, "application/json", requestBody, false, 100, aeCore.AeStrings[1158], cts).ConfigureAwait(false);
+                if (String.IsNullOrEmpty(response))
+                {
+                    response = aeCore.AeStrings[1159];
+                }
+                if (response[0] == '!')
+                {
+                    result = aeCore.AeErrorListTable(response);
+                    result.AeErrorText = response;
+                    return result;
+                }
+                JsonTableReader parser = new JsonTableReader();
+                result = parser.Read(response, aeCore.AeStrings[474]);
+                result.AeErrorText = "OK";
+                if (includeTotals == true)
+                {
+                    ColumnTable totals = new ColumnTable();
+                    totals = parser.Read(response, aeCore.AeStrings[1160]);
+                    if (totals.StringColumns.ContainsKey(0))
+                    {
+                        result.addColumn(totals.StringColumns[0], totals.ColumnNames[0]);
+                        result.NormalizeRowCount();
+                    }
                 }
             }
-            return null;
-        }
-        internal static List<string> DecodeJsonList(string key, string json)
-        {
-
-            AeJsonDecoder decoder = new AeJsonDecoder();
-            object[,] res = decoder.JsonDecode(json, key);
-            List<string> r = new List<string>();
-            if (res != null && res.GetLength(0) > 1)
+            catch (OperationCanceledException)
             {
-                for (int i = 0; i < res.GetLength(0); i++)
-                {
-                    r.Add(res[i, 0]?.ToString());
-                }
-                return r;
+                result.AeErrorText = aeCore.AeStrings[0];
             }
-            return null;
-        }
-        internal static string EncodeJsonValue(string value)
-        {
-            return System.Text.Json.JsonEncodedText.Encode(value ?? string.Empty, System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping).ToString();
-        }
-        internal static string Base64UrlEncode(String text)
-        {
-            byte[] plainTextBytes = Encoding.UTF8.GetBytes(text);
-            return Convert.ToBase64String(plainTextBytes)
-               .Replace('+', '-')
-               .Replace('/', '_')
-               .TrimEnd('=');
-        }
-
-        /// <summary>
-        /// Performs a URL encode
-        /// </summary>
-        /// <param name="value">Value to encode</param>        /// <returns>A url encoded value</returns>
-        internal static string UrlEncode(string value)
-        {
-            return UrlEncode(value, false);
-        }
-        /// <summary>
-        /// Performs a URL encode
-        /// </summary>
-        /// <param name="value">Value to encode</param>
-        /// <param name="replaceEscapes">Indicates whether to apply the additional replacement</param>
-        /// <returns>A url encoded value</returns>
-        internal static string UrlEncode(string value, bool replaceEscapes)
-        {
-            if (string.IsNullOrEmpty(value))
+            catch (Exception ex)
             {
-                return String.Empty;
-            }
-
-            value = Uri.EscapeDataString(value);
-
-            if (replaceEscapes)
-            {
-                value = value.Replace(aeCore.AeStrings[84], aeCore.AeStrings[58]);
-            }
-
-            return value;
-        }
-        internal static void AppendChar(IList buf, char ch, Encoding e)
-        {
-            if (ch > 127)
-            {
-                foreach (byte b in e.GetBytes(new char[] { ch }))
-                    buf.Add(b);
-            }
-            else
-                buf.Add((byte)ch);
-        }
-        internal static int ParseHex(string str, int offset, int length)
-        {
-            int result = 0;
-            int end = length + offset;
-            for (int i = offset; i < end; i++)
-            {
-                char c = str[i];
-                if (c > 127) return -1;
-                int digit = HexDigitValue((byte)c);
-                if (digit == -1)
-                    return -1;
-                result = (result << 4) + digit;
+                result.AeErrorText = "!Exception " + ex.Message;
             }
             return result;
         }
-        internal static int HexDigitValue(byte b)
+        public static Dictionary<string, string> CountryNames { get; set; } = new Dictionary<string, string>();
+        internal ConcurrentDictionary<int, ColumnTable> RequestResults = new ConcurrentDictionary<int, ColumnTable>();
+        public static Dictionary<string, string> SearchAppearanceNames { get; set; } = new Dictionary<string, string>();
+        AeJsonDecoder jsonDecoder = new AeJsonDecoder();
+        private static DateTime AeQ7qGY { get; set; } = DateTime.Now;
+        internal List<PririTia.alleLix.Item> DimensionNames { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[274], aeCore.AeStrings[529]), new Item(aeCore.AeStrings[519], aeCore.AeStrings[582]), new Item(aeCore.AeStrings[465], aeCore.AeStrings[537]), new Item(aeCore.AeStrings[494], aeCore.AeStrings[547]), new Item(aeCore.AeStrings[490], aeCore.AeStrings[549]), new Item(aeCore.AeStrings[466], aeCore.AeStrings[550]), new Item(aeCore.AeStrings[501], aeCore.AeStrings[544]) };
+        internal List<PririTia.alleLix.Item> MetricNames { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[560], aeCore.AeStrings[583]), new Item(aeCore.AeStrings[565], aeCore.AeStrings[584]), new Item(aeCore.AeStrings[566], aeCore.AeStrings[585]), new Item(aeCore.AeStrings[567], aeCore.AeStrings[586]) };
+        internal static List<PririTia.alleLix.Item> SearchTypeNames { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[467], aeCore.AeStrings[587]), new Item(aeCore.AeStrings[468], aeCore.AeStrings[588]), new Item(aeCore.AeStrings[469], aeCore.AeStrings[589]), new Item(aeCore.AeStrings[470], aeCore.AeStrings[590]), new Item(aeCore.AeStrings[471], aeCore.AeStrings[591]), new Item(aeCore.AeStrings[472], aeCore.AeStrings[592]) };
+        internal static List<PririTia.alleLix.Item> DeviceNames { get; set; } = new List<PririTia.alleLix.Item>() { new Item(aeCore.AeStrings[505], aeCore.AeStrings[593]), new Item(aeCore.AeStrings[506], aeCore.AeStrings[594]), new Item(aeCore.AeStrings[507], aeCore.AeStrings[595]) };
+        public static aeQuery Query { get; set; } = null;
+        string Ae8k2vx = String.Empty;
+        internal static List<string> EditedQueryArguments { get; set; } = new List<string>();
+        bool IsRunning { get; set; } = false;
+        internal string AexbJ { get; set; }
+        public Connector()
         {
-            char c = (char)b;
-            if (c >= '0' && c <= '9')
-                return (c - '0');
-            if (c >= 'a' && c <= 'f')
-                return (c - 'a' + 10);
-            if (c >= 'A' && c <= 'F')
-                return (c - 'A' + 10);
-            return -1;
         }
-
-        internal static string UrlDecode(string str)
+        public Connector(aeQuery query)
         {
-            return UrlDecode(str, Encoding.UTF8);
+            Instance = this;
+            Query = query;
+            CountryNames = GetCountryNames();
+            SearchAppearanceNames = GetSearchAppearanceNames();
         }
-        internal static string UrlDecode(string s, Encoding e)
+        public static string ProductName
         {
-            if (s == null)
-                return null;
-            if (s.IndexOf('%') == -1 && s.IndexOf('+') == -1)
-                return s;
-
-            if (e == null)
-                e = Encoding.UTF8;
-            long length = s.Length;
-            ArrayList bytes = new ArrayList();
-            int code;
-            char ch;
-            byte[] decoded;
-            int pos = 0;
-            while (pos < length)
+            get
             {
-                ch = s[pos];
-                if (ch == '%' && pos + 2 < length && (s[pos + 1] != '%'))
-                {
-                    if (s[pos + 1] == 'u' && pos + 5 < length)
-                    {
-                        code = ParseHex(s, pos + 2, 4);
-                        if ((code != -1))
-                        {
-                            AppendChar(bytes, (char)code, e);
-                            pos += 5;
-                        }
-                        else
-                            AppendChar(bytes, '%', e);
-                    }
-                    else if ((code = ParseHex(s, pos + 1, 2)) != -1)
-                    {
-                        bytes.Add((byte)code);
-                        pos += 2;
-                    }
-                    else
-                    {
-                        AppendChar(bytes, '%', e);
-                    }
-                }
-                else if (ch == '+')
-                    AppendChar(bytes, ' ', e);
-                else
-                    AppendChar(bytes, ch, e);
-                pos++;
+                Type type = typeof(PririTia.aeConnectorWebmasterTools.Connector);
+                return type.Namespace.Replace(aeCore.AeStrings[35], String.Empty);
             }
-            decoded = (byte[])bytes.ToArray(typeof(byte));
-            bytes = null;
-            return e.GetString(decoded);
         }
-
-        internal static void Prepare()
+        public static string Description { get; } = "Google Search";
+        internal static CancellationTokenSource cts { get; set; }
+        public string AeGX8v()
         {
+            return ProductName;
         }
-
-        internal async Task<List<string>> GetSitesAsync(string credential, bool resolve, CancellationTokenSource cts)
+        public string AeKBb()
         {
-            if (cts.IsCancellationRequested) return new List<string>();
-            if (resolve)
-            {
-                if (credential.Contains(aeCore.AeStrings[66]))
-                    credential = await Query.ResolveReferenceAsync(credential, cts);
-            }
-
-            if (string.IsNullOrEmpty(credential) || credential.StartsWith('*')) credential = await GoogleAccounts.GetDefaultAccount();
-
-            StringBuilder url = new StringBuilder();
-            url.Append(ApiBaseUrl).Append(aeCore.AeStrings[554]);
-            url.Append(aeCore.AeStrings[522]);
-
-            if (!string.IsNullOrEmpty(Query.ApiKey)) url.Append(aeCore.AeStrings[555]).Append(Uri.EscapeDataString(Query.ApiKey));
-
-            ColumnTable sites = await GetListAsync(aeCore.AeStrings[554], url, credential, cts);
-
-            if (sites.ColumnNames.Count > 0)
-            {
-                if (sites.ColumnNames[0] == aeCore.AeStrings[556])
-                {
-                    return sites.StringColumns[0];
-                }
-                if (sites.ColumnNames[0] == aeCore.AeStrings[51])
-                {
-                    return sites.StringColumns[0];
-                }
-            }
-            return new List<string>();
-        }//GetSitesAsync
-
-        private async Task FetchReportAsync(string accessToken, string method, StringBuilder url, StringBuilder body, int requestIndex, ColumnTable template, List<string> dimensions, List<string> metrics, bool friendlyNames, List<string> sortColumns, int maxRows, CancellationTokenSource cts)
+            return Description;
+        }
+        public NameValueCollection AeVyG()
         {
-            if (cts.IsCancellationRequested) return;
-
+            return MenuItems;
+        }
+        public async Task<object> AejVz(string command, string connectorName, CancellationTokenSource cts)
+        {
+            if (cts.IsCancellationRequested == true) return null;
+            IsRunning = true;
+            object result = null;
+            if (command == aeCore.AeStrings[1165]) result = await RunSearchAnalyticsAsync(connectorName, cts);
+            else if (command == aeCore.AeStrings[1166]) result = await RunAccountsAsync(connectorName, cts);
+            return result;
+        }
+        internal static string ApiBaseUrl => GoogleUrl("https://www.googleapis.com/webmasters/v3/");
+        // A Google address, or the same path on the stand-in that PRIRITIA_GOOGLE_BASE_URL names (runs and tests here).
+        internal static string GoogleUrl(string url)
+        {
+            string standIn = Environment.GetEnvironmentVariable("PRIRITIA_GOOGLE_BASE_URL");
+            if (String.IsNullOrEmpty(standIn) || String.IsNullOrEmpty(url)) return url;
+            return standIn.TrimEnd('/') + new Uri(url).PathAndQuery;
+        }
+        public static NameValueCollection MenuItems
+        {
+            get
+            {
+                NameValueCollection headers = new NameValueCollection();
+                headers.Add(aeCore.AeStrings[1167], aeCore.AeStrings[1168]);
+                return headers;
+            }
+        }
+        internal async Task<ColumnTable> GetListAsync(string listType, StringBuilder url, string account, CancellationTokenSource cts)
+        {
             ColumnTable result = new ColumnTable();
-            int page = 0;
-            AeJsonDecoder decoder = new AeJsonDecoder();
-
-            while (url.Length > 0)
+            if (cts.IsCancellationRequested == true) return result;
+            NameValueCollection headers = new NameValueCollection();
+            string body = String.Empty;
+            try
             {
-                ColumnTable pageTable = new ColumnTable();
-
-                if (String.IsNullOrEmpty(accessToken))
-                {
-                    return;
-                }
-
+                AeJsonDecoder json = new AeJsonDecoder();
+                aeTable table = new aeTable();
+                string accessToken = await GoogleAccounts.GetAccessToken(account, false, cts);
+                if (String.IsNullOrEmpty(accessToken)) return aeCore.AeErrorListTable(aeCore.AeStrings[417] + aeCore.AeContinuation + account);
                 await ThrottleAsync();
-                string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.AeStrings[557] + requestIndex.ToString() + "-" + page++.ToString(), cts).ConfigureAwait(false);
-
+                string response = await aeCore.AeHttpRequest("GET", url.ToString(), accessToken, null, "application/json", null, false, 100, aeCore.AeStrings[1169] + listType, cts).ConfigureAwait(false);
                 if (String.IsNullOrEmpty(response))
-                    return;
-
-                if (response.StartsWith('!'))
                 {
-                    if (cts.IsCancellationRequested) return;
-                    throw new Exception(response);
+                    response = "!Error " + aeCore.AeStrings[1170];
                 }
-                if (!response.StartsWith('!'))
+                if (response[0] == '!')
                 {
-                    object parsed = JsonTreeReader.Read(response);
-                    if (parsed.GetType() == typeof(Hashtable))
+                    return aeCore.AeErrorListTable(response);
+                }
+                Hashtable hashtable;
+                object parsed = JsonTreeReader.Read(response);
+                if (parsed.GetType() == typeof(Hashtable))
+                {
+                    try
                     {
-                        try
+                        if (listType == aeCore.AeStrings[554])
                         {
-                            object[,] rows = decoder.JsonDecode(response, aeCore.AeStrings[474], string.Empty);
-                            if (rows != null) pageTable = new ColumnTable(rows, true);
+                            hashtable = (Hashtable)parsed;
+                            object[,] rows = json.JsonDecode(response, aeCore.AeStrings[1171], String.Empty);
+                            result = new ColumnTable(rows, true);
                         }
-                        catch { throw; }
+                        else if (listType == aeCore.AeStrings[1172])
+                        {
+                            hashtable = (Hashtable)parsed;
+                            object[,] rows = json.JsonDecode(response, aeCore.AeStrings[1173], String.Empty);
+                            result = new ColumnTable(rows, true);
+                        }
                     }
-                    else throw new FormatException(response);
-                }
-
-                if (result.RowCount == 0)
-                    result = pageTable;
-                else
-                    result.AppendRows(pageTable);
-
-                if (pageTable.RowCount < 24500)
-                    url.Clear();
-                else
-                {
-                    string newBody = body.ToString();
-                    newBody = newBody.Substring(0, newBody.IndexOf("\"rowLimit\""));
-                    newBody += "\"rowLimit\":25000,\"startRow\":" + result.RowCount.ToString() + aeCore.AeStrings[558];
-                    body = new StringBuilder(newBody);
+                    catch
+                    {
+                    }
                 }
             }
-
-            SortedDictionary<int, string> names = result.ColumnNames;
-            if (names.Count > dimensions.Count)
+            catch (Exception e)
             {
-                for (int i = 0; i < dimensions.Count; i++)
-                {
-                    if (names[i].Contains(aeCore.AeStrings[559]))
-                    {
-                        if (dimensions[i] == aeCore.AeStrings[494] & friendlyNames)
-                        {
-                            List<string> values = result.StringColumns[i];
-                            for (int j = 0; j < result.RowCount; j++)
-                            {
-                                if (CountryNames.ContainsKey(values[j])) values[j] = CountryNames[values[j]];
-                            }
-                        }
-                        if (dimensions[i] == aeCore.AeStrings[501] & friendlyNames)
-                        {
-                            List<string> values = result.StringColumns[i];
-                            for (int j = 0; j < result.RowCount; j++)
-                            {
-                                if (SearchAppearanceNames.ContainsKey(values[j])) values[j] = SearchAppearanceNames[values[j]];
-                            }
-                        }
-                        if (dimensions[i] == aeCore.AeStrings[465] & friendlyNames)
-                        {
-                            List<string> values = result.StringColumns[i];
-                            for (int j = 0; j < result.RowCount; j++)
-                            {
-                                foreach (Item item in DeviceNames)
-                                {
-                                    if (item.Key == values[j])
-                                    {
-                                        values[j] = item.Value;
-                                        break;
-                                    }
-                                }
-                            }
-                        }
-                        if (dimensions[i] == aeCore.AeStrings[539] & friendlyNames)
-                        {
-                            List<string> values = result.StringColumns[i];
-                            for (int j = 0; j < result.RowCount; j++)
-                            {
-                                foreach (Item item in SearchTypeNames)
-                                {
-                                    if (item.Key == values[j])
-                                    {
-                                        values[j] = item.Value;
-                                        break;
-                                    }
-                                }
-                            }
-                        }
-                        names[i] = dimensions[i];
-                    }
-                }
-                ColumnTable table = new ColumnTable();
-
-                // Determine the total number of rows for the column length of the new table
-                int rowCount = result.RowCount;
-
-                // Repeat the first value of each template column for every row.
-                for (int columnCount = template.ColumnNames.Count, i=0; i < columnCount; i++)
-                {
-                    if (template.ColumnTypes[i] == 1)
-                    {
-                        string name = template.ColumnNames[i];
-                        string temp = template.StringColumns[i][0];
-                        List<string> column = new List<string>();
-                        for (int j = 0; j < rowCount; j++)
-                        {
-                            column.Add(temp);
-                        }
-                        table.addColumn(column, name);
-                    }
-                    else if (template.ColumnTypes[i] == 2)
-                    {
-                        string name = template.ColumnNames[i];
-                        double? temp = template.NumberColumns[i][0];
-                        List<double?> column = new List<double?>();
-                        for (int j = 0; j < rowCount; j++)
-                        {
-                            column.Add(temp);
-                        }
-                        table.addColumn(column, name);
-                    }
-                    else if (template.ColumnTypes[i] == 3)
-                    {
-                        string name = template.ColumnNames[i];
-                        DateTime? temp = template.DateColumns[i][0];
-                        List<DateTime?> column = new List<DateTime?>();
-                        for (int j = 0; j < rowCount; j++)
-                        {
-                            column.Add(temp);
-                        }
-                        table.addColumn(column, name);
-                    }
-                }
-
-                SortedDictionary<int, int> types = result.ColumnTypes;
-                int resultColumnCount = result.ColumnNames.Count;
-                List<string> wanted = new List<string>();
-                wanted.AddRange(dimensions);
-                wanted.AddRange(metrics);
-                foreach (string name in wanted)
-                {
-                    bool found = false;
-                    for (int c = 0; c < resultColumnCount; c++)
-                    {
-                        if (names[c] == name)
-                        {
-                            found = true;
-                            if (types[c] == 3)
-                                table.addColumn(result.GetDateColumn(c), name);
-                            else if (types[c] == 2)
-                                table.addColumn(result.GetNumberColumn(c), name);
-                            else if (types[c] == 1)
-                                table.addColumn(result.GetStringColumn(c), name);
-                            else
-                                table.addHeaderColumn(name);
-                        }
-                    }
-                    if (!found)
-                    {
-                        // The column was not returned, so add it empty.
-                        table.addHeaderColumn(name);
-                    }
-                }
-                table.NormalizeRowCount();
-                result = table;
+                if (cts.IsCancellationRequested) { return aeCore.AeErrorListTable(aeCore.AeStrings[0]); }
+                return aeCore.AeErrorListTable("!Error " + aeCore.AeContinuation + e?.Message);
             }
-
-            List<int> sortIndexes = new List<int>();
-            Dictionary<int, bool> descending = new Dictionary<int, bool>();
-            if (sortColumns.Count == 0 && maxRows > 0)
-            {
-                string columnName = aeCore.AeStrings[560];
-                for (int f = 0; f < result.ColumnNames.Count; f++)
-                {
-                    if (result.ColumnNames[f] == columnName)
-                    {
-                        sortIndexes.Add(f);
-                        descending.Add(f, false);
-                        break;
-                    }
-                }
-            }
-            else
-            {
-                foreach (string sort in sortColumns)
-                {
-                    string columnName = sort.Substring(sort.IndexOf(aeCore.AeStrings[427]) + 1);
-                    for (int f = 0; f < result.ColumnNames.Count; f++)
-                    {
-                        if (result.ColumnNames[f] == columnName)
-                        {
-                            sortIndexes.Add(f);
-                            descending.Add(f, sort.StartsWith(aeCore.AeStrings[561]));
-                            break;
-                        }
-                    }
-                }
-            }
-
-            if (sortIndexes.Count > 0)
-            {
-                List<int> order = new List<int>();
-                string error = BuildSortOrder(null, result, ref order, 0, sortIndexes, descending);
-                if (string.IsNullOrEmpty(error))
-                {
-                    // Rebuild the table in sorted row order
-                    ColumnTable sorted = new ColumnTable();
-                    int totalRows = result.RowCount;
-                    for (int columnCount = result.ColumnNames.Count, col = 0; col < columnCount; col++)
-                    {
-                        int t = result.GetColumnType(col);
-                        int r = maxRows;
-                        if (maxRows == 0) r = totalRows;
-                        if (t == 1)
-                        {
-                            List<string> values = result.GetStringColumn(col);
-                            List<string> picked = new List<string>();
-                            int j = 0;
-                            foreach (int i in order)
-                            {
-                                if (j >= r) break;
-                                picked.Add(values[i]);
-                                j++;
-                            }
-                            sorted.addColumn(picked, result.GetColumnName(col));
-                        }
-                        else if (t == 2)
-                        {
-                            List<double?> values = result.GetNumberColumn(col);
-                            List<double?> picked = new List<double?>();
-                            int j = 0;
-                            foreach (int i in order)
-                            {
-                                if (j >= r) break;
-                                picked.Add(values[i]);
-                                j++;
-                            }
-                            sorted.addColumn(picked, result.GetColumnName(col));
-                        }
-                        else if (t == 3)
-                        {
-                            List<DateTime?> values = result.GetDateColumn(col);
-                            List<DateTime?> picked = new List<DateTime?>();
-                            int j = 0;
-                            foreach (int i in order)
-                            {
-                                if (j >= r) break;
-                                picked.Add(values[i]);
-                                j++;
-                            }
-                            sorted.addColumn(picked, result.GetColumnName(col));
-                        }
-                        else sorted.addHeaderColumn(result.GetColumnName(col));
-                    }
-                    sorted.NormalizeRowCount();
-                    result = sorted;
-                }
-            }
-            RequestResults.TryAdd(requestIndex, result);
-
+            return result;
         }
-
+        async Task<DateTime> GetLastDateAsync(string accessToken, string siteUrl, bool freshData, CancellationTokenSource cts)
+        {
+            DateTime lastDate = DateTime.Today.AddDays(-1);
+            if (cts.IsCancellationRequested == true) return lastDate;
+            if (String.IsNullOrEmpty(accessToken)) return lastDate;
+            try
+            {
+                NameValueCollection headers = new NameValueCollection();
+                StringBuilder body = new StringBuilder();
+                StringBuilder url = new StringBuilder();
+                string text = String.Empty;
+                string method = "POST";
+                url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
+                url.Append(Uri.EscapeDataString(siteUrl));
+                url.Append(aeCore.AeStrings[521]);
+                url.Append(aeCore.AeStrings[522]);
+                body.Append("{\"startDate\":\"");
+                body.Append(DateTime.Today.AddDays(-10).ToString("yyyy-MM-dd"));
+                body.Append("\",\"endDate\":\"");
+                body.Append(DateTime.Today.ToString("yyyy-MM-dd"));
+                body.Append("\",\"dimensions\":[\"date\"]");
+                if (freshData) body.Append(",\"dataState\":\"all\"");
+                body.Append(aeCore.AeStrings[558]);
+                AeJsonDecoder json = new AeJsonDecoder();
+                await ThrottleAsync();
+                string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.AeStrings[1174], cts).ConfigureAwait(false);
+                if (String.IsNullOrEmpty(response) || response[0] == '!')
+                {
+                    return lastDate;
+                }
+                Hashtable hashtable;
+                object parsed = JsonTreeReader.Read(response);
+                if (parsed.GetType() == typeof(Hashtable))
+                {
+                    try
+                    {
+                        hashtable = (Hashtable)parsed;
+                        object[,] rows = json.JsonDecode(response, aeCore.AeStrings[474], String.Empty);
+                        if (rows.GetLength(0) > 1)
+                        {
+                            if (rows[0, 0].ToString() == aeCore.AeStrings[559])
+                            {
+                                string lastDateText = rows[rows.GetLength(0) - 1, 0].ToString();
+                                lastDate = DateTime.ParseExact(lastDateText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                                return lastDate;
+                            }
+                        }
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
+            catch
+            {
+            }
+            return lastDate;
+        }
+        async Task<List<string>> GetTopCountriesAsync(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> sortColumns, int rowLimit, CancellationTokenSource cts)
+        {
+            List<string> countries = new List<string>();
+            if (cts.IsCancellationRequested == true) return countries;
+            string method = "POST";
+            StringBuilder url = new StringBuilder();
+            url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
+            url.Append(Uri.EscapeDataString(siteUrl));
+            url.Append(aeCore.AeStrings[521]);
+            url.Append(aeCore.AeStrings[522]);
+            StringBuilder body = new StringBuilder();
+            body.Append("{\"startDate\":\"");
+            body.Append(startDate);
+            body.Append("\",\"endDate\":\"");
+            body.Append(endDate);
+            body.Append("\",\"dimensions\":[\"country\"]");
+            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.AeStrings[420], filters)).Append(aeCore.AeStrings[504]);
+            body.Append(",\"rowLimit\":" + rowLimit.ToString());
+            body.Append(aeCore.AeStrings[558]);
+            List<string> dimensions = new List<string>();
+            dimensions.Add(aeCore.AeStrings[494]);
+            ColumnTable template = new ColumnTable();
+            RequestResults.Clear();
+            await FetchReportAsync(accessToken, method, url, body, -1, template, dimensions, filters, freshData, sortColumns, rowLimit, cts);
+            if (RequestResults.Count != 1) return countries;
+            ColumnTable table = RequestResults[-1];
+            return table.StringColumns[0];
+        }
+        async Task<List<string>> GetTopAppearancesAsync(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> sortColumns, int rowLimit, CancellationTokenSource cts)
+        {
+            List<string> appearances = new List<string>();
+            if (cts.IsCancellationRequested == true) return appearances;
+            string method = "POST";
+            StringBuilder url = new StringBuilder();
+            url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
+            url.Append(Uri.EscapeDataString(siteUrl));
+            url.Append(aeCore.AeStrings[521]);
+            url.Append(aeCore.AeStrings[522]);
+            StringBuilder body = new StringBuilder();
+            body.Append("{\"startDate\":\"");
+            body.Append(startDate);
+            body.Append("\",\"endDate\":\"");
+            body.Append(endDate);
+            body.Append("\",\"dimensions\":[\"searchAppearance\"]");
+            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.AeStrings[420], filters)).Append(aeCore.AeStrings[504]);
+            body.Append(aeCore.AeStrings[558]);
+            List<string> dimensions = new List<string>();
+            dimensions.Add(aeCore.AeStrings[501]);
+            ColumnTable template = new ColumnTable();
+            RequestResults.Clear();
+            await FetchReportAsync(accessToken, method, url, body, -2, template, dimensions, filters, freshData, sortColumns, rowLimit, cts);
+            if (RequestResults.Count != 1) return appearances;
+            ColumnTable table = RequestResults[-2];
+            return table.StringColumns[0];
+        }
+        async Task<List<string>> GetTopPagesAsync(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> sortColumns, int rowLimit, CancellationTokenSource cts)
+        {
+            List<string> pages = new List<string>();
+            if (cts.IsCancellationRequested == true) return pages;
+            string method = "POST";
+            StringBuilder url = new StringBuilder();
+            url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
+            url.Append(Uri.EscapeDataString(siteUrl));
+            url.Append(aeCore.AeStrings[521]);
+            url.Append(aeCore.AeStrings[522]);
+            StringBuilder body = new StringBuilder();
+            body.Append("{\"startDate\":\"");
+            body.Append(startDate);
+            body.Append("\",\"endDate\":\"");
+            body.Append(endDate);
+            body.Append("\",\"dimensions\":[\"page\"]");
+            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.AeStrings[420], filters)).Append(aeCore.AeStrings[504]);
+            body.Append(",\"rowLimit\":" + rowLimit.ToString());
+            body.Append(aeCore.AeStrings[558]);
+            List<string> dimensions = new List<string>();
+            dimensions.Add(aeCore.AeStrings[490]);
+            ColumnTable template = new ColumnTable();
+            RequestResults.Clear();
+            await FetchReportAsync(accessToken, method, url, body, -2, template, dimensions, filters, freshData, sortColumns, rowLimit, cts);
+            if (RequestResults.Count != 1) return pages;
+            ColumnTable table = RequestResults[-2];
+            return table.StringColumns[0];
+        }
+        async Task<List<string>> GetTopQueriesAsync(string accessToken, string siteUrl, string startDate, string endDate, List<string> filters, bool freshData, List<string> sortColumns, int rowLimit, CancellationTokenSource cts)
+        {
+            List<string> queries = new List<string>();
+            if (cts.IsCancellationRequested == true) return queries;
+            string method = "POST";
+            StringBuilder url = new StringBuilder();
+            url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
+            url.Append(Uri.EscapeDataString(siteUrl));
+            url.Append(aeCore.AeStrings[521]);
+            url.Append(aeCore.AeStrings[522]);
+            StringBuilder body = new StringBuilder();
+            body.Append("{\"startDate\":\"");
+            body.Append(startDate);
+            body.Append("\",\"endDate\":\"");
+            body.Append(endDate);
+            body.Append("\",\"dimensions\":[\"query\"]");
+            if (filters.Count > 0) body.Append(",\"dimensionFilterGroups\":[{\"groupType\":\"and\",\"filters\":[").Append(String.Join(aeCore.AeStrings[420], filters)).Append(aeCore.AeStrings[504]);
+            body.Append(",\"rowLimit\":" + rowLimit.ToString());
+            body.Append(aeCore.AeStrings[558]);
+            List<string> dimensions = new List<string>();
+            dimensions.Add(aeCore.AeStrings[466]);
+            ColumnTable template = new ColumnTable();
+            RequestResults.Clear();
+            await FetchReportAsync(accessToken, method, url, body, -3, template, dimensions, filters, freshData, sortColumns, rowLimit, cts);
+            if (RequestResults.Count != 1) return queries;
+            ColumnTable table = RequestResults[-3];
+            return table.StringColumns[0];
+        }
+        private static async Task ThrottleAsync()
+        {
+            const long minimumInterval = 50L * TimeSpan.TicksPerSecond / 1000;
+            long wait = Interlocked.Read(ref lastRequestTicks) + minimumInterval - DateTime.UtcNow.Ticks;
+            while (wait > 0)
+            {
+                TimeSpan delay = new TimeSpan(wait);
+                await Task.Delay(delay);
+                wait = Interlocked.Read(ref lastRequestTicks) + minimumInterval - DateTime.UtcNow.Ticks;
+            }
+            Interlocked.Exchange(ref lastRequestTicks, DateTimeOffset.UtcNow.Ticks);
+        }
+        private static long lastRequestTicks = 0;
     }
 }
