@@ -29,4 +29,4 @@ namespace PririTia
     {
         public static SynchronizationContextAwaiter GetAwaiter(this System.Threading.SynchronizationContext context) => new SynchronizationContextAwaiter(context);
     }
-}        ///root
+}

@@ -1453,10 +1453,10 @@ namespace PririTia
 			return letters;
 		}
 
-		// Value is numeric and does not commence with a leading zero.
 		// Whether a text is a number in the current culture.
 		internal static bool AeIsNumber(string s) => double.TryParse(s, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture, out _);
 
+		// Value is numeric and does not commence with a leading zero.
 		internal static bool AeIsPlainNumber(string s, System.Globalization.NumberFormatInfo nfi)
 		{
 			if (string.IsNullOrEmpty(s)) return false;

@@ -167,7 +167,7 @@ namespace PririTia
 	}
 
 	/// <summary>
-	/// Reads the objects under a key of a JSON text into a list table: a row each, a column per value (AeYyY.Aev0z).
+	/// Reads the objects under a key of a JSON text into a list table: a row each, a column per value.
 	/// </summary>
 	internal class JsonTableReader
 	{
