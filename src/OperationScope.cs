@@ -1,7 +1,3 @@
-using PririTia;
-using Microsoft.AspNetCore.Components;
-using Syncfusion.Blazor.Popups;
-
 namespace PririTia
 {
 

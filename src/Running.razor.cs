@@ -1,11 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using Microsoft.AspNetCore.Components.Routing;
-using Microsoft.AspNetCore.Components.Web;
-using Syncfusion.Blazor.Navigations;
-using System.Text.Json;
-
-using Microsoft.Maui.Controls;
 
 namespace PririTia
 {
