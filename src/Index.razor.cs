@@ -184,7 +184,7 @@ public class Index : ComponentBase
                                 break;
                             }
                             waitPosition = i;
-                            StatusText += Environment.NewLine + $"...waiting in the queue #{i.ToString()}";
+                            StatusText += Environment.NewLine + $"...waiting in the queue #{i}";
                             StateHasChanged();
                             await Task.Delay(50);
                             break;
@@ -250,8 +250,7 @@ public class Index : ComponentBase
         queue = ReadQueue(queueFile);
         if (queue != null && queue.Count > 0 && queue[0].Contains(queueEntry))
         {
-            string q0 = queue[0];
-            _ = RemoveFromQueue(queueFile, q0);
+            _ = RemoveFromQueue(queueFile, queue[0]);
         }
     }
 

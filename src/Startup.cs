@@ -56,8 +56,6 @@ namespace PririTia
                 return;
             }
 
-            string[] values = Core.AeCommandLineArgs;
-
             if (Url != null)
             {
                 nm.NavigateTo(Url);

@@ -12,7 +12,7 @@ namespace PririTia
         }
         public bool IsCompleted
         {
-            get { return context == null || (object)context == (object)System.Threading.SynchronizationContext.Current; }
+            get { return context == null || context == System.Threading.SynchronizationContext.Current; }
         }
         public void OnCompleted(System.Action continuation) => context.Post(postCallback, continuation);
         public SynchronizationContextAwaiter GetAwaiter() => this;

@@ -307,8 +307,6 @@ namespace PririTia
 			catch
 			{
 			}
-
-			return;
 		}
 
 		internal static void AeActivateLicensing()
@@ -494,8 +492,6 @@ namespace PririTia
 
 			if (AeExtensionExitStatus != 0)
 				Environment.Exit(AeExtensionExitStatus);
-
-			return;
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged;
@@ -1426,7 +1422,7 @@ namespace PririTia
 			for (int i = cellu.Length - 1; i >= 0; i--)
 			{
 				char ch = cellu[i];
-				int value = (int)ch - 64;
+				int value = ch - 64;
 				index += value * (int)Math.Pow(26, cellu.Length - (i + 1));
 			}
 			return index;
@@ -1441,7 +1437,7 @@ namespace PririTia
 		internal static string AeNumberToLetters(int index)
 		{
 			string letters = string.Empty;
-			decimal m2 = (decimal)index;
+			decimal m2 = index;
 
 			while (m2 > 0)
 			{
@@ -1751,9 +1747,9 @@ namespace PririTia
 		internal static string AeBase64UrlSafe(byte[] input)
 		{
 			string base64_urlsafe = Convert.ToBase64String(input);
-			base64_urlsafe = base64_urlsafe.Replace(AeStrings[58], char.ToString('-'));
+			base64_urlsafe = base64_urlsafe.Replace(AeStrings[58], "-");
 			base64_urlsafe = base64_urlsafe.Replace('/', '_');
-			base64_urlsafe = base64_urlsafe.Replace(char.ToString('='), string.Empty);
+			base64_urlsafe = base64_urlsafe.Replace("=", string.Empty);
 			return base64_urlsafe;
 		}
 
@@ -1891,7 +1887,7 @@ namespace PririTia
 			// else error contains statuscode reasonphrase
 			string err = result.Content.Replace('\n', ' ').Replace("\r", string.Empty);
 			// remove redundant whitespace.
-			for (; err.Contains(new string(' ', 2)); err = err.Replace(new string(' ', 2), ' '.ToString())) { }
+			for (; err.Contains(new string(' ', 2)); err = err.Replace(new string(' ', 2), " ")) { }
 			// take the starting and ending 300 characters.
 			if (err.Length > 610) err = err.Substring(0, 300) + AeStrings[65] + err.Substring(err.Length - 300);
 			string status = AeStrings[66] + result.StatusCode.ToString() + " " + result.ReasonPhrase + AeContinuation;
@@ -2065,7 +2061,7 @@ namespace PririTia
 			// else error contains statuscode reasonphrase
 			string err = result.Content.Replace('\n', ' ').Replace("\r", string.Empty);
 			// remove redundant whitespace.
-			for (; err.Contains(new string(' ', 2)); err = err.Replace(new string(' ', 2), ' '.ToString())) { }
+			for (; err.Contains(new string(' ', 2)); err = err.Replace(new string(' ', 2), " ")) { }
 			// take the starting and ending 300 characters.
 			if (err.Length > 610) err = err.Substring(0, 300) + AeStrings[65] + err.Substring(err.Length - 300);
 			string status = AeStrings[66] + result.StatusCode.ToString() + " " + result.ReasonPhrase + AeContinuation;
@@ -2244,9 +2240,7 @@ namespace PririTia
 
 			try
 			{
-				HttpMethod method = HttpMethod.Post;
-
-				var request = new HttpRequestMessage(method, uri);
+				var request = new HttpRequestMessage(HttpMethod.Post, uri);
 
 				request.Content = content;
 
@@ -2262,9 +2256,7 @@ namespace PririTia
 
 				if (cts.IsCancellationRequested) return AeStrings[0];
 
-				string responseBody = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-
-				return responseBody;
+				return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 			}
 			catch (HttpRequestException e)
 			{
@@ -2422,8 +2414,7 @@ namespace PririTia
 			{
 				try
 				{
-					DateTime result = DateTime.MinValue;
-					result = DateTime.ParseExact(value, AeStrings[81], System.Globalization.CultureInfo.InvariantCulture);
+					DateTime result = DateTime.ParseExact(value, AeStrings[81], System.Globalization.CultureInfo.InvariantCulture);
 					if (result >= DateTime.Now)
 					{
 						return false;
@@ -2591,7 +2582,6 @@ namespace PririTia
 			}
 
 			var buf = (byte[])bytes.ToArray(typeof(byte));
-			bytes = null;
 
 			return e.GetString(buf);
 		}
@@ -2628,8 +2618,7 @@ namespace PririTia
 				if (hh < 0 || hh > 23) hh = 6;
 				if (mm < 0 || mm > 59) mm = 0;
 			}
-			TimeOnly result = new TimeOnly(hh, mm);
-			return result;
+			return new TimeOnly(hh, mm);
 		}
 
 	}
