@@ -220,7 +220,7 @@ namespace PririTia
 		private bool AeUpdatedFlag = false;
 
 		internal string[] AeCommandLineArgs = Environment.GetCommandLineArgs();
-		internal string AeExtensionStatusMsg = "ok";
+		internal string AeExtensionStatusMsg = AeOk;
 		internal ColumnTable AeResultTable = new ColumnTable();
 
 		internal static ConcurrentQueue<string> PendingQueue => AeStaticRef.AeStatusQueue;
