@@ -37,7 +37,7 @@ namespace PririTia.alleLix
         private string Notes
         {
             get { return notes; }
-            set { if (value != notes) { notes = value; OnPropertyChanged("AeGwJ"); } }
+            set { if (value != notes) { notes = value; OnPropertyChanged("Notes"); } }
         }
 
         private ObservableCollection<string> listItems { get; set; } = new ObservableCollection<string>();
@@ -45,7 +45,7 @@ namespace PririTia.alleLix
         private string[] Profile
         {
             get { return profile; }
-            set { if (value != profile) { profile = value; OnPropertyChanged("AejqV"); } }
+            set { if (value != profile) { profile = value; OnPropertyChanged("Profile"); } }
         }
 
         protected override void OnInitialized()
@@ -211,7 +211,7 @@ namespace PririTia.alleLix
         private string SelectedAccount
         {
             get { return selectedAccount; }
-            set { if (value != selectedAccount) { selectedAccount = value; OnPropertyChanged("Ae1kZV"); } }
+            set { if (value != selectedAccount) { selectedAccount = value; OnPropertyChanged("SelectedAccount"); } }
         }
 
         private ObservableCollection<string> savedAccounts { get; set; } = new ObservableCollection<string>();
@@ -241,46 +241,46 @@ namespace PririTia.alleLix
         private bool IsLoggingIn
         {
             get { return isLoggingIn; }
-            set { if (value != isLoggingIn) { isLoggingIn = value; OnPropertyChanged("Ae8xv1v"); } }
+            set { if (value != isLoggingIn) { isLoggingIn = value; OnPropertyChanged("IsLoggingIn"); } }
         }
         private string browserStepStyle = "background-color:yellow;";
         private string BrowserStepStyle
         {
             get { return browserStepStyle; }
-            set { if (value != browserStepStyle) { browserStepStyle = value; OnPropertyChanged("Aeb"); } }
+            set { if (value != browserStepStyle) { browserStepStyle = value; OnPropertyChanged("BrowserStepStyle"); } }
         }
 
         private string loginUrl = null;
         private string LoginUrl
         {
             get { return loginUrl; }
-            set { if (value != loginUrl) { loginUrl = value; OnPropertyChanged("Ae3b1jW"); } }
+            set { if (value != loginUrl) { loginUrl = value; OnPropertyChanged("LoginUrl"); } }
         }
 
         private bool loginUrlEnabled = true;
         private bool LoginUrlEnabled
         {
             get { return loginUrlEnabled; }
-            set { if (value != loginUrlEnabled) { loginUrlEnabled = value; OnPropertyChanged("AeBX"); } }
+            set { if (value != loginUrlEnabled) { loginUrlEnabled = value; OnPropertyChanged("LoginUrlEnabled"); } }
         }
         private string referenceName = null;
         private string ReferenceName
         {
             get { return referenceName; }
-            set { if (value != referenceName) { referenceName = value; OnPropertyChanged("Aew6k"); } }
+            set { if (value != referenceName) { referenceName = value; OnPropertyChanged("ReferenceName"); } }
         }
         private string referenceStepStyle = "background-color:white;";
 
         private string ReferenceStepStyle
         {
             get { return referenceStepStyle; }
-            set { if (value != referenceStepStyle) { referenceStepStyle = value; OnPropertyChanged("AeY"); } }
+            set { if (value != referenceStepStyle) { referenceStepStyle = value; OnPropertyChanged("ReferenceStepStyle"); } }
         }
         private bool referenceNameEnabled = false;
         private bool ReferenceNameEnabled
         {
             get { return referenceNameEnabled; }
-            set { if (value != referenceNameEnabled) { referenceNameEnabled = value; OnPropertyChanged("Aeb2k"); } }
+            set { if (value != referenceNameEnabled) { referenceNameEnabled = value; OnPropertyChanged("ReferenceNameEnabled"); } }
         }
 
         internal Dictionary<string, string> loginValues = new Dictionary<string, string>();

@@ -42,7 +42,7 @@ namespace PririTia.alleLix
             return items;
         }        //SelectListAsync
         /// <summary>
-        /// Get crawl rate entered by user
+        /// Makes the query's account the default account
         /// </summary>
         async Task<object> RunAccountsAsync(string connectorName, System.Threading.CancellationTokenSource cts)
         {
@@ -52,7 +52,7 @@ namespace PririTia.alleLix
             await GoogleAccounts.SetDefaultAccount(account);
             if (!aeCore.AirEnabled) await aeCore.AeSyncContext;
             return aeCore.AeErrorTable(aeCore.AeStrings[414] + aeCore.AeContinuation + account);
-        }        //ApplyCrawlRateAsync
+        }        //RunAccountsAsync
         #endregion
     }        //Connector
 }        ///root

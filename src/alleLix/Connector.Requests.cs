@@ -23,7 +23,7 @@ namespace PririTia.alleLix
 {
     internal partial class Connector
     {
-        // Runs request 'index' of 'count' through Aeqgv within the throttle and always leaves its table in AeQqZz[index].
+        // Runs request 'index' of 'count' through QueryAllPagesAsync within the throttle and always leaves its table in RequestResults[index].
         private async Task RunRequestAsync(System.Text.StringBuilder url, string requestBody, int index, ColumnTable constantColumns, string token, List<string> dimensions, List<string> metrics,
             bool compareMode, List<string> sortColumns, int rowLimit, bool translate, SemaphoreSlim throttle, int count, CancellationTokenSource cts)
         {
@@ -46,7 +46,6 @@ namespace PririTia.alleLix
             }
             RequestResults[index] = result;
         }
-        // The same for one period of a date comparison.
         // Called while waiting for the requests; nothing to pump here.
         private void DoEvents()
         {

@@ -784,7 +784,7 @@ namespace PririTia.alleLix {
 			ColumnTable table = new ColumnTable();
 			StringBuilder queryUrl = new StringBuilder();
 			queryUrl.Append(ApiBaseUrl + AeStrings[520]);
-			queryUrl.Append(Uri.EscapeDataString(siteUrl));//site_url
+			queryUrl.Append(Uri.EscapeDataString(siteUrl));//siteUrl
 			queryUrl.Append(AeStrings[521]);
 			queryUrl.Append(AeStrings[522]);
 			try {
@@ -804,8 +804,8 @@ namespace PririTia.alleLix {
 					int loopTo = startDates.Count;
 					for (int i = 0; i < loopTo; i++) {
 						string label = string.Empty;
-						DateTime rangeStartDate = startDates[i];//start_date
-						DateTime rangeEndDate = endDates[i];//end_date
+						DateTime rangeStartDate = startDates[i];//startDate
+						DateTime rangeEndDate = endDates[i];//endDate
 						if (inlineLabels) {
 							label = rangeStartDate.ToString(dateFormat);
 							if (!singleDate) label += AeStrings[523] + rangeEndDate.ToString(dateFormat);

@@ -236,7 +236,7 @@ namespace PririTia.alleLix
             return result;
         }
         internal static string ApiBaseUrl => GoogleUrl("https://www.googleapis.com/webmasters/v3/");
-        // A Google address, or the same path on the stand-in that PRIRITIA_GOOGLE_BASE_URL names (runs and tests here).
+        // A Google address, or the same path on the local server that PRIRITIA_GOOGLE_BASE_URL names (runs and tests here).
         internal static string GoogleUrl(string url)
         {
             string standIn = Environment.GetEnvironmentVariable("PRIRITIA_GOOGLE_BASE_URL");

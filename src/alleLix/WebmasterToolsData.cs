@@ -18,7 +18,7 @@ namespace PririTia.alleLix
                 if (text != value)
                 {
                     text = value;
-                    OnPropertyChanged("AeGwJ");
+                    OnPropertyChanged("Text");
                 }
             }
         }
