@@ -96,7 +96,7 @@ namespace PririTia.alleLix
                 Status = description;
                 if (tag.Equals("Help"))
                 {
-                    AeOpenBrowser(string.Concat("https://help.priritia.com/function/", helpTopic, AeHelpTracking));
+                    AeOpenBrowser(string.Concat(AeHelpUrl, helpTopic, AeHelpTracking));
                 }
                 else if (tag.Equals("OK"))
                 {
@@ -187,7 +187,7 @@ namespace PririTia.alleLix
             }
             catch (Exception e)
             {
-                if (Status != null) Status = "!Exception " + e?.Message;
+                if (Status != null) Status = AeExceptionPrefix + e?.Message;
             }
             finally
             {
@@ -202,7 +202,7 @@ namespace PririTia.alleLix
             get
             {
                 if (Status == description) return "color:grey; font-weight:100;"; //Gray
-                else if (Status == "...WAITING FOR MAIN WINDOW ACTION...") return "color:black; background-color:#FFFF80; font-weight:400;"; // Yellow
+                else if (Status == AeStatusWaiting) return "color:black; background-color:#FFFF80; font-weight:400;"; // Yellow
                 else return "color:white; background-color:#DE1B1B; font-weight:800;"; //Red
             }
         }

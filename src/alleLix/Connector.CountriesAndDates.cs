@@ -393,7 +393,7 @@ internal partial class Connector
         {
             if (startSetting.Contains(aeCore.AeStrings[66]))
             {
-                return await Query.ResolveReferenceAsync(startSetting, "yyyy-MM-dd", cts);
+                return await Query.ResolveReferenceAsync(startSetting, aeCore.AeDateFormat, cts);
             }
             else return startSetting;
         }
@@ -524,7 +524,7 @@ internal partial class Connector
         {
             if (endSetting.Contains(aeCore.AeStrings[66]))
             {
-                return await Query.ResolveReferenceAsync(endSetting, "yyyy-MM-dd", cts);
+                return await Query.ResolveReferenceAsync(endSetting, aeCore.AeDateFormat, cts);
             }
             else return endSetting;
         }

@@ -131,7 +131,7 @@ namespace PririTia.alleLix
                 return false;
             double d;
             var r = double.TryParse(s, System.Globalization.NumberStyles.Any, numberFormat, out d);
-            if ((s[0] == 48) && (d >= 1))
+            if ((s[0] == '0') && (d >= 1))
                 return false;
             return r;
         }
@@ -371,7 +371,7 @@ namespace PririTia.alleLix
         internal static void ApplyDuration(string duration, string durationUnit, ref string startDate, ref string endDate, string dateFormat)
         {
             if (string.IsNullOrEmpty(dateFormat))
-                dateFormat = "yyyy-MM-dd";
+                dateFormat = aeCore.AeDateFormat;
             try
             {
                 if (dateFormat.Contains(aeCore.AeStrings[121]) && dateFormat.Contains(aeCore.AeStrings[122]) && dateFormat.Contains(aeCore.AeStrings[123])
@@ -490,7 +490,7 @@ namespace PririTia.alleLix
 
         internal static void ApplyDuration(ref string startDate, ref string endDate, bool previousYear, string duration, string durationUnit)
         {
-            string dateFormat = "yyyy-MM-dd";
+            string dateFormat = aeCore.AeDateFormat;
             var yearIndex = dateFormat.IndexOf(aeCore.AeStrings[409]);
             var monthIndex = dateFormat.IndexOf(aeCore.AeStrings[410]);
             var dayIndex = dateFormat.IndexOf(aeCore.AeStrings[411]);
@@ -671,7 +671,7 @@ namespace PririTia.alleLix
                 List<string> keysToRemove = new List<string>();
                 foreach (var p in parameters.Keys)
                 {
-                    if (!(p.StartsWith("ᴁ")))
+                    if (!(p.StartsWith(aeCore.AeMarker)))
                         keysToRemove.Add(p);
                 }
                 foreach (var p in keysToRemove)
@@ -691,7 +691,7 @@ namespace PririTia.alleLix
                     {
                         if (!string.IsNullOrEmpty(k))
                         {
-                            if (k.StartsWith("ᴁ", StringComparison.Ordinal))
+                            if (k.StartsWith(aeCore.AeMarker, StringComparison.Ordinal))
                             {
                                 var lookup = "[" + k.Substring(1) + "]";
                                 if (p == lookup)

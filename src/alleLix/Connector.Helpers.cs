@@ -338,7 +338,7 @@ namespace PririTia.alleLix
                 }
 
                 await ThrottleAsync();
-                string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.AeStrings[557] + requestIndex.ToString() + "-" + page++.ToString(), cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, aeCore.AeContentJson, body.ToString(), false, 100, aeCore.AeStrings[557] + requestIndex.ToString() + "-" + page++.ToString(), cts).ConfigureAwait(false);
 
                 if (String.IsNullOrEmpty(response))
                     return;

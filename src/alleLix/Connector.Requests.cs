@@ -416,7 +416,7 @@ namespace PririTia.alleLix
             }
             catch (Exception ex)
             {
-                result.AeErrorText = "!Exception " + ex.Message;
+                result.AeErrorText = aeCore.AeExceptionPrefix + ex.Message;
             }
             return result;
         }

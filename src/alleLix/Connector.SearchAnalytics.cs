@@ -46,11 +46,11 @@ namespace PririTia.alleLix {
 			DateTime startDate = lastDate;
 			DateTime endDate = lastDate;
 			if (string.IsNullOrEmpty(datePreset)) {
-				string startValue = await GetStartDateAsync("yyyy-MM-dd", lastDate, cts);
-				string endValue = await GetEndDateAsync("yyyy-MM-dd", lastDate, cts);
-				ApplyQueryDuration(ref startValue, ref endValue, "yyyy-MM-dd");
-				bool startParsed = DateTime.TryParseExact(startValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out startDate);
-				bool endParsed = DateTime.TryParseExact(endValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out endDate);
+				string startValue = await GetStartDateAsync(AeDateFormat, lastDate, cts);
+				string endValue = await GetEndDateAsync(AeDateFormat, lastDate, cts);
+				ApplyQueryDuration(ref startValue, ref endValue, AeDateFormat);
+				bool startParsed = DateTime.TryParseExact(startValue, AeDateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out startDate);
+				bool endParsed = DateTime.TryParseExact(endValue, AeDateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out endDate);
 				if (!startParsed && !endParsed) {
 					return AeErrorTable(AeStrings[426] + startValue + AeStrings[427] + endValue);
 				} else if (!startParsed) {
@@ -145,10 +145,10 @@ namespace PririTia.alleLix {
 					endDates.Add(compareEnd);
 				} else if (!string.IsNullOrEmpty(Query.GetString(AeStrings[125]))) {
 					string compareStartValue = AeStrings[116];
-					string compareEndValue = compareStart.AddDays(-1).ToString("yyyy-MM-dd");
-					ApplyQueryDuration(ref compareStartValue, ref compareEndValue, "yyyy-MM-dd");
-					bool compareStartParsed = DateTime.TryParseExact(compareStartValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
-					bool compareEndParsed = DateTime.TryParseExact(compareEndValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
+					string compareEndValue = compareStart.AddDays(-1).ToString(AeDateFormat);
+					ApplyQueryDuration(ref compareStartValue, ref compareEndValue, AeDateFormat);
+					bool compareStartParsed = DateTime.TryParseExact(compareStartValue, AeDateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
+					bool compareEndParsed = DateTime.TryParseExact(compareEndValue, AeDateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
 					if (!compareStartParsed || !compareEndParsed) {
 						return AeErrorTable(AeStrings[449] + compareStartValue + AeStrings[450] + compareEndValue);
 					}
@@ -190,19 +190,19 @@ namespace PririTia.alleLix {
 				if (endDate > lastDate) endDate = lastDate;
 				DateTime compareStart = startDate;
 				DateTime compareEnd = endDate;
-				string compareStartText = Query.GetString(AeStrings[451], "yyyy-MM-dd");
-				string compareStartResolved = await Query.ResolveReferenceAsync(Query.GetString(AeStrings[452]), "yyyy-MM-dd", cts);
+				string compareStartText = Query.GetString(AeStrings[451], AeDateFormat);
+				string compareStartResolved = await Query.ResolveReferenceAsync(Query.GetString(AeStrings[452]), AeDateFormat, cts);
 				if (!string.IsNullOrEmpty(compareStartText)) {
-					DateTime.TryParseExact(compareStartText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
+					DateTime.TryParseExact(compareStartText, AeDateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
 				} else if (!string.IsNullOrEmpty(compareStartResolved)) {
-					DateTime.TryParseExact(compareStartResolved, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
+					DateTime.TryParseExact(compareStartResolved, AeDateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareStart);
 				}
-				string compareEndText = Query.GetString(AeStrings[453], "yyyy-MM-dd");
-				string compareEndResolved = await Query.ResolveReferenceAsync(Query.GetString(AeStrings[454]), "yyyy-MM-dd", cts);
+				string compareEndText = Query.GetString(AeStrings[453], AeDateFormat);
+				string compareEndResolved = await Query.ResolveReferenceAsync(Query.GetString(AeStrings[454]), AeDateFormat, cts);
 				if (!string.IsNullOrEmpty(compareEndText)) {
-					DateTime.TryParseExact(compareEndText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
+					DateTime.TryParseExact(compareEndText, AeDateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
 				} else if (!string.IsNullOrEmpty(compareEndResolved)) {
-					DateTime.TryParseExact(compareEndResolved, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
+					DateTime.TryParseExact(compareEndResolved, AeDateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out compareEnd);
 				}
 				startDates.Add(compareStart);
 				endDates.Add(compareEnd);
@@ -339,16 +339,16 @@ namespace PririTia.alleLix {
 			if (layout == AeStrings[448] && string.IsNullOrEmpty(hourSourceFormat)) hourSourceFormat = AeStrings[479];
 			if (string.IsNullOrEmpty(dateFormat) && !nativeDates) {
 				if (dimensions.Contains(AeStrings[274])) {
-					dateFormat = "yyyy-MM-dd";
+					dateFormat = AeDateFormat;
 				} else {
 					nativeDates = true;
 				}
 			}
 			if (string.IsNullOrEmpty(dateFormat)) {
-				dateFormat = "yyyy-MM-dd";
+				dateFormat = AeDateFormat;
 			}
 			if (string.IsNullOrEmpty(hourFormat)) {
-				hourFormat = "yyyy-MM-dd";
+				hourFormat = AeDateFormat;
 			}
 			bool singleDate = Query.IsFlagSet(AeStrings[480]);
 			bool inlineLabels = Query.IsFlagSet(AeStrings[481]);
@@ -359,8 +359,8 @@ namespace PririTia.alleLix {
 			bool filterDifference = Query.IsFlagSet(AeStrings[484]);
 			bool filterPercentChange = Query.IsFlagSet(AeStrings[485]);
 			List<string> filters = new List<string>();
-			string rangeStart = startDate.ToString("yyyy-MM-dd");
-			string rangeEnd = endDate.ToString("yyyy-MM-dd");
+			string rangeStart = startDate.ToString(AeDateFormat);
+			string rangeEnd = endDate.ToString(AeDateFormat);
 			List<string> queries = new List<string>();
 			string queryOperator = Query.GetString(AeStrings[466]);
 			string queryExpression = Query.GetString(AeStrings[486]);
@@ -681,7 +681,7 @@ namespace PririTia.alleLix {
 			if (startDates.Count > 1) {
 				for (int i = 0; i < startDates.Count; i++) {
 					StringBuilder request = new StringBuilder();
-					request.Append("{\"startDate\":\"").Append(startDates[i].ToString("yyyy-MM-dd")).Append("\",\"endDate\":\"").Append(endDates[i].ToString("yyyy-MM-dd")).Append("\"");
+					request.Append("{\"startDate\":\"").Append(startDates[i].ToString(AeDateFormat)).Append("\",\"endDate\":\"").Append(endDates[i].ToString(AeDateFormat)).Append("\"");
 					if (searchTypes.Count > 0) {
 						request.Append(",\"searchType\":\"").Append(searchTypes[0]).Append("\"");
 					}
@@ -706,7 +706,7 @@ namespace PririTia.alleLix {
 			} else if (searchTypes.Count > 1) {
 				for (int i = 0; i < searchTypes.Count; i++) {
 					StringBuilder request = new StringBuilder();
-					request.Append("{\"startDate\":\"").Append(startDates[0].ToString("yyyy-MM-dd")).Append("\",\"endDate\":\"").Append(endDates[0].ToString("yyyy-MM-dd")).Append("\"");
+					request.Append("{\"startDate\":\"").Append(startDates[0].ToString(AeDateFormat)).Append("\",\"endDate\":\"").Append(endDates[0].ToString(AeDateFormat)).Append("\"");
 					request.Append(",\"searchType\":\"").Append(searchTypes[i]).Append("\"");
 					if (!string.IsNullOrEmpty(dimensionList)) {
 						request.Append(",\"dimensions\":[");
@@ -731,7 +731,7 @@ namespace PririTia.alleLix {
 			} else if (filterGroups.Count > 1) {
 				for (int i = 0; i < filterGroups.Count; i++) {
 					StringBuilder request = new StringBuilder();
-					request.Append("{\"startDate\":\"").Append(startDates[0].ToString("yyyy-MM-dd")).Append("\",\"endDate\":\"").Append(endDates[0].ToString("yyyy-MM-dd")).Append("\"");
+					request.Append("{\"startDate\":\"").Append(startDates[0].ToString(AeDateFormat)).Append("\",\"endDate\":\"").Append(endDates[0].ToString(AeDateFormat)).Append("\"");
 					if (searchTypes.Count > 1) {
 						request.Append(",\"searchType\":\"").Append(searchTypes[i]).Append("\"");
 					} else if (searchTypes.Count > 0) {
@@ -755,7 +755,7 @@ namespace PririTia.alleLix {
 				}
 			} else {
 				StringBuilder request = new StringBuilder();
-				request.Append("{\"startDate\":\"").Append(startDates[0].ToString("yyyy-MM-dd")).Append("\",\"endDate\":\"").Append(endDates[0].ToString("yyyy-MM-dd")).Append("\"");
+				request.Append("{\"startDate\":\"").Append(startDates[0].ToString(AeDateFormat)).Append("\",\"endDate\":\"").Append(endDates[0].ToString(AeDateFormat)).Append("\"");
 				if (searchTypes.Count > 0) {
 					request.Append(",\"searchType\":\"").Append(searchTypes[0]).Append("\"");
 				}
@@ -1742,7 +1742,7 @@ namespace PririTia.alleLix {
 					}
 				}
 			} catch (Exception ex) {
-				table.AeErrorText = "!Exception " + ex.Message;
+				table.AeErrorText = AeExceptionPrefix + ex.Message;
 			}
 			if (table.AeErrorText == "OK" && !cts.IsCancellationRequested) {
 				bool anyCompare = comparePrevious | compareWeekAgo | compareYearAgo | compareCustom;
@@ -1929,7 +1929,7 @@ namespace PririTia.alleLix {
 						}
 					}
 				}
-				if (dateFormat != "yyyy-MM-dd") {
+				if (dateFormat != AeDateFormat) {
 					for (int i = 0; i < table.ColumnNames.Count; i++) {
 						if (table.ColumnNames[i].Equals(AeStrings[274], StringComparison.OrdinalIgnoreCase)) {
 							if (table.ColumnTypes[i] == 1) {
@@ -1941,7 +1941,7 @@ namespace PririTia.alleLix {
 										string dateText = dateValues[k];
 										DateTime parsedDate = DateTime.Today;
 										if (dateText!=null) {
-											parsed = DateTime.TryParseExact(dateText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out parsedDate);
+											parsed = DateTime.TryParseExact(dateText, AeDateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out parsedDate);
 											if (parsed) {
 												dateValues[k] = parsedDate.ToString(dateFormat);
 											}
@@ -1984,7 +1984,7 @@ namespace PririTia.alleLix {
 						}
 					}
 				}
-				if (hourFormat != "yyyy-MM-dd") {
+				if (hourFormat != AeDateFormat) {
 					for (int i = 0; i < table.ColumnNames.Count; i++) {
 						if (table.ColumnNames[i].Equals(AeStrings[519], StringComparison.OrdinalIgnoreCase)) {
 							if (table.ColumnTypes[i] == 1) {

@@ -145,7 +145,7 @@ namespace PririTia.alleLix
                     return result;
                 }
                 await ThrottleAsync();
-                string response = await aeCore.AeHttpRequest("POST", url, accessToken, null, "application/json", requestBody, false, 100, aeCore.AeStrings[1158], cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequest(aeCore.POST, url, accessToken, null, aeCore.AeContentJson, requestBody, false, 100, aeCore.AeStrings[1158], cts).ConfigureAwait(false);
                 if (String.IsNullOrEmpty(response))
                 {
                     response = aeCore.AeStrings[1159];
@@ -176,7 +176,7 @@ namespace PririTia.alleLix
             }
             catch (Exception ex)
             {
-                result.AeErrorText = "!Exception " + ex.Message;
+                result.AeErrorText = aeCore.AeExceptionPrefix + ex.Message;
             }
             return result;
         }
@@ -265,10 +265,10 @@ namespace PririTia.alleLix
                 string accessToken = await GoogleAccounts.GetAccessToken(account, false, cts);
                 if (String.IsNullOrEmpty(accessToken)) return aeCore.AeErrorListTable(aeCore.AeStrings[417] + aeCore.AeContinuation + account);
                 await ThrottleAsync();
-                string response = await aeCore.AeHttpRequest("GET", url.ToString(), accessToken, null, "application/json", null, false, 100, aeCore.AeStrings[1169] + listType, cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequest(aeCore.GET, url.ToString(), accessToken, null, aeCore.AeContentJson, null, false, 100, aeCore.AeStrings[1169] + listType, cts).ConfigureAwait(false);
                 if (String.IsNullOrEmpty(response))
                 {
-                    response = "!Error " + aeCore.AeStrings[1170];
+                    response = aeCore.AeErrorPrefix + aeCore.AeStrings[1170];
                 }
                 if (response[0] == '!')
                 {
@@ -301,7 +301,7 @@ namespace PririTia.alleLix
             catch (Exception e)
             {
                 if (cts.IsCancellationRequested) { return aeCore.AeErrorListTable(aeCore.AeStrings[0]); }
-                return aeCore.AeErrorListTable("!Error " + aeCore.AeContinuation + e?.Message);
+                return aeCore.AeErrorListTable(aeCore.AeErrorPrefix + aeCore.AeContinuation + e?.Message);
             }
             return result;
         }
@@ -316,21 +316,21 @@ namespace PririTia.alleLix
                 StringBuilder body = new StringBuilder();
                 StringBuilder url = new StringBuilder();
                 string text = String.Empty;
-                string method = "POST";
+                string method = aeCore.POST;
                 url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
                 url.Append(Uri.EscapeDataString(siteUrl));
                 url.Append(aeCore.AeStrings[521]);
                 url.Append(aeCore.AeStrings[522]);
                 body.Append("{\"startDate\":\"");
-                body.Append(DateTime.Today.AddDays(-10).ToString("yyyy-MM-dd"));
+                body.Append(DateTime.Today.AddDays(-10).ToString(aeCore.AeDateFormat));
                 body.Append("\",\"endDate\":\"");
-                body.Append(DateTime.Today.ToString("yyyy-MM-dd"));
+                body.Append(DateTime.Today.ToString(aeCore.AeDateFormat));
                 body.Append("\",\"dimensions\":[\"date\"]");
                 if (freshData) body.Append(",\"dataState\":\"all\"");
                 body.Append(aeCore.AeStrings[558]);
                 AeJsonDecoder json = new AeJsonDecoder();
                 await ThrottleAsync();
-                string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.AeStrings[1174], cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, aeCore.AeContentJson, body.ToString(), false, 100, aeCore.AeStrings[1174], cts).ConfigureAwait(false);
                 if (String.IsNullOrEmpty(response) || response[0] == '!')
                 {
                     return lastDate;
@@ -348,7 +348,7 @@ namespace PririTia.alleLix
                             if (rows[0, 0].ToString() == aeCore.AeStrings[559])
                             {
                                 string lastDateText = rows[rows.GetLength(0) - 1, 0].ToString();
-                                lastDate = DateTime.ParseExact(lastDateText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                                lastDate = DateTime.ParseExact(lastDateText, aeCore.AeDateFormat, System.Globalization.CultureInfo.InvariantCulture);
                                 return lastDate;
                             }
                         }
@@ -367,7 +367,7 @@ namespace PririTia.alleLix
         {
             List<string> countries = new List<string>();
             if (cts.IsCancellationRequested == true) return countries;
-            string method = "POST";
+            string method = aeCore.POST;
             StringBuilder url = new StringBuilder();
             url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
@@ -395,7 +395,7 @@ namespace PririTia.alleLix
         {
             List<string> appearances = new List<string>();
             if (cts.IsCancellationRequested == true) return appearances;
-            string method = "POST";
+            string method = aeCore.POST;
             StringBuilder url = new StringBuilder();
             url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
@@ -422,7 +422,7 @@ namespace PririTia.alleLix
         {
             List<string> pages = new List<string>();
             if (cts.IsCancellationRequested == true) return pages;
-            string method = "POST";
+            string method = aeCore.POST;
             StringBuilder url = new StringBuilder();
             url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
@@ -450,7 +450,7 @@ namespace PririTia.alleLix
         {
             List<string> queries = new List<string>();
             if (cts.IsCancellationRequested == true) return queries;
-            string method = "POST";
+            string method = aeCore.POST;
             StringBuilder url = new StringBuilder();
             url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));

@@ -385,7 +385,7 @@ namespace PririTia.alleLix
                 if (query == null)
                 {
                     aeCore.AeStopListener();
-                    result.Add(aeCore.AeStrings[391], "!Error " + aeCore.AeStrings[392]);
+                    result.Add(aeCore.AeStrings[391], aeCore.AeErrorPrefix + aeCore.AeStrings[392]);
                     return result;
                 }
                 string error = query[aeCore.AeStrings[391]];
@@ -441,7 +441,7 @@ namespace PririTia.alleLix
             {
                 string url = Connector.GoogleUrl(aeCore.AeStrings[399]) + accessToken;
                 string token = aeCore.AeEncrypt(result[aeCore.AeStrings[376]]);
-                string response = await aeCore.AeHttpRequestWithDefaults("GET", url, token, null, null, null, false, 100, cts);
+                string response = await aeCore.AeHttpRequestWithDefaults(aeCore.GET, url, token, null, null, null, false, 100, cts);
                 if (!cts.IsCancellationRequested)
                 {
                     if (!string.IsNullOrEmpty(response) && !response.StartsWith('!'))
@@ -493,7 +493,7 @@ namespace PririTia.alleLix
 
                 try
                 {
-                    string response = await aeCore.AeHttpRequestWithDefaults("GET", Connector.GoogleUrl(UserInfoUrl), token, null, null, null, false, 100, cts).ConfigureAwait(false);
+                    string response = await aeCore.AeHttpRequestWithDefaults(aeCore.GET, Connector.GoogleUrl(UserInfoUrl), token, null, null, null, false, 100, cts).ConfigureAwait(false);
                     if (!cts.IsCancellationRequested)
                     {
                         if (!string.IsNullOrEmpty(response) && !response.StartsWith('!'))
@@ -531,7 +531,7 @@ namespace PririTia.alleLix
                     if (body.Length > 0) body.Append('&');
                     body.Append($"{key}={parameters[key]}");
                 }
-                string response = await aeCore.AeHttpRequestWithDefaults("POST", url, null, null, "application/x-www-form-urlencoded", body.ToString(), false, 100, cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequestWithDefaults(aeCore.POST, url, null, null, aeCore.AeContentForm, body.ToString(), false, 100, cts).ConfigureAwait(false);
                 if (cts.IsCancellationRequested) return result;
 
                 if (string.IsNullOrEmpty(response))
@@ -571,7 +571,7 @@ namespace PririTia.alleLix
             Dictionary<string, string> result = new Dictionary<string, string>();
             try
             {
-                string response = await aeCore.AeHttpRequestWithDefaults("GET", url, token, null, null, null, false, 100, cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequestWithDefaults(aeCore.GET, url, token, null, null, null, false, 100, cts).ConfigureAwait(false);
                 if (!cts.IsCancellationRequested)
                 {
                     if (!string.IsNullOrEmpty(response) && !response.StartsWith('!'))
@@ -611,7 +611,7 @@ namespace PririTia.alleLix
                 {
                     body.Append(aeCore.AeStrings[407]).Append(codeVerifier);
                 }
-                string response = await aeCore.AeHttpRequestWithDefaults("POST", tokenUrl, null, null, "application/x-www-form-urlencoded", body.ToString(), false, 100, cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequestWithDefaults(aeCore.POST, tokenUrl, null, null, aeCore.AeContentForm, body.ToString(), false, 100, cts).ConfigureAwait(false);
                 if (cts.IsCancellationRequested) err = aeCore.AeStrings[0];
                 else
                 {

@@ -201,7 +201,7 @@ namespace PririTia.alleLix
                     catch (Exception ex)
                     {
                         if (Status != null)
-                            Status = "!Exception " + ex?.Message;
+                            Status = AeExceptionPrefix + ex?.Message;
                     }
                 }
                 finally
@@ -269,7 +269,7 @@ namespace PririTia.alleLix
             {
                 if (Status == description) return AeStrings[1181];
 
-                else if (Status == "...WAITING FOR MAIN WINDOW ACTION...") return AeStrings[1182];
+                else if (Status == AeStatusWaiting) return AeStrings[1182];
 
                 else return AeStrings[1183];
             }
@@ -344,7 +344,7 @@ namespace PririTia.alleLix
             catch (Exception ex)
             {
                 results.Clear();
-                results.Add(AeStrings[391], "!Exception " + AeStrings[1672] + aeCore.AeContinuation + ex?.Message);
+                results.Add(AeStrings[391], AeExceptionPrefix + AeStrings[1672] + aeCore.AeContinuation + ex?.Message);
             }
 
             if (results.Count == 0)
