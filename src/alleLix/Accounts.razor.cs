@@ -131,8 +131,6 @@ namespace PririTia.alleLix
                             await GoogleAccounts.SaveTokens(accountId, result);
                             await LoadAccountsAsync();
                         }
-                        accountId = null;
-                        result = null;
                     }
                     else if (tag.Equals("AccountRefresh"))
                     {
@@ -153,7 +151,6 @@ namespace PririTia.alleLix
                                 await GoogleAccounts.SaveTokens(accountId, result);
                                 await LoadAccountsAsync();
                             }
-                            accountId = null; loginState = null; result = null;
                         }
                     }
                     else if (tag.Equals("AccountDelete"))
@@ -327,7 +324,7 @@ namespace PririTia.alleLix
             string actionUrl = options["Action"];
             BrowserStepStyle = "background-color:yellow;";
             LoginUrlEnabled = true;
-            LoginUrl = actionUrl.ToString();
+            LoginUrl = actionUrl;
             ReferenceStepStyle = "background-color:white;";
             ReferenceNameEnabled = false;
             if (!string.IsNullOrEmpty(accountId))
@@ -338,7 +335,7 @@ namespace PririTia.alleLix
             {
                 ReferenceName = null;
             }
-            AeOpenBrowser(actionUrl.ToString());
+            AeOpenBrowser(actionUrl);
             await InvokeAsync(StateHasChanged);
             loginValues = await GoogleAccounts.CompleteAuthorization(options, cts);
             if (loginValues.ContainsKey("Status")) return;

@@ -117,8 +117,7 @@ namespace PririTia.alleLix
             while (x > 0)
             {
                 decimal b = ((x - 1) % 26);
-                char ab = (char)(b + 65);
-                char c = (char)ab;
+                char c = (char)(b + 65);
                 result = c + result;
                 x = (x - (b + 1)) / 26;
             }
@@ -647,18 +646,18 @@ namespace PririTia.alleLix
                             selections.Add((string)o);
                             selections.Add(value);
                             parameters.Remove(key);
-                            parameters.Add(key, (object)selections);
+                            parameters.Add(key, selections);
                         }
                         else if (o.GetType() == typeof(List<string>))
                         {
                             List<string> selections = new List<string>((List<string>)o);
                             selections.Add(value);
                             parameters.Remove(key);
-                            parameters.Add(key, (object)selections);
+                            parameters.Add(key, selections);
                         }
                     }
                     else
-                        parameters.Add(key, (object)value);
+                        parameters.Add(key, value);
                 }
             }
             return parameters;
@@ -706,8 +705,7 @@ namespace PririTia.alleLix
                                     }
                                     else if (o.GetType() == typeof(string))
                                     {
-                                        string s = (string)o;
-                                        return s;
+                                        return (string)o;
                                     }
                                     else
                                     {

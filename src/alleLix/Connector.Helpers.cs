@@ -279,7 +279,6 @@ namespace PririTia.alleLix
                 pos++;
             }
             decoded = (byte[])bytes.ToArray(typeof(byte));
-            bytes = null;
             return e.GetString(decoded);
         }
 

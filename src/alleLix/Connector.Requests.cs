@@ -187,7 +187,6 @@ namespace PririTia.alleLix
                         }
                     }
                     SortedDictionary<int, int> columnTypes = result.ColumnTypes;
-                    List<int> positions = new List<int>();
                     int columnTotal = result.ColumnNames.Count;
                     List<string> columnOrder = new List<string>();
                     columnOrder.AddRange(dimensions);
@@ -208,9 +207,9 @@ namespace PririTia.alleLix
                                     else
                                     {
                                         if (string.Compare(result.StringColumns[firstColumn][row], threshold) < 0)
-                                            flags.Add((double?)0);
+                                            flags.Add(0);
                                         else
-                                            flags.Add((double?)1);
+                                            flags.Add(1);
                                     }
                                 }
                                 result.addColumn(flags, aeCore.AeStrings[563]);
@@ -231,9 +230,9 @@ namespace PririTia.alleLix
                                     else
                                     {
                                         if (string.Compare(result.StringColumns[firstColumn][row], threshold) < 0)
-                                            flags.Add((double?)0);
+                                            flags.Add(0);
                                         else
-                                            flags.Add((double?)1);
+                                            flags.Add(1);
                                     }
                                 }
                                 result.addColumn(flags, aeCore.AeStrings[563]);
@@ -401,9 +400,8 @@ namespace PririTia.alleLix
                             }
 #pragma warning restore CS0618 // Type or member is obsolete
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                            string message = ex.Message;
                         }
                     }
                 }
@@ -431,7 +429,6 @@ namespace PririTia.alleLix
             int type = table.GetColumnType(column);
             List<int> positions = new List<int>();
             string[] texts = new string[0];
-            int[] ints = new int[0];
             double?[] numbers = new double?[0];
             int kind = 0;
             // 1. string
@@ -476,7 +473,6 @@ namespace PririTia.alleLix
                     else texts = table.GetStringValues(column, subset);
                 }
 
-                int count = texts.Count();
                 positions = HeapSort<string>(ref texts, desc);
             }
             else if (type == 2)
@@ -515,10 +511,6 @@ namespace PririTia.alleLix
                     else if (kind == 2)
                     {
                         if (numbers[i] == numbers[i + 1]) same = true;
-                    }
-                    else if (kind == 4)
-                    {
-                        if (ints[i] == ints[i + 1]) same = true;
                     }
                 }
                 if (same)
@@ -626,7 +618,6 @@ namespace PririTia.alleLix
 
         private static void Swap<T>(int x, int y, ref T[] values, ref int[] indexes)
         {
-            var other = values[y];
             var temp = values[x];
             values[x] = values[y];
             values[y] = temp;

@@ -161,8 +161,7 @@ namespace PririTia.alleLix
                 result.AeErrorText = "OK";
                 if (includeTotals == true)
                 {
-                    ColumnTable totals = new ColumnTable();
-                    totals = parser.Read(response, aeCore.AeStrings[1160]);
+                    ColumnTable totals = parser.Read(response, aeCore.AeStrings[1160]);
                     if (totals.StringColumns.ContainsKey(0))
                     {
                         result.addColumn(totals.StringColumns[0], totals.ColumnNames[0]);
@@ -256,12 +255,9 @@ namespace PririTia.alleLix
         {
             ColumnTable result = new ColumnTable();
             if (cts.IsCancellationRequested == true) return result;
-            NameValueCollection headers = new NameValueCollection();
-            string body = String.Empty;
             try
             {
                 AeJsonDecoder json = new AeJsonDecoder();
-                aeTable table = new aeTable();
                 string accessToken = await GoogleAccounts.GetAccessToken(account, false, cts);
                 if (String.IsNullOrEmpty(accessToken)) return aeCore.AeErrorListTable(aeCore.AeStrings[417] + aeCore.AeContinuation + account);
                 await ThrottleAsync();
@@ -274,7 +270,6 @@ namespace PririTia.alleLix
                 {
                     return aeCore.AeErrorListTable(response);
                 }
-                Hashtable hashtable;
                 object parsed = JsonTreeReader.Read(response);
                 if (parsed.GetType() == typeof(Hashtable))
                 {
@@ -282,13 +277,11 @@ namespace PririTia.alleLix
                     {
                         if (listType == aeCore.AeStrings[554])
                         {
-                            hashtable = (Hashtable)parsed;
                             object[,] rows = json.JsonDecode(response, aeCore.AeStrings[1171], String.Empty);
                             result = new ColumnTable(rows, true);
                         }
                         else if (listType == aeCore.AeStrings[1172])
                         {
-                            hashtable = (Hashtable)parsed;
                             object[,] rows = json.JsonDecode(response, aeCore.AeStrings[1173], String.Empty);
                             result = new ColumnTable(rows, true);
                         }
@@ -312,10 +305,8 @@ namespace PririTia.alleLix
             if (String.IsNullOrEmpty(accessToken)) return lastDate;
             try
             {
-                NameValueCollection headers = new NameValueCollection();
                 StringBuilder body = new StringBuilder();
                 StringBuilder url = new StringBuilder();
-                string text = String.Empty;
                 string method = aeCore.POST;
                 url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
                 url.Append(Uri.EscapeDataString(siteUrl));
@@ -335,13 +326,11 @@ namespace PririTia.alleLix
                 {
                     return lastDate;
                 }
-                Hashtable hashtable;
                 object parsed = JsonTreeReader.Read(response);
                 if (parsed.GetType() == typeof(Hashtable))
                 {
                     try
                     {
-                        hashtable = (Hashtable)parsed;
                         object[,] rows = json.JsonDecode(response, aeCore.AeStrings[474], String.Empty);
                         if (rows.GetLength(0) > 1)
                         {

@@ -181,7 +181,7 @@ namespace PririTia.alleLix
             {
                 popupWindow = aeCore.AeWindowQueue[pagePath];
                 windowArguments = popupWindow.Items;
-            };
+            }
         }
 
 
