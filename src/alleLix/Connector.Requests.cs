@@ -1,23 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Linq.Expressions;
-using System.Net.Http;
 using System.Threading.Tasks;
-using System.Text.Json;
-using System.Text.Json.Nodes;
-using System.Net.Sockets;
-using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Web;
-using Microsoft.AspNetCore.Components.Routing;
-using Microsoft.Maui.Devices;
-using Microsoft.Maui.ApplicationModel.DataTransfer;
 using System.Threading;
-using System.Collections.Concurrent;
-using System.Collections;
-using System.Net.NetworkInformation;
-using System.Security.Cryptography;
-using System.IO.Compression;
 
 namespace PririTia.alleLix
 {

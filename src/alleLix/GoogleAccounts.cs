@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Text;
 using System.Threading.Tasks;
-using PririTia;
 namespace PririTia.alleLix
 {
     class GoogleAccounts

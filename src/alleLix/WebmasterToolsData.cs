@@ -1,5 +1,3 @@
-using PririTia;
-
 namespace PririTia.alleLix
 {
     /// <summary>
