@@ -117,8 +117,7 @@ namespace PririTia.alleLix
             while (x > 0)
             {
                 decimal b = ((x - 1) % 26);
-                char ab = (char)(b + 65);
-                char c = (char)ab;
+                char c = (char)(b + 65);
                 result = c + result;
                 x = (x - (b + 1)) / 26;
             }
@@ -131,7 +130,7 @@ namespace PririTia.alleLix
                 return false;
             double d;
             var r = double.TryParse(s, System.Globalization.NumberStyles.Any, numberFormat, out d);
-            if ((s[0] == 48) && (d >= 1))
+            if ((s[0] == '0') && (d >= 1))
                 return false;
             return r;
         }
@@ -371,7 +370,7 @@ namespace PririTia.alleLix
         internal static void ApplyDuration(string duration, string durationUnit, ref string startDate, ref string endDate, string dateFormat)
         {
             if (string.IsNullOrEmpty(dateFormat))
-                dateFormat = "yyyy-MM-dd";
+                dateFormat = aeCore.AeDateFormat;
             try
             {
                 if (dateFormat.Contains(aeCore.AeStrings[121]) && dateFormat.Contains(aeCore.AeStrings[122]) && dateFormat.Contains(aeCore.AeStrings[123])
@@ -490,7 +489,7 @@ namespace PririTia.alleLix
 
         internal static void ApplyDuration(ref string startDate, ref string endDate, bool previousYear, string duration, string durationUnit)
         {
-            string dateFormat = "yyyy-MM-dd";
+            string dateFormat = aeCore.AeDateFormat;
             var yearIndex = dateFormat.IndexOf(aeCore.AeStrings[409]);
             var monthIndex = dateFormat.IndexOf(aeCore.AeStrings[410]);
             var dayIndex = dateFormat.IndexOf(aeCore.AeStrings[411]);
@@ -647,18 +646,18 @@ namespace PririTia.alleLix
                             selections.Add((string)o);
                             selections.Add(value);
                             parameters.Remove(key);
-                            parameters.Add(key, (object)selections);
+                            parameters.Add(key, selections);
                         }
                         else if (o.GetType() == typeof(List<string>))
                         {
                             List<string> selections = new List<string>((List<string>)o);
                             selections.Add(value);
                             parameters.Remove(key);
-                            parameters.Add(key, (object)selections);
+                            parameters.Add(key, selections);
                         }
                     }
                     else
-                        parameters.Add(key, (object)value);
+                        parameters.Add(key, value);
                 }
             }
             return parameters;
@@ -671,7 +670,7 @@ namespace PririTia.alleLix
                 List<string> keysToRemove = new List<string>();
                 foreach (var p in parameters.Keys)
                 {
-                    if (!(p.StartsWith("ᴁ")))
+                    if (!(p.StartsWith(aeCore.AeMarker)))
                         keysToRemove.Add(p);
                 }
                 foreach (var p in keysToRemove)
@@ -691,7 +690,7 @@ namespace PririTia.alleLix
                     {
                         if (!string.IsNullOrEmpty(k))
                         {
-                            if (k.StartsWith("ᴁ", StringComparison.Ordinal))
+                            if (k.StartsWith(aeCore.AeMarker, StringComparison.Ordinal))
                             {
                                 var lookup = "[" + k.Substring(1) + "]";
                                 if (p == lookup)
@@ -706,8 +705,7 @@ namespace PririTia.alleLix
                                     }
                                     else if (o.GetType() == typeof(string))
                                     {
-                                        string s = (string)o;
-                                        return s;
+                                        return (string)o;
                                     }
                                     else
                                     {

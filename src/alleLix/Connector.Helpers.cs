@@ -1,20 +1,11 @@
 using System;
 using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
-using System.IO.Compression;
-using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Runtime.InteropServices;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Web;
 
 namespace PririTia.alleLix
 {
@@ -279,7 +270,6 @@ namespace PririTia.alleLix
                 pos++;
             }
             decoded = (byte[])bytes.ToArray(typeof(byte));
-            bytes = null;
             return e.GetString(decoded);
         }
 
@@ -338,7 +328,7 @@ namespace PririTia.alleLix
                 }
 
                 await ThrottleAsync();
-                string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.AeStrings[557] + requestIndex.ToString() + "-" + page++.ToString(), cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, aeCore.AeContentJson, body.ToString(), false, 100, aeCore.AeStrings[557] + requestIndex.ToString() + "-" + page++.ToString(), cts).ConfigureAwait(false);
 
                 if (String.IsNullOrEmpty(response))
                     return;

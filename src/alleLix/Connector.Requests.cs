@@ -1,29 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Linq.Expressions;
-using System.Net.Http;
 using System.Threading.Tasks;
-using System.Text.Json;
-using System.Text.Json.Nodes;
-using System.Net.Sockets;
-using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Web;
-using Microsoft.AspNetCore.Components.Routing;
-using Microsoft.Maui.Devices;
-using Microsoft.Maui.ApplicationModel.DataTransfer;
 using System.Threading;
-using System.Collections.Concurrent;
-using System.Collections;
-using System.Net.NetworkInformation;
-using System.Security.Cryptography;
-using System.IO.Compression;
 
 namespace PririTia.alleLix
 {
     internal partial class Connector
     {
-        // Runs request 'index' of 'count' through Aeqgv within the throttle and always leaves its table in AeQqZz[index].
+        // Runs request 'index' of 'count' through QueryAllPagesAsync within the throttle and always leaves its table in RequestResults[index].
         private async Task RunRequestAsync(System.Text.StringBuilder url, string requestBody, int index, ColumnTable constantColumns, string token, List<string> dimensions, List<string> metrics,
             bool compareMode, List<string> sortColumns, int rowLimit, bool translate, SemaphoreSlim throttle, int count, CancellationTokenSource cts)
         {
@@ -46,7 +31,6 @@ namespace PririTia.alleLix
             }
             RequestResults[index] = result;
         }
-        // The same for one period of a date comparison.
         // Called while waiting for the requests; nothing to pump here.
         private void DoEvents()
         {
@@ -188,7 +172,6 @@ namespace PririTia.alleLix
                         }
                     }
                     SortedDictionary<int, int> columnTypes = result.ColumnTypes;
-                    List<int> positions = new List<int>();
                     int columnTotal = result.ColumnNames.Count;
                     List<string> columnOrder = new List<string>();
                     columnOrder.AddRange(dimensions);
@@ -209,9 +192,9 @@ namespace PririTia.alleLix
                                     else
                                     {
                                         if (string.Compare(result.StringColumns[firstColumn][row], threshold) < 0)
-                                            flags.Add((double?)0);
+                                            flags.Add(0);
                                         else
-                                            flags.Add((double?)1);
+                                            flags.Add(1);
                                     }
                                 }
                                 result.addColumn(flags, aeCore.AeStrings[563]);
@@ -232,9 +215,9 @@ namespace PririTia.alleLix
                                     else
                                     {
                                         if (string.Compare(result.StringColumns[firstColumn][row], threshold) < 0)
-                                            flags.Add((double?)0);
+                                            flags.Add(0);
                                         else
-                                            flags.Add((double?)1);
+                                            flags.Add(1);
                                     }
                                 }
                                 result.addColumn(flags, aeCore.AeStrings[563]);
@@ -402,9 +385,8 @@ namespace PririTia.alleLix
                             }
 #pragma warning restore CS0618 // Type or member is obsolete
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                            string message = ex.Message;
                         }
                     }
                 }
@@ -417,7 +399,7 @@ namespace PririTia.alleLix
             }
             catch (Exception ex)
             {
-                result.AeErrorText = "!Exception " + ex.Message;
+                result.AeErrorText = aeCore.AeExceptionPrefix + ex.Message;
             }
             return result;
         }
@@ -432,7 +414,6 @@ namespace PririTia.alleLix
             int type = table.GetColumnType(column);
             List<int> positions = new List<int>();
             string[] texts = new string[0];
-            int[] ints = new int[0];
             double?[] numbers = new double?[0];
             int kind = 0;
             // 1. string
@@ -477,7 +458,6 @@ namespace PririTia.alleLix
                     else texts = table.GetStringValues(column, subset);
                 }
 
-                int count = texts.Count();
                 positions = HeapSort<string>(ref texts, desc);
             }
             else if (type == 2)
@@ -516,10 +496,6 @@ namespace PririTia.alleLix
                     else if (kind == 2)
                     {
                         if (numbers[i] == numbers[i + 1]) same = true;
-                    }
-                    else if (kind == 4)
-                    {
-                        if (ints[i] == ints[i + 1]) same = true;
                     }
                 }
                 if (same)
@@ -627,7 +603,6 @@ namespace PririTia.alleLix
 
         private static void Swap<T>(int x, int y, ref T[] values, ref int[] indexes)
         {
-            var other = values[y];
             var temp = values[x];
             values[x] = values[y];
             values[y] = temp;

@@ -145,7 +145,7 @@ namespace PririTia.alleLix
                     return result;
                 }
                 await ThrottleAsync();
-                string response = await aeCore.AeHttpRequest("POST", url, accessToken, null, "application/json", requestBody, false, 100, aeCore.AeStrings[1158], cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequest(aeCore.POST, url, accessToken, null, aeCore.AeContentJson, requestBody, false, 100, aeCore.AeStrings[1158], cts).ConfigureAwait(false);
                 if (String.IsNullOrEmpty(response))
                 {
                     response = aeCore.AeStrings[1159];
@@ -161,8 +161,7 @@ namespace PririTia.alleLix
                 result.AeErrorText = "OK";
                 if (includeTotals == true)
                 {
-                    ColumnTable totals = new ColumnTable();
-                    totals = parser.Read(response, aeCore.AeStrings[1160]);
+                    ColumnTable totals = parser.Read(response, aeCore.AeStrings[1160]);
                     if (totals.StringColumns.ContainsKey(0))
                     {
                         result.addColumn(totals.StringColumns[0], totals.ColumnNames[0]);
@@ -176,7 +175,7 @@ namespace PririTia.alleLix
             }
             catch (Exception ex)
             {
-                result.AeErrorText = "!Exception " + ex.Message;
+                result.AeErrorText = aeCore.AeExceptionPrefix + ex.Message;
             }
             return result;
         }
@@ -236,7 +235,7 @@ namespace PririTia.alleLix
             return result;
         }
         internal static string ApiBaseUrl => GoogleUrl("https://www.googleapis.com/webmasters/v3/");
-        // A Google address, or the same path on the stand-in that PRIRITIA_GOOGLE_BASE_URL names (runs and tests here).
+        // A Google address, or the same path on the local server that PRIRITIA_GOOGLE_BASE_URL names (runs and tests here).
         internal static string GoogleUrl(string url)
         {
             string standIn = Environment.GetEnvironmentVariable("PRIRITIA_GOOGLE_BASE_URL");
@@ -256,25 +255,21 @@ namespace PririTia.alleLix
         {
             ColumnTable result = new ColumnTable();
             if (cts.IsCancellationRequested == true) return result;
-            NameValueCollection headers = new NameValueCollection();
-            string body = String.Empty;
             try
             {
                 AeJsonDecoder json = new AeJsonDecoder();
-                aeTable table = new aeTable();
                 string accessToken = await GoogleAccounts.GetAccessToken(account, false, cts);
                 if (String.IsNullOrEmpty(accessToken)) return aeCore.AeErrorListTable(aeCore.AeStrings[417] + aeCore.AeContinuation + account);
                 await ThrottleAsync();
-                string response = await aeCore.AeHttpRequest("GET", url.ToString(), accessToken, null, "application/json", null, false, 100, aeCore.AeStrings[1169] + listType, cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequest(aeCore.GET, url.ToString(), accessToken, null, aeCore.AeContentJson, null, false, 100, aeCore.AeStrings[1169] + listType, cts).ConfigureAwait(false);
                 if (String.IsNullOrEmpty(response))
                 {
-                    response = "!Error " + aeCore.AeStrings[1170];
+                    response = aeCore.AeErrorPrefix + aeCore.AeStrings[1170];
                 }
                 if (response[0] == '!')
                 {
                     return aeCore.AeErrorListTable(response);
                 }
-                Hashtable hashtable;
                 object parsed = JsonTreeReader.Read(response);
                 if (parsed.GetType() == typeof(Hashtable))
                 {
@@ -282,13 +277,11 @@ namespace PririTia.alleLix
                     {
                         if (listType == aeCore.AeStrings[554])
                         {
-                            hashtable = (Hashtable)parsed;
                             object[,] rows = json.JsonDecode(response, aeCore.AeStrings[1171], String.Empty);
                             result = new ColumnTable(rows, true);
                         }
                         else if (listType == aeCore.AeStrings[1172])
                         {
-                            hashtable = (Hashtable)parsed;
                             object[,] rows = json.JsonDecode(response, aeCore.AeStrings[1173], String.Empty);
                             result = new ColumnTable(rows, true);
                         }
@@ -301,7 +294,7 @@ namespace PririTia.alleLix
             catch (Exception e)
             {
                 if (cts.IsCancellationRequested) { return aeCore.AeErrorListTable(aeCore.AeStrings[0]); }
-                return aeCore.AeErrorListTable("!Error " + aeCore.AeContinuation + e?.Message);
+                return aeCore.AeErrorListTable(aeCore.AeErrorPrefix + aeCore.AeContinuation + e?.Message);
             }
             return result;
         }
@@ -312,43 +305,39 @@ namespace PririTia.alleLix
             if (String.IsNullOrEmpty(accessToken)) return lastDate;
             try
             {
-                NameValueCollection headers = new NameValueCollection();
                 StringBuilder body = new StringBuilder();
                 StringBuilder url = new StringBuilder();
-                string text = String.Empty;
-                string method = "POST";
+                string method = aeCore.POST;
                 url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
                 url.Append(Uri.EscapeDataString(siteUrl));
                 url.Append(aeCore.AeStrings[521]);
                 url.Append(aeCore.AeStrings[522]);
                 body.Append("{\"startDate\":\"");
-                body.Append(DateTime.Today.AddDays(-10).ToString("yyyy-MM-dd"));
+                body.Append(DateTime.Today.AddDays(-10).ToString(aeCore.AeDateFormat));
                 body.Append("\",\"endDate\":\"");
-                body.Append(DateTime.Today.ToString("yyyy-MM-dd"));
+                body.Append(DateTime.Today.ToString(aeCore.AeDateFormat));
                 body.Append("\",\"dimensions\":[\"date\"]");
                 if (freshData) body.Append(",\"dataState\":\"all\"");
                 body.Append(aeCore.AeStrings[558]);
                 AeJsonDecoder json = new AeJsonDecoder();
                 await ThrottleAsync();
-                string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, "application/json", body.ToString(), false, 100, aeCore.AeStrings[1174], cts).ConfigureAwait(false);
+                string response = await aeCore.AeHttpRequest(method, url.ToString(), accessToken, null, aeCore.AeContentJson, body.ToString(), false, 100, aeCore.AeStrings[1174], cts).ConfigureAwait(false);
                 if (String.IsNullOrEmpty(response) || response[0] == '!')
                 {
                     return lastDate;
                 }
-                Hashtable hashtable;
                 object parsed = JsonTreeReader.Read(response);
                 if (parsed.GetType() == typeof(Hashtable))
                 {
                     try
                     {
-                        hashtable = (Hashtable)parsed;
                         object[,] rows = json.JsonDecode(response, aeCore.AeStrings[474], String.Empty);
                         if (rows.GetLength(0) > 1)
                         {
                             if (rows[0, 0].ToString() == aeCore.AeStrings[559])
                             {
                                 string lastDateText = rows[rows.GetLength(0) - 1, 0].ToString();
-                                lastDate = DateTime.ParseExact(lastDateText, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                                lastDate = DateTime.ParseExact(lastDateText, aeCore.AeDateFormat, System.Globalization.CultureInfo.InvariantCulture);
                                 return lastDate;
                             }
                         }
@@ -367,7 +356,7 @@ namespace PririTia.alleLix
         {
             List<string> countries = new List<string>();
             if (cts.IsCancellationRequested == true) return countries;
-            string method = "POST";
+            string method = aeCore.POST;
             StringBuilder url = new StringBuilder();
             url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
@@ -395,7 +384,7 @@ namespace PririTia.alleLix
         {
             List<string> appearances = new List<string>();
             if (cts.IsCancellationRequested == true) return appearances;
-            string method = "POST";
+            string method = aeCore.POST;
             StringBuilder url = new StringBuilder();
             url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
@@ -422,7 +411,7 @@ namespace PririTia.alleLix
         {
             List<string> pages = new List<string>();
             if (cts.IsCancellationRequested == true) return pages;
-            string method = "POST";
+            string method = aeCore.POST;
             StringBuilder url = new StringBuilder();
             url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));
@@ -450,7 +439,7 @@ namespace PririTia.alleLix
         {
             List<string> queries = new List<string>();
             if (cts.IsCancellationRequested == true) return queries;
-            string method = "POST";
+            string method = aeCore.POST;
             StringBuilder url = new StringBuilder();
             url.Append(ApiBaseUrl).Append(aeCore.AeStrings[520]);
             url.Append(Uri.EscapeDataString(siteUrl));

@@ -1,5 +1,3 @@
-using PririTia;
-
 namespace PririTia.alleLix
 {
     /// <summary>
@@ -18,7 +16,7 @@ namespace PririTia.alleLix
                 if (text != value)
                 {
                     text = value;
-                    OnPropertyChanged("AeGwJ");
+                    OnPropertyChanged("Text");
                 }
             }
         }
