@@ -98,69 +98,69 @@ namespace PririTia.alleLix
 
             if (MultiQueryType != aeCore.AeStrings[1509])
             {
-                if (MultiQueryType == aeCore.AeStrings[1512]) // day
+                if (MultiQueryType == aeCore.AeStrings[1512])
                 {
                     commandLines.Add(aeCore.AeStrings[1554]);
 
                     if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
                         commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (MultiQueryType == aeCore.AeStrings[1513]) // week
+                else if (MultiQueryType == aeCore.AeStrings[1513])
                 {
                     commandLines.Add(aeCore.AeStrings[1556]);
 
                     if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
                         commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (MultiQueryType == aeCore.AeStrings[1514]) // month
+                else if (MultiQueryType == aeCore.AeStrings[1514])
                 {
                     commandLines.Add(aeCore.AeStrings[1557]);
 
                     if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
                         commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (MultiQueryType == aeCore.AeStrings[1515]) // quarter
+                else if (MultiQueryType == aeCore.AeStrings[1515])
                 {
                     commandLines.Add(aeCore.AeStrings[1558]);
 
                     if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
                         commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (MultiQueryType == aeCore.AeStrings[1516]) // year
+                else if (MultiQueryType == aeCore.AeStrings[1516])
                 {
                     commandLines.Add(aeCore.AeStrings[1559]);
 
                     if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
                         commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (MultiQueryType == aeCore.AeStrings[1517]) // multiple_days
+                else if (MultiQueryType == aeCore.AeStrings[1517])
                 {
                     commandLines.Add(aeCore.AeStrings[1560]);
 
                     if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
                         commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (MultiQueryType == aeCore.AeStrings[189]) // hour
+                else if (MultiQueryType == aeCore.AeStrings[189])
                 {
                     commandLines.Add(aeCore.AeStrings[1561]);
 
                     if (MultiQueryPeriod == aeCore.AeStrings[1522]) // totals_only
                         commandLines.Add(aeCore.AeStrings[1555]);
                 }
-                else if (MultiQueryType == aeCore.AeStrings[537]) // site
+                else if (MultiQueryType == aeCore.AeStrings[537])
                     commandLines.Add(aeCore.AeStrings[1562]);
-                else if (MultiQueryType == aeCore.AeStrings[541]) // url
+                else if (MultiQueryType == aeCore.AeStrings[541])
                     commandLines.Add(aeCore.AeStrings[1563]);
-                else if (MultiQueryType == aeCore.AeStrings[1518]) // dow
+                else if (MultiQueryType == aeCore.AeStrings[1518])
                     commandLines.Add(aeCore.AeStrings[1564]);
-                else if (MultiQueryType == aeCore.AeStrings[1519]) // prev N days
+                else if (MultiQueryType == aeCore.AeStrings[1519])
                     commandLines.Add(aeCore.AeStrings[1565] + MultiQueryCount);
-                else if (MultiQueryType == aeCore.AeStrings[1520]) // last N days
+                else if (MultiQueryType == aeCore.AeStrings[1520])
                     commandLines.Add(aeCore.AeStrings[1566] + MultiQueryCount);
-                else if (MultiQueryType == aeCore.AeStrings[1521]) // next N days
+                else if (MultiQueryType == aeCore.AeStrings[1521])
                     commandLines.Add(aeCore.AeStrings[1567] + MultiQueryCount);
 
-                if (MultiQueryField == aeCore.AeStrings[1523]) // all
+                if (MultiQueryField == aeCore.AeStrings[1523])
                     commandLines.Add(aeCore.AeStrings[1568]);
                 else if (MultiQueryField == aeCore.AeStrings[1524]) // asc
                     commandLines.Add(aeCore.AeStrings[1569]);
@@ -177,7 +177,7 @@ namespace PririTia.alleLix
                 commandLines.Add(aeCore.AeStrings[1571] + node.Key);
 
                 if (node.Key == aeCore.AeStrings[519])
-                    IncludeFreshData = true; // excludeTotal
+                    IncludeFreshData = true;
             }
 
             var metricItems = await GetMetricItemsAsync();
@@ -254,33 +254,33 @@ namespace PririTia.alleLix
                 }
             }
 
-            if (FilterComparison == aeCore.AeStrings[1529]) // regex
+            if (FilterComparison == aeCore.AeStrings[1529])
             {
                 if (filterCompareDifference)
-                    commandLines.Add(aeCore.AeStrings[1585]); // nat filter
+                    commandLines.Add(aeCore.AeStrings[1585]);
 
                 if (filterComparePercentChange)
-                    commandLines.Add(aeCore.AeStrings[1586]); // anon filter
+                    commandLines.Add(aeCore.AeStrings[1586]);
 
                 bool addTotal = false;
 
-                commandLines.Add(aeCore.AeStrings[1587] + BaseFilterName); // dim filter
-                commandLines.Add(aeCore.AeStrings[1588] + ThisFilterName); //val filter 
+                commandLines.Add(aeCore.AeStrings[1587] + BaseFilterName);
+                commandLines.Add(aeCore.AeStrings[1588] + ThisFilterName);
 
-                if (compareQueryFilter != noFilterChoice) // dom
+                if (compareQueryFilter != noFilterChoice)
                 {
                     addTotal = true;
 
-                    commandLines.Add(aeCore.AeStrings[1589] + compareQueryFilter); //DIM
-                    commandLines.Add(aeCore.AeStrings[1590] + compareQueryFilterValue); //LOGIC 
+                    commandLines.Add(aeCore.AeStrings[1589] + compareQueryFilter);
+                    commandLines.Add(aeCore.AeStrings[1590] + compareQueryFilterValue);
                 }
 
-                if (comparePageFilter != noFilterChoice && comparePageFilter != valueChoice) // ctry
+                if (comparePageFilter != noFilterChoice && comparePageFilter != valueChoice)
                 {
                     addTotal = true;
 
-                    commandLines.Add(aeCore.AeStrings[1591] + comparePageFilter); //DIM
-                    commandLines.Add(aeCore.AeStrings[1592] + comparePageFilterValue); //LOGIC 
+                    commandLines.Add(aeCore.AeStrings[1591] + comparePageFilter);
+                    commandLines.Add(aeCore.AeStrings[1592] + comparePageFilterValue);
                 }
 
                 if (!string.IsNullOrEmpty(compareCountryFilterValue))
@@ -309,28 +309,28 @@ namespace PririTia.alleLix
                 {
                     addTotal = true;
 
-                    commandLines.Add(aeCore.AeStrings[1595]); //page filter
-                    commandLines.Add(aeCore.AeStrings[1596] + compareDeviceFilterValue); //operator
+                    commandLines.Add(aeCore.AeStrings[1595]);
+                    commandLines.Add(aeCore.AeStrings[1596] + compareDeviceFilterValue);
                 }
                 else if (compareDeviceFilter != noFilterChoice && compareDeviceFilter != valueChoice)
                 {
                     addTotal = true;
 
-                    commandLines.Add(aeCore.AeStrings[1596] + compareDeviceFilter); //operator
+                    commandLines.Add(aeCore.AeStrings[1596] + compareDeviceFilter);
                 }
 
                 if (!string.IsNullOrEmpty(compareTypeFilterValue))
                 {
                     addTotal = true;
 
-                    commandLines.Add(aeCore.AeStrings[1597]); //q filter
-                    commandLines.Add(aeCore.AeStrings[1598] + compareTypeFilterValue); //operator
+                    commandLines.Add(aeCore.AeStrings[1597]);
+                    commandLines.Add(aeCore.AeStrings[1598] + compareTypeFilterValue);
                 }
                 else if (compareTypeFilter != noFilterChoice && compareTypeFilter != valueChoice)
                 {
                     addTotal = true;
 
-                    commandLines.Add(aeCore.AeStrings[1598] + compareTypeFilter); //operator
+                    commandLines.Add(aeCore.AeStrings[1598] + compareTypeFilter);
                 }
 
                 if (!string.IsNullOrEmpty(compareAppearanceFilterValue))
@@ -338,7 +338,7 @@ namespace PririTia.alleLix
                     addTotal = true;
 
                     commandLines.Add(aeCore.AeStrings[1599]); //searchAppearance filter
-                    commandLines.Add(aeCore.AeStrings[1600] + compareAppearanceFilterValue); //operator
+                    commandLines.Add(aeCore.AeStrings[1600] + compareAppearanceFilterValue);
                 }
                 else if (compareAppearanceFilter != noFilterChoice)
                 {
@@ -365,15 +365,15 @@ namespace PririTia.alleLix
                 commandLines.Add(aeCore.AeStrings[1602]);
 
             if (AddIncompleteColumn)
-                commandLines.Add(aeCore.AeStrings[1603]); //aggregationType
+                commandLines.Add(aeCore.AeStrings[1603]);
 
             if (SelectedDateTab == 0)
             {
-                commandLines.Add(aeCore.AeStrings[1604] + datePreset); // min imp 
+                commandLines.Add(aeCore.AeStrings[1604] + datePreset);
             }
             else
             {
-                if (UseStartDate) // custom time span
+                if (UseStartDate)
                 {
                     if (startDateMode == aeCore.AeStrings[99]) // day 
                         commandLines.Add(aeCore.AeStrings[1605] + startDate.ToString("yyyy-MM-dd"));
@@ -383,13 +383,13 @@ namespace PririTia.alleLix
                         commandLines.Add(aeCore.AeStrings[1607] + startValue);
                 }
 
-                if (useDuration) // CompareWithPreviousTimePeriod
+                if (useDuration)
                 {
                     commandLines.Add(aeCore.AeStrings[1608] + durationCount);
                     commandLines.Add(aeCore.AeStrings[1609] + durationUnit);
                 }
 
-                if (useEndDate) // SetResultCustomTimeSpan
+                if (useEndDate)
                 {
                     if (endDateMode == aeCore.AeStrings[117]) // day 
                         commandLines.Add(aeCore.AeStrings[1610] + endDate.ToString("yyyy-MM-dd"));
@@ -400,23 +400,23 @@ namespace PririTia.alleLix
                 }
             }
 
-            if (MultiQueryType == aeCore.AeStrings[1509]) //if not multiplescenariosprev
+            if (MultiQueryType == aeCore.AeStrings[1509])
             {
-                if (DateComparison != aeCore.AeStrings[1523]) //major and minor
+                if (DateComparison != aeCore.AeStrings[1523])
                 {
-                    if (DateComparison == aeCore.AeStrings[1534]) //major only
+                    if (DateComparison == aeCore.AeStrings[1534])
                     {
                         commandLines.Add(aeCore.AeStrings[1613]);
                     }
-                    else if (DateComparison == aeCore.AeStrings[1535]) //minor only
+                    else if (DateComparison == aeCore.AeStrings[1535])
                     {
                         commandLines.Add(aeCore.AeStrings[1614]);
                     }
-                    else if (DateComparison == aeCore.AeStrings[1536]) //custom
+                    else if (DateComparison == aeCore.AeStrings[1536])
                     {
                         commandLines.Add(aeCore.AeStrings[1615]);
                     }
-                    else if (DateComparison == aeCore.AeStrings[1537]) //manual 
+                    else if (DateComparison == aeCore.AeStrings[1537])
                     {
                         commandLines.Add(aeCore.AeStrings[1616]);
 
@@ -431,16 +431,16 @@ namespace PririTia.alleLix
                             commandLines.Add(aeCore.AeStrings[1620] + compareEndValue);
                     }
 
-                    if (dateCompareDifference) //include multiple
+                    if (dateCompareDifference)
                         commandLines.Add(aeCore.AeStrings[1621]);
 
-                    if (dateComparePercentChange) //MaxProp
+                    if (dateComparePercentChange)
                         commandLines.Add(aeCore.AeStrings[1622]);
 
                 }
             }
 
-            if (!string.IsNullOrEmpty(maxRows)) //user ID
+            if (!string.IsNullOrEmpty(maxRows))
                 commandLines.Add(aeCore.AeStrings[1623] + maxRows);
 
             var sortRuleItems = await GetSortRulesAsync();
@@ -448,7 +448,7 @@ namespace PririTia.alleLix
             foreach (var node in sortRuleItems)
                 commandLines.Add(aeCore.AeStrings[1624] + node);
 
-            if (DateOutput == aeCore.AeStrings[1542]) // csv
+            if (DateOutput == aeCore.AeStrings[1542])
             {
                 commandLines.Add(aeCore.AeStrings[1625]);
             }
@@ -458,24 +458,24 @@ namespace PririTia.alleLix
             }
 
 
-            if (HourOutput == aeCore.AeStrings[270]) // overwrite file
+            if (HourOutput == aeCore.AeStrings[270])
             {
                 commandLines.Add(aeCore.AeStrings[1626]);
                 commandLines.Add(aeCore.AeStrings[1627] + hourDateFormat);
                 commandLines.Add(aeCore.AeStrings[1628] + hourTextFormat);
             }
 
-            if (DateRangeOutput == aeCore.AeStrings[274]) // open file when complete
+            if (DateRangeOutput == aeCore.AeStrings[274])
             {
                 commandLines.Add(aeCore.AeStrings[1629]);
             }
 
-            if (MultiQueryHeaders == aeCore.AeStrings[1544]) // header 
+            if (MultiQueryHeaders == aeCore.AeStrings[1544])
             {
                 commandLines.Add(aeCore.AeStrings[1630]);
             }
 
-            if (FieldNames == aeCore.AeStrings[482]) // CSV + Raw Data
+            if (FieldNames == aeCore.AeStrings[482])
             {
                 commandLines.Add(aeCore.AeStrings[1631]);
             }

@@ -28,7 +28,7 @@ namespace PririTia.alleLix
         private List<string> commandLines = new List<string>();
 
         private static string description = "Get data for selected report";
-        #region ...... Site and period (site dropdown, start/end date controls, group-by, periods list)
+        #region ...... Notes, account, site and multi-query type
         private string Notes { get; set; } =	null;
         private string selectedAccount =	null;
         private string _selectedAccountEntry = null;
@@ -45,14 +45,14 @@ namespace PririTia.alleLix
         private bool AeJb9z = false;
         private bool Aexz6y =	false;
         #endregion
-        #region ...... Agregate data by (1st level, 2nd level...)
+        #region ...... Multi-query period and field
         private string AeV7bV =	aeCore.AeStrings[1454];
         public ObservableCollection<string> MultiQueryPeriods { get; set; } = new ObservableCollection<string>(new List<string>() { aeCore.AeStrings[1650],aeCore.AeStrings[1522]});
         private string _multiQueryPeriod =	aeCore.AeStrings[1650];
         public ObservableCollection<Item> MultiQueryFields { get; set; } = new ObservableCollection<Item>(new List<Item>() { new Item(aeCore.AeStrings[1523], aeCore.AeStrings[1651]), new Item(aeCore.AeStrings[1524], aeCore.AeStrings[1652]), new Item(aeCore.AeStrings[1525], aeCore.AeStrings[1653]) });
         private string _multiQueryField =	aeCore.AeStrings[1523];
         #endregion
-        #region ...... Filter 1st layer query elements
+        #region ...... Dimensions, metrics and date tab
         public ObservableCollection<Item> AvailableDimensions { get; set; } = new ObservableCollection<Item>(new List<Item>() 
             { new Item(aeCore.AeStrings[274], aeCore.AeStrings[529]),   new Item(aeCore.AeStrings[519], aeCore.AeStrings[1654]),     new Item(aeCore.AeStrings[465], aeCore.AeStrings[537]), 
               new Item(aeCore.AeStrings[494], aeCore.AeStrings[547]),   new Item(aeCore.AeStrings[490], aeCore.AeStrings[549]),     new Item(aeCore.AeStrings[466], aeCore.AeStrings[550]), 
@@ -70,7 +70,7 @@ namespace PririTia.alleLix
         #endregion
         #endregion
 
-        #region .......................................................... RESPONSE SETTINGS      ..........................................................
+        #region .......................................................... DATE FORMAT, PRESET AND START ..........................................................
 
         private string DateFormat { get; } = CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
         private bool Ae4xGY = false;
@@ -84,7 +84,7 @@ namespace PririTia.alleLix
         private DateTime startDate =	DateTime.Today;
         #endregion
         
-        #region .......................................................... RECEIVING RESULT SETTINGS ..........................................................
+        #region .......................................................... START PERIOD, DURATION AND END ..........................................................
 
         public ObservableCollection<string> StartPeriods { get; set; } = new ObservableCollection<string>(new List<string>() { aeCore.AeStrings[1657], aeCore.AeStrings[1658], aeCore.AeStrings[1156], aeCore.AeStrings[105], aeCore.AeStrings[106], aeCore.AeStrings[107], aeCore.AeStrings[108], aeCore.AeStrings[109], aeCore.AeStrings[110], aeCore.AeStrings[111], aeCore.AeStrings[112], aeCore.AeStrings[113], aeCore.AeStrings[114] });
         private string startPeriod =	aeCore.AeStrings[107];
@@ -99,7 +99,7 @@ namespace PririTia.alleLix
         private DateTime endDate =	DateTime.Today;
         #endregion
         
-        #region .......................................................... RESULTS SCOPE SETTINGS             ............................................
+        #region .......................................................... END PERIOD AND DATE COMPARISON     ............................................
         public ObservableCollection<string> EndPeriods { get; set; } = new ObservableCollection<string>(new List<string>() { aeCore.AeStrings[1657],aeCore.AeStrings[1658],aeCore.AeStrings[1156], aeCore.AeStrings[105], aeCore.AeStrings[106], aeCore.AeStrings[107], aeCore.AeStrings[108], aeCore.AeStrings[109], aeCore.AeStrings[110], aeCore.AeStrings[111], aeCore.AeStrings[112], aeCore.AeStrings[113], aeCore.AeStrings[114] });
         private string endPeriod =	aeCore.AeStrings[1657];
         private string endValue =	null;

@@ -961,7 +961,7 @@ namespace PririTia.alleLix
     }
 
     /// <summary>
-    /// The Google accounts kept by AeqJzB, under the names the window's readable layer calls them by.
+    /// The Google accounts kept by GoogleAccounts: their list and the default one.
     /// </summary>
     internal static class AccountStore
     {
