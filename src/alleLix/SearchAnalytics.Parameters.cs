@@ -657,7 +657,7 @@ namespace PririTia.alleLix
                 if (_selectedAccountEntry != value)
                 {
                     _selectedAccountEntry = value;
-                    OnPropertyChanged("SeletedUrl");
+                    OnPropertyChanged("SelectedAccountEntry");
                 }
             }
         }
@@ -670,7 +670,7 @@ namespace PririTia.alleLix
                 if (_accountValue != value)
                 {
                     _accountValue = value;
-                    OnPropertyChanged("WebmasterSiteNameOrUrlPrefix");
+                    OnPropertyChanged("AccountValue");
                 }
             }
         }
@@ -717,7 +717,7 @@ namespace PririTia.alleLix
             set
             {
                 _selectedSite = value;
-                OnPropertyChanged("SelectedProperty");
+                OnPropertyChanged("SelectedSite");
             }
         }
         private string _selectedSite;
@@ -730,7 +730,7 @@ namespace PririTia.alleLix
                 if (_siteValue != value)
                 {
                     _siteValue = value;
-                    OnPropertyChanged("Embedded_Site_URL");
+                    OnPropertyChanged("SiteValue");
                 }
             }
         }
@@ -785,7 +785,7 @@ namespace PririTia.alleLix
             set
             {
                 _multiQueryType = value;
-                OnPropertyChanged("TableName");
+                OnPropertyChanged("MultiQueryType");
                 if (value == AeStrings[1509])
                 {
                     ShowMultiQueryField = false;
@@ -821,7 +821,7 @@ namespace PririTia.alleLix
                 if (_showMultiQueryField != value)
                 {
                     _showMultiQueryField = value;
-                    OnPropertyChanged("OutputModeSettings");
+                    OnPropertyChanged("ShowMultiQueryField");
                 }
             }
         }
@@ -835,7 +835,7 @@ namespace PririTia.alleLix
                 if (_showMultiQueryPeriod != value)
                 {
                     _showMultiQueryPeriod = value;
-                    OnPropertyChanged("ConflictResolutionSettings");
+                    OnPropertyChanged("ShowMultiQueryPeriod");
                 }
             }
         }
@@ -849,7 +849,7 @@ namespace PririTia.alleLix
                 if (_showMultiQueryCount != value)
                 {
                     _showMultiQueryCount = value;
-                    OnPropertyChanged("UrlDataSourcesSettings");
+                    OnPropertyChanged("ShowMultiQueryCount");
                 }
             }
         }
@@ -863,7 +863,7 @@ namespace PririTia.alleLix
                 if (_multiQueryCount != value)
                 {
                     _multiQueryCount = value;
-                    OnPropertyChanged("DampingFactor");
+                    OnPropertyChanged("MultiQueryCount");
                 }
             }
         }
@@ -875,7 +875,7 @@ namespace PririTia.alleLix
             set
             {
                 _multiQueryPeriod = value;
-                OnPropertyChanged("OutputModeResult");
+                OnPropertyChanged("MultiQueryPeriod");
             }
         }
 
@@ -885,7 +885,7 @@ namespace PririTia.alleLix
             set
             {
                 _multiQueryField = value;
-                OnPropertyChanged("ConflictResolution");
+                OnPropertyChanged("MultiQueryField");
             }
         }
 
@@ -928,7 +928,7 @@ namespace PririTia.alleLix
             set
             {
                 _includeFreshData = value;
-                OnPropertyChanged("AutomaticTablesCreation");
+                OnPropertyChanged("IncludeFreshData");
             }
         }
         private bool _includeFreshData;
@@ -939,7 +939,7 @@ namespace PririTia.alleLix
             set
             {
                 _addIncompleteColumn = value;
-                OnPropertyChanged("DeleteOldRows");
+                OnPropertyChanged("AddIncompleteColumn");
             }
         }
         private bool _addIncompleteColumn;
@@ -950,7 +950,7 @@ namespace PririTia.alleLix
             set
             {
                 _useStartDate = value;
-                OnPropertyChanged("ChangeDateSelector");
+                OnPropertyChanged("UseStartDate");
                 if (value)
                 {
                     if (useDuration && useEndDate) useDuration = false;
