@@ -117,8 +117,7 @@ public partial class SearchAnalytics : ComponentBase
                 }
                 else if (tag.Equals(aeCore.AeStrings[1638]))
                 {
-                    string sLink = aeCore.AeStrings[1639];
-                    aeCore.AeOpenBrowser(sLink);
+                    aeCore.AeOpenBrowser(aeCore.AeStrings[1639]);
                 }
             }
             catch (Exception ex)

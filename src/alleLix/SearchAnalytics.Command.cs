@@ -23,9 +23,7 @@ namespace PririTia.alleLix
                 {
                     using OperationScope scope = new OperationScope(popupWindow.CancellationSource);
 
-                    string request_url = args;
-
-                    await OpenUrlAsync(request_url, scope.LinkedSource);
+                    await OpenUrlAsync(args, scope.LinkedSource);
                 }
                 catch (Exception ex)
                 {

@@ -224,7 +224,7 @@ namespace PririTia.alleLix
             if (aeCore.AirEnabled == false)
             {
                 await aeCore.AeSyncContext;
-            };
+            }
 
 
             Exception exception = null;

@@ -13,7 +13,7 @@ public partial class SearchAnalytics : ComponentBase
       this.IsBusy = true;
       await this.InvokeAsync(this.StateHasChanged);
       await Task.Delay(50);
-      object? exception = null;
+      Exception? exception = null;
       try
       {
          try
@@ -36,7 +36,7 @@ public partial class SearchAnalytics : ComponentBase
       this.StateHasChanged();
       if (exception != null)
       {
-         ExceptionDispatchInfo.Capture(exception as Exception ?? new Exception()).Throw();
+         ExceptionDispatchInfo.Capture(exception).Throw();
          return;
       }
    }
@@ -49,7 +49,7 @@ public partial class SearchAnalytics : ComponentBase
       await this.InvokeAsync(this.StateHasChanged);
       await Task.Delay(50);
       if (!aeCore.AirEnabled) await aeCore.AeSyncContext; 
-      object? exception = null;
+      Exception? exception = null;
       try
       {
          try
@@ -60,12 +60,12 @@ public partial class SearchAnalytics : ComponentBase
                {
                   if (this.SelectedDimensions != null)
                   {
-                     List<string> keysToRemove = (new List<string>(this.SelectedDimensions));
+                     List<string> keysToRemove = new List<string>(this.SelectedDimensions);
                      if (keysToRemove.Count>0)
                      {
                      IEnumerable<Item>? dataList = this.dimensionListBox.GetDataList();
                      List<Item> items = new List<Item>();
-                     if (dataList != null) { items = (new List<Item>(dataList)); }
+                     if (dataList != null) { items = new List<Item>(dataList); }
                      List<Item> itemsToRemove = new List<Item>();
                      foreach (Item item in items)
                      {
@@ -91,12 +91,12 @@ public partial class SearchAnalytics : ComponentBase
                {
                   if (this.SelectedMetrics != null)
                   {
-                     List<string> keysToRemove = (new List<string>(this.SelectedMetrics));
+                     List<string> keysToRemove = new List<string>(this.SelectedMetrics);
                      if (keysToRemove.Count>0)
                      {
                      IEnumerable<Item>? dataList = this.metricListBox.GetDataList();
                      List<Item> items = new List<Item>();
-                     if (dataList != null) { items = (new List<Item>(dataList)); }
+                     if (dataList != null) { items = new List<Item>(dataList); }
                      List<Item> itemsToRemove = new List<Item>();
                      foreach (Item item in items)
                      {
@@ -129,7 +129,7 @@ public partial class SearchAnalytics : ComponentBase
       this.StateHasChanged();
       if (exception != null)
       {
-         ExceptionDispatchInfo.Capture(exception as Exception ?? new Exception()).Throw();
+         ExceptionDispatchInfo.Capture(exception).Throw();
          return;
       }
    }

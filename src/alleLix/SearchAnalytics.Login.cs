@@ -50,11 +50,11 @@ public partial class SearchAnalytics : ComponentBase
         string url = job[aeCore.AeStrings[390]];
         loginUrlBackground = aeCore.AeStrings[1502];
         loginUrlEnabled = true;
-        loginUrl = url.ToString();
+        loginUrl = url;
         referenceNameBackground = aeCore.AeStrings[1288];
         referenceNameEnabled = false;
         if (!string.IsNullOrEmpty(account)) referenceName = account; else referenceName = null;
-        aeCore.AeOpenBrowser(url.ToString());
+        aeCore.AeOpenBrowser(url);
         await InvokeAsync(StateHasChanged);
         LoginResult = await GoogleAccounts.CompleteAuthorization(job, cts);
         if (LoginResult.ContainsKey(aeCore.AeStrings[391])) return;

@@ -211,8 +211,8 @@ namespace PririTia.alleLix
                     }
                 }
 
-                appearanceFilter = GetDefaultString(AeStrings[501]);
                 string? searchAppearance = GetDefaultString(AeStrings[501]);
+                appearanceFilter = searchAppearance;
                 if (!String.IsNullOrEmpty(searchAppearance))
                 {
                     if (ContainsParameter(AeStrings[1528]))
@@ -319,8 +319,8 @@ namespace PririTia.alleLix
                     }
                 }
 
-                compareAppearanceFilter = GetDefaultString(AeStrings[518]);
                 string? secondSearchAppearance = GetDefaultString(AeStrings[518]);
+                compareAppearanceFilter = secondSearchAppearance;
                 if (!String.IsNullOrEmpty(secondSearchAppearance))
                 {
                     FilterComparison = AeStrings[1529];
@@ -339,11 +339,9 @@ namespace PririTia.alleLix
                     compareAppearanceFilter = CompareAppearanceFilterOptions[0]?.Key;
                 }
 
-                bool freshData = ContainsParameter(AeStrings[422]);
-                IncludeFreshData = freshData;
+                IncludeFreshData = ContainsParameter(AeStrings[422]);
 
-                bool markIncomplete = ContainsParameter(AeStrings[423]);
-                AddIncompleteColumn = markIncomplete;
+                AddIncompleteColumn = ContainsParameter(AeStrings[423]);
 
                 string? rows = GetDefaultString(AeStrings[474]);
                 if (!String.IsNullOrEmpty(rows)) maxRows = rows;
@@ -363,9 +361,7 @@ namespace PririTia.alleLix
                     {
                         UseStartDate = true;
                         startDateMode = AeStrings[99];
-
-                        DateTime start = ConvertToDateTime(AeStrings[99]);
-                        startDate = start;
+                        startDate = ConvertToDateTime(AeStrings[99]);
                     }
 
                     if (!String.IsNullOrEmpty(GetDefaultString(AeStrings[100])))
@@ -398,9 +394,7 @@ namespace PririTia.alleLix
                     {
                         useEndDate = true;
                         endDateMode = AeStrings[117];
-
-                        DateTime end = ConvertToDateTime(AeStrings[117]);
-                        endDate = end;
+                        endDate = ConvertToDateTime(AeStrings[117]);
                     }
 
                     if (!String.IsNullOrEmpty(GetDefaultString(AeStrings[118])))
@@ -475,9 +469,7 @@ namespace PririTia.alleLix
                         if (ContainsParameter(AeStrings[451]))
                         {
                             compareStartMode = AeStrings[274];
-
-                            DateTime compareStart = ConvertToDateTime(AeStrings[451]);
-                            compareStartDate = compareStart;
+                            compareStartDate = ConvertToDateTime(AeStrings[451]);
                         }
                         if (ContainsParameter(AeStrings[452]))
                         {
@@ -487,9 +479,7 @@ namespace PririTia.alleLix
                         if (ContainsParameter(AeStrings[453]))
                         {
                             compareEndMode = AeStrings[274];
-
-                            DateTime compareEnd = ConvertToDateTime(AeStrings[453]);
-                            compareEndDate = compareEnd;
+                            compareEndDate = ConvertToDateTime(AeStrings[453]);
                         }
                         if (ContainsParameter(AeStrings[454]))
                         {
