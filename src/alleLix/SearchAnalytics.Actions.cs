@@ -42,7 +42,7 @@ public partial class SearchAnalytics : ComponentBase
                 if (tag.Equals("Help"))
                 {
                     string helpPage = aeCore.AeStrings[1633];
-                    aeCore.AeOpenBrowser("https://help.priritia.com/function/" + helpPage + aeCore.AeHelpTracking);
+                    aeCore.AeOpenBrowser(aeCore.AeHelpUrl + helpPage + aeCore.AeHelpTracking);
                 }
                 else if (tag.Equals("OK"))
                 {
@@ -113,7 +113,7 @@ public partial class SearchAnalytics : ComponentBase
                 else if ((string)tag == aeCore.AeStrings[1637])
                 {
                     string helpPage = aeCore.AeStrings[1309];
-                    aeCore.AeOpenBrowser("https://help.priritia.com/function/" + helpPage + aeCore.AeHelpTracking);
+                    aeCore.AeOpenBrowser(aeCore.AeHelpUrl + helpPage + aeCore.AeHelpTracking);
                 }
                 else if (tag.Equals(aeCore.AeStrings[1638]))
                 {
@@ -122,7 +122,7 @@ public partial class SearchAnalytics : ComponentBase
             }
             catch (Exception ex)
             {
-                if (StatusText != null) StatusText = "!Exception " + ex?.Message;
+                if (StatusText != null) StatusText = aeCore.AeExceptionPrefix + ex?.Message;
             }
         }
         finally
@@ -171,7 +171,7 @@ public partial class SearchAnalytics : ComponentBase
         }
         catch (Exception e)
         {
-            if (StatusText != null) StatusText = "!Exception " + e?.Message;
+            if (StatusText != null) StatusText = aeCore.AeExceptionPrefix + e?.Message;
         }
         finally
         {

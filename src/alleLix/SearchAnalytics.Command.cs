@@ -28,7 +28,7 @@ namespace PririTia.alleLix
                 catch (Exception ex)
                 {
                     if (StatusText is not null)
-                        StatusText = "!Exception " + ex?.Message;
+                        StatusText = aeCore.AeExceptionPrefix + ex?.Message;
                 }
             }
             finally
@@ -374,7 +374,7 @@ namespace PririTia.alleLix
                 if (UseStartDate)
                 {
                     if (startDateMode == aeCore.AeStrings[99]) // day 
-                        commandLines.Add(aeCore.AeStrings[1605] + startDate.ToString("yyyy-MM-dd"));
+                        commandLines.Add(aeCore.AeStrings[1605] + startDate.ToString(aeCore.AeDateFormat));
                     else if (startDateMode == aeCore.AeStrings[100]) // time 
                         commandLines.Add(aeCore.AeStrings[1606] + startPeriod.Replace(aeCore.AeStrings[1533], aeCore.AeStrings[116]));
                     else if (startDateMode == aeCore.AeStrings[101]) // name 
@@ -390,7 +390,7 @@ namespace PririTia.alleLix
                 if (useEndDate)
                 {
                     if (endDateMode == aeCore.AeStrings[117]) // day 
-                        commandLines.Add(aeCore.AeStrings[1610] + endDate.ToString("yyyy-MM-dd"));
+                        commandLines.Add(aeCore.AeStrings[1610] + endDate.ToString(aeCore.AeDateFormat));
                     else if (endDateMode == aeCore.AeStrings[118]) // time 
                         commandLines.Add(aeCore.AeStrings[1611] + endPeriod.Replace(aeCore.AeStrings[1533], aeCore.AeStrings[116]));
                     else if (endDateMode == aeCore.AeStrings[119]) // name 
@@ -419,12 +419,12 @@ namespace PririTia.alleLix
                         commandLines.Add(aeCore.AeStrings[1616]);
 
                         if (compareStartMode == aeCore.AeStrings[274]) // day
-                            commandLines.Add(aeCore.AeStrings[1617] + compareStartDate.ToString("yyyy-MM-dd"));
+                            commandLines.Add(aeCore.AeStrings[1617] + compareStartDate.ToString(aeCore.AeDateFormat));
                         else if (compareStartMode == aeCore.AeStrings[83]) // name
                             commandLines.Add(aeCore.AeStrings[1618] + compareStartValue);
 
                         if (compareEndMode == aeCore.AeStrings[274]) // day 
-                            commandLines.Add(aeCore.AeStrings[1619] + compareEndDate.ToString("yyyy-MM-dd"));
+                            commandLines.Add(aeCore.AeStrings[1619] + compareEndDate.ToString(aeCore.AeDateFormat));
                         else if (compareEndMode == aeCore.AeStrings[83]) // name
                             commandLines.Add(aeCore.AeStrings[1620] + compareEndValue);
                     }

@@ -177,9 +177,9 @@ namespace PririTia.alleLix
         private string maxRows = null;
 
         private string DateOutput = aeCore.AeStrings[1542];
-        private string dateTextFormat = "yyyy-MM-dd";
+        private string dateTextFormat = aeCore.AeDateFormat;
         private string HourOutput = aeCore.AeStrings[270];
-        private string hourDateFormat = "yyyy-MM-dd";
+        private string hourDateFormat = aeCore.AeDateFormat;
         private string hourTextFormat = aeCore.AeStrings[479];
         private string DateRangeOutput = aeCore.AeStrings[274];
         private string MultiQueryHeaders = aeCore.AeStrings[1544];
@@ -264,7 +264,7 @@ namespace PririTia.alleLix
                 catch (Exception ex)
                 {
                     exception = ex;
-                    if (StatusText != null) StatusText = "!Exception " + exception?.Message;
+                    if (StatusText != null) StatusText = aeCore.AeExceptionPrefix + exception?.Message;
                 }
             }
             finally

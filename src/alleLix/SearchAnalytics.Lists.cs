@@ -28,7 +28,7 @@ public partial class SearchAnalytics : ComponentBase
                await this.LoadWebmasterProperties(scope.LinkedSource);
             }
          }
-         catch (Exception ex) { if (this.StatusText != null) this.StatusText="!Exception "+ex?.Message;}
+         catch (Exception ex) { if (this.StatusText != null) this.StatusText=aeCore.AeExceptionPrefix + ex?.Message;}
       }
       catch (Exception ex) { exception = ex; }
       if (!aeCore.AirEnabled) await aeCore.AeSyncContext; 
@@ -121,7 +121,7 @@ public partial class SearchAnalytics : ComponentBase
                }
             }
          }
-         catch (Exception ex) { if (this.StatusText != null) this.StatusText="!Exception "+ex?.Message;}
+         catch (Exception ex) { if (this.StatusText != null) this.StatusText=aeCore.AeExceptionPrefix + ex?.Message;}
       }
       catch (Exception ex) { exception = ex; }
       if (!aeCore.AirEnabled) await aeCore.AeSyncContext; 

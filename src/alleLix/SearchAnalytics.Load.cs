@@ -76,7 +76,7 @@ namespace PririTia.alleLix
                     }
                     catch (Exception ex)
                     {
-                        if (StatusText != null) StatusText = "!Exception " + ex?.Message;
+                        if (StatusText != null) StatusText = aeCore.AeExceptionPrefix + ex?.Message;
                     }
                 }
                 finally

@@ -38,7 +38,7 @@ public partial class SearchAnalytics : ComponentBase
         }
         catch (Exception e)
         {
-            LoginResult[aeCore.AeStrings[391]] = "!Exception " + e?.Message;
+            LoginResult[aeCore.AeStrings[391]] = aeCore.AeExceptionPrefix + e?.Message;
         }
         isLoggingIn = false;
         return LoginResult;
@@ -191,7 +191,7 @@ public partial class SearchAnalytics : ComponentBase
         }
         catch (Exception e)
         {
-            if (StatusText is not null) StatusText = $"!Exception {e?.Message}";
+            if (StatusText is not null) StatusText = $"{aeCore.AeExceptionPrefix}{e?.Message}";
         }
         finally
         {

@@ -56,7 +56,7 @@ namespace PririTia.alleLix
                     if (selectedAccount.StartsWith('*'))
                     {
                         _selectedAccountEntry = null;
-                        _accountValue = "* Default Account";
+                        _accountValue = AeDefaultAccount;
                         selectedAccount = await AccountStore.GetDefaultAccount();
                     }
                     else if (ContainsParameter(AeStrings[416]))
@@ -519,7 +519,7 @@ namespace PririTia.alleLix
                 }
                 else
                 {
-                    dateTextFormat = "yyyy-MM-dd";
+                    dateTextFormat = AeDateFormat;
                 }
 
                 if (ContainsParameter(AeStrings[477]))
@@ -537,7 +537,7 @@ namespace PririTia.alleLix
                 }
                 else
                 {
-                    hourDateFormat = "yyyy-MM-dd";
+                    hourDateFormat = AeDateFormat;
                 }
 
                 if (ContainsParameter(AeStrings[478]))
@@ -578,7 +578,7 @@ namespace PririTia.alleLix
             }
             catch (Exception ex)
             {
-                if (StatusText is not null) StatusText = "!Exception " + ex?.Message;
+                if (StatusText is not null) StatusText = AeExceptionPrefix + ex?.Message;
             }
         }
 
@@ -606,7 +606,7 @@ namespace PririTia.alleLix
         // The kept query's date value "yyyy-MM-dd", or today.
         private DateTime ConvertToDateTime(string name)
         {
-            if (DateTime.TryParseExact(GetDefaultString(name), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime date)) return date;
+            if (DateTime.TryParseExact(GetDefaultString(name), AeDateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime date)) return date;
             return DateTime.Today;
         }
 
@@ -615,7 +615,7 @@ namespace PririTia.alleLix
             get
             {
                 if (StatusText == description) return AeStrings[1181];
-                else if (StatusText == "...WAITING FOR MAIN WINDOW ACTION...") return AeStrings[1182];
+                else if (StatusText == AeStatusWaiting) return AeStrings[1182];
                 else return AeStrings[1183];
             }
         }
@@ -681,7 +681,7 @@ namespace PririTia.alleLix
                     _selectedAccountEntry = null;
                     if (value.StartsWith('*'))
                     {
-                        _accountValue = "* Default Account";
+                        _accountValue = AeDefaultAccount;
                         selectedAccount = await AccountStore.GetDefaultAccount();
                     }
                     else
@@ -697,7 +697,7 @@ namespace PririTia.alleLix
             }
             catch (Exception ex)
             {
-                if (StatusText is not null) StatusText = "!Exception " + ex?.Message;
+                if (StatusText is not null) StatusText = AeExceptionPrefix + ex?.Message;
             }
         }
 
