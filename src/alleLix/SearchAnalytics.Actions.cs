@@ -1,10 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using System.Runtime.Versioning;
-using System.Reflection.Metadata;
-using System.Text.Json;
-using Syncfusion.Blazor.DropDowns;
-using Syncfusion.Blazor;
-using Microsoft.Maui.Controls;
 
 namespace PririTia.alleLix;
 

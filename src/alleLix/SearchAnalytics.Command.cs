@@ -1,8 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using Microsoft.JSInterop;
-using Syncfusion.Blazor.Calendars;
-using Syncfusion.Blazor.DropDowns;
-using Syncfusion.Blazor.Inputs;
 namespace PririTia.alleLix
 { 
     [Route("/webmastertools/searchanalytics")]

@@ -1,17 +1,9 @@
-using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
-using System.Linq;
-using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
-
-using System.Threading;
-
 
 using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Popups;
-using PririTia;
 
 namespace PririTia.alleLix
 {

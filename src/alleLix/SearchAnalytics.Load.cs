@@ -1,10 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using System;
-using System.Threading.Tasks;
-using PririTia;
-using System.Net.Http;
-using Syncfusion.Blazor.Navigations;
-using System.Windows.Input;
 
 namespace PririTia.alleLix
 {

@@ -1,23 +1,4 @@
-using System;
-using System.Collections.Concurrent;
-using System.Collections.Generic;
-using System.Dynamic;
-using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Text.Json;
-using System.Threading;
-using System.Threading.Tasks;
-using System.Threading.Tasks.Sources;
 using Microsoft.AspNetCore.Components;
-using Microsoft.Maui.ApplicationModel;
-using Microsoft.Maui.Storage;
-using Syncfusion.Blazor.Navigations;
-using Syncfusion.Blazor.DropDowns;
-using static System.Net.WebRequestMethods;
-using Microsoft.JSInterop;
-using Microsoft.VisualBasic;
-using ComponentBase = Microsoft.AspNetCore.Components.ComponentBase;
 
 namespace PririTia.alleLix;
 

@@ -1,8 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Syncfusion.Blazor.DropDowns;
-using System.Net.Http.Headers;
-using Syncfusion.Blazor.Buttons;
-using System.Text.Json;
 using static PririTia.aeCore;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
