@@ -4,7 +4,7 @@ namespace PririTia.alleLix;
 
 public partial class SearchAnalytics : ComponentBase
 {
-    // Signs in at Google in the browser (for the account given, or a new one) and waits for the reference name: the tokens, or the error under g[391].
+    // Signs in at Google in the browser (for the account given, or a new one) and waits for the reference name: the tokens, or the error under AeStrings[391].
     private async Task<Dictionary<string, string>> LoginAsync(string account, string hint, CancellationTokenSource cts)
     {
         LoginResult = new Dictionary<string, string>();
