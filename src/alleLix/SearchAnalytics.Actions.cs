@@ -1,10 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using System.Runtime.Versioning;
-using System.Reflection.Metadata;
-using System.Text.Json;
-using Syncfusion.Blazor.DropDowns;
-using Syncfusion.Blazor;
-using Microsoft.Maui.Controls;
 
 namespace PririTia.alleLix;
 
@@ -42,7 +36,7 @@ public partial class SearchAnalytics : ComponentBase
                 if (tag.Equals("Help"))
                 {
                     string helpPage = aeCore.AeStrings[1633];
-                    aeCore.AeOpenBrowser("https://help.priritia.com/function/" + helpPage + aeCore.AeHelpTracking);
+                    aeCore.AeOpenBrowser(aeCore.AeHelpUrl + helpPage + aeCore.AeHelpTracking);
                 }
                 else if (tag.Equals("OK"))
                 {
@@ -113,17 +107,16 @@ public partial class SearchAnalytics : ComponentBase
                 else if ((string)tag == aeCore.AeStrings[1637])
                 {
                     string helpPage = aeCore.AeStrings[1309];
-                    aeCore.AeOpenBrowser("https://help.priritia.com/function/" + helpPage + aeCore.AeHelpTracking);
+                    aeCore.AeOpenBrowser(aeCore.AeHelpUrl + helpPage + aeCore.AeHelpTracking);
                 }
                 else if (tag.Equals(aeCore.AeStrings[1638]))
                 {
-                    string sLink = aeCore.AeStrings[1639];
-                    aeCore.AeOpenBrowser(sLink);
+                    aeCore.AeOpenBrowser(aeCore.AeStrings[1639]);
                 }
             }
             catch (Exception ex)
             {
-                if (StatusText != null) StatusText = "!Exception " + ex?.Message;
+                if (StatusText != null) StatusText = aeCore.AeExceptionPrefix + ex?.Message;
             }
         }
         finally
@@ -172,7 +165,7 @@ public partial class SearchAnalytics : ComponentBase
         }
         catch (Exception e)
         {
-            if (StatusText != null) StatusText = "!Exception " + e?.Message;
+            if (StatusText != null) StatusText = aeCore.AeExceptionPrefix + e?.Message;
         }
         finally
         {

@@ -1,10 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using System;
-using System.Threading.Tasks;
-using PririTia;
-using System.Net.Http;
-using Syncfusion.Blazor.Navigations;
-using System.Windows.Input;
 
 namespace PririTia.alleLix
 {
@@ -76,7 +70,7 @@ namespace PririTia.alleLix
                     }
                     catch (Exception ex)
                     {
-                        if (StatusText != null) StatusText = "!Exception " + ex?.Message;
+                        if (StatusText != null) StatusText = aeCore.AeExceptionPrefix + ex?.Message;
                     }
                 }
                 finally

@@ -1,29 +1,10 @@
-using System;
-using System.Collections.Concurrent;
-using System.Collections.Generic;
-using System.Dynamic;
-using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Text.Json;
-using System.Threading;
-using System.Threading.Tasks;
-using System.Threading.Tasks.Sources;
 using Microsoft.AspNetCore.Components;
-using Microsoft.Maui.ApplicationModel;
-using Microsoft.Maui.Storage;
-using Syncfusion.Blazor.Navigations;
-using Syncfusion.Blazor.DropDowns;
-using static System.Net.WebRequestMethods;
-using Microsoft.JSInterop;
-using Microsoft.VisualBasic;
-using ComponentBase = Microsoft.AspNetCore.Components.ComponentBase;
 
 namespace PririTia.alleLix;
 
 public partial class SearchAnalytics : ComponentBase
 {
-    // Signs in at Google in the browser (for the account given, or a new one) and waits for the reference name: the tokens, or the error under g[391].
+    // Signs in at Google in the browser (for the account given, or a new one) and waits for the reference name: the tokens, or the error under AeStrings[391].
     private async Task<Dictionary<string, string>> LoginAsync(string account, string hint, CancellationTokenSource cts)
     {
         LoginResult = new Dictionary<string, string>();
@@ -38,7 +19,7 @@ public partial class SearchAnalytics : ComponentBase
         }
         catch (Exception e)
         {
-            LoginResult[aeCore.AeStrings[391]] = "!Exception " + e?.Message;
+            LoginResult[aeCore.AeStrings[391]] = aeCore.AeExceptionPrefix + e?.Message;
         }
         isLoggingIn = false;
         return LoginResult;
@@ -50,11 +31,11 @@ public partial class SearchAnalytics : ComponentBase
         string url = job[aeCore.AeStrings[390]];
         loginUrlBackground = aeCore.AeStrings[1502];
         loginUrlEnabled = true;
-        loginUrl = url.ToString();
+        loginUrl = url;
         referenceNameBackground = aeCore.AeStrings[1288];
         referenceNameEnabled = false;
         if (!string.IsNullOrEmpty(account)) referenceName = account; else referenceName = null;
-        aeCore.AeOpenBrowser(url.ToString());
+        aeCore.AeOpenBrowser(url);
         await InvokeAsync(StateHasChanged);
         LoginResult = await GoogleAccounts.CompleteAuthorization(job, cts);
         if (LoginResult.ContainsKey(aeCore.AeStrings[391])) return;
@@ -191,7 +172,7 @@ public partial class SearchAnalytics : ComponentBase
         }
         catch (Exception e)
         {
-            if (StatusText is not null) StatusText = $"!Exception {e?.Message}";
+            if (StatusText is not null) StatusText = $"{aeCore.AeExceptionPrefix}{e?.Message}";
         }
         finally
         {

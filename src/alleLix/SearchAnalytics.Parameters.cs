@@ -1,8 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Syncfusion.Blazor.DropDowns;
-using System.Net.Http.Headers;
-using Syncfusion.Blazor.Buttons;
-using System.Text.Json;
 using static PririTia.aeCore;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -56,7 +53,7 @@ namespace PririTia.alleLix
                     if (selectedAccount.StartsWith('*'))
                     {
                         _selectedAccountEntry = null;
-                        _accountValue = "* Default Account";
+                        _accountValue = AeDefaultAccount;
                         selectedAccount = await AccountStore.GetDefaultAccount();
                     }
                     else if (ContainsParameter(AeStrings[416]))
@@ -211,8 +208,8 @@ namespace PririTia.alleLix
                     }
                 }
 
-                appearanceFilter = GetDefaultString(AeStrings[501]);
                 string? searchAppearance = GetDefaultString(AeStrings[501]);
+                appearanceFilter = searchAppearance;
                 if (!String.IsNullOrEmpty(searchAppearance))
                 {
                     if (ContainsParameter(AeStrings[1528]))
@@ -319,8 +316,8 @@ namespace PririTia.alleLix
                     }
                 }
 
-                compareAppearanceFilter = GetDefaultString(AeStrings[518]);
                 string? secondSearchAppearance = GetDefaultString(AeStrings[518]);
+                compareAppearanceFilter = secondSearchAppearance;
                 if (!String.IsNullOrEmpty(secondSearchAppearance))
                 {
                     FilterComparison = AeStrings[1529];
@@ -339,11 +336,9 @@ namespace PririTia.alleLix
                     compareAppearanceFilter = CompareAppearanceFilterOptions[0]?.Key;
                 }
 
-                bool freshData = ContainsParameter(AeStrings[422]);
-                IncludeFreshData = freshData;
+                IncludeFreshData = ContainsParameter(AeStrings[422]);
 
-                bool markIncomplete = ContainsParameter(AeStrings[423]);
-                AddIncompleteColumn = markIncomplete;
+                AddIncompleteColumn = ContainsParameter(AeStrings[423]);
 
                 string? rows = GetDefaultString(AeStrings[474]);
                 if (!String.IsNullOrEmpty(rows)) maxRows = rows;
@@ -363,9 +358,7 @@ namespace PririTia.alleLix
                     {
                         UseStartDate = true;
                         startDateMode = AeStrings[99];
-
-                        DateTime start = ConvertToDateTime(AeStrings[99]);
-                        startDate = start;
+                        startDate = ConvertToDateTime(AeStrings[99]);
                     }
 
                     if (!String.IsNullOrEmpty(GetDefaultString(AeStrings[100])))
@@ -398,9 +391,7 @@ namespace PririTia.alleLix
                     {
                         useEndDate = true;
                         endDateMode = AeStrings[117];
-
-                        DateTime end = ConvertToDateTime(AeStrings[117]);
-                        endDate = end;
+                        endDate = ConvertToDateTime(AeStrings[117]);
                     }
 
                     if (!String.IsNullOrEmpty(GetDefaultString(AeStrings[118])))
@@ -475,9 +466,7 @@ namespace PririTia.alleLix
                         if (ContainsParameter(AeStrings[451]))
                         {
                             compareStartMode = AeStrings[274];
-
-                            DateTime compareStart = ConvertToDateTime(AeStrings[451]);
-                            compareStartDate = compareStart;
+                            compareStartDate = ConvertToDateTime(AeStrings[451]);
                         }
                         if (ContainsParameter(AeStrings[452]))
                         {
@@ -487,9 +476,7 @@ namespace PririTia.alleLix
                         if (ContainsParameter(AeStrings[453]))
                         {
                             compareEndMode = AeStrings[274];
-
-                            DateTime compareEnd = ConvertToDateTime(AeStrings[453]);
-                            compareEndDate = compareEnd;
+                            compareEndDate = ConvertToDateTime(AeStrings[453]);
                         }
                         if (ContainsParameter(AeStrings[454]))
                         {
@@ -529,7 +516,7 @@ namespace PririTia.alleLix
                 }
                 else
                 {
-                    dateTextFormat = "yyyy-MM-dd";
+                    dateTextFormat = AeDateFormat;
                 }
 
                 if (ContainsParameter(AeStrings[477]))
@@ -547,7 +534,7 @@ namespace PririTia.alleLix
                 }
                 else
                 {
-                    hourDateFormat = "yyyy-MM-dd";
+                    hourDateFormat = AeDateFormat;
                 }
 
                 if (ContainsParameter(AeStrings[478]))
@@ -588,7 +575,7 @@ namespace PririTia.alleLix
             }
             catch (Exception ex)
             {
-                if (StatusText is not null) StatusText = "!Exception " + ex?.Message;
+                if (StatusText is not null) StatusText = AeExceptionPrefix + ex?.Message;
             }
         }
 
@@ -616,7 +603,7 @@ namespace PririTia.alleLix
         // The kept query's date value "yyyy-MM-dd", or today.
         private DateTime ConvertToDateTime(string name)
         {
-            if (DateTime.TryParseExact(GetDefaultString(name), "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime date)) return date;
+            if (DateTime.TryParseExact(GetDefaultString(name), AeDateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime date)) return date;
             return DateTime.Today;
         }
 
@@ -625,7 +612,7 @@ namespace PririTia.alleLix
             get
             {
                 if (StatusText == description) return AeStrings[1181];
-                else if (StatusText == "...WAITING FOR MAIN WINDOW ACTION...") return AeStrings[1182];
+                else if (StatusText == AeStatusWaiting) return AeStrings[1182];
                 else return AeStrings[1183];
             }
         }
@@ -657,7 +644,7 @@ namespace PririTia.alleLix
                 if (_selectedAccountEntry != value)
                 {
                     _selectedAccountEntry = value;
-                    OnPropertyChanged("SeletedUrl");
+                    OnPropertyChanged("SelectedAccountEntry");
                 }
             }
         }
@@ -670,7 +657,7 @@ namespace PririTia.alleLix
                 if (_accountValue != value)
                 {
                     _accountValue = value;
-                    OnPropertyChanged("WebmasterSiteNameOrUrlPrefix");
+                    OnPropertyChanged("AccountValue");
                 }
             }
         }
@@ -691,7 +678,7 @@ namespace PririTia.alleLix
                     _selectedAccountEntry = null;
                     if (value.StartsWith('*'))
                     {
-                        _accountValue = "* Default Account";
+                        _accountValue = AeDefaultAccount;
                         selectedAccount = await AccountStore.GetDefaultAccount();
                     }
                     else
@@ -707,7 +694,7 @@ namespace PririTia.alleLix
             }
             catch (Exception ex)
             {
-                if (StatusText is not null) StatusText = "!Exception " + ex?.Message;
+                if (StatusText is not null) StatusText = AeExceptionPrefix + ex?.Message;
             }
         }
 
@@ -717,7 +704,7 @@ namespace PririTia.alleLix
             set
             {
                 _selectedSite = value;
-                OnPropertyChanged("SelectedProperty");
+                OnPropertyChanged("SelectedSite");
             }
         }
         private string _selectedSite;
@@ -730,7 +717,7 @@ namespace PririTia.alleLix
                 if (_siteValue != value)
                 {
                     _siteValue = value;
-                    OnPropertyChanged("Embedded_Site_URL");
+                    OnPropertyChanged("SiteValue");
                 }
             }
         }
@@ -785,7 +772,7 @@ namespace PririTia.alleLix
             set
             {
                 _multiQueryType = value;
-                OnPropertyChanged("TableName");
+                OnPropertyChanged("MultiQueryType");
                 if (value == AeStrings[1509])
                 {
                     ShowMultiQueryField = false;
@@ -821,7 +808,7 @@ namespace PririTia.alleLix
                 if (_showMultiQueryField != value)
                 {
                     _showMultiQueryField = value;
-                    OnPropertyChanged("OutputModeSettings");
+                    OnPropertyChanged("ShowMultiQueryField");
                 }
             }
         }
@@ -835,7 +822,7 @@ namespace PririTia.alleLix
                 if (_showMultiQueryPeriod != value)
                 {
                     _showMultiQueryPeriod = value;
-                    OnPropertyChanged("ConflictResolutionSettings");
+                    OnPropertyChanged("ShowMultiQueryPeriod");
                 }
             }
         }
@@ -849,7 +836,7 @@ namespace PririTia.alleLix
                 if (_showMultiQueryCount != value)
                 {
                     _showMultiQueryCount = value;
-                    OnPropertyChanged("UrlDataSourcesSettings");
+                    OnPropertyChanged("ShowMultiQueryCount");
                 }
             }
         }
@@ -863,7 +850,7 @@ namespace PririTia.alleLix
                 if (_multiQueryCount != value)
                 {
                     _multiQueryCount = value;
-                    OnPropertyChanged("DampingFactor");
+                    OnPropertyChanged("MultiQueryCount");
                 }
             }
         }
@@ -875,7 +862,7 @@ namespace PririTia.alleLix
             set
             {
                 _multiQueryPeriod = value;
-                OnPropertyChanged("OutputModeResult");
+                OnPropertyChanged("MultiQueryPeriod");
             }
         }
 
@@ -885,7 +872,7 @@ namespace PririTia.alleLix
             set
             {
                 _multiQueryField = value;
-                OnPropertyChanged("ConflictResolution");
+                OnPropertyChanged("MultiQueryField");
             }
         }
 
@@ -928,7 +915,7 @@ namespace PririTia.alleLix
             set
             {
                 _includeFreshData = value;
-                OnPropertyChanged("AutomaticTablesCreation");
+                OnPropertyChanged("IncludeFreshData");
             }
         }
         private bool _includeFreshData;
@@ -939,7 +926,7 @@ namespace PririTia.alleLix
             set
             {
                 _addIncompleteColumn = value;
-                OnPropertyChanged("DeleteOldRows");
+                OnPropertyChanged("AddIncompleteColumn");
             }
         }
         private bool _addIncompleteColumn;
@@ -950,7 +937,7 @@ namespace PririTia.alleLix
             set
             {
                 _useStartDate = value;
-                OnPropertyChanged("ChangeDateSelector");
+                OnPropertyChanged("UseStartDate");
                 if (value)
                 {
                     if (useDuration && useEndDate) useDuration = false;
@@ -961,7 +948,7 @@ namespace PririTia.alleLix
     }
 
     /// <summary>
-    /// The Google accounts kept by AeqJzB, under the names the window's readable layer calls them by.
+    /// The Google accounts kept by GoogleAccounts: their list and the default one.
     /// </summary>
     internal static class AccountStore
     {
