@@ -64,7 +64,7 @@ public partial class About
                 catch (Exception ex)
                 {
                     if (Status != null)
-                        Status = "!Exception " + ex?.Message;
+                        Status = aeCore.AeExceptionPrefix + ex?.Message;
                 }
             }
             finally
@@ -121,7 +121,7 @@ public partial class About
             catch (Exception ex)
             {
                 if (Status != null)
-                    Status = "!Exception " + ex?.Message;
+                    Status = aeCore.AeExceptionPrefix + ex?.Message;
             }
         }
         finally
@@ -139,7 +139,7 @@ public partial class About
         {
             if (Status == description)
                 return aeCore.AeStrings[1181];
-            else if (Status == "...WAITING FOR MAIN WINDOW ACTION...")
+            else if (Status == aeCore.AeStatusWaiting)
                 return aeCore.AeStrings[1182];
             else
                 return aeCore.AeStrings[1183];
@@ -236,7 +236,7 @@ public partial class About
         {
             Details = aeCore.AeStrings[1208] + newLine;
 
-            var response = await aeCore.AeHttpRequestWithDefaults("GET", aeCore.AeStrings[1209], timeout: 100, cts: cts);
+            var response = await aeCore.AeHttpRequestWithDefaults(aeCore.GET, aeCore.AeStrings[1209], timeout: 100, cts: cts);
             Details = Details + aeCore.AeStrings[1210] + response.Replace("\\n", newLine) + newLine;
             Details = Details + newLine;
 
@@ -269,7 +269,7 @@ public partial class About
         catch (Exception ex)
         {
             if (Status != null)
-                Status = "!Exception " + ex?.Message;
+                Status = aeCore.AeExceptionPrefix + ex?.Message;
         }
     }
 }

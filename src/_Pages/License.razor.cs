@@ -367,7 +367,7 @@ namespace PririTia
                                 string source = System.IO.Path.Combine(AeTemplatesFolder, aeDatabaseName + AeStrings[85]);
                                 string target = System.IO.Path.Combine(UserConfigurationFolder, aeDatabaseName + AeStrings[85]);
                                 System.IO.File.Copy(source, target);
-                                if (AeConfigUpdate("UserConfig", UserConfigurationFolder)) AeTemplatesFolder = UserConfigurationFolder;
+                                if (AeConfigUpdate(AeKeyUserConfig, UserConfigurationFolder)) AeTemplatesFolder = UserConfigurationFolder;
                             }
                             catch
                             {
@@ -383,7 +383,7 @@ namespace PririTia
                                 IsBusy = true;
                                 StateHasChanged();
                                 UserConfigurationFolder = previousFolder;
-                                AeConfigUpdate("UserConfig", previousFolder);
+                                AeConfigUpdate(AeKeyUserConfig, previousFolder);
                                 AeTemplatesFolder = previousFolder;
                             }
                             else
@@ -398,7 +398,7 @@ namespace PririTia
                         if (UserDocumentsFolder != AeDocumentsFolder)
                         {
                             AeDocumentsFolder = UserDocumentsFolder.Trim();
-                            AeConfigUpdate("UserDocuments", AeDocumentsFolder);
+                            AeConfigUpdate(AeKeyUserDocuments, AeDocumentsFolder);
                         }
                         _popupWindow.Answers = _aeLicenses;
                         await _popupWindow.Close();
@@ -407,7 +407,7 @@ namespace PririTia
             }
             catch (Exception ex)
             {
-                if (description_ != null) description_ = $"!Exception {ex.Message}";
+                if (description_ != null) description_ = AeExceptionPrefix + ex.Message;
             }
             if (!AirEnabled) await AeSyncContext;
 
@@ -485,7 +485,7 @@ namespace PririTia
             get
             {
                 if (description_ == description) return AeStrings[1181];
-                else if (description_ == "...WAITING FOR MAIN WINDOW ACTION...") return AeStrings[1182];
+                else if (description_ == AeStatusWaiting) return AeStrings[1182];
                 else return AeStrings[1183];
             }
         }

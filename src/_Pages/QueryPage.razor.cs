@@ -87,7 +87,7 @@ public partial class QueryPage
                 }
                 catch (Exception ex)
                 {
-                    aeCore.AeStaticRef.AeReadyFlag("!Exception " + ex?.Message);
+                    aeCore.AeStaticRef.AeReadyFlag(aeCore.AeExceptionPrefix + ex?.Message);
                 }
             }
             finally
@@ -124,7 +124,7 @@ public partial class QueryPage
         string queryName = aeCore.AeStaticRef.AeMenuItems.FirstOrDefault()?.Id;
         ResultMessage = null;
         FilePreview = null;
-        if (string.IsNullOrEmpty(queryName) || queryName.StartsWith("ᴁ")) return;
+        if (string.IsNullOrEmpty(queryName) || queryName.StartsWith(aeCore.AeMarker)) return;
         if (aeCore.AeStaticRef.AeLinkedCanceller.IsCancellationRequested == true) return;
         if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
         IsBusy = true;
@@ -145,7 +145,7 @@ public partial class QueryPage
                     record.Category = aeCore.AeStrings[1241];
                     record.LastRun = DateTime.Now;
                     ResultMessage = record.Status;
-                    if (record.Status == "ok")
+                    if (record.Status == aeCore.AeOk)
                     {
                         Queries = await DatabaseService.GetQueriesAsync();
                         foreach (var existing in Queries)
@@ -177,7 +177,7 @@ public partial class QueryPage
         get
         {
             if (AeY3vW == description) return aeCore.AeStrings[1181];
-            if (AeY3vW == "...WAITING FOR MAIN WINDOW ACTION...") return aeCore.AeStrings[1182];
+            if (AeY3vW == aeCore.AeStatusWaiting) return aeCore.AeStrings[1182];
             else return aeCore.AeStrings[1183];
         }
     }
@@ -244,7 +244,7 @@ public partial class QueryPage
     private async Task OnQueryAction(string value)
     {
         if (IsBusy == true) return;
-        if (string.IsNullOrEmpty(value) || value.StartsWith("ᴁ")) return;
+        if (string.IsNullOrEmpty(value) || value.StartsWith(aeCore.AeMarker)) return;
         if (aeCore.AeStaticRef.AeLinkedCanceller.IsCancellationRequested == true) return;
         if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
         IsBusy = true;
@@ -290,7 +290,7 @@ public partial class QueryPage
                     aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.RunPivotAndWriteAsync(selected, guard.LinkedSource);
 
                     await DatabaseService.UpdateQueryAsync(record);
-                    if (record.Status != "ok") { ResultMessage = record.Name + " " + record.Status; break; }
+                    if (record.Status != aeCore.AeOk) { ResultMessage = record.Name + " " + record.Status; break; }
                 }
                 Queries = await DatabaseService.GetQueriesAsync();
             }
@@ -307,7 +307,7 @@ public partial class QueryPage
                     aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.RunAsync(selectedRecords[0], guard.LinkedSource);
                     aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1246] + record.Name);
                     if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
-                    if (record.Status != "ok") { ResultMessage = record.Status; }
+                    if (record.Status != aeCore.AeOk) { ResultMessage = record.Status; }
                     else
                     {
                         if (record.FilePath == originalPath)
@@ -412,7 +412,7 @@ public partial class QueryPage
                         string line = lines[lineIndex] ?? String.Empty;
                         if (!string.IsNullOrEmpty(line))
                         {
-                            if (line.StartsWith("FUNCTION ", StringComparison.OrdinalIgnoreCase))
+                            if (line.StartsWith(aeCore.AeFunctionPrefix, StringComparison.OrdinalIgnoreCase))
                             {
                                 section = new StringBuilder();
                                 section.Append(line);
@@ -446,7 +446,7 @@ public partial class QueryPage
                     }
                     aeQueryRecord imported = await aeCore.AeStaticRef.AeHelper.RunAsync(record, guard.LinkedSource);
                     if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
-                    if (imported.Status != "ok") { ResultMessage = imported.Status; }
+                    if (imported.Status != aeCore.AeOk) { ResultMessage = imported.Status; }
                     else
                     {
                         if (imported.FilePath == importPath)
@@ -508,7 +508,7 @@ public partial class QueryPage
 
     private bool BuildSheet()
     {
-        aeTable table = aeCore.AeStaticRef.AeHelper.Tables["ᴁ Current Table"];
+        aeTable table = aeCore.AeStaticRef.AeHelper.Tables[aeCore.AeCurrentTable];
         try
         {
             int maxCells = 20000;
@@ -555,7 +555,7 @@ public partial class QueryPage
                     if (table.ColumnTypes[column] == 3)
                     {
                         DateTime? dateValue = table.DateColumns[column][row - 1];
-                        SelectedSheetValues[row, column] = dateValue.HasValue ? dateValue.Value.ToString("yyyy-MM-dd") : null;
+                        SelectedSheetValues[row, column] = dateValue.HasValue ? dateValue.Value.ToString(aeCore.AeDateFormat) : null;
                         SelectedSheetClasses[row, column] = cellClass + aeCore.AeStrings[1267];
                         continue;
                     }
@@ -805,7 +805,7 @@ public partial class QueryPage
             }
             catch (Exception ex)
             {
-                aeCore.AeStaticRef.AeReadyFlag("!Exception " + ex?.Message);
+                aeCore.AeStaticRef.AeReadyFlag(aeCore.AeExceptionPrefix + ex?.Message);
             }
         }
         finally
