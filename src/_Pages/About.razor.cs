@@ -106,7 +106,6 @@ public partial class About
                 {
                     String topic = aeCore.AeStrings[1179];
                     aeCore.AeOpenBrowser("https://help.northwindtools.example/function/" + topic + aeCore.AeHelpTracking);
-                    topic = null;
                 }
                 else if (command.Equals("OK"))
                 {

@@ -56,7 +56,7 @@ public partial class QueryPage
 
     protected override void OnInitialized()
     {
-        pagePath = nm.Uri.Replace(nm.BaseUri, "" + '/');
+        pagePath = nm.Uri.Replace(nm.BaseUri, "/");
         if (aeCore.AeHtmlWindowQueue.ContainsKey(pagePath))
         {
             pageState = aeCore.AeHtmlWindowQueue[pagePath];
@@ -227,7 +227,7 @@ public partial class QueryPage
                         }
                     }
                 }
-                catch (Exception ex) { var message = ex?.Message; }
+                catch { }
             }
             FilePreview = preview.ToString();
         }
@@ -354,7 +354,7 @@ public partial class QueryPage
                 if (selectedRecords.Count > 0)
                 {
                     aeCore.AeStaticRef.AeHelper.CurrentRecord = selectedRecords[0];
-                    List<string> answers = await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1250], null, 700, 800, guard.LinkedSource);
+                    await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1250], null, 700, 800, guard.LinkedSource);
                     await DatabaseService.UpdateQueryAsync(aeCore.AeStaticRef.AeHelper.CurrentRecord);
                     Queries = await DatabaseService.GetQueriesAsync();
                 }
@@ -588,9 +588,8 @@ public partial class QueryPage
                         }
                         else
                         {
-                            string encoded = textValue;
-                            if (encoded != null && encoded.StartsWith('\'')) encoded = encoded.Substring(1);
-                            SelectedSheetValues[row, column] = HttpUtility.HtmlEncode(encoded);
+                            if (textValue != null && textValue.StartsWith('\'')) textValue = textValue.Substring(1);
+                            SelectedSheetValues[row, column] = HttpUtility.HtmlEncode(textValue);
                             SelectedSheetClasses[row, column] = cellClass;
                         }
                         continue;
@@ -605,7 +604,7 @@ public partial class QueryPage
                 }
             }
         }
-        catch (Exception ex) { string message = ex.Message; }
+        catch { }
         return true;
     }
 
@@ -682,7 +681,7 @@ public partial class QueryPage
                 await InvokeAsync(StateHasChanged);
             }
         }
-        catch (Exception ex) { var message = ex.Message; }
+        catch { }
     }
 
     public void SetBusy(bool value)
@@ -706,7 +705,7 @@ public partial class QueryPage
                 OperationBusy = value; RefreshAsync();
             }
         }
-        catch (Exception ex) { String message = ex.Message; }
+        catch { }
     }
 
     private string StatusBackground
@@ -741,7 +740,7 @@ public partial class QueryPage
                         return aeCore.AeStrings[1291];
                     }
                 }
-                catch (Exception ex) { String message = ex.Message; }
+                catch { }
                 return aeCore.AeStrings[1290];
             }
         }
@@ -861,7 +860,7 @@ public partial class QueryPage
                     }
                     if (action == aeCore.AeStrings[1236])
                     {
-                        List<string> answers = await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1237], null, 700, 800, guard.LinkedSource);
+                        await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1237], null, 700, 800, guard.LinkedSource);
                         return;
                     }
                     if (action == aeCore.AeStrings[1238])
