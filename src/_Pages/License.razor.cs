@@ -1,14 +1,8 @@
-using PririTia;
-using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Microsoft.AspNetCore.Components.Rendering;
-using Microsoft.AspNetCore.Components.Routing;
-using Microsoft.AspNetCore.Components.Web.Virtualization;
-using Microsoft.Maui;
-using Microsoft.Maui.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;

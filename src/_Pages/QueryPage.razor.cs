@@ -11,8 +11,6 @@ using System.Web;
 using System.ComponentModel;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using Syncfusion.Blazor.Popups;
-using static PririTia.aeCore;
 
 namespace PririTia;
 public partial class QueryPage
@@ -660,11 +658,7 @@ public partial class QueryPage
 
     #endregion
 
-    #region Checkpoint
     public ObservableCollection<string> StatusLog { get; set; } = new() { aeCore.AeStrings[1230] };
-    #endregion
-
-    #region ReadLine AbleModify
 
     public async Task RefreshAsync()
     {
@@ -749,7 +743,6 @@ public partial class QueryPage
     public ConcurrentQueue<string> StatusQueue { get; set; } = new ConcurrentQueue<string>();
     public string StatusMessage { get; set; } = null;
     public bool OperationBusy { get; set; } = false;
-    #endregion ReadLine AbleModify
 
 
     #region License/Help
