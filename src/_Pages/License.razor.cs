@@ -1,14 +1,8 @@
-using PririTia;
-using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Microsoft.AspNetCore.Components.Rendering;
-using Microsoft.AspNetCore.Components.Routing;
-using Microsoft.AspNetCore.Components.Web.Virtualization;
-using Microsoft.Maui;
-using Microsoft.Maui.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
@@ -367,7 +361,7 @@ namespace PririTia
                                 string source = System.IO.Path.Combine(AeTemplatesFolder, aeDatabaseName + AeStrings[85]);
                                 string target = System.IO.Path.Combine(UserConfigurationFolder, aeDatabaseName + AeStrings[85]);
                                 System.IO.File.Copy(source, target);
-                                if (AeConfigUpdate("UserConfig", UserConfigurationFolder)) AeTemplatesFolder = UserConfigurationFolder;
+                                if (AeConfigUpdate(AeKeyUserConfig, UserConfigurationFolder)) AeTemplatesFolder = UserConfigurationFolder;
                             }
                             catch
                             {
@@ -383,7 +377,7 @@ namespace PririTia
                                 IsBusy = true;
                                 StateHasChanged();
                                 UserConfigurationFolder = previousFolder;
-                                AeConfigUpdate("UserConfig", previousFolder);
+                                AeConfigUpdate(AeKeyUserConfig, previousFolder);
                                 AeTemplatesFolder = previousFolder;
                             }
                             else
@@ -398,7 +392,7 @@ namespace PririTia
                         if (UserDocumentsFolder != AeDocumentsFolder)
                         {
                             AeDocumentsFolder = UserDocumentsFolder.Trim();
-                            AeConfigUpdate("UserDocuments", AeDocumentsFolder);
+                            AeConfigUpdate(AeKeyUserDocuments, AeDocumentsFolder);
                         }
                         _popupWindow.Answers = _aeLicenses;
                         await _popupWindow.Close();
@@ -407,7 +401,7 @@ namespace PririTia
             }
             catch (Exception ex)
             {
-                if (description_ != null) description_ = $"!Exception {ex.Message}";
+                if (description_ != null) description_ = AeExceptionPrefix + ex.Message;
             }
             if (!AirEnabled) await AeSyncContext;
 
@@ -485,7 +479,7 @@ namespace PririTia
             get
             {
                 if (description_ == description) return AeStrings[1181];
-                else if (description_ == "...WAITING FOR MAIN WINDOW ACTION...") return AeStrings[1182];
+                else if (description_ == AeStatusWaiting) return AeStrings[1182];
                 else return AeStrings[1183];
             }
         }

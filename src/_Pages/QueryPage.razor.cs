@@ -11,8 +11,6 @@ using System.Web;
 using System.ComponentModel;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using Syncfusion.Blazor.Popups;
-using static PririTia.aeCore;
 
 namespace PririTia;
 public partial class QueryPage
@@ -56,7 +54,7 @@ public partial class QueryPage
 
     protected override void OnInitialized()
     {
-        pagePath = nm.Uri.Replace(nm.BaseUri, "" + '/');
+        pagePath = nm.Uri.Replace(nm.BaseUri, "/");
         if (aeCore.AeHtmlWindowQueue.ContainsKey(pagePath))
         {
             pageState = aeCore.AeHtmlWindowQueue[pagePath];
@@ -87,7 +85,7 @@ public partial class QueryPage
                 }
                 catch (Exception ex)
                 {
-                    aeCore.AeStaticRef.AeReadyFlag("!Exception " + ex?.Message);
+                    aeCore.AeStaticRef.AeReadyFlag(aeCore.AeExceptionPrefix + ex?.Message);
                 }
             }
             finally
@@ -124,7 +122,7 @@ public partial class QueryPage
         string queryName = aeCore.AeStaticRef.AeMenuItems.FirstOrDefault()?.Id;
         ResultMessage = null;
         FilePreview = null;
-        if (string.IsNullOrEmpty(queryName) || queryName.StartsWith("ᴁ")) return;
+        if (string.IsNullOrEmpty(queryName) || queryName.StartsWith(aeCore.AeMarker)) return;
         if (aeCore.AeStaticRef.AeLinkedCanceller.IsCancellationRequested == true) return;
         if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
         IsBusy = true;
@@ -145,7 +143,7 @@ public partial class QueryPage
                     record.Category = aeCore.AeStrings[1241];
                     record.LastRun = DateTime.Now;
                     ResultMessage = record.Status;
-                    if (record.Status == "ok")
+                    if (record.Status == aeCore.AeOk)
                     {
                         Queries = await DatabaseService.GetQueriesAsync();
                         foreach (var existing in Queries)
@@ -177,7 +175,7 @@ public partial class QueryPage
         get
         {
             if (AeY3vW == description) return aeCore.AeStrings[1181];
-            if (AeY3vW == "...WAITING FOR MAIN WINDOW ACTION...") return aeCore.AeStrings[1182];
+            if (AeY3vW == aeCore.AeStatusWaiting) return aeCore.AeStrings[1182];
             else return aeCore.AeStrings[1183];
         }
     }
@@ -227,7 +225,7 @@ public partial class QueryPage
                         }
                     }
                 }
-                catch (Exception ex) { var message = ex?.Message; }
+                catch { }
             }
             FilePreview = preview.ToString();
         }
@@ -244,7 +242,7 @@ public partial class QueryPage
     private async Task OnQueryAction(string value)
     {
         if (IsBusy == true) return;
-        if (string.IsNullOrEmpty(value) || value.StartsWith("ᴁ")) return;
+        if (string.IsNullOrEmpty(value) || value.StartsWith(aeCore.AeMarker)) return;
         if (aeCore.AeStaticRef.AeLinkedCanceller.IsCancellationRequested == true) return;
         if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
         IsBusy = true;
@@ -290,7 +288,7 @@ public partial class QueryPage
                     aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.RunPivotAndWriteAsync(selected, guard.LinkedSource);
 
                     await DatabaseService.UpdateQueryAsync(record);
-                    if (record.Status != "ok") { ResultMessage = record.Name + " " + record.Status; break; }
+                    if (record.Status != aeCore.AeOk) { ResultMessage = record.Name + " " + record.Status; break; }
                 }
                 Queries = await DatabaseService.GetQueriesAsync();
             }
@@ -307,7 +305,7 @@ public partial class QueryPage
                     aeQueryRecord record = await aeCore.AeStaticRef.AeHelper.RunAsync(selectedRecords[0], guard.LinkedSource);
                     aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[1246] + record.Name);
                     if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
-                    if (record.Status != "ok") { ResultMessage = record.Status; }
+                    if (record.Status != aeCore.AeOk) { ResultMessage = record.Status; }
                     else
                     {
                         if (record.FilePath == originalPath)
@@ -354,7 +352,7 @@ public partial class QueryPage
                 if (selectedRecords.Count > 0)
                 {
                     aeCore.AeStaticRef.AeHelper.CurrentRecord = selectedRecords[0];
-                    List<string> answers = await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1250], null, 700, 800, guard.LinkedSource);
+                    await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1250], null, 700, 800, guard.LinkedSource);
                     await DatabaseService.UpdateQueryAsync(aeCore.AeStaticRef.AeHelper.CurrentRecord);
                     Queries = await DatabaseService.GetQueriesAsync();
                 }
@@ -412,7 +410,7 @@ public partial class QueryPage
                         string line = lines[lineIndex] ?? String.Empty;
                         if (!string.IsNullOrEmpty(line))
                         {
-                            if (line.StartsWith("FUNCTION ", StringComparison.OrdinalIgnoreCase))
+                            if (line.StartsWith(aeCore.AeFunctionPrefix, StringComparison.OrdinalIgnoreCase))
                             {
                                 section = new StringBuilder();
                                 section.Append(line);
@@ -446,7 +444,7 @@ public partial class QueryPage
                     }
                     aeQueryRecord imported = await aeCore.AeStaticRef.AeHelper.RunAsync(record, guard.LinkedSource);
                     if (aeCore.AirEnabled == false) { await aeCore.AeSyncContext; }
-                    if (imported.Status != "ok") { ResultMessage = imported.Status; }
+                    if (imported.Status != aeCore.AeOk) { ResultMessage = imported.Status; }
                     else
                     {
                         if (imported.FilePath == importPath)
@@ -508,7 +506,7 @@ public partial class QueryPage
 
     private bool BuildSheet()
     {
-        aeTable table = aeCore.AeStaticRef.AeHelper.Tables["ᴁ Current Table"];
+        aeTable table = aeCore.AeStaticRef.AeHelper.Tables[aeCore.AeCurrentTable];
         try
         {
             int maxCells = 20000;
@@ -555,7 +553,7 @@ public partial class QueryPage
                     if (table.ColumnTypes[column] == 3)
                     {
                         DateTime? dateValue = table.DateColumns[column][row - 1];
-                        SelectedSheetValues[row, column] = dateValue.HasValue ? dateValue.Value.ToString("yyyy-MM-dd") : null;
+                        SelectedSheetValues[row, column] = dateValue.HasValue ? dateValue.Value.ToString(aeCore.AeDateFormat) : null;
                         SelectedSheetClasses[row, column] = cellClass + aeCore.AeStrings[1267];
                         continue;
                     }
@@ -588,9 +586,8 @@ public partial class QueryPage
                         }
                         else
                         {
-                            string encoded = textValue;
-                            if (encoded != null && encoded.StartsWith('\'')) encoded = encoded.Substring(1);
-                            SelectedSheetValues[row, column] = HttpUtility.HtmlEncode(encoded);
+                            if (textValue != null && textValue.StartsWith('\'')) textValue = textValue.Substring(1);
+                            SelectedSheetValues[row, column] = HttpUtility.HtmlEncode(textValue);
                             SelectedSheetClasses[row, column] = cellClass;
                         }
                         continue;
@@ -605,7 +602,7 @@ public partial class QueryPage
                 }
             }
         }
-        catch (Exception ex) { string message = ex.Message; }
+        catch { }
         return true;
     }
 
@@ -661,11 +658,7 @@ public partial class QueryPage
 
     #endregion
 
-    #region Checkpoint
     public ObservableCollection<string> StatusLog { get; set; } = new() { aeCore.AeStrings[1230] };
-    #endregion
-
-    #region ReadLine AbleModify
 
     public async Task RefreshAsync()
     {
@@ -682,7 +675,7 @@ public partial class QueryPage
                 await InvokeAsync(StateHasChanged);
             }
         }
-        catch (Exception ex) { var message = ex.Message; }
+        catch { }
     }
 
     public void SetBusy(bool value)
@@ -706,7 +699,7 @@ public partial class QueryPage
                 OperationBusy = value; RefreshAsync();
             }
         }
-        catch (Exception ex) { String message = ex.Message; }
+        catch { }
     }
 
     private string StatusBackground
@@ -741,7 +734,7 @@ public partial class QueryPage
                         return aeCore.AeStrings[1291];
                     }
                 }
-                catch (Exception ex) { String message = ex.Message; }
+                catch { }
                 return aeCore.AeStrings[1290];
             }
         }
@@ -750,7 +743,6 @@ public partial class QueryPage
     public ConcurrentQueue<string> StatusQueue { get; set; } = new ConcurrentQueue<string>();
     public string StatusMessage { get; set; } = null;
     public bool OperationBusy { get; set; } = false;
-    #endregion ReadLine AbleModify
 
 
     #region License/Help
@@ -805,7 +797,7 @@ public partial class QueryPage
             }
             catch (Exception ex)
             {
-                aeCore.AeStaticRef.AeReadyFlag("!Exception " + ex?.Message);
+                aeCore.AeStaticRef.AeReadyFlag(aeCore.AeExceptionPrefix + ex?.Message);
             }
         }
         finally
@@ -861,7 +853,7 @@ public partial class QueryPage
                     }
                     if (action == aeCore.AeStrings[1236])
                     {
-                        List<string> answers = await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1237], null, 700, 800, guard.LinkedSource);
+                        await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1237], null, 700, 800, guard.LinkedSource);
                         return;
                     }
                     if (action == aeCore.AeStrings[1238])
