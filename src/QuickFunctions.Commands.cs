@@ -1,13 +1,5 @@
 using Microsoft.AspNetCore.Components;
-using Microsoft.JSInterop;
 using Syncfusion.Blazor.DropDowns;
-using Syncfusion.Blazor.Navigations;
-using Syncfusion.Blazor.Popups;
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Threading.Tasks;
 
 namespace PririTia;
 

@@ -1,8 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Text;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Web;
-using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Popups;
 
 namespace PririTia;

@@ -1,7 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Syncfusion.Blazor.DropDowns;
 
@@ -20,7 +16,6 @@ namespace PririTia
 
             try
             {
-#pragma warning disable UnhandledExceptionError
                 filterColumn = args?.ItemData;
                 using var dataScope = new OperationScope(window.CancellationSource);
                 var criteria = FilterCriteria;
@@ -44,7 +39,6 @@ namespace PririTia
                         LoadFilterCriteria(aeCore.AeColumnToIndex(letters), criteria);
                     }
                 }
-#pragma warning restore UnhandledExceptionError
             }
             catch (Exception ex)
             {

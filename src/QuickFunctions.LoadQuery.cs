@@ -1,15 +1,3 @@
-using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Routing;
-using Microsoft.AspNetCore.Components.Web;
-using Microsoft.JSInterop;
-using System;
-using System.Collections.Concurrent;
-using System.Threading.Tasks;
-using System.Web;
-
-
-using Microsoft.Maui.Controls;
-
 namespace PririTia
 {
     public partial class QuickFunctions

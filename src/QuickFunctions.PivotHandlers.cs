@@ -1,13 +1,5 @@
-using System.Net.Http.Json;
 using Microsoft.AspNetCore.Components;
-using Syncfusion.Blazor.Popups;
 using Syncfusion.Blazor.DropDowns;
-using Microsoft.AspNetCore.Components.Web;
-using Microsoft.AspNetCore.Components.Forms;
-using Syncfusion.Blazor.Buttons;
-using static System.Environment;
-using System.Xml.XPath;
-using static System.Net.Mime.MediaTypeNames;
 
 namespace PririTia;
 

@@ -1,8 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading.Tasks;
-using PririTia;
 using Microsoft.AspNetCore.Components;
 using Syncfusion.Blazor.DropDowns;
 namespace PririTia

@@ -1,12 +1,5 @@
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Forms;
-using Syncfusion.Blazor;
-using Syncfusion.Blazor.Buttons;
 using Syncfusion.Blazor.DropDowns;
-using Syncfusion.Blazor.Grids;
-using Syncfusion.Blazor.Inputs;
-using Syncfusion.Blazor.Navigations;
-using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
 using System.Text;
 
@@ -368,8 +361,6 @@ namespace PririTia
 			return err;
 		}
 
-		#region 0.............1.............2.............3.............4
-
 		private bool ReadWriteToTextFileScript()
 		{
 			try
@@ -476,7 +467,6 @@ namespace PririTia
 			}
 			return err;
 		}
-		#endregion 0.............1.............2.............3.............4
 
 		#region Fields
 		public string StatusMessage
