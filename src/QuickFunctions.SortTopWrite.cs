@@ -580,7 +580,7 @@ namespace PririTia
 			set
 			{
 				showPivotOptions = value;
-				OnPropertyChanged("Ae2vx4q");
+				OnPropertyChanged(nameof(ShowPivotOptions));
 			}
 		}
 
@@ -595,7 +595,7 @@ namespace PririTia
 				if (pivotByName != value)
 				{
 					pivotByName = value;
-					OnPropertyChanged("AeJ7zy");
+					OnPropertyChanged(nameof(PivotByName));
 				}
 			}
 		}
@@ -611,7 +611,7 @@ namespace PririTia
 				if (pivotColumn != value)
 				{
 					pivotColumn = value;
-					OnPropertyChanged("AeBg");
+					OnPropertyChanged(nameof(PivotColumn));
 				}
 			}
 		}
@@ -697,7 +697,7 @@ namespace PririTia
 			set
 			{
 				pivotKeepColumnsSelected = value;
-				OnPropertyChanged("AeXx");
+				OnPropertyChanged(nameof(PivotKeepColumnsSelected));
 			}
 		}
 
@@ -712,7 +712,7 @@ namespace PririTia
 				if (pivotValueColumn != value)
 				{
 					pivotValueColumn = value;
-					OnPropertyChanged("Ae3qXK");
+					OnPropertyChanged(nameof(PivotValueColumn));
 				}
 			}
 		}
@@ -728,7 +728,7 @@ namespace PririTia
 				if (pivotAggregation != value)
 				{
 					pivotAggregation = value;
-					OnPropertyChanged("AeJw");
+					OnPropertyChanged(nameof(PivotAggregation));
 				}
 			}
 		}
@@ -744,7 +744,7 @@ namespace PririTia
 				if (arrangeColumnsSelected != value)
 				{
 					arrangeColumnsSelected = value;
-					OnPropertyChanged("AeJKJ");
+					OnPropertyChanged(nameof(ArrangeColumnsSelected));
 				}
 			}
 		}
@@ -758,7 +758,7 @@ namespace PririTia
 			set
 			{
 				arrangeMode = value;
-				OnPropertyChanged("AeQzBX");
+				OnPropertyChanged(nameof(ArrangeMode));
 			}
 		}
 
@@ -771,7 +771,7 @@ namespace PririTia
 			set
 			{
 				arrangeSortFirst = value;
-				OnPropertyChanged("Ae5w5v");
+				OnPropertyChanged(nameof(ArrangeSortFirst));
 			}
 		}
 
@@ -784,7 +784,7 @@ namespace PririTia
 			set
 			{
 				arrangeSortSecond = value;
-				OnPropertyChanged("AeJ5v");
+				OnPropertyChanged(nameof(ArrangeSortSecond));
 			}
 		}
 
@@ -797,7 +797,7 @@ namespace PririTia
 			set
 			{
 				filterColumn = value;
-				OnPropertyChanged("Ae2ww");
+				OnPropertyChanged(nameof(FilterColumn));
 			}
 		}
 
@@ -810,7 +810,7 @@ namespace PririTia
 			set
 			{
 				filterRulesSelected = value;
-				OnPropertyChanged("AeQxW");
+				OnPropertyChanged(nameof(FilterRulesSelected));
 			}
 		}
 
@@ -823,7 +823,7 @@ namespace PririTia
 			set
 			{
 				filterCriteria = value;
-				OnPropertyChanged("Ae9bY");
+				OnPropertyChanged(nameof(FilterCriteria));
 			}
 		}
 
@@ -836,7 +836,7 @@ namespace PririTia
 			set
 			{
 				filterValue = value;
-				OnPropertyChanged("Ae0k7ww");
+				OnPropertyChanged(nameof(FilterValue));
 			}
 		}
 
@@ -849,7 +849,7 @@ namespace PririTia
 			set
 			{
 				filterByName = value;
-				OnPropertyChanged("AeQY3g");
+				OnPropertyChanged(nameof(FilterByName));
 			}
 		}
 
@@ -862,7 +862,7 @@ namespace PririTia
 			set
 			{
 				filterMode = value;
-				OnPropertyChanged("Ae9qq3b1v");
+				OnPropertyChanged(nameof(FilterMode));
 			}
 		}
 
@@ -875,7 +875,7 @@ namespace PririTia
 			set
 			{
 				sortByName = value;
-				OnPropertyChanged("Ae4j1x5x");
+				OnPropertyChanged(nameof(SortByName));
 			}
 		}
 
@@ -888,7 +888,7 @@ namespace PririTia
 			set
 			{
 				sortRulesSelected = value;
-				OnPropertyChanged("AeQg8z");
+				OnPropertyChanged(nameof(SortRulesSelected));
 			}
 		}
 
@@ -901,7 +901,7 @@ namespace PririTia
 			set
 			{
 				sortColumn = value;
-				OnPropertyChanged("AeQXv");
+				OnPropertyChanged(nameof(SortColumn));
 			}
 		}
 
@@ -914,7 +914,7 @@ namespace PririTia
 			set
 			{
 				maxRows = value;
-				OnPropertyChanged("AeV7kg");
+				OnPropertyChanged(nameof(MaxRows));
 			}
 		}
 		#endregion Fields
