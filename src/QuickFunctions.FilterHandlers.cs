@@ -137,7 +137,7 @@ namespace PririTia
         }
 
         /// <summary>
-        /// Returns the function names, taken from the combo box data when the combo box is available.
+        /// Returns the pivot keep columns, taken from the list box data when the list box is available.
         /// </summary>
         private async Task<List<string>?> GetPivotKeepColumnsAsync()
         {

@@ -891,7 +891,7 @@ namespace PririTia
         private async Task<string?> RunFilterScriptAsync(System.Threading.CancellationTokenSource cts)
         {
             string? error = null;
-            // Get join
+            // Get the filter rules
             List<string> rules = await GetFilterRulesAsync();
             if ( rules.Count > 0 )
             {
