@@ -168,8 +168,7 @@ public partial class QuickFunctions : ComponentBase
         {
             try
             {
-                IEnumerable<string> selectedValues = args.Value;
-                filterRulesSelected = selectedValues.ToArray();
+                filterRulesSelected = args.Value.ToArray();
 
                 if (filterRulesSelected.Length != 0)
                 {

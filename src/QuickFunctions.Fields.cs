@@ -215,7 +215,6 @@ public partial class QuickFunctions : ComponentBase
                     rule.Append(aeCore.AeContinuation).Append(aeCore.AeStrings[135]);
                     rule.Append(aeCore.AeContinuation).Append(direction);
                     rule.Append(aeCore.AeContinuation).Append(aeCore.AeStrings[131]);
-                    column = null;
                 }
 
                 if (!aeCore.AirEnabled)
@@ -234,8 +233,6 @@ public partial class QuickFunctions : ComponentBase
             await BuildSortScriptAsync();
             await LoadPageAsync(cts);
             await window.Engine.PrepareViewAsync(cts);
-            direction = null;
-            rule = null;
         }
         catch (Exception exc)
         {
@@ -302,9 +299,6 @@ public partial class QuickFunctions : ComponentBase
                 foreach (var item in list)
                     FilterColumnList.Add(item);
                 FilterColumn = column;
-                FilterColumn = column;
-                list = null;
-                column = null;
             }
         }
         catch (Exception exc)

@@ -15,7 +15,6 @@ namespace PririTia
             IsBusy = true;
             try
             {
-                Exception exc = null;
                 try
                 {
                     this.QueryName = window.Engine.CurrentRecord.Name;
@@ -33,13 +32,11 @@ namespace PririTia
                     await this.LoadPageAsync(window.CancellationSource);
                     await window.Engine.PrepareViewAsync(window.CancellationSource);
                     IsLoaded = true;
-                    qr = null;
                 }
                 catch (Exception ex)
                 {
-                    exc = ex;
                     if (StatusMessage != null)
-                        StatusMessage = "!Exception " + exc?.Message;
+                        StatusMessage = "!Exception " + ex?.Message;
                 }
             }
             finally

@@ -168,7 +168,6 @@ namespace PririTia
                     columnList.Add(label);
                     columnNameList.Add(label);
                 }
-                columnName = null;
             }
 
 
@@ -843,7 +842,7 @@ namespace PririTia
                     if ( option.StartsWith(aeCore.AeStrings[1341], StringComparison.OrdinalIgnoreCase) )
                     {
                         string? rule    = option.Substring(option.IndexOf('=') + 1);
-                        if (rule != null && rule.EndsWith(char.ToString(' ') + "♦")) {
+                        if (rule != null && rule.EndsWith(" ♦")) {
                             rule += " ";
                         }
                         FilterRuleList.Add(rule);

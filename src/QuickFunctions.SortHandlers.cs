@@ -18,7 +18,7 @@ namespace PririTia
                     else list.Add(aeCore.IndexToLetters(i) + " (" + arrangeColumnNames[i] + ")");
                 }
                 if (ArrangeMode == aeCore.AeStrings[1327]) list.Add("ZZZ (LastColumn)");
-                await ((SfDropDownBase<string>)listArrange).AddItemsAsync(list);
+                await listArrange.AddItemsAsync(list);
                 var items = await GetArrangeColumnsAsync();
                 if (items != null)
                 {
@@ -75,7 +75,6 @@ namespace PririTia
                             {
                                 SortColumnList.Add(item);
                             }
-                            SortColumn = oldvalue;
                             SortColumn = oldvalue;
                         }
                     }
@@ -137,8 +136,7 @@ namespace PririTia
                 {
                     try
                     {
-                        IEnumerable<string> selectedValues = args.Value;
-                        sortRulesSelected = selectedValues.ToArray();
+                        sortRulesSelected = args.Value.ToArray();
                         if (sortRulesSelected.Length != 0) using (OperationScope scope = new(window.CancellationSource))
                         {
                             if(SortRulesSelected[0].EndsWith(aeCore.AeStrings[131])) SortByName = false; else SortByName = true;

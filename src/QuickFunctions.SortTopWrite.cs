@@ -255,10 +255,9 @@ namespace PririTia
 					if (line.StartsWith(aeCore.AeStrings[1347], StringComparison.OrdinalIgnoreCase))
 					{
 						string entry = line.Substring(line.IndexOf('=') + 1);
-						if (entry != null && entry.EndsWith(char.ToString(' ') + "♦"))
+						if (entry != null && entry.EndsWith(" ♦"))
 							entry += " ";
-						string item = entry;
-						SortRuleList.Add(item);
+						SortRuleList.Add(entry);
 					}
 				}
 			}
