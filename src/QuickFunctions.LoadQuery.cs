@@ -19,7 +19,7 @@ namespace PririTia
                 {
                     this.QueryName = window.Engine.CurrentRecord.Name;
                     this.CurrentTable = new();
-                    window.Engine.CopyTable(window.Engine.Tables["ᴁ Current Table"], this.CurrentTable);
+                    window.Engine.CopyTable(window.Engine.Tables[aeCore.AeCurrentTable], this.CurrentTable);
                     aeQueryRecord qr = window.Engine.CurrentRecord;
                     queryFilePath = qr.FilePath;
                     this.pivot = aeCore.AeSplitLines(qr.Pivot);

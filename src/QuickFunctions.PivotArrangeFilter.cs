@@ -54,7 +54,7 @@ namespace PririTia
                 // Copy the table assigned to the output window as the current table
                 var table = new aeTable();
                 PW!.Engine.CopyTable(OutputTable, table);
-                PW.Engine.Tables["ᴁ Current Table"] = table;
+                PW.Engine.Tables[aeCore.AeCurrentTable] = table;
 
                 if ( await ReadPivotScriptAsync() )
                 {
@@ -151,7 +151,7 @@ namespace PririTia
 
             columnList.Add(noPivot);
 
-            var tableColumns = PW!.Engine.Tables["ᴁ Current Table"].ColumnNames;
+            var tableColumns = PW!.Engine.Tables[aeCore.AeCurrentTable].ColumnNames;
             foreach ( int i in tableColumns.Keys )
             {
                 tableColumns.TryGetValue(i, out var columnName);
@@ -329,7 +329,7 @@ namespace PririTia
             else
             {
                 // Guess a good default column: the left-most one of type 2
-                var columnTypes = PW!.Engine.Tables["ᴁ Current Table"].ColumnTypes;
+                var columnTypes = PW!.Engine.Tables[aeCore.AeCurrentTable].ColumnTypes;
                 for ( int i = 0; i < tableColumns.Count; i++ )
                 {
                     if ( columnTypes[i] == 2 )
@@ -496,7 +496,7 @@ namespace PririTia
         private void SuggestAggregations(int columnIndex)
         {
             // Make a suggestion as to what function we should create
-            var columnTypes = PW!.Engine.Tables["ᴁ Current Table"].ColumnTypes;
+            var columnTypes = PW!.Engine.Tables[aeCore.AeCurrentTable].ColumnTypes;
             PivotAggregationList.Clear();
             if ( columnTypes.ContainsKey(columnIndex) )
             {
@@ -588,7 +588,7 @@ namespace PririTia
         {
             try
             {
-                arrangeColumnNames = PW!.Engine.Tables["ᴁ Current Table"].ColumnNames;
+                arrangeColumnNames = PW!.Engine.Tables[aeCore.AeCurrentTable].ColumnNames;
                 ArrangeColumnList.Clear();
                 if ( arrange.Count == 0 )
                 {
@@ -733,7 +733,7 @@ namespace PririTia
                     if ( letters != null && letters.Contains(aeCore.AeStrings[427]) )
                     {
                         letters = letters.Substring(0, letters.IndexOf(aeCore.AeStrings[427]));
-                        if ( letters != "ZZZ" )
+                        if ( letters != aeCore.ZZZ )
                         {
                             if ( sb.Length > 0 )
                                 sb.Append(',');
@@ -799,7 +799,7 @@ namespace PririTia
         {
             try
             {
-                filterColumnNames = PW!.Engine.Tables["ᴁ Current Table"].ColumnNames;
+                filterColumnNames = PW!.Engine.Tables[aeCore.AeCurrentTable].ColumnNames;
                 string? previousSelection    = FilterColumn;
                 FilterColumn    = null;
                 FilterColumnList.Clear();

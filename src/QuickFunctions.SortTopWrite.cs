@@ -97,7 +97,7 @@ namespace PririTia
 
 		private void LoadFilterCriteria(int columnIndex, string current)
 		{
-			SortedDictionary<int, int> columnTypes = window.Engine.Tables["ᴁ Current Table"].ColumnTypes;
+			SortedDictionary<int, int> columnTypes = window.Engine.Tables[aeCore.AeCurrentTable].ColumnTypes;
 			ObservableCollection<string> functions = new ObservableCollection<string>();
 			string? selected = null;
 			if (columnTypes.ContainsKey(columnIndex))
@@ -220,7 +220,7 @@ namespace PririTia
 		{
 			try
 			{
-				sortColumnNames = window.Engine.Tables["ᴁ Current Table"].ColumnNames;
+				sortColumnNames = window.Engine.Tables[aeCore.AeCurrentTable].ColumnNames;
 				string previous = SortColumn;
 				SortColumn = null;
 				SortColumnList.Clear();
