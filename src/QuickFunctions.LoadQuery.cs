@@ -1,15 +1,3 @@
-using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Routing;
-using Microsoft.AspNetCore.Components.Web;
-using Microsoft.JSInterop;
-using System;
-using System.Collections.Concurrent;
-using System.Threading.Tasks;
-using System.Web;
-
-
-using Microsoft.Maui.Controls;
-
 namespace PririTia
 {
     public partial class QuickFunctions
@@ -27,12 +15,11 @@ namespace PririTia
             IsBusy = true;
             try
             {
-                Exception exc = null;
                 try
                 {
                     this.QueryName = window.Engine.CurrentRecord.Name;
                     this.CurrentTable = new();
-                    window.Engine.CopyTable(window.Engine.Tables["ᴁ Current Table"], this.CurrentTable);
+                    window.Engine.CopyTable(window.Engine.Tables[aeCore.AeCurrentTable], this.CurrentTable);
                     aeQueryRecord qr = window.Engine.CurrentRecord;
                     queryFilePath = qr.FilePath;
                     this.pivot = aeCore.AeSplitLines(qr.Pivot);
@@ -45,13 +32,11 @@ namespace PririTia
                     await this.LoadPageAsync(window.CancellationSource);
                     await window.Engine.PrepareViewAsync(window.CancellationSource);
                     IsLoaded = true;
-                    qr = null;
                 }
                 catch (Exception ex)
                 {
-                    exc = ex;
                     if (StatusMessage != null)
-                        StatusMessage = "!Exception " + exc?.Message;
+                        StatusMessage = "!Exception " + ex?.Message;
                 }
             }
             finally

@@ -1,8 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading.Tasks;
-using PririTia;
 using Microsoft.AspNetCore.Components;
 using Syncfusion.Blazor.DropDowns;
 namespace PririTia
@@ -23,7 +18,7 @@ namespace PririTia
                     else list.Add(aeCore.IndexToLetters(i) + " (" + arrangeColumnNames[i] + ")");
                 }
                 if (ArrangeMode == aeCore.AeStrings[1327]) list.Add("ZZZ (LastColumn)");
-                await ((SfDropDownBase<string>)listArrange).AddItemsAsync(list);
+                await listArrange.AddItemsAsync(list);
                 var items = await GetArrangeColumnsAsync();
                 if (items != null)
                 {
@@ -80,7 +75,6 @@ namespace PririTia
                             {
                                 SortColumnList.Add(item);
                             }
-                            SortColumn = oldvalue;
                             SortColumn = oldvalue;
                         }
                     }
@@ -142,8 +136,7 @@ namespace PririTia
                 {
                     try
                     {
-                        IEnumerable<string> selectedValues = args.Value;
-                        sortRulesSelected = selectedValues.ToArray();
+                        sortRulesSelected = args.Value.ToArray();
                         if (sortRulesSelected.Length != 0) using (OperationScope scope = new(window.CancellationSource))
                         {
                             if(SortRulesSelected[0].EndsWith(aeCore.AeStrings[131])) SortByName = false; else SortByName = true;

@@ -1,12 +1,5 @@
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Forms;
-using Syncfusion.Blazor;
-using Syncfusion.Blazor.Buttons;
 using Syncfusion.Blazor.DropDowns;
-using Syncfusion.Blazor.Grids;
-using Syncfusion.Blazor.Inputs;
-using Syncfusion.Blazor.Navigations;
-using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
 using System.Text;
 
@@ -104,7 +97,7 @@ namespace PririTia
 
 		private void LoadFilterCriteria(int columnIndex, string current)
 		{
-			SortedDictionary<int, int> columnTypes = window.Engine.Tables["ᴁ Current Table"].ColumnTypes;
+			SortedDictionary<int, int> columnTypes = window.Engine.Tables[aeCore.AeCurrentTable].ColumnTypes;
 			ObservableCollection<string> functions = new ObservableCollection<string>();
 			string? selected = null;
 			if (columnTypes.ContainsKey(columnIndex))
@@ -227,7 +220,7 @@ namespace PririTia
 		{
 			try
 			{
-				sortColumnNames = window.Engine.Tables["ᴁ Current Table"].ColumnNames;
+				sortColumnNames = window.Engine.Tables[aeCore.AeCurrentTable].ColumnNames;
 				string previous = SortColumn;
 				SortColumn = null;
 				SortColumnList.Clear();
@@ -262,10 +255,9 @@ namespace PririTia
 					if (line.StartsWith(aeCore.AeStrings[1347], StringComparison.OrdinalIgnoreCase))
 					{
 						string entry = line.Substring(line.IndexOf('=') + 1);
-						if (entry != null && entry.EndsWith(char.ToString(' ') + "♦"))
+						if (entry != null && entry.EndsWith(" ♦"))
 							entry += " ";
-						string item = entry;
-						SortRuleList.Add(item);
+						SortRuleList.Add(entry);
 					}
 				}
 			}
@@ -367,8 +359,6 @@ namespace PririTia
 			}
 			return err;
 		}
-
-		#region 0.............1.............2.............3.............4
 
 		private bool ReadWriteToTextFileScript()
 		{
@@ -476,7 +466,6 @@ namespace PririTia
 			}
 			return err;
 		}
-		#endregion 0.............1.............2.............3.............4
 
 		#region Fields
 		public string StatusMessage
@@ -590,7 +579,7 @@ namespace PririTia
 			set
 			{
 				showPivotOptions = value;
-				OnPropertyChanged("Ae2vx4q");
+				OnPropertyChanged(nameof(ShowPivotOptions));
 			}
 		}
 
@@ -605,7 +594,7 @@ namespace PririTia
 				if (pivotByName != value)
 				{
 					pivotByName = value;
-					OnPropertyChanged("AeJ7zy");
+					OnPropertyChanged(nameof(PivotByName));
 				}
 			}
 		}
@@ -621,7 +610,7 @@ namespace PririTia
 				if (pivotColumn != value)
 				{
 					pivotColumn = value;
-					OnPropertyChanged("AeBg");
+					OnPropertyChanged(nameof(PivotColumn));
 				}
 			}
 		}
@@ -707,7 +696,7 @@ namespace PririTia
 			set
 			{
 				pivotKeepColumnsSelected = value;
-				OnPropertyChanged("AeXx");
+				OnPropertyChanged(nameof(PivotKeepColumnsSelected));
 			}
 		}
 
@@ -722,7 +711,7 @@ namespace PririTia
 				if (pivotValueColumn != value)
 				{
 					pivotValueColumn = value;
-					OnPropertyChanged("Ae3qXK");
+					OnPropertyChanged(nameof(PivotValueColumn));
 				}
 			}
 		}
@@ -738,7 +727,7 @@ namespace PririTia
 				if (pivotAggregation != value)
 				{
 					pivotAggregation = value;
-					OnPropertyChanged("AeJw");
+					OnPropertyChanged(nameof(PivotAggregation));
 				}
 			}
 		}
@@ -754,7 +743,7 @@ namespace PririTia
 				if (arrangeColumnsSelected != value)
 				{
 					arrangeColumnsSelected = value;
-					OnPropertyChanged("AeJKJ");
+					OnPropertyChanged(nameof(ArrangeColumnsSelected));
 				}
 			}
 		}
@@ -768,7 +757,7 @@ namespace PririTia
 			set
 			{
 				arrangeMode = value;
-				OnPropertyChanged("AeQzBX");
+				OnPropertyChanged(nameof(ArrangeMode));
 			}
 		}
 
@@ -781,7 +770,7 @@ namespace PririTia
 			set
 			{
 				arrangeSortFirst = value;
-				OnPropertyChanged("Ae5w5v");
+				OnPropertyChanged(nameof(ArrangeSortFirst));
 			}
 		}
 
@@ -794,7 +783,7 @@ namespace PririTia
 			set
 			{
 				arrangeSortSecond = value;
-				OnPropertyChanged("AeJ5v");
+				OnPropertyChanged(nameof(ArrangeSortSecond));
 			}
 		}
 
@@ -807,7 +796,7 @@ namespace PririTia
 			set
 			{
 				filterColumn = value;
-				OnPropertyChanged("Ae2ww");
+				OnPropertyChanged(nameof(FilterColumn));
 			}
 		}
 
@@ -820,7 +809,7 @@ namespace PririTia
 			set
 			{
 				filterRulesSelected = value;
-				OnPropertyChanged("AeQxW");
+				OnPropertyChanged(nameof(FilterRulesSelected));
 			}
 		}
 
@@ -833,7 +822,7 @@ namespace PririTia
 			set
 			{
 				filterCriteria = value;
-				OnPropertyChanged("Ae9bY");
+				OnPropertyChanged(nameof(FilterCriteria));
 			}
 		}
 
@@ -846,7 +835,7 @@ namespace PririTia
 			set
 			{
 				filterValue = value;
-				OnPropertyChanged("Ae0k7ww");
+				OnPropertyChanged(nameof(FilterValue));
 			}
 		}
 
@@ -859,7 +848,7 @@ namespace PririTia
 			set
 			{
 				filterByName = value;
-				OnPropertyChanged("AeQY3g");
+				OnPropertyChanged(nameof(FilterByName));
 			}
 		}
 
@@ -872,7 +861,7 @@ namespace PririTia
 			set
 			{
 				filterMode = value;
-				OnPropertyChanged("Ae9qq3b1v");
+				OnPropertyChanged(nameof(FilterMode));
 			}
 		}
 
@@ -885,7 +874,7 @@ namespace PririTia
 			set
 			{
 				sortByName = value;
-				OnPropertyChanged("Ae4j1x5x");
+				OnPropertyChanged(nameof(SortByName));
 			}
 		}
 
@@ -898,7 +887,7 @@ namespace PririTia
 			set
 			{
 				sortRulesSelected = value;
-				OnPropertyChanged("AeQg8z");
+				OnPropertyChanged(nameof(SortRulesSelected));
 			}
 		}
 
@@ -911,7 +900,7 @@ namespace PririTia
 			set
 			{
 				sortColumn = value;
-				OnPropertyChanged("AeQXv");
+				OnPropertyChanged(nameof(SortColumn));
 			}
 		}
 
@@ -924,7 +913,7 @@ namespace PririTia
 			set
 			{
 				maxRows = value;
-				OnPropertyChanged("AeV7kg");
+				OnPropertyChanged(nameof(MaxRows));
 			}
 		}
 		#endregion Fields
