@@ -1,4 +1,4 @@
-// The start: the program's Razor components run in a Blazor Server page on 127.0.0.1.
+// The start: stands for the missing MauiProgram/App. The program's Razor components run in a Blazor Server page on 127.0.0.1.
 using Microsoft.AspNetCore.Components.Web;
 using Syncfusion.Blazor;
 

@@ -414,6 +414,7 @@ namespace PririTia.alleLix
             int type = table.GetColumnType(column);
             List<int> positions = new List<int>();
             string[] texts = new string[0];
+            int[] ints = new int[0];
             double?[] numbers = new double?[0];
             int kind = 0;
             // 1. string
@@ -496,6 +497,10 @@ namespace PririTia.alleLix
                     else if (kind == 2)
                     {
                         if (numbers[i] == numbers[i + 1]) same = true;
+                    }
+                    else if (kind == 4)
+                    {
+                        if (ints[i] == ints[i + 1]) same = true;
                     }
                 }
                 if (same)

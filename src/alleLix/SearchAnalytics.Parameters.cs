@@ -208,8 +208,8 @@ namespace PririTia.alleLix
                     }
                 }
 
+                appearanceFilter = GetDefaultString(AeStrings[501]);
                 string? searchAppearance = GetDefaultString(AeStrings[501]);
-                appearanceFilter = searchAppearance;
                 if (!String.IsNullOrEmpty(searchAppearance))
                 {
                     if (ContainsParameter(AeStrings[1528]))
@@ -316,8 +316,8 @@ namespace PririTia.alleLix
                     }
                 }
 
+                compareAppearanceFilter = GetDefaultString(AeStrings[518]);
                 string? secondSearchAppearance = GetDefaultString(AeStrings[518]);
-                compareAppearanceFilter = secondSearchAppearance;
                 if (!String.IsNullOrEmpty(secondSearchAppearance))
                 {
                     FilterComparison = AeStrings[1529];
