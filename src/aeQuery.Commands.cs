@@ -25,17 +25,17 @@ namespace PririTia
             if (functionName.Contains(' ')) functionName = functionName.Substring(0, functionName.IndexOf(' '));
 
             string err;
-            if (!SectionNames.Contains(functionName)) // plot/summary command
+            if (!SectionNames.Contains(functionName)) // connector command
             {
                 err = await RunConnectorMethodAsync(stopOnError, command, cts);
                 if (cts.IsCancellationRequested && string.IsNullOrEmpty(err)) err = aeCore.AeStrings[0];      // OPERATION CANCELED BY USER.
             }
-            else if (functionName.Equals(aeCore.AeStrings[233], StringComparison.OrdinalIgnoreCase)) err = await RunPivotAsync(command, true, cts);                         // Sort
-            else if (functionName.Equals(aeCore.AeStrings[234], StringComparison.OrdinalIgnoreCase)) err = await RunArrangeAsync(command, true, cts);                     // Reverse
-            else if (functionName.Equals(aeCore.AeStrings[235], StringComparison.OrdinalIgnoreCase)) err = await RunFilterAsync(command, true, cts);                         // Filter
-            else if (functionName.Equals(aeCore.AeStrings[236], StringComparison.OrdinalIgnoreCase)) err = await RunSortAsync(command, true, cts);        // ChangeType
-            else if (functionName.Equals(aeCore.AeStrings[237], StringComparison.OrdinalIgnoreCase)) err = await RunTopAsync(command, true, cts);               // Manipulate
-            else if (functionName.Equals(aeCore.AeStrings[238], StringComparison.OrdinalIgnoreCase)) err = await RunWriteToTextFileAsync(command, true, cts);            // Table
+            else if (functionName.Equals(aeCore.AeStrings[233], StringComparison.OrdinalIgnoreCase)) err = await RunPivotAsync(command, true, cts);
+            else if (functionName.Equals(aeCore.AeStrings[234], StringComparison.OrdinalIgnoreCase)) err = await RunArrangeAsync(command, true, cts);
+            else if (functionName.Equals(aeCore.AeStrings[235], StringComparison.OrdinalIgnoreCase)) err = await RunFilterAsync(command, true, cts);
+            else if (functionName.Equals(aeCore.AeStrings[236], StringComparison.OrdinalIgnoreCase)) err = await RunSortAsync(command, true, cts);
+            else if (functionName.Equals(aeCore.AeStrings[237], StringComparison.OrdinalIgnoreCase)) err = await RunTopAsync(command, true, cts);
+            else if (functionName.Equals(aeCore.AeStrings[238], StringComparison.OrdinalIgnoreCase)) err = await RunWriteToTextFileAsync(command, true, cts);
             else err = aeCore.AeStrings[239];        // This is not a valid command
 
             if (string.IsNullOrEmpty(err))
@@ -53,7 +53,7 @@ namespace PririTia
 
             aeTable current = Tables["ᴁ Current Table"];
 
-            if (ParameterData.ContainsKey(aeCore.AeStrings[247]))     // parameter Select
+            if (ParameterData.ContainsKey(aeCore.AeStrings[247]))
             {
                 aeTable buf = new aeTable(this);
                 var ColumnDescriptions = current.ColumnNames;
@@ -89,15 +89,15 @@ namespace PririTia
                 }
                 Tables["ᴁ Current Table"] = buf;
             }
-            else if (ParameterData.ContainsKey(aeCore.AeStrings[250]))     // parameter Drop
+            else if (ParameterData.ContainsKey(aeCore.AeStrings[250]))
             {
-                if (ParameterData.ContainsKey(aeCore.AeStrings[251]))     // parameter Record
+                if (ParameterData.ContainsKey(aeCore.AeStrings[251]))
                 {
                     aeTable buf = new aeTable(this);
                     var ColumnDescriptions = current.ColumnNames;
                     var ColumnDataTypes = current.ColumnTypes;
 
-                    string letters = GetCsv(aeCore.AeStrings[251]);     // parameter record
+                    string letters = GetCsv(aeCore.AeStrings[251]);
                     if (!string.IsNullOrEmpty(letters))
                     {
                         string[] letterList = letters.Split(',');

@@ -275,7 +275,7 @@ namespace PririTia
             if (aeCore.AeQueryParent != null)
             {
                 var res = aeCore.AeQueryParent.ShowSheet();
-                await Task.Delay(50); // Give extra time some extre time after navigation
+                await Task.Delay(50); // Give extra time after navigation
                 return res;
             }
             await Task.Yield(); // Free thread time
@@ -538,7 +538,7 @@ namespace PririTia
             return false;
         }
 
-        internal bool HasParameter(string name)   // Exist
+        internal bool HasParameter(string name)
         {
             return ParameterData.ContainsKey(name);
         }
