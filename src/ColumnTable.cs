@@ -229,7 +229,7 @@ class ColumnTable
                 if (dates[i] == null)
                     result.Add(null);
                 else
-                    result.Add(((DateTime)dates[i]).ToString("yyyy-MM-dd"));
+                    result.Add(((DateTime)dates[i]).ToString(aeCore.AeDateFormat));
             }
             return result;
         }
@@ -1172,17 +1172,17 @@ class ColumnTable
                     int o = ColumnTypes[n];
                     if (o == 1 && StringColumns.ContainsKey(n))
                     {
-                        keyBuilder.Append("ᴁ");
+                        keyBuilder.Append(aeCore.AeMarker);
                         keyBuilder.Append(StringColumns[n][row]);
                     }
                     else if (o == 2 && NumberColumns.ContainsKey(n))
                     {
-                        keyBuilder.Append("ᴁ");
+                        keyBuilder.Append(aeCore.AeMarker);
                         keyBuilder.Append(NumberColumns[n][row]);
                     }
                     else if (o == 3 && DateColumns.ContainsKey(n))
                     {
-                        keyBuilder.Append("ᴁ");
+                        keyBuilder.Append(aeCore.AeMarker);
                         keyBuilder.Append(DateColumns[n][row]);
                     }
                 }
@@ -1232,17 +1232,17 @@ class ColumnTable
                     int o = other.ColumnTypes[i];
                     if (o == 1 && other.StringColumns.ContainsKey(i))
                     {
-                        otherKeyBuilder.Append("ᴁ");
+                        otherKeyBuilder.Append(aeCore.AeMarker);
                         otherKeyBuilder.Append(other.StringColumns[i][otherRow]);
                     }
                     else if (o == 2 && other.NumberColumns.ContainsKey(i))
                     {
-                        otherKeyBuilder.Append("ᴁ");
+                        otherKeyBuilder.Append(aeCore.AeMarker);
                         otherKeyBuilder.Append(other.NumberColumns[i][otherRow]);
                     }
                     else if (o == 3 && other.DateColumns.ContainsKey(i))
                     {
-                        otherKeyBuilder.Append("ᴁ");
+                        otherKeyBuilder.Append(aeCore.AeMarker);
                         otherKeyBuilder.Append(other.DateColumns[i][otherRow]);
                     }
                 }

@@ -7,8 +7,8 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
                                                         System.Threading.CancellationTokenSource cts)
 {
 	if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
-	if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
-	aeTable current = Tables["ᴁ Current Table"];
+	if (!Tables.ContainsKey(aeCore.AeCurrentTable)) Tables.Add(aeCore.AeCurrentTable, new aeTable(this));
+	aeTable current = Tables[aeCore.AeCurrentTable];
 	if (ParameterData.ContainsKey(aeCore.AeStrings[247]))
 	{
 		aeTable result = new aeTable(this);
@@ -44,7 +44,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 			}
 		}
 		
-		Tables["ᴁ Current Table"] = result;
+		Tables[aeCore.AeCurrentTable] = result;
 	}
 	else if (ParameterData.ContainsKey(aeCore.AeStrings[252]))
 	{
@@ -56,14 +56,14 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 		System.Collections.Generic.List<string> letters = GetStringList(aeCore.AeStrings[253]);
 		foreach (string letter in letters)
 		{
-			if (letter != "ZZZ")
+			if (letter != aeCore.ZZZ)
 			{
 				int index = aeCore.AeColumnToIndex(letter);
 				
 				if (index < columnCount) selected.Add(index);
 			}
 		}
-		if (letters.Contains("ZZZ") && selected.Count > 0)
+		if (letters.Contains(aeCore.ZZZ) && selected.Count > 0)
 		{
 			selected.Sort();
 			int first = selected[0];
@@ -151,7 +151,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 				
 			}
 			
-			Tables["ᴁ Current Table"] = result;
+			Tables[aeCore.AeCurrentTable] = result;
 		}
 		else if (ParameterData.ContainsKey(aeCore.AeStrings[256]))
 		{
@@ -231,7 +231,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 				
 			}
 			
-			Tables["ᴁ Current Table"] = result;
+			Tables[aeCore.AeCurrentTable] = result;
 		}
 		else if (ParameterData.ContainsKey(aeCore.AeStrings[257]))
 		{
@@ -311,7 +311,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 				
 			}
 			
-			Tables["ᴁ Current Table"] = result;
+			Tables[aeCore.AeCurrentTable] = result;
 		}
 	}
 	else if (ParameterData.ContainsKey(aeCore.AeStrings[258]))
@@ -616,7 +616,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 
 		if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 		aeTable cleaned = result.CopyWithoutBlanks(true, false);
-		Tables["ᴁ Current Table"] = cleaned;
+		Tables[aeCore.AeCurrentTable] = cleaned;
 	}
 	else if (ParameterData.ContainsKey(aeCore.AeStrings[261]))
 	{
@@ -657,7 +657,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 				}
 			}
 			
-			Tables["ᴁ Current Table"] = result;
+			Tables[aeCore.AeCurrentTable] = result;
 		}
 	}
 	else if (ParameterData.ContainsKey(aeCore.AeStrings[264]))
@@ -919,7 +919,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 					}
 				}
 			}
-			Tables["ᴁ Current Table"] = result;
+			Tables[aeCore.AeCurrentTable] = result;
 		}
 	}
 	else if (ParameterData.ContainsKey(aeCore.AeStrings[250]))
@@ -969,7 +969,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 				}
 				
 			}
-			Tables["ᴁ Current Table"] = result;
+			Tables[aeCore.AeCurrentTable] = result;
 		}
 	}
 	return null;

@@ -39,7 +39,7 @@ namespace PririTia
 
             if (string.IsNullOrEmpty(err))
             {
-                aeTable table = Tables["ᴁ Current Table"];
+                aeTable table = Tables[aeCore.AeCurrentTable];
                 aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[240] + table.RowCount.ToString() + "/" + table.ColumnNames.Count.ToString());
             }
 
@@ -48,9 +48,9 @@ namespace PririTia
 
         private string Arrange(string command)
         {
-            if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
+            if (!Tables.ContainsKey(aeCore.AeCurrentTable)) Tables.Add(aeCore.AeCurrentTable, new aeTable(this));
 
-            aeTable current = Tables["ᴁ Current Table"];
+            aeTable current = Tables[aeCore.AeCurrentTable];
 
             if (ParameterData.ContainsKey(aeCore.AeStrings[247]))
             {
@@ -86,7 +86,7 @@ namespace PririTia
                         }
                     }
                 }
-                Tables["ᴁ Current Table"] = buf;
+                Tables[aeCore.AeCurrentTable] = buf;
             }
             else if (ParameterData.ContainsKey(aeCore.AeStrings[250]))
             {
@@ -114,7 +114,7 @@ namespace PririTia
                         }
                     }
 
-                    Tables["ᴁ Current Table"] = buf;
+                    Tables[aeCore.AeCurrentTable] = buf;
                 }
             }
             else if (ParameterData.ContainsKey(aeCore.AeStrings[252]))     // parameter Order
@@ -127,13 +127,13 @@ namespace PririTia
                 List<string> s = GetStringList(aeCore.AeStrings[253]);
                 foreach (string ii in s)
                 {
-                    if (ii != "ZZZ")   // all
+                    if (ii != aeCore.ZZZ)   // all
                     {
                         int i = aeCore.AeColumnToIndex(ii);
                         if (i < columnCount) drops.Add(i);
                     }
                 }
-                if (s.Contains("ZZZ") && drops.Count > 0)    // all
+                if (s.Contains(aeCore.ZZZ) && drops.Count > 0)    // all
                 {
                     drops.Sort();
                     int i = drops[0];
@@ -211,7 +211,7 @@ namespace PririTia
                             else buf.addHeaderColumn(ColumnDescriptions[ii]);
                         }
                     }
-                    Tables["ᴁ Current Table"] = buf;
+                    Tables[aeCore.AeCurrentTable] = buf;
                 }
                 else if (ParameterData.ContainsKey(aeCore.AeStrings[256]))     // parameter Quantitative
                 {
@@ -283,7 +283,7 @@ namespace PririTia
                             else buf.addHeaderColumn(ColumnDescriptions[ii]);
                         }
                     }
-                    Tables["ᴁ Current Table"] = buf;
+                    Tables[aeCore.AeCurrentTable] = buf;
                 }
                 else if (ParameterData.ContainsKey(aeCore.AeStrings[257]))     // parameter Chronological
                 {
@@ -353,7 +353,7 @@ namespace PririTia
                             else buf.addHeaderColumn(ColumnDescriptions[ii]);
                         }
                     }
-                    Tables["ᴁ Current Table"] = buf;
+                    Tables[aeCore.AeCurrentTable] = buf;
                 }
             }
             else if (ParameterData.ContainsKey(aeCore.AeStrings[258]))     // parameter Unite
@@ -662,7 +662,7 @@ namespace PririTia
                         }
                     }
 
-                    Tables["ᴁ Current Table"] = newtable.CopyWithoutBlanks(true, false);
+                    Tables[aeCore.AeCurrentTable] = newtable.CopyWithoutBlanks(true, false);
                 }
             }
 

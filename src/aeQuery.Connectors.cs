@@ -39,7 +39,7 @@ namespace PririTia
                 }
                 else
                 { 
-                    if (!parts[1].StartsWith("ᴁ"))
+                    if (!parts[1].StartsWith(aeCore.AeMarker))
                     {
                         string method = aeCore.AeStrings[242] + parts[1];
                         Type connectorType = Type.GetType(aeCore.AeStrings[35] + connectorName + aeCore.AeStrings[36]);
@@ -49,8 +49,8 @@ namespace PririTia
                             object answer = await ((dynamic)connectorInstance).AejVz(method, connectorName, cts);
                             if (answer is aeTable)
                             {
-                                Tables["ᴁ Current Table"] = (aeTable)answer;
-                                aeTable table = Tables["ᴁ Current Table"];
+                                Tables[aeCore.AeCurrentTable] = (aeTable)answer;
+                                aeTable table = Tables[aeCore.AeCurrentTable];
                                 if (table.ColumnNames.Count == 1 && table.GetColumnType(0) == 1 && (table.GetColumnName(0) == aeCore.AeStrings[243] || table.GetColumnName(0) == aeCore.AeStrings[51]))
                                 {
                                     string[] row = table.StringColumns[0];
@@ -65,8 +65,8 @@ namespace PririTia
                             }
                             else if (answer is object[])
                             {
-                                Tables["ᴁ Current Table"] = new aeTable(answer);
-                                aeTable table = Tables["ᴁ Current Table"];
+                                Tables[aeCore.AeCurrentTable] = new aeTable(answer);
+                                aeTable table = Tables[aeCore.AeCurrentTable];
                                 if (table.ColumnNames.Count == 1 && table.GetColumnType(0) == 1 && (table.GetColumnName(0) == aeCore.AeStrings[243] || table.GetColumnName(0) == aeCore.AeStrings[51]))
                                 {
                                     string[] row = table.StringColumns[0];
@@ -83,7 +83,7 @@ namespace PririTia
                             {
                                 string text = (string)answer;
                                 if (text.StartsWith("!")) result = text;
-                                else result = "!Error " + aeCore.AeStrings[244] + text;
+                                else result = aeCore.AeErrorPrefix + aeCore.AeStrings[244] + text;
                             }
                             else
                             {
@@ -95,14 +95,14 @@ namespace PririTia
                         }
                         catch (Exception e)
                         {
-                            result = "!Exception " + aeCore.AeStrings[246] + aeCore.AeContinuation + e?.Message;
+                            result = aeCore.AeExceptionPrefix + aeCore.AeStrings[246] + aeCore.AeContinuation + e?.Message;
                         }
                     }
                 }
             }
             catch (Exception e)
             {
-                result = "!Exception " + aeCore.AeStrings[246] + aeCore.AeContinuation + e?.Message;
+                result = aeCore.AeExceptionPrefix + aeCore.AeStrings[246] + aeCore.AeContinuation + e?.Message;
             }
 
             return result;

@@ -9,7 +9,7 @@ namespace PririTia
     {
         private async Task<string> RunFilterAsync(string command, bool useOptions, CancellationTokenSource cts)
         {
-            if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
+            if (!Tables.ContainsKey(aeCore.AeCurrentTable)) Tables.Add(aeCore.AeCurrentTable, new aeTable(this));
 
             string mode = GetString(aeCore.AeStrings[279]);
             bool keepMatches = mode.Equals(aeCore.AeStrings[280], StringComparison.OrdinalIgnoreCase);
@@ -25,7 +25,7 @@ namespace PririTia
 
             List<string> rules = GetStringList(aeCore.AeStrings[284]);
 
-            aeTable table = Tables["ᴁ Current Table"];
+            aeTable table = Tables[aeCore.AeCurrentTable];
 
             if (errorIfEmpty && table.RowCount == 0)
                 return aeCore.AeStrings[285];
@@ -33,7 +33,7 @@ namespace PririTia
             if (table.RowCount == 0) return null;
 
             var result = await table.FilterAsync(keepMatches, skipBlankRows, skipEmptyColumns, rules ,cts);
-            if (string.IsNullOrEmpty(result.AeErrorText)) Tables["ᴁ Current Table"] = result;
+            if (string.IsNullOrEmpty(result.AeErrorText)) Tables[aeCore.AeCurrentTable] = result;
             else return result.AeErrorText;
 
             if (errorIfEmpty && result.RowCount == 0)
@@ -46,9 +46,9 @@ namespace PririTia
 
         private async Task<string> RunPivotAsync(string command, bool useOptions, CancellationTokenSource cts)
         {
-            if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
+            if (!Tables.ContainsKey(aeCore.AeCurrentTable)) Tables.Add(aeCore.AeCurrentTable, new aeTable(this));
 
-            var table = Tables["ᴁ Current Table"];
+            var table = Tables[aeCore.AeCurrentTable];
             if (table.RowCount == 0) return null;
 
             bool byName = true;
@@ -78,7 +78,7 @@ namespace PririTia
             string dateFormat = null;
             if (useOptions) dateFormat = GetString(aeCore.AeStrings[293]);
             if (dateFormat == aeCore.AeStrings[294]) dateFormat = GetString(aeCore.AeStrings[295]);
-            if (string.IsNullOrEmpty(dateFormat)) dateFormat = "yyyy-MM-dd";
+            if (string.IsNullOrEmpty(dateFormat)) dateFormat = aeCore.AeDateFormat;
 
             List<int> columnIndexes = new();
             if (!byName && !string.IsNullOrEmpty(columnLetters))
@@ -395,23 +395,23 @@ namespace PririTia
 
                     var result = await table.PivotAsync(columnIndexes, ignoreCase, skipBlankSplits, pivotIndex, valueIndex, aggregate, dateFormat, period, startDate, endDate, zeroForBlanks, limitSize, cts);
                     if (!string.IsNullOrEmpty(result.AeErrorText)) return result.AeErrorText;
-                    Tables["ᴁ Current Table"] = result;
+                    Tables[aeCore.AeCurrentTable] = result;
                 }
             }
             else
             {
                 var result = await table.PivotAsync(columnIndexes, ignoreCase, skipBlankSplits, pivotIndex, valueIndex, aggregate, dateFormat, DateTruncation.None, null, null, zeroForBlanks, limitSize, cts);
                 if (!string.IsNullOrEmpty(result.AeErrorText)) return result.AeErrorText;
-                Tables["ᴁ Current Table"] = result;
+                Tables[aeCore.AeCurrentTable] = result;
             }
             return null;
         }
 
         private async Task<string> RunSortAsync(string command, bool useOptions, CancellationTokenSource cts)
         {
-            if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
+            if (!Tables.ContainsKey(aeCore.AeCurrentTable)) Tables.Add(aeCore.AeCurrentTable, new aeTable(this));
 
-            var table = Tables["ᴁ Current Table"]; if (table.RowCount == 0) return null;
+            var table = Tables[aeCore.AeCurrentTable]; if (table.RowCount == 0) return null;
 
             string sortMode = GetString(aeCore.AeStrings[308]) ?? string.Empty;
             List<string> formulas = GetStringList(aeCore.AeStrings[309]);
@@ -479,15 +479,15 @@ namespace PririTia
                 else filtered.addHeaderColumn(table.GetColumnName(col));
                 if (cts.IsCancellationRequested) { await Task.Yield(); return aeCore.AeStrings[0]; }
             }
-            Tables["ᴁ Current Table"] = filtered;
+            Tables[aeCore.AeCurrentTable] = filtered;
             return null;
         }
 
         private async Task<string> RunTopAsync(string command, bool useOptions, CancellationTokenSource cts)
         {
-            if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
+            if (!Tables.ContainsKey(aeCore.AeCurrentTable)) Tables.Add(aeCore.AeCurrentTable, new aeTable(this));
 
-            aeTable table = Tables["ᴁ Current Table"]; if (table.RowCount == 0) return null;
+            aeTable table = Tables[aeCore.AeCurrentTable]; if (table.RowCount == 0) return null;
             bool keep = true; if (useOptions) keep = IsFlagSet(aeCore.AeStrings[315]);
             bool top = true; if (useOptions) top = IsFlagSet(aeCore.AeStrings[316]);
             int count = GetInt(aeCore.AeStrings[317]);
@@ -541,14 +541,14 @@ namespace PririTia
                     }
                     if (cts.IsCancellationRequested) { await Task.Yield(); return aeCore.AeStrings[0]; }
                 }
-                Tables["ᴁ Current Table"] = result;
+                Tables[aeCore.AeCurrentTable] = result;
             }
             return null;
         }
 
         private async Task<string> RunWriteToTextFileAsync(string command, bool useOptions, CancellationTokenSource cts)
         {
-            if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
+            if (!Tables.ContainsKey(aeCore.AeCurrentTable)) Tables.Add(aeCore.AeCurrentTable, new aeTable(this));
             RunMessage = null;
 
             string folder = GetString(aeCore.AeStrings[318]);
@@ -598,9 +598,9 @@ namespace PririTia
 
             bool omitHeaders = false, transpose = false;
             if (useOptions) { omitHeaders = IsFlagSet(aeCore.AeStrings[332]); transpose = IsFlagSet(aeCore.AeStrings[333]); }
-            if (string.IsNullOrEmpty(dateFormat)) dateFormat = "yyyy-MM-dd";
+            if (string.IsNullOrEmpty(dateFormat)) dateFormat = aeCore.AeDateFormat;
 
-            var table = Tables["ᴁ Current Table"];
+            var table = Tables[aeCore.AeCurrentTable];
             string err = await table.WriteToTextFileAsync(fileName, delimiter, omitHeaders, transpose, dateFormat, cts);
             if (err != null && !err.StartsWith('!')) { RunMessage = fileName; err = null; }
             return err;

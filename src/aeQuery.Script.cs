@@ -534,7 +534,7 @@ namespace PririTia
                 else
                 {
 
-                    if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
+                    if (!Tables.ContainsKey(aeCore.AeCurrentTable)) Tables.Add(aeCore.AeCurrentTable, new aeTable(this));
 
                     foreach (string cmd in commands)
                     {
@@ -578,11 +578,11 @@ namespace PririTia
                             KeepSystemParameters();
                             if (!string.IsNullOrEmpty(err)) break;
                         }
-                        else if (cmd.StartsWith("FUNCTION ", StringComparison.OrdinalIgnoreCase))
+                        else if (cmd.StartsWith(aeCore.AeFunctionPrefix, StringComparison.OrdinalIgnoreCase))
                         {
                             KeepSystemParameters();
 
-                            string commandText = cmd.Substring("FUNCTION ".Length);
+                            string commandText = cmd.Substring(aeCore.AeFunctionPrefix.Length);
                             
                             Ae5q1bQ1g.AeReadyFlag(aeCore.AeStrings[231] + commandText);
                         }

@@ -110,7 +110,7 @@ namespace PririTia
             }
 
             target.Function = aeCore.AeJoinLines(lines);
-            if (!string.IsNullOrEmpty(err) || !Tables.ContainsKey("ᴁ Current Table"))
+            if (!string.IsNullOrEmpty(err) || !Tables.ContainsKey(aeCore.AeCurrentTable))
             {
                 ResetTables();
                 target.Status = err;
@@ -192,7 +192,7 @@ namespace PririTia
             }
 
             target.Function = aeCore.AeJoinLines(lines) ?? target.Function;
-            if (!string.IsNullOrEmpty(err) || !Tables.ContainsKey("ᴁ Current Table"))
+            if (!string.IsNullOrEmpty(err) || !Tables.ContainsKey(aeCore.AeCurrentTable))
             {
                 ResetTables();
                 target.Status = err;
@@ -295,7 +295,7 @@ namespace PririTia
         internal void ResetTables()
         {
             Tables.Clear();
-            Tables.Add("ᴁ Current Table", new aeTable(this));
+            Tables.Add(aeCore.AeCurrentTable, new aeTable(this));
         }
         #endregion Entry Point
         #region Support
@@ -356,7 +356,7 @@ namespace PririTia
                 var kept = new Dictionary<string, object>();
                 foreach (string key in ParameterData.Keys)
                 {
-                    if (key != null && key.StartsWith("ᴁ", StringComparison.Ordinal)) kept.Add(key, ParameterData[key]);
+                    if (key != null && key.StartsWith(aeCore.AeMarker, StringComparison.Ordinal)) kept.Add(key, ParameterData[key]);
                 }
                 ParameterData = kept;
             }
@@ -396,7 +396,7 @@ namespace PririTia
                         bool gotResult = false;
                         foreach (var key in ParameterData.Keys)
                         {
-                            if (!string.IsNullOrEmpty(key) && key.StartsWith("ᴁ", StringComparison.Ordinal))
+                            if (!string.IsNullOrEmpty(key) && key.StartsWith(aeCore.AeMarker, StringComparison.Ordinal))
                             {
                                 var txt = "{" + key.Substring(1) + "}";
                                 if (v.Contains(txt))
@@ -423,7 +423,7 @@ namespace PririTia
                         if (!gotResult)
                         {
                             List<string> buf = new List<string>();
-                            var table = Tables["ᴁ Current Table"];
+                            var table = Tables[aeCore.AeCurrentTable];
                             for (int col = 0, m = table.ColumnNames.Count; col < m; col++)
                             {
                                 var txt = "{" + table.GetColumnName(col) + "}";

@@ -211,7 +211,7 @@ namespace PririTia {
                 result = new string[a.Length];
                 for (int i = 0; i < a.Length; i++) {
                     if (a[i] != null) {
-                        result[i] = a[i].Value.ToString("yyyy-MM-dd");
+                        result[i] = a[i].Value.ToString(aeCore.AeDateFormat);
                     }
                 }
             } else {
@@ -389,7 +389,7 @@ namespace PririTia {
                     for (int i = startRow; i <= lastRow; i++) {
                         object cell = cells[i, c];
                         if ((cell != null) && (cell.GetType() == typeof(DateTime)))
-                            strings[i - startRow] = ((DateTime)cells[i, c]).ToString("yyyy-MM-dd");
+                            strings[i - startRow] = ((DateTime)cells[i, c]).ToString(aeCore.AeDateFormat);
                         else strings[i - startRow] = cells[i, c]?.ToString();
                     }
                     StringColumns.Add(newColumn, strings);
@@ -418,7 +418,7 @@ namespace PririTia {
                         if (headerCell != null && !String.IsNullOrEmpty(headerCell.ToString())) {
                             string headerText = headerCell.ToString();
                             if (headerCell.GetType() == typeof(DateTime))
-                                headerText = ((DateTime)headerCell).ToString("yyyy-MM-dd");
+                                headerText = ((DateTime)headerCell).ToString(aeCore.AeDateFormat);
                             ColumnNames.Add(newColumn, headerText.Trim());
                         }
                         else ColumnNames.Add(newColumn, String.Empty);
@@ -1884,7 +1884,7 @@ namespace PririTia {
                 }
                 return lineCount.ToString() + aeCore.AeStrings[353];
             } catch (Exception e) {
-                return "!Exception " + aeCore.AeStrings[238] + aeCore.AeContinuation + e?.Message;
+                return aeCore.AeExceptionPrefix + aeCore.AeStrings[238] + aeCore.AeContinuation + e?.Message;
             }
         }
 
