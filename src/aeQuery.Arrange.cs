@@ -345,7 +345,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 			{
 				if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 				string part = segments[s1];
-				if (part.Contains(char.ToString('-')))
+				if (part.Contains("-"))
 				{
 					string suffix = part.Substring(part.LastIndexOf('-') + 1);
 					int ctr = 0;
@@ -615,8 +615,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 		}
 
 		if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
-		aeTable cleaned = result.CopyWithoutBlanks(true, false);
-		Tables[aeCore.AeCurrentTable] = cleaned;
+		Tables[aeCore.AeCurrentTable] = result.CopyWithoutBlanks(true, false);
 	}
 	else if (ParameterData.ContainsKey(aeCore.AeStrings[261]))
 	{
@@ -670,9 +669,9 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 			System.Collections.Generic.List<string> targetNames = GetStringList(aeCore.AeStrings[265]);
 			System.Collections.Generic.List<string> targetLetters = GetStringList(aeCore.AeStrings[266]);
 			string newName = GetString(aeCore.AeStrings[267]);
-			if (newName.Contains(char.ToString('!'))) newName = await ResolveReferenceAsync(newName, cts);
+			if (newName.Contains("!")) newName = await ResolveReferenceAsync(newName, cts);
 			string fillValue = GetString(aeCore.AeStrings[268]);
-			if (fillValue.Contains(char.ToString('!'))) fillValue = await ResolveReferenceAsync(fillValue, cts);
+			if (fillValue.Contains("!")) fillValue = await ResolveReferenceAsync(fillValue, cts);
 			string fillType = GetString(aeCore.AeStrings[269]);
 			if (string.IsNullOrEmpty(fillType)) fillType = aeCore.AeStrings[270];
 			bool insertAfter = IsFlagSet(aeCore.AeStrings[271]);

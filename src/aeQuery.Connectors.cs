@@ -23,8 +23,7 @@ namespace PririTia
             string result = null;
             if (!(!String.IsNullOrEmpty(command) && command.Contains('.')) || command.StartsWith("."))
             {
-                result = aeCore.AeStrings[241] + command;
-                return result;
+                return aeCore.AeStrings[241] + command;
             }
 
             try
@@ -137,9 +136,8 @@ namespace PririTia
                             aeCore.AeWindowQueue[url].CancellationSource.Cancel();
 
                         Microsoft.Maui.Controls.Application.Current?.CloseWindow(aeCore.AeMauiWindowQueue[url]);
-                        aeCore.AeWindowQueue.TryRemove(url, out var t);
+                        aeCore.AeWindowQueue.TryRemove(url, out _);
                         aeCore.AeMauiWindowQueue.TryRemove(url, out _);
-                        t = null;
                     }
 
                     if (items == null)
@@ -185,10 +183,8 @@ namespace PririTia
                     {
                         if (aeCore.AeMauiWindowQueue.ContainsKey(url))
                             Microsoft.Maui.Controls.Application.Current?.CloseWindow(aeCore.AeMauiWindowQueue[url]);
-                        aeCore.AeWindowQueue.TryRemove(url, out var w0);
-                        aeCore.AeMauiWindowQueue.TryRemove(url, out var w1);
-                        w0 = null;
-                        w1 = null;
+                        aeCore.AeWindowQueue.TryRemove(url, out _);
+                        aeCore.AeMauiWindowQueue.TryRemove(url, out _);
                     }
                     catch { }
                 }

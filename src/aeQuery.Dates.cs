@@ -138,7 +138,7 @@ namespace PririTia
 
             if (!string.IsNullOrEmpty(startDate))
             {
-                return DateTime.TryParseExact(startDate, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime parsed) ? parsed : (DateTime?)null;
+                return DateTime.TryParseExact(startDate, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime parsed) ? parsed : null;
             }
             else if (!string.IsNullOrEmpty(startPeriod))
             {
@@ -175,9 +175,9 @@ namespace PririTia
                 if (startReference.Contains('!'))
                 {
                     string resolved = await ResolveReferenceAsync(startReference, aeCore.AeStrings[115], cts);
-                    return DateTime.TryParseExact(resolved, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime resolvedDate) ? resolvedDate : (DateTime?)null;
+                    return DateTime.TryParseExact(resolved, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime resolvedDate) ? resolvedDate : null;
                 }
-                return DateTime.TryParseExact(startReference, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime referenceDate) ? referenceDate : (DateTime?)null;
+                return DateTime.TryParseExact(startReference, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime referenceDate) ? referenceDate : null;
             }
             return null;
         }
@@ -192,7 +192,7 @@ namespace PririTia
 
             if (!string.IsNullOrEmpty(endDate))
             {
-                return DateTime.TryParseExact(endDate, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime parsed) ? parsed : (DateTime?)null;
+                return DateTime.TryParseExact(endDate, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime parsed) ? parsed : null;
             }
             else if (!string.IsNullOrEmpty(endPeriod))
             {
@@ -229,9 +229,9 @@ namespace PririTia
                 if (endReference.Contains('!'))
                 {
                     string resolved = await ResolveReferenceAsync(endReference, aeCore.AeStrings[115], cts);
-                    return DateTime.TryParseExact(resolved, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime resolvedDate) ? resolvedDate : (DateTime?)null;
+                    return DateTime.TryParseExact(resolved, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime resolvedDate) ? resolvedDate : null;
                 }
-                return DateTime.TryParseExact(endReference, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime referenceDate) ? referenceDate : (DateTime?)null;
+                return DateTime.TryParseExact(endReference, dateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime referenceDate) ? referenceDate : null;
             }
             return null;
         }

@@ -561,10 +561,10 @@ namespace PririTia
             string delimiter = GetString(aeCore.AeStrings[320]);
             string extension = aeCore.AeStrings[67];
             if (delimiter.Equals(aeCore.AeStrings[321], StringComparison.OrdinalIgnoreCase)) delimiter = GetString(aeCore.AeStrings[322]);
-            if (delimiter.Equals(aeCore.AeStrings[323], StringComparison.OrdinalIgnoreCase)) delimiter = char.ToString(' ');
+            if (delimiter.Equals(aeCore.AeStrings[323], StringComparison.OrdinalIgnoreCase)) delimiter = " ";
             else if (delimiter.Equals(aeCore.AeStrings[324], StringComparison.OrdinalIgnoreCase))
             {
-                delimiter = char.ToString(','); 
+                delimiter = ","; 
                 extension = aeCore.AeStrings[73];
             }
             else if (delimiter.Equals(aeCore.AeStrings[325], StringComparison.OrdinalIgnoreCase))

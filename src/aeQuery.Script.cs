@@ -22,13 +22,12 @@ namespace PririTia
             }
             else
             {
-                string spec = sortSpecs[level] ?? string.Empty;
-                string text = spec;
+                string text = sortSpecs[level] ?? string.Empty;
                 if (string.IsNullOrEmpty(text)) return SortRows(sortSpecs, level + 1, rows, table, ref result);
 
                 // Pad a trailing " ♦" marker with one more space
-                if (text.EndsWith(Convert.ToChar(32).ToString() + Convert.ToChar(9830).ToString()))
-                    text += Convert.ToChar(32);
+                if (text.EndsWith(" ♦"))
+                    text += ' ';
 
                 bool byColumnIndex = false;
                 bool caseSensitive = false;

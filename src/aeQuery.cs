@@ -218,8 +218,7 @@ namespace PririTia
 
             await PrepareViewAsync(cts);
 
-            string url = AeStrings[88];
-            await Ae4kV7v(url, null, 700d, 800d, cts);
+            await Ae4kV7v(AeStrings[88], null, 700d, 800d, cts);
             if (cts.IsCancellationRequested) return target;
 
             return CurrentRecord;

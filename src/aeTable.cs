@@ -1456,9 +1456,8 @@ namespace PririTia {
             List<int> andGroup = new List<int>();
             List<List<int>> orGroups = new List<List<int>>();
             for (int i = 0; i < filterCount; i++) {  // run each restriction row
-                string exp = filters[i] ?? String.Empty;
-                string expression = exp;
-                if (expression != null && expression.EndsWith(Char.ToString(' ') + Char.ToString((char)9830)))
+                string expression = filters[i] ?? String.Empty;
+                if (expression != null && expression.EndsWith(" ♦"))
                     expression += " ";     // fix trimmed trailing spaces
                 bool startsGroup = false;
                 if (expression.StartsWith(aeCore.AeStrings[348])) {
@@ -1797,7 +1796,7 @@ namespace PririTia {
                             string value = GetColumnName(col);
                             if (!String.IsNullOrEmpty(value)) {
                                 if (value.IndexOf('"') + value.IndexOf(separator) > -2)
-                                    sw.Write("\"" + value.Replace(Char.ToString('"'), Char.ToString('"') + Char.ToString('"')) + "\"");
+                                    sw.Write("\"" + value.Replace("\"", "\"\"") + "\"");
                                 else sw.Write(value);
                             }
                             needSeparator = true;
@@ -1810,7 +1809,7 @@ namespace PririTia {
                                 string value = StringColumns[col][row];
                                 if (!String.IsNullOrEmpty(value)) {
                                     if (value.IndexOf('"') + value.IndexOf(separator) > -2)
-                                        sw.Write("\"" + value.Replace(Char.ToString('"'), Char.ToString('"') + Char.ToString('"')) + "\"");
+                                        sw.Write("\"" + value.Replace("\"", "\"\"") + "\"");
                                     else sw.Write(value);
                                 }            // test if text contains the delimiter
                             } else if (type == 2) {
@@ -1823,7 +1822,7 @@ namespace PririTia {
                                 if (dt != null) {
                                     string value = ((DateTime)dt).ToString(dateFormat); // DateFormat
                                     if (value.IndexOf('"') + value.IndexOf(separator) > -2)
-                                        sw.Write("\"" + value.Replace(Char.ToString('"'), Char.ToString('"') + Char.ToString('"')) + "\"");
+                                        sw.Write("\"" + value.Replace("\"", "\"\"") + "\"");
                                     else sw.Write(value);
                                 }
                             }
@@ -1841,7 +1840,7 @@ namespace PririTia {
                             if (col > 0) sw.Write(separator);
                             string value = GetColumnName(col);
                             if (value.IndexOf('"') + value.IndexOf(separator) > -2)
-                                sw.Write("\"" + value.Replace(Char.ToString('"'), Char.ToString('"') + Char.ToString('"')) + "\"");
+                                sw.Write("\"" + value.Replace("\"", "\"\"") + "\"");
                             else sw.Write(value);            // test if text contains the delimiter
                         }
                         sw.WriteLine();
@@ -1858,7 +1857,7 @@ namespace PririTia {
                                 if (!String.IsNullOrEmpty(value)) {
 
                                     if (value.IndexOf('"') + value.IndexOf(separator) > -2)
-                                        sw.Write("\"" + value.Replace(Char.ToString('"'), Char.ToString('"') + Char.ToString('"')) + "\"");
+                                        sw.Write("\"" + value.Replace("\"", "\"\"") + "\"");
                                     else sw.Write(value);
                                 }    // test if text contains the delimiter 
                             } else if (type == 2) {
@@ -1869,7 +1868,7 @@ namespace PririTia {
                                 if (dt != null) {
                                     string value = ((DateTime)dt).ToString(dateFormat); // date format
                                     if (value.IndexOf('"') + value.IndexOf(separator) > -2)
-                                        sw.Write("\"" + value.Replace(Char.ToString('"'), Char.ToString('"') + Char.ToString('"')) + "\"");
+                                        sw.Write("\"" + value.Replace("\"", "\"\"") + "\"");
                                     else sw.Write(value);
                                 }
                             }
