@@ -7,8 +7,8 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
                                                         System.Threading.CancellationTokenSource cts)
 {
 	if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
-	if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
-	aeTable current = Tables["ᴁ Current Table"];
+	if (!Tables.ContainsKey(aeCore.AeCurrentTable)) Tables.Add(aeCore.AeCurrentTable, new aeTable(this));
+	aeTable current = Tables[aeCore.AeCurrentTable];
 	if (ParameterData.ContainsKey(aeCore.AeStrings[247]))
 	{
 		aeTable result = new aeTable(this);
@@ -44,7 +44,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 			}
 		}
 		
-		Tables["ᴁ Current Table"] = result;
+		Tables[aeCore.AeCurrentTable] = result;
 	}
 	else if (ParameterData.ContainsKey(aeCore.AeStrings[252]))
 	{
@@ -56,14 +56,14 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 		System.Collections.Generic.List<string> letters = GetStringList(aeCore.AeStrings[253]);
 		foreach (string letter in letters)
 		{
-			if (letter != "ZZZ")
+			if (letter != aeCore.ZZZ)
 			{
 				int index = aeCore.AeColumnToIndex(letter);
 				
 				if (index < columnCount) selected.Add(index);
 			}
 		}
-		if (letters.Contains("ZZZ") && selected.Count > 0)
+		if (letters.Contains(aeCore.ZZZ) && selected.Count > 0)
 		{
 			selected.Sort();
 			int first = selected[0];
@@ -151,7 +151,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 				
 			}
 			
-			Tables["ᴁ Current Table"] = result;
+			Tables[aeCore.AeCurrentTable] = result;
 		}
 		else if (ParameterData.ContainsKey(aeCore.AeStrings[256]))
 		{
@@ -231,7 +231,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 				
 			}
 			
-			Tables["ᴁ Current Table"] = result;
+			Tables[aeCore.AeCurrentTable] = result;
 		}
 		else if (ParameterData.ContainsKey(aeCore.AeStrings[257]))
 		{
@@ -311,7 +311,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 				
 			}
 			
-			Tables["ᴁ Current Table"] = result;
+			Tables[aeCore.AeCurrentTable] = result;
 		}
 	}
 	else if (ParameterData.ContainsKey(aeCore.AeStrings[258]))
@@ -345,7 +345,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 			{
 				if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
 				string part = segments[s1];
-				if (part.Contains(char.ToString('-')))
+				if (part.Contains("-"))
 				{
 					string suffix = part.Substring(part.LastIndexOf('-') + 1);
 					int ctr = 0;
@@ -615,8 +615,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 		}
 
 		if (cts.IsCancellationRequested) return aeCore.AeStrings[0];
-		aeTable cleaned = result.CopyWithoutBlanks(true, false);
-		Tables["ᴁ Current Table"] = cleaned;
+		Tables[aeCore.AeCurrentTable] = result.CopyWithoutBlanks(true, false);
 	}
 	else if (ParameterData.ContainsKey(aeCore.AeStrings[261]))
 	{
@@ -657,7 +656,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 				}
 			}
 			
-			Tables["ᴁ Current Table"] = result;
+			Tables[aeCore.AeCurrentTable] = result;
 		}
 	}
 	else if (ParameterData.ContainsKey(aeCore.AeStrings[264]))
@@ -670,9 +669,9 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 			System.Collections.Generic.List<string> targetNames = GetStringList(aeCore.AeStrings[265]);
 			System.Collections.Generic.List<string> targetLetters = GetStringList(aeCore.AeStrings[266]);
 			string newName = GetString(aeCore.AeStrings[267]);
-			if (newName.Contains(char.ToString('!'))) newName = await ResolveReferenceAsync(newName, cts);
+			if (newName.Contains("!")) newName = await ResolveReferenceAsync(newName, cts);
 			string fillValue = GetString(aeCore.AeStrings[268]);
-			if (fillValue.Contains(char.ToString('!'))) fillValue = await ResolveReferenceAsync(fillValue, cts);
+			if (fillValue.Contains("!")) fillValue = await ResolveReferenceAsync(fillValue, cts);
 			string fillType = GetString(aeCore.AeStrings[269]);
 			if (string.IsNullOrEmpty(fillType)) fillType = aeCore.AeStrings[270];
 			bool insertAfter = IsFlagSet(aeCore.AeStrings[271]);
@@ -919,7 +918,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 					}
 				}
 			}
-			Tables["ᴁ Current Table"] = result;
+			Tables[aeCore.AeCurrentTable] = result;
 		}
 	}
 	else if (ParameterData.ContainsKey(aeCore.AeStrings[250]))
@@ -969,7 +968,7 @@ private async System.Threading.Tasks.Task<string> RunArrangeAsync(string command
 				}
 				
 			}
-			Tables["ᴁ Current Table"] = result;
+			Tables[aeCore.AeCurrentTable] = result;
 		}
 	}
 	return null;

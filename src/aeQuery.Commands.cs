@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -25,22 +24,22 @@ namespace PririTia
             if (functionName.Contains(' ')) functionName = functionName.Substring(0, functionName.IndexOf(' '));
 
             string err;
-            if (!SectionNames.Contains(functionName)) // plot/summary command
+            if (!SectionNames.Contains(functionName)) // connector command
             {
                 err = await RunConnectorMethodAsync(stopOnError, command, cts);
                 if (cts.IsCancellationRequested && string.IsNullOrEmpty(err)) err = aeCore.AeStrings[0];      // OPERATION CANCELED BY USER.
             }
-            else if (functionName.Equals(aeCore.AeStrings[233], StringComparison.OrdinalIgnoreCase)) err = await RunPivotAsync(command, true, cts);                         // Sort
-            else if (functionName.Equals(aeCore.AeStrings[234], StringComparison.OrdinalIgnoreCase)) err = await RunArrangeAsync(command, true, cts);                     // Reverse
-            else if (functionName.Equals(aeCore.AeStrings[235], StringComparison.OrdinalIgnoreCase)) err = await RunFilterAsync(command, true, cts);                         // Filter
-            else if (functionName.Equals(aeCore.AeStrings[236], StringComparison.OrdinalIgnoreCase)) err = await RunSortAsync(command, true, cts);        // ChangeType
-            else if (functionName.Equals(aeCore.AeStrings[237], StringComparison.OrdinalIgnoreCase)) err = await RunTopAsync(command, true, cts);               // Manipulate
-            else if (functionName.Equals(aeCore.AeStrings[238], StringComparison.OrdinalIgnoreCase)) err = await RunWriteToTextFileAsync(command, true, cts);            // Table
+            else if (functionName.Equals(aeCore.AeStrings[233], StringComparison.OrdinalIgnoreCase)) err = await RunPivotAsync(command, true, cts);
+            else if (functionName.Equals(aeCore.AeStrings[234], StringComparison.OrdinalIgnoreCase)) err = await RunArrangeAsync(command, true, cts);
+            else if (functionName.Equals(aeCore.AeStrings[235], StringComparison.OrdinalIgnoreCase)) err = await RunFilterAsync(command, true, cts);
+            else if (functionName.Equals(aeCore.AeStrings[236], StringComparison.OrdinalIgnoreCase)) err = await RunSortAsync(command, true, cts);
+            else if (functionName.Equals(aeCore.AeStrings[237], StringComparison.OrdinalIgnoreCase)) err = await RunTopAsync(command, true, cts);
+            else if (functionName.Equals(aeCore.AeStrings[238], StringComparison.OrdinalIgnoreCase)) err = await RunWriteToTextFileAsync(command, true, cts);
             else err = aeCore.AeStrings[239];        // This is not a valid command
 
             if (string.IsNullOrEmpty(err))
             {
-                aeTable table = Tables["ᴁ Current Table"];
+                aeTable table = Tables[aeCore.AeCurrentTable];
                 aeCore.AeStaticRef.AeReadyFlag(aeCore.AeStrings[240] + table.RowCount.ToString() + "/" + table.ColumnNames.Count.ToString());
             }
 
@@ -49,11 +48,11 @@ namespace PririTia
 
         private string Arrange(string command)
         {
-            if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
+            if (!Tables.ContainsKey(aeCore.AeCurrentTable)) Tables.Add(aeCore.AeCurrentTable, new aeTable(this));
 
-            aeTable current = Tables["ᴁ Current Table"];
+            aeTable current = Tables[aeCore.AeCurrentTable];
 
-            if (ParameterData.ContainsKey(aeCore.AeStrings[247]))     // parameter Select
+            if (ParameterData.ContainsKey(aeCore.AeStrings[247]))
             {
                 aeTable buf = new aeTable(this);
                 var ColumnDescriptions = current.ColumnNames;
@@ -87,17 +86,17 @@ namespace PririTia
                         }
                     }
                 }
-                Tables["ᴁ Current Table"] = buf;
+                Tables[aeCore.AeCurrentTable] = buf;
             }
-            else if (ParameterData.ContainsKey(aeCore.AeStrings[250]))     // parameter Drop
+            else if (ParameterData.ContainsKey(aeCore.AeStrings[250]))
             {
-                if (ParameterData.ContainsKey(aeCore.AeStrings[251]))     // parameter Record
+                if (ParameterData.ContainsKey(aeCore.AeStrings[251]))
                 {
                     aeTable buf = new aeTable(this);
                     var ColumnDescriptions = current.ColumnNames;
                     var ColumnDataTypes = current.ColumnTypes;
 
-                    string letters = GetCsv(aeCore.AeStrings[251]);     // parameter record
+                    string letters = GetCsv(aeCore.AeStrings[251]);
                     if (!string.IsNullOrEmpty(letters))
                     {
                         string[] letterList = letters.Split(',');
@@ -115,7 +114,7 @@ namespace PririTia
                         }
                     }
 
-                    Tables["ᴁ Current Table"] = buf;
+                    Tables[aeCore.AeCurrentTable] = buf;
                 }
             }
             else if (ParameterData.ContainsKey(aeCore.AeStrings[252]))     // parameter Order
@@ -128,13 +127,13 @@ namespace PririTia
                 List<string> s = GetStringList(aeCore.AeStrings[253]);
                 foreach (string ii in s)
                 {
-                    if (ii != "ZZZ")   // all
+                    if (ii != aeCore.ZZZ)   // all
                     {
                         int i = aeCore.AeColumnToIndex(ii);
                         if (i < columnCount) drops.Add(i);
                     }
                 }
-                if (s.Contains("ZZZ") && drops.Count > 0)    // all
+                if (s.Contains(aeCore.ZZZ) && drops.Count > 0)    // all
                 {
                     drops.Sort();
                     int i = drops[0];
@@ -212,7 +211,7 @@ namespace PririTia
                             else buf.addHeaderColumn(ColumnDescriptions[ii]);
                         }
                     }
-                    Tables["ᴁ Current Table"] = buf;
+                    Tables[aeCore.AeCurrentTable] = buf;
                 }
                 else if (ParameterData.ContainsKey(aeCore.AeStrings[256]))     // parameter Quantitative
                 {
@@ -284,7 +283,7 @@ namespace PririTia
                             else buf.addHeaderColumn(ColumnDescriptions[ii]);
                         }
                     }
-                    Tables["ᴁ Current Table"] = buf;
+                    Tables[aeCore.AeCurrentTable] = buf;
                 }
                 else if (ParameterData.ContainsKey(aeCore.AeStrings[257]))     // parameter Chronological
                 {
@@ -354,7 +353,7 @@ namespace PririTia
                             else buf.addHeaderColumn(ColumnDescriptions[ii]);
                         }
                     }
-                    Tables["ᴁ Current Table"] = buf;
+                    Tables[aeCore.AeCurrentTable] = buf;
                 }
             }
             else if (ParameterData.ContainsKey(aeCore.AeStrings[258]))     // parameter Unite
@@ -663,7 +662,7 @@ namespace PririTia
                         }
                     }
 
-                    Tables["ᴁ Current Table"] = newtable.CopyWithoutBlanks(true, false);
+                    Tables[aeCore.AeCurrentTable] = newtable.CopyWithoutBlanks(true, false);
                 }
             }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Maui.ApplicationModel;
@@ -24,8 +23,7 @@ namespace PririTia
             string result = null;
             if (!(!String.IsNullOrEmpty(command) && command.Contains('.')) || command.StartsWith("."))
             {
-                result = aeCore.AeStrings[241] + command;
-                return result;
+                return aeCore.AeStrings[241] + command;
             }
 
             try
@@ -40,7 +38,7 @@ namespace PririTia
                 }
                 else
                 { 
-                    if (!parts[1].StartsWith("ᴁ"))
+                    if (!parts[1].StartsWith(aeCore.AeMarker))
                     {
                         string method = aeCore.AeStrings[242] + parts[1];
                         Type connectorType = Type.GetType(aeCore.AeStrings[35] + connectorName + aeCore.AeStrings[36]);
@@ -50,8 +48,8 @@ namespace PririTia
                             object answer = await ((dynamic)connectorInstance).AejVz(method, connectorName, cts);
                             if (answer is aeTable)
                             {
-                                Tables["ᴁ Current Table"] = (aeTable)answer;
-                                aeTable table = Tables["ᴁ Current Table"];
+                                Tables[aeCore.AeCurrentTable] = (aeTable)answer;
+                                aeTable table = Tables[aeCore.AeCurrentTable];
                                 if (table.ColumnNames.Count == 1 && table.GetColumnType(0) == 1 && (table.GetColumnName(0) == aeCore.AeStrings[243] || table.GetColumnName(0) == aeCore.AeStrings[51]))
                                 {
                                     string[] row = table.StringColumns[0];
@@ -66,8 +64,8 @@ namespace PririTia
                             }
                             else if (answer is object[])
                             {
-                                Tables["ᴁ Current Table"] = new aeTable(answer);
-                                aeTable table = Tables["ᴁ Current Table"];
+                                Tables[aeCore.AeCurrentTable] = new aeTable(answer);
+                                aeTable table = Tables[aeCore.AeCurrentTable];
                                 if (table.ColumnNames.Count == 1 && table.GetColumnType(0) == 1 && (table.GetColumnName(0) == aeCore.AeStrings[243] || table.GetColumnName(0) == aeCore.AeStrings[51]))
                                 {
                                     string[] row = table.StringColumns[0];
@@ -84,7 +82,7 @@ namespace PririTia
                             {
                                 string text = (string)answer;
                                 if (text.StartsWith("!")) result = text;
-                                else result = "!Error " + aeCore.AeStrings[244] + text;
+                                else result = aeCore.AeErrorPrefix + aeCore.AeStrings[244] + text;
                             }
                             else
                             {
@@ -96,14 +94,14 @@ namespace PririTia
                         }
                         catch (Exception e)
                         {
-                            result = "!Exception " + aeCore.AeStrings[246] + aeCore.AeContinuation + e?.Message;
+                            result = aeCore.AeExceptionPrefix + aeCore.AeStrings[246] + aeCore.AeContinuation + e?.Message;
                         }
                     }
                 }
             }
             catch (Exception e)
             {
-                result = "!Exception " + aeCore.AeStrings[246] + aeCore.AeContinuation + e?.Message;
+                result = aeCore.AeExceptionPrefix + aeCore.AeStrings[246] + aeCore.AeContinuation + e?.Message;
             }
 
             return result;
@@ -138,9 +136,8 @@ namespace PririTia
                             aeCore.AeWindowQueue[url].CancellationSource.Cancel();
 
                         Microsoft.Maui.Controls.Application.Current?.CloseWindow(aeCore.AeMauiWindowQueue[url]);
-                        aeCore.AeWindowQueue.TryRemove(url, out var t);
+                        aeCore.AeWindowQueue.TryRemove(url, out _);
                         aeCore.AeMauiWindowQueue.TryRemove(url, out _);
-                        t = null;
                     }
 
                     if (items == null)
@@ -186,10 +183,8 @@ namespace PririTia
                     {
                         if (aeCore.AeMauiWindowQueue.ContainsKey(url))
                             Microsoft.Maui.Controls.Application.Current?.CloseWindow(aeCore.AeMauiWindowQueue[url]);
-                        aeCore.AeWindowQueue.TryRemove(url, out var w0);
-                        aeCore.AeMauiWindowQueue.TryRemove(url, out var w1);
-                        w0 = null;
-                        w1 = null;
+                        aeCore.AeWindowQueue.TryRemove(url, out _);
+                        aeCore.AeMauiWindowQueue.TryRemove(url, out _);
                     }
                     catch { }
                 }

@@ -22,13 +22,12 @@ namespace PririTia
             }
             else
             {
-                string spec = sortSpecs[level] ?? string.Empty;
-                string text = spec;
+                string text = sortSpecs[level] ?? string.Empty;
                 if (string.IsNullOrEmpty(text)) return SortRows(sortSpecs, level + 1, rows, table, ref result);
 
                 // Pad a trailing " ♦" marker with one more space
-                if (text.EndsWith(Convert.ToChar(32).ToString() + Convert.ToChar(9830).ToString()))
-                    text += Convert.ToChar(32);
+                if (text.EndsWith(" ♦"))
+                    text += ' ';
 
                 bool byColumnIndex = false;
                 bool caseSensitive = false;
@@ -534,7 +533,7 @@ namespace PririTia
                 else
                 {
 
-                    if (!Tables.ContainsKey("ᴁ Current Table")) Tables.Add("ᴁ Current Table", new aeTable(this));
+                    if (!Tables.ContainsKey(aeCore.AeCurrentTable)) Tables.Add(aeCore.AeCurrentTable, new aeTable(this));
 
                     foreach (string cmd in commands)
                     {
@@ -578,11 +577,11 @@ namespace PririTia
                             KeepSystemParameters();
                             if (!string.IsNullOrEmpty(err)) break;
                         }
-                        else if (cmd.StartsWith("FUNCTION ", StringComparison.OrdinalIgnoreCase))
+                        else if (cmd.StartsWith(aeCore.AeFunctionPrefix, StringComparison.OrdinalIgnoreCase))
                         {
                             KeepSystemParameters();
 
-                            string commandText = cmd.Substring("FUNCTION ".Length);
+                            string commandText = cmd.Substring(aeCore.AeFunctionPrefix.Length);
                             
                             Ae5q1bQ1g.AeReadyFlag(aeCore.AeStrings[231] + commandText);
                         }

@@ -110,7 +110,7 @@ namespace PririTia
             }
 
             target.Function = aeCore.AeJoinLines(lines);
-            if (!string.IsNullOrEmpty(err) || !Tables.ContainsKey("ᴁ Current Table"))
+            if (!string.IsNullOrEmpty(err) || !Tables.ContainsKey(aeCore.AeCurrentTable))
             {
                 ResetTables();
                 target.Status = err;
@@ -192,7 +192,7 @@ namespace PririTia
             }
 
             target.Function = aeCore.AeJoinLines(lines) ?? target.Function;
-            if (!string.IsNullOrEmpty(err) || !Tables.ContainsKey("ᴁ Current Table"))
+            if (!string.IsNullOrEmpty(err) || !Tables.ContainsKey(aeCore.AeCurrentTable))
             {
                 ResetTables();
                 target.Status = err;
@@ -218,8 +218,7 @@ namespace PririTia
 
             await PrepareViewAsync(cts);
 
-            string url = AeStrings[88];
-            await Ae4kV7v(url, null, 700d, 800d, cts);
+            await Ae4kV7v(AeStrings[88], null, 700d, 800d, cts);
             if (cts.IsCancellationRequested) return target;
 
             return CurrentRecord;
@@ -275,7 +274,7 @@ namespace PririTia
             if (aeCore.AeQueryParent != null)
             {
                 var res = aeCore.AeQueryParent.ShowSheet();
-                await Task.Delay(50); // Give extra time some extre time after navigation
+                await Task.Delay(50); // Give extra time after navigation
                 return res;
             }
             await Task.Yield(); // Free thread time
@@ -295,7 +294,7 @@ namespace PririTia
         internal void ResetTables()
         {
             Tables.Clear();
-            Tables.Add("ᴁ Current Table", new aeTable(this));
+            Tables.Add(aeCore.AeCurrentTable, new aeTable(this));
         }
         #endregion Entry Point
         #region Support
@@ -356,7 +355,7 @@ namespace PririTia
                 var kept = new Dictionary<string, object>();
                 foreach (string key in ParameterData.Keys)
                 {
-                    if (key != null && key.StartsWith("ᴁ", StringComparison.Ordinal)) kept.Add(key, ParameterData[key]);
+                    if (key != null && key.StartsWith(aeCore.AeMarker, StringComparison.Ordinal)) kept.Add(key, ParameterData[key]);
                 }
                 ParameterData = kept;
             }
@@ -396,7 +395,7 @@ namespace PririTia
                         bool gotResult = false;
                         foreach (var key in ParameterData.Keys)
                         {
-                            if (!string.IsNullOrEmpty(key) && key.StartsWith("ᴁ", StringComparison.Ordinal))
+                            if (!string.IsNullOrEmpty(key) && key.StartsWith(aeCore.AeMarker, StringComparison.Ordinal))
                             {
                                 var txt = "{" + key.Substring(1) + "}";
                                 if (v.Contains(txt))
@@ -423,7 +422,7 @@ namespace PririTia
                         if (!gotResult)
                         {
                             List<string> buf = new List<string>();
-                            var table = Tables["ᴁ Current Table"];
+                            var table = Tables[aeCore.AeCurrentTable];
                             for (int col = 0, m = table.ColumnNames.Count; col < m; col++)
                             {
                                 var txt = "{" + table.GetColumnName(col) + "}";
@@ -538,7 +537,7 @@ namespace PririTia
             return false;
         }
 
-        internal bool HasParameter(string name)   // Exist
+        internal bool HasParameter(string name)
         {
             return ParameterData.ContainsKey(name);
         }
