@@ -53,4 +53,4 @@ namespace PririTia.alleLix
         }        //RunAccountsAsync
         #endregion
     }        //Connector
-}        ///root
+}

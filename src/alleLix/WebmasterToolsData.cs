@@ -33,7 +33,7 @@ namespace PririTia.alleLix
         public string Value { get; set; }
     }
 
-}        ///root
+}
 
 namespace PririTia.aeConnector
 {
@@ -61,4 +61,4 @@ namespace PririTia.aeConnector
             OnCollectionChanged(a);
         }
     }
-}        ///root
+}
