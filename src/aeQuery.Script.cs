@@ -583,7 +583,7 @@ namespace PririTia
 
                             string commandText = cmd.Substring(aeCore.AeFunctionPrefix.Length);
                             
-                            Ae5q1bQ1g.AeReadyFlag(aeCore.AeStrings[231] + commandText);
+                            Core.AeReadyFlag(aeCore.AeStrings[231] + commandText);
                         }
                         else
                         {

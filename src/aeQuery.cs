@@ -218,7 +218,7 @@ namespace PririTia
 
             await PrepareViewAsync(cts);
 
-            await Ae4kV7v(AeStrings[88], null, 700d, 800d, cts);
+            await OpenPopupAsync(AeStrings[88], null, 700d, 800d, cts);
             if (cts.IsCancellationRequested) return target;
 
             return CurrentRecord;

@@ -352,7 +352,7 @@ public partial class QueryPage
                 if (selectedRecords.Count > 0)
                 {
                     aeCore.AeStaticRef.AeHelper.CurrentRecord = selectedRecords[0];
-                    await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1250], null, 700, 800, guard.LinkedSource);
+                    await aeCore.AeStaticRef.AeHelper.OpenPopupAsync(aeCore.AeStrings[1250], null, 700, 800, guard.LinkedSource);
                     await DatabaseService.UpdateQueryAsync(aeCore.AeStaticRef.AeHelper.CurrentRecord);
                     Queries = await DatabaseService.GetQueriesAsync();
                 }
@@ -842,7 +842,7 @@ public partial class QueryPage
                 {
                     if (action == aeCore.AeStrings[1233])
                     {
-                        List<string> answers = await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1234], null, 700, 800, guard.LinkedSource);
+                        List<string> answers = await aeCore.AeStaticRef.AeHelper.OpenPopupAsync(aeCore.AeStrings[1234], null, 700, 800, guard.LinkedSource);
                         return;
                     }
                     if (action == aeCore.AeStrings[1235])
@@ -853,7 +853,7 @@ public partial class QueryPage
                     }
                     if (action == aeCore.AeStrings[1236])
                     {
-                        await aeCore.AeStaticRef.AeHelper.Ae4kV7v(aeCore.AeStrings[1237], null, 700, 800, guard.LinkedSource);
+                        await aeCore.AeStaticRef.AeHelper.OpenPopupAsync(aeCore.AeStrings[1237], null, 700, 800, guard.LinkedSource);
                         return;
                     }
                     if (action == aeCore.AeStrings[1238])

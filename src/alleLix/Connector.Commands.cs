@@ -30,12 +30,12 @@ namespace PririTia.alleLix
             if (selection == aeCore.AeStrings[1161])
             {
                 string url = aeCore.AeStrings[1162];
-                return await Connector.Query.Ae4kV7v(url, items, 700d, 800d, cts);
+                return await Connector.Query.OpenPopupAsync(url, items, 700d, 800d, cts);
             }
             if (selection == aeCore.AeStrings[1163])
             {
                 string url = aeCore.AeStrings[1164];
-                return await Connector.Query.Ae4kV7v(url, items, 700d, 800d, cts);
+                return await Connector.Query.OpenPopupAsync(url, items, 700d, 800d, cts);
             }
             return items;
         }        //SelectListAsync

@@ -36,7 +36,7 @@ public class AccountsTests : IAsyncLifetime
 
 	private (IRenderedComponent<MainRouter> Page, Task<List<string>> Answers) Open(string url, List<string> items = null)
 	{
-		var answers = aeCore.AeStaticRef.AeHelper.Ae4kV7v(url, items, 700, 800, new CancellationTokenSource());
+		var answers = aeCore.AeStaticRef.AeHelper.OpenPopupAsync(url, items, 700, 800, new CancellationTokenSource());
 		Assert.True(SpinWait.SpinUntil(() => aeCore.AeWindowQueue.ContainsKey(url), 5000));
 		TestHost.Shown(ctx, app, url);
 		return (app, answers);

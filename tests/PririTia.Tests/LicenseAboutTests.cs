@@ -26,7 +26,7 @@ public class LicenseAboutTests
 	// Opens the window through the engine's window call, which the page shows; the task ends when the window closes.
 	private static Task<List<string>> Open(BunitContext ctx, IRenderedComponent<MainRouter> page, string url)
 	{
-		var answers = aeCore.AeStaticRef.AeHelper.Ae4kV7v(url, null, 700, 800, new CancellationTokenSource());
+		var answers = aeCore.AeStaticRef.AeHelper.OpenPopupAsync(url, null, 700, 800, new CancellationTokenSource());
 		Assert.True(SpinWait.SpinUntil(() => aeCore.AeWindowQueue.ContainsKey(url), 5000));
 		TestHost.Shown(ctx, page, url);
 		return answers;
@@ -188,7 +188,7 @@ public class LicenseAboutTests
 		AppDomain.CurrentDomain.FirstChanceException += seen;
 		try
 		{
-			var answers = aeCore.AeStaticRef.AeHelper.Ae4kV7v("/about", null, 700, 800, new CancellationTokenSource());
+			var answers = aeCore.AeStaticRef.AeHelper.OpenPopupAsync("/about", null, 700, 800, new CancellationTokenSource());
 			Assert.True(SpinWait.SpinUntil(() => aeCore.AeWindowQueue.ContainsKey("/about"), 5000));
 			await aeCore.AeWindowQueue["/about"].Close();
 			Assert.Null(await answers.WaitAsync(TimeSpan.FromSeconds(10)));

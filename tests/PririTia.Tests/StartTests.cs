@@ -35,7 +35,7 @@ public class StartTests
 	{
 		using var first = TestHost.Context();
 		var old = TestHost.Page(first);
-		var oldWindow = aeCore.AeStaticRef.AeHelper.Ae4kV7v("/about", null, 700, 800, new CancellationTokenSource());
+		var oldWindow = aeCore.AeStaticRef.AeHelper.OpenPopupAsync("/about", null, 700, 800, new CancellationTokenSource());
 		TestHost.Shown(first, old, "/about");
 		using var ctx = TestHost.Context(endEarlier: false);
 		var page = TestHost.Page(ctx);
